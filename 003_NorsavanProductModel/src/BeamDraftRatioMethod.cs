@@ -1,0 +1,11 @@
+namespace Norsavan.ProductModel
+{
+    /// <summary>
+    /// Chooses how the beam-draft ratio is obtained.
+    /// </summary>
+    public enum BeamDraftRatioMethod : int
+    {
+        BeamDraft,
+        EquivalentArea
+    }
+}

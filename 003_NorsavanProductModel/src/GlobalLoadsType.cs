@@ -1,0 +1,14 @@
+namespace Norsavan.ProductModel
+{
+    /// <summary>
+    /// Methods for computing global loads.
+    /// </summary>
+    public enum GlobalLoadsType : int
+    {
+        /// <summary>
+        /// StripTheory is the default value 0.
+        /// </summary>
+        StripTheory,
+        DirectPressureIntegration
+    }
+}

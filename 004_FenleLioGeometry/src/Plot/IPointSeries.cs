@@ -1,0 +1,10 @@
+namespace FenleLio.Geometry.Plot
+{
+    /// <summary>
+    /// A plot with line display properties.
+    /// </summary>
+    public interface IPointSeries : IPlot
+    {
+        LineProperties Properties { get; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace FenleLio.Math
+{
+    /// <summary>
+    /// Type of FFT transform to perform - forward or backward.
+    /// </summary>
+    public enum FFTTransformType
+    {
+        /// <summary>
+        /// Forward transform.
+        /// </summary>
+        Forward,
+        /// <summary>
+        /// Backword (inverse) transform.
+        /// </summary>
+        Backward
+    }
+}

@@ -1,0 +1,13 @@
+namespace FenleLio.Math
+{
+  /// <summary>
+  /// None is first, so a default value applies no scaling.
+  /// </summary>
+  public enum SpectrumScaleType
+  { 
+    None, 
+    Amplitude, // Scale as Amplitude
+    Power, // Scale in terms of Power
+    LogPower // Scale by the log of the Power
+  }
+}

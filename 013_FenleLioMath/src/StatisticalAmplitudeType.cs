@@ -1,0 +1,18 @@
+namespace FenleLio.Math
+{
+  public enum StatisticalAmplitudeType
+  { 
+    /// <summary>
+    /// Values are set explicitly and are not ascending, so member order does not match value order.
+    /// </summary>
+    RMS             = 100, 
+    AverageAmplitude= 125, 
+    SignificantAmplitude = 200, 
+    AverageHighestTenth = 255,
+    AverageHighestHundredth = 325, 
+    AverageHighestThousandth = 385,
+    ExpectedHighest10Successive = 215,
+    ExpectedHighest100Successive = 303,
+    ExpectedHighest1000Successive = 372    
+  };
+}

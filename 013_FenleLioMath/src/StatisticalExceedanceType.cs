@@ -1,0 +1,15 @@
+namespace FenleLio.Math
+{
+  /// <summary>
+  /// Probability is first and is therefore the default; events-per-time members differ only in time
+  /// unit.
+  /// </summary>
+  public enum StatisticalExceedanceType
+  { 
+    Probability,      // Exceedance describe in terms of probability
+    Percentage,       // Exceedance described in terms of percentage
+    EventsPerSecond,  // Exceedance described in terms of events per second.
+    EventsPerMinute,  // Exceedance described in terms of events per minute.
+    EventsPerHour     // Exceedance described in terms of events per hour.
+  };
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace FenleLio.Math
+{
+    /// <summary>
+    /// This is a comparison class for doubles which determines equality
+    /// based on a tolerance.  If two doubles are within tolerance they are
+    /// equal.
+    /// </summary>
+    public class ToleranceComparer : IEqualityComparer<double>, IComparer<double>
+    {
+        /// <summary>
+        /// Equality is a strict less-than on the absolute difference, so two values exactly one
+        /// tolerance apart are not equal.
+        /// </summary>
+        private double _tolerance;
+        /// <summary>
+        /// Defaults to a tolerance of 1.0e-5
+        /// </summary>
+        public ToleranceComparer()
+        {
+            _tolerance = 1.0e-5;
+        }
+
+        public ToleranceComparer(double tolerance)
+        {
+            _tolerance = tolerance;
+        }
+
+        /// <summary>
+        /// Lets compare them
+        /// </summary>
+        /// <param name="x"></param>
+        /// <param name="y"></param>
+        /// <returns></returns>
+        private bool Equals(double x, double y)
+        {
+            if (System.Math.Abs(y - x) < _tolerance) return true;
+            return false;
+        }
+
+        // Interface methods
+        bool IEqualityComparer<double>.Equals(double x, double y) { return Equals(x, y); }
+
+        /// <summary>
+        /// The hashing function should still hash the doubles as defined (the digest
+        /// is still a double).  Anything else is going to cause confusion when we go to
+        /// use the map.
+        /// </summary>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        int IEqualityComparer<double>.GetHashCode(double obj)
+        {
+            // The hash ignores the tolerance, so values that Equals treats as equal can still hash
+            // apart and land in different buckets of a hashed collection.
+            return obj.GetHashCode();
+        }
+
+        int IComparer<double>.Compare(double x, double y)
+        {
+            // Values within tolerance compare as 0, which is not transitive: 0 and 0.6e-5 are
+            // equal, 0.6e-5 and 1.2e-5 are equal, but 0 and 1.2e-5 are not.
+            if (Equals(x, y)) return 0;
+            else if (x - y > 0.0) return 1;
+            else return -1;
+        }
+    }
+}

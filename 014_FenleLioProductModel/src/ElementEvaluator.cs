@@ -1,0 +1,7 @@
+namespace FenleLio.ProductModel
+{
+  /// <summary>
+  /// Produces the value of an element on demand.
+  /// </summary>
+  public delegate T ElementEvaluator<T>();
+}

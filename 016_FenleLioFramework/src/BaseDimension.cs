@@ -1,0 +1,53 @@
+namespace FenleLio.Framework
+{
+	/// <summary>
+	/// This enumeration has all of the base SI units of dimension.
+	/// </summary>
+	public enum BaseDimension
+	{
+		/// <summary>
+		/// Dimension of length.
+		/// </summary>
+		Length = 0,
+
+		/// <summary>
+		/// Dimension of mass.
+		/// </summary>
+		Mass = 1,
+
+		/// <summary>
+		/// Dimension of time.
+		/// </summary>
+		Time = 2,
+
+		/// <summary>
+		/// Current.
+		/// </summary>
+		ElectricCurrent = 3,
+
+		/// <summary>
+		/// Temperature.
+		/// </summary>
+		ThermodynamicTemperature = 4,
+
+		/// <summary>
+		/// Amount of substance.
+		/// </summary>
+		AmountOfSubstance = 5,
+
+		/// <summary>
+		/// Luminous Intensity.
+		/// </summary>
+		LuminousIntensity = 6,
+
+		/// <summary>
+		/// Information.
+		/// </summary>
+		Information = 7,
+
+		/// <summary>
+		/// Money.
+		/// </summary>
+		Currency = 8
+	}
+}

@@ -1,0 +1,35 @@
+namespace FenleLio.Framework
+{
+  /// <summary>
+  /// A list of derived dimensions that can be used for errors.
+  /// </summary>
+  public enum DerivedDimension
+  {
+    /// <summary>
+    /// No explicit values are given, so members are numbered 0 upward by position. Inserting or
+    /// reordering members changes any stored numbers.
+    /// </summary>
+    Acceleration,
+    AngularVelocity,
+    AngularAcceleration,
+    Area,
+    Force,
+    Frequency,
+    CircularFrequency,
+    Energy,
+    Inertia,
+    KinematicViscosity,
+    LinearSpeed,
+    MassDensity,
+    MassMomentOfInertia,
+    Moment,
+    PlaneAngle,
+    Power,
+    Pressure,
+    RotationalSpeed,
+    Velocity,
+    Volume,
+    WarpingConstant,
+    Weight,
+  }
+}

@@ -1,0 +1,15 @@
+namespace FenleLio.Framework
+{
+    /// <summary>
+    /// The change kinds reported by ObservableCollectionChanged.
+    /// </summary>
+    public enum ObservableCollectionChangedAction
+    {
+        Add,
+        Remove,
+        Replace,
+        Move,
+        Sort,
+        Clear
+    }
+}

@@ -1,0 +1,12 @@
+namespace FenleLio.Framework
+{
+    /// <summary>
+    /// The change kinds in selection events.
+    /// </summary>
+    public enum SelectionSetChangedAction
+    {
+        Add,
+        Remove,
+        Reset
+    }
+}

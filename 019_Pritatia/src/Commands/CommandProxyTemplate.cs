@@ -1,0 +1,75 @@
+using System;
+using System.Runtime.InteropServices;
+using Rhino;
+using Rhino.Commands;
+using RMA.Rhino;
+
+namespace Pritatia.Commands
+{
+    /// <summary>Templated version proxy for registering MisaDexCommend derived classes.</summary>
+    [CommandStyle(Style.ScriptRunner)]
+    public class CommandProxyTemplate<T> : Command where T : MRhinoCommand, new()
+    {
+        /// <summary>
+        /// Holds nothing unless assigned elsewhere, so Instance returns null from the code shown
+        /// here.
+        /// </summary>
+        private static CommandProxyTemplate<T> gsCmd;
+        private static T gparam;
+
+        public CommandProxyTemplate()
+        {
+            // Every construction replaces the shared wrapped command, so all instances of one T
+            // report the Id, name and help URL of the newest one.
+            gparam = new T();
+        }
+
+        public static CommandProxyTemplate<T> Instance
+        {
+            get { return gsCmd; }
+        }
+
+        public override Guid Id
+        {
+            get { return gparam.CommandUUID(); }
+        }
+
+        public override string EnglishName
+        {
+            get { return gparam.EnglishCommandName(); }
+        }
+
+        protected override Result RunCommand(RhinoDoc rhinoDoc, RunMode mode)
+        {
+
+            // Wraps the RhinoCommon document's native pointer so the older-style command can work
+            // on the same document.
+            MRhinoDoc obj = MRhinoDoc.WrapNativePointer(Rhino.Runtime.Interop.NativeRhinoDocPointer(rhinoDoc), false, true);
+            OrcaCommandContext context = new OrcaCommandContext(obj, mode == RunMode.Interactive);
+
+            // Any result other than success, including cancel, is reported as Failure.
+            if (gparam.RunCommand(context) != IRhinoCommand.result.success)
+            {
+                return Result.Failure;
+            }
+
+            return Result.Success;
+        }
+
+        protected override string CommandContextHelpUrl
+        {
+            get
+            {
+                string url = string.Empty;
+                // A false return gives an empty URL, even if the command wrote something into url.
+                if (gparam.ContextHelpURL(ref url))
+                {
+                    return url; // return valid URL;
+                }
+
+                return string.Empty;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,298 @@
+#define TRACE
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using Rhino;
+using RMA;
+using RMA.OpenNURBS;
+using RMA.Rhino;
+using Pritatia;
+using Pritatia.Geometry;
+using Pritatia.Stability;
+using Pritatia.WeightAndCost;
+using Pritatia.Forms;
+using Pritatia.Utilities;
+using Pritatia.Rhinoceros;
+using Rhino.Input.Custom;
+using Rhino.Commands;
+using Rhino.Geometry;
+using Rhino.DocObjects;
+using Norsavan.ProductModel;
+using Microsoft.CSharp;
+using Category = FenleLio.ProductModel.Category;
+using ProductType = FenleLio.ProductModel.ProductType;
+using ProductRole = FenleLio.ProductModel.ProductRole;
+using Component = FenleLio.ProductModel.Component;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
+
+namespace Pritatia.Commands
+{
+   /// <summary>
+   /// Creates hull drawings in a page view
+   /// </summary>
+   public partial class CreateLinesDrawing : MRhinoCommand
+   {
+      void UpdateHydrostatics()
+      {
+         IHydrostatics hydroProp;
+         // Dimensions are updated only when the computation succeeds; on failure the earlier
+         // values stay and a warning is shown.
+         linesDrawingForm_0.PriCharCreated = ComputeDesignHydrostatics(out hydroProp);
+         if (linesDrawingForm_0.PriCharCreated)
+         {
+            // Rounded to three decimals for display.
+            this.double_14 = Math.Round(hydroProp.Loa, 3);
+            this.double_8 = Math.Round(hydroProp.Boa, 3);
+            this.double_12 = Math.Round(hydroProp.Depth, 3);
+            this.double_17 = Math.Round(hydroProp.Draft, 3);
+            this.double_15 = Math.Round(hydroProp.Lwl, 3);
+            this.double_9 = Math.Round(hydroProp.Bwl, 3);
+            this.double_13 = Math.Round(hydroProp.Displacement, 3);
+            this.double_16 = Math.Round(hydroProp.WetArea, 3);
+            this.double_10 = Math.Round(hydroProp.Cb, 3);
+            this.double_11 = Math.Round(hydroProp.Cp, 3);
+         } // if
+         else
+            MessageBox.Show("Design hydrostatics computations failed.", "Hydrostatics Warning",
+                                    MessageBoxButtons.OK, MessageBoxIcon.Warning);
+      } // UpdateHydrostatics()
+
+      /// <summary>
+      /// Reads paper and margins from the form, creates and activates a page view, and fills
+      /// on2dPoint_0 and on2dPoint_1 with the lower-left and upper-right corners of the plan,
+      /// profile and body view boxes.
+      /// </summary>
+      void UpdateLayoutAndScale(string name, ref double drawScaleRatio, ref MRhinoPageView pView)
+      {
+         double titleBlockHeight;
+         double pageViewBoxWidth, pageViewBoxHeight;
+         double borderInset, titleblockInsetX, titleblockInsetY;
+
+         // Get user specified values from LinesDrawingForm
+         double_7 = linesDrawingForm_0.PaperWidth;
+         double_6 = linesDrawingForm_0.PaperHeight;
+         double_3 = linesDrawingForm_0.RightMargin;
+         double_4 = linesDrawingForm_0.LeftMargin;
+         double_2 = linesDrawingForm_0.TopMargin;
+         double_0 = linesDrawingForm_0.BottomMargin;
+
+         // create and activate a page view
+         pView = MRhinoPageView.CreatePageView(name);
+         pView.SetPaperSize(linesDrawingForm_0.UnitSystem, double_7, double_6);
+         RhUtil.RhinoApp().SetActiveView(pView);
+         OrcaManager orcaManager = OrcaManager.TheOrcaManager();
+
+         // compute size of hull drawing chunk
+         drawScaleRatio = double_5 / linesDrawingForm_0.LayoutScale;
+         // Box width is the hull extent along the beam axis, and the height is the larger absolute
+         // offset, doubled later for both sides.
+         pageViewBoxWidth = drawScaleRatio * (orcaManager.Beam(linesDrawingForm_0.BoundingBox.Max()) - orcaManager.Beam(linesDrawingForm_0.BoundingBox.Min()));
+         pageViewBoxHeight = drawScaleRatio * Math.Max(Math.Abs(orcaManager.Offset(linesDrawingForm_0.BoundingBox.Max())),
+                                                       Math.Abs(orcaManager.Offset(linesDrawingForm_0.BoundingBox.Min())));
+         titleBlockHeight = drawScaleRatio * (orcaManager.Depth(linesDrawingForm_0.BoundingBox.Max()) - orcaManager.Depth(linesDrawingForm_0.BoundingBox.Min()));
+
+         // convert registered paper size from inches to active unit system 
+         double_6 *= double_5;
+         double_7 *= double_5;
+         double_4 *= double_5;
+         double_3 *= double_5;
+         double_2 *= double_5;
+         double_0 *= double_5;
+         double_1 *= double_5;
+
+         // An eighth of an inch in page units; with millimetres as page units it is 3.175.
+         titleblockInsetX = 0.125 * OnUtil.UnitScale(IOn.unit_system.inches,
+                                                     RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
+         titleblockInsetY = 5 * titleblockInsetX;
+         borderInset = 0.0;
+
+         // add the title block height
+         if (linesDrawingForm_0.TitleBlockChecked)
+         {
+            borderInset = titleblockInsetX;
+            // With a title block the bottom inset covers the block's rows: 1.6 + 1.2 × 7 = 10 text
+            // heights, e.g. 0.1 gives 1.0.
+            titleblockInsetY = double_1 * 1.6 + double_1 * 1.2 * 7.0;
+         }
+         else if (linesDrawingForm_0.BorderChecked)
+            borderInset = titleblockInsetX;
+
+         // compute bounding box in world coordinates
+         on2dPoint_0[0] = new On2dPoint(
+             double_4 + 4.0 * titleblockInsetX + borderInset,
+             double_0 + 5.0 * borderInset + titleblockInsetY);
+         // Profile box sits above the plan box at the same x; its bottom leaves room for the hull
+         // depth below the top margin.
+         on2dPoint_0[1] = new On2dPoint(on2dPoint_0[0].x,
+             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX +
+                 borderInset) - titleBlockHeight);
+         // The body view sits at the right margin and takes twice the half-height as its width,
+         // since it shows both sides of the hull.
+         on2dPoint_0[2] = new On2dPoint(
+             double_7 - (double_3 + 4.0 * titleblockInsetX + borderInset) - 2.0 * pageViewBoxHeight,
+             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX +
+                 borderInset) - titleBlockHeight);
+         // world coordinates that contain the actual hull views
+         on2dPoint_1[0] = new On2dPoint(
+             on2dPoint_0[0].x + pageViewBoxWidth,
+             on2dPoint_0[0].y + 2.0 * pageViewBoxHeight);
+         on2dPoint_1[1] = new On2dPoint(
+             on2dPoint_0[1].x + pageViewBoxWidth,
+             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX + borderInset));
+         on2dPoint_1[2] = new On2dPoint(
+             double_7 - (double_3 + 4.0 * titleblockInsetX + borderInset),
+             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX + borderInset));
+      } // UpdateLayoutAndScale( drawScaleRatio, ...)
+
+
+      /// <summary>
+      /// Returns one transform for each of the three views, in the same order as the view boxes.
+      /// </summary>
+      OnXform[] Translate( double drawScaleRatio )
+      {
+         double sectionScale;
+         OnXform Translator, Shifter, Rotator;
+         OnXform[] translation;
+
+         double xShift, yShift;
+
+         sectionScale = drawScaleRatio;
+         Translator = new OnXform();
+         Translator.Scale( sectionScale, sectionScale, sectionScale );
+         Shifter = new OnXform();
+         Rotator = new OnXform();
+         translation = new OnXform[ 3 ];
+         xShift = sectionScale * orcaManager_0.Beam( linesDrawingForm_0.BoundingBox.Center() );
+         yShift = sectionScale * orcaManager_0.Depth( linesDrawingForm_0.BoundingBox.Center() );
+
+         for (int i = 0; i < 3; i++)
+         {
+            translation[i] = new OnXform();
+
+            // Plan and profile views (0 and 1) shift in x by the scaled beam of the bounding-box
+            // centre, so the hull's centre lands at the box centre; the sign follows the stern
+            // direction and the sign of the beam axis. The body view (2) is centred on its box
+            // without this shift.
+            double xCenter = (on2dPoint_1[i].x + on2dPoint_0[i].x) / 2.0 - ((i == 2) ? 0.0 :
+                ((orcaManager_0.UpToStern() == true) ? 1 : -1) * Math.Sign(orcaManager_0.Beam(orcaManager_0.Beam())) * xShift);
+            // The plan view (0) takes no vertical shift; the other two views shift by the scaled
+            // depth of the centre so the hull sits mid-box.
+            double yCenter = (on2dPoint_1[i].y + on2dPoint_0[i].y) / 2.0 - ((i == 0) ? 0.0 :
+                Math.Sign(orcaManager_0.Depth(orcaManager_0.Offset())) * yShift);
+
+            // set translation point 
+            Shifter.Translation( xCenter, yCenter, 0.0 );
+            Rotator.Identity();
+
+            // Remember that when looking in direction of -zaxis, +xaxis points toward 
+            // the LEFT (the negative y direction)
+            On3dVector refVector = new On3dVector(
+                (orcaManager_0.UpToStern() == true) ? OnUtil.On_xaxis.x : -OnUtil.On_xaxis.x,
+                OnUtil.On_xaxis.y, OnUtil.On_xaxis.z );
+
+            switch (i)   
+            {
+            case 0:             
+               Rotator.Rotation( orcaManager_0.Beam(),   orcaManager_0.Length(),    orcaManager_0.Offset(),     
+                                 refVector,                                  // Reference vector
+                                 OnUtil.On_yaxis,  OnUtil.On_zaxis );
+               break;
+            case 1:             
+               Rotator.Rotation( orcaManager_0.Beam(),  orcaManager_0.Offset(),  orcaManager_0.Length(),     
+                                 refVector,                                  // Reference vector
+                                 OnUtil.On_yaxis,  OnUtil.On_zaxis );
+               break;
+            case 2:
+               Rotator.Rotation( orcaManager_0.Length(),  orcaManager_0.Offset(),  orcaManager_0.Beam(),   
+                                 OnUtil.On_xaxis,  OnUtil.On_yaxis,     // Reference vectors
+                                 OnUtil.On_zaxis );
+               break;
+            default:
+               break;
+            } // switch
+
+            // Applied right to left: scale first, then rotate the model axes onto page axes, then
+            // move to the view centre. Changing the order would scale the translation or rotate
+            // about the wrong point.
+            translation[i] = Shifter * Rotator * Translator;
+         } // for
+
+         return translation;
+      } // Translate( drawScaleRatio )
+
+      /// <summary>
+      /// Builds a vertical plane through the given view's box, with its normal to the page. Line
+      /// numbers outside 0 to 2 leave all three points at the default.
+      /// </summary>
+      OnPlaneSurface CreateCuttingPlane( int lineNum )
+      {
+         On3dPoint  origin, xAxis, yAxis;
+         OnPlaneSurface cuttingPlane;
+
+         xAxis  = new On3dPoint();
+         yAxis  = new On3dPoint();
+         origin = new On3dPoint();
+
+         switch (lineNum)
+         {
+         case 0:
+            if (bool_6)
+            {
+               origin = new On3dPoint(
+                        (pageViewBoxLowerLeft(0).x + on2dPoint_1[0].x) / 2.0,
+                        (on2dPoint_0[0].y + 3.0 * on2dPoint_1[0].y) / 4.0, 0.0);
+               xAxis  = new On3dPoint( on2dPoint_1[0] );
+               yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
+            }
+            // When both flags are set, this case replaces the one above.
+            if (bool_3)
+            {
+               origin = new On3dPoint(  
+                        ( on2dPoint_0[0].x  + on2dPoint_1[0].x ) / 2.0,
+                        ( on2dPoint_0[0].y  + on2dPoint_1[0].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( on2dPoint_1[0].x, on2dPoint_0[0].y, 0.0 );
+               yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
+            }
+            break;
+         case 1:
+            origin = new On3dPoint(  
+                     ( on2dPoint_0[1].x  + on2dPoint_1[1].x ) / 2.0,
+                     ( on2dPoint_0[1].y  + on2dPoint_1[1].y ) / 2.0, 0.0 );
+            xAxis  = new On3dPoint( on2dPoint_1[1].x, on2dPoint_0[1].y, 0.0 );
+            yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
+            break;
+         case 2:
+            // The body view's plane sits at a quarter of the width from the left edge when bool_0
+            // is set, otherwise at a quarter from the right.
+            if (bool_0)
+            {
+               origin = new On3dPoint( 
+                        ( on2dPoint_0[2].x * 3.0 + on2dPoint_1[2].x ) / 4.0,
+                        ( on2dPoint_0[2].y  + on2dPoint_1[2].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( on2dPoint_0[2] );
+               yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
+            }
+            else
+            {
+               origin = new On3dPoint( 
+                        ( on2dPoint_0[2].x  + 3.0 * on2dPoint_1[2].x ) / 4.0,
+                        ( on2dPoint_0[2].y  + on2dPoint_1[2].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( on2dPoint_1[2].x, on2dPoint_0[2].y, 0.0 );
+               yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
+            }
+            break;
+         default:
+            break;
+         } // switch
+
+         cuttingPlane = new OnPlaneSurface( new OnPlane( origin, xAxis, yAxis ) );
+         // Half-extent along the first direction equals the distance from origin to the x point,
+         // so the plane spans twice that about its origin.
+         double height = new On3dVector( origin.x - xAxis.x, origin.y - xAxis.y,
+                                         origin.z - xAxis.z ).Length();
+         cuttingPlane.SetExtents( 0, new OnInterval( -height, height ) );
+         return cuttingPlane;
+      } // CreateCuttingPlane()
+   } // CreateLinesDrawing
+} // Pritatia.Commands

@@ -1,0 +1,463 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Globalization;
+namespace Pritatia.Commands
+{
+	// CreateLinesDrawingCommand command
+	public partial class CreateLinesDrawing : RMA.Rhino.MRhinoCommand
+	{
+		#region "Class Fields..."
+		private Pritatia.PlugIn.PritatiaPlugInData pritatiaPlugInData_0;
+		private RMA.Rhino.IRhinoCommandContext irhinoCommandContext_0;
+
+		private Pritatia.Forms.LinesDrawingForm linesDrawingForm_0;
+
+		private Pritatia.Utilities.OrcaManager orcaManager_0;
+
+		private const int int_0 = 0;
+		private const int int_1 = 1;
+		private const int int_2 = 2;
+		private const int int_3 = 3;
+		private double double_0;
+		private double double_1;
+		private double double_2;
+		private double double_3;
+
+		private double double_4;
+		private bool bool_0;
+		private bool bool_1;
+		private bool bool_2;
+		private bool bool_3;
+		private bool bool_4;
+		private bool bool_5;
+		private bool bool_6;
+
+		private int int_4;
+		private int int_5;
+		private int int_6;
+		private int int_7;
+		private int int_8;
+		private int int_9;
+		private int int_10;
+
+		private double double_6;
+		private double double_7;
+		private double double_8;
+		private double double_9;
+
+		private double double_10;
+		private double double_11;
+		private double double_12;
+		private double double_13;
+		private double double_14;
+		private double double_15;
+		private double double_16;
+		private double double_17;
+		#endregion
+
+		#region "CreateLinesDrawing..."
+		///<summary>The unique id of this command</summary>
+		public override Guid CommandUUID()
+		{
+			//Do not change the CommandUUID or this command will not work!
+			return new Guid(0x07DF4BA3, 0xBE8D, 0x485A, 0xAE, 0x8A, 0x99, 0x2D, 0x5E, 0xC5, 0xEC, 0x25);
+		}
+
+		/// <returns>The command name as it appears on the Rhino command line.</returns>
+		public override string EnglishCommandName()
+		{ return "OrcaCreateLinesDrawing"; }
+		#endregion
+
+		#region "ContextHelpURL..."
+		/// <summary>
+		/// Used to override the Command.ContextHelpURL
+		/// </summary>
+		/// <param name="helpURL">
+		/// Should be set to the URL if the command has a help file
+		/// </param>
+		/// <returns>
+		/// true if the command returns a valid help file, else false;
+		/// </returns>
+		public override bool ContextHelpURL(ref string helpURL)
+		{
+			// use the InvariantCulture because this is not a true culture dependent path, it is more like a call stack path
+			helpURL = string.Format(CultureInfo.InvariantCulture, @"mk:@MSITStore:{0}/Help/Misadex.chm::/orca_lines_drawings.htm", Path.GetDirectoryName(Pritatia.PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location));
+
+			return true;
+		}
+		#endregion
+
+		#region "RunCommand..."
+		///<summary>
+		///When overridden in a derived class, implements 
+		///the command.
+		///</summary>
+		///<param name="context">
+		///Context of the command to use when executing this command.
+		///</param>
+		///<returns>
+		///Command.result.success, Command.result.cancel or Command.result.failure.
+		///</returns>
+		public override RMA.Rhino.IRhinoCommand.result RunCommand(RMA.Rhino.IRhinoCommandContext context)
+		{
+			// The seed comes from the date part of the current time, so its time of day is always
+			// zero and the seed is the same on every run.
+			Random rnd = new Random((int)DateTime.Now.Date.TimeOfDay.TotalMilliseconds);
+			int Serial = rnd.Next(1, 500);
+			long Expiration = (555 + ((Serial * 223) % 333)) * 10000 / 10000;
+			Expiration += 0000198024;
+			Expiration = (Expiration + 0000308580 + 0041213745) % 10000;
+			string EmitFeatureR = null;
+			long longLasts = Pritatia.PlugIn.PritatiaMath.Max(ref EmitFeatureR, false, false);
+
+			// The command runs only when the value from Max lies in the window above Expiration of
+			// width 3 and Abs for the "Hull Form Modeling" module returns exactly Expiration.
+			// Otherwise EmitFeatureR carries the text shown to the user.
+			if (longLasts <= Expiration || longLasts > Expiration + 3L
+				|| Pritatia.PlugIn.PritatiaMath.Abs(1L, "Hull Form Modeling", ref EmitFeatureR) != Expiration)
+			{
+				MessageBox.Show(EmitFeatureR + "\n\nPlease contact your MisaDex vendor\nif you wish to purchase additional modules.", "MisaDex command not authorized", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return RMA.Rhino.IRhinoCommand.result.failure;
+			}
+
+			pritatiaPlugInData_0 = Pritatia.PlugIn.PritatiaPlugInData.Singleton;
+			if (pritatiaPlugInData_0 == null)
+				throw new System.Exception("Could not retrieve plugin in CreateLinesDrawingCommand.");
+
+			irhinoCommandContext_0 = context;
+			if (!irhinoCommandContext_0.IsInteractive())
+			{
+				System.Windows.Forms.MessageBox.Show("Scriptable version of this command not yet implemented");
+				return RMA.Rhino.IRhinoCommand.result.nothing;
+			}
+
+			orcaManager_0 = Pritatia.Utilities.OrcaManager.b();
+			bool defineDesignCondition = false;
+
+			// Get the Principle Characteristics simulation if one exists
+			Pritatia.Stability.IStabilitySimulation istabilitySimulation = method_22();
+			if (istabilitySimulation == null)
+			{
+				DialogResult answer = MessageBox.Show("No Design Hydrostatics condition is defined.\nPrincipal Characteristics will not be available if one is not defined.\nDefine a Design Hydrostatics condition now?", "Principal Characteristics Warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
+				// No goes on without principal characteristics. Cancel or closing the box stops
+				// the command.
+				if (answer == DialogResult.Yes)
+					defineDesignCondition = true;
+				else if (answer != DialogResult.No)
+					return RMA.Rhino.IRhinoCommand.result.cancel;
+			}
+			if (defineDesignCondition)
+			{
+				RMA.Rhino.RhUtil.RhinoApp().RunScript("_OrcaDefineDesignSimulation");
+				// Looked up again after the script runs, because the user may cancel the
+				// definition and leave it null.
+				istabilitySimulation = method_22();
+			}
+
+			// setup and call the UI with lines drawing options
+			if (linesDrawingForm_0 == null)
+			{
+				// The form is kept between runs, so later runs only refresh whether principal
+				// characteristics can be offered.
+				linesDrawingForm_0 = new Pritatia.Forms.LinesDrawingForm(istabilitySimulation != null, pritatiaPlugInData_0);
+			}
+			else
+			{
+				linesDrawingForm_0.PriCharCreated = (istabilitySimulation != null);
+			}
+			if (linesDrawingForm_0.ShowDialog() == DialogResult.Cancel)
+				return RMA.Rhino.IRhinoCommand.result.cancel;
+			// Retry means the form asked for a new curve selection. The loop selects curves and
+			// shows the form again until it closes with anything other than Retry.
+			while (linesDrawingForm_0.DialogResult == DialogResult.Retry)
+			{
+				// had to select new object(s)
+				RMA.Rhino.MRhinoGetObject gc = new RMA.Rhino.MRhinoGetObject();
+				gc.AcceptNothing(false);
+				gc.SetCommandPrompt("Select the curves to draw in the Lines Plan");
+				gc.EnablePreSelect(false);
+				gc.SetGeometryFilter(RMA.Rhino.IRhinoGetObject.GEOMETRY_TYPE_FILTER.curve_object);
+				// At least one curve is required. The 0 upper bound allows any number.
+				if (gc.GetObjects(1, 0) == RMA.Rhino.IRhinoGet.result.@object)
+				{
+					System.Collections.Generic.List<RMA.Rhino.MRhinoObject> RhObjects = new System.Collections.Generic.List<RMA.Rhino.MRhinoObject>();
+					for (int i = 0; i < gc.ObjectCount(); i++)
+					{
+						RhObjects.Add(gc.Object(i).Object() as RMA.Rhino.MRhinoObject);
+					}
+					linesDrawingForm_0.SetCurvesToDraw(RhObjects);
+				}
+				if (linesDrawingForm_0.ShowDialog() == DialogResult.Cancel)
+					return RMA.Rhino.IRhinoCommand.result.cancel;
+			}
+			// Check that user has sections to draw
+			if (linesDrawingForm_0.CurvesToDraw.Count == 0)
+			{
+				if (linesDrawingForm_0.OrcaSectionsChecked)
+				{
+					MessageBox.Show("No MisaDex sections are currently defined. Define MisaDex sections before creating a lines drawing.", "MisaDex Command Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+					return RMA.Rhino.IRhinoCommand.result.cancel;
+				}
+			}
+			// use a rhino layer for the new plans
+			// current layer will become the parent of new sublayers
+			// create new layer table entry and set it visible
+			RMA.Rhino.MRhinoLayerTable laytab = irhinoCommandContext_0.m_doc.m_layer_table;
+			string charac = "Lines Drawing - ";
+
+			// This date string is to add to the end of a new layer name
+			charac = charac + Convert.ToString(DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"), FenleLio.Framework.Globalization.CurrentCulture);
+
+			setDrawingLayers(laytab, charac);
+
+			// final settings from form
+			double_1 = linesDrawingForm_0.TextHeight;
+			if (linesDrawingForm_0.HydrosChecked)
+			{
+				method_2();
+			}
+
+			// Without a valid bounding box the layers stay but nothing is laid out, and the
+			// command still reports success.
+			if (!linesDrawingForm_0.BoundingBox.IsValid())
+				return RMA.Rhino.IRhinoCommand.result.success;
+
+			// Scale from the form's unit system to the page units of the active document.
+			double_5 = RMA.OpenNURBS.OnUtil.UnitScale(linesDrawingForm_0.UnitSystem, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
+
+			double sc = 1.0;
+			RMA.Rhino.MRhinoPageView pv = null;
+			// method_3 fills in the scale and the page view. The view is used at the end to zoom
+			// and redraw, so it must be set before those calls.
+			method_3(charac, ref sc, ref pv);
+			// One transform per view, indexed 0 to 2. The same index is used for axes and for the
+			// curve views below.
+			RMA.OpenNURBS.OnXform[] faceTo = method_4(sc);
+			method_6(sc);
+			method_7(faceTo);
+			method_8(faceTo);
+			for (int p = 0; p < 3; p++)
+			{
+				if (linesDrawingForm_0.AxesChecked)
+					method_10(faceTo[p], p);
+			}
+
+			// These lists are recreated on every run so leaders from a previous drawing are not
+			// carried over.
+			list_0 = new List<Rhino.Geometry.Leader>();
+			list_1 = new List<Rhino.Geometry.Leader>();
+			list_3 = new List<Rhino.Geometry.Leader>();
+			list_2 = new List<Rhino.Geometry.Leader>();
+			list_4 = new List<Rhino.Geometry.Leader>();
+
+			foreach (RMA.Rhino.MRhinoObject rhinoObject in linesDrawingForm_0.CurvesToDraw)
+			{
+				// These flags are cleared for each curve because method_11 sets them for the
+				// current curve. The planar branch reads them to decide whether and how to draw
+				// it.
+				bool_5 = false;
+				bool_0 = false;
+				bool_6 = false;
+				bool_1 = false;
+				bool_3 = false;
+				bool_2 = false;
+				bool_4 = false;
+				// The section ids are collected again for each curve, so sections added or removed
+				// by earlier drawing steps are seen.
+				List<Guid> sectionIds = new List<Guid>();
+				foreach (RMA.Rhino.MRhinoObject sectionObject in pritatiaPlugInData_0.GetObjectWithUserString("section"))
+				{
+					sectionIds.Add(sectionObject.ModelObjectId());
+				}
+
+				// Only curves are drawn. Anything else in the list is skipped before a layer is
+				// created for it.
+				if (rhinoObject.Geometry().ObjectType() != RMA.OpenNURBS.IOn.object_type.curve_object)
+					continue;
+
+				// This sets int_9 to the curve's sublayer before any of its views are drawn.
+				setCurveLayer(rhinoObject, charac);
+				bool isSection = sectionIds.Contains(rhinoObject.ModelObjectId());
+				RMA.OpenNURBS.OnNurbsCurve nurbsCurve = RMA.OpenNURBS.OnCurve.ConstCast(rhinoObject.Geometry()).NurbsCurve();
+				RMA.OpenNURBS.OnPlane curvePlane = new RMA.OpenNURBS.OnPlane();
+
+				// A planar curve is classified by its plane in method_11. A non-planar one is
+				// always drawn as a custom curve in all three views.
+				if (nurbsCurve.IsPlanar(curvePlane, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance()))
+				{
+					method_11(rhinoObject, curvePlane);
+					// A planar curve is drawn only if method_11 set one of these flags. Otherwise
+					// it is left out of the drawing.
+					if (bool_5 || bool_1 || bool_6 || bool_3)
+					{
+						for (int view = 0; view < 3; view++)
+						{
+							// Each view works on its own copy, so the transform applied for one
+							// view does not carry into the next.
+							RMA.OpenNURBS.OnCurve viewCurve = nurbsCurve.Duplicate();
+							RMA.OpenNURBS.OnCurveArray curveArray = new RMA.OpenNURBS.OnCurveArray();
+							RMA.OpenNURBS.OnCurveArray firstCurves = new RMA.OpenNURBS.OnCurveArray();
+							RMA.OpenNURBS.OnCurveArray secondCurves = new RMA.OpenNURBS.OnCurveArray();
+							method_12(viewCurve, ref curveArray);
+							method_13(curveArray, ref firstCurves, ref secondCurves);
+							method_9(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
+							if (isSection)
+								method_15(viewCurve, view);
+							// bool_3 picks method_20 over method_19 for this curve's split pieces.
+							if (bool_3)
+								method_20(rhinoObject, firstCurves, secondCurves, view);
+							else
+								method_19(rhinoObject, firstCurves, secondCurves, view);
+						}
+					}
+				}
+				else
+				{
+					for (int view = 0; view < 3; view++)
+					{
+						RMA.OpenNURBS.OnCurve viewCurve = nurbsCurve.Duplicate();
+						RMA.OpenNURBS.OnCurveArray curveArray = new RMA.OpenNURBS.OnCurveArray();
+						RMA.OpenNURBS.OnCurveArray firstCurves = new RMA.OpenNURBS.OnCurveArray();
+						RMA.OpenNURBS.OnCurveArray secondCurves = new RMA.OpenNURBS.OnCurveArray();
+						method_12(viewCurve, ref curveArray);
+						method_13(curveArray, ref firstCurves, ref secondCurves);
+						method_9(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
+
+						RMA.OpenNURBS.OnColor thisRhObjectColor;
+						// With custom colour on, each curve keeps its own display colour.
+						// Otherwise all custom curves use the form's perimeter colour.
+						if (linesDrawingForm_0.CustomColorChecked)
+						{
+							thisRhObjectColor = rhinoObject.Attributes().DrawColor();
+						}
+						else
+						{
+							Color perimeterColor = linesDrawingForm_0.PerimeterCurveColor;
+							thisRhObjectColor = new RMA.OpenNURBS.OnColor(ref perimeterColor);
+						}
+						string_0 = "Custom Curve";
+						method_21(firstCurves, secondCurves, thisRhObjectColor, int_9);
+					}
+				}
+			}
+
+			method_17();
+			RMA.Rhino.RhUtil.RhinoDollyExtents(pv, false);
+			pv.Redraw();
+			return RMA.Rhino.IRhinoCommand.result.success;
+		}
+		#endregion
+
+		/// <summary>
+		/// Adds the drawing's parent layer and its sublayers, and stores their indices in the int
+		/// fields for later drawing. Sublayers not chosen on the form keep their old index values.
+		/// </summary>
+		private void setDrawingLayers(RMA.Rhino.MRhinoLayerTable layerTable, string drawingName)
+		{
+			int currentLayerIndex = layerTable.CurrentLayerIndex();
+
+			try
+			{
+				RMA.OpenNURBS.OnLayer onLayer = new RMA.OpenNURBS.OnLayer();
+				onLayer.m_name = drawingName;
+				onLayer.SetVisible(true);
+				int num = layerTable.AddLayer(onLayer);
+				RMA.Rhino.IRhinoLayer rhinoLayer = layerTable[num];
+				layerTable.SetCurrentLayerIndex(num);
+				RMA.OpenNURBS.OnLayer onLayer2 = new RMA.OpenNURBS.OnLayer();
+				string text = "Outline - " + drawingName;
+				onLayer2.m_name = text;
+				onLayer2.SetVisible(true);
+				onLayer2.m_parent_layer_id = rhinoLayer.m_layer_id;
+				int_8 = layerTable.AddLayer(onLayer2);
+
+				if (linesDrawingForm_0.AxesChecked)
+				{
+					RMA.OpenNURBS.OnLayer onLayer5 = new RMA.OpenNURBS.OnLayer();
+					text = "Axes - " + drawingName;
+					onLayer5.m_parent_layer_id = rhinoLayer.m_layer_id;
+					// Only the axes layer gets an explicit new id. The others leave the id for the
+					// layer table to assign.
+					onLayer5.m_layer_id = Guid.NewGuid();
+					onLayer5.m_name = text;
+					onLayer5.SetVisible(true);
+					int_4 = layerTable.AddLayer(onLayer5);
+				}
+				if (linesDrawingForm_0.BorderChecked)
+				{
+					RMA.OpenNURBS.OnLayer onLayer4 = new RMA.OpenNURBS.OnLayer();
+					text = "Border - " + drawingName;
+					onLayer4.m_parent_layer_id = rhinoLayer.m_layer_id;
+					onLayer4.m_name = text;
+					onLayer4.SetVisible(true);
+					int_5 = layerTable.AddLayer(onLayer4);
+				}
+				if (linesDrawingForm_0.TitleBlockChecked)
+				{
+					RMA.OpenNURBS.OnLayer onLayer6 = new RMA.OpenNURBS.OnLayer();
+					text = "Title Block - " + drawingName;
+					onLayer6.m_name = text;
+					onLayer6.SetVisible(true);
+					onLayer6.m_parent_layer_id = rhinoLayer.m_layer_id;
+					int_10 = layerTable.AddLayer(onLayer6);
+				}
+				if (linesDrawingForm_0.HydrosChecked)
+				{
+					RMA.OpenNURBS.OnLayer onLayer7 = new RMA.OpenNURBS.OnLayer();
+					text = "Principal Characteristics - " + drawingName;
+					onLayer7.m_name = text;
+					onLayer7.SetVisible(true);
+					onLayer7.m_parent_layer_id = rhinoLayer.m_layer_id;
+					int_6 = layerTable.AddLayer(onLayer7);
+				}
+				if (linesDrawingForm_0.SectionLabelsChecked)
+				{
+					RMA.OpenNURBS.OnLayer onLayer3 = new RMA.OpenNURBS.OnLayer();
+					text = "Section Labels - " + drawingName;
+					onLayer3.m_name = text;
+					onLayer3.SetVisible(true);
+					onLayer3.m_parent_layer_id = rhinoLayer.m_layer_id;
+					int_7 = layerTable.AddLayer(onLayer3);
+				}
+			}
+			finally
+			{
+				// The current layer is restored even if a layer add throws, so the new layers
+				// never become the user's working layer. Sublayers are parented by id, so making
+				// the drawing layer current first is not what nests them.
+				layerTable.SetCurrentLayerIndex(currentLayerIndex);
+			}
+		}
+
+		/// <summary>
+		/// Finds or creates the sublayer for a curve under this drawing's parent layer and stores
+		/// its index in int_9.
+		/// </summary>
+		private void setCurveLayer(RMA.Rhino.MRhinoObject rhinoObject, string drawingName)
+		{
+			RMA.Rhino.MRhinoLayerTable layerTable = irhinoCommandContext_0.m_doc.m_layer_table;
+
+			// The per-curve layer is named after the curve's own layer plus the drawing name, so
+			// every curve from one source layer shares one sublayer. A result of -1 means it is
+			// not there yet and is created below.
+			int_9 = b5.a(layerTable, ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName, true);
+			if (int_9 != -1)
+			{
+				return;
+			}
+
+			RMA.OpenNURBS.OnLayer onLayer = new RMA.OpenNURBS.OnLayer();
+			onLayer.m_name = ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName;
+			onLayer.SetVisible(true);
+			// The parent is looked up by the drawing name, so the layer added by setDrawingLayers
+			// for this same run must already exist.
+			onLayer.m_parent_layer_id = ((RMA.OpenNURBS.IOnLayer)layerTable[b5.a(layerTable, drawingName, true)]).m_layer_id;
+			// int_9 holds the layer index that the custom-curve drawing in RunCommand uses for the
+			// curve just processed, so this must run before that curve is drawn.
+			int_9 = layerTable.AddLayer(onLayer);
+		}
+	}
+}
