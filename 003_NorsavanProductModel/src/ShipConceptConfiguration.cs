@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using FenleLio.Framework;
 using FenleLio.Framework.Utilities.Meta;
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using FenleLio.ProductModel;

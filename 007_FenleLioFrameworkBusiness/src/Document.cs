@@ -7,7 +7,7 @@ using System.ComponentModel;
 using FenleLio.Framework.Data;
 using System.Collections.Generic;
 using FenleLio.Framework.Utilities;
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 
 namespace FenleLio.Framework.Business
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 namespace FenleLio.Framework.Business
 {
 	/// <summary>

@@ -1,4 +1,4 @@
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 
 namespace FenleLio.Framework.Business;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FenleLio.Framework;
 using FenleLio.Math;
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 
 namespace FenleLio.Math
 {

@@ -8,7 +8,7 @@ using FenleLio.Framework.API;
 using FenleLio.Framework.Business;
 using FenleLio.Framework.Persistence;
 using FenleLio.Framework.Utilities;
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 using FenleLio.Geometry;
 using FenleLio.Geometry.Topology;
 using FenleLio.Math;

@@ -8,7 +8,7 @@ using FenleLio.Geometry.Topology;
 using FenleLio.HPC;
 using FenleLio.Framework;
 using FenleLio.Framework.Utilities;
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 using FenleLio.Framework.Business;
 
 using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;

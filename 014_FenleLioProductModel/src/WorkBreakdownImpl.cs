@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using FenleLio.Framework;
 using FenleLio.Framework.Utilities;
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 using FenleLio.Math;
 using FenleLio.Geometry;
 using FenleLio.Geometry.Topology;

@@ -7,7 +7,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Globalization;
 
-using FenleLio.Framework.Localization;
 
 
 namespace FenleLio.Framework

@@ -202,7 +202,7 @@ namespace FenleLio.Framework
                 if (AddStackTracesToDisplayMessages)
                 {
                     _context.DisplayErrorAlert(string.Format("Message: {0}\r\n\r\nStack Trace:\r\n{1}", callStackInfo, exception.StackTrace));
-                    if (WindowSystemType.Console == _context.WindowSystem)
+                    if (WindowsSystemType.Console == _context.WindowSystem)
                     {
                         _context.WriteLine(string.Format("\r\nMessage: {0}\r\n\r\nStack Trace:\r\n{1}", callStackInfo, exception.StackTrace));
                     }
@@ -210,7 +210,7 @@ namespace FenleLio.Framework
                 else
                 {
                     _context.DisplayErrorAlert(string.Format("Message: {0}", callStackInfo));
-                    if (WindowSystemType.Console == _context.WindowSystem)
+                    if (WindowsSystemType.Console == _context.WindowSystem)
                     {
                         _context.WriteLine(string.Format("\r\nMessage: {0}", callStackInfo));
                     }

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
 using System.ComponentModel;
 
 namespace FenleLio.Framework

@@ -9,9 +9,8 @@ using System.Xml.Schema;
 using System.Linq;
 
 using FenleLio.Framework.Utilities;
-using FenleLio.Framework.Utilities.ReflectionComparison;
-using FenleLio.Framework.Globalization;
-using FenleLio.Framework.Runtime.Serialization;
+using static FenleLio.Framework.Utilities.ReflectionComparison;
+using static FenleLio.Framework.Globalization;
 
 
 namespace FenleLio.Framework

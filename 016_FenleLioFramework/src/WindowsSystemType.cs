@@ -8,6 +8,12 @@ namespace FenleLio.Framework
         WinForm,
         Gtk,
         Script,
-        None
+        None,
+        Console,
+        CommandLOnly,
+        Windows,
+        WindowsXp,
+        Vista,
+        WindowsCE
     }
 }

@@ -90,7 +90,7 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 			InitializeComponent();
 			
 			_internalContext = new ContextImpl();
-			_internalContext.WindowSystem = WindowsSystemType.WinForms;
+			_internalContext.WindowSystem = WindowsSystemType.WinForm;
 			_internalContext.StartupPath = Application.StartupPath;
 			_internalContext.MessageServiceProvider = this;
 			_internalContext.AlertServiceProvider = this;

@@ -20,7 +20,7 @@ using Pritatia.PlugIn;
 
 using FenleLio.Framework.Exceptions;
 using FenleLio.Framework.Business;
-using FenleLio.Framework.Globalization;
+using static FenleLio.Framework.Globalization;
 using FenleLio.Framework.Utilities;
 
 using FenleLio.ProductModel;

@@ -5,7 +5,7 @@ using System.Globalization;
 using System.IO;
 using RMA.Rhino;
 using RMA.OpenNURBS;
-using FenleLio.Framework.Globalization;
+using static FenleLio.Framework.Globalization;
 using Pritatia.PlugIn;
 
 namespace Pritatia.Commands

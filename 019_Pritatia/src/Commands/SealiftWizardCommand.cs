@@ -7,7 +7,7 @@ using Pritatia.HullAssistant;
 using Pritatia.PlugIn;
 using RMA.Rhino;
 using RMA.OpenNURBS;
-using FenleLio.Framework.Globalization;
+using static FenleLio.Framework.Globalization;
 #pragma warning disable 1591
 
 namespace Pritatia.Commands

@@ -8,7 +8,7 @@ using SourceGrid.Cells.Editors;
 using SourceGrid.Cells.Controllers;
 using FenleLio.Math;
 using FenleLio.Geometry;
-using FenleLio.Framework.Globalization;
+using static FenleLio.Framework.Globalization;
 using Pritatia.Utilities;
 
 namespace Pritatia.Forms

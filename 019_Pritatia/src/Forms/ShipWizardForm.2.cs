@@ -1,5 +1,5 @@
 using System;using System.Windows.Forms;
-using FenleLio.Framework.Globalization;
+using static FenleLio.Framework.Globalization;
 using OrcaManager = Pritatia.Utilities.OrcaManager;
 using ShipAssistant = Pritatia.HullAssistant.ShipAssistant;
 namespace Pritatia.Forms{public partial class ShipWizardForm:WizardFormImpl<ShipAssistant>{protected override void UpdateUnitLabels(){

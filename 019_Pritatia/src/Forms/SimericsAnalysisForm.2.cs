@@ -17,7 +17,7 @@ using Rhino.Geometry;
 using Rhino.Input.Custom;
 
 using FenleLio.Framework;
-using FenleLio.Framework.Globalization;
+using static FenleLio.Framework.Globalization;
 
 using Brush = System.Drawing.Brush;
 using Color = System.Drawing.Color;
