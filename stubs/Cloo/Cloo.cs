@@ -87,7 +87,7 @@ namespace Cloo
 	}
 
 	/// <summary>A context over the devices of a platform; none can be made here.</summary>
-	public class ComputeContext : IDisposable
+	public class ComputeContext
 	{
 		public ComputeContext(ComputeDeviceTypes deviceType, ComputeContextPropertyList properties, ComputeContextNotifier notify, IntPtr notifyDataPtr)
 		{
@@ -95,10 +95,6 @@ namespace Cloo
 		}
 
 		public ReadOnlyCollection<ComputeDevice> Devices { get; }
-
-		public void Dispose()
-		{
-		}
 	}
 
 	/// <summary>Device memory.</summary>
@@ -120,7 +116,7 @@ namespace Cloo
 	}
 
 	/// <summary>An OpenCL program built from source.</summary>
-	public class ComputeProgram : IDisposable
+	public class ComputeProgram
 	{
 		public ComputeProgram(ComputeContext context, string source)
 		{
@@ -137,24 +133,16 @@ namespace Cloo
 		{
 			throw new ComputeException("No OpenCL program was built.");
 		}
-
-		public void Dispose()
-		{
-		}
 	}
 
 	/// <summary>A kernel of a built program.</summary>
-	public class ComputeKernel : IDisposable
+	public class ComputeKernel
 	{
 		private ComputeKernel()
 		{
 		}
 
 		public void SetMemoryArgument(int index, ComputeMemory memObj)
-		{
-		}
-
-		public void Dispose()
 		{
 		}
 	}
@@ -174,7 +162,7 @@ namespace Cloo
 	}
 
 	/// <summary>A command queue on one device.</summary>
-	public class ComputeCommandQueue : IDisposable
+	public class ComputeCommandQueue
 	{
 		public ComputeCommandQueue(ComputeContext context, ComputeDevice device, ComputeCommandQueueFlags properties)
 		{
@@ -190,10 +178,6 @@ namespace Cloo
 		public void ReadFromBuffer<T>(ComputeBuffer<T> source, ref T[] destination, bool blocking, IList<ComputeEventBase> events) where T : struct
 		{
 			throw new ComputeException("No OpenCL device is present to read from.");
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }

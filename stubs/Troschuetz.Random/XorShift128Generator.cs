@@ -25,7 +25,15 @@ namespace Troschuetz.Random
 		/// <summary>Seeds with the given value: equal seeds give equal sequences.</summary>
 		public XorShift128Generator(int seed)
 		{
-			_x = (uint)seed;
+			// The seed is scrambled (MurmurHash3 finaliser, a bijection) so neighbouring seeds
+			// start far apart instead of giving nearly equal first draws.
+			uint h = (uint)seed;
+			h ^= h >> 16;
+			h *= 0x85EBCA6B;
+			h ^= h >> 13;
+			h *= 0xC2B2AE35;
+			h ^= h >> 16;
+			_x = h;
 			_y = SeedY;
 			_z = SeedZ;
 			_w = SeedW;
