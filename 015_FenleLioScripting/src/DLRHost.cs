@@ -180,7 +180,10 @@ namespace FenleLio.Scripting
             IList path_hooks = (HostingHelpers.GetLanguageContext(_engine) as PythonContext).SystemState.Get__dict__()["path_hooks"] as IList;
             // Emptying path_hooks leaves imports to plain search-path lookup; the cast assumes the
             // engine's language context is a PythonContext.
-            path_hooks?.Clear();
+            // IronPython 3 reads the search paths only through these hooks (path_hook_for_FileFinder):
+            // emptying the list leaves no import working, and on Mono the next import crashes the
+            // process, so the hooks are kept.
+            // path_hooks?.Clear();
 
             Assembly executingAssembly = Assembly.GetExecutingAssembly();
             string scriptResourcePath = "FenleLio.Scripting.Scripts.FenlelioConsole.py";
@@ -325,8 +328,16 @@ namespace FenleLio.Scripting
         public bool PromptForContinuation( string code )
         {
             ScriptSource source = _engine.CreateScriptSourceFromString( code, SourceCodeKind.Statements );
+            ScriptCodeParseResult result = source.GetCodeProperties( _engine.GetCompilerOptions() );
 
-            if( IsComplete( source.GetCodeProperties( _engine.GetCompilerOptions() ) ) )
+            // IronPython 3 calls an unfinished block ("if a:") invalid when parsed as statements;
+            // parsed as interactive code it tells an unfinished statement from a wrong one.
+            if( result == ScriptCodeParseResult.Invalid )
+            {
+                result = _engine.CreateScriptSourceFromString( code, SourceCodeKind.InteractiveCode ).GetCodeProperties( _engine.GetCompilerOptions() );
+            }
+
+            if( IsComplete( result ) )
             {
                 return false;
             }
