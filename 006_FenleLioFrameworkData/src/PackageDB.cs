@@ -203,9 +203,9 @@ namespace FenleLio.Framework.Data
         /// <returns></returns>
         protected override int InternalUpdateInstanceData( IReferenceable target)
         {
-            // The part stream is reused without truncation, so rewriting an instance with shorter
-            // data may leave old bytes past the new end.
-            Stream strm=SafeGetPart(CreateUri(target.Moniker.InstanceGuid), true).GetStream();
+            // FileMode.Create truncates the part stream, so rewriting an instance with shorter
+            // data leaves no old bytes past the new end.
+            Stream strm=SafeGetPart(CreateUri(target.Moniker.InstanceGuid), true).GetStream(FileMode.Create);
             WriteReferenceableObjectToStream(target,strm);
             // The returned size is the whole stream length, truncated to int.
             int length=(int)strm.Length;
@@ -235,14 +235,14 @@ namespace FenleLio.Framework.Data
             {
                 // Config and EntryPoints are rewritten on every save, so changes made to them in
                 // memory are persisted here.
-                Stream strm=SafeGetPart(CreateUri("Config"), true).GetStream();
+                Stream strm=SafeGetPart(CreateUri("Config"), true).GetStream(FileMode.Create);
                 _configDOM.Save(strm);
                 strm.Close();
             }
             // Create EntryPoints
             if (null != _entryPointsDOM)
             {
-                Stream strm=SafeGetPart(CreateUri("EntryPoints"), true).GetStream();
+                Stream strm=SafeGetPart(CreateUri("EntryPoints"), true).GetStream(FileMode.Create);
                 _entryPointsDOM.Save(strm);
                 strm.Close();
             }

@@ -63,7 +63,7 @@ namespace FenleLio.Framework.Business
 
 				// When AnnotatedAttributes is set it replaces the original list as the starting
 				// set; annotated values are then layered on top of it.
-				foreach (Attribute attrib in _attributes ?? _originalDescriptor.Attributes)
+				foreach (Attribute attrib in (System.Collections.IEnumerable)_attributes ?? _originalDescriptor.Attributes)
 				{
 					// Any attribute whose kind is annotated here is dropped so that only the
 					// annotated copy ends up in the result. ReadOnly and Localizable attributes

@@ -15,7 +15,7 @@ namespace FenleLio.Framework.Business
             : base()
         {
             // With no restrictions and a PASS test, every target is accepted.
-            _test = RestrictionTest.PASS;
+            _test = RestrictionTest.Pass;
             _logicalRestrictions = new List<LogicalRestriction>();
         }
 
@@ -25,6 +25,7 @@ namespace FenleLio.Framework.Business
         public void SetCanonical(IRestriction restriction, RestrictionTest test)
         {
             _logicalRestrictions.Clear();
+            RestrictionTest = test;
             Concatenate(restriction, LogicalOperator.OR);
         }
 
@@ -62,19 +63,19 @@ namespace FenleLio.Framework.Business
 
                 switch (_logicalRestrictions[i].Operator)
                 {
-                    // OR overwrites the running result, so an OR entry later in the chain discards
-                    // everything evaluated before it.
+                    // The running result starts false, so the first entry (always OR) starts the
+                    // result from that restriction alone.
                     case LogicalOperator.OR:
-                        result = current.IsAcceptable(target);
+                        result = result || current.IsAcceptable(target);
                         break;
                     case LogicalOperator.AND:
                         result = result && current.IsAcceptable(target);
                         break;
                     case LogicalOperator.XOR:
-                        result = result || current.IsAcceptable(target);
+                        result = result != current.IsAcceptable(target);
                         break;
                     case LogicalOperator.NXOR:
-                        result = ((result == current.IsAcceptable(target)) ? false : true);
+                        result = ((result == current.IsAcceptable(target)) ? true : false);
                         break;
                     // An unknown operator leaves the running result unchanged.
                     default:
@@ -96,7 +97,7 @@ namespace FenleLio.Framework.Business
         /// </summary>
         public bool IsAcceptable(object target)
         {
-            if (_test == RestrictionTest.PASS)
+            if (_test == RestrictionTest.Pass)
                 return Pass(target);
             else
                 return Fail(target);

@@ -401,13 +401,13 @@ namespace FenleLio.Framework.Business
         /// </summary>
         protected virtual ITaxon RemoveChildTaxonAt(int index, bool force)
         {
+            if (index < 0 || index >= Count)
+                throw new IndexOutOfRangeException("Specified index is out of range.");
+
             ITaxon result = GetChildAt(index);
 
             if (MutabilityHelpers.IsImmutable(result) && !force)
                 return null;
-
-            if (index < 0 || index >= Count)
-                throw new IndexOutOfRangeException("Specified index is out of range.");
 
             _children.Remove(result);
 

@@ -456,7 +456,7 @@ namespace FenleLio.Framework.Business
                         foreach (string entryName in database.GetEntryPointNames())
                         {
                             object o = null;
-                            database.GetEntryPointMoniker(entryName).BindToObject(ref o);
+                            database.GetEntryPointMoniker(entryName).BindToObject(out o);
                             objects.Add((IReferenceable)o, entryName);
                         }
                     }

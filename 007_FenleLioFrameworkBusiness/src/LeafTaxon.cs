@@ -180,7 +180,7 @@ namespace FenleLio.Framework.Business
         /// <summary>
         /// Explicit implementation that exposes the data as a plain object.
         /// </summary>
-        object FenleLio.Framework.Business.IDataObjectHolder.Data
+        object FenleLio.Framework.IDataObjectHolder.Data
         {
             get { return Data; }
         }

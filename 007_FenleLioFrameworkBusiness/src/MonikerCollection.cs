@@ -8,7 +8,7 @@ namespace FenleLio.Framework.Business
 	/// Collection of moniker references (late bound monikers)
 	/// </summary>
 	[DoNotEnumerate]
-	public class MonikerCollection<T> : LightWeightPersistableBase, IList<T>, INotifyCollectionAltered where T : class, FenleLio.Framework.Business.IReferenceable
+	public class MonikerCollection<T> : LightWeightPersistableBase, IList<T>, INotifyCollectionAltered where T : class, FenleLio.Framework.IReferenceable
 	{
 		public MonikerCollection()
 		{

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.ComponentModel;
-using FenleLio.Framework.Utilities.ComponentModel;
 using System.Diagnostics;
 
 namespace FenleLio.Framework.Business

@@ -48,6 +48,16 @@ namespace FenleLio.Framework
 		/// <summary>
 		/// Money.
 		/// </summary>
-		Currency = 8
+		Currency = 8,
+
+		/// <summary>
+		/// Distance, named apart from Length by its callers; no basis power slot.
+		/// </summary>
+		Distance = 9,
+
+		/// <summary>
+		/// No dimension; no basis power slot.
+		/// </summary>
+		Unitless = 10
 	}
 }

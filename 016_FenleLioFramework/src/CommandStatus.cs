@@ -19,5 +19,15 @@ namespace FenleLio.Framework
 		/// Command is incomplete after live interaction.
 		/// </summary>
 		Cancel = 2,
+
+		/// <summary>
+		/// Command has all its arguments and may run; the name the command manager uses for Complete.
+		/// </summary>
+		Passed = Complete,
+
+		/// <summary>
+		/// Command cannot be completed because an argument helper failed.
+		/// </summary>
+		Fault = 3,
 	}
 }

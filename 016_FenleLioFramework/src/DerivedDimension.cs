@@ -31,5 +31,6 @@ namespace FenleLio.Framework
     Volume,
     WarpingConstant,
     Weight,
+    Angle,
   }
 }

@@ -1128,10 +1128,10 @@ namespace FenleLio.Framework
                                 }
                                 else if (instance is T)
                                 {
-                                    newInstance = (T)instance;
-                                    if (subreader.DeserializeInstance(newInstance))
+                                    // The boxed instance is filled, so a struct item keeps what was read.
+                                    if (subreader.DeserializeInstance((IFenleLioSerializable)instance))
                                     {
-                                        collection.Add(newInstance);
+                                        collection.Add((T)instance);
                                     }
                                 }
                                 else

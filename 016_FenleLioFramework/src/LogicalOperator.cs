@@ -8,6 +8,14 @@ namespace FenleLio.Framework
         Null = 0,
         Add = 1,
         Or = 2,
-        ExOr = 3
+        ExOr = 3,
+
+        /// <summary>
+        /// The names CompositeRestriction uses; NXOR is true when both sides agree.
+        /// </summary>
+        AND = Add,
+        OR = Or,
+        XOR = ExOr,
+        NXOR = 4
     }
 }

@@ -99,7 +99,7 @@ namespace FenleLio.Framework
         /// </summary>
         /// <param name="d"></param>
         /// <returns></returns>
-        public static bool IsZero(double d)
+        public static bool IsZero(this double d)
         {
             // The tolerance is absolute (plus or minus 1E-12), so it does not scale with the
             // magnitude of the values being compared.
@@ -112,7 +112,7 @@ namespace FenleLio.Framework
         /// </summary>
         /// <param name="d"></param>
         /// <returns></returns>
-        public static bool IsNotZero(double d)
+        public static bool IsNotZero(this double d)
         {
             return (d > _effZero || d < _negEffZero);
         }//public static bool IsNotZero
@@ -353,6 +353,24 @@ namespace FenleLio.Framework
                 }
             }
             return ret;
+        }//public static double Min
+
+        /// <summary>
+        /// Maximum of the values, its index given back through index (the first on ties).
+        /// </summary>
+        public static double Max(IEnumerable<double> x, ref int index)
+        {
+            IList<double> list = x as IList<double> ?? new List<double>(x);
+            return Max(list, out index);
+        }//public static double Max
+
+        /// <summary>
+        /// Minimum of the values, its index given back through index (the first on ties).
+        /// </summary>
+        public static double Min(IEnumerable<double> x, ref int index)
+        {
+            IList<double> list = x as IList<double> ?? new List<double>(x);
+            return Min(list, out index);
         }//public static double Min
 
 

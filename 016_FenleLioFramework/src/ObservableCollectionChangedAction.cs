@@ -10,6 +10,14 @@ namespace FenleLio.Framework
         Replace,
         Move,
         Sort,
-        Clear
+        Clear,
+        Set,
+        ReplaceRange,
+        Reset,
+        AddRange,
+        RemoveRange,
+        UpdateRange,
+        Insert,
+        ModifyElement
     }
 }

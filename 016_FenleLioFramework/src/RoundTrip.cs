@@ -430,6 +430,17 @@ namespace FenleLio.Framework
             return (null != value);
         }
 
+        /// <summary>
+        /// Parses s into value; value is kept as it was when s does not parse.
+        /// </summary>
+        public static bool TryParseRoundTrip<T>(this string s, ref T value)
+        {
+            if (!TryParseRoundTripString(s, typeof(T), out object parsed))
+                return false;
+            value = (T)parsed;
+            return true;
+        }
+
         #endregion ExTryParse extensions
 
         #region TryParseRoundTripString methods

@@ -7,6 +7,15 @@ namespace FenleLio.Framework
     {
         Add,
         Remove,
-        Reset
+        Reset,
+
+        /// <summary>
+        /// The names the selection set of FenleLio.Framework.Business and the tree presenter use
+        /// for the same actions.
+        /// </summary>
+        ResetContent = Reset,
+        Content = Reset,
+        ItemsSelected = Add,
+        ItemsDeselected = Remove
     }
 }

@@ -9,6 +9,10 @@ namespace FenleLio.Framework
         Filename,
         Directory,
         Database,
-        TaxonFullName
+        TaxonFullName,
+        /// <summary>A file path; same as Filename.</summary>
+        FilePath = Filename,
+        /// <summary>A file; same as Filename.</summary>
+        File = Filename
     }
 }

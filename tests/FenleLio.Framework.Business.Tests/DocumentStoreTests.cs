@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Linq;
+using FenleLio.Framework.Data;
+using Xunit;
+
+namespace FenleLio.Framework.Business.Tests
+{
+	public class DocumentStoreTests
+	{
+		[Theory]
+		[InlineData(typeof(PackageDB))]
+		[InlineData(typeof(DirectoryDB))]
+		[InlineData(typeof(XmlDatabase))]
+		public void ATaxonomySavedToAStoreLoadsBackWithWhatItHeld(Type store)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			Directory.CreateDirectory(folder);
+			DatabaseManager.DefaultDatabaseDirectory = folder;
+			string path = Path.Combine(folder, "model");
+
+			var root = new RootTaxon<CompositeTaxon, LeafTaxon>();
+			var notes = root.AppendChildTaxonomy("Notes", new TypeRestriction(typeof(INote)), false);
+			notes.AppendChildTaxon("Trim", new TextNote("Trim", "naval", "a note", "level at 2 m draft"));
+			var doc = new Document(path, store);
+			doc.AddInstance(root);
+			doc.AddEntryPoint("ProductModel", root);
+			doc.Save();
+			doc.Dispose();
+
+			var loaded = (Document)Document.Load(doc.FileName);
+			var back = (ITaxonomy)loaded.GetEntryPoint("ProductModel");
+			var leaf = (ILeafTaxon)((ITaxonomy)back.Find("Notes")).Find("Trim");
+			Assert.Equal(root.TaxonID, back.TaxonID);
+			Assert.Equal("level at 2 m draft", ((TextNote)leaf.Data).Body);
+			Assert.False(((ITaxonomy)back.Find("Notes")).IsAcceptable(new TypeRestriction()));
+			loaded.Dispose();
+		}
+	}
+}
