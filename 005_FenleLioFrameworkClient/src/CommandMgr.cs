@@ -519,7 +519,7 @@ namespace FenleLio.Framework.Client
               // Running the sub-command has already restored or cleared the current command. A
               // sub-command left Incomplete aborts the rest of the composite through the catch
               // below.
-              if ( subCmd.GetCommandStatus( ref result ) == CommandStatus.Incomplete )
+              if ( subCmd.GetCommandStatus( out result ) == CommandStatus.Incomplete )
               {
                 throw new InvalidOperationException( string.Format( "Member, {0}, of composite " +
                   "command, {1}, failed to run to completion. {2}The composite command will be aborted.",
@@ -796,7 +796,7 @@ namespace FenleLio.Framework.Client
     //-------------------------------------------------------------------------
     public int GetAvailableCommands()
     {
-      Type[] icmdTypes = ReflectionHelper.FindInterfaceImplementors( typeof( ICommand ), null );
+      IEnumerable<Type> icmdTypes = ReflectionHelper.FindInterfaceImplementors( typeof( ICommand ), null );
 
       foreach ( Type t in icmdTypes )
       {

@@ -81,7 +81,7 @@ namespace FenleLio.Framework.Client
                         else
                         {
                             //Report referneceable objects that may orphaned by the deletion
-                            RecursiveFindRefObjects(ltObj as FenleLio.Framework.Business.ILeafTaxon, ref szOrphans);
+                            RecursiveFindRefObjects(ltObj as ILeafTaxon, ref szOrphans);
                             // Candidates are only gathered here; nothing is removed until after
                             // confirmation. Item3 gets the orphan text accumulated so far, not
                             // just this object's.

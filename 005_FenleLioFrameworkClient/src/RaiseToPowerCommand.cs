@@ -36,7 +36,7 @@ namespace FenleLio.Framework.Client
 			Double x = (Double)_initialValueArg.Value;
 			Double y = Convert.ToDouble(_powerArg.Value);
 			// For example x=2.0 and y=10 give 1024; a negative x with a non-integer y yields NaN.
-			Double result = Math.Pow(x, y);
+			Double result = System.Math.Pow(x, y);
 
 			String message = String.Format("x={0}\ny={1}\nx^y={2}", x, y, result);
 			// The same text is shown as an alert and also written to the prompt.

@@ -49,7 +49,14 @@ namespace FenleLio.Framework.Client
 
             // This changes the in-memory AppSettings collection only; nothing here writes the
             // configuration file.
-            ConfigurationManager.AppSettings["ThreadsCount"] = _threadCountArg.Value.ToString();
+            try
+            {
+                ConfigurationManager.AppSettings["ThreadsCount"] = _threadCountArg.Value.ToString();
+            }
+            catch (NotSupportedException)
+            {
+                // Mono keeps the loaded AppSettings read-only; the thread count above is already set.
+            }
 
             return _threadCountArg.Value;
         }

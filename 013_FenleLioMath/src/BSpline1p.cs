@@ -9,7 +9,7 @@ namespace FenleLio.Math
 	/// A non-rational <code>BSpline1p</code> object whose control points are points on the plane.
 	/// </summary>
 	[NoAutoRoundTripTest]
-	public class BSpline1p<T>: PersistableBase, IEnumerable<T> , System.Collections.IEnumerable where T: IControlPoint<T>, IFenleLioSerializable, new()
+	public partial class BSpline1p<T>: PersistableBase, IEnumerable<T> , System.Collections.IEnumerable where T: IControlPoint<T>, IFenleLioSerializable, new()
 	{
 		#region Fields
 		/// <summary>

@@ -402,7 +402,7 @@ namespace FenleLio.Math
 			// The Jacobian has one row per parametric dimension and one column per range value.
 			int rangeCount = derivatives[0].GetRangeValues().Count;
 
-			if (derivatives[0] is IControlPoint<T>)
+			if (derivatives[0] is Blossoming.IControlPoint<T>)
 			{
 				isControlPoint = true;
 			}
@@ -424,9 +424,9 @@ namespace FenleLio.Math
 				IList<double> values;
 				if( isControlPoint )
 				{
-                    IControlPoint<T> value = (IControlPoint<T>)derivatives[0];
+                    Blossoming.IControlPoint<T> value = (Blossoming.IControlPoint<T>)derivatives[0];
 					double derivWeight, weight;
-					var derivCoords = ((IControlPoint<T>)derivative).GetRangeValues( out weight ) ;
+					var derivCoords = ((Blossoming.IControlPoint<T>)derivative).GetRangeValues( out weight ) ;
 					var coords = value.GetRangeValues(out derivWeight);
 
 					values = new List<double>( rangeCount );

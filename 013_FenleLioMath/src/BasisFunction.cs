@@ -160,6 +160,21 @@ namespace FenleLio.Math
         }
 
         /// <summary>
+        /// Computes the basis functions at u, as <see cref="Compute(double, bool, bool)"/>.
+        /// The table it fills holds every lower degree as well, which is all that
+        /// Basis(i, out derivatives) needs, so computeDeriv asks for no further work.
+        /// </summary>
+        /// <param name="u">Parameter value at which to compute basis</param>
+        /// <param name="fromRight">True to take a u on a knot from the span to its right.</param>
+        /// <param name="computeDeriv">Whether derivatives will be read after this call.</param>
+        /// <param name="allowExtrapolation">True to allow u outside the knot range.</param>
+        /// <returns>Index of the knot span corresponding to U</returns>
+        public int Compute(double u, bool fromRight, bool computeDeriv, bool allowExtrapolation = true)
+        {
+            return Compute(u, fromRight, allowExtrapolation);
+        }
+
+        /// <summary>
         /// Gets the basis value corresponding to the vertex index
         /// </summary>
         /// <param name="i">Index of the vertex to obtain the basis function value</param>

@@ -56,6 +56,43 @@ namespace FenleLio.Math
         }
 
         /// <summary>
+        /// The elements row by row, each as its real then imaginary part.
+        /// </summary>
+        IList<double> IControlPoint<TDerived>.GetRangeValues()
+        {
+            List<double> range = new List<double>(2 * this.Rows * this.Columns);
+            for (int i = 0; i < this.Rows; i++)
+            {
+                for (int j = 0; j < this.Columns; j++)
+                {
+                    range.Add(this[i, j].Real);
+                    range.Add(this[i, j].Imaginary);
+                }
+            }
+            return range;
+        }
+
+        /// <summary>
+        /// A new matrix of this shape filled from range, in the order GetRangeValues gives.
+        /// </summary>
+        TDerived IControlPoint<TDerived>.SetRangeValues(IList<double> range)
+        {
+            if (range.Count != 2 * this.Rows * this.Columns)
+                throw new ArgumentOutOfRangeException("range", "Range must hold a real and an imaginary part for every element");
+            TDerived val = this.CreateNew(this.Rows, this.Columns);
+            int k = 0;
+            for (int i = 0; i < this.Rows; i++)
+            {
+                for (int j = 0; j < this.Columns; j++)
+                {
+                    val[i, j] = new ComplexVal(range[k], range[k + 1]);
+                    k += 2;
+                }
+            }
+            return val;
+        }
+
+        /// <summary>
         /// Add other to this, place the result in this.
         /// </summary>
         /// <param name="other">TDerived to add.</param>

@@ -1,7 +1,6 @@
 using System;
 using FenleLio.Framework;
 using System.ComponentModel;
-using FenleLio.Scripting;
 
 namespace FenleLio.Math
 {

@@ -104,7 +104,33 @@ namespace FenleLio.Math
 		#endregion
 		#region Virtual Methods
 
-		public abstract bool Evaluate(IState state, int equationIndex);
+		/// <summary>
+		/// Evaluates this system on its block of a larger state: the Count variables from
+		/// equationIndex on (the layout AddEquation gives). The rates are written to the state's
+		/// rate variables when it has them. Systems with another layout override this.
+		/// </summary>
+		public virtual bool Evaluate(IState state, int equationIndex)
+		{
+			int count = _state.StateCount;
+			IList<double> all = state.StateVector;
+			double[] stateVector = new double[count];
+			for (int i = 0; i < count; ++i)
+			{
+				stateVector[i] = all[equationIndex + i];
+			}
+
+			bool result = Evaluate(stateVector);
+
+			IDifferentialState differentialState = state as IDifferentialState;
+			if (differentialState != null && !ReferenceEquals(differentialState, _state))
+			{
+				for (int i = 0; i < count; ++i)
+				{
+					differentialState.RateVariables[equationIndex + i].Value = _state.RateVariables[i].Value;
+				}
+			}
+			return result;
+		}
 
 		public virtual int AddEquation(ISystemOfEquations addedEquation)
 		{

@@ -37,6 +37,25 @@ namespace FenleLio.Math
         /// adaptive time-step size to help maintain a
         /// solution error tolerance.
         /// </summary>
-        NewtonRaphson
+        NewtonRaphson,
+        /// <summary>
+        /// Newton-Raphson solution of a system in three unknowns.
+        /// </summary>
+        NewtonRaphson3D,
+        /// <summary>
+        /// Names the product model uses: the classical fourth order Runge-Kutta, the embedded
+        /// Runge-Kutta 4(5), and the standard Euler method.
+        /// </summary>
+        RungeKutta4 = RungeKutta,
+        RungeKutta45 = AdaptiveRungeKutta,
+        Euler = StandardEuler,
+        /// <summary>
+        /// Further methods the product model names; without a solver of their own here they are
+        /// solved with Runge-Kutta.
+        /// </summary>
+        ImprovedEuler = NewtonRaphson3D + 1,
+        ImprovedEuler2,
+        ThirdOrderConsistent,
+        Verlet
     }
 }

@@ -696,7 +696,15 @@ namespace FenleLio.Math
     {
       OpenUniform = 0,
       OpenNonuniform,
-      Periodic
+      Periodic,
+      /// <summary>
+      /// Another name for OpenUniform: end knots repeated degree + 1 times.
+      /// </summary>
+      Clamped = OpenUniform,
+      /// <summary>
+      /// Another name for OpenUniform: the curve interpolates its end points.
+      /// </summary>
+      Interpolatory = OpenUniform
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using System.Linq;
 using FenleLio.Framework;
-using FenleLio.Scripting;
 using static System.Math;
 
 namespace FenleLio.Math

@@ -9,7 +9,7 @@ namespace FenleLio.Math
 	/// Provides support for n-dimensional unrestricted non-uniform rational B-spline surfaces.
 	/// </summary>
 	/// <typeparam name="T">Point type to be used.</typeparam>
-	public class NurbsNp<T> : BSplineNp<T>, IEnumerable<T>, IEnumerable, IEquatable<NurbsNp<T>>
+	public partial class NurbsNp<T> : BSplineNp<T>, IEnumerable<T>, IEnumerable, IEquatable<NurbsNp<T>>
 		where T : IControlPoint<T>, IPersistable, new()
 	{
 		#region Member Variables
@@ -295,9 +295,9 @@ namespace FenleLio.Math
 			// This path has no check for a zero weight sum, unlike Evaluate.
 			for (int pt = 0; pt < derivatives.Length; ++pt)
 			{
-				// The returned value of ScalarMultiply is discarded, so the scaling holds only if
-				// T scales in place.
-				derivatives[pt].ScalarMultiply(1.0 / wscale);
+				// Every slot is divided by the weight sum: exact for the point (slot 0); for the
+				// derivatives it leaves out the quotient rule's weight-derivative terms.
+				derivatives[pt] = derivatives[pt].ScalarMultiply(1.0 / wscale);
 			}
 
 			return derivatives[0];

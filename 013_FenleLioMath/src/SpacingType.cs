@@ -10,6 +10,9 @@ namespace FenleLio.Math
     /// </summary>
     Unknown,   // Unspecified/Unknown
     Regular,   // The items are known to be regularly spaced.
-    Irregular  // The items are irregularly spaced.
+    Irregular,  // The items are irregularly spaced.
+    Linear = Regular,  // Evenly spaced on a linear scale, another name for Regular.
+    Equal = Regular,   // Equally spaced, another name for Regular.
+    Log   // Evenly spaced on a logarithmic scale.
   };
 }

@@ -13,7 +13,7 @@ namespace FenleLio.Math
     /// Object maintains the complex spectrum, which is generated in the constructor.
     /// </summary>
     [Serializable]
-    public class Spectrum : ISpectrum
+    public class Spectrum : ISpectrum, ISequence<double, double>
     {
         /// <summary>
         /// The series actually transformed; after detrending this holds the residual, not the

@@ -34,6 +34,14 @@ namespace FenleLio.Math
          }
 
 
+      /// <summary>Create a state variable that is not computed (<see cref="IsComputed"/> false).</summary>
+      /// <param name="descriptor">State variable descriptor for new state variable.</param>
+      /// <param name="value">Initial value of the state variable.</param>
+      public StateVariable(IStateVariableDescriptor descriptor, double value)
+         : this(descriptor, value, false)
+         {}
+
+
       /// <summary>Clone the given state variable.</summary>
       /// <param name="stateVariable">State variable to clone.</param>
       public StateVariable(StateVariable stateVariable)

@@ -25,7 +25,7 @@ namespace FenleLio.Math
       /// <param name="extent">The extent of the state variable.</param>
       /// <param name="unitAttribute">The unit attribute for the state vector.</param>
       /// <param name="displayName">The nickname for the variable.</param>
-      public StateVariableDescriptor(string name, IExtent1d extent, UnitAttribute unitAttribute, string? displayName = null) : base(name, displayName)
+      public StateVariableDescriptor(string name, IExtent1d extent, UnitAttribute unitAttribute = null, string? displayName = null) : base(name, displayName)
          {_extent = extent ?? Extent1d.Open;
 
           // The unit attribute is copied, so the caller's instance is never shared.
@@ -57,7 +57,7 @@ namespace FenleLio.Math
       /// <param name="extent">The extent of the state variable.</param>
       /// <param name="unitAttribute">The unit attribute to use for the extent.</param>
       /// <param name="displayName">The nickname for the variable.</param>
-      public StateVariableDescriptor(Guid guid, string name, IExtent1d extent, UnitAttribute unitAttribute, string? displayName = null) : base(guid, name, displayName)
+      public StateVariableDescriptor(Guid guid, string name, IExtent1d extent, UnitAttribute unitAttribute = null, string? displayName = null) : base(guid, name, displayName)
          {if (extent == null)
              _extent = new Extent1d();
           else

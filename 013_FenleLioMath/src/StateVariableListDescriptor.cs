@@ -26,7 +26,7 @@ namespace FenleLio.Math
 		}
 
 		public StateVariableListDescriptor( Guid guid, string name, Extent1d extent, UnitAttribute unitAttribute,
-			IList<string> itemNames, string displayName = null) : base( guid, name, extent, unitAttribute, displayName)
+			IList<string> itemNames = null, string displayName = null) : base( guid, name, extent, unitAttribute, displayName)
 		{
 			_names.AddRange( ( itemNames != null) ? itemNames : new string[]{ });
 		}

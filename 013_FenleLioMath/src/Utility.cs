@@ -91,7 +91,7 @@ namespace FenleLio.Math
 				if (Q3 > 0)
 				{
 					// 1 real root, 2 complex roots
-					double Q3_2 = System.Math.Pow(-0.5 * Q2 + System.Math.Sqrt(Q3), 1 / 3.0);
+					double Q3_2 = System.Math.Sign(-0.5 * Q2 + System.Math.Sqrt(Q3)) * System.Math.Pow(System.Math.Abs(-0.5 * Q2 + System.Math.Sqrt(Q3)), 1 / 3.0);
 					double Q6_2 = -1 * Q2 / 2 - System.Math.Sqrt(Q3);
 					// Math.Pow returns NaN for a negative base, so the cube root is taken on the
 					// absolute value and the sign is restored.
@@ -107,7 +107,7 @@ namespace FenleLio.Math
 				else if (Q1 == 0 && Q2 == 0 && Q3 == 0)
 				{
 					// Root of multiplicity 3
-					double x1 = -1 * System.Math.Pow(d / a, 1 / 3.0);
+					double x1 = -1 * System.Math.Sign(d / a) * System.Math.Pow(System.Math.Abs(d / a), 1 / 3.0);
 
 					roots[0] = new Complex(x1, 0);
 					roots[1] = new Complex(x1, 0);

@@ -22,6 +22,7 @@ namespace FenleLio.Math
     Cosine,
     Nutall,
     BlackmanHarris,
-    BlackmanNutall
+    BlackmanNutall,
+    HammingWindow = Hamming
   };
 }

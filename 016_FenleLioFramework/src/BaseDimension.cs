@@ -58,6 +58,21 @@ namespace FenleLio.Framework
 		/// <summary>
 		/// No dimension; no basis power slot.
 		/// </summary>
-		Unitless = 10
+		Unitless = 10,
+
+		/// <summary>
+		/// Named as the product model's callers spell them.
+		/// </summary>
+		Cost = 11,
+
+		Money = 12,
+
+		length = 13,
+
+		name = 14,
+
+		none = 15,
+
+		MemorySize = 16
 	}
 }

@@ -32,5 +32,16 @@ namespace FenleLio.Framework
     WarpingConstant,
     Weight,
     Angle,
+    // Named as the product model's callers spell them.
+    MomentOfInertia,
+    MomentOfMass,
+    MassMoment,
+    Urd2,
+    SecondMomentOfInertia,
+    AreaMomentOfInertia,
+    PlaneAngleRate,
+    Torque,
+    N,
+    N_m,
   }
 }

@@ -20,6 +20,18 @@ namespace FenleLio.Framework
 		/// <summary>
     /// Export to a file in tab separated table (.txt) format.  
 		/// </summary>
-		Tab = 3
+		Tab = 3,
+
+		/// <summary>
+		/// The names the history export uses for the same choices; ToExcel writes the tab
+		/// separated text to a file.
+		/// </summary>
+		ToClipBoard = Clipboard,
+
+		ToCSV = Csv,
+
+		ToTecplot = Tecplot,
+
+		ToExcel = Tab
 	}
 }

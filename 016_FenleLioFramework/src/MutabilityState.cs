@@ -6,6 +6,11 @@ namespace FenleLio.Framework
     public enum MutabilityState
     {
         Mutable = 0,
-        Immutable = 1
+        Immutable = 1,
+
+        /// <summary>
+        /// The state of a catalog original: immutable.
+        /// </summary>
+        Original = Immutable
     }
 }

@@ -16,6 +16,8 @@ namespace FenleLio.Framework
         ResetContent = Reset,
         Content = Reset,
         ItemsSelected = Add,
-        ItemsDeselected = Remove
+        ItemsDeselected = Remove,
+        /// <summary>The selection was emptied (the set raises Reset).</summary>
+        Clear = Reset
     }
 }

@@ -45,6 +45,37 @@ namespace FenleLio.Framework
 			return null;
 		}
 
+		/// <summary>
+		/// The data of the leaf of the given name below start, found as FindInTree finds it; null
+		/// when there is no such leaf or it holds no data.
+		/// </summary>
+		public static IPersistable FindDataInTree( ITaxon start, string name )
+		{
+			ILeafTaxon leaf = FindInTree( start, name, null ) as ILeafTaxon;
+			return ( leaf != null && leaf.HasDataObject ) ? leaf.Data : null;
+		}
+
+		/// <summary>
+		/// Every leaf below the taxonomy (depth first) whose data is of the given type: exactly that
+		/// type when exactType is true, else that type or one derived from or implementing it.
+		/// </summary>
+		public static ILeafTaxon[] FindAllLeafTaxonsOfType( ITaxonomy taxonomy, Type dataType, bool exactType )
+		{
+			List<ILeafTaxon> result = new List<ILeafTaxon>();
+			if ( taxonomy != null )
+			{
+				foreach ( ILeafTaxon leaf in taxonomy.GetLeafDescendents() )
+				{
+					object data = leaf.HasDataObject ? leaf.Data : null;
+					if ( data == null )
+						continue;
+					if ( exactType ? data.GetType() == dataType : dataType.IsInstanceOfType( data ) )
+						result.Add( leaf );
+				}
+			}
+			return result.ToArray();
+		}
+
 		private static bool IsDataOfTypeName( ITaxon taxon, string dataTypeName )
 		{
 			if ( string.IsNullOrEmpty( dataTypeName ) )

@@ -2,7 +2,7 @@ namespace FenleLio.Framework.Utilities
 {
   public static class ExceptionStringHelper
   {
-    public static string FormatExceptionString(object thrower, string message)
+    public static string FormatExceptionString(this object thrower, string message)
     {
       if (thrower != null)
       {
