@@ -1,0 +1,440 @@
+// Plain stand-in for the CAD host's SDK (Rhino.RhinoDoc, Rhino.RhinoApp, Rhino.DocObjects and
+// its tables), written from the plug-in's calls. A RhinoDoc is a view of the older SDK's
+// document, so both SDKs work on one object table.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Rhino.Geometry;
+using RMA.OpenNURBS;
+using RMA.Rhino;
+
+namespace Rhino
+{
+	/// <summary>Units of a model.</summary>
+	public enum UnitSystem { None = 0, Millimeters = 2, Centimeters = 3, Meters = 4, Kilometers = 5, Inches = 8, Feet = 9, Miles = 10 }
+
+	/// <summary>A document; its objects live in the older SDK's document it wraps.</summary>
+	public class RhinoDoc
+	{
+		private static readonly Dictionary<MRhinoDoc, RhinoDoc> docs = new Dictionary<MRhinoDoc, RhinoDoc>();
+		internal readonly MRhinoDoc m;
+
+		private RhinoDoc(MRhinoDoc m)
+		{
+			this.m = m;
+			Objects = new DocObjects.Tables.ObjectTable(this);
+			Layers = new DocObjects.Tables.LayerTable(this);
+			Views = new DocObjects.Tables.ViewTable(this);
+			GroundPlane = new Render.GroundPlane();
+			Lights = new DocObjects.Tables.LightTable();
+			RenderMaterials = new Render.RenderMaterialTable();
+		}
+
+		internal static RhinoDoc For(MRhinoDoc m)
+		{
+			if (m == null) return null;
+			RhinoDoc d;
+			if (!docs.TryGetValue(m, out d)) { d = new RhinoDoc(m); docs[m] = d; }
+			return d;
+		}
+
+		/// <summary>Makes a new empty document and makes it the active one (the host's New).</summary>
+		public static RhinoDoc CreateHeadless(string templateFileName)
+		{
+			MRhinoDoc m = new MRhinoDoc();
+			return For(m);
+		}
+
+		/// <summary>Makes this document the active one.</summary>
+		public void Activate() { MRhinoAppAccess.SetActiveDoc(m); }
+
+		public static RhinoDoc ActiveDoc { get { return For(RhUtil.RhinoApp().ActiveDoc()); } }
+
+		public uint RuntimeSerialNumber { get { return (uint)m.RuntimeSerialNumber; } }
+		public DocObjects.Tables.ObjectTable Objects { get; private set; }
+		public DocObjects.Tables.LayerTable Layers { get; private set; }
+		public DocObjects.Tables.ViewTable Views { get; private set; }
+		public DocObjects.Tables.LightTable Lights { get; private set; }
+		public Render.GroundPlane GroundPlane { get; private set; }
+		public Render.RenderMaterialTable RenderMaterials { get; private set; }
+		public double ModelAbsoluteTolerance { get { return m.AbsoluteTolerance(); } set { m.SetAbsoluteTolerance(value); } }
+		public double ModelAngleToleranceDegrees { get { return m.AngleToleranceDegrees(); } }
+		public double ModelAngleToleranceRadians { get { return m.AngleToleranceRadians(); } }
+		public UnitSystem ModelUnitSystem { get { return (UnitSystem)(int)m.UnitSystem(); } set { m.SetUnitSystem((IOn.unit_system)(int)value); } }
+		public string Path { get { return m.GetPathName(); } }
+		public string Name { get { return m.GetTitle(); } }
+		public bool Modified { get { return m.IsModified(); } set { m.SetModifiedFlag(value); } }
+		public DocObjects.ObjectAttributes CreateDefaultAttributes() { return new DocObjects.ObjectAttributes(m.GetDefaultObjectAttributes()); }
+		public override string ToString() { return m.GetTitle(); }
+	}
+
+	/// <summary>Reaches the application's internal setters.</summary>
+	internal static class MRhinoAppAccess
+	{
+		internal static void SetActiveDoc(MRhinoDoc doc) { RhUtil.RhinoApp().SetActiveDoc(doc); }
+	}
+
+	/// <summary>The application: command line and main window.</summary>
+	public static class RhinoApp
+	{
+		public static string CommandPrompt { get { return CommandLine.Prompt; } set { RhUtil.RhinoApp().SetCommandPrompt(value); } }
+		public static void SetCommandPrompt(string prompt) { RhUtil.RhinoApp().SetCommandPrompt(prompt); }
+		public static void WriteLine(string text) { CommandLine.Print(text + Environment.NewLine); }
+		public static void WriteLine(string format, params object[] args) { CommandLine.Print(string.Format(format, args) + Environment.NewLine); }
+		public static void WriteLine() { CommandLine.Print(Environment.NewLine); }
+		public static void Write(string text) { CommandLine.Print(text); }
+		/// <summary>Runs a typed line: a command name followed by the answers its prompts take.</summary>
+		public static bool RunScript(string script, bool echo) { return CommandLine.RunScript(script); }
+		public static bool RunScript(string script, string mruDisplayString, bool echo) { return CommandLine.RunScript(script); }
+		public static Commands.Result ExecuteCommand(RhinoDoc document, string commandName)
+		{
+			return CommandLine.RunScript(commandName) ? Commands.Result.Success : Commands.Result.Failure;
+		}
+		/// <summary>Sends typed text to the command line (queued as answers).</summary>
+		public static void SendKeystrokes(string characters, bool appendReturn)
+		{
+			List<string> tokens = CommandLine.Tokenize(characters);
+			if (appendReturn && tokens.Count > 0) tokens.Add("Enter");
+			CommandLine.Append(tokens);
+		}
+		public static IWin32Window MainWindow() { return null; }
+		public static IntPtr MainWindowHandle() { return IntPtr.Zero; }
+		public static Version Version { get { return new Version(6, 0); } }
+		public static event EventHandler Idle { add { } remove { } }
+	}
+}
+
+namespace Rhino.DocObjects
+{
+	/// <summary>Kinds of document object.</summary>
+	[Flags]
+	public enum ObjectType : uint
+	{
+		None = 0, Point = 1, PointSet = 2, Curve = 4, Surface = 8, Brep = 0x10, Mesh = 0x20, Light = 0x100, Annotation = 0x200,
+		InstanceReference = 0x1000, TextDot = 0x2000, Grip = 0x4000, Detail = 0x8000, Hatch = 0x10000, MeshFace = 0x80000,
+		BrepLoop = 0x80000 << 1, PolysrfFilter = 0x200000, EdgeFilter = 0x400000, Extrusion = 0x40000000, AnyObject = 0xFFFFFFFF
+	}
+
+	/// <summary>Object display mode.</summary>
+	public enum ObjectMode { Normal = 0, Hidden = 1, Locked = 2, InstanceDefinitionObject = 3 }
+
+	/// <summary>Where an object's colour comes from.</summary>
+	public enum ObjectColorSource { ColorFromLayer = 0, ColorFromObject = 1, ColorFromMaterial = 2, ColorFromParent = 3 }
+
+	/// <summary>Attributes of an object.</summary>
+	public class ObjectAttributes
+	{
+		internal readonly MRhinoObjectAttributes a;
+		public ObjectAttributes() { a = new MRhinoObjectAttributes(); }
+		internal ObjectAttributes(IOn3dmObjectAttributes a) { this.a = new MRhinoObjectAttributes(a); }
+		public string Name { get { return a.m_name; } set { a.m_name = value ?? ""; } }
+		public int LayerIndex { get { return a.m_layer_index; } set { a.m_layer_index = value; } }
+		public Guid ObjectId { get { return a.m_uuid; } set { a.m_uuid = value; } }
+		public Color ObjectColor { get { return a.m_color.ToColor(); } set { a.m_color = new OnColor(value); } }
+		public ObjectColorSource ColorSource { get { return (ObjectColorSource)(int)a.ColorSource(); } set { a.SetColorSource((IOn.object_color_source)(int)value); } }
+		public ObjectMode Mode { get { return (ObjectMode)(int)a.Mode(); } set { a.SetMode((IOn.object_mode)(int)value); } }
+		public int MaterialIndex { get { return a.m_material_index; } set { a.m_material_index = value; } }
+		public bool Visible { get { return a.IsVisible(); } }
+		public bool SetUserString(string key, string value) { return a.SetUserString(key, value); }
+		public string GetUserString(string key) { string v = null; return a.GetUserString(key, ref v) ? v : null; }
+		public ObjectAttributes Duplicate() { return new ObjectAttributes(a); }
+		public void AddToGroup(int groupIndex) { a.AddToGroup(groupIndex); }
+	}
+
+	/// <summary>A document object (a view of the older SDK's object).</summary>
+	public class RhinoObject
+	{
+		internal readonly MRhinoObject m;
+		internal RhinoObject(MRhinoObject m) { this.m = m; }
+		internal static RhinoObject Wrap(MRhinoObject m) { return m == null ? null : new RhinoObject(m); }
+
+		internal static ObjectType TypeOf(IOnGeometry g)
+		{
+			if (g == null) return ObjectType.None;
+			switch (g.ObjectType())
+			{
+				case IOn.object_type.point_object: return ObjectType.Point;
+				case IOn.object_type.curve_object: return ObjectType.Curve;
+				case IOn.object_type.surface_object: return ObjectType.Surface;
+				case IOn.object_type.brep_object: return ObjectType.Brep;
+				case IOn.object_type.mesh_object: return ObjectType.Mesh;
+				case IOn.object_type.instance_reference: return ObjectType.InstanceReference;
+				default: return ObjectType.Annotation;
+			}
+		}
+
+		public Guid Id { get { return m.ModelObjectId(); } }
+		public RhinoDoc Document { get { return RhinoDoc.For(m.Document()); } }
+		public ObjectType ObjectType { get { return m is MRhinoGripObject ? ObjectType.Grip : TypeOf(m.Geometry()); } }
+		public GeometryBase Geometry { get { return GeometryBase.Wrap(m.Geometry()); } }
+		public ObjectAttributes Attributes { get { return new ObjectAttributes(m.Attributes()); } set { m.ModifyAttributes(value.a, true); } }
+		public bool IsDeleted { get { return m.IsDeleted(); } }
+		public bool IsHidden { get { return m.IsHidden(); } }
+		public bool IsLocked { get { return m.IsLocked(); } }
+		public bool Visible { get { return m.IsVisible(); } }
+		public uint RuntimeSerialNumber { get { return m.m_runtime_object_serial_number; } }
+		public bool IsSelected(bool checkSubObjects) { return m.IsSelected(checkSubObjects); }
+		public int Select(bool on) { return m.Select(on, true); }
+		public int Select(bool on, bool syncHighlight) { return m.Select(on, syncHighlight); }
+		public bool Highlight(bool enable) { return m.Highlight(enable); }
+		public bool CommitChanges() { return true; }
+		public string ShortDescription(bool plural) { return m.ShortDescription(plural); }
+		public BoundingBox GetBoundingBox() { return GeometryBase.ToBox(m.BoundingBox()); }
+		public Mesh[] GetMeshes(MeshType meshType) { OnMesh[] ms = null; m.GetMeshes(0, ref ms); return Array.ConvertAll(ms, x => (Mesh)GeometryBase.Wrap(x)); }
+		public override bool Equals(object obj) { RhinoObject o = obj as RhinoObject; return o != null && o.m == m; }
+		public override int GetHashCode() { return m.GetHashCode(); }
+	}
+
+	/// <summary>Kinds of cached mesh.</summary>
+	public enum MeshType { Default = 0, Render = 1, Analysis = 2, Preview = 3, Any = 4 }
+
+	/// <summary>A reference to a document object.</summary>
+	public class ObjRef
+	{
+		private readonly Guid id;
+		private readonly RhinoObject obj;
+		public ObjRef(Guid id) { this.id = id; }
+		public ObjRef(RhinoObject obj) { this.obj = obj; id = obj == null ? Guid.Empty : obj.Id; }
+		public ObjRef(RhinoDoc doc, Guid id) { this.id = id; }
+		public Guid ObjectId { get { return id; } }
+		public RhinoObject Object() { if (obj != null) return obj; RhinoDoc d = RhinoDoc.ActiveDoc; return d == null ? null : d.Objects.Find(id); }
+		public GeometryBase Geometry() { RhinoObject o = Object(); return o == null ? null : o.Geometry; }
+		public Curve Curve() { return Geometry() as Curve; }
+		public Brep Brep() { GeometryBase g = Geometry(); return g is Brep ? (Brep)g : g is Surface ? ((Surface)g).ToBrep() : null; }
+		public Surface Surface() { GeometryBase g = Geometry(); if (g is Surface) return (Surface)g; Brep b = g as Brep; return b != null && b.Faces.Count > 0 ? b.Faces[0] : null; }
+		public BrepFace Face() { Brep b = Brep(); return b != null && b.Faces.Count > 0 ? b.Faces[0] : null; }
+		public Mesh Mesh() { return Geometry() as Mesh; }
+		public Rhino.Geometry.Point Point() { return Geometry() as Rhino.Geometry.Point; }
+		public ComponentIndex GeometryComponentIndex { get { return ComponentIndex.Unset; } }
+	}
+
+	/// <summary>A layer's settings.</summary>
+	public class Layer
+	{
+		internal OnLayer l;
+		public Layer() { l = new OnLayer(); }
+		internal Layer(IOnLayer l) { this.l = new OnLayer(l); }
+		public static Layer GetDefaultLayerProperties() { return new Layer(); }
+		public string Name { get { return l.m_name; } set { l.m_name = value; } }
+		public string FullPath { get { return l.m_name; } }
+		public Guid Id { get { return l.m_layer_id; } set { l.m_layer_id = value; } }
+		public Guid ParentLayerId { get { return l.m_parent_layer_id; } set { l.m_parent_layer_id = value; } }
+		public int LayerIndex { get { return l.m_layer_index; } }
+		public int Index { get { return l.m_layer_index; } }
+		public Color Color { get { return l.m_color.ToColor(); } set { l.m_color = new OnColor(value); } }
+		public bool IsVisible { get { return l.IsVisible(); } set { l.SetVisible(value); } }
+		public bool IsLocked { get { return l.IsLocked(); } set { l.SetLocked(value); } }
+		public bool IsDeleted { get { return false; } }
+	}
+
+	/// <summary>A dimension style (name and text height).</summary>
+	public class DimensionStyle
+	{
+		public string Name { get; set; } = "Default";
+		public double TextHeight { get; set; } = 1.0;
+	}
+
+	/// <summary>How objects are filtered when listed.</summary>
+	public class ObjectEnumeratorSettings
+	{
+		public bool NormalObjects { get; set; } = true;
+		public bool LockedObjects { get; set; } = true;
+		public bool HiddenObjects { get; set; }
+		public bool DeletedObjects { get; set; }
+		public bool SelectedObjectsFilter { get; set; }
+		public bool IncludeLights { get; set; }
+		public bool IncludeGrips { get; set; }
+		public bool IncludePhantoms { get; set; }
+		public bool ReferenceObjects { get; set; } = true;
+		public bool ActiveObjects { get; set; } = true;
+		public ObjectType ObjectTypeFilter { get; set; } = ObjectType.AnyObject;
+		public int LayerIndexFilter { get; set; } = -1;
+		public string NameFilter { get; set; }
+	}
+}
+
+namespace Rhino.DocObjects.Tables
+{
+	/// <summary>The document's objects.</summary>
+	public class ObjectTable : IEnumerable<RhinoObject>
+	{
+		private readonly RhinoDoc doc;
+		private MRhinoObject mostRecent;
+		internal ObjectTable(RhinoDoc doc) { this.doc = doc; }
+
+		private Guid Added(MRhinoObject o) { if (o == null) return Guid.Empty; mostRecent = o; return o.ModelObjectId(); }
+		private static IOn3dmObjectAttributes A(ObjectAttributes a) { return a == null ? null : a.a; }
+
+		public Guid Add(GeometryBase geometry) { return Add(geometry, null); }
+		public Guid Add(GeometryBase geometry, ObjectAttributes attributes)
+		{
+			if (geometry is Curve) return AddCurve((Curve)geometry, attributes);
+			if (geometry is Brep) return AddBrep((Brep)geometry, attributes);
+			if (geometry is Surface) return AddSurface((Surface)geometry, attributes);
+			if (geometry is Mesh) return AddMesh((Mesh)geometry, attributes);
+			if (geometry is Rhino.Geometry.Point) return AddPoint(((Rhino.Geometry.Point)geometry).Location, attributes);
+			return Guid.Empty;
+		}
+		public Guid AddCurve(Curve curve) { return AddCurve(curve, null); }
+		public Guid AddCurve(Curve curve, ObjectAttributes attributes) { return Added(doc.m.AddCurveObject((OnCurve)curve.On, A(attributes))); }
+		public Guid AddBrep(Brep brep) { return AddBrep(brep, null); }
+		public Guid AddBrep(Brep brep, ObjectAttributes attributes) { return Added(doc.m.AddBrepObject((OnBrep)brep.On, A(attributes))); }
+		public Guid AddSurface(Surface surface) { return AddSurface(surface, null); }
+		public Guid AddSurface(Surface surface, ObjectAttributes attributes) { return Added(doc.m.AddSurfaceObject((OnSurface)surface.On, A(attributes))); }
+		public Guid AddMesh(Mesh mesh) { return AddMesh(mesh, null); }
+		public Guid AddMesh(Mesh mesh, ObjectAttributes attributes) { return Added(doc.m.AddMeshObject((OnMesh)mesh.On, A(attributes))); }
+		public Guid AddPoint(Point3d point) { return AddPoint(point, null); }
+		public Guid AddPoint(Point3d point, ObjectAttributes attributes) { return Added(doc.m.AddPointObject(new On3dPoint(point.X, point.Y, point.Z), A(attributes))); }
+		public Guid AddLine(Point3d from, Point3d to) { return AddCurve(new LineCurve(from, to)); }
+		public Guid AddLine(Line line, ObjectAttributes attributes) { return AddCurve(new LineCurve(line), attributes); }
+		public Guid AddPolyline(IEnumerable<Point3d> points) { return AddCurve(new PolylineCurve(points)); }
+		public Guid AddPolyline(IEnumerable<Point3d> points, ObjectAttributes attributes) { return AddCurve(new PolylineCurve(points), attributes); }
+		public Guid AddCircle(Circle circle) { return AddCurve(NurbsCurve.CreateFromCircle(circle)); }
+		public Guid AddSphere(Sphere sphere) { return AddBrep(sphere.ToBrep()); }
+		public Guid AddLeader(Leader leader) { return AddCurve(new PolylineCurve(leader.Points3D)); }
+		public Guid AddLeader(Leader leader, ObjectAttributes attributes) { return AddCurve(new PolylineCurve(leader.Points3D), attributes); }
+		public Guid AddLeader(string text, Plane plane, IEnumerable<Point2d> points) { List<Point3d> p = new List<Point3d>(); foreach (Point2d q in points) p.Add(plane.PointAt(q.X, q.Y)); return AddPolyline(p); }
+		public Guid AddTextDot(string text, Point3d location) { MRhinoTextDot d = new MRhinoTextDot(); d.SetTextString(text); d.SetPoint(new On3dPoint(location.X, location.Y, location.Z)); return doc.m.AddObject(d) ? Added(d) : Guid.Empty; }
+
+		public RhinoObject Find(Guid id) { return RhinoObject.Wrap(doc.m.LookupObject(id)); }
+		public RhinoObject FindId(Guid id) { return Find(id); }
+		public RhinoObject MostRecentObject() { return RhinoObject.Wrap(mostRecent); }
+
+		public bool Delete(Guid id, bool quiet) { return doc.m.DeleteObject(new MRhinoObjRef(id), quiet); }
+		public bool Delete(ObjRef objref, bool quiet) { return Delete(objref.ObjectId, quiet); }
+		public bool Delete(RhinoObject obj, bool quiet) { return obj != null && Delete(obj.Id, quiet); }
+		public int Delete(IEnumerable<Guid> ids, bool quiet) { int n = 0; foreach (Guid id in ids) if (Delete(id, quiet)) n++; return n; }
+
+		public bool Replace(Guid id, GeometryBase geometry) { return Replace(new ObjRef(id), geometry); }
+		public bool Replace(ObjRef objref, GeometryBase geometry)
+		{
+			MRhinoObjRef r = new MRhinoObjRef(objref.ObjectId);
+			if (geometry is Curve) return doc.m.ReplaceObject(r, (IOnCurve)geometry.On) != null;
+			if (geometry is Brep) return doc.m.ReplaceObject(r, (IOnBrep)geometry.On) != null;
+			if (geometry is Surface) return doc.m.ReplaceObject(r, (IOnSurface)geometry.On) != null;
+			if (geometry is Mesh) return doc.m.ReplaceObject(r, (IOnMesh)geometry.On) != null;
+			return false;
+		}
+		public bool Replace(Guid id, Curve curve) { return Replace(id, (GeometryBase)curve); }
+		public bool Replace(Guid id, Brep brep) { return Replace(id, (GeometryBase)brep); }
+		public bool Replace(Guid id, Mesh mesh) { return Replace(id, (GeometryBase)mesh); }
+
+		public Guid Transform(Guid id, Transform xform, bool deleteOriginal)
+		{
+			MRhinoObject o = doc.m.TransformObject(new MRhinoObjRef(id), xform.ToOn(), deleteOriginal, false, false);
+			return o == null ? Guid.Empty : o.ModelObjectId();
+		}
+		public Guid Transform(ObjRef objref, Transform xform, bool deleteOriginal) { return Transform(objref.ObjectId, xform, deleteOriginal); }
+		public Guid Transform(RhinoObject obj, Transform xform, bool deleteOriginal) { return Transform(obj.Id, xform, deleteOriginal); }
+
+		public bool ModifyAttributes(Guid id, ObjectAttributes attributes, bool quiet) { return doc.m.ModifyObjectAttributes(new MRhinoObjRef(id), attributes.a, quiet); }
+		public bool ModifyAttributes(RhinoObject obj, ObjectAttributes attributes, bool quiet) { return ModifyAttributes(obj.Id, attributes, quiet); }
+		public bool ModifyAttributes(ObjRef objref, ObjectAttributes attributes, bool quiet) { return ModifyAttributes(objref.ObjectId, attributes, quiet); }
+
+		public bool Show(Guid id, bool ignoreLayerMode) { return doc.m.ShowObject(new MRhinoObjRef(id)); }
+		public bool Show(ObjRef objref, bool ignoreLayerMode) { return Show(objref.ObjectId, ignoreLayerMode); }
+		public bool Hide(Guid id, bool ignoreLayerMode) { return doc.m.HideObject(new MRhinoObjRef(id)); }
+		public bool Hide(ObjRef objref, bool ignoreLayerMode) { return Hide(objref.ObjectId, ignoreLayerMode); }
+		public bool Select(Guid id) { MRhinoObject o = doc.m.LookupObject(id); return o != null && o.Select(true, true) != 0; }
+		public bool Select(Guid id, bool select) { MRhinoObject o = doc.m.LookupObject(id); return o != null && o.Select(select, true) >= 0; }
+		public int UnselectAll() { return doc.m.UnselectAll(); }
+		public int UnselectAll(bool ignorePersistentSelections) { return doc.m.UnselectAll(ignorePersistentSelections); }
+
+		public IEnumerable<RhinoObject> GetObjectList(ObjectType typeFilter)
+		{
+			foreach (MRhinoObject o in doc.m.AllObjects())
+				if (!o.IsDeleted() && (typeFilter == ObjectType.AnyObject || (RhinoObject.TypeOf(o.Geometry()) & typeFilter) != 0)) yield return new RhinoObject(o);
+		}
+		public IEnumerable<RhinoObject> GetObjectList(ObjectEnumeratorSettings settings)
+		{
+			foreach (MRhinoObject o in doc.m.AllObjects())
+			{
+				if (o.IsDeleted() && !settings.DeletedObjects) continue;
+				if (o.IsHidden() && !settings.HiddenObjects) continue;
+				if (settings.SelectedObjectsFilter && !o.IsSelected(false)) continue;
+				if (settings.LayerIndexFilter >= 0 && o.Attributes().m_layer_index != settings.LayerIndexFilter) continue;
+				if (settings.ObjectTypeFilter != ObjectType.AnyObject && (RhinoObject.TypeOf(o.Geometry()) & settings.ObjectTypeFilter) == 0) continue;
+				if (!string.IsNullOrEmpty(settings.NameFilter) && o.Attributes().m_name != settings.NameFilter) continue;
+				yield return new RhinoObject(o);
+			}
+		}
+		public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips)
+		{
+			foreach (MRhinoObject o in doc.m.SelectedObjectList()) yield return new RhinoObject(o);
+		}
+		public RhinoObject[] FindByLayer(Layer layer)
+		{
+			List<RhinoObject> r = new List<RhinoObject>();
+			foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted() && o.Attributes().m_layer_index == layer.LayerIndex) r.Add(new RhinoObject(o));
+			return r.ToArray();
+		}
+		public BoundingBox BoundingBox
+		{
+			get { BoundingBox b = Geometry.BoundingBox.Empty; foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted()) b.Union(GeometryBase.ToBox(o.BoundingBox())); return b; }
+		}
+		public int Count { get { int n = 0; foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted()) n++; return n; } }
+		public IEnumerator<RhinoObject> GetEnumerator() { return GetObjectList(ObjectType.AnyObject).GetEnumerator(); }
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+	}
+
+	/// <summary>The document's layers.</summary>
+	public class LayerTable : IEnumerable<Layer>
+	{
+		private readonly RhinoDoc doc;
+		internal LayerTable(RhinoDoc doc) { this.doc = doc; }
+		private MRhinoLayerTable T { get { return doc.m.m_layer_table; } }
+		public int Count { get { return T.LayerCount(); } }
+		public Layer this[int index] { get { IRhinoLayer l = T[index]; return l == null ? null : new Layer(l); } }
+		public int CurrentLayerIndex { get { return T.CurrentLayerIndex(); } }
+		public Layer CurrentLayer { get { return this[T.CurrentLayerIndex()]; } }
+		public bool SetCurrentLayerIndex(int index, bool quiet) { return T.SetCurrentLayerIndex(index, quiet); }
+		public int Add(Layer layer) { return T.AddLayer(layer.l); }
+		public int Add(string name, Color color) { return T.AddLayer(new OnLayer { m_name = name, m_color = new OnColor(color) }); }
+		public int Find(string name, bool ignoreDeletedLayers) { return T.FindLayer(name, ignoreDeletedLayers); }
+		public int FindByFullPath(string path, bool ignoreDeletedLayers) { return T.FindLayer(path, ignoreDeletedLayers); }
+		public int FindByFullPath(string path, int notFoundReturnValue) { int i = T.FindLayer(path); return i < 0 ? notFoundReturnValue : i; }
+		public Layer FindName(string name) { int i = T.FindLayer(name); return i < 0 ? null : this[i]; }
+		public int FindIndex(int index) { return T[index] == null ? -1 : index; }
+		public bool Modify(Layer layer, int index, bool quiet) { return T.ModifyLayer(layer.l, index, quiet); }
+		public bool Delete(int index, bool quiet) { return T.DeleteLayer(index, quiet); }
+		public IEnumerator<Layer> GetEnumerator() { for (int i = 0; i < Count; i++) yield return this[i]; }
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+	}
+
+	/// <summary>The document's views.</summary>
+	public class ViewTable : IEnumerable<Display.RhinoView>
+	{
+		private readonly RhinoDoc doc;
+		internal ViewTable(RhinoDoc doc) { this.doc = doc; }
+		public void Redraw() { }
+		public bool RedrawEnabled { get; set; } = true;
+		public Display.RhinoView ActiveView
+		{
+			get { MRhinoView v = RhUtil.RhinoApp().ActiveView(); return v == null ? null : new Display.RhinoView(v); }
+			set { if (value != null) RhUtil.RhinoApp().SetActiveView(value.m); }
+		}
+		public Display.RhinoView Add(string title, Display.DefinedViewportProjection projection, Rectangle position, bool floating)
+		{
+			MRhinoView v = new MRhinoView();
+			v.ActiveViewport().SetName(title);
+			doc.m.AddView(v);
+			return new Display.RhinoView(v);
+		}
+		public Display.RhinoView Find(string title, bool compareCase) { foreach (MRhinoView v in doc.m.ViewList()) if (string.Equals(v.Name(), title, compareCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase)) return new Display.RhinoView(v); return null; }
+		public Display.RhinoView[] GetViewList(bool includeStandardViews, bool includePageViews)
+		{
+			MRhinoView[] list = null;
+			doc.m.GetViewList(ref list, includeStandardViews, includePageViews);
+			return Array.ConvertAll(list, v => new Display.RhinoView(v));
+		}
+		public IEnumerator<Display.RhinoView> GetEnumerator() { foreach (MRhinoView v in doc.m.ViewList()) yield return new Display.RhinoView(v); }
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+	}
+
+	/// <summary>The document's lights (the sky light switch only).</summary>
+	public class LightTable
+	{
+		public Render.Skylight Skylight { get; } = new Render.Skylight();
+	}
+}

@@ -1,0 +1,111 @@
+// Plain stand-in for the CAD host's SDK (RMA.Rhino commands, command context, undo events and the
+// event watcher), written from the plug-in's calls.
+using System;
+using System.Collections.Generic;
+using RMA.OpenNURBS;
+
+namespace RMA.Rhino
+{
+	/// <summary>A command of the host.</summary>
+	public interface IRhinoCommand
+	{
+		enum result { success = 0, cancel = 1, nothing = 2, failure = 3, unknown_command = 4, cancel_modeless_dialog = 5, exit_rhino = 0x0fffffff }
+		Guid CommandUUID();
+		string EnglishCommandName();
+		string LocalCommandName();
+	}
+
+	/// <summary>What a running command is given: the document, its style and whether it is interactive.</summary>
+	public interface IRhinoCommandContext
+	{
+		enum COMMAND_STYLE { interactive_ui = 0, script_ui = 1, batch_ui = 2 }
+		MRhinoDoc m_doc { get; }
+		COMMAND_STYLE m_style { get; }
+		bool IsInteractive();
+	}
+
+	/// <summary>Base of the plug-in's commands.</summary>
+	public abstract class MRhinoCommand : IRhinoCommand
+	{
+		protected MRhinoCommand() { }
+		protected MRhinoCommand(bool transparent, bool doNotRepeat, MRhinoPlugIn plugIn) { }
+
+		public abstract Guid CommandUUID();
+		public abstract string EnglishCommandName();
+		public virtual string LocalCommandName() { return EnglishCommandName(); }
+		public abstract IRhinoCommand.result RunCommand(IRhinoCommandContext context);
+		public virtual bool ContextHelpURL(ref string url) { return false; }
+		public virtual void LoadProfile(string section, object profileContext) { }
+		public virtual void SaveProfile(string section, object profileContext) { }
+		public virtual bool IsTransparent() { return false; }
+		public uint CommandSerialNumber() { return 0; }
+	}
+
+	/// <summary>A command that may run other commands through scripts.</summary>
+	public abstract class MRhinoScriptCommand : MRhinoCommand
+	{
+		protected MRhinoScriptCommand() { }
+		protected MRhinoScriptCommand(bool transparent, bool doNotRepeat, MRhinoPlugIn plugIn) : base(transparent, doNotRepeat, plugIn) { }
+	}
+
+	/// <summary>The host's view of a plug-in (only identity is kept).</summary>
+	public class MRhinoPlugIn
+	{
+	}
+
+	/// <summary>A custom undo step kept by the document.</summary>
+	public abstract class MRhinoUndoEventHandler
+	{
+		protected string m_description = "";
+		public string Description { get { return m_description; } }
+		public abstract void Undo(IRhinoCommand command, string action_description, bool bCreatedByRedo, uint undo_event_sn);
+	}
+
+	/// <summary>The event watcher interface (holds the layer event kinds).</summary>
+	public interface IRhinoEventWatcher
+	{
+		enum layer_event { layer_added = 0, layer_deleted = 1, layer_undeleted = 2, layer_modified = 3, layer_sorted = 4, current_layer = 5 }
+	}
+
+	/// <summary>Receives the document's and the application's events once registered and enabled.</summary>
+	public class MRhinoEventWatcher : IRhinoEventWatcher
+	{
+		private static readonly List<MRhinoEventWatcher> registered = new List<MRhinoEventWatcher>();
+		private bool enabled;
+
+		public void Register() { lock (registered) { if (!registered.Contains(this)) registered.Add(this); } }
+		public void UnRegister() { lock (registered) registered.Remove(this); }
+		public void Enable(bool enable) { enabled = enable; }
+		public void Enable() { enabled = true; }
+		public bool IsEnabled() { return enabled; }
+		public bool IsRegistered() { lock (registered) return registered.Contains(this); }
+
+		internal static void Raise(Action<MRhinoEventWatcher> call)
+		{
+			MRhinoEventWatcher[] list;
+			lock (registered) list = registered.ToArray();
+			foreach (MRhinoEventWatcher w in list)
+				if (w.enabled) call(w);
+		}
+
+		public virtual void OnInitRhino(ref MRhinoApp app) { }
+		public virtual void OnCloseRhino(ref MRhinoApp app) { }
+		public virtual void OnNewDocument(ref MRhinoDoc doc) { }
+		public virtual void OnCloseDocument(ref MRhinoDoc doc) { }
+		public virtual void OnBeginOpenDocument(ref MRhinoDoc doc, string filename, bool bMerge, bool bReference) { }
+		public virtual void OnEndOpenDocument(ref MRhinoDoc doc, string filename, bool bMerge, bool bReference) { }
+		public virtual void OnAddObject(ref MRhinoDoc doc, ref MRhinoObject rhinoObj) { }
+		public virtual void OnDeleteObject(ref MRhinoDoc doc, ref MRhinoObject rhinoObj) { }
+		public virtual void OnUnDeleteObject(ref MRhinoDoc doc, ref MRhinoObject rhinoObj) { }
+		public virtual void OnReplaceObject(ref MRhinoDoc doc, ref MRhinoObject old_object, ref MRhinoObject new_object) { }
+		public virtual void OnModifyObjectAttributes(ref MRhinoDoc doc, ref MRhinoObject rhinoObj, IRhinoObjectAttributes old_attributes) { }
+		public virtual void OnSelectObject(ref MRhinoDoc doc, IRhinoObject rhinoObj) { }
+		public virtual void OnSelectObjects(ref MRhinoDoc doc, IRhinoObject[] objects) { }
+		public virtual void OnDeselectObject(ref MRhinoDoc doc, IRhinoObject rhinoObj) { }
+		public virtual void OnDeselectObjects(ref MRhinoDoc doc, IRhinoObject[] objects) { }
+		public virtual void OnDeselectAllObjects(ref MRhinoDoc doc, int count) { }
+		public virtual void OnBeginCommand(IRhinoCommand command, IRhinoCommandContext context) { }
+		public virtual void OnEndCommand(IRhinoCommand command, IRhinoCommandContext context, IRhinoCommand.result result) { }
+		public virtual void LayerTableEvent(IRhinoEventWatcher.layer_event l_event, IRhinoLayerTable layer_table, int layer_index, IOnLayer old_settings) { }
+	}
+}

@@ -1,0 +1,293 @@
+// Plain stand-in for the CAD host's SDK (RMA.Rhino document, its object, layer, group and
+// dimension-style tables, and the object iterator), written from the plug-in's calls.
+using System;
+using System.Collections.Generic;
+using RMA.OpenNURBS;
+
+namespace RMA.Rhino
+{
+	/// <summary>The object iterator's filters.</summary>
+	public interface IRhinoObjectIterator
+	{
+		enum object_state { normal_objects = 1, locked_objects = 2, hidden_objects = 4, idef_objects = 8, deleted_objects = 16, normal_or_locked_objects = 3, undeleted_objects = 7, all_objects = 0xFFFF }
+		enum object_category { active_objects = 1, reference_objects = 2, active_and_reference_objects = 3 }
+	}
+
+	/// <summary>Walks the objects of a document that pass its filters.</summary>
+	public class MRhinoObjectIterator : IRhinoObjectIterator, IEnumerable<MRhinoObject>
+	{
+		private readonly MRhinoDoc doc;
+		private readonly IRhinoObjectIterator.object_state state;
+		private bool selectedOnly, includeGrips, includeLights, includePhantoms;
+		private int layerFilter = -1;
+		private IOn.object_type typeFilter = IOn.object_type.any_object;
+		private List<MRhinoObject> snapshot;
+		private int position;
+
+		public MRhinoObjectIterator() : this(RhUtil.RhinoApp().ActiveDoc(), IRhinoObjectIterator.object_state.normal_objects, IRhinoObjectIterator.object_category.active_objects) { }
+		public MRhinoObjectIterator(IRhinoObjectIterator.object_state state) : this(RhUtil.RhinoApp().ActiveDoc(), state, IRhinoObjectIterator.object_category.active_objects) { }
+		public MRhinoObjectIterator(IRhinoObjectIterator.object_state state, IRhinoObjectIterator.object_category category) : this(RhUtil.RhinoApp().ActiveDoc(), state, category) { }
+		public MRhinoObjectIterator(MRhinoDoc doc, IRhinoObjectIterator.object_state state) : this(doc, state, IRhinoObjectIterator.object_category.active_objects) { }
+		public MRhinoObjectIterator(MRhinoDoc doc, IRhinoObjectIterator.object_state state, IRhinoObjectIterator.object_category category)
+		{
+			this.doc = doc;
+			this.state = state;
+		}
+
+		public void EnableSelectedFilter(bool enable) { selectedOnly = enable; }
+		public void EnableSelectedFilter() { selectedOnly = true; }
+		public void IncludeGrips(bool include) { includeGrips = include; }
+		public void IncludeLights(bool include) { includeLights = include; }
+		public void IncludePhantoms(bool include) { includePhantoms = include; }
+		public void SetLayerFilter(int layerIndex) { layerFilter = layerIndex; }
+		public void SetObjectFilter(IOn.object_type filter) { typeFilter = filter; }
+		public void SetObjectFilter(uint filter) { typeFilter = (IOn.object_type)filter; }
+		public void SetSpaceFilter(IOn.active_space space) { }
+
+		private bool Passes(MRhinoObject o)
+		{
+			if (o.deleted && (state & IRhinoObjectIterator.object_state.deleted_objects) == 0) return false;
+			IOn.object_mode mode = o.attributes.Mode();
+			if (!o.deleted)
+			{
+				if (mode == IOn.object_mode.normal_object && (state & IRhinoObjectIterator.object_state.normal_objects) == 0) return false;
+				if (mode == IOn.object_mode.locked_object && (state & IRhinoObjectIterator.object_state.locked_objects) == 0) return false;
+				if (mode == IOn.object_mode.hidden_object && (state & IRhinoObjectIterator.object_state.hidden_objects) == 0) return false;
+				if (mode == IOn.object_mode.idef_object && (state & IRhinoObjectIterator.object_state.idef_objects) == 0) return false;
+				if (mode == IOn.object_mode.normal_object && (state & IRhinoObjectIterator.object_state.hidden_objects) == 0 && state != IRhinoObjectIterator.object_state.all_objects)
+				{
+					IRhinoLayer layer = o.ObjectLayer();
+					if (layer != null && !layer.IsVisible() && (state & IRhinoObjectIterator.object_state.normal_objects) != 0 && state == IRhinoObjectIterator.object_state.normal_objects) return false;
+				}
+			}
+			if (selectedOnly && o.selected == 0) return false;
+			if (layerFilter >= 0 && o.attributes.m_layer_index != layerFilter) return false;
+			if (typeFilter != IOn.object_type.any_object && typeFilter != 0 && (o.ObjectType() & typeFilter) == 0) return false;
+			return true;
+		}
+
+		public MRhinoObject First()
+		{
+			snapshot = new List<MRhinoObject>();
+			if (doc != null)
+				foreach (MRhinoObject o in doc.AllObjects())
+				{
+					if (!Passes(o)) continue;
+					snapshot.Add(o);
+					if (includeGrips && o.GripsOn() != 0)
+						foreach (MRhinoGripObject g in o.m_grips.Grips)
+							if (!selectedOnly || g.selected != 0) snapshot.Add(g);
+				}
+			position = 0;
+			return Next();
+		}
+
+		public MRhinoObject Next()
+		{
+			if (snapshot == null) return First();
+			return position < snapshot.Count ? snapshot[position++] : null;
+		}
+
+		public IEnumerator<MRhinoObject> GetEnumerator()
+		{
+			for (MRhinoObject o = First(); o != null; o = Next()) yield return o;
+		}
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+	}
+
+	/// <summary>Read access to a layer of the document.</summary>
+	public interface IRhinoLayer : IOnLayer
+	{
+		bool m_sublayer_bVisible { get; }
+		bool m_sublayer_bLocked { get; }
+		bool IsDeleted();
+		bool IsValid();
+		Guid ParentLayerId();
+		IRhinoLayer ParentLayer();
+		int GetChildren(ref IRhinoLayer[] children);
+		IRhinoLayer[] Children();
+		bool IsChildOf(IRhinoLayer other);
+		bool SetPerViewportVisible(Guid viewportId, bool visible);
+		int Tag { get; set; }
+	}
+
+	/// <summary>A layer of the document's layer table.</summary>
+	public class MRhinoLayer : OnLayer, IRhinoLayer
+	{
+		internal MRhinoLayerTable table;
+		internal bool deleted;
+
+		internal MRhinoLayer(MRhinoLayerTable table, IOnLayer settings) : base(settings) { this.table = table; }
+
+		public bool m_sublayer_bVisible { get; set; } = true;
+		public bool m_sublayer_bLocked { get; set; }
+		public int Tag { get; set; }
+		public bool IsDeleted() { return deleted; }
+		public new bool IsVisible() { IRhinoLayer p = ParentLayer(); return m_bVisible && (p == null || p.IsVisible()); }
+		public new bool IsLocked() { IRhinoLayer p = ParentLayer(); return m_bLocked || (p != null && p.IsLocked()); }
+		public bool IsValid() { return !deleted && !string.IsNullOrEmpty(m_name); }
+		public Guid ParentLayerId() { return m_parent_layer_id; }
+		public IRhinoLayer ParentLayer() { return m_parent_layer_id == Guid.Empty ? null : table.FindLayer(m_parent_layer_id); }
+		public IRhinoLayer[] Children() { return table.ChildrenOf(m_layer_id); }
+		public int GetChildren(ref IRhinoLayer[] children) { children = Children(); return children.Length; }
+		public bool IsChildOf(IRhinoLayer other)
+		{
+			for (IRhinoLayer p = ParentLayer(); p != null; p = p.ParentLayer())
+				if (p.m_layer_id == other.m_layer_id) return true;
+			return false;
+		}
+		public bool SetPerViewportVisible(Guid viewportId, bool visible) { return true; }
+		public MRhinoLayer GetRhinoLayer() { return this; }
+	}
+
+	/// <summary>Read access to the layer table.</summary>
+	public interface IRhinoLayerTable
+	{
+		int LayerCount();
+		int CurrentLayerIndex();
+		IRhinoLayer CurrentLayer();
+		IRhinoLayer this[int index] { get; }
+		int FindLayer(string name);
+		int AddLayer(IOnLayer layer);
+		bool ModifyLayer(IOnLayer layer, int index);
+		bool ModifyLayer(IOnLayer layer, int index, bool quiet);
+		bool SetCurrentLayerIndex(int index);
+		bool SetCurrentLayerIndex(int index, bool quiet);
+	}
+
+	/// <summary>The document's layers.</summary>
+	public class MRhinoLayerTable : IRhinoLayerTable
+	{
+		private readonly MRhinoDoc doc;
+		private readonly List<MRhinoLayer> layers = new List<MRhinoLayer>();
+		private int current;
+
+		internal MRhinoLayerTable(MRhinoDoc doc)
+		{
+			this.doc = doc;
+			OnLayer def = new OnLayer { m_name = "Default" };
+			AddLayer(def);
+		}
+
+		public int LayerCount() { return layers.Count; }
+		public int CurrentLayerIndex() { return current; }
+		public IRhinoLayer CurrentLayer() { return layers[current]; }
+		public IRhinoLayer this[int index] { get { return index >= 0 && index < layers.Count ? layers[index] : null; } }
+		public IRhinoLayer Layer(int index) { return this[index]; }
+
+		internal MRhinoLayer FindLayer(Guid id) { return layers.Find(l => l.m_layer_id == id && !l.deleted); }
+		internal IRhinoLayer[] ChildrenOf(Guid id) { return layers.FindAll(l => l.m_parent_layer_id == id && !l.deleted && id != Guid.Empty).ToArray(); }
+
+		public int FindLayer(string name) { return layers.FindIndex(l => !l.deleted && string.Equals(l.m_name, name, StringComparison.OrdinalIgnoreCase)); }
+		public int FindLayer(string name, bool ignoreDeletedLayers) { return layers.FindIndex(l => (!ignoreDeletedLayers || !l.deleted) && string.Equals(l.m_name, name, StringComparison.OrdinalIgnoreCase)); }
+		public int FindLayerFromFullPathName(string name, int startIndex) { return FindLayer(name); }
+
+		public int AddLayer(IOnLayer settings)
+		{
+			MRhinoLayer layer = new MRhinoLayer(this, settings);
+			if (layer.m_layer_id == Guid.Empty) layer.m_layer_id = Guid.NewGuid();
+			if (FindLayer(layer.m_layer_id) != null) layer.m_layer_id = Guid.NewGuid();
+			if (string.IsNullOrEmpty(layer.m_name)) layer.m_name = "Layer " + (layers.Count + 1).ToString("00");
+			layer.m_layer_index = layers.Count;
+			layers.Add(layer);
+			Raise(IRhinoEventWatcher.layer_event.layer_added, layer.m_layer_index, null);
+			return layer.m_layer_index;
+		}
+
+		public int AddLayer(IOnLayer settings, bool reference) { return AddLayer(settings); }
+
+		public bool ModifyLayer(IOnLayer settings, int index) { return ModifyLayer(settings, index, false); }
+		public bool ModifyLayer(IOnLayer settings, int index, bool quiet)
+		{
+			if (index < 0 || index >= layers.Count) return false;
+			MRhinoLayer layer = layers[index];
+			OnLayer old = new OnLayer(layer);
+			Guid id = layer.m_layer_id;
+			layer.CopyFrom(settings);
+			layer.m_layer_id = id;
+			layer.m_layer_index = index;
+			Raise(IRhinoEventWatcher.layer_event.layer_modified, index, old);
+			return true;
+		}
+
+		public bool DeleteLayer(int index, bool quiet)
+		{
+			if (index < 0 || index >= layers.Count || index == current) return false;
+			foreach (MRhinoObject o in doc.AllObjects())
+				if (!o.deleted && o.attributes.m_layer_index == index) doc.DeleteObject(new MRhinoObjRef(o), true, quiet);
+			layers[index].deleted = true;
+			Raise(IRhinoEventWatcher.layer_event.layer_deleted, index, null);
+			return true;
+		}
+
+		public bool UndeleteLayer(int index) { if (index < 0 || index >= layers.Count) return false; layers[index].deleted = false; Raise(IRhinoEventWatcher.layer_event.layer_undeleted, index, null); return true; }
+
+		public bool SetCurrentLayerIndex(int index) { return SetCurrentLayerIndex(index, false); }
+		public bool SetCurrentLayerIndex(int index, bool quiet)
+		{
+			if (index < 0 || index >= layers.Count || layers[index].deleted) return false;
+			current = index;
+			Raise(IRhinoEventWatcher.layer_event.current_layer, index, null);
+			return true;
+		}
+
+		/// <summary>Layers in table order.</summary>
+		public int GetSortedList(out IRhinoLayer[] sortedList)
+		{
+			sortedList = layers.FindAll(l => !l.deleted).ToArray();
+			return sortedList.Length;
+		}
+
+		public int GetSortedList(out IRhinoLayer[] sortedList, bool ignoreDeletedLayers)
+		{
+			sortedList = layers.FindAll(l => !ignoreDeletedLayers || !l.deleted).ToArray();
+			return sortedList.Length;
+		}
+
+		private void Raise(IRhinoEventWatcher.layer_event e, int index, IOnLayer old)
+		{
+			MRhinoEventWatcher.Raise(w => w.LayerTableEvent(e, this, index, old));
+		}
+	}
+
+	/// <summary>The document's groups (names only).</summary>
+	public class MRhinoGroupTable
+	{
+		private readonly List<string> names = new List<string>();
+		public int GroupCount() { return names.Count; }
+		public int AddGroup(string name) { names.Add(name ?? ""); return names.Count - 1; }
+		public int AddGroup() { return AddGroup("Group" + names.Count.ToString("00")); }
+		public int FindGroup(string name) { return names.FindIndex(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)); }
+		public string GroupName(int index) { return names[index]; }
+	}
+
+	/// <summary>The document's dimension styles.</summary>
+	public class MRhinoDimStyleTable
+	{
+		private readonly List<OnDimStyle> styles = new List<OnDimStyle> { new OnDimStyle() };
+		private int current;
+		public int DimStyleCount() { return styles.Count; }
+		public int CurrentDimStyleIndex() { return current; }
+		public IOnDimStyle CurrentDimStyle() { return styles[current]; }
+		public bool SetCurrentDimStyleIndex(int index, bool quiet) { if (index < 0 || index >= styles.Count) return false; current = index; return true; }
+		public int FindDimStyle(string name) { return styles.FindIndex(s => s.Name() == name); }
+		public int AddDimStyle(IOnDimStyle style) { styles.Add(new OnDimStyle(style)); return styles.Count - 1; }
+		public int AddDimStyle(IOnDimStyle style, bool reference) { return AddDimStyle(style); }
+		public bool ModifyDimStyle(IOnDimStyle style, int index) { return ModifyDimStyle(style, index, false); }
+		public bool ModifyDimStyle(IOnDimStyle style, int index, bool quiet) { if (index < 0 || index >= styles.Count) return false; styles[index] = new OnDimStyle(style); return true; }
+		public IOnDimStyle this[int index] { get { return styles[index]; } }
+		public bool DeleteDimStyle(int index, bool quiet) { if (index <= 0 || index >= styles.Count || index == current) return false; styles.RemoveAt(index); return true; }
+	}
+
+	/// <summary>The document's properties (notes, units).</summary>
+	public class MRhinoDocProperties
+	{
+		internal On3dmNotes notes = new On3dmNotes();
+		private readonly On3dmUnitsAndTolerances units;
+		internal MRhinoDocProperties(On3dmUnitsAndTolerances units) { this.units = units; }
+		public On3dmUnitsAndTolerances ModelUnitsAndTolerances() { return units; }
+		public On3dmNotes Notes() { return notes; }
+		public void SetNotes(On3dmNotes notes) { this.notes = new On3dmNotes(notes); }
+	}
+}
