@@ -5,6 +5,7 @@ using FenleLio.Framework;
 
 namespace FenleLio.Geometry
 {
+    using Math = System.Math;
     /// <summary>
     /// An affine matrix with immutable values for use with 3D transformations.
     /// </summary>

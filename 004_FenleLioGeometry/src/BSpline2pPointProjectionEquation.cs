@@ -73,7 +73,7 @@ namespace FenleLio.Geometry
             // Filled by the surface evaluation. The index [i,j] holds the derivative taken i times
             // in u and j times in v.
             T[,] partials = null;
-            _surface.Evaluate(u, v, ref partials);
+            _surface.Evaluate(u, v, out partials);
 
             _r = new Point3DVal(_surface.Evaluate(u, v)) - _point;
 

@@ -356,6 +356,21 @@ namespace FenleLio.Geometry
             get { return true; }
         }
 
+        /// <summary><see cref="ICurve.Extents"/></summary>
+        /// <value>The box of the whole circle: centre plus or minus radius times the sine of the
+        /// angle between the normal and each axis.</value>
+        public virtual IExtent3d Extents
+        {
+            get
+            {
+                Vector3DVal n = Vector3DVal.Normalize( _placement.ZAxis );
+                Vector3DVal half = new Vector3DVal( _radius * System.Math.Sqrt( System.Math.Max( 0.0, 1.0 - n.X * n.X ) ),
+                    _radius * System.Math.Sqrt( System.Math.Max( 0.0, 1.0 - n.Y * n.Y ) ),
+                    _radius * System.Math.Sqrt( System.Math.Max( 0.0, 1.0 - n.Z * n.Z ) ) );
+                return new Extent3d( _placement.Offset - half, _placement.Offset + half );
+            }
+        }
+
         /// <summary><see cref="Curve.IsClosed"/></summary>
         /// <value>Always returns <c>true</c></value>
         public virtual bool IsClosed
@@ -442,7 +457,7 @@ namespace FenleLio.Geometry
         public bool AreaProperties( IAxis2Placement placement, out double area, out Vector2DVal firstAreaMoment )
         {
             area = System.Math.PI * _radius * _radius * Vector3DVal.DotProduct( _placement.ZAxis, placement.Value.ZAxis );
-            Point3DVal centroid = placement.TransformPoint( _placement.Offset );
+            Point3DVal centroid = placement.Inverse.TransformPoint( _placement.Offset );
             firstAreaMoment = new Vector2DVal( centroid.X, centroid.Y ) * area;
             return true;
         }
@@ -461,11 +476,11 @@ namespace FenleLio.Geometry
                 return true;
             }
             area = System.Math.PI * _radius * _radius * dp;
-            Point3DVal centroid = _placement.Offset * placement.Value;
+            Point3DVal centroid = _placement.Offset * placement.Inverse.Value;
             firstAreaMoment = new Vector2DVal( centroid.X * area, centroid.Y * area );
             // Here * between vectors is taken as the cross product, giving the direction of the
             // tilt inside the target plane.
-            Vector3DVal v = placement.ZAxis * _placement.ZAxis * placement.ZAxis;
+            Vector3DVal v = placement.Inverse.TransformVector( placement.ZAxis * _placement.ZAxis * placement.ZAxis );
             double theta = System.Math.Atan2( v.Y, v.X );
             double c = System.Math.Cos( 2.0 * theta );
             double s = System.Math.Sin( 2.0 * theta );
@@ -514,6 +529,19 @@ namespace FenleLio.Geometry
         public override bool CanTransform( ITransformation transformation )
         {
             return true;
+        }
+
+        /// <summary><see cref="IGeometry.Transform"/></summary>
+        /// <remarks>Centre and in-plane axes are transformed; the radius is kept, as in
+        /// <see cref="GetTransformedGeometry"/>.</remarks>
+        public override void Transform( ITransformation transformation )
+        {
+            if (transformation == null)
+                throw new ArgumentNullException( "Null transformation" );
+            _placement = new AffineMatrix3DVal( transformation.TransformVector( _placement.XAxis ),
+                transformation.TransformVector( _placement.YAxis ), transformation.TransformPoint( _placement.Offset ) );
+            OnGeometryChanged();
+            RaiseNotifyPersistableStateChanged();
         }
 
         /// <summary><see cref="IGeometry.Place"/></summary>

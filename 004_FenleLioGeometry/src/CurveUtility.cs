@@ -6,6 +6,7 @@ using System.Linq;
 
 namespace FenleLio.Geometry
 {
+    using Math = System.Math;
     /// <summary>
     /// Utility functions for Curve classes.
     /// </summary>

@@ -5,6 +5,7 @@ using FenleLio.Geometry.Properties;
 
 namespace FenleLio.Geometry
 {
+#if IGEOMETRY_REPEAT // Repeat of IGeometry.cs, which declares the full interface; built once from there.
     #region IGeometry
     /// <summary>
     /// Geometry that can be placed, transformed and identified by ID.
@@ -17,6 +18,7 @@ namespace FenleLio.Geometry
         IGeometry GetTransformedGeometry(ITransformation transformation);
     }
     #endregion IGeometry
+#endif
 
     /// <summary>
     /// Base for geometry; owns the optional geometry ID and the change notification.

@@ -3,6 +3,7 @@ using FenleLio.Framework;
 
 namespace FenleLio.Geometry
 {
+	using Math = System.Math;
 	/// <summary>
 	/// A line segment between two 2D points.
 	/// </summary>

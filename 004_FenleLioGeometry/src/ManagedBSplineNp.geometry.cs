@@ -123,6 +123,27 @@ namespace FenleLio.Geometry
 
 
 
+		/// <summary>
+		/// Releases the hold taken in OverrideControlPoint; reached only through
+		/// ControlPointUpdater.UnoverrideControlPoint. The frozen point is replaced by a copy that
+		/// can change again.
+		/// </summary>
+		private void UnoverrideControlPoint(int index)
+		{
+			if (index < 0 || index >= Count)
+			{
+				throw new IndexOutOfRangeException();
+			}
+
+			if (!_managedControlPoints.ContainsKey(index))
+			{
+				throw new InvalidOperationException("Cannot remove an override for a control point that is not overridden");
+			}
+			_managedControlPoints.Remove(index);
+
+			base[index] = base[index].ScalarMultiply(1.0);
+		}
+
 		public bool IsControlPointOverridden(int index)
 		{
 			return _managedControlPoints.ContainsKey(index);

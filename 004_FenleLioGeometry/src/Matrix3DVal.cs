@@ -4,6 +4,7 @@ using FenleLio.Framework;
 
 namespace FenleLio.Geometry
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Represents a mathematical 3x3 matrix used for complex transformations
 	/// </summary>

@@ -565,7 +565,7 @@ namespace FenleLio.Geometry
         {
             if (projectionPlane == null)
                 throw new ArgumentNullException(nameof(projectionPlane));
-            AffineMatrix3DVal aff = projectionPlane.GetPlacement().Value;
+            AffineMatrix3DVal aff = projectionPlane.GetPlacement().Value.Inverse;
             double totalProjectedArea = 0;
             double my = 0;
             double mx = 0;
@@ -965,8 +965,8 @@ namespace FenleLio.Geometry
             }
             // The rectangle spans Y from 0 down to -1e7 and extends 100 units beyond the given X
             // range, so it covers the whole Y ≤ 0 half-plane for this mesh.
-            Polygon2D largeRect = new Polygon2D(new Point2DVal[] { new Point2DVal { X = minX - 100, Y = 0 }, new Point2DVal { X = maxX + 100, Y = 0 },
-                                                new Point2DVal { X = maxX + 100, Y = -1e7 }, new Point2DVal { X = minX - 100, Y = -1e7 } });
+            Polygon2D largeRect = new Polygon2D(new Point2DVal[] { new Point2DVal(minX - 100, 0), new Point2DVal(maxX + 100, 0),
+                                                new Point2DVal(maxX + 100, -1e7), new Point2DVal(minX - 100, -1e7) });
             int firstPartlyVisible = 0;
             int afterFirstVisible = 0;
             // Polygons with no vertex clearly above Y = 0 are removed. Polygons that straddle Y =

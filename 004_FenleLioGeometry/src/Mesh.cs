@@ -4,6 +4,7 @@ using System.Linq;
 
 namespace FenleLio.Geometry
 {
+	using Math = System.Math;
 	/// <summary>
 	/// Describes an edge in a mesh
 	/// </summary>

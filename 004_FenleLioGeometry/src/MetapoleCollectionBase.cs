@@ -710,7 +710,7 @@ namespace FenleLio.Geometry
         }
 
         public class SourcePole<T> : LightWeightPersistableBase
-            where T : IControlPoint<T>, IImmutable, new()
+            where T : FenleLio.Math.IControlPoint<T>, IImmutable, new()
         {
             public IMetapoleCollection<T> Controller { get; private set; }
 
@@ -778,7 +778,7 @@ namespace FenleLio.Geometry
         public static void
             SerializePolesManagedByOthers<T>(IFenleLioCompoundTypeWriter writer,
                 Dictionary<int, SourcePole<T>> pmbo)
-            where T : IControlPoint<T>, IImmutable, new()
+            where T : FenleLio.Math.IControlPoint<T>, IImmutable, new()
         {
             Dictionary<Guid, PersistableTuple<SourcePole<T>, IList<int>>> sources =
                 new Dictionary<Guid, PersistableTuple<SourcePole<T>, IList<int>>>();
@@ -808,7 +808,7 @@ namespace FenleLio.Geometry
         /// </summary>
         public static void DeserializePolesManagedByOthers<T>
             (IFenleLioCompoundTypeReader reader, Dictionary<int, SourcePole<T>> pmbo)
-            where T : IControlPoint<T>, IImmutable, new()
+            where T : FenleLio.Math.IControlPoint<T>, IImmutable, new()
         {
             pmbo.Clear();
             Dictionary<Guid, PersistableTuple<SourcePole<T>, IList<int>>> items =

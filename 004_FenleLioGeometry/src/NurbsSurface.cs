@@ -579,6 +579,114 @@ namespace FenleLio.Geometry
         }
 
         /// <summary>
+        /// Inserts the knot insertionLocation.Value, insertionLocation.Multiplicity times (at least
+        /// once, and no further once the knot's multiplicity reaches the degree), into the knot
+        /// vector of one direction (Boehm's algorithm on the weighted control net). Each insertion
+        /// adds one row of control points in that direction and leaves the surface's shape as it
+        /// was.
+        /// </summary>
+        /// <param name="dimension">NURBS surface param direction, 0 (U) or 1 (V).</param>
+        /// <param name="insertionLocation">Knot value, strictly inside the knot range, and count.</param>
+        public void InsertNet(Int32 dimension, Knot insertionLocation)
+        {
+            if ((dimension < 0) || (dimension > 1))
+            {
+                throw new ArgumentOutOfRangeException("Direction for InsertNet must be 0 or 1");
+            }
+
+            KnotVector kv = GetKnotVector(dimension);
+            int p = kv.Degree;
+            double u = insertionLocation.Value;
+            List<double> knots = new List<double>(kv.CreateKnotList());
+            if (!(u > knots[0] && u < knots[knots.Count - 1]))
+            {
+                throw new ArgumentOutOfRangeException("Knot to insert must lie strictly inside the knot range.");
+            }
+
+            // The net as rows along the insertion direction: pts[i, j] with i along dimension.
+            int n = GetControlPointCount(dimension);
+            int m = GetControlPointCount(1 - dimension);
+            var pts = new Point3DVal[n, m];
+            var wgts = new Double[n, m];
+            var arrIndices = new Int32[2];
+            for (int i = 0; i < n; i++)
+            {
+                for (int j = 0; j < m; j++)
+                {
+                    arrIndices[dimension] = i;
+                    arrIndices[1 - dimension] = j;
+                    int packed = ComputePackedIndex(arrIndices);
+                    pts[i, j] = ControlPoints[packed].Value;
+                    wgts[i, j] = _weights[packed];
+                }
+            }
+
+            int times = System.Math.Max(1, insertionLocation.Multiplicity);
+            for (int r = 0; r < times && knots.Count(x => x == u) < p; r++)
+            {
+                // Span k with knots[k] <= u < knots[k + 1].
+                int k = knots.FindLastIndex(x => x <= u);
+                var newPts = new Point3DVal[n + 1, m];
+                var newWgts = new Double[n + 1, m];
+                for (int j = 0; j < m; j++)
+                {
+                    for (int i = 0; i <= n; i++)
+                    {
+                        if (i <= k - p)
+                        {
+                            newPts[i, j] = pts[i, j];
+                            newWgts[i, j] = wgts[i, j];
+                        }
+                        else if (i >= k + 1)
+                        {
+                            newPts[i, j] = pts[i - 1, j];
+                            newWgts[i, j] = wgts[i - 1, j];
+                        }
+                        else
+                        {
+                            // Blend of the weighted points w*P and of the weights.
+                            double alpha = (u - knots[i]) / (knots[i + p] - knots[i]);
+                            double w = alpha * wgts[i, j] + (1.0 - alpha) * wgts[i - 1, j];
+                            Point3DVal a = pts[i, j], b = pts[i - 1, j];
+                            double wa = alpha * wgts[i, j], wb = (1.0 - alpha) * wgts[i - 1, j];
+                            newPts[i, j] = new Point3DVal((wa * a.X + wb * b.X) / w, (wa * a.Y + wb * b.Y) / w,
+                                (wa * a.Z + wb * b.Z) / w);
+                            newWgts[i, j] = w;
+                        }
+                    }
+                }
+                knots.Insert(k + 1, u);
+                pts = newPts;
+                wgts = newWgts;
+                n++;
+            }
+
+            // Rebuild the basis, counts, control points and weights for the larger net.
+            _basisFunctions[dimension] = new BasisFunction(new KnotVector(p, knots));
+            _controlPointCounts[dimension] = n;
+            var controlPoints = new PersistableEventList<Point3d>(n * m);
+            for (int c = 0; c < n * m; c++)
+            {
+                controlPoints.Add(new Point3d());
+            }
+            ControlPoints = controlPoints;
+            _weights = new Double[n * m];
+            for (int i = 0; i < n; i++)
+            {
+                for (int j = 0; j < m; j++)
+                {
+                    arrIndices[dimension] = i;
+                    arrIndices[1 - dimension] = j;
+                    int packed = ComputePackedIndex(arrIndices);
+                    ControlPoints[packed].Value = pts[i, j];
+                    _weights[packed] = wgts[i, j];
+                }
+            }
+            RaiseGeometryChanged();
+            this.RaiseNotifyPersistableStateChanged();
+        }
+
+        /// <summary>
         /// Places geometry with associated placement.
         /// </summary>
         /// <param name="axis2Placement">The placement.</param>

@@ -931,6 +931,92 @@ namespace FenleLio.Geometry
     }
 
     /// <summary>
+    /// Like <see cref="Join"/>, but a null tol means <see cref="GeometryTolerances.AbsoluteDistanceTolerance"/>,
+    /// the other chain's end vertex replaces the matching vertex of this one, and vertices that
+    /// repeat their neighbour within tol are not added.
+    /// </summary>
+    public bool Merge( IPolyline polyline, double? tol = null )
+    {
+      if ( polyline == null || polyline.VertexCount == 0 || _vertexList.Count == 0 )
+      {
+        return false;
+      }
+      double tolerance = tol ?? GeometryTolerances.AbsoluteDistanceTolerance;
+      List<Point3DVal> others = new List<Point3DVal>( polyline.Vertices );
+      if ( End.DistanceTo( polyline.Start ) <= tolerance )
+      {
+        _vertexList[_vertexList.Count - 1] = others[0];
+        for ( int ii = 1; ii < others.Count; ++ii )
+        {
+          if ( _vertexList[_vertexList.Count - 1].DistanceTo( others[ii] ) > tolerance )
+          {
+            _vertexList.Add( others[ii] );
+          }
+        }
+      }
+      else if ( Start.DistanceTo( polyline.End ) <= tolerance )
+      {
+        _vertexList[0] = others[others.Count - 1];
+        for ( int ii = others.Count - 2; ii >= 0; --ii )
+        {
+          if ( _vertexList[0].DistanceTo( others[ii] ) > tolerance )
+          {
+            _vertexList.Insert( 0, others[ii] );
+          }
+        }
+      }
+      else
+      {
+        return false;
+      }
+      UpdateParameterList();
+      OnGeometryChanged();
+      RaiseNotifyPersistableStateChanged();
+      return true;
+    }
+
+    /// <summary>
+    /// Crossings of this chain's segments with a line or with another polyline's segments; a
+    /// crossing shared by neighbouring segments is listed once. Other curves are not handled.
+    /// </summary>
+    public bool IntersectCurve( ICurve curve, out IList<Point3DVal> intersections )
+    {
+      intersections = new List<Point3DVal>();
+      List<Line> others = new List<Line>();
+      if ( curve is ILine )
+      {
+        others.Add( new Line( curve as ILine ) );
+      }
+      else if ( curve is IPolyline )
+      {
+        IPolyline other = curve as IPolyline;
+        for ( int ii = 1; ii < other.VertexCount; ++ii )
+        {
+          others.Add( new Line( other[ii - 1], other[ii] ) );
+        }
+      }
+      else
+      {
+        throw new NotImplementedException( "This method is not yet implemented for anything other than line and polyline intersections." );
+      }
+      for ( int ii = 1; ii < _vertexList.Count; ++ii )
+      {
+        Line segment = new Line( _vertexList[ii - 1], _vertexList[ii] );
+        foreach ( Line otherSegment in others )
+        {
+          Point3DVal pt;
+          bool inThis, inOther;
+          if ( segment.FindIntersection( otherSegment, out pt, out inThis, out inOther ) && inThis && inOther &&
+               !intersections.Any( q => Point3DVal.AreEqual( q, pt, MathUtil.EffZero ) ) )
+          {
+            intersections.Add( pt );
+          }
+        }
+      }
+      return intersections.Count > 0;
+    }
+
+    /// <summary>
     /// Finds the segment whose parameter interval contains s, allowing MathUtil zero tolerance at
     /// both ends, and blends linearly within it. For prev = 1, next = 2 and s = 1.5, the blend is
     /// 0.5. The first matching segment wins, so s at an interior vertex evaluates on the earlier

@@ -3,6 +3,7 @@ using FenleLio.Framework;
 
 namespace FenleLio.Geometry
 {
+    using Math = System.Math;
     /// <summary>
     /// Quaternion Number 
     /// Keeps track of it's own variables and magnitude
@@ -489,6 +490,55 @@ namespace FenleLio.Geometry
         {
             return new Quaternion(_w - other.W, _x - other.X, _y - other.Y, _z - other.Z);
         }
+        #endregion
+
+        #region IGeometry Members
+
+        /// <summary>
+        /// Rigid transformations only: the rotation this quaternion stands for is carried along,
+        /// which turns the vector part (X, Y, Z) and keeps W.
+        /// </summary>
+        public override bool CanTransform(ITransformation transformation)
+        {
+            return transformation != null && transformation.IsRigidBody;
+        }
+
+        /// <summary>
+        /// Turns the vector part by the placement's axes; W is kept.
+        /// </summary>
+        public override void Place(IAxis2Placement axis2Placement)
+        {
+            if (axis2Placement == null)
+                throw new ArgumentNullException("axis2Placement");
+            Vector3DVal v = axis2Placement.TransformVector(new Vector3DVal(_x, _y, _z));
+            SetCanonical(_w, v.X, v.Y, v.Z);
+        }
+
+        /// <summary>
+        /// Turns the vector part by the transformation (no translation); W is kept.
+        /// </summary>
+        public override void Transform(ITransformation transformation)
+        {
+            if (transformation == null)
+                throw new ArgumentNullException("transformation");
+            Vector3DVal v = transformation.TransformVector(new Vector3DVal(_x, _y, _z));
+            SetCanonical(_w, v.X, v.Y, v.Z);
+        }
+
+        public override IGeometry GetPlacedGeometry(IAxis2Placement axis2Placement)
+        {
+            Quaternion placed = new Quaternion(this);
+            placed.Place(axis2Placement);
+            return placed;
+        }
+
+        public override IGeometry GetTransformedGeometry(ITransformation transformation)
+        {
+            Quaternion transformed = new Quaternion(this);
+            transformed.Transform(transformation);
+            return transformed;
+        }
+
         #endregion
 
         #region ISerializeFenleLio Members

@@ -844,6 +844,15 @@ namespace FenleLio.Geometry
         }
 
         /// <summary>
+        /// Multiply this by other, component by component.
+        /// </summary>
+        /// <param name="other">Instance to multiply this by.</param>
+        public void AssignMul(IVector3d other)
+        {
+            _value = new Vector3DVal(_value.X * other.X, _value.Y * other.Y, _value.Z * other.Z);
+        }
+
+        /// <summary>
         /// Multiply this by a scale factor.
         /// </summary>
         /// <param name="scale">The scale factor.</param>

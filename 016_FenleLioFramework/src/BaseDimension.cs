@@ -73,6 +73,21 @@ namespace FenleLio.Framework
 
 		none = 15,
 
-		MemorySize = 16
+		MemorySize = 16,
+
+		/// <summary>
+		/// Named as part 003's callers spell them.
+		/// </summary>
+		LengthDim = 17,
+
+		LengthDimension = 18,
+
+		LinearDisplacement = 19,
+
+		MassMedium = 20,
+
+		Temperature = 21,
+
+		TimeDim = 22
 	}
 }

@@ -43,5 +43,22 @@ namespace FenleLio.Framework
     Torque,
     N,
     N_m,
+    // Named as part 003's callers spell them.
+    AccelerationDim,
+    AngleOfAttack,
+    AngleReal,
+    AngularFrequency,
+    CubicLength,
+    Density,
+    EnergyTemporalDensity,
+    HeadingAngle,
+    LinearDensity,
+    MassDensityDim,
+    None,
+    PressureDim,
+    RadianFrequency,
+    RotationalFrequency,
+    Speed,
+    VelocityDim,
   }
 }

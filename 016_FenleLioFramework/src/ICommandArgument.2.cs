@@ -123,7 +123,7 @@ namespace FenleLio.Framework
         /// <param name="formatProvider">An optional format provider (typically CultureInfo.CurrentCulture or
         /// or default(CultureInfo))</param>
         /// <returns>The value of the argument.</returns>
-        string ValueToString(IFormatProvider formatProvider);
+        string ValueToString(IFormatProvider formatProvider = null);
 
         /// <summary>
         /// Returns true if the argument has a default value

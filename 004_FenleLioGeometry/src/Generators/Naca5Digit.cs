@@ -5,6 +5,7 @@ using System.Globalization;
 
 namespace FenleLio.Geometry.Generators
 {
+    using Math = System.Math;
     /// <summary>
     /// See NASA TN-R-824.
     /// </summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using FenleLio.Units;
 using FenleLio.Framework;
 
 namespace FenleLio.Geometry.Graph2d {

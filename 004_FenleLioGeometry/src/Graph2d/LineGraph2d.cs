@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using FenleLio.Units;
 using System.Collections.Generic;
 using FenleLio.Framework;
 

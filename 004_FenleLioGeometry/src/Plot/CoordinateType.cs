@@ -8,5 +8,9 @@ namespace FenleLio.Geometry.Plot
         Rectangular = 0,
         Square = 1,
         Polar = 2,
+        /// <summary>
+        /// Another name for Rectangular, a free-aspect XY plot.
+        /// </summary>
+        Cartesian = Rectangular,
     }
 }

@@ -31,7 +31,7 @@ namespace FenleLio.Geometry.Plot
             try
             {
                 Mesh m = PlotUtility.ConvertClosedSides(splot);
-                IPlane testPlane = new Plane(new Point3DVal(0, 0, testValue), FenleLio.Math.Vector3DVal.UnitZ);
+                IPlane testPlane = new Plane(new Point3DVal(0, 0, testValue), Vector3DVal.UnitZ);
                 contours = m.IntersectWithPlane(testPlane);
             }
             catch 
@@ -44,13 +44,13 @@ namespace FenleLio.Geometry.Plot
             area = 0.0;
             foreach (IPolyline pLine in contours)
             {
-                IList<FenleLio.Math.Point2DVal> points = new List<FenleLio.Math.Point2DVal>();
+                IList<Point2DVal> points = new List<Point2DVal>();
                 foreach (Point3DVal p in pLine.Vertices)
                 {
-                    points.Add(new FenleLio.Math.Point2DVal(p.X, p.Y));
+                    points.Add(new Point2DVal(p.X, p.Y));
                 }
 
-                FenleLio.Math.Point2DVal centroid = new FenleLio.Math.Point2DVal();
+                Point2DVal centroid = new Point2DVal();
                 Polygon2D poly = new Polygon2D(points);
                 this.Polygons.Add(poly);
                 // Abs keeps each contour's area positive whatever its winding direction.

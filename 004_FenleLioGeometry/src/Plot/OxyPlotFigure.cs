@@ -443,6 +443,8 @@ namespace FenleLio.Geometry.Plot {
             private static PlotModel PMbasic() {
                 // start the plot model
                 PlotModel pm = new PlotModel();
+                // OxyPlot 2.2 starts a model with no legend; this adds the one set up below.
+                pm.Legends.Add(new OxyPlot.Legends.Legend());
                 pm.PlotAreaBorderThickness = new OxyThickness(0, 0, 0, 0);
                 // PlotModel creates one default legend, so First() is expected not to throw.
                 pm.Legends.First().LegendBackground = OxyColor.FromArgb(200, 255, 255, 255);

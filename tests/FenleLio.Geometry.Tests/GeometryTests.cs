@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using FenleLio.Geometry.Topology;
+using FenleLio.Math;
+using Xunit;
+
+namespace FenleLio.Geometry.Tests
+{
+	public class GeometryTests
+	{
+		private static IRegion Solid(Mesh mesh)
+		{
+			var brep = new Brep();
+			int region = brep.NewRegion(false);
+			int shell = brep.NewShell(region);
+			int face = brep.NewFace(brep.AddSurface(mesh), new Extent2d(new Point2DVal(0, 0), new Point2DVal(1, 1)));
+			brep.AddFaceToShell(shell, face, false);
+			return brep.Regions.ElementAt(region);
+		}
+
+		[Fact]
+		public void ABoxHasTheVolumeCentroidAndMomentsWorkedByHand()
+		{
+			var box = MeshFactory.RectangularSolid(new Point3DVal(0, 0, 0), new Point3DVal(2, 3, 4));
+			Assert.True(box.IsClosed);
+			Assert.Equal(12, box.ProjectedArea(new Plane(new Point3DVal(0, 0, 0), new Vector3DVal(1, 0, 0)), out Point2DVal shadow), 9);
+			Assert.Equal(1.5, shadow.X, 9);
+			Assert.Equal(2, shadow.Y, 9);
+
+			Assert.True(Solid(box).VolumeProperties(out double volume, out IAxis2Placement centroid, out Vector3DVal moments));
+			Assert.Equal(24, volume, 9);
+			Assert.Equal(new[] { 1, 1.5, 2 }, new[] { centroid.Origin.X, centroid.Origin.Y, centroid.Origin.Z }.Select(v => System.Math.Round(v, 9)));
+			Assert.Equal(new[] { 8.0, 18, 32 }, new[] { moments.X, moments.Y, moments.Z }.Select(v => System.Math.Round(v, 9)));
+		}
+
+		[Fact]
+		public void ASphereMeshApproachesTheSphereFormulas()
+		{
+			var sphere = MeshFactory.Sphere(1f, 96);
+			Assert.True(Solid(sphere).VolumeProperties(out double volume, out IAxis2Placement centroid, out Vector3DVal _));
+
+			Assert.Equal(4.0 / 3 * System.Math.PI, volume, 1);
+			Assert.Equal(0, centroid.Origin.Z, 6);
+		}
+
+		[Fact]
+		public void ASectionOfTheBoxIsItsCrossSection()
+		{
+			var box = MeshFactory.RectangularSolid(new Point3DVal(0, 0, 0), new Point3DVal(2, 3, 4));
+			var section = box.IntersectWithPlane(new Plane(new Point3DVal(0, 0, 1), new Vector3DVal(0, 0, 1)));
+
+			var polyline = (Polyline)Assert.Single(section);
+			Assert.True(polyline.AreaProperties(out double area, out IAxis2Placement origin, out Vector2DVal _));
+			Assert.Equal(6, area, 9);
+			Assert.Equal(1.5, origin.Origin.Y, 9);
+		}
+
+		[Fact]
+		public void ARationalQuarterCircleStaysOnTheCircle()
+		{
+			var knots = new KnotVector(2, new List<Knot> { new Knot(0, 3), new Knot(1, 3) });
+			var points = new List<Point3DVal> { new Point3DVal(1, 0, 0), new Point3DVal(1, 1, 0), new Point3DVal(0, 1, 0) };
+			var arc = new NurbsCurve(knots, points, new List<double> { 1, System.Math.Sqrt(0.5), 1 });
+
+			for (double s = 0; s <= 1; s += 0.125)
+			{
+				Assert.True(arc.Evaluate(s, out Point3DVal p));
+				Assert.Equal(1, System.Math.Sqrt(p.X * p.X + p.Y * p.Y), 12);
+			}
+			arc.Evaluate(0.5, out Point3DVal middle);
+			Assert.Equal(System.Math.Sqrt(0.5), middle.X, 12);
+		}
+
+		[Fact]
+		public void OverlappingSquaresClipToTheirUnionAndIntersection()
+		{
+			var a = new Polygon2D(new[] { new Point2DVal(0, 0), new Point2DVal(2, 0), new Point2DVal(2, 2), new Point2DVal(0, 2) });
+			var b = new Polygon2D(new[] { new Point2DVal(1, 1), new Point2DVal(3, 1), new Point2DVal(3, 3), new Point2DVal(1, 3) });
+
+			var union = ClipperUtility.Union(new List<Polygon2D> { a, b }, 10);
+			Assert.Equal(7, System.Math.Abs(Assert.Single(union).ComputeAreaProperties(out Point2DVal _)), 6);
+			Assert.Equal(1, System.Math.Abs(Polygon2D.Intersection(a, b).Sum(p => p.ComputeAreaProperties(out Point2DVal _))), 6);
+		}
+	}
+}
