@@ -234,6 +234,10 @@ namespace FenleLio.Framework.Business
                     _restriction = restriction as IRestriction;
             }
 
+            // The stored children replace any the constructor made (a concept makes its
+            // "Components", "WBS" and "Views"), as the notes of an entity are replaced.
+            _children.Clear();
+
             // Reads "Taxon" entries until one is missing or is not an ITaxon; children past that
             // point are not loaded.
             bool result = true;

@@ -75,7 +75,32 @@ namespace FenleLio.Framework.Business
 		{
 			_childObjectProperty = childObjectProperty ;
 		}
+
+		/// <summary>
+		/// Constructor providing the display name, whether the properties of the list itself are
+		/// shown, the units category of the items, and the format of each item with the property
+		/// paths it shows. Callers name the arguments, so the order keeps it apart from the format
+		/// string constructors.
+		/// </summary>
+		public DecomposedListAttribute( string displayName, bool showMainItemListProperties, string unitsCategory, string formatString, string[] propertyPaths )
+			: base( displayName )
+		{
+			_childDisplayName = formatString ;
+			_childFormatProperties = propertyPaths ;
+			UnitsCategory = unitsCategory ;
+			ShowMainItemListProperties = showMainItemListProperties ;
+		}
 		#endregion
+
+		/// <summary>
+		/// The units category of the list's items; null when they carry none.
+		/// </summary>
+		public string UnitsCategory { get ; private set ; }
+
+		/// <summary>
+		/// Whether the properties of the list itself are shown with its items.
+		/// </summary>
+		public bool ShowMainItemListProperties { get ; private set ; }
 
 		/// <summary>
 		/// For UI - these should not be re-generated if the separate UI components live on the same

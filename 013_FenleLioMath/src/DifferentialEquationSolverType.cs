@@ -56,6 +56,10 @@ namespace FenleLio.Math
         ImprovedEuler = NewtonRaphson3D + 1,
         ImprovedEuler2,
         ThirdOrderConsistent,
-        Verlet
+        Verlet,
+        /// <summary>
+        /// The fourth order numerical ODE method, as part 018 names it: the classical Runge-Kutta.
+        /// </summary>
+        NumericalOde4 = RungeKutta
     }
 }

@@ -34,6 +34,11 @@ namespace FenleLio.Math
     /// The conjugate gradient method is a fast converging (typically), but 
     /// is fragile in the presence of small diagonal terms.
     /// </remarks>
-    ConjugateGradient
+    ConjugateGradient,
+
+    // Named as part 003's callers spell them.
+    LUMKL,
+    LuFactorDirect,
+    Managed
   };
 }

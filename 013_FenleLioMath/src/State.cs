@@ -295,7 +295,7 @@ namespace FenleLio.Math
 
 
       /// <summary>Update the state from a vector.</summary>
-      /// <remarks>Note that variables indicated as "computed" will not be updated by this method.</remarks>
+      /// <remarks>Note that only variables indicated as "computed" are updated by this method; the others keep their values.</remarks>
       /// <param name="stateVector">Vector of state values to use to update the state.</param>
       public virtual void Update(IList<double> stateVector)
          {if (stateVector == null)
@@ -306,17 +306,17 @@ namespace FenleLio.Math
              throw new IndexOutOfRangeException(@"List count for stateVector does not match the number of state variables");
 
           // Values are matched to variables by position, so the vector must follow the order of
-          // StateVariables. Computed variables keep their current value and the vector entry at
-          // that position is ignored.
+          // StateVariables. Variables that are not computed (held fixed) keep their current value
+          // and the vector entry at that position is ignored.
           for (var index = 0 ; index < stateVector.Count ; index++)
-             {if (_stateVariables[index].IsComputed == false)
+             {if (_stateVariables[index].IsComputed)
                  _stateVariables[index].Value = stateVector[index];
              }
          }
 
 
       /// <summary>Update the state from another state.</summary>
-      /// <remarks>Note that variables indicated as "computed" will not be updated by this method.</remarks>
+      /// <remarks>Note that only variables indicated as "computed" are updated by this method; the others keep their values.</remarks>
       /// <param name="newState">State to use for update.</param>
       public virtual void Update(IState newState)
          {if (newState == null)

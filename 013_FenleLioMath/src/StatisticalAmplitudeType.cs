@@ -13,6 +13,9 @@ namespace FenleLio.Math
     AverageHighestThousandth = 385,
     ExpectedHighest10Successive = 215,
     ExpectedHighest100Successive = 303,
-    ExpectedHighest1000Successive = 372    
+    ExpectedHighest1000Successive = 372,
+    // Named as part 003's callers spell them; the value is the factor on the RMS in percent.
+    AmplitudeSignificant = SignificantAmplitude,
+    Percent_100 = 100
   };
 }

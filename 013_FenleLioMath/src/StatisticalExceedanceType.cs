@@ -10,6 +10,11 @@ namespace FenleLio.Math
     Percentage,       // Exceedance described in terms of percentage
     EventsPerSecond,  // Exceedance described in terms of events per second.
     EventsPerMinute,  // Exceedance described in terms of events per minute.
-    EventsPerHour     // Exceedance described in terms of events per hour.
+    EventsPerHour,    // Exceedance described in terms of events per hour.
+    // Named as part 003's callers spell them.
+    EncounterProbability, // Exceedance described as a probability per encounter.
+    PercentTimeIsOver,    // Exceedance described as the percentage of time over the limit.
+    PercentIncidence,     // Exceedance described as a percentage incidence.
+    PercentRuns           // Exceedance described as a percentage of runs.
   };
 }

@@ -25,6 +25,16 @@ namespace FenleLio.ProductModel
     /// <summary>
     /// The relationship is one whereby the component is merely grouped to another.
     /// </summary>
-    Group
+    Group,
+
+    /// <summary>
+    /// The child is a part of the parent: the same as <see cref="OneWayDependency"/>.
+    /// </summary>
+    PartOf = OneWayDependency,
+
+    /// <summary>
+    /// No relationship is assigned: the same as <see cref="Unknown"/>.
+    /// </summary>
+    None = Unknown
   }
 }

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using FenleLio.Framework;
-using FenleLio.Framework.API;
 using FenleLio.Framework.Business;
-using FenleLio.Framework.Persistence;
 using FenleLio.Framework.Utilities;
 using static FenleLio.Framework.Utilities.ReflectionComparison;
 using FenleLio.Geometry;

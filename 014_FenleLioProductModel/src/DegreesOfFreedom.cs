@@ -53,6 +53,8 @@ namespace FenleLio.ProductModel
 		qDot = 22,
 		/// <summary>Rate of r.</summary>
 		rDot = 23,
+		/// <summary>The number of state variables and rates.</summary>
+		Count = 24,
 	}
 
 	/// <summary>

@@ -165,7 +165,7 @@ namespace FenleLio.ProductModel
                         IStateVariableDescriptor sVar = hist.RecordDescriptor[i] as IStateVariableDescriptor;
                         if (sVar != null)
                         {
-                            sb.AppendFormat("{0}{1}", man.GetDisplayedDouble(sVar.UnitsAttribute, val), separator);
+                            sb.AppendFormat("{0}{1}", man.SelectUnitDefinition(sVar.UnitsAttribute.DimensionName, 0.0, out double _).ConvertFromSI(val), separator);
                         }
                         else
                         {
@@ -337,7 +337,7 @@ namespace FenleLio.ProductModel
                             IStateVariableDescriptor sVar = hist.RecordDescriptor[i] as IStateVariableDescriptor;
                             if (sVar != null)
                             {
-                                tecSbData.AppendFormat("{0} ", man.GetDisplayedDouble(sVar.UnitsAttribute, val));
+                                tecSbData.AppendFormat("{0} ", man.SelectUnitDefinition(sVar.UnitsAttribute.DimensionName, 0.0, out double _).ConvertFromSI(val));
                             }
                             else
                             {

@@ -111,6 +111,10 @@ namespace FenleLio.ProductModel
                 {
                     return _state.IsComputed;
                 }
+                set
+                {
+                    _state.IsComputed = value;
+                }
             }
 
             /// <summary>
@@ -155,6 +159,27 @@ namespace FenleLio.ProductModel
             }
 
             public IList<double> RateVector { get { return _state.RateVector; } }
+
+            /// <summary>
+            /// These equations have no solver of their own: they are evaluated as added equations of
+            /// the body's system.
+            /// </summary>
+            public ISolver Solver
+            {
+                get { return null; }
+            }
+
+            public DifferentialEquationSolverType SolverType { get; set; }
+
+            public int AddEquation(ISystemOfEquations addedEquation)
+            {
+                throw new NotSupportedException("Equations cannot be added to fixed controller equations.");
+            }
+
+            public void OverrideEquation(int equationIndex, ISystemOfEquations overridenEquation)
+            {
+                throw new NotSupportedException("Fixed controller equations cannot be overridden.");
+            }
             #endregion
 
             /// <summary>

@@ -33,7 +33,7 @@ namespace FenleLio.ProductModel
 		/// <summary>
 		/// Copy constructor.
 		/// </summary> 
-		public FixedRateActuator(FixedRateActuator other) : base(other)
+		public FixedRateActuator(FixedRateActuator other) : base(other.Notes)
 		{
 			_fixedRate = other._fixedRate;
 			_timeConstant = other._timeConstant;

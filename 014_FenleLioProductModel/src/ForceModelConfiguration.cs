@@ -617,7 +617,7 @@ namespace FenleLio.ProductModel
             if (dSPB.Contains(n))
                 dSPB[n] = _dataServices[dataServiceName].IsEnabled;
             else
-                dSPB.AddProperty(n, _dataServices[dataServiceName].IsEnabled, new PropertyOrderAttribute(0));
+                dSPB.AddProperty(n, _dataServices[dataServiceName].IsEnabled, new Attribute[] { new PropertyOrderAttribute(0) });
             IForceModelDataService fmds = CreateDataServiceInstance(dataServiceName);
             foreach (PropertyDescriptor prop in TypeDescriptor.GetProperties(fmds, attributeArray1))
             {
@@ -683,7 +683,7 @@ namespace FenleLio.ProductModel
             if (fMSPB.Contains(n))
                 fMSPB[n] = _forceModels[forceModelName].IsEnabled;
             else
-                fMSPB.AddProperty(n, _forceModels[forceModelName].IsEnabled, new PropertyOrderAttribute(0));
+                fMSPB.AddProperty(n, _forceModels[forceModelName].IsEnabled, new Attribute[] { new PropertyOrderAttribute(0) });
             // Settings are read through a configured instance rather than by parsing the string,
             // so unsaved properties show the type's defaults.
             IForceModel fm = CreateForceModelInstance(forceModelName);

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using FenleLio.Framework;
-using FenleLio.Framework.AnnotationInterfaces;
 
 namespace FenleLio.ProductModel
 {

@@ -9,7 +9,7 @@ namespace FenleLio.ProductModel
   /// <summary>
   /// An interface required of behaviors hosted by an <see cref="IComponent"/>.
   /// </summary>
-  public interface IBehavior : IPersistableEvents, IEquatable<IBehavior>
+  public interface IBehavior : IPersistable, IPersistableEvents, IEquatable<IBehavior>
   {
     /// <summary>
     /// Gets the state variables of interest to this behavior.

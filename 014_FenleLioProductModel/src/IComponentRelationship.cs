@@ -7,7 +7,7 @@ namespace FenleLio.ProductModel
   /// <summary>
   /// A relationship between components.
   /// </summary>
-  public interface IComponentRelationship : IPersistableEvents, IEquatable<IComponentRelationship>
+  public interface IComponentRelationship : IPersistable, IPersistableEvents, IEquatable<IComponentRelationship>
   {
     /// <summary>
     /// Gets or sets the component.

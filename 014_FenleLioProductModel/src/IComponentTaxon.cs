@@ -7,7 +7,7 @@ namespace FenleLio.ProductModel
   /// <summary>
   /// An interface describing a node in a Component Taxonomy.
   /// </summary>
-  public interface IComponentTaxon : ITaxon, IAttributedPersistable, IGeometry, IGeometryID
+  public interface IComponentTaxon : ITaxon, IAttributedPersistable, IGeometry, IGeometryID, IConceptContainable
   {
     /// <summary>
     /// Gets or sets the geometric placement of this component taxon within its parent...

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FenleLio.Framework;
-using FenleLio.Framework.AnnotationInterfaces;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using FenleLio.Geometry.Topology;

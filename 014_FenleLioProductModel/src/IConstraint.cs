@@ -13,7 +13,7 @@ namespace FenleLio.ProductModel
   /// in-plane directions are the first and second entries in the resultant vector.
   /// </summary>
   [TypeConverter(typeof(SortedGlobalizedObjectConverter))]
-  public interface IConstraint : IPersistableEvents
+  public interface IConstraint : IPersistable, IPersistableEvents
   {
     /// <summary>
     /// Evaluates this constraint at the specified time.

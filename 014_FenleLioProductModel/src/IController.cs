@@ -11,7 +11,7 @@ namespace FenleLio.ProductModel
   /// specified state variable reaches a given set point.
   /// </summary>
   [TypeConverter(typeof(System.ComponentModel.ExpandableObjectConverter))]
-  public interface IController : IPersistableEvents
+  public interface IController : IPersistable, IPersistableEvents
   {
     /// <summary>
     /// Gets or sets the Guid pointing to the systems of equation variable that this control will track (e.g, drive towards

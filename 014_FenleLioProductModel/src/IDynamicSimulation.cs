@@ -1,6 +1,5 @@
 using FenleLio.Framework;
 using FenleLio.Math;
-using FenleLio.Math.Solver;
 
 namespace FenleLio.ProductModel
 {

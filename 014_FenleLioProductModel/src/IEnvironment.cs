@@ -5,7 +5,7 @@ namespace FenleLio.ProductModel;
 /// <summary>
 /// Represents the environment modeled by a force model or controller.
 /// </summary>
-public interface IEnvironment : IEntity
+public interface IEnvironment : IEntity, IReferenceable
 {
     /// <summary>
     /// Initializes the environment with the given list of <see cref="IEnvironment"/> objects.

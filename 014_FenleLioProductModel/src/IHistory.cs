@@ -6,7 +6,7 @@ namespace FenleLio.ProductModel;
 /// <summary>
 /// Represents a history (set of data records).
 /// </summary>
-public interface IHistory : IEntity, IEnumerable<IRecord<double>>
+public interface IHistory : IEntity, IReferenceable, IEnumerable<IRecord<double>>
 {
     /// <summary>
     /// Gets the current record descriptor.

@@ -17,7 +17,7 @@ namespace FenleLio.ProductModel
     /// of equations that combines simultaneous and ordinary differential equations, a <see cref="ModelType.Multiplicative" />
     /// system should be used.  In this taxonomy, the inner solver will be a <see cref="SolverType.SimultaneousNewtonRaphson"/>.
     /// </remarks>
-    public interface IRigidBodySystemOfEquations : ISystemOfEquations
+    public interface IRigidBodySystemOfEquations : ISystemOfEquations, IPersistable
     {
         /// <summary>
         /// Gets or sets the body.

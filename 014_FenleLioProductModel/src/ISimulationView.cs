@@ -7,7 +7,7 @@ namespace FenleLio.ProductModel;
 /// Represents an <see cref="IEntity"/> that describes a collection of <see cref="ISimulation"/>s, their environments, initial conditions and
 /// force elements (not necessarily force models).
 /// </summary>
-public interface ISimulationView : IView<ISimulationViewMemento>, IAttributedPersistable
+public interface ISimulationView : IView<ISimulationViewMemento>, IAttributedPersistable, IReferenceable
 {
     /// <summary>
     /// Gets the owning concept to which this view may proper.

@@ -2,6 +2,7 @@ using System.ComponentModel;
 
 using FenleLio.Framework;
 using FenleLio.Math;
+using FenleLio.Geometry;
 
 namespace FenleLio.ProductModel
 {

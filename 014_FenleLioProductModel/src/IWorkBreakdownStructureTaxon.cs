@@ -9,7 +9,7 @@ namespace FenleLio.ProductModel
 	/// <summary>
 	/// Defines the base unit of a Work Breakdown Structure Taxonomy.
 	/// </summary>
-	public interface IWorkBreakdownStructureTaxon : ITaxon, IMass
+	public interface IWorkBreakdownStructureTaxon : ITaxon, IMass, IConceptContainable
 	{
 		#region Expression Strings for Estimating Mass properties
 		/// <summary>

@@ -50,6 +50,23 @@ namespace FenleLio.ProductModel
 			}
 		}
 
+		/// <summary>
+		/// This controller has no equations of its own: it sets the mass control directly through
+		/// UpdateControl.
+		/// </summary>
+		public override ISystemOfEquations SystemOfEquations
+		{
+			get { return null; }
+		}
+
+		/// <summary>
+		/// The commanded value is the set point.
+		/// </summary>
+		public override double ComputeCommandedValue(IState state, int equationIndex)
+		{
+			return _setPoint;
+		}
+
 		public double ComputeChangeToCommandedValue(IState state, double currentValue)
 		{
 			// The change is the full gap to the set point, so the commanded value moves to the set

@@ -4,6 +4,8 @@ using THMath = FenleLio.Math;
 
 namespace FenleLio.ProductModel
 {
+    using Math = System.Math;
+
     /// <summary>
     /// Multiplies an inner function by a spline ramp that rises from 0 at time 0 to 1 at RampTime;
     /// outside that window the scale is 1, so the inner value passes through unchanged.

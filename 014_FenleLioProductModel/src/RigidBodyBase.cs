@@ -182,7 +182,7 @@ namespace FenleLio.ProductModel
 		protected ITaxonomy _forceModelTaxonomy = null;
 		[NoAutoInitialize]
 		protected ITaxonomy _controllerTaxonomy = null;
-		[DecomposedList("History", null, "{0}", "RecordDescriptor.Name" )]
+		[DecomposedList("History", null, "{0}", new string[] { "RecordDescriptor.Name" } )]
 		protected MonikerCollection<IHistory>	_histories;
 		[NoAutoInitialize]
 		protected IHistory						_runningHistory = null;

@@ -132,6 +132,16 @@ namespace FenleLio.ProductModel
             }//end else - uninitialized
         }//end ZeroCrossing
 
+        /// <summary>
+        /// An instantaneous calculation keeps one dominant component per channel, so the amplitude
+        /// is that component's whatever omega is; the channel is the StateRate value, as for the
+        /// windowed frequencies.
+        /// </summary>
+        public double EvaluateAmplitude(StateRate stateType, double omega)
+        {
+            return _instantData[(int)stateType].CurrentAmplitude;
+        }
+
         ///<inheritdoc/>
         public double GetDominantAmplitude(int i)
         {

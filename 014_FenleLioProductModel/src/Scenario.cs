@@ -243,6 +243,94 @@ namespace FenleLio.ProductModel
 
 		#region Scenario Members
 		/// <summary>
+		/// The concept type whose bodies this scenario simulates.
+		/// </summary>
+		[Browsable(false)]
+		public Type ConceptType
+		{
+			get { return typeof(TConcept); }
+		}
+
+		/// <summary>
+		/// Creates the simulations of this scenario for the bodies of a simulation view; see the
+		/// untyped overload.
+		/// </summary>
+		public virtual IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(IContext context, ISimulationView<TConcept> simulationView,
+			IEnumerable<KeyValuePair<string, IEnvironment>> environments, Type rigidBodyType = null)
+		{
+			return CreateSimulations(context, (ISimulationView)simulationView, environments, rigidBodyType);
+		}
+
+		/// <summary>
+		/// Creates one dynamic simulation per state of this scenario, named after the state's taxon;
+		/// with no states, one simulation named after the scenario, whose bodies keep their own
+		/// initial states. Each simulation holds a rigid body for every body of each memento of the
+		/// view, with the enabled force models of the memento's configuration, and a copy (made by
+		/// the view) of each environment. The simulations' times are left for the caller to set.
+		/// </summary>
+		public virtual IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(IContext context, ISimulationView simulationView,
+			IEnumerable<KeyValuePair<string, IEnvironment>> environments, Type rigidBodyType = null)
+		{
+			if (simulationView == null)
+				throw new ArgumentNullException("simulationView");
+
+			List<KeyValuePair<string, IState>> states = new List<KeyValuePair<string, IState>>();
+			foreach (ITaxon taxon in StateTaxonomy.GetDescendents(false))
+			{
+				ILeafTaxon leaf = taxon as ILeafTaxon;
+				if (leaf != null && leaf.Data is IState)
+					states.Add(new KeyValuePair<string, IState>(leaf.Name, (IState)leaf.Data));
+			}
+			if (states.Count == 0)
+				states.Add(new KeyValuePair<string, IState>(Name, null));
+
+			List<KeyValuePair<string, ISimulation>> simulations = new List<KeyValuePair<string, ISimulation>>();
+			foreach (KeyValuePair<string, IState> state in states)
+			{
+				DynamicSimulation simulation = new DynamicSimulation();
+				simulation.Name = state.Key;
+				simulation.SimulationView = simulationView;
+
+				foreach (ISimulationViewMemento memento in simulationView.Items)
+				{
+					foreach (IRigidBody body in GetRigidBodies(memento.BodyConcept, rigidBodyType))
+					{
+						ForceModelConfiguration configuration = memento.ForceModelConfiguration;
+						if (configuration != null)
+						{
+							foreach (string forceModelName in configuration.ForceModelNames)
+							{
+								if (configuration.IsForceModelEnabled(forceModelName))
+									body.ForceModelTaxonomy.AppendChildTaxon(forceModelName, configuration.CreateForceModelInstance(forceModelName));
+							}
+						}
+
+						if (state.Value != null)
+						{
+							IState initialState = body.InitialState;
+							if (initialState is IDynamicState)
+								((IDynamicState)initialState).Update(state.Value);
+							else
+								initialState.Update(state.Value.StateVector);
+							body.InitialState = initialState;
+						}
+
+						simulation.AddBody(body.Concept != null && !string.IsNullOrEmpty(body.Concept.Name) ? body.Concept.Name : "Body", body);
+					}
+				}
+
+				if (environments != null)
+				{
+					foreach (KeyValuePair<string, IEnvironment> environment in environments)
+						simulation.AddEnvironment(environment.Key, simulationView.CreateSimulationEnvironment(environment.Value));
+				}
+
+				simulations.Add(new KeyValuePair<string, ISimulation>(state.Key, simulation));
+			}
+			return simulations;
+		}
+
+		/// <summary>
 		/// This method iterates through the supplied taxon structure looking for concepts that represent a body because only
 		/// the leaf nodes actually specify simulations to be executed
 		/// </summary>

@@ -73,6 +73,65 @@ namespace FenleLio.ProductModel
         }
         #endregion
 
+        #region Post processes
+        /// <summary>
+        /// The post processes run by Process, in the order they were added; not stored with the
+        /// taxonomy.
+        /// </summary>
+        [NoAutoInitialize]
+        private List<IPostProcess> _postProcesses = new List<IPostProcess>();
+
+        public IList<IPostProcess> PostProcesses
+        {
+            get { return _postProcesses.AsReadOnly(); }
+        }
+
+        public bool AddPostProcess(IPostProcess postProcess)
+        {
+            if (postProcess == null)
+                throw new ArgumentNullException("postProcess");
+            if (_postProcesses.Contains(postProcess))
+                return false;
+            _postProcesses.Add(postProcess);
+            return true;
+        }
+
+        public bool RemovePostProcess(IPostProcess postProcess)
+        {
+            return _postProcesses.Remove(postProcess);
+        }
+
+        public void ClearPostProcesses()
+        {
+            _postProcesses.Clear();
+        }
+
+        /// <summary>
+        /// Initializes each post process with the simulation leaves of this taxonomy and executes
+        /// those that could be initialized. True when one or more could not be, and so stay
+        /// unprocessed.
+        /// </summary>
+        public bool Process()
+        {
+            List<ILeafTaxon> simulations = new List<ILeafTaxon>();
+            foreach (ILeafTaxon leaf in GetLeafDescendents())
+            {
+                if (leaf.Data is ISimulation)
+                    simulations.Add(leaf);
+            }
+
+            bool unprocessed = false;
+            foreach (IPostProcess postProcess in _postProcesses)
+            {
+                if (postProcess.Initialize(simulations))
+                    postProcess.Execute();
+                else
+                    unprocessed = true;
+            }
+            return unprocessed;
+        }
+        #endregion
+
         public override void SerializeCompoundTypeMembers(IFenleLioCompoundTypeWriter writer)
         {
             base.SerializeCompoundTypeMembers(writer);

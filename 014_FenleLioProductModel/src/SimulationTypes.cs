@@ -29,6 +29,12 @@ namespace FenleLio.ProductModel
 
 		/// <summary>The outcome is not known.</summary>
 		Unknown = 2,
+		/// <summary>The run reached its end time; the same as CompletedSuccessfully.</summary>
+		Completed = CompletedSuccessfully,
+		/// <summary>The run reached its end time with objectives still to be optimized.</summary>
+		PendingOptimization = 3,
+		/// <summary>The run was cancelled before it ended.</summary>
+		Cancelled = -4,
 	}
 
 	/// <summary>

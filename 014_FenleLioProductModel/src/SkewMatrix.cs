@@ -1,5 +1,4 @@
 using System;
-using FenleLio.Framework.Serialization;
 using FenleLio.Math;
 using FenleLio.Geometry;
 

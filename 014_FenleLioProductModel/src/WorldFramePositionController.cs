@@ -8,6 +8,8 @@ using System.ComponentModel;
 
 namespace FenleLio.ProductModel
 {
+	// Repeat of the enum DegreesOfFreedom.cs declares (the one its callers use); built once from there.
+#if WORLD_DEGREE_OF_FREEDOM_REPEAT
 	/// <summary>
 	/// Specifies the world frame position degrees of freedom.
 	/// </summary>
@@ -43,6 +45,7 @@ namespace FenleLio.ProductModel
 		/// </summary>
 		ThirdAngle
 	}
+#endif
 
 	/// <summary>
 	/// Positions an object with respect to the lab frame (a.k.a. "world frame", <see cref="StateBase.WorldToInertial"/>).

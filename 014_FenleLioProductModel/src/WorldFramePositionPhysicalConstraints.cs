@@ -119,7 +119,7 @@ namespace FenleLio.ProductModel
       // Constrained indices get the accelerations in _xddot. The solver returns the full
       // acceleration set and the generalized reaction g1; its first three entries are a force and
       // its last three a moment.
-      MatrixUtility.SolvePhysicallyConstrainedSystem(phi, new ColumnVector(_xddot), psi, constrainedIndices, ref w1ddot, ref g1);
+      MatrixUtility.SolvePhysicallyConstrainedSystem(phi, new ColumnVector(_xddot), psi, constrainedIndices, out w1ddot, out g1);
 
       edState.UpdateFromInertialAccelerations(dynamicState.Time, edState.StateVector.Slice(1,6).ToArray(), edState.RateVector.Slice(1,6).ToArray(), w1ddot);
       Geometry.IAxis2Placement w1ToCgAxis = new Geometry.Axis2Placement(edState.WorldToCenterOfMass);

@@ -88,6 +88,13 @@ namespace FenleLio.Framework
 
 		Temperature = 21,
 
-		TimeDim = 22
+		TimeDim = 22,
+
+		// Named as part 019's callers spell them.
+		LENGTH = 23,
+
+		M = 24,
+
+		const_0 = 25
 	}
 }

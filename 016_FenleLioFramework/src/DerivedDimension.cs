@@ -60,5 +60,16 @@ namespace FenleLio.Framework
     RotationalFrequency,
     Speed,
     VelocityDim,
+    // Named as part 018's callers spell it: the first moment of an area.
+    AreaMoment,
+    // Named as part 019's callers spell them.
+    AREA,
+    HeelAngle,
+    Viscosity,
+    VolumePerMass,
+    WeightDensity,
+    const_9,
+    const_12,
+    const_15,
   }
 }

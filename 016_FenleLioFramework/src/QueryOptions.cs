@@ -10,6 +10,10 @@ namespace FenleLio.Framework
         AbortRetryIgnore,
         YesNoCancel,
         YesNo,
-        RetryCancel
+        RetryCancel,
+        /// <summary>
+        /// OKCancel as part 018's callers spell it.
+        /// </summary>
+        OkCancel = OKCancel
     }
 }

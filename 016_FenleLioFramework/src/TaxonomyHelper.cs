@@ -76,6 +76,92 @@ namespace FenleLio.Framework
 			return result.ToArray();
 		}
 
+		/// <summary>
+		/// The taxons below the taxonomy, depth first, each parent before its children: direct
+		/// children only unless recursive; sub-taxonomies left out unless includeTaxonomies.
+		/// </summary>
+		public static IEnumerable<ITaxon> WalkTaxonomy( ITaxonomy taxonomy, bool recursive = true, bool includeTaxonomies = true )
+		{
+			if ( taxonomy == null )
+				yield break;
+
+			foreach ( ITaxon child in taxonomy )
+			{
+				ITaxonomy childTaxonomy = child as ITaxonomy;
+				if ( childTaxonomy == null || includeTaxonomies )
+					yield return child;
+
+				if ( childTaxonomy != null && recursive )
+				{
+					foreach ( ITaxon descendent in WalkTaxonomy( childTaxonomy, true, includeTaxonomies ) )
+						yield return descendent;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Appends to parent a copy of the source taxonomy of the same name and restriction, with
+		/// copies of its sub-taxonomies and leaves, each leaf holding a clone of the source data.
+		/// With keepImmutability the copies are immutable where the originals are. Returns the copy.
+		/// </summary>
+		public static ITaxonomy AppendClonedTaxonomy( ITaxonomy parent, ITaxonomy source, bool keepImmutability )
+		{
+			ITaxonomy copy = parent.AppendChildTaxonomy( source.Name, source.Restriction, keepImmutability && source.IsImmutable() );
+
+			foreach ( ITaxon child in source )
+			{
+				ITaxonomy childTaxonomy = child as ITaxonomy;
+				if ( childTaxonomy != null )
+				{
+					AppendClonedTaxonomy( copy, childTaxonomy, keepImmutability );
+					continue;
+				}
+
+				ILeafTaxon leaf = child as ILeafTaxon;
+				if ( leaf == null )
+					continue;
+
+				IPersistable data = ( leaf.HasDataObject && leaf.Data != null ) ? leaf.Data.Clone() as IPersistable : null;
+				copy.AppendChildTaxon( leaf.Name, data, keepImmutability && leaf.IsImmutable() );
+			}
+			return copy;
+		}
+
+		/// <summary>
+		/// The taxon reached from start by the qualified name, child names joined with the root's
+		/// full name separator (e.g. "Simulations" or "Simulations.Run 1"); null when a name on
+		/// the path is missing.
+		/// </summary>
+		public static ITaxon FindQualifiedLeafTaxon( ITaxonomy start, string qualifiedName )
+		{
+			if ( start == null || string.IsNullOrEmpty( qualifiedName ) )
+				return null;
+
+			IRootTaxon root = ( start as IRootTaxon ) ?? start.Root;
+			char separator = root != null ? root.FullnameSeparator : '.';
+
+			ITaxon current = start;
+			foreach ( string name in qualifiedName.Split( separator ) )
+			{
+				ITaxonomy taxonomy = current as ITaxonomy;
+				if ( taxonomy == null )
+					return null;
+
+				current = null;
+				foreach ( ITaxon child in taxonomy )
+				{
+					if ( child.Name == name )
+					{
+						current = child;
+						break;
+					}
+				}
+				if ( current == null )
+					return null;
+			}
+			return current;
+		}
+
 		private static bool IsDataOfTypeName( ITaxon taxon, string dataTypeName )
 		{
 			if ( string.IsNullOrEmpty( dataTypeName ) )

@@ -11,9 +11,10 @@ namespace FenleLio.Framework
         None,
         Console,
         CommandLOnly,
-        Windows,
         WindowsXp,
         Vista,
-        WindowsCE
+        WindowsCE,
+        /// <summary>A Windows Forms host; same as WinForm.</summary>
+        Windows = WinForm
     }
 }
