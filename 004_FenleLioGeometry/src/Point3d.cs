@@ -11,7 +11,7 @@ namespace FenleLio.Geometry
     /// A (non-homogeneous) point in 3D space (immutable).
     /// </summary>
     [TypeConverter(typeof(Point3dConverter))]
-    public class Point3d : GeometryImpl, IPoint3d, IControlPoint<Point3d>, IPointCylindrical, IPointSpherical
+    public class Point3d : GeometryImpl, IPoint3d, ICartesianPoint, IControlPoint<Point3d>, IPointCylindrical, IPointSpherical
     {
         #region Constructors
 

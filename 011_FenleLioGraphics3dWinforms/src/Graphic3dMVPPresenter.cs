@@ -17,7 +17,15 @@ namespace FenleLio.Graphics3d.Winforms
 		public TView View
 		{
 		    get { return _view;  }
-		    set { _view = value; }
+		    set
+		    {
+		        _view = value;
+		        // The view sets itself here with its GL context current, so the shader program is
+		        // built now.
+		        if (null != _view)
+		            CreateShaders();
+		        OnViewSet();
+		    }
 		}
 
         protected  virtual void OnViewSet()
@@ -38,6 +46,29 @@ namespace FenleLio.Graphics3d.Winforms
 		protected override IGraphic3dMVPView InternalGetView()
 		{
 			return _view;
+		}
+
+		/// <summary>
+		/// Without a view there is nothing to redraw.
+		/// </summary>
+		protected override void UpdateScene(bool immediate)
+		{
+			if (null != _view)
+				_view.UpdateScene(immediate);
+		}
+
+		/// <summary>
+		/// False without a view: there is then no GL context to make current.
+		/// </summary>
+		protected override bool MakeCurrent()
+		{
+			return null != _view && _view.MakeCurrent();
+		}
+
+		protected override void SafeInvokeAsync(System.Delegate threadDelegate, object[] theArguments)
+		{
+			if (null != _view)
+				_view.SafeInvokeAsync(threadDelegate, theArguments);
 		}
 	}
 }

@@ -17,6 +17,8 @@ using FenleLio.Graphics3d.RenderNodes.Geometry;
 using FenleLio.Math;
 using Point3D = FenleLio.Geometry.Point3d;
 using Vector3D = FenleLio.Geometry.Vector3d;
+using Vector3d = FenleLio.Geometry.Vector3d;
+using ColorMap = FenleLio.Utilities.ColorMap;
 using Point3DVal = FenleLio.Geometry.Point3DVal;
 using Vector3DVal = FenleLio.Geometry.Vector3DVal;
 
@@ -128,6 +130,8 @@ namespace FenleLio.Graphics3d.Winforms
 	out vec3 vertex_position;
 	out vec3 vertex_normal;
 	out vec2 vertex_tex_coord;
+	// Sized, because main indexes it with a variable.
+	out float gl_ClipDistance[" + _maxClips.ToString() + @"];
 
 	void main(void)
 	{
@@ -289,6 +293,8 @@ namespace FenleLio.Graphics3d.Winforms
 		GL.BindAttribLocation(_shaderProgramHandle, 2, _inColorName);
 		GL.BindAttribLocation(_shaderProgramHandle, 3, _inTexCoordName);
 		GL.BindFragDataLocation(_shaderProgramHandle, 0, _outFragColor);
+		// The bindings take effect at the next link.
+		GL.LinkProgram(_shaderProgramHandle);
 		UnlockSceneGraph();
 	}
 		/// <summary>
@@ -1185,13 +1191,15 @@ namespace FenleLio.Graphics3d.Winforms
 				if (_isDirty)
 				{
 					DrawBuffers();
+					// DrawBuffers binds the pick buffer for drawing only; reading needs it too.
+					_fbo.BindRead();
 				}
 				else
 				{
 					_fbo.BindRead();
 				}
 				IntPtr d = System.Runtime.InteropServices.Marshal.AllocHGlobal(4);
-				GL.ReadPixels(x, (int)_container._height - y, 1, 1, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, d);
+				GL.ReadPixels(x, (int)_container._height - 1 - y, 1, 1, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, d);
 				Color c = Color.FromArgb(System.Runtime.InteropServices.Marshal.ReadInt32(d));
 				System.Runtime.InteropServices.Marshal.FreeHGlobal(d);
 				_selectObjects.TryGetValue(c, out ret);
@@ -2039,7 +2047,7 @@ namespace FenleLio.Graphics3d.Winforms
 							for (int k = j + 1; planes.Count != k; k++)
 							{
 								Point3DVal pt = new Point3DVal();
-								if (line.FindIntersection(planes[k], ref pt) && b.ContainsPoint(pt, MathUtil.EffZero))
+								if (line.FindIntersection(planes[k], out pt) && b.ContainsPoint(pt, MathUtil.EffZero))
 								{
 									pointsOnBox.Add(pt);
 								}
@@ -2148,7 +2156,9 @@ namespace FenleLio.Graphics3d.Winforms
 		/// </summary>
 		private void UploadClippingPlaneData(Matrix4 viewCameraMatrix)
 		{
-			MakeCurrent();
+			// Without a GL context (no view yet) the planes are only kept for FitScene.
+			if (!MakeCurrent())
+				return;
 			GL.Uniform1(GL.GetUniformLocation(_shaderProgramHandle, _uniformClipPlaneCount), _clippingPlanes.Count);
 			for (int i = 0; i != _clippingPlanes.Count; i++)
 			{
@@ -2178,7 +2188,7 @@ namespace FenleLio.Graphics3d.Winforms
 			LockSceneGraph();
 			bool ok = true;
 			{
-				MakeCurrent();
+				if (MakeCurrent())
 				for (int i = 0; i != _clippingPlanes.Count; i++)
 				{
 					GL.Disable(_clipPlaneCaps[i]);

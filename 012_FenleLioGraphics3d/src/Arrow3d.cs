@@ -59,7 +59,7 @@ namespace FenleLio.Graphics3d
 
       // The head is three shaft diameters long but at most 30% of the arrow; e.g. length 10,
       // radius 1 gives min(6, 3) = 3 and a shaft of 7.
-      double headLength = Math.Min(2.0 * radius * _defaultConeLenToCylDiamRatio, _maxHeadPercentage * length);
+      double headLength = System.Math.Min(2.0 * radius * _defaultConeLenToCylDiamRatio, _maxHeadPercentage * length);
       _cyl.Length = length - headLength;
       _cyl.Radius = radius;
 

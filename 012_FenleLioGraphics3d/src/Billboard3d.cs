@@ -153,8 +153,8 @@ namespace FenleLio.Graphics3d
             _cache = newBitmap;
             if (_cache != null)
             {
-                int textureH   = (int)Math.Pow(2, Math.Ceiling(Math.Log(_cache.Height, 2.0)));
-                int textureW   = (int)Math.Pow(2, Math.Ceiling(Math.Log((double)textureH * _cache.Width / _cache.Height, 2.0)));
+                int textureH   = (int)System.Math.Pow(2, System.Math.Ceiling(System.Math.Log(_cache.Height, 2.0)));
+                int textureW   = (int)System.Math.Pow(2, System.Math.Ceiling(System.Math.Log((double)textureH * _cache.Width / _cache.Height, 2.0)));
 
                 _resized = new Bitmap(textureW, textureH);
                 // The image is copied into the top-left corner and the rest of the padded bitmap

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using OpenTK;
+using FenleLio.Geometry;
 using FenleLio.Geometry.Topology;
 using FenleLio.Math;
 

@@ -18,7 +18,15 @@ namespace FenleLio.Graphics3d
         {
             Perspective = 0,
             Parallel = 1,
-            Ortho2d = 2
+            Ortho2d = 2,
+            /// <summary>
+            /// Pixel-sized orthographic view used by the overlay viewports.
+            /// </summary>
+            Orthographic = Ortho2d,
+            /// <summary>
+            /// No projection chosen; the projection matrix is then the identity.
+            /// </summary>
+            Unknown = -1
         };
 
         public delegate void CameraChangedDelegate();

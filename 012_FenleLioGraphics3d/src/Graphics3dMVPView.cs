@@ -8,9 +8,7 @@ using OpenTK.Platform;
 using System.Drawing;
 using FenleLio.Math;
 using System.Runtime.CompilerServices;
-using FenleLio.Graphics3d.Timing;
 using System.Collections.Concurrent;
-using FenleLio.Graphics3d.Api;
 using FenleLio.Geometry;
 
 namespace FenleLio.Graphics3d
@@ -26,6 +24,10 @@ namespace FenleLio.Graphics3d
     Orbit,
     Select,
     ZoomWindow,
+    // The names the presenter and the graphic operation command give these operations.
+    Rotate = Orbit,
+    Pick = Select,
+    Area = ZoomWindow,
   }
 
   #endregion

@@ -18,7 +18,8 @@ namespace FenleLio.Graphics3d
         public HighlightSet(Color highlightColor)
         {
             _highlight = new RenderAttributes();
-            _highlight.Primitive = new PrimitiveTypeRenderAttribute(PrimitiveType.Highlights, true);
+            // Only the highlight is drawn; the inherited primitives would paint over the item.
+            _highlight.Primitive = new PrimitiveTypeRenderAttribute(PrimitiveType.Highlights, PrimitiveType.All, true);
             _highlight.HighlightColor = new RenderAttribute<Color>(highlightColor, true);
         }
         

@@ -7,7 +7,6 @@ using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 using FenleLio.Math;
 using System.Collections.Concurrent;
-using FenleLio.Graphics3d.Api;
 using FenleLio.Geometry;
 using FenleLio.ProductModel;
 

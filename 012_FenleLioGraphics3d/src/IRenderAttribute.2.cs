@@ -19,7 +19,10 @@ namespace FenleLio.Graphics3d
       /// Draws the data polygons rather than their triangles.
       /// </summary>
       PaneledData = 16,         // Display Data Polygons Rather than triangles, Brep Type for shapeworks native SRep format.
-			ShadedVertex=  32
+			ShadedVertex=  32,
+			// The names the view properties form gives the solid and mesh drawing.
+			Face        =  Solid,
+			Edge        =  Mesh
 }
 
   /// <summary>
@@ -57,6 +60,22 @@ namespace FenleLio.Graphics3d
       Points                    = 0x00000100,    //!< points are stored in vertOnlyPos   GL_POINTS (Opengl seems to have issues with display lists and points).   vertOnlyPos can usually be vertPos as well.
 
       Custom                    = 0x00000200,    //!< Custom type given by rendershape
+
+      // The names the draw visitor, the presenters and the tools give these flags.
+      FaceMaterial              = Default,
+      TriangleFace              = Triangles,
+      Edge                      = Edges,
+      BoundingEdge              = BoundingEdges,
+      LineLoop                  = BoundingEdges,
+      FeatureEdge               = Features,
+      Highlight                 = Highlights,
+      Normal                    = Normals,
+      Point                     = Points,
+      CustomMaterial            = Custom,
+      /// <summary>
+      /// The passes that fill faces with the face material; a billboard draws only for these.
+      /// </summary>
+      Faces                     = Default | Triangles,
       All                       = 0xFFFFFFFF
   };
 }

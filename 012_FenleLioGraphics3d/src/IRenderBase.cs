@@ -4,7 +4,6 @@ using OpenTK.Graphics;
 using OpenTK.Graphics.OpenGL;
 using FenleLio.Math;
 using System.Collections.Concurrent;
-using FenleLio.Graphics3d.Api;
 
 namespace FenleLio.Graphics3d
 {

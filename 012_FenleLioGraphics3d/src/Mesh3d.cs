@@ -183,7 +183,7 @@ using OpenTK.Graphics.OpenGL;
                 IList<uint> normalConnectivity;
                 GetGeometry(out vertices, out normals, out colors, out faceConnectivity, out faceEdgeConnectivity, out normalConnectivity);
 
-                Boolean multipleNormals = false;
+                bool multipleNormals = false;
                 // A null normalConnectivity from an override asks for normal lines built here; a
                 // second block of nbrPts tip points follows the vertices.
                 if ((null != normals) && (null == normalConnectivity)) {
@@ -306,7 +306,9 @@ using OpenTK.Graphics.OpenGL;
                 IList<uint> faceEdgeConnectivity;
                 IList<uint> normalConnectivity;
                 GetGeometry(out vertices, out normals, out colors, out faceConnectivity, out faceEdgeConnectivity, out normalConnectivity);
-                foreach (var cur in vertices) {
+                // Only the vertices the faces use: GetGeometry appends the normal tips to the list.
+                foreach (var i in faceEdgeConnectivity) {
+                    var cur = vertices[(int)i];
                     VectorMin(ref boxMin, cur.X, cur.Y, cur.Z);
                     VectorMax(ref boxMax, cur.X, cur.Y, cur.Z);
                 }

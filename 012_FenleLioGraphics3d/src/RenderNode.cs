@@ -21,6 +21,10 @@ namespace FenleLio.Graphics3d {
 
     private void _children_changed(object sender, ObservableCollectionChangedEventArgs e) {
       switch (e.Action) {
+      // ObservableList reports single and range changes as Add, Remove and Replace.
+      case ObservableCollectionChangedAction.Add:
+      case ObservableCollectionChangedAction.Remove:
+      case ObservableCollectionChangedAction.Replace:
       case ObservableCollectionChangedAction.UpdateRange:
       case ObservableCollectionChangedAction.AddRange:
       case ObservableCollectionChangedAction.RemoveRange:
@@ -53,6 +57,10 @@ namespace FenleLio.Graphics3d {
 
     private void tItem_UpdateScene(object sender) {
       RaiseUpdateScene(sender);
+    }
+
+    public RenderNode(IRenderAttributes ra)
+      : this(ra, null) {
     }
 
     public RenderNode(IRenderAttributes ra, Matrix4? transformation)

@@ -21,6 +21,8 @@ using OpenTK;
         {
             RenderAttributes ret = new RenderAttributes();
             ret.Visible = new RenderAttribute<bool>(true);
+            // The walk only measures draws that have a primitive, as the draw visitor's defaults do.
+            ret.Primitive = new PrimitiveTypeRenderAttribute(PrimitiveType.Default);
             return ret;
         }
         public RenderVisitorBoundingBox()
@@ -52,15 +54,21 @@ using OpenTK;
             Vector3 boxMin;
             Vector3 boxMax;
             draw.BoundingBox(out boxMin, out boxMax);
-            // Only the two corners are transformed, so under a rotation the result is not the box
-            // of the rotated geometry and a corner can end up smaller on some axis than its
-            // partner.
-            boxMax = Vector3.Transform(boxMax, PeekMatrix());
-            boxMin = Vector3.Transform(boxMin, PeekMatrix());
-            // A draw with no geometry reports float.MaxValue/MinValue corners, which widen to the
-            // same extremes here and so leave the running box unchanged.
-            _boxMax = new Point3DVal(System.Math.Max(_boxMax.X, boxMax.X), System.Math.Max(_boxMax.Y, boxMax.Y), System.Math.Max(_boxMax.Z, boxMax.Z));
-            _boxMin = new Point3DVal(System.Math.Min(_boxMin.X, boxMin.X), System.Math.Min(_boxMin.Y, boxMin.Y), System.Math.Min(_boxMin.Z, boxMin.Z));
+            // A draw with no geometry reports float.MaxValue/MinValue corners and leaves the
+            // running box unchanged.
+            if (boxMin.X > boxMax.X || boxMin.Y > boxMax.Y || boxMin.Z > boxMax.Z)
+            {
+                return;
+            }
+            // All eight corners are transformed, so under a rotation the result still holds the
+            // rotated box.
+            Matrix4 m = PeekMatrix();
+            for (int i = 0; i != 8; i++)
+            {
+                Vector3 c = Vector3.TransformPosition(new Vector3((i & 1) == 0 ? boxMin.X : boxMax.X, (i & 2) == 0 ? boxMin.Y : boxMax.Y, (i & 4) == 0 ? boxMin.Z : boxMax.Z), m);
+                _boxMax = new Point3DVal(System.Math.Max(_boxMax.X, c.X), System.Math.Max(_boxMax.Y, c.Y), System.Math.Max(_boxMax.Z, c.Z));
+                _boxMin = new Point3DVal(System.Math.Min(_boxMin.X, c.X), System.Math.Min(_boxMin.Y, c.Y), System.Math.Min(_boxMin.Z, c.Z));
+            }
         }
     }
 }

@@ -52,12 +52,12 @@ using OpenTK;
         /// <summary>
         /// Fills the return List with all the IRenderObject objects with tag objects that Equals this desired tag.
         /// </summary>
-        public IList<PersistableTuple<IRenderBase, IRenderAttributes, Matrix4>> FindByTag(Object tag)
+        public PersistableTupleList<IRenderBase, IRenderAttributes, Matrix4> FindByTag(Object tag)
         {
             if ((null != _returnsByTag) || (null != _desiredTag) || (null != _returnsByDraw) || (null != _desiredDraw)) {
                 throw new InvalidOperationException("You cannot use the same RenderVisitorFind object from 2 different threads");
             }
-            List<PersistableTuple<IRenderBase, IRenderAttributes, Matrix4>> retTotal = new List<PersistableTuple<IRenderBase, IRenderAttributes, Matrix4>>();
+            PersistableTupleList<IRenderBase, IRenderAttributes, Matrix4> retTotal = new PersistableTupleList<IRenderBase, IRenderAttributes, Matrix4>();
             _returnsByTag = retTotal;
             // A null tag leaves _desiredTag null, so ProcessTag matches nothing and the result is
             // empty.

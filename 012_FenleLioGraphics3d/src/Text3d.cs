@@ -55,8 +55,8 @@ namespace FenleLio.Graphics3d
         using (Bitmap tempimg = new Bitmap (10, 10))
         using (Graphics g = Graphics.FromImage(tempimg))
           size = g.MeasureString (_text, _font);
-        int height = (int)Math.Ceiling(size.Height);
-        int width = (int)Math.Ceiling(size.Width);
+        int height = (int)System.Math.Ceiling(size.Height);
+        int width = (int)System.Math.Ceiling(size.Width);
 
         image = new Bitmap (width, height); 
         using (Graphics g = Graphics.FromImage(image)) 

@@ -157,7 +157,7 @@ namespace FenleLio.Graphics3d
                         _width,
                         _height,
                         0,
-                        PixelFormat.Rgba,
+                        OpenTK.Graphics.OpenGL.PixelFormat.Rgba,
                         PixelType.UnsignedByte,
                         _data);
       // Only linear filtering is set and no mipmaps are made, which keeps the texture complete
