@@ -284,6 +284,7 @@ namespace Rhino.FileIO
 		public void WriteGuid(Guid v) { archive.WriteUuid(v); }
 		public void WriteByteArray(byte[] bytes) { archive.WriteInt(bytes.Length); foreach (byte b in bytes) archive.WriteInt(b); }
 		public bool BeginWrite3dmChunk(uint typecode, int majorVersion, int minorVersion) { archive.BeginWrite3dmChunk(typecode, majorVersion); archive.WriteInt(minorVersion); return true; }
+		public bool BeginWrite3dmChunk(uint typecode, long value) { return archive.BeginWrite3dmChunk(typecode, value); }
 		public bool EndWrite3dmChunk() { return archive.EndWrite3dmChunk(); }
 		/// <summary>The older SDK's archive behind this writer.</summary>
 		internal OnBinaryArchive On { get { return archive; } }
@@ -302,6 +303,7 @@ namespace Rhino.FileIO
 		public string ReadString() { string v = ""; archive.ReadString(ref v); return v; }
 		public Guid ReadGuid() { Guid v = Guid.Empty; archive.ReadUuid(ref v); return v; }
 		public byte[] ReadByteArray() { int n = ReadInt(); byte[] b = new byte[n]; for (int i = 0; i < n; i++) b[i] = (byte)ReadInt(); return b; }
+		public bool BeginRead3dmChunk(out uint typecode, out long value) { typecode = 0; value = 0; return archive.BeginRead3dmChunk(ref typecode, ref value); }
 		public bool BeginRead3dmChunk(uint typecode, out int majorVersion, out int minorVersion) { uint t = 0; majorVersion = 0; bool ok = archive.BeginRead3dmChunk(ref t, ref majorVersion); minorVersion = ReadInt(); return ok; }
 		public bool EndRead3dmChunk(bool suppressPartiallyReadChunkWarning) { return archive.EndRead3dmChunk(); }
 		public bool ReadErrorOccured { get; set; }
@@ -311,10 +313,10 @@ namespace Rhino.FileIO
 namespace Rhino.Runtime
 {
 	/// <summary>Passes objects between the two SDKs.</summary>
-	public static class Interop
+	public static partial class Interop
 	{
 		public static IntPtr NativeRhinoDocPointer(RhinoDoc doc) { return doc == null ? IntPtr.Zero : doc.m.NativePointer(); }
-		public static IntPtr RhinoObjectConstPointer(DocObjects.RhinoObject obj) { return obj == null ? IntPtr.Zero : obj.m.InternalPointer(); }
+		public static IntPtr RhinoObjectConstPointer(DocObjects.RhinoObject obj) { return obj == null ? IntPtr.Zero : obj.m.InternalPointer; }
 		public static Brep FromOnBrep(object source) { OnBrep b = source as OnBrep; return b == null ? null : new Brep(b.DuplicateBrep()); }
 		public static Mesh FromOnMesh(object source) { OnMesh m = source as OnMesh; return m == null ? null : new Mesh(m.DuplicateMesh()); }
 		public static Surface FromOnSurface(object source) { OnSurface s = source as OnSurface; return s == null ? null : new Surface((OnSurface)s.Duplicate()); }
@@ -378,7 +380,7 @@ namespace Rhino.UI
 namespace Rhino.ApplicationSettings
 {
 	/// <summary>Colours of the host's display.</summary>
-	public static class AppearanceSettings
+	public static partial class AppearanceSettings
 	{
 		public static Color TrackingColor { get; set; } = Color.White;
 		public static Color FeedbackColor { get; set; } = Color.Black;
@@ -390,7 +392,7 @@ namespace Rhino.ApplicationSettings
 namespace Rhino.Render
 {
 	/// <summary>The document's ground plane switch.</summary>
-	public class GroundPlane
+	public partial class GroundPlane
 	{
 		public bool Enabled { get; set; }
 		public double Altitude { get; set; }
@@ -404,7 +406,7 @@ namespace Rhino.Render
 	}
 
 	/// <summary>A render material (name and colour).</summary>
-	public class RenderMaterial
+	public partial class RenderMaterial : RenderContent
 	{
 		public string Name { get; set; } = "";
 		public Guid Id { get; } = Guid.NewGuid();
@@ -438,7 +440,7 @@ namespace Rhino.DocObjects
 namespace Rhino.Geometry.Intersect
 {
 	/// <summary>Intersections.</summary>
-	public static class Intersection
+	public static partial class Intersection
 	{
 		/// <summary>Where the infinite line meets the plane (as a line parameter).</summary>
 		public static bool LinePlane(Line line, Plane plane, out double lineParameter)

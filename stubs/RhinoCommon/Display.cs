@@ -31,7 +31,7 @@ namespace Rhino.Display
 	}
 
 	/// <summary>Display settings of a pipeline.</summary>
-	public class DisplayPipelineAttributes
+	public partial class DisplayPipelineAttributes
 	{
 		public bool ShowCurves { get; set; } = true;
 		public bool ShowSurfaceEdges { get; set; } = true;
@@ -40,7 +40,7 @@ namespace Rhino.Display
 	}
 
 	/// <summary>The display pipeline (draws nothing).</summary>
-	public class DisplayPipeline
+	public partial class DisplayPipeline
 	{
 		public DisplayPipelineAttributes DisplayPipelineAttributes { get; } = new DisplayPipelineAttributes();
 		public RhinoViewport Viewport { get; } = new RhinoViewport();

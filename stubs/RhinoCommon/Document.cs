@@ -15,7 +15,7 @@ namespace Rhino
 	public enum UnitSystem { None = 0, Millimeters = 2, Centimeters = 3, Meters = 4, Kilometers = 5, Inches = 8, Feet = 9, Miles = 10 }
 
 	/// <summary>A document; its objects live in the older SDK's document it wraps.</summary>
-	public class RhinoDoc
+	public partial class RhinoDoc
 	{
 		private static readonly Dictionary<MRhinoDoc, RhinoDoc> docs = new Dictionary<MRhinoDoc, RhinoDoc>();
 		internal readonly MRhinoDoc m;
@@ -123,7 +123,7 @@ namespace Rhino.DocObjects
 	public enum ObjectColorSource { ColorFromLayer = 0, ColorFromObject = 1, ColorFromMaterial = 2, ColorFromParent = 3 }
 
 	/// <summary>Attributes of an object.</summary>
-	public class ObjectAttributes
+	public partial class ObjectAttributes
 	{
 		internal readonly MRhinoObjectAttributes a;
 		public ObjectAttributes() { a = new MRhinoObjectAttributes(); }
@@ -143,11 +143,18 @@ namespace Rhino.DocObjects
 	}
 
 	/// <summary>A document object (a view of the older SDK's object).</summary>
-	public class RhinoObject
+	public partial class RhinoObject
 	{
 		internal readonly MRhinoObject m;
 		internal RhinoObject(MRhinoObject m) { this.m = m; }
-		internal static RhinoObject Wrap(MRhinoObject m) { return m == null ? null : new RhinoObject(m); }
+		/// <summary>The view of the object: curves and block instances get their own classes.</summary>
+		internal static RhinoObject Wrap(MRhinoObject m)
+		{
+			if (m == null) return null;
+			if (m.Geometry() is OnCurve) return new CurveObject(m);
+			if (m.Geometry() is OnInstanceRef) return new InstanceObject(m);
+			return new RhinoObject(m);
+		}
 
 		internal static ObjectType TypeOf(IOnGeometry g)
 		{
@@ -210,11 +217,14 @@ namespace Rhino.DocObjects
 	}
 
 	/// <summary>A layer's settings.</summary>
-	public class Layer
+	public partial class Layer
 	{
 		internal OnLayer l;
+		internal RhinoDoc doc;
 		public Layer() { l = new OnLayer(); }
 		internal Layer(IOnLayer l) { this.l = new OnLayer(l); }
+		/// <summary>A document's layer: reads and writes the table's own settings.</summary>
+		internal Layer(RhinoDoc doc, MRhinoLayer live) { this.doc = doc; l = live; }
 		public static Layer GetDefaultLayerProperties() { return new Layer(); }
 		public string Name { get { return l.m_name; } set { l.m_name = value; } }
 		public string FullPath { get { return l.m_name; } }
@@ -229,7 +239,7 @@ namespace Rhino.DocObjects
 	}
 
 	/// <summary>A dimension style (name and text height).</summary>
-	public class DimensionStyle
+	public partial class DimensionStyle
 	{
 		public string Name { get; set; } = "Default";
 		public double TextHeight { get; set; } = 1.0;
@@ -257,7 +267,7 @@ namespace Rhino.DocObjects
 namespace Rhino.DocObjects.Tables
 {
 	/// <summary>The document's objects.</summary>
-	public class ObjectTable : IEnumerable<RhinoObject>
+	public partial class ObjectTable : IEnumerable<RhinoObject>
 	{
 		private readonly RhinoDoc doc;
 		private MRhinoObject mostRecent;
@@ -344,7 +354,7 @@ namespace Rhino.DocObjects.Tables
 		public IEnumerable<RhinoObject> GetObjectList(ObjectType typeFilter)
 		{
 			foreach (MRhinoObject o in doc.m.AllObjects())
-				if (!o.IsDeleted() && (typeFilter == ObjectType.AnyObject || (RhinoObject.TypeOf(o.Geometry()) & typeFilter) != 0)) yield return new RhinoObject(o);
+				if (!o.IsDeleted() && (typeFilter == ObjectType.AnyObject || (RhinoObject.TypeOf(o.Geometry()) & typeFilter) != 0)) yield return RhinoObject.Wrap(o);
 		}
 		public IEnumerable<RhinoObject> GetObjectList(ObjectEnumeratorSettings settings)
 		{
@@ -356,17 +366,17 @@ namespace Rhino.DocObjects.Tables
 				if (settings.LayerIndexFilter >= 0 && o.Attributes().m_layer_index != settings.LayerIndexFilter) continue;
 				if (settings.ObjectTypeFilter != ObjectType.AnyObject && (RhinoObject.TypeOf(o.Geometry()) & settings.ObjectTypeFilter) == 0) continue;
 				if (!string.IsNullOrEmpty(settings.NameFilter) && o.Attributes().m_name != settings.NameFilter) continue;
-				yield return new RhinoObject(o);
+				yield return RhinoObject.Wrap(o);
 			}
 		}
 		public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips)
 		{
-			foreach (MRhinoObject o in doc.m.SelectedObjectList()) yield return new RhinoObject(o);
+			foreach (MRhinoObject o in doc.m.SelectedObjectList()) yield return RhinoObject.Wrap(o);
 		}
 		public RhinoObject[] FindByLayer(Layer layer)
 		{
 			List<RhinoObject> r = new List<RhinoObject>();
-			foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted() && o.Attributes().m_layer_index == layer.LayerIndex) r.Add(new RhinoObject(o));
+			foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted() && o.Attributes().m_layer_index == layer.LayerIndex) r.Add(RhinoObject.Wrap(o));
 			return r.ToArray();
 		}
 		public BoundingBox BoundingBox
@@ -379,23 +389,41 @@ namespace Rhino.DocObjects.Tables
 	}
 
 	/// <summary>The document's layers.</summary>
-	public class LayerTable : IEnumerable<Layer>
+	public partial class LayerTable : IEnumerable<Layer>
 	{
 		private readonly RhinoDoc doc;
 		internal LayerTable(RhinoDoc doc) { this.doc = doc; }
 		private MRhinoLayerTable T { get { return doc.m.m_layer_table; } }
 		public int Count { get { return T.LayerCount(); } }
-		public Layer this[int index] { get { IRhinoLayer l = T[index]; return l == null ? null : new Layer(l); } }
+		private readonly List<Layer> views = new List<Layer>();
+		/// <summary>The document's layer at the index (the same object each time).</summary>
+		public Layer this[int index]
+		{
+			get
+			{
+				MRhinoLayer l = T[index] as MRhinoLayer;
+				if (l == null) return null;
+				while (views.Count <= index) views.Add(null);
+				if (views[index] == null || views[index].l != l) views[index] = new Layer(doc, l);
+				return views[index];
+			}
+		}
 		public int CurrentLayerIndex { get { return T.CurrentLayerIndex(); } }
 		public Layer CurrentLayer { get { return this[T.CurrentLayerIndex()]; } }
 		public bool SetCurrentLayerIndex(int index, bool quiet) { return T.SetCurrentLayerIndex(index, quiet); }
-		public int Add(Layer layer) { return T.AddLayer(layer.l); }
+		public int Add(Layer layer)
+		{
+			int i = T.AddLayer(layer.l);
+			Layer added = this[i];
+			if (added != null) added.RenderMaterial = layer.RenderMaterial;
+			return i;
+		}
 		public int Add(string name, Color color) { return T.AddLayer(new OnLayer { m_name = name, m_color = new OnColor(color) }); }
 		public int Find(string name, bool ignoreDeletedLayers) { return T.FindLayer(name, ignoreDeletedLayers); }
 		public int FindByFullPath(string path, bool ignoreDeletedLayers) { return T.FindLayer(path, ignoreDeletedLayers); }
 		public int FindByFullPath(string path, int notFoundReturnValue) { int i = T.FindLayer(path); return i < 0 ? notFoundReturnValue : i; }
 		public Layer FindName(string name) { int i = T.FindLayer(name); return i < 0 ? null : this[i]; }
-		public int FindIndex(int index) { return T[index] == null ? -1 : index; }
+		public Layer FindIndex(int index) { return this[index]; }
 		public bool Modify(Layer layer, int index, bool quiet) { return T.ModifyLayer(layer.l, index, quiet); }
 		public bool Delete(int index, bool quiet) { return T.DeleteLayer(index, quiet); }
 		public IEnumerator<Layer> GetEnumerator() { for (int i = 0; i < Count; i++) yield return this[i]; }

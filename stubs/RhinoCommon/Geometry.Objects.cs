@@ -20,7 +20,7 @@ namespace Rhino.Geometry
 	public enum ComponentIndexType { InvalidType = 0, BrepVertex = 1, BrepEdge = 2, BrepFace = 3, BrepTrim = 4, BrepLoop = 5, MeshVertex = 11, MeshTopologyVertex = 12, MeshTopologyEdge = 13, MeshFace = 14 }
 
 	/// <summary>Base of geometry.</summary>
-	public abstract class GeometryBase : IDisposable
+	public abstract partial class GeometryBase : IDisposable
 	{
 		internal OnGeometry on;
 		internal GeometryBase(OnGeometry on) { this.on = on; }
@@ -72,7 +72,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>Base of curves.</summary>
-	public abstract class Curve : GeometryBase
+	public abstract partial class Curve : GeometryBase
 	{
 		internal Curve(OnCurve on) : base(on) { }
 		internal OnCurve C { get { return (OnCurve)on; } }
@@ -140,7 +140,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A NURBS curve.</summary>
-	public class NurbsCurve : Curve
+	public partial class NurbsCurve : Curve
 	{
 		internal NurbsCurve(OnNurbsCurve c) : base(c) { }
 		public NurbsCurve(int degree, int pointCount) : base(new OnNurbsCurve(3, false, degree + 1, pointCount)) { }
@@ -201,7 +201,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A surface.</summary>
-	public class Surface : GeometryBase
+	public partial class Surface : GeometryBase
 	{
 		internal Surface(OnSurface s) : base(s) { }
 		internal OnSurface S { get { return (OnSurface)on; } }
@@ -210,11 +210,11 @@ namespace Rhino.Geometry
 		public Vector3d NormalAt(double u, double v) { return V(S.NormalAt(u, v)); }
 		public bool ClosestPoint(Point3d p, out double u, out double v) { u = v = 0; return S.GetClosestPoint(P(p), ref u, ref v); }
 		public Brep ToBrep() { return new Brep(S.BrepForm()); }
-		public static Surface CreateExtrusion(Curve profile, Vector3d direction) { return null; }
+		public static Surface CreateExtrusion(Curve profile, Vector3d direction) { return Extrude(profile, direction); }
 	}
 
 	/// <summary>A face of a brep.</summary>
-	public class BrepFace : Surface
+	public partial class BrepFace : Surface
 	{
 		private readonly OnBrepFace face;
 		internal BrepFace(OnBrepFace face) : base(face.SurfaceOf()) { this.face = face; }
@@ -237,7 +237,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A boundary representation (faces on surfaces).</summary>
-	public class Brep : GeometryBase
+	public partial class Brep : GeometryBase
 	{
 		internal Brep(OnBrep b) : base(b) { }
 		public Brep() : base(new OnBrep()) { }
@@ -345,7 +345,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A single-precision point (mesh vertices).</summary>
-	public struct Point3f
+	public partial struct Point3f
 	{
 		public float X { get; set; }
 		public float Y { get; set; }
@@ -368,7 +368,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>The faces of a mesh.</summary>
-	public class MeshFaceList : IEnumerable<MeshFace>
+	public partial class MeshFaceList : IEnumerable<MeshFace>
 	{
 		private readonly OnMesh mesh;
 		internal MeshFaceList(OnMesh mesh) { this.mesh = mesh; }
@@ -398,7 +398,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A mesh: vertices and faces.</summary>
-	public class Mesh : GeometryBase
+	public partial class Mesh : GeometryBase
 	{
 		internal Mesh(OnMesh m) : base(m) { }
 		public Mesh() : base(new OnMesh()) { }
@@ -408,7 +408,7 @@ namespace Rhino.Geometry
 		public bool IsClosed { get { return M.IsClosed(); } }
 		public void Append(Mesh other) { M.Append(other.M); }
 		public void Flip(bool vertexNormals, bool faceNormals, bool faceOrientation) { if (faceOrientation) M.Flip(); }
-		public Mesh DuplicateMesh() { return new Mesh(M.DuplicateMesh()); }
+		public Mesh DuplicateMesh() { Mesh m = new Mesh(M.DuplicateMesh()); CopyUserDictionaryTo(m); return m; }
 		public bool Compact() { return true; }
 		public bool Normals_ComputeNormals() { return M.ComputeVertexNormals(); }
 
@@ -429,7 +429,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A leader: a text with an arrow polyline (kept as its points and text).</summary>
-	public class Leader : GeometryBase
+	public partial class Leader : GeometryBase
 	{
 		public Leader() : base(new OnPolylineCurve()) { }
 		public string Text { get; set; } = "";

@@ -64,7 +64,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A 3-D vector.</summary>
-	public struct Vector3d : IEquatable<Vector3d>
+	public partial struct Vector3d : IEquatable<Vector3d>
 	{
 		public double X { get; set; }
 		public double Y { get; set; }
@@ -150,7 +150,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A 4x4 transform.</summary>
-	public struct Transform
+	public partial struct Transform
 	{
 		private double[] m;
 		private double[] M { get { if (m == null) m = new double[16]; return m; } }
@@ -245,7 +245,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A plane: origin and orthonormal axes.</summary>
-	public struct Plane
+	public partial struct Plane
 	{
 		public Point3d Origin { get; set; }
 		public Vector3d XAxis { get; set; }
@@ -340,7 +340,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A line segment.</summary>
-	public struct Line
+	public partial struct Line
 	{
 		public Point3d From { get; set; }
 		public Point3d To { get; set; }
@@ -360,7 +360,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A circle on a plane.</summary>
-	public struct Circle
+	public partial struct Circle
 	{
 		public Plane Plane { get; set; }
 		public double Radius { get; set; }
@@ -393,7 +393,7 @@ namespace Rhino.Geometry
 	}
 
 	/// <summary>A capped or open cylinder over a circle.</summary>
-	public struct Cylinder
+	public partial struct Cylinder
 	{
 		public Circle BaseCircle { get; set; }
 		public double Height1 { get; set; }

@@ -16,7 +16,7 @@ namespace Rhino.Input
 	public enum GetResult { NoResult = 0, Cancel = 1, Nothing = 2, Option = 3, Number = 4, Color = 5, Undo = 6, Miss = 7, Point = 8, Point2d = 9, Line2d = 10, Rectangle2d = 11, Object = 12, String = 13, CustomMessage = 14, Timeout = 15, Circle = 16, Plane = 17, Cylinder = 18, Sphere = 19, Angle = 20, Distance = 21, Direction = 22, Frame = 23, ExitRhino = 0x0fffffff }
 
 	/// <summary>One-call gets.</summary>
-	public static class RhinoGet
+	public static partial class RhinoGet
 	{
 		public static Result GetPoint(string prompt, bool acceptNothing, out Point3d point)
 		{
@@ -116,7 +116,7 @@ namespace Rhino.Input.Custom
 	}
 
 	/// <summary>Base of the get classes: prompt, options and result, over the older SDK's get.</summary>
-	public abstract class GetBaseClass : IDisposable
+	public abstract partial class GetBaseClass : IDisposable
 	{
 		internal abstract MRhinoGet G { get; }
 		private readonly List<KeyValuePair<int, Action<IRhinoCommandOption>>> optionSinks = new List<KeyValuePair<int, Action<IRhinoCommandOption>>>();
@@ -168,8 +168,7 @@ namespace Rhino.Input.Custom
 		public CommandLineOption Option() { IRhinoCommandOption o = G.Option(); return o == null ? null : new CommandLineOption(o); }
 		public double Number() { return G.Number(); }
 		public string StringResult() { return G.String(); }
-		public Color Color() { return G.Color().ToColor(); }
-		public GetResult Result() { return last; }
+		public Color Color() { return G.ColorAnswer().ToColor(); }
 
 		internal GetResult Convert(IRhinoGet.result r)
 		{
@@ -202,6 +201,8 @@ namespace Rhino.Input.Custom
 		private readonly MRhinoGetOption g = new MRhinoGetOption();
 		internal override MRhinoGet G { get { return g; } }
 		public GetResult Get() { return Convert(g.GetOption()); }
+		/// <summary>What the last Get returned.</summary>
+		public GetResult Result() { return last; }
 	}
 
 	/// <summary>Asks for a string.</summary>
@@ -235,9 +236,9 @@ namespace Rhino.Input.Custom
 	}
 
 	/// <summary>Asks for objects by id or name.</summary>
-	public class GetObject : GetBaseClass
+	public partial class GetObject : GetBaseClass
 	{
-		private readonly MRhinoGetObject g = new MRhinoGetObject();
+		private readonly FilteredGetObject g = new FilteredGetObject();
 		internal override MRhinoGet G { get { return g; } }
 		private ObjectType filter = ObjectType.AnyObject;
 		public ObjectType GeometryFilter { get { return filter; } set { filter = value; g.SetGeometryFilter((uint)value); } }
@@ -285,7 +286,7 @@ namespace Rhino.Input.Custom
 	}
 
 	/// <summary>Asks for a point ("x,y,z"); the point passes through OnMouseMove and OnDynamicDraw.</summary>
-	public class GetPoint : GetBaseClass
+	public partial class GetPoint : GetBaseClass
 	{
 		private readonly MRhinoGetPoint g = new MRhinoGetPoint();
 		internal override MRhinoGet G { get { return g; } }
@@ -299,14 +300,15 @@ namespace Rhino.Input.Custom
 		public void SetBasePoint(Point3d point, bool showDistanceInStatusBar) { basePoint = point; }
 		public bool TryGetBasePoint(out Point3d point) { point = basePoint; return basePoint.IsValid; }
 		public void DrawLineFromPoint(Point3d point, bool showDistanceInStatusBar) { basePoint = point; }
-		public bool Constrain(Plane plane, bool allowElevator) { return true; }
-		public bool Constrain(Line line) { return true; }
-		public bool Constrain(Curve curve, bool allowPickingPointOffObject) { return true; }
-		public bool Constrain(Brep brep, int wireDensity, int faceIndex, bool allowPickingPointOffObject) { return true; }
-		public bool Constrain(Surface surface, bool allowPickingPointOffObject) { return true; }
-		public bool Constrain(Point3d from, Point3d to) { return true; }
+		/// <summary>Typed points are moved onto the constraint.</summary>
+		public bool Constrain(Plane plane, bool allowElevator) { return g.Constrain(GeometryBase.Pl(plane)); }
+		public bool Constrain(Line line) { return g.Constrain(new OnLine(GeometryBase.P(line.From), GeometryBase.P(line.To))); }
+		public bool Constrain(Curve curve, bool allowPickingPointOffObject) { return curve != null && g.Constrain((IOnCurve)curve.On); }
+		public bool Constrain(Brep brep, int wireDensity, int faceIndex, bool allowPickingPointOffObject) { return brep != null && g.Constrain((IOnBrep)brep.On, wireDensity, faceIndex, allowPickingPointOffObject); }
+		public bool Constrain(Surface surface, bool allowPickingPointOffObject) { return surface != null && g.Constrain((IOnSurface)surface.On); }
+		public bool Constrain(Point3d from, Point3d to) { return Constrain(new Line(from, to)); }
 		public bool ConstrainToConstructionPlane(bool throughBasePoint) { return true; }
-		public void ClearConstraints() { }
+		public void ClearConstraints() { g.ClearConstraints(); }
 		public void AddSnapPoints(Point3d[] points) { }
 		public Point3d Point() { On3dPoint p = g.Point(); return new Point3d(p.x, p.y, p.z); }
 		public Display.RhinoView View() { MRhinoView v = g.View(); return v == null ? null : new Display.RhinoView(v); }

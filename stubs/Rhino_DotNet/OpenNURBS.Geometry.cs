@@ -26,18 +26,48 @@ namespace RMA.OpenNURBS
 		public bool SetUserString(string key, string value) { if (value == null) userStrings.Remove(key); else userStrings[key] = value; return true; }
 		public bool GetUserString(string key, ref string value) { return userStrings.TryGetValue(key, out value); }
 		public string GetUserString(string key) { string v; return userStrings.TryGetValue(key, out v) ? v : null; }
-		public bool IsKindOf(OnClassId id) { return id != null && id.Name == GetType().Name; }
+		public bool IsKindOf(IOnClassId id) { return id != null && id.ClassName() == GetType().Name; }
 		public virtual Guid ModelObjectId() { return Guid.Empty; }
 		public virtual OnObject DuplicateOnObject() { return (OnObject)MemberwiseClone(); }
+		/// <summary>A handle standing in for the native pointer of the object.</summary>
+		public IntPtr InternalPointer { get { return NativeHandles.Of(this); } }
 		internal void CopyUserStrings(OnObject other) { foreach (var kv in other.userStrings) userStrings[kv.Key] = kv.Value; }
 	}
 
-	/// <summary>Identifies a class of the geometry library.</summary>
-	public class OnClassId
+	/// <summary>Read access to a class id.</summary>
+	public interface IOnClassId
 	{
-		public OnClassId(string name) { Name = name; }
+		string ClassName();
+		Guid Uuid();
+	}
+
+	/// <summary>Identifies a class of the geometry library by name and id; every id made is registered.</summary>
+	public class OnClassId : IOnClassId
+	{
+		private static readonly Dictionary<Guid, OnClassId> registered = new Dictionary<Guid, OnClassId>();
+		private readonly Guid uuid;
+
+		public OnClassId(string name) : this(name, NameUuid(name)) { }
+		public OnClassId(string name, Guid uuid)
+		{
+			Name = name;
+			this.uuid = uuid;
+			lock (registered) if (!registered.ContainsKey(uuid)) registered[uuid] = this;
+		}
+
 		public string Name { get; private set; }
 		public string ClassName() { return Name; }
+		public Guid Uuid() { return uuid; }
+
+		/// <summary>The registered class with the id, or null.</summary>
+		public static IOnClassId ClassId(Guid uuid) { lock (registered) { OnClassId c; return registered.TryGetValue(uuid, out c) ? c : null; } }
+
+		/// <summary>A stable id from the class name.</summary>
+		private static Guid NameUuid(string name)
+		{
+			using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+				return new Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(name ?? "")));
+		}
 	}
 
 	/// <summary>Read access to geometry.</summary>
@@ -72,7 +102,9 @@ namespace RMA.OpenNURBS
 		public bool Scale(double s) { OnXform xf = new OnXform(); xf.Scale(new On3dPoint(), s); return Transform(xf); }
 		public virtual bool HasBrepForm() { return false; }
 		public virtual OnBrep BrepForm() { return null; }
-		public abstract OnGeometry Duplicate();
+		/// <summary>A copy of the geometry (each class also offers a copy of its own type).</summary>
+		public OnGeometry Duplicate() { return DuplicateGeometry(); }
+		protected abstract OnGeometry DuplicateGeometry();
 		public int Dimension() { return 3; }
 		public override OnObject DuplicateOnObject() { return Duplicate(); }
 		public virtual OnCOMPONENT_INDEX ComponentIndex() { return new OnCOMPONENT_INDEX(); }
@@ -95,7 +127,7 @@ namespace RMA.OpenNURBS
 		public override IOn.object_type ObjectType() { return IOn.object_type.point_object; }
 		public override OnBoundingBox BoundingBox() { return new OnBoundingBox(point, point); }
 		public override bool Transform(IOnXform xform) { point = xform.Apply(point); return true; }
-		public override OnGeometry Duplicate() { return new OnPoint(point); }
+		protected override OnGeometry DuplicateGeometry() { return new OnPoint(point); }
 	}
 
 	/// <summary>NURBS evaluation shared by curves and surfaces.</summary>
@@ -160,6 +192,7 @@ namespace RMA.OpenNURBS
 		On3dPoint PointAtStart();
 		On3dPoint PointAtEnd();
 		bool IsPlanar(ref OnPlane plane, double tolerance);
+		bool IsPlanar(OnPlane plane, double tolerance);
 		bool IsPlanar();
 		bool IsClosed();
 		OnCurve DuplicateCurve();
@@ -182,6 +215,7 @@ namespace RMA.OpenNURBS
 		public abstract bool Reverse();
 		public abstract OnNurbsCurve NurbsCurve();
 		public OnCurve DuplicateCurve() { return (OnCurve)Duplicate(); }
+		public new OnCurve Duplicate() { return (OnCurve)DuplicateGeometry(); }
 		public bool IsClosed() { return PointAtStart().DistanceTo(PointAtEnd()) <= OnUtil.On_ZERO_TOLERANCE; }
 
 		protected List<On3dPoint> Samples(int n)
@@ -387,7 +421,7 @@ namespace RMA.OpenNURBS
 
 		public override OnNurbsCurve NurbsCurve() { return new OnNurbsCurve(this); }
 		public override bool Transform(IOnXform xform) { for (int i = 0; i < m_cv.Length; i++) m_cv[i] = xform.Apply(m_cv[i]); return true; }
-		public override OnGeometry Duplicate() { return new OnNurbsCurve(this); }
+		protected override OnGeometry DuplicateGeometry() { return new OnNurbsCurve(this); }
 		public bool SetStartPoint(IOn3dPoint p) { if (m_cv_count > 0) m_cv[0] = new On3dPoint(p); return true; }
 		public bool SetEndPoint(IOn3dPoint p) { if (m_cv_count > 0) m_cv[m_cv_count - 1] = new On3dPoint(p); return true; }
 	}
@@ -454,7 +488,7 @@ namespace RMA.OpenNURBS
 		}
 
 		public override bool Transform(IOnXform xform) { m_pline.Transform(xform); return true; }
-		public override OnGeometry Duplicate()
+		protected override OnGeometry DuplicateGeometry()
 		{
 			OnPolylineCurve c = new OnPolylineCurve(m_pline);
 			c.m_t.AddRange(m_t);
@@ -482,7 +516,7 @@ namespace RMA.OpenNURBS
 			return c;
 		}
 		public override bool Transform(IOnXform xform) { return m_line.Transform(xform); }
-		public override OnGeometry Duplicate() { OnLineCurve c = new OnLineCurve(m_line); c.m_t = new OnInterval(m_t.m_t0, m_t.m_t1); return c; }
+		protected override OnGeometry DuplicateGeometry() { OnLineCurve c = new OnLineCurve(m_line); c.m_t = new OnInterval(m_t.m_t0, m_t.m_t1); return c; }
 	}
 
 	/// <summary>A list of curves.</summary>
@@ -851,7 +885,7 @@ namespace RMA.OpenNURBS
 
 		public override OnNurbsSurface NurbsSurface() { return new OnNurbsSurface(this); }
 		public override bool Transform(IOnXform xform) { for (int i = 0; i < m_cv_count[0]; i++) for (int j = 0; j < m_cv_count[1]; j++) cvs[i, j] = xform.Apply(cvs[i, j]); return true; }
-		public override OnGeometry Duplicate() { return new OnNurbsSurface(this); }
+		protected override OnGeometry DuplicateGeometry() { return new OnNurbsSurface(this); }
 		public bool Reverse(int dir)
 		{
 			int nu = m_cv_count[0], nv = m_cv_count[1];
@@ -923,7 +957,7 @@ namespace RMA.OpenNURBS
 		}
 
 		public override bool Transform(IOnXform xform) { return m_plane.Transform(xform); }
-		public override OnGeometry Duplicate()
+		protected override OnGeometry DuplicateGeometry()
 		{
 			OnPlaneSurface p = new OnPlaneSurface(m_plane);
 			p.extents = new[] { Extents(0), Extents(1) };
@@ -972,7 +1006,7 @@ namespace RMA.OpenNURBS
 			return n;
 		}
 		public override bool Transform(IOnXform xform) { return cone.plane.Transform(xform); }
-		public override OnGeometry Duplicate() { return new OnRevSurface(new OnCone(cone.plane, cone.height, cone.radius)); }
+		protected override OnGeometry DuplicateGeometry() { return new OnRevSurface(new OnCone(cone.plane, cone.height, cone.radius)); }
 	}
 
 	/// <summary>A face of a brep: its surface and orientation.</summary>
@@ -1048,6 +1082,16 @@ namespace RMA.OpenNURBS
 		internal bool solid;
 
 		public OnBrep() { }
+		/// <summary>A copy of another brep.</summary>
+		public OnBrep(IOnBrep other)
+		{
+			OnBrep o = (OnBrep)other;
+			if (o == null) return;
+			solid = o.solid;
+			foreach (OnBrepFace f in o.m_F) NewFace((OnSurface)o.m_S[f.m_si].Duplicate()).m_bRev = f.m_bRev;
+			foreach (OnBrepEdge e in o.m_E) m_E.Add(new OnBrepEdge { m_edge_index = e.m_edge_index, m_curve = e.m_curve == null ? null : e.m_curve.DuplicateCurve() });
+			CopyUserStrings(o);
+		}
 
 		public static OnBrep Cast(IOnObject o) { return o as OnBrep; }
 		public static OnBrep ConstCast(IOnObject o) { return o as OnBrep; }
@@ -1138,7 +1182,7 @@ namespace RMA.OpenNURBS
 
 		public override bool Transform(IOnXform xform) { foreach (OnSurface s in m_S) s.Transform(xform); return true; }
 
-		public override OnGeometry Duplicate()
+		protected override OnGeometry DuplicateGeometry()
 		{
 			OnBrep b = new OnBrep { solid = solid };
 			foreach (OnBrepFace f in m_F)
@@ -1150,7 +1194,8 @@ namespace RMA.OpenNURBS
 			return b;
 		}
 
-		public OnBrep DuplicateBrep() { return (OnBrep)Duplicate(); }
+		public OnBrep DuplicateBrep() { return (OnBrep)DuplicateGeometry(); }
+		public new OnBrep Duplicate() { return (OnBrep)DuplicateGeometry(); }
 	}
 
 	/// <summary>Read access to meshing settings.</summary>
@@ -1211,7 +1256,14 @@ namespace RMA.OpenNURBS
 
 		public OnMesh() { }
 		public OnMesh(int faceCapacity, int vertexCapacity, bool hasVertexNormals, bool hasTextureCoordinates) { }
-		public OnMesh(IOnMesh other) { OnMesh m = (OnMesh)other; foreach (On3dPoint p in m.m_V) m_V.Add(new On3dPoint(p)); foreach (OnMeshFace f in m.m_F) m_F.Add(new OnMeshFace { vi = (int[])f.vi.Clone() }); }
+		public OnMesh(IOnMesh other)
+		{
+			OnMesh m = (OnMesh)other;
+			foreach (On3dPoint p in m.m_V) m_V.Add(new On3dPoint(p));
+			foreach (OnMeshFace f in m.m_F) m_F.Add(new OnMeshFace { vi = (int[])f.vi.Clone() });
+			foreach (On3dVector n in m.m_N) m_N.Add(new On3dVector(n));
+			foreach (On3dVector n in m.m_FN) m_FN.Add(new On3dVector(n));
+		}
 
 		public static OnMesh ConstCast(IOnObject o) { return o as OnMesh; }
 		public static OnMesh Cast(IOnObject o) { return o as OnMesh; }
@@ -1259,8 +1311,9 @@ namespace RMA.OpenNURBS
 		}
 		public override OnBoundingBox BoundingBox() { OnBoundingBox b = new OnBoundingBox(); foreach (On3dPoint p in m_V) b.Set(p, true); return b; }
 		public override bool Transform(IOnXform xform) { for (int i = 0; i < m_V.Count; i++) m_V[i] = xform.Apply(m_V[i]); return true; }
-		public override OnGeometry Duplicate() { return new OnMesh(this); }
+		protected override OnGeometry DuplicateGeometry() { return new OnMesh(this); }
 		public OnMesh DuplicateMesh() { return new OnMesh(this); }
+		public new OnMesh Duplicate() { return new OnMesh(this); }
 	}
 
 	/// <summary>Read access to an instance reference (a placed block).</summary>
@@ -1279,7 +1332,7 @@ namespace RMA.OpenNURBS
 		public override IOn.object_type ObjectType() { return IOn.object_type.instance_reference; }
 		public override OnBoundingBox BoundingBox() { return new OnBoundingBox(); }
 		public override bool Transform(IOnXform xform) { m_xform = new OnXform(xform) * m_xform; return true; }
-		public override OnGeometry Duplicate() { return new OnInstanceRef { m_instance_definition_uuid = m_instance_definition_uuid, m_xform = new OnXform(m_xform) }; }
+		protected override OnGeometry DuplicateGeometry() { return new OnInstanceRef { m_instance_definition_uuid = m_instance_definition_uuid, m_xform = new OnXform(m_xform) }; }
 	}
 
 	/// <summary>Keeps managed objects reachable through an IntPtr, standing in for native pointers.</summary>

@@ -177,6 +177,7 @@ namespace RMA.OpenNURBS
 		private IOn.object_mode mode = IOn.object_mode.normal_object;
 		private IOn.object_color_source colorSource = IOn.object_color_source.color_from_layer;
 		private int materialSource;
+		private bool visible = true;
 		private readonly Dictionary<string, string> userStrings = new Dictionary<string, string>();
 		private readonly List<int> groups = new List<int>();
 
@@ -188,7 +189,7 @@ namespace RMA.OpenNURBS
 			On3dmObjectAttributes o = (On3dmObjectAttributes)other;
 			m_name = o.m_name; m_layer_index = o.m_layer_index; m_uuid = o.m_uuid; m_color = new OnColor(o.m_color);
 			m_wire_density = o.m_wire_density; m_material_index = o.m_material_index; m_linetype_index = o.m_linetype_index;
-			mode = o.mode; colorSource = o.colorSource; materialSource = o.materialSource; m_url = o.m_url;
+			mode = o.mode; colorSource = o.colorSource; materialSource = o.materialSource; m_url = o.m_url; visible = o.visible;
 			userStrings.Clear();
 			foreach (var kv in o.userStrings) userStrings[kv.Key] = kv.Value;
 			groups.Clear(); groups.AddRange(o.groups);
@@ -205,7 +206,8 @@ namespace RMA.OpenNURBS
 		public bool SetUserString(string key, string value) { if (value == null) userStrings.Remove(key); else userStrings[key] = value; return true; }
 		public bool GetUserString(string key, ref string value) { return userStrings.TryGetValue(key, out value); }
 		public int UserStringCount() { return userStrings.Count; }
-		public bool IsVisible() { return mode != IOn.object_mode.hidden_object; }
+		public bool IsVisible() { return visible && mode != IOn.object_mode.hidden_object; }
+		public void SetVisible(bool isVisible) { visible = isVisible; }
 		public void AddToGroup(int groupIndex) { if (!groups.Contains(groupIndex)) groups.Add(groupIndex); }
 		public void RemoveFromGroup(int groupIndex) { groups.Remove(groupIndex); }
 		public int[] GetGroupList() { return groups.ToArray(); }
@@ -300,6 +302,26 @@ namespace RMA.OpenNURBS
 		public bool IsSet() { return m_type != TYPE.invalid_type && m_index >= 0; }
 	}
 
+	/// <summary>Type codes of archive chunks.</summary>
+	public static class TypeCodes
+	{
+		/// <summary>A chunk whose content only its writer knows.</summary>
+		public const uint TC_ANONYMOUS_CHUNK = 0x40000001;
+	}
+
+	/// <summary>A named group of objects.</summary>
+	public class OnGroup
+	{
+		private string name = "";
+		public int m_group_index = -1;
+		public Guid m_group_id = Guid.NewGuid();
+		public OnGroup() { }
+		public OnGroup(OnGroup other) { name = other.name; m_group_index = other.m_group_index; m_group_id = other.m_group_id; }
+		public string GroupName() { return name; }
+		public bool SetGroupName(string groupName) { name = groupName ?? ""; return true; }
+		public int GroupIndex() { return m_group_index; }
+	}
+
 	/// <summary>A chunked binary archive over a stream (writes and reads back what it wrote).</summary>
 	public class OnBinaryArchive
 	{
@@ -338,7 +360,8 @@ namespace RMA.OpenNURBS
 			major = reader.ReadInt32(); minor = reader.ReadInt32(); return true;
 		}
 
-		public bool BeginWrite3dmChunk(uint typecode, int value)
+		public bool BeginWrite3dmChunk(uint typecode, int value) { return BeginWrite3dmChunk(typecode, (long)value); }
+		public bool BeginWrite3dmChunk(uint typecode, long value)
 		{
 			writer.Write(typecode); writer.Write(value);
 			chunkStarts.Push(stream.Position);
@@ -358,8 +381,16 @@ namespace RMA.OpenNURBS
 
 		public bool BeginRead3dmChunk(ref uint typecode, ref int value)
 		{
-			if (stream.Position + 16 > stream.Length) return false;
-			typecode = reader.ReadUInt32(); value = reader.ReadInt32();
+			long v = 0;
+			if (!BeginRead3dmChunk(ref typecode, ref v)) return false;
+			value = (int)v;
+			return true;
+		}
+
+		public bool BeginRead3dmChunk(ref uint typecode, ref long value)
+		{
+			if (stream.Position + 20 > stream.Length) return false;
+			typecode = reader.ReadUInt32(); value = reader.ReadInt64();
 			long length = reader.ReadInt64();
 			chunkEnds.Push(stream.Position + length);
 			return true;

@@ -231,6 +231,9 @@ namespace RMA.Rhino
 		protected MRhinoDisplayConduit(MSupportChannels channels) { Channels = channels; }
 		protected MRhinoDisplayConduit(MSupportChannels channels, bool enable) { Channels = channels; enabled = enable; }
 		public MSupportChannels Channels { get; private set; }
+		/// <summary>The viewport being drawn (the active view's, as there is one display here).</summary>
+		protected MRhinoViewport m_pVP { get { MRhinoView v = RhUtil.RhinoApp().ActiveView(); return v != null ? v.ActiveViewport() : idle; } }
+		private readonly MRhinoViewport idle = new MRhinoViewport();
 		public void Enable() { enabled = true; }
 		public void Enable(uint documentSerialNumber) { enabled = true; }
 		public void Disable() { enabled = false; }
@@ -280,10 +283,14 @@ namespace RMA.Rhino
 		public bool SetCameraUp(IOn3dVector up) { return true; }
 		public void CopyFrom(MRhinoViewport other) { cplane = new On3dmConstructionPlane(other.cplane); name = other.name; projection = other.projection; }
 		public OnColor SetDrawColor(IOnColor c) { OnColor old = drawColor; drawColor = new OnColor(c); return old; }
+		/// <summary>Sets the colour given packed as the host packs it (0x00BBGGRR); returns the old one.</summary>
+		public OnColor SetDrawColor(uint packed) { return SetDrawColor(new OnColor((int)(packed & 0xFF), (int)((packed >> 8) & 0xFF), (int)((packed >> 16) & 0xFF), (int)((packed >> 24) & 0xFF))); }
 		public OnColor DrawColor() { return drawColor; }
 		public void DrawBrep(IOnBrep brep) { }
 		public void DrawCurve(IOnCurve curve) { }
 		public void DrawSurface(IOnSurface surface) { }
+		public void Flush() { }
+		public void DrawSurface(IOnSurface surface, int wireDensity) { }
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to) { }
 		public void DrawPoint(IOn3dPoint point) { }
 		public void DrawMesh(IOnMesh mesh, bool wires, bool shaded) { }

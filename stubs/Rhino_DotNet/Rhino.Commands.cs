@@ -39,6 +39,8 @@ namespace RMA.Rhino
 		public virtual void SaveProfile(string section, object profileContext) { }
 		public virtual bool IsTransparent() { return false; }
 		public uint CommandSerialNumber() { return 0; }
+		/// <summary>The plug-in the command belongs to (the one its assembly holds).</summary>
+		public MRhinoPlugIn PlugIn() { return MRhinoPlugIn.Of(GetType().Assembly); }
 	}
 
 	/// <summary>A command that may run other commands through scripts.</summary>
@@ -48,9 +50,22 @@ namespace RMA.Rhino
 		protected MRhinoScriptCommand(bool transparent, bool doNotRepeat, MRhinoPlugIn plugIn) : base(transparent, doNotRepeat, plugIn) { }
 	}
 
-	/// <summary>The host's view of a plug-in (only identity is kept).</summary>
+	/// <summary>The host's view of a plug-in: the assembly it was loaded from.</summary>
 	public class MRhinoPlugIn
 	{
+		private static readonly Dictionary<System.Reflection.Assembly, MRhinoPlugIn> plugIns = new Dictionary<System.Reflection.Assembly, MRhinoPlugIn>();
+		private MRhinoPlugIn(System.Reflection.Assembly assembly) { OwnerAssembly = assembly; }
+		public System.Reflection.Assembly OwnerAssembly { get; private set; }
+
+		internal static MRhinoPlugIn Of(System.Reflection.Assembly assembly)
+		{
+			lock (plugIns)
+			{
+				MRhinoPlugIn p;
+				if (!plugIns.TryGetValue(assembly, out p)) { p = new MRhinoPlugIn(assembly); plugIns[assembly] = p; }
+				return p;
+			}
+		}
 	}
 
 	/// <summary>A custom undo step kept by the document.</summary>

@@ -70,6 +70,7 @@ namespace RMA.Rhino
 
 		public MRhinoObjectAttributes GetDefaultObjectAttributes() { return new MRhinoObjectAttributes { m_layer_index = m_layer_table.CurrentLayerIndex() }; }
 		public void GetDefaultObjectAttributes(ref MRhinoObjectAttributes attributes) { attributes = GetDefaultObjectAttributes(); }
+		public void GetDefaultObjectAttributes(ref On3dmObjectAttributes attributes) { attributes = GetDefaultObjectAttributes(); }
 
 		/// <summary>Adds an object created by the caller.</summary>
 		public bool AddObject(MRhinoObject obj) { return AddObject(obj, false, false); }
@@ -161,6 +162,14 @@ namespace RMA.Rhino
 			return null;
 		}
 
+		/// <summary>The undeleted objects on the layer; returns their count.</summary>
+		public int LookupObject(IRhinoLayer layer, ref MRhinoObject[] objectList)
+		{
+			int index = layer == null ? -1 : layer.m_layer_index;
+			objectList = objects.FindAll(o => !o.deleted && o.attributes.m_layer_index == index).ToArray();
+			return objectList.Length;
+		}
+
 		public MRhinoObject LookupObjectByRuntimeSerialNumber(uint serial) { return objects.Find(x => x.m_runtime_object_serial_number == serial); }
 
 		/// <summary>Objects answering to a typed id or name ("All" gives every selectable object).</summary>
@@ -225,6 +234,8 @@ namespace RMA.Rhino
 			return true;
 		}
 
+		public bool ReplaceObject(IRhinoObjRef objRef, MRhinoObject newObject, bool ignoreModes) { return ReplaceObject(objRef, newObject); }
+
 		private MRhinoObject ReplaceGeometry(IRhinoObjRef objRef, OnGeometry geometry)
 		{
 			MRhinoObject old = objRef == null ? null : objRef.Object();
@@ -258,6 +269,13 @@ namespace RMA.Rhino
 		}
 		public MRhinoObject TransformObject(IRhinoObjRef objRef, IOnXform xform, bool deleteOriginal, bool ignoreModes) { return TransformObject(objRef, xform, deleteOriginal, ignoreModes, false); }
 		public MRhinoObject TransformObject(IRhinoObjRef objRef, IOnXform xform) { return TransformObject(objRef, xform, true, false, false); }
+		/// <summary>Moves the object; the reference is pointed at the object that replaced it.</summary>
+		public MRhinoObject TransformObject(ref MRhinoObjRef objRef, IOnXform xform)
+		{
+			MRhinoObject o = TransformObject(objRef, xform, true, false, false);
+			if (o != null) objRef = new MRhinoObjRef(o);
+			return o;
+		}
 		public MRhinoObject TransformObject(IRhinoObjRef objRef, IOnXform xform, bool deleteOriginal) { return TransformObject(objRef, xform, deleteOriginal, false, false); }
 		public MRhinoObject TransformObject(IRhinoObject obj, IOnXform xform, bool deleteOriginal, bool ignoreModes, bool addTransformHistory) { return TransformObject(new MRhinoObjRef(obj), xform, deleteOriginal, ignoreModes, addTransformHistory); }
 
@@ -293,10 +311,12 @@ namespace RMA.Rhino
 		}
 
 		public bool ShowObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.normal_object, IOn.object_mode.hidden_object); }
+		public bool ShowObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return ShowObject(objRef); }
 		public bool HideObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.hidden_object, IOn.object_mode.normal_object); }
 		public bool HideObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return HideObject(objRef); }
 		public bool LockObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.locked_object, IOn.object_mode.normal_object); }
 		public bool UnlockObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.normal_object, IOn.object_mode.locked_object); }
+		public bool UnlockObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return UnlockObject(objRef); }
 
 		private bool SetMode(IRhinoObjRef objRef, IOn.object_mode mode, IOn.object_mode from)
 		{

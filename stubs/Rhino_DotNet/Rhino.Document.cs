@@ -36,6 +36,7 @@ namespace RMA.Rhino
 
 		public void EnableSelectedFilter(bool enable) { selectedOnly = enable; }
 		public void EnableSelectedFilter() { selectedOnly = true; }
+		public void EnableSelectedFilter(bool enable, bool checkSubObjects) { selectedOnly = enable; }
 		public void IncludeGrips(bool include) { includeGrips = include; }
 		public void IncludeLights(bool include) { includeLights = include; }
 		public void IncludePhantoms(bool include) { includePhantoms = include; }
@@ -43,6 +44,9 @@ namespace RMA.Rhino
 		public void SetObjectFilter(IOn.object_type filter) { typeFilter = filter; }
 		public void SetObjectFilter(uint filter) { typeFilter = (IOn.object_type)filter; }
 		public void SetSpaceFilter(IOn.active_space space) { }
+		/// <summary>Model space is the only space here: a filter on page space lists nothing.</summary>
+		public void SetSpaceFilter(bool enable, IOn.active_space space, bool alsoIncludeReferences) { pageSpaceOnly = enable && space == IOn.active_space.page_space; }
+		private bool pageSpaceOnly;
 
 		private bool Passes(MRhinoObject o)
 		{
@@ -60,6 +64,7 @@ namespace RMA.Rhino
 					if (layer != null && !layer.IsVisible() && (state & IRhinoObjectIterator.object_state.normal_objects) != 0 && state == IRhinoObjectIterator.object_state.normal_objects) return false;
 				}
 			}
+			if (pageSpaceOnly) return false;
 			if (selectedOnly && o.selected == 0) return false;
 			if (layerFilter >= 0 && o.attributes.m_layer_index != layerFilter) return false;
 			if (typeFilter != IOn.object_type.any_object && typeFilter != 0 && (o.ObjectType() & typeFilter) == 0) return false;
@@ -105,6 +110,7 @@ namespace RMA.Rhino
 		bool IsValid();
 		Guid ParentLayerId();
 		IRhinoLayer ParentLayer();
+		IRhinoLayer ParentLayer(bool rootLevelParent);
 		int GetChildren(ref IRhinoLayer[] children);
 		IRhinoLayer[] Children();
 		bool IsChildOf(IRhinoLayer other);
@@ -129,6 +135,14 @@ namespace RMA.Rhino
 		public bool IsValid() { return !deleted && !string.IsNullOrEmpty(m_name); }
 		public Guid ParentLayerId() { return m_parent_layer_id; }
 		public IRhinoLayer ParentLayer() { return m_parent_layer_id == Guid.Empty ? null : table.FindLayer(m_parent_layer_id); }
+		/// <summary>The parent layer, or the top-level ancestor when asked; null at the top level.</summary>
+		public IRhinoLayer ParentLayer(bool rootLevelParent)
+		{
+			IRhinoLayer p = ParentLayer();
+			if (!rootLevelParent) return p;
+			while (p != null && p.ParentLayer() != null) p = p.ParentLayer();
+			return p;
+		}
 		public IRhinoLayer[] Children() { return table.ChildrenOf(m_layer_id); }
 		public int GetChildren(ref IRhinoLayer[] children) { children = Children(); return children.Length; }
 		public bool IsChildOf(IRhinoLayer other)
@@ -251,15 +265,29 @@ namespace RMA.Rhino
 		}
 	}
 
-	/// <summary>The document's groups (names only).</summary>
+	/// <summary>The document's groups; members carry the group index in their attributes.</summary>
 	public class MRhinoGroupTable
 	{
-		private readonly List<string> names = new List<string>();
-		public int GroupCount() { return names.Count; }
-		public int AddGroup(string name) { names.Add(name ?? ""); return names.Count - 1; }
-		public int AddGroup() { return AddGroup("Group" + names.Count.ToString("00")); }
-		public int FindGroup(string name) { return names.FindIndex(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)); }
-		public string GroupName(int index) { return names[index]; }
+		private readonly List<OnGroup> groups = new List<OnGroup>();
+		public int GroupCount() { return groups.Count; }
+		public int AddGroup(string name) { OnGroup g = new OnGroup(); g.SetGroupName(name ?? ""); return AddGroup(g); }
+		public int AddGroup() { return AddGroup("Group" + groups.Count.ToString("00")); }
+		public int AddGroup(OnGroup group) { OnGroup g = new OnGroup(group); g.m_group_index = groups.Count; groups.Add(g); return g.m_group_index; }
+		/// <summary>Adds the group and puts the objects in it.</summary>
+		public int AddGroup(OnGroup group, IRhinoObject[] objects)
+		{
+			int index = AddGroup(group);
+			if (objects != null)
+				foreach (IRhinoObject o in objects)
+				{
+					MRhinoObject m = o as MRhinoObject;
+					if (m != null) m.attributes.AddToGroup(index);
+				}
+			return index;
+		}
+		public int FindGroup(string name) { return groups.FindIndex(g => string.Equals(g.GroupName(), name, StringComparison.OrdinalIgnoreCase)); }
+		public string GroupName(int index) { return groups[index].GroupName(); }
+		public OnGroup this[int index] { get { return index >= 0 && index < groups.Count ? groups[index] : null; } }
 	}
 
 	/// <summary>The document's dimension styles.</summary>
@@ -271,6 +299,7 @@ namespace RMA.Rhino
 		public int CurrentDimStyleIndex() { return current; }
 		public IOnDimStyle CurrentDimStyle() { return styles[current]; }
 		public bool SetCurrentDimStyleIndex(int index, bool quiet) { if (index < 0 || index >= styles.Count) return false; current = index; return true; }
+		public bool SetCurrentDimStyleIndex(int index) { return SetCurrentDimStyleIndex(index, false); }
 		public int FindDimStyle(string name) { return styles.FindIndex(s => s.Name() == name); }
 		public int AddDimStyle(IOnDimStyle style) { styles.Add(new OnDimStyle(style)); return styles.Count - 1; }
 		public int AddDimStyle(IOnDimStyle style, bool reference) { return AddDimStyle(style); }

@@ -229,7 +229,9 @@ namespace RMA.Rhino
 		public void AcceptNumber(bool enable) { acceptNumber = enable; }
 		public void AcceptNumber(bool enable, bool acceptZero) { acceptNumber = enable; }
 		public void AcceptString(bool enable) { acceptString = enable; }
+		public void AcceptString() { acceptString = true; }
 		public void AcceptPoint(bool enable) { acceptPoint = enable; }
+		public void AcceptPoint() { acceptPoint = true; }
 		public void AcceptColor(bool enable) { acceptColor = enable; }
 		public void AcceptUndo(bool enable) { acceptUndo = enable; }
 		public void SetDefaultNumber(double d) { defaultNumber = d; acceptNothing = true; }
@@ -244,8 +246,8 @@ namespace RMA.Rhino
 		public IRhinoGet.result GetResult() { return lastResult; }
 		public double Number() { return number; }
 		public string String() { return text; }
-		public OnColor Color() { return new OnColor(color); }
-		public IRhinoCommandOption Option() { return pickedOption; }
+		internal OnColor ColorAnswer() { return new OnColor(color); }
+		public MRhinoCommandOption Option() { return pickedOption; }
 		public int OptionIndex() { return pickedOption == null ? -1 : pickedOption.m_option_index; }
 		public MRhinoView View() { return RhUtil.RhinoApp().ActiveView(); }
 
@@ -322,6 +324,14 @@ namespace RMA.Rhino
 		{
 			int i = AddCommandOptionNumber(name, value, prompt); options[i - 1].m_bIntegerNumberValue = bIntegerValue; return i;
 		}
+		/// <summary>A number option with limits; the last argument is the number of decimals shown.</summary>
+		public int AddCommandOptionNumber(MRhinoCommandOptionName name, DoubleOption value, string prompt, bool bIntegerValue, double lowerLimit, double upperLimit, int decimals)
+		{
+			int i = AddCommandOptionNumber(name, value, prompt, bIntegerValue);
+			MRhinoCommandOption o = options[i - 1];
+			o.hasLimits = true; o.lower = lowerLimit; o.upper = upperLimit;
+			return i;
+		}
 		public int AddCommandOptionNumber(MRhinoCommandOptionName name, double value, string prompt)
 		{
 			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.number_option, m_number_option_value = value, prompt = prompt }, name.EnglishName);
@@ -354,6 +364,7 @@ namespace RMA.Rhino
 		}
 		public int AddCommandOptionColor(string name, IOnColor value, string prompt) { return AddCommandOptionColor(new MRhinoCommandOptionName(name), value, prompt); }
 		public int AddCommandOptionColor(string name, Color value, string prompt) { return AddCommandOptionColor(new MRhinoCommandOptionName(name), new OnColor(value), prompt); }
+		public int AddCommandOptionColor(string name, OnColor value, string prompt) { return AddCommandOptionColor(new MRhinoCommandOptionName(name), value, prompt); }
 
 		// Answers -------------------------------------------------------------------------------
 
@@ -498,6 +509,7 @@ namespace RMA.Rhino
 	public class MRhinoGetColor : MRhinoGet
 	{
 		public MRhinoGetColor() { acceptColor = true; }
+		public OnColor Color() { return ColorAnswer(); }
 		public IRhinoGet.result GetColor()
 		{
 			string token;
@@ -516,16 +528,41 @@ namespace RMA.Rhino
 		public void SetBasePoint(IOn3dPoint p) { basePoint = new On3dPoint(p); }
 		public void SetBasePoint(IOn3dPoint p, bool showDistance) { basePoint = new On3dPoint(p); }
 		public void DrawLineFromPoint(IOn3dPoint p, bool showDistance) { basePoint = new On3dPoint(p); }
+		/// <summary>The colour dynamic drawing uses (packed as the host packs colours).</summary>
+		public void SetDynamicDrawColor(uint color) { dynamicDrawColor = color; }
+		protected uint dynamicDrawColor;
 		public void PermitObjectSnap(bool permit) { }
 		public void PermitOrthoSnap(bool permit) { }
 		public void PermitConstraintOptions(bool permit) { }
 		public bool ConstrainToConstructionPlane(bool throughBasePoint) { constrainToCPlane = true; return true; }
-		public bool Constrain(IOnPlane plane) { return true; }
-		public bool Constrain(IOnPlane plane, bool allowElevator) { return true; }
-		public bool Constrain(IOnLine line) { return true; }
-		public bool Constrain(IOnCurve curve) { return true; }
-		public bool Constrain(IOnSurface surface) { return true; }
-		public bool Constrain(IOnBrep brep, int wireDensity, int faceIndex, bool allowPickingPointOffObject) { return true; }
+		/// <summary>Typed points are moved onto the constraint (plane, line, curve or surface).</summary>
+		private Func<On3dPoint, On3dPoint> constraint;
+		private IOnSurface constraintSurface;
+		public bool Constrain(IOnPlane plane) { OnPlane p = new OnPlane(plane); constraint = q => p.ClosestPointTo(q); constraintSurface = null; return true; }
+		public bool Constrain(IOnPlane plane, bool allowElevator) { return Constrain(plane); }
+		public bool Constrain(IOnLine line) { OnLine l = new OnLine(line.from, line.to); constraint = q => l.ClosestPointTo(q); constraintSurface = null; return true; }
+		public bool Constrain(IOnCurve curve) { OnCurve c = (OnCurve)curve; constraint = q => { double t = 0; c.GetClosestPoint(q, ref t); return c.PointAt(t); }; constraintSurface = null; return true; }
+		public bool Constrain(IOnSurface surface)
+		{
+			constraintSurface = surface;
+			constraint = q => { double u = 0, v = 0; surface.GetClosestPoint(q, ref u, ref v); return surface.PointAt(u, v); };
+			return true;
+		}
+		public bool Constrain(IOnBrep brep, int wireDensity, int faceIndex, bool allowPickingPointOffObject)
+		{
+			if (brep == null || brep.m_F.Count() == 0) return false;
+			int f = faceIndex >= 0 && faceIndex < brep.m_F.Count() ? faceIndex : 0;
+			return Constrain(brep.m_F[f].SurfaceOf());
+		}
+		internal void ClearConstraints() { constraint = null; constraintSurface = null; }
+
+		/// <summary>The surface the last point lies on (a surface constraint) and its parameters there; null otherwise.</summary>
+		public OnSurface PointOnSurface(ref double u, ref double v)
+		{
+			if (constraintSurface == null || lastResult != IRhinoGet.result.point) return null;
+			constraintSurface.GetClosestPoint(point, ref u, ref v);
+			return (OnSurface)constraintSurface;
+		}
 		public void AddSnapPoints(On3dPointArray points) { }
 		public void AddSnapPoint(IOn3dPoint point) { }
 		public On3dPoint Point() { return new On3dPoint(point); }
@@ -535,18 +572,20 @@ namespace RMA.Rhino
 		public IRhinoGet.result GetPoint()
 		{
 			string token;
-			if (NextAnswer(out token, false))
+			if (NextAnswer(out token, true))
 			{
 				double x, y, z;
 				if (CommandLine.TryPoint(token, out x, out y, out z))
 				{
 					point = new On3dPoint(x, y, z);
+					if (constraint != null) point = constraint(point);
 					MRhinoViewport vp = RhUtil.RhinoApp().ActiveView() != null ? RhUtil.RhinoApp().ActiveView().ActiveViewport() : new MRhinoViewport();
 					OnMouseMove(vp, 0, point, System.Drawing.Point.Empty);
 					DynamicDraw(IntPtr.Zero, vp, point);
 					OnMouseDown(vp, 0, point, System.Drawing.Point.Empty);
 					lastResult = IRhinoGet.result.point;
 				}
+				else if (acceptString) { text = token; lastResult = IRhinoGet.result.@string; }
 				else
 				{
 					CommandLine.Print("Point expected (x,y,z): " + token + Environment.NewLine);
@@ -668,6 +707,9 @@ namespace RMA.Rhino
 				default: return IRhinoGetObject.GEOMETRY_TYPE_FILTER.annotation_object;
 			}
 		}
+
+		/// <summary>Gets one object.</summary>
+		public IRhinoGet.result GetObjects() { return GetObjects(1, 1); }
 
 		/// <summary>Gets between minimum and maximum objects (maximum 0: any number, ended by Enter).</summary>
 		public IRhinoGet.result GetObjects(int minimumNumber, int maximumNumber)

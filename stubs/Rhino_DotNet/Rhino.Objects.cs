@@ -35,12 +35,11 @@ namespace RMA.Rhino
 	}
 
 	/// <summary>Read access to a document object.</summary>
-	public interface IRhinoObject
+	public interface IRhinoObject : IOnObject
 	{
 		IRhinoObjectAttributes Attributes();
 		IOnGeometry Geometry();
 		IOn.object_type ObjectType();
-		Guid ModelObjectId();
 		MRhinoDoc Document();
 		bool IsSelected(bool checkSubObjects);
 		int IsSelected();
@@ -48,6 +47,8 @@ namespace RMA.Rhino
 		bool IsSelectable(bool ignoreSelectionState, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility);
 		int Select(bool select, bool syncHighlight);
 		int Select(bool select);
+		int Select(bool select, bool syncHighlight, bool persistentSelect, bool ignoreGripsState);
+		int Select(bool select, bool syncHighlight, bool persistentSelect, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility);
 		bool IsLocked();
 		bool IsHidden();
 		bool IsVisible();
@@ -56,6 +57,7 @@ namespace RMA.Rhino
 		bool IsInstanceDefinitionGeometry();
 		OnBoundingBox BoundingBox();
 		bool GetTightBoundingBox(ref OnBoundingBox box, bool growBox);
+		bool GetTightBoundingBox(ref OnBoundingBox box);
 		string ShortDescription(bool plural);
 		IRhinoLayer ObjectLayer();
 		int GripsOn();
@@ -68,11 +70,20 @@ namespace RMA.Rhino
 	}
 
 	/// <summary>An object of the document: geometry plus attributes.</summary>
-	public class MRhinoObject : IRhinoObject, IOnObject
+	public class MRhinoObject : OnObject, IRhinoObject
 	{
-		public bool IsValid() { return geometry == null || geometry.IsValid(); }
-		public OnClassId ClassId() { return new OnClassId(GetType().Name); }
-		OnObject IOnObject.DuplicateOnObject() { return geometry == null ? null : geometry.Duplicate(); }
+		public override bool IsValid() { return geometry == null || geometry.IsValid(); }
+		public override OnClassId ClassId() { return new OnClassId(GetType().Name); }
+
+		/// <summary>A copy of the object (attributes and geometry copied) outside any document.</summary>
+		public override OnObject DuplicateOnObject()
+		{
+			MRhinoObject o = (MRhinoObject)MemberwiseClone();
+			o.attributes = new MRhinoObjectAttributes(attributes);
+			o.geometry = geometry == null ? null : geometry.Duplicate();
+			o.document = null;
+			return o;
+		}
 		private static uint nextSerial = 1;
 		internal MRhinoObjectAttributes attributes = new MRhinoObjectAttributes();
 		internal OnGeometry geometry;
@@ -83,24 +94,26 @@ namespace RMA.Rhino
 		private int gripsOn;
 
 		public MRhinoObject() { m_runtime_object_serial_number = nextSerial++; m_grips = new MRhinoObjectGrips(this); }
-		public MRhinoObject(IRhinoObjectAttributes attributes) : this() { this.attributes = new MRhinoObjectAttributes(attributes); }
+		public MRhinoObject(IOn3dmObjectAttributes attributes) : this() { this.attributes = new MRhinoObjectAttributes(attributes); }
 
 		public static MRhinoObject WrapNativePointer(IntPtr p, bool isConst, bool doDelete) { return NativeHandles.Get(p) as MRhinoObject; }
-		public IntPtr InternalPointer() { return NativeHandles.Of(this); }
 
 		public uint m_runtime_object_serial_number { get; private set; }
+		/// <summary>The serial number the next object made will get.</summary>
+		internal static uint NextRuntimeSerialNumber { get { return nextSerial; } }
 		/// <summary>Grips of the object's control points, when they are on.</summary>
 		public MRhinoObjectGrips m_grips { get; private set; }
 
 		public IRhinoObjectAttributes Attributes() { return attributes; }
 		public IOnGeometry Geometry() { return geometry; }
 		public virtual IOn.object_type ObjectType() { return geometry == null ? IOn.object_type.unknown_object_type : geometry.ObjectType(); }
-		public Guid ModelObjectId() { return attributes.m_uuid; }
+		public override Guid ModelObjectId() { return attributes.m_uuid; }
 		public Guid Id() { return attributes.m_uuid; }
 		public MRhinoDoc Document() { return document; }
 		public bool IsSelected(bool checkSubObjects) { return selected != 0; }
 		public int IsSelected() { return selected; }
 		public bool IsSelectable() { return !deleted && !IsLocked() && !IsHidden(); }
+		public bool IsSelectable(bool ignoreSelectionState) { return IsSelectable(); }
 		public bool IsSelectable(bool ignoreSelectionState, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility) { return !deleted && (ignoreLayerLocking || !IsLocked()) && (ignoreLayerVisibility || !IsHidden()); }
 
 		public int Select(bool select, bool syncHighlight)
@@ -118,7 +131,15 @@ namespace RMA.Rhino
 			return selected;
 		}
 		public int Select(bool select) { return Select(select, true); }
-		public int Select(bool select, bool syncHighlight, bool persistentSelect, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility) { return Select(select, syncHighlight); }
+		public int Select() { return Select(true, true); }
+		public int Select(bool select, bool syncHighlight, bool persistentSelect) { return Select(select, syncHighlight); }
+		public int Select(bool select, bool syncHighlight, bool persistentSelect, bool ignoreGripsState) { return Select(select, syncHighlight); }
+		/// <summary>Selects unless the object is locked or hidden (or its layer is), which the flags may ignore.</summary>
+		public int Select(bool select, bool syncHighlight, bool persistentSelect, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility)
+		{
+			if (select && !IsSelectable(true, ignoreGripsState, ignoreLayerLocking, ignoreLayerVisibility)) return 0;
+			return Select(select, syncHighlight);
+		}
 		public bool SelectSubObject(IOnCOMPONENT_INDEX componentIndex, bool select, bool syncHighlight) { Select(select, syncHighlight); return true; }
 		public bool Highlight(bool enable) { highlighted = enable; return true; }
 		public bool IsHighlighted(bool checkSubObjects) { return highlighted; }
@@ -132,7 +153,7 @@ namespace RMA.Rhino
 		public bool IsHidden() { return attributes.Mode() == IOn.object_mode.hidden_object; }
 		public bool IsVisible()
 		{
-			if (IsHidden() || deleted) return false;
+			if (!attributes.IsVisible() || deleted) return false;
 			IRhinoLayer layer = ObjectLayer();
 			return layer == null || layer.IsVisible();
 		}
@@ -143,10 +164,11 @@ namespace RMA.Rhino
 		public bool IsReference() { return false; }
 		public bool InAnalysisMode(Guid analysisModeId) { return false; }
 		public bool EnableAnalysisMode(Guid analysisModeId, bool enable) { return true; }
-		public bool IsKindOf(OnClassId id) { return id != null && (GetType().Name == id.Name || (geometry != null && geometry.GetType().Name == id.Name)); }
+		public new bool IsKindOf(IOnClassId id) { return id != null && (GetType().Name == id.ClassName() || (geometry != null && geometry.GetType().Name == id.ClassName())); }
 
 		public OnBoundingBox BoundingBox() { return geometry == null ? new OnBoundingBox() : geometry.BoundingBox(); }
 		public bool GetTightBoundingBox(ref OnBoundingBox box, bool growBox) { if (geometry == null) return false; return geometry.GetTightBoundingBox(ref box, growBox); }
+		public bool GetTightBoundingBox(ref OnBoundingBox box) { return GetTightBoundingBox(ref box, false); }
 		public bool GetTightBoundingBox(ref OnBoundingBox box, bool growBox, IOnXform xform) { if (geometry == null) return false; return geometry.GetTightBoundingBox(ref box, growBox, xform); }
 
 		public string ShortDescription(bool plural)
@@ -191,9 +213,10 @@ namespace RMA.Rhino
 			return true;
 		}
 		public bool ModifyAttributes(IOn3dmObjectAttributes newAttributes) { return ModifyAttributes(newAttributes, false); }
+		public bool ModifyAttributes(IOn3dmObjectAttributes newAttributes, bool enableUndo, bool quiet) { return ModifyAttributes(newAttributes, quiet); }
 
-		public bool SetUserString(string key, string value) { return attributes.SetUserString(key, value); }
-		public bool GetUserString(string key, ref string value) { return attributes.GetUserString(key, ref value); }
+		public new bool SetUserString(string key, string value) { return attributes.SetUserString(key, value); }
+		public new bool GetUserString(string key, ref string value) { return attributes.GetUserString(key, ref value); }
 
 		/// <summary>Display has nothing to draw in.</summary>
 		public void Draw(MRhinoDisplayPipeline pipeline) { }
@@ -213,18 +236,18 @@ namespace RMA.Rhino
 	public class MRhinoPointObject : MRhinoObject
 	{
 		public MRhinoPointObject() { geometry = new OnPoint(); }
-		public MRhinoPointObject(IRhinoObjectAttributes attributes) : base(attributes) { geometry = new OnPoint(); }
+		public MRhinoPointObject(IOn3dmObjectAttributes attributes) : base(attributes) { geometry = new OnPoint(); }
 		public virtual OnPoint Point() { return (OnPoint)geometry; }
 		public void SetPoint(IOn3dPoint p) { geometry = new OnPoint(p); }
 	}
 
 	/// <summary>A curve object.</summary>
-	public class MRhinoCurveObject : MRhinoObject
+	public class MRhinoCurveObject : MRhinoObject, IRhinoCurveObject
 	{
 		public MRhinoCurveObject() { }
-		public MRhinoCurveObject(IRhinoObjectAttributes attributes) : base(attributes) { }
-		public static MRhinoCurveObject Cast(IRhinoObject o) { return o as MRhinoCurveObject; }
-		public static MRhinoCurveObject ConstCast(IRhinoObject o) { return o as MRhinoCurveObject; }
+		public MRhinoCurveObject(IOn3dmObjectAttributes attributes) : base(attributes) { }
+		public static MRhinoCurveObject Cast(IOnObject o) { return o as MRhinoCurveObject; }
+		public static MRhinoCurveObject ConstCast(IOnObject o) { return o as MRhinoCurveObject; }
 		public OnCurve Curve() { return geometry as OnCurve; }
 		public OnCurve SetCurve(IOnCurve curve) { geometry = ((OnCurve)curve).DuplicateCurve(); return (OnCurve)geometry; }
 		public OnCurve SetCurve(OnCurve curve) { geometry = curve; return curve; }
@@ -241,9 +264,9 @@ namespace RMA.Rhino
 	{
 		public static readonly OnClassId m_CRhinoBrepObject_class_id = new OnClassId("MRhinoBrepObject");
 		public MRhinoBrepObject() { }
-		public MRhinoBrepObject(IRhinoObjectAttributes attributes) : base(attributes) { }
-		public static MRhinoBrepObject Cast(IRhinoObject o) { return o as MRhinoBrepObject; }
-		public static MRhinoBrepObject ConstCast(IRhinoObject o) { return o as MRhinoBrepObject; }
+		public MRhinoBrepObject(IOn3dmObjectAttributes attributes) : base(attributes) { }
+		public static MRhinoBrepObject Cast(IOnObject o) { return o as MRhinoBrepObject; }
+		public static MRhinoBrepObject ConstCast(IOnObject o) { return o as MRhinoBrepObject; }
 		public OnBrep Brep() { return geometry as OnBrep; }
 		public OnBrep SetBrep(IOnBrep brep) { geometry = ((OnBrep)brep).DuplicateBrep(); return (OnBrep)geometry; }
 		public OnBrep SetBrep(OnBrep brep) { geometry = brep; return brep; }
@@ -259,7 +282,7 @@ namespace RMA.Rhino
 	public class MRhinoMeshObject : MRhinoObject
 	{
 		public MRhinoMeshObject() { }
-		public MRhinoMeshObject(IRhinoObjectAttributes attributes) : base(attributes) { }
+		public MRhinoMeshObject(IOn3dmObjectAttributes attributes) : base(attributes) { }
 		public OnMesh Mesh() { return geometry as OnMesh; }
 		public OnMesh SetMesh(IOnMesh mesh) { geometry = ((OnMesh)mesh).DuplicateMesh(); return (OnMesh)geometry; }
 		public OnMesh SetMesh(OnMesh mesh) { geometry = mesh; return mesh; }
@@ -270,7 +293,7 @@ namespace RMA.Rhino
 	{
 		private string textString = "";
 		public MRhinoTextDot() { geometry = new OnPoint(); }
-		public MRhinoTextDot(IRhinoObjectAttributes attributes) : base(attributes) { geometry = new OnPoint(); }
+		public MRhinoTextDot(IOn3dmObjectAttributes attributes) : base(attributes) { geometry = new OnPoint(); }
 		public void SetTextString(string s) { textString = s ?? ""; }
 		public string TextString() { return textString; }
 		public void SetPoint(IOn3dPoint p) { geometry = new OnPoint(p); }
@@ -281,7 +304,7 @@ namespace RMA.Rhino
 	/// <summary>A temporary object shown during a command; never saved.</summary>
 	public class MRhinoPhantomObject : MRhinoObject
 	{
-		public static MRhinoPhantomObject Cast(IRhinoObject o) { return o as MRhinoPhantomObject; }
+		public static MRhinoPhantomObject Cast(IOnObject o) { return o as MRhinoPhantomObject; }
 	}
 
 	/// <summary>Grips of an object's control points (NURBS curves and surfaces).</summary>
@@ -389,7 +412,7 @@ namespace RMA.Rhino
 			attributes.m_uuid = Guid.NewGuid();
 		}
 
-		public static MRhinoGripObject Cast(IRhinoObject o) { return o as MRhinoGripObject; }
+		public static MRhinoGripObject Cast(IOnObject o) { return o as MRhinoGripObject; }
 		public static new MRhinoGripObject WrapNativePointer(IntPtr p, bool isConst, bool doDelete) { return NativeHandles.Get(p) as MRhinoGripObject; }
 
 		public MRhinoObjectGrips m_grip_owner { get; private set; }
@@ -520,6 +543,14 @@ namespace RMA.Rhino
 			if (m == null || objects.Contains(m)) return false;
 			objects.Add(m);
 			return true;
+		}
+
+		/// <summary>Adds the referenced object (a grip only when grips are included).</summary>
+		public bool AddObject(MRhinoObjRef objRef, bool includeGrips)
+		{
+			MRhinoObject o = objRef == null ? null : objRef.Object();
+			if (o == null || (o is MRhinoGripObject && !includeGrips)) return false;
+			return AddObject(o);
 		}
 
 		/// <summary>Adds the objects (or grips) a get-object picked.</summary>

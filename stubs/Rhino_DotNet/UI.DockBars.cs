@@ -80,6 +80,8 @@ namespace RMA.UI
 		public DockLocation GetDockLocation() { return location; }
 		internal void SetDockLocation(DockLocation l) { DockLocation old = location; location = l; if (old != l) OnDockBarPositionChanged(l); }
 		public bool IsVisible() { return MRhinoDockBarManager.IsDockBarVisible(m_id); }
+		/// <summary>Whether the bar sits at a side of the main window rather than floating.</summary>
+		public bool IsDocked() { return location != DockLocation.floating; }
 
 		public void SetInitialSizeFloating(Size size) { m_szFloat = size; }
 		public void SetInitialSizeDockedHorz(Size size) { m_szMinHorz = size; }
