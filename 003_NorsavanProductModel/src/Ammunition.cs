@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using FenleLio.Framework;
+using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using System.Linq;

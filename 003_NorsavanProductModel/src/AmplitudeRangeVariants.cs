@@ -1,6 +1,4 @@
 using FenleLio.ProductModel;
-using FenleLio.Geometry.Elements;
-using FenleLio.Geometry.HPC;
 using FenleLio.Math;
 
 using FenleLio.Framework;

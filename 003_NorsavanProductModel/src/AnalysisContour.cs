@@ -854,7 +854,7 @@ namespace Norsavan.ProductModel
 						double area = 0.0;
 						// If area properties cannot be computed, the type stays at what the walk
 						// set, which can be Unknown.
-						if(completion.AreaProperties(_contour.GetPlacement().GetPlacedGeometry(WorldPlacement) as IAxis2Placement, ref area))
+						if(completion.AreaProperties(_contour.GetPlacement().GetPlacedGeometry(WorldPlacement) as IAxis2Placement, out area))
 						{
 							if(area > MathUtil.EffZero)
 							{

@@ -10,6 +10,7 @@ using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 
 namespace Norsavan.ProductModel
 {
+#if REPEATED_ENUMS // Repeats of LocalMotionType (LocalMotionIndex.cs) and SeakeepingEventType (SeakeepingEventType.cs), built once from there.
     /// <summary>
     /// Flags: a point may request several motion outputs at once, for example Displacement |
     /// Acceleration = 5.
@@ -42,6 +43,7 @@ namespace Norsavan.ProductModel
 
     }
 
+#endif
     [Flags]
     public enum DynamicAnalysisOptions
     {
@@ -80,7 +82,7 @@ namespace Norsavan.ProductModel
         /// </summary>
         Centroid = 4,
     }
-    public interface IStabilityPointOfInterest : IAnalysisPointOfInterest
+    public partial interface IStabilityPointOfInterest : IAnalysisPointOfInterest
     {
         void Evaluate(IState state, IEnumerable<IEnvironment> environments);
         void Evaluate(IState state, IEnumerable<IEnvironment> environments, out IState poiState);

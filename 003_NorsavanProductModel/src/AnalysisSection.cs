@@ -510,7 +510,7 @@ namespace Norsavan.ProductModel
                 IAxis2Placement placement2 = new Axis2Placement();
                 Vector2DVal moments2 = new Vector2DVal();
 
-                if (iPoly.AreaProperties(ref liArea, ref placement2, ref moments2))
+                if (iPoly.AreaProperties(out liArea, out placement2, out moments2))
                 {
                     placements.Add(placement2);
                     momentsList.Add(moments2);
@@ -521,7 +521,7 @@ namespace Norsavan.ProductModel
             }
 
             // returns true even if area is zero
-            return CurveUtility.AggregateAreaProperties(areas, placements, momentsList, ref area, ref placement, ref moments);
+            return CurveUtility.AggregateAreaProperties(areas, placements, momentsList, out area, out placement, out moments);
         }
 
         public void GetWetPanels(double maxPanelLength, out PersistableTuple<Point3DVal, Vector3DVal, double>[] panels)
@@ -576,7 +576,7 @@ namespace Norsavan.ProductModel
                     for (int i = 0; i < ic.Count && !done; ++i)
                     {
                         Vector3DVal n = default(Vector3DVal);
-                        ContourPoint[] edge = ic.GetSegment(i, ref n);
+                        ContourPoint[] edge = ic.GetSegment(i, out n);
 
                         if (edge.Length == 2)
                         {

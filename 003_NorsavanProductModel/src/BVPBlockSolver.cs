@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using FenleLio.Math;
 using FenleLio.Geometry;
 using FenleLio.HPC;
+using Parallel = FenleLio.HPC.Parallel;
 
 namespace Norsavan.ProductModel
 {
@@ -190,15 +191,15 @@ namespace Norsavan.ProductModel
 
 				if (_solverType == MatrixSolverType.GaussSeidel)
 				{
-					vals = GaussSeidel.GaussSeidelSolve(a, new ColumnVector(control), b, maxSubIterations: 30, residualTest: 0.0001).ExtractColumn(0);
+					vals = GaussSeidel.GaussSeidelSolve(a, new ColumnVector(control), b, 30, 0.0001).ExtractColumn(0);
 				}
 				else if (_solverType == MatrixSolverType.SuccessiveOverRelaxation)
 				{
-					vals = GaussSeidel.SuccessiveOverRelaxation(a, new ColumnVector(control), b, maxSubIterations: 30, residualTest: 0.0001, omega: 0.5).ExtractColumn(0);
+					vals = GaussSeidel.SuccessiveOverRelaxation(a, new ColumnVector(control), b, 30, 0.0001, 0.5).ExtractColumn(0);
 				}
 				else if (_solverType == MatrixSolverType.ConjugateGradient)
 				{
-					vals = GaussSeidel.ConjugateGradient(a, new ColumnVector(control), b, maxSubIterations: 50, residualTest: 0.01).ExtractColumn(0);
+					vals = GaussSeidel.ConjugateGradient(a, new ColumnVector(control), b, 50, 0.01).ExtractColumn(0);
 				}
 			}
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using FenleLio.Math;
 using FenleLio.Geometry;
 using FenleLio.HPC;
+using Parallel = FenleLio.HPC.Parallel;
 
 namespace Norsavan.ProductModel
 {

@@ -99,7 +99,7 @@ namespace Norsavan.ProductModel
 				case MatrixSolverType.Managed:
 					// Only the Managed and MKL cases create a factor; the other listed types leave
 					// it null, so any later Solve call would throw.
-					_GLU = new LuDecomposition2(_Gmixed, abort: false);
+					_GLU = new LuDecomposition2(_Gmixed);
 					_GLU.Decompose();
 					break;
 				case MatrixSolverType.MKL:

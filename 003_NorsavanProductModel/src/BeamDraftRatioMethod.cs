@@ -6,6 +6,10 @@ namespace Norsavan.ProductModel
     public enum BeamDraftRatioMethod : int
     {
         BeamDraft,
-        EquivalentArea
+        EquivalentArea,
+        /// <summary>
+        /// The name the callers use for BeamDraft.
+        /// </summary>
+        RegularBeamDraft = BeamDraft
     }
 }

@@ -8,6 +8,7 @@ using FenleLio.Framework;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using FenleLio.ProductModel;
+using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 
 namespace Norsavan.ProductModel
 {
@@ -827,7 +828,7 @@ namespace Norsavan.ProductModel
                             else
                             {
                                 Point3DVal pt = new Point3DVal();
-                                if (!ihSection.Evaluate(ptAndAngle.Item2 + (isPort ? 1.0 : -1.0) * i * deltaGirth, ref pt))
+                                if (!ihSection.Evaluate(ptAndAngle.Item2 + (isPort ? 1.0 : -1.0) * i * deltaGirth, out pt))
                                     throw new InvalidOperationException("Could not evaluate planar hull intersection at specified girth.");
 
                                 girthPts[girthIndex, indexX] = pt;
@@ -950,7 +951,7 @@ namespace Norsavan.ProductModel
             // to the bilge keel center in X and Y
             double minDist = double.MaxValue;
             PersistableTuple<Point3DVal, double> ptAndAngle = null;
-            var bkOriginHullFrame = bkToHull.TransformPoint(0.5 * (ForwardPoint + AftPoint));
+            var bkOriginHullFrame = bkToHull.TransformPoint(Point3DVal.Blend(ForwardPoint, AftPoint, 0.5));
             foreach (var curve in trimmedCurves)
             {
                 double distToCurve = double.MaxValue;

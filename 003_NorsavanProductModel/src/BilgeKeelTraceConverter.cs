@@ -1,3 +1,11 @@
+using System.Collections;
+using System.ComponentModel;
+using System.Globalization;
+using FenleLio.Framework;
+using FenleLio.Framework.Units;
+using FenleLio.Geometry;
+using FenleLio.Math;
+
 namespace Norsavan.ProductModel;
 
 /// <summary>

@@ -1,3 +1,6 @@
+using System.ComponentModel;
+using System.Globalization;
+
 namespace Norsavan.ProductModel;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Norsavan.ProductModel.GeometryModel;
 using FenleLio.Geometry;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;

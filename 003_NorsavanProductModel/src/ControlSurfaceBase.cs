@@ -546,6 +546,28 @@ namespace Norsavan.ProductModel
                     2.0 * factorK);
         }
 
+        /// <summary>
+        /// The submerged fraction of the control surface: the wetted area of its analysis mesh in
+        /// the waves over the total planform area. The velocity point is the midspan quarter-chord
+        /// point in world coordinates.
+        /// </summary>
+        /// <param name="environment">The wave system.</param>
+        /// <param name="controlSurfaceToWorld">The transformation to world coordinates.</param>
+        /// <param name="worldVelocityPoint">The pressure point in world coordinates.</param>
+        public virtual double AreaSubmergedRatio(IWaveSystem environment, IAxis2Placement controlSurfaceToWorld, out Point3DVal worldVelocityPoint)
+        {
+            worldVelocityPoint = controlSurfaceToWorld.TransformPoint(MidspanQuarterChordPoint);
+
+            if (AnalysisMesh == null)
+                CreateMesh();
+
+            AnalysisMesh.TransformToWorldCoordinates(controlSurfaceToWorld.Value);
+            AnalysisMesh.ComputeAnalysisData(environment, false, true);
+            AnalysisMesh.IntegrateWetSurface(CoordinateFrame.World, out double submergedArea, out _, out _);
+
+            return submergedArea / (PlanformArea + FixedPlanformArea);
+        }
+
         public virtual double CrossFlowDragCoefficient()
         {
             // Zero marks the coefficient as not yet computed, and once computed the value is

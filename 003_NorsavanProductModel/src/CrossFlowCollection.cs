@@ -43,7 +43,7 @@ namespace Norsavan.ProductModel
             // fails the whole import.
             string[] reqChannelNames = new string[] { "x", "C_d(x)", "C_z(x)", "C_k(x)" };
 
-            var featherIter = CSVDataImport.ReadToDictCollection(file, columnDelimiter: '\t');
+            var featherIter = CSVDataImport.ReadToDictCollection(file, '\t');
 
             //  Verify required channels are present in file
             foreach (string feature in reqChannelNames)

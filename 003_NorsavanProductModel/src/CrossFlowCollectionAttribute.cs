@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using FenleLio.Framework;
 using FenleLio.Geometry;
-using FenleLio.Geometry.Grid;
 
 namespace Norsavan.ProductModel
 {

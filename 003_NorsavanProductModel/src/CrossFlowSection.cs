@@ -6,7 +6,6 @@ using System.Xml.XPath;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.Math;
-using FenleLio.Math.Interpolator;
 using FenleLio.ProductModel;
 
 namespace Norsavan.ProductModel

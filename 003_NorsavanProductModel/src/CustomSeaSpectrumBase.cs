@@ -252,7 +252,7 @@ namespace Norsavan.ProductModel
           upperLim = _ssData.GetValueFromArea(lowerIntLimit, area);
           divisions[i] = upperLim;
           // find the moments of the resulting pie section
-          _ssData.CalculateMomentsBetweenValues(lowerIntLimit, upperLim, ref m0, ref m1, ref m2);
+          _ssData.CalculateMomentsBetweenValues(lowerIntLimit, upperLim, out m0, out m1, out m2);
           // use the 1st and 0th moments to determine the frequency that represents this pie section
           frequencies[i] = m1 / m0;
           // The next slice starts where this one ended, so slices are contiguous from minFreq.
@@ -260,7 +260,7 @@ namespace Norsavan.ProductModel
         }
 
         // find the moments of the resulting pie section for the final frequency
-        _ssData.CalculateMomentsBetweenValues(lowerIntLimit, maxFreq, ref m0, ref m1, ref m2);
+        _ssData.CalculateMomentsBetweenValues(lowerIntLimit, maxFreq, out m0, out m1, out m2);
         // use the 1st and 0th moments to determine the frequency that represents this pie section
         frequencies[freqCount - 1] = m1 / m0;
         if (freqCount > 1)

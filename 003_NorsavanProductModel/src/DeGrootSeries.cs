@@ -143,11 +143,10 @@ namespace Norsavan.ProductModel
         {
             double[] f = new double[7];
             int i = 0;
-            // The comparisons are strict, so an Fn exactly equal to a table entry leaves i at its
-            // last match or at 0. That can pick the wrong interval, although at Fn 0.8 i = 0 still
-            // interpolates correctly.
+            // The comparisons include the ends, so an Fn equal to a table entry picks an interval
+            // that has it as an end.
             for (int k = 0; k < _fn.Length - 1; k++)
-                if (frNo > _fn[k] && frNo < _fn[k + 1])
+                if (frNo >= _fn[k] && frNo <= _fn[k + 1])
                     i = k;
 
             // The same bracketing index is applied to all seven coefficient columns, so every

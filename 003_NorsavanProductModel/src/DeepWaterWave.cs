@@ -41,9 +41,8 @@ namespace Norsavan.ProductModel
 
         public override IWaveComponent CopyWithPhaseChange(double newPhase)
         {
-            // The value passed in the wave-number position is Omega, not K, so the copy is built
-            // from this wave's Omega rather than its wave number.
-            return new DeepWaterWave(G, A, Omega, newPhase, Beta);
+            // The copy keeps this wave's wave number, so it has the same frequency.
+            return new DeepWaterWave(G, A, K, newPhase, Beta);
         }
 
         private void DeepWaterDepthCalcs()

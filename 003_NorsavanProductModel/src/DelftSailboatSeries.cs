@@ -371,11 +371,11 @@ namespace Norsavan.ProductModel
             double[] value = new double[9];
 
             int fn = 0;
-            // The segment index stays at 0 unless frNo lies strictly between two grid values. A
-            // Froude number equal to a grid value, or below the first one, keeps index 0.
+            // The segment index stays at 0 unless frNo lies between two grid values, ends included.
+            // A Froude number below the first one keeps index 0.
             for(int i = 0; i < _fn.Length - 1; i++)
             {
-                if(frNo > _fn[i] && frNo < _fn[i + 1]) fn = i;
+                if(frNo >= _fn[i] && frNo <= _fn[i + 1]) fn = i;
             }
 
 
@@ -410,7 +410,7 @@ namespace Norsavan.ProductModel
             // the index stays at 0.
             for (int i = 0; i < _fnHeel.Length - 1; i++)
             {
-                if (frNo > _fnHeel[i] && frNo < _fnHeel[i + 1]) fn = i;
+                if (frNo >= _fnHeel[i] && frNo <= _fnHeel[i + 1]) fn = i;
             }
 
 
@@ -440,7 +440,7 @@ namespace Norsavan.ProductModel
             int fn = 0;
             for (int i = 0; i < _fnApp.Length - 1; i++)
             {
-                if (frNo > _fnApp[i] && frNo < _fnApp[i + 1]) fn = i;
+                if (frNo >= _fnApp[i] && frNo <= _fnApp[i + 1]) fn = i;
             }
 
             value[0] = FenleLio.Math.Interpolators.Linear(_fnApp[fn], _fnApp[fn + 1], frNo, _a0App[fn], _a0App[fn + 1]);

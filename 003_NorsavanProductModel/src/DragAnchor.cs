@@ -6,6 +6,7 @@ using FenleLio.Framework;
 using FenleLio.ProductModel;
 using System.Linq;
 using FenleLio.Geometry;
+using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 
 namespace Norsavan.ProductModel
 {

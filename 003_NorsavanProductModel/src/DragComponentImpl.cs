@@ -155,6 +155,24 @@ namespace Norsavan.ProductModel
             return string.Format("Min Velocity = {0}, Max Velocity = {1}, Requested Velocity = {2}", min - tol, max + tol, velocity);
         }
         
+        /// <summary>
+        /// The drag force at the speed, interpolated in the table with splines of the given
+        /// degree; the sign of the velocity is dropped.
+        /// </summary>
+        public virtual double ComputeDragForce(uint interpDegree, double velocity)
+        {
+            return _dragData.InterpolateDrag(Convert.ToInt32(interpDegree), Math.Abs(velocity));
+        }
+
+        /// <summary>
+        /// The drag coefficient at the speed, interpolated in the table with splines of the given
+        /// degree; the sign of the velocity is dropped.
+        /// </summary>
+        public virtual double ComputeDragCoefficient(uint interpDegree, double velocity)
+        {
+            return _dragData.InterpolateDragCoefficient(Convert.ToInt32(interpDegree), Math.Abs(velocity));
+        }
+
         public virtual int Count => _dragData.Count;
 
         /// <summary>

@@ -216,7 +216,7 @@ namespace Norsavan.ProductModel
                 Point2DVal Rproj = new Point2DVal();
                 // The mesh is projected onto the plane through the origin with normal -Y. This
                 // matches the note that the face lies in the X-Z plane.
-                double projectedAreaHorn = flapRudder.ProjectedArea(new Plane(new Point3DVal(0, 0, 0), -Vector3DVal.UnitY), ref Rproj);
+                double projectedAreaHorn = flapRudder.ProjectedArea(new Plane(new Point3DVal(0, 0, 0), -Vector3DVal.UnitY), out Rproj);
 
                 return projectedAreaHorn;
             }

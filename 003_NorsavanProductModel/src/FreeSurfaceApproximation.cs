@@ -23,6 +23,11 @@ namespace Norsavan.ProductModel
         /// A desingularized, fully-nonlinear free surface under the instantaneous free surface extended to a wake that fits to the
         /// far-field wave conditions.
         /// </summary>
-        Nonlinear
+        Nonlinear,
+
+        /// <summary>
+        /// The name the callers use for Linear.
+        /// </summary>
+        NA = Linear
     }
 }

@@ -182,6 +182,15 @@ namespace Norsavan.ProductModel
     }
 
     /// <summary>
+    /// The deep water wavelength of a linear wave of circular frequency omega under standard
+    /// gravity, 2πg/ω².
+    /// </summary>
+    public static double LinearWavelength(double omega)
+    {
+      return LinearWavelength(omega, Gravity.StandardG);
+    }
+
+    /// <summary>
     /// Computes the linear wavelength from the given angular frequency, gravity, and wave height, h.
     /// </summary>
     /// <param name="omega">The angular frequency</param>

@@ -120,7 +120,7 @@ namespace Norsavan.ProductModel
                 Point2DVal Rproj = new Point2DVal();
                 // The horn mesh covers the horn faces plus any stool faces, so this value includes
                 // the stool when StoolHeight is nonzero.
-                double projectedAreaHorn = horn.ProjectedArea(new Plane(new Point3DVal(0, 0, 0), -Vector3DVal.UnitY), ref Rproj);
+                double projectedAreaHorn = horn.ProjectedArea(new Plane(new Point3DVal(0, 0, 0), -Vector3DVal.UnitY), out Rproj);
 
                 return projectedAreaHorn;
             }
@@ -208,7 +208,7 @@ namespace Norsavan.ProductModel
                 Point2DVal Rproj = new Point2DVal();
                 // Projecting the trailing-edge faces gives the movable area. The horn faces are
                 // excluded, because FixedPlanformArea counts them.
-                double projectedAreaHorn = rudder.ProjectedArea(new Plane(new Point3DVal(0, 0, 0), -Vector3DVal.UnitY), ref Rproj);
+                double projectedAreaHorn = rudder.ProjectedArea(new Plane(new Point3DVal(0, 0, 0), -Vector3DVal.UnitY), out Rproj);
 
                 return projectedAreaHorn;
             }
@@ -406,7 +406,7 @@ namespace Norsavan.ProductModel
             double xd = Math.Cos(Math.Atan2(_rootFwdPoint.X - _tipFwdPoint.X, Span)) * _hornSpan;
             Line l1 = new Line(_rootFwdPoint, _tipFwdPoint);
             Point3DVal horn5 = new Point3DVal();
-            l1.Evaluate(xd, ref horn5);
+            l1.Evaluate(xd, out horn5);
 
             xform.Identity();
             xform.Translate(-hornBearingBlockLength, 0, 0);
@@ -431,7 +431,7 @@ namespace Norsavan.ProductModel
             Point3DVal hornTopRootPoint = new Point3DVal();   // the top of the horn at centerline.  We do this like this because we do not know the location of horn4.Z relative to the root of the horn in the trailing edge radical face.
             // If the stool line does not meet the top-of-horn line at exactly one point,
             // hornTopRootPoint stays at the origin. Vertex 11 then sits there too.
-            if (stoolIntersect.IntersectCurve(topOfHorn, ref rettts) && rettts.Count == 1)
+            if (stoolIntersect.IntersectCurve(topOfHorn, out rettts) && rettts.Count == 1)
                 hornTopRootPoint = rettts[0];
 
             // Build trailing edge facets

@@ -7,7 +7,6 @@ using FenleLio.Framework;
 using FenleLio.Math;
 using FenleLio.Geometry;
 using FenleLio.ProductModel;
-using FenleLio.Geometry.Grid;
 using FenleLio.Geometry.Topology;
 
 using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;

@@ -27,6 +27,11 @@ namespace Norsavan.ProductModel
         /// damaged compartment. This was the old default for <see cref="DamageCases">DamageCases</see>
         /// and will likely be removed in the next major release of Norsavan.
         /// </summary>
-        RemoveDeckPanels
+        RemoveDeckPanels,
+
+        /// <summary>
+        /// The name the callers use for NoModification: the exterior deck edges do not move the waterline ends.
+        /// </summary>
+        DoNotUseExteriorDeck = NoModification
     }
 }

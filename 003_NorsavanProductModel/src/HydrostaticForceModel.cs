@@ -221,7 +221,7 @@ namespace Norsavan.ProductModel
 			Vector3DVal pd5 = new Vector3DVal(0, 0, 0);
 
 			AffineMatrix3DVal worldToEvaluationVal = worldToEvaluation.Value;
-			worldToEvaluationVal.TransformForceMoment(b1, c1, ref force, ref moment);
+			worldToEvaluationVal.TransformForceMoment(b1, c1, out force, out moment);
 			Vector3DVal newCb = new Vector3DVal(worldCenterOfBuoyancy * worldToEvaluationVal);
 			pd4 = newCb * b2;
             pd5 = new Vector3DVal(0, 0, newCb.Y * b2.Z);

@@ -3,7 +3,6 @@ using System;
 using FenleLio.Math;
 using FenleLio.Geometry;
 using FenleLio.Framework;
-using FenleLio.Framework.Exceptions;
 
 namespace Norsavan.ProductModel
 {

@@ -1,6 +1,5 @@
 using FenleLio.Geometry;
 using FenleLio.Framework;
-using FenleLio.Math.Graphing;
 using FenleLio.Math;
 
 namespace Norsavan.ProductModel

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using FenleLio.Framework;
 
 using FenleLio.Geometry;
 using FenleLio.Geometry.Topology;
 using FenleLio.ProductModel;
+using IComponent = FenleLio.ProductModel.IComponent;
 
 namespace Norsavan.ProductModel
 {

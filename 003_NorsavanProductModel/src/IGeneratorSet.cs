@@ -1,7 +1,9 @@
 using System.ComponentModel;
+using FenleLio.Framework;
 
 using FenleLio.Geometry;
 using FenleLio.ProductModel;
+using IComponent = FenleLio.ProductModel.IComponent;
 
 namespace Norsavan.ProductModel
 {

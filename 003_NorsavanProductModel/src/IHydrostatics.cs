@@ -6,6 +6,7 @@ using FenleLio.Framework;
 using FenleLio.Geometry;
 using FenleLio.Geometry.Plot;
 using FenleLio.ProductModel;
+using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 
 namespace Norsavan.ProductModel
 {

@@ -10,7 +10,7 @@ namespace Norsavan.ProductModel
     /// Describes the concept of an object that returns a map of resistances given a speed (and possible instant wetted area).
     /// </summary>
     [TypeConverter(typeof(ResistanceModelConverter))]
-    public interface IResistanceModel : IEntity
+    public interface IResistanceModel : IEntity, IPersistable
     {
         /// <summary>Evaluates the resistance at a given speed with wetted surface computed internally (variable).</summary>
         /// <param name="speed">The speed in m/s.</param>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Norsavan.ProductModel;
-using FenleLio.Math.Analysis;
 using FenleLio.ProductModel;
 using FenleLio.Framework;
 

@@ -7,7 +7,7 @@ namespace Norsavan.ProductModel
 	/// <summary>
 	/// A stability point of interest is a point on the hull in terms of X/LPP, Y and surface normal.
 	/// </summary>
-	public interface IStabilityPointOfInterest : IAnalysisPointOfInterest
+	public partial interface IStabilityPointOfInterest : IAnalysisPointOfInterest
 	{
 		/// <summary>
 		/// When false this point is left out of the stability calculation.

@@ -6,13 +6,9 @@ namespace Norsavan.ProductModel
     using Troschuetz.Random.Generators;
     using FenleLio.Framework;
     using FenleLio.Framework.Business;
-    using FenleLio.Framework.Extensions;
-    using FenleLio.Framework.Units;
     using FenleLio.ProductModel;
     using FenleLio.Math;
     using FenleLio.Framework.Utilities;
-    using FenleLio.Messaging;
-    using FenleLio.Framework.Logging;
 
     
     /// <summary>

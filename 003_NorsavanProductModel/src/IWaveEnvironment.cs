@@ -16,7 +16,7 @@ namespace Norsavan.ProductModel
         /// <summary>
         /// Fixes the wave system at time t, for fast repeated evaluation at one instant.
         /// </summary>
-        IWaveSystem GetStateful(double t);
+        IWaveSystem GetStateful(double t = 0.0);
 
         /// <summary>
         /// Gives depth, pressure and orbital kinematics in a single pass instead of calling each

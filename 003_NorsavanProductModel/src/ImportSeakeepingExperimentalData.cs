@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using FenleLio.Framework;
 using FenleLio.Geometry;
-using FenleLio.Geometry.Examples;
 using FenleLio.HPC;
 using FenleLio.Math;
 

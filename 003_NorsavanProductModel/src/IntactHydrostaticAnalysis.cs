@@ -10,6 +10,7 @@ using FenleLio.Geometry;
 using Cudafy;
 using Cudafy.Host;
 using Cudafy.Compilers;
+using DispositionStatus = FenleLio.ProductModel.SimulationCompletion;
 
 namespace Norsavan.ProductModel
 {

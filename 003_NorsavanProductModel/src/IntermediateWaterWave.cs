@@ -32,9 +32,8 @@ namespace Norsavan.ProductModel
 
         public override IWaveComponent CopyWithPhaseChange(double newPhase)
         {
-            // Omega is passed where the constructor takes the wave number, so the copy's K is this
-            // wave's Omega.
-            return new IntermediateWaterWave(G, Depth, A, Omega, newPhase, Beta);
+            // The copy keeps this wave's wave number, so it has the same frequency.
+            return new IntermediateWaterWave(G, Depth, A, K, newPhase, Beta);
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace Norsavan.ProductModel
         _kqs = BuildKqBSpline(degree);
       if (_kqs != null)
       {
-        var vcp = _kqs.Evaluate(_kqs.Range.ClampValue(J), position_is_normalized: true);
+        var vcp = _kqs.Evaluate(_kqs.Range.ClampValue(J), true);
         if (vcp != null)
           result = vcp.Value;
       }
@@ -93,7 +93,7 @@ namespace Norsavan.ProductModel
         _kts = BuildKtBSpline(degree);
       if (_kts != null)
       {
-        var vcp = _kts.Evaluate(_kts.Range.ClampValue(J), position_is_normalized: true);
+        var vcp = _kts.Evaluate(_kts.Range.ClampValue(J), true);
         if (vcp != null)
           result = vcp.Value;
       }
@@ -118,7 +118,7 @@ namespace Norsavan.ProductModel
         _advances = BuildAdvanceBSpline(degree);
       if (_advances != null)
       {
-        var vcp = _advances.Evaluate(_advances.Range.ClampValue(kt), position_is_normalized: true);
+        var vcp = _advances.Evaluate(_advances.Range.ClampValue(kt), true);
         if (vcp != null)
           result = vcp.Value;
       }

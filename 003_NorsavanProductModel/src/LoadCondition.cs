@@ -2,7 +2,6 @@ using System.ComponentModel;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using FenleLio.Framework;
-using FenleLio.Framework.ExtensionMethods;
 using FenleLio.ProductModel;
 
 namespace Norsavan.ProductModel

@@ -3,7 +3,6 @@ using System;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.Geometry.Plot;
-using FenleLio.Geometry.Transforms;
 using FenleLio.Math;
 using FenleLio.ProductModel;
 

@@ -5,6 +5,7 @@ using System.Linq;
 using FenleLio.Framework;
 using FenleLio.Geometry;
 using FenleLio.HPC;
+using Parallel = FenleLio.HPC.Parallel;
 using FenleLio.Math;
 using FenleLio.ProductModel;
 

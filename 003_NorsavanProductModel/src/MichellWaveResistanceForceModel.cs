@@ -211,7 +211,7 @@ namespace Norsavan.ProductModel
       // Resistance acts against +x in the body frame and has no moment arm, so only a force
       // component is applied.
       xState.BodyToWorld.TransformForceMoment(new Vector3DVal(-_michell.WaveResistanceTotal, 0.0, 0.0),
-                new Vector3DVal(0, 0, 0), ref force, ref moment);
+                new Vector3DVal(0, 0, 0), out force, out moment);
     }
   }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
-using FenleLio.Data;
 using FenleLio.Math;
-using FenleLio.ProductModel.UnitsOfMeasurement;
 
 namespace Norsavan.ProductModel
 {
@@ -185,7 +183,7 @@ namespace Norsavan.ProductModel
             int i = 0;
             for (int ix = 0; ix < _fn.Length - 1; ix++)
             {
-                if (frNo > _fn[ix] && frNo < _fn[ix + 1])
+                if (frNo >= _fn[ix] && frNo <= _fn[ix + 1])
                     i = ix;
             }
 

@@ -5,13 +5,9 @@ namespace Norsavan.ProductModel
     using Troschuetz.Random.Generators;
     using FenleLio.Framework;
     using FenleLio.Framework.Business;
-    using FenleLio.Framework.Extensions;
-    using FenleLio.Framework.Units;
     using FenleLio.ProductModel;
     using FenleLio.Math;
     using FenleLio.Framework.Utilities;
-    using FenleLio.Messaging;
-    using FenleLio.Framework.Logging;
 
     /// <summary>
     /// This drag component is either a user-defined value, or some resistance curve (e.g. ITTC).

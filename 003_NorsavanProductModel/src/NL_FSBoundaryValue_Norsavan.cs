@@ -570,7 +570,7 @@ namespace Norsavan.ProductModel {
                     bool online = false;
                     // A non-short-circuit | is used, so the on-line flag set by the call is still
                     // read after it.
-                    if (poly.InsidePolygon(test, ref online) | online) {
+                    if (poly.InsidePolygon(test, out online) | online) {
                     // Invalidate this control panel.
                         p.IsValid = false;
                     }

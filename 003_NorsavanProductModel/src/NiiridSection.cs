@@ -145,7 +145,7 @@ namespace Norsavan.ProductModel
             {
                 IContour contour = _section[iSection];
                 double area = 0;
-                contour.AreaProperties(_section.GetPlacement(), ref area);
+                contour.AreaProperties(_section.GetPlacement(), out area);
                 // Contours are kept when their area is positive or within MathUtil.EffZero of
                 // zero.
                 if (area > -MathUtil.EffZero) // Negative areas mean opposing vectors with this frame of reference, and can be ignored.

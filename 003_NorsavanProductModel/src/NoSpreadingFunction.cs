@@ -28,6 +28,39 @@ namespace Norsavan.ProductModel
         /// </summary>
         public override int Degree => 0;
 
+        /// <summary>
+        /// All the energy lies at the main direction, so the unit area is reached there from any
+        /// start at or below it.
+        /// </summary>
+        public override double GetValueFromArea(double startValue, double area)
+        {
+            if (area <= 0.0)
+            {
+                return startValue;
+            }
+            if (startValue > _beta0 || area > M0)
+            {
+                throw new ArgumentOutOfRangeException(nameof(area), "No spreading: the area is not reached after the start heading.");
+            }
+            return _beta0;
+        }
+
+        /// <summary>
+        /// The unit area if the main direction lies in [lowBeta, highBeta], else zero.
+        /// </summary>
+        public override double Integrate(double lowBeta, double highBeta)
+        {
+            return (lowBeta <= _beta0 && _beta0 <= highBeta) ? M0 : 0.0;
+        }
+
+        /// <summary>
+        /// The main direction times the unit area if it lies in [lowBeta, highBeta], else zero.
+        /// </summary>
+        public override double ComputeFirstMoment(double lowBeta, double highBeta)
+        {
+            return Integrate(lowBeta, highBeta) * _beta0;
+        }
+
         /// <summary> <see cref="PersistableBase.DeserializeSimpleTypeMembers"/></summary>
         public override void DeserializeSimpleTypeMembers(IFenleLioSimpleTypeReader reader)
         {

@@ -644,7 +644,7 @@ namespace Norsavan.ProductModel
             Vector2DVal direction = new Vector2DVal();
             // If the section yields no area properties, the midship area is set to 0 rather than
             // left at whatever the call wrote.
-            if (!midshipSection.AreaProperties(ref _staticMidshipArea, ref areaPlacement, ref direction))
+            if (!midshipSection.AreaProperties(out _staticMidshipArea, out areaPlacement, out direction))
                 _staticMidshipArea = 0;
             // The draft is the vertical span of the wet midship section in the local frame.
             _staticMidshipDraft = midshipSection.Extents.Max.Z - midshipSection.Extents.Min.Z;

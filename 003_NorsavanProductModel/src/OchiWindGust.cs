@@ -107,13 +107,13 @@ namespace Norsavan.ProductModel
 			for (int i = 0; i < _numFrequencies - 1; i++)
 			{
 				_fstarDiv[i + 1] = _sfstar.GetValueFromArea(areaCumulative, area);
-				_sfstar.CalculateMomentsBetweenValues(areaCumulative, _fstarDiv[i + 1], ref m0, ref m1, ref m2);
+				_sfstar.CalculateMomentsBetweenValues(areaCumulative, _fstarDiv[i + 1], out m0, out m1, out m2);
 				// Each representative f* is the first-moment centroid of its band, m1 / m0.
 				_fstar[i] = m1 / m0;
 				areaCumulative = _fstarDiv[i + 1];
 			}
 			_fstarDiv[_numFrequencies] = _sfstar.UpperBound;
-			_sfstar.CalculateMomentsBetweenValues(areaCumulative, _sfstar.UpperBound, ref m0, ref m1, ref m2);
+			_sfstar.CalculateMomentsBetweenValues(areaCumulative, _sfstar.UpperBound, out m0, out m1, out m2);
 			_fstar[_numFrequencies - 1] = m1 / m0;
 
 			//Check for Unexpected Zero Component!

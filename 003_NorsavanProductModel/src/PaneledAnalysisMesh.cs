@@ -5,12 +5,8 @@ using System.IO;
 
 using FenleLio.Geometry;
 using FenleLio.ProductModel;
-using FenleLio.Geometry.IO;
-using FenleLio.Mathematics;
 using FenleLio.HPC;
-using FenleLio.Mathematics.LinearAlgebra;
 
-using Norsavan.Numerics;
 
 namespace Norsavan.ProductModel
 {

@@ -1,7 +1,6 @@
 using System;
 using FenleLio.Geometry.Plot;
 using FenleLio.Framework;
-using FenleLio.Math.DataFitting;
 using Cudafy.Host;
 
 namespace Norsavan.ProductModel

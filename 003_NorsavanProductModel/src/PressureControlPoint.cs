@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Norsavan.ProductModel.GeometryModel;
 
 using FenleLio.Framework;
 using FenleLio.Geometry;

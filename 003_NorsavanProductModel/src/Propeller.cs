@@ -86,7 +86,7 @@ namespace Norsavan.ProductModel
             double phi, FluidProperties fluidProperties,
             out double kt)
         {
-            kt = _ktkq.InterpolateKt(1.0, advance);
+            kt = _ktkq.InterpolateKt(1, advance);
             // shaftSpeed is in rad/s and is turned into rev/s before the usual Kt·ρ·n²·D⁴ form.
             // For example, 20π rad/s gives n = 10, and with ρ = 1025, D = 2 and Kt = 0.2 the
             // thrust is 0.2·1025·100·16 = 328000.

@@ -4,6 +4,7 @@ using FenleLio.Framework;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using FenleLio.ProductModel;
+using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 
 namespace Norsavan.ProductModel;
 
@@ -104,6 +105,18 @@ public abstract class PropulsorBase : ComponentBase, IPropulsor
    /// </summary>
    public abstract FenleLio.Geometry.Vector3DVal Thrust(double shaftSpeed, double advance, double phi,
                                                          FluidProperties fluidProperties, out double kt);
+
+   /// <summary>
+   /// The thrust with a local transverse wave slope γ: the thrust of the level case, with its side
+   /// and normal components turned by γ about the shaft axis.
+   /// </summary>
+   public virtual FenleLio.Geometry.Vector3DVal Thrust(double shaftSpeed, double advance, double phi, double gamma,
+                                                        FluidProperties fluidProperties, out double kt)
+   {
+      var level = Thrust(shaftSpeed, advance, phi, fluidProperties, out kt);
+      double cos = Math.Cos(gamma), sin = Math.Sin(gamma);
+      return new FenleLio.Geometry.Vector3DVal(level.X, level.Y * cos - level.Z * sin, level.Y * sin + level.Z * cos);
+   }
 
    /// <summary>
    /// Derived propulsors return the torque vector and give the torque coefficient through kq.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using FenleLio.Math;
-using FenleLio.Framework.IO;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.Geometry;

@@ -8,8 +8,6 @@ using FenleLio.ProductModel;
 using FenleLio.Geometry.Plot;
 using FenleLio.Math;
 using FenleLio.Geometry;
-using FenleLio.Geometry.Factory;
-using Norsavan.ProductModel.Environment;
 
 namespace Norsavan.ProductModel
 {
@@ -168,7 +166,7 @@ namespace Norsavan.ProductModel
                 mesh = new AnalysisMesh(hull.Brep);
                 Axis2Placement placement = new Axis2Placement(hs.Placement.Value);
                 mesh.TransformToWorldCoordinates(placement.Value);
-                mesh.ComputeAnalysisData(soup.GetStateful(0.0), computeDerived: false, disposeOfEvaluations: true);
+                mesh.ComputeAnalysisData(soup.GetStateful(0.0), false, true);
             }
             else
             {

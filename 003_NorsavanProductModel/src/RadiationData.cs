@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FenleLio.Framework;
 using FenleLio.Math;
 using FenleLio.Framework.Business;
-using FenleLio.Framework.IO;
 using FenleLio.Geometry;
 using FenleLio.Geometry.Plot;
 using FenleLio.Geometry.Graph2d;

@@ -1,3 +1,9 @@
+using System.Collections;
+using System.ComponentModel;
+using System.Globalization;
+using System.Reflection;
+using FenleLio.Framework;
+
 namespace Norsavan.ProductModel;
 
 /// <summary>

@@ -337,7 +337,7 @@ public class ResponseAmplitudeOperator : PersistableBase, IDictionary<double, Co
 
     public void CopyTo(KeyValuePair<double, Complex>[] array, int arrayIndex)
     {
-        _data.CopyTo(array, arrayIndex);
+        ((ICollection<KeyValuePair<double, Complex>>)_data).CopyTo(array, arrayIndex);
     }
 
     public int Count
@@ -347,12 +347,12 @@ public class ResponseAmplitudeOperator : PersistableBase, IDictionary<double, Co
 
     public bool IsReadOnly
     {
-        get { return _data.IsReadOnly; }
+        get { return ((ICollection<KeyValuePair<double, Complex>>)_data).IsReadOnly; }
     }
 
     public bool Remove(KeyValuePair<double, Complex> item)
     {
-        return _data.Remove(item);
+        return ((ICollection<KeyValuePair<double, Complex>>)_data).Remove(item);
     }
 
     #endregion

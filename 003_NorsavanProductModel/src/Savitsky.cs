@@ -4,6 +4,7 @@ using System.ComponentModel;
 using Norsavan.ProductModel;
 using FenleLio.Framework;
 using FenleLio.Math;
+using DisplayNameAttribute = System.ComponentModel.DisplayNameAttribute;
 
 namespace Norsavan.ProductModel
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.IO;
 using FenleLio.Geometry;
-using FenleLio.Framework.Common;
 
 namespace Norsavan.ProductModel
 {

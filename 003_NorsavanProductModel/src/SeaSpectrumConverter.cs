@@ -1,3 +1,8 @@
+using System.ComponentModel;
+using System.Globalization;
+using FenleLio.Framework;
+using FenleLio.Framework.Units;
+
 namespace Norsavan.ProductModel;
 
 /// <summary>
@@ -39,10 +44,10 @@ public class SeaSpectrumConverter : SortedGlobalizedObjectConverter
                 string hs = UnitScaleManager.Current.GetDisplayedValue(nameof(Length), ochiSpec.SigHeightPrimary);
                 // Ochi-Hubble stores modal frequencies, so the period is found as 2π/ω. For
                 // example, ω = 0.5 rad/s gives Tm ≈ 12.57 s. A frequency of zero gives infinity.
-                string tm = UnitScaleManager.Current.GetDisplayedValue(nameof(Time), Math.Tau / ochiSpec.ModalFreqPrimary);
+                string tm = UnitScaleManager.Current.GetDisplayedValue(nameof(Time), MathUtil.TwoPi / ochiSpec.ModalFreqPrimary);
 
                 string hs2 = UnitScaleManager.Current.GetDisplayedValue(nameof(Length), ochiSpec.SigHeightSecondary);
-                string tm2 = UnitScaleManager.Current.GetDisplayedValue(nameof(Time), Math.Tau / ochiSpec.ModalFreqSecondary);
+                string tm2 = UnitScaleManager.Current.GetDisplayedValue(nameof(Time), MathUtil.TwoPi / ochiSpec.ModalFreqSecondary);
 
                 // Each peaking factor is shown with the None quantity, which means no unit.
                 string gamma = UnitScaleManager.Current.GetDisplayedValue(nameof(None), ochiSpec.PeakingFactorPrimary);

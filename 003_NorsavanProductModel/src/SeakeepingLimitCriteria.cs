@@ -3,10 +3,6 @@ using FenleLio.Framework;
 using FenleLio.Geometry;
 using FenleLio.Geometry.Plot;
 using FenleLio.Math;
-using FenleLio.Math.Randomness;
-using FenleLio.Geometry.Mesh;
-using FenleLio.Geometry.Mesh.Graph;
-using FenleLio.Math.DataFitting;
 using FenleLio.ProductModel;
 
 namespace Norsavan.ProductModel

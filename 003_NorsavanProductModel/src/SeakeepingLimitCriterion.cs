@@ -3,10 +3,7 @@ using System.Threading.Tasks;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.Geometry;
-using FenleLio.Geometry.Mesh;
-using FenleLio.Geometry.Mesh.Graph;
 using FenleLio.Math;
-using FenleLio.Math.DataFitting;
 using FenleLio.ProductModel;
 using FenleLio.Geometry.Plot;
 
@@ -371,7 +368,7 @@ namespace Norsavan.ProductModel
 
         public Method CalculationMethod { get; set; }
 
-        public enum Method { ISO2631, McCauley, Simple }
+        public enum Method { ISO2631, McCauley, Simple, ISO = ISO2631 }
 
         public override string Notes { get { return "Exposure=" + ExposureHours.ToString() + "hours, Method=" + CalculationMethod.ToString(); } }
 

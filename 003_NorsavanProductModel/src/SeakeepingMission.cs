@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FenleLio.Framework;
-using FenleLio.Framework.Collections;
 
 namespace Norsavan.ProductModel
 {

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.Geometry;
-using FenleLio.Geometry.Mesh;
-using FenleLio.Geometry.Mesh.Graph;
-using FenleLio.Math.DataFitting;
 using FenleLio.Geometry.Plot;
 
 namespace Norsavan.ProductModel

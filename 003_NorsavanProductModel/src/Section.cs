@@ -1101,8 +1101,8 @@ namespace Norsavan.ProductModel
                     Line section = new Line(pt, pt + normalToN);
                     contourSegment.FindIntersectionOrClosestPoint(
                       section,
-                      ref closestPt,
-                      ref minDist);
+                      out closestPt,
+                      out minDist);
                     return true;
                 }
             }

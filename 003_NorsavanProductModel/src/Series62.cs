@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Troschuetz.Random;
 using FenleLio.Framework.Business;
 using Geometry = FenleLio.Geometry;
-using FenleLio.ProductModel.Operators;
 using System.Windows;
 
 namespace Norsavan.ProductModel

@@ -53,9 +53,8 @@ namespace Norsavan.ProductModel
 
         public override IWaveComponent CopyWithPhaseChange(double newPhase)
         {
-            // As in the other wave types, Omega is passed where the constructor takes the wave
-            // number.
-            return new ShallowWaterWave(G, Depth, A, Omega, newPhase, Beta);
+            // As in the other wave types, the copy keeps this wave's wave number.
+            return new ShallowWaterWave(G, Depth, A, K, newPhase, Beta);
         }
 
         public override void PostDeserialize()

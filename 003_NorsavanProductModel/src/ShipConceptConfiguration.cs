@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using FenleLio.Framework;
-using FenleLio.Framework.Utilities.Meta;
 using static FenleLio.Framework.Utilities.ReflectionComparison;
 using FenleLio.Geometry;
 using FenleLio.Math;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using FenleLio.Framework;
-using FenleLio.Framework.ExtensionMethods;
 using FenleLio.ProductModel;
 using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using FenleLio.Math;
 using FenleLio.Framework;
-using FenleLio.Framework.ExtensionMethods;
 using FenleLio.HPC;
 using FenleLio.Geometry;
 using FenleLio.ProductModel;

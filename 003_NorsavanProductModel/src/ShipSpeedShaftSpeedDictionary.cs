@@ -5,11 +5,8 @@ namespace Norsavan.ProductModel
     using System.Numerics;
     using FenleLio.Framework;
     using FenleLio.Framework.Business;
-    using FenleLio.Framework.Extensions;
-    using FenleLio.Framework.Logging;
     using FenleLio.Framework.Utilities;
     using FenleLio.Math;
-    using FenleLio.Messaging;
     using FenleLio.ProductModel;
     using Troschuetz.Random.Generators;
 

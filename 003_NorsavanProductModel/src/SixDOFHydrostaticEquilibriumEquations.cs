@@ -405,6 +405,31 @@ namespace Norsavan.ProductModel
         }
 
         /// <summary>
+        /// The six equilibrium equations are solved together, so no single equation is evaluated
+        /// alone (as in <see cref="SixDOFStaticEquilibriumEquations"/>).
+        /// </summary>
+        public bool Evaluate(IState state, int equationIndex)
+        {
+            throw new NotSupportedException("The hydrostatic equilibrium equations are evaluated together.");
+        }
+
+        /// <summary>
+        /// The system is fixed at the six rigid body equations; no equation can be added.
+        /// </summary>
+        public int AddEquation(ISystemOfEquations addedEquation)
+        {
+            throw new NotSupportedException("The hydrostatic equilibrium system takes no added equations.");
+        }
+
+        /// <summary>
+        /// The system is fixed at the six rigid body equations; none can be replaced.
+        /// </summary>
+        public void OverrideEquation(int equationIndex, ISystemOfEquations overridenEquation)
+        {
+            throw new NotSupportedException("The hydrostatic equilibrium system takes no replaced equations.");
+        }
+
+        /// <summary>
         /// Associated rigid body.
         /// </summary>
         public IRigidBody Body

@@ -6,6 +6,7 @@ using FenleLio.Framework;
 using FenleLio.Geometry;
 using FenleLio.Geometry.Topology;
 using FenleLio.ProductModel;
+using IComponent = FenleLio.ProductModel.IComponent;
 
 namespace Norsavan.ProductModel
 {

@@ -6,6 +6,7 @@ using FenleLio.Geometry;
 using FenleLio.Geometry.Topology;
 using FenleLio.Math;
 using FenleLio.ProductModel;
+using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 
 namespace Norsavan.ProductModel;
 
@@ -17,6 +18,22 @@ namespace Norsavan.ProductModel;
 [TypeConverter(typeof(SortedGlobalizedObjectConverter))]
 public class SpadeRudder : ControlSurfaceBase, IControlSurface
 {
+   #region Fields
+
+   // The stool and blade outline points, set by CreateMesh from the quarter-chord points.
+   private Point3DVal _stoolRootFwdPoint;
+   private Point3DVal _stoolRootAftPoint;
+   private Point3DVal _rootFwdPoint;
+   private Point3DVal _rootAftPoint;
+   private Point3DVal _tipFwdPoint;
+   private Point3DVal _tipAftPoint;
+   // True when the meshes must be rebuilt.
+   private bool _updateMesh;
+   // The triangle through the root, midspan and tip quarter-chord points.
+   private Mesh _quarterChrdMesh;
+
+   #endregion Fields
+
    #region Constructors
 
    /// <summary>

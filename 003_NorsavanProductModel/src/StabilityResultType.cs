@@ -24,6 +24,13 @@ namespace Norsavan.ProductModel
         /// <summary>
         /// This is the roll angle where (p/n thrust, steady state conditions) the ship would roll over.
         /// </summary>
-        Rollover = 0x03
+        Rollover = 0x03,
+
+        /// <summary>
+        /// Names the callers use: the fixed flotation plane (waterline integral) and the free floating
+        /// rigid body equilibrium.
+        /// </summary>
+        WaterlineIntegral = FixedFlotationPlane,
+        RigidBody = FreeFloatEquilibrium
     }
 }

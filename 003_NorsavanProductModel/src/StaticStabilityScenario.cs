@@ -7,6 +7,7 @@ using static FenleLio.Framework.Globalization;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using FenleLio.ProductModel;
+using WaveType = Norsavan.ProductModel.GravityWaveType;
 namespace Norsavan.ProductModel
 {
     /// <summary>

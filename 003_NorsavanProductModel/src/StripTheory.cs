@@ -250,7 +250,7 @@ namespace Norsavan.ProductModel
                     Point3DVal intContour = new Point3DVal();
                     // The waterline point on the centre plane becomes the local origin, so each
                     // section is solved about its own waterline.
-                    wpBody.FindIntersection(section.Plane).FindIntersection(new Plane(new Point3DVal(), Vector3DVal.UnitY), ref intContour);
+                    wpBody.FindIntersection(section.Plane).FindIntersection(new Plane(new Point3DVal(), Vector3DVal.UnitY), out intContour);
 
                     IAxis2Placement translate = new Axis2Placement(intContour.ScalarMultiply(-1.0),
                         Vector3DVal.UnitX, Vector3DVal.UnitY);

@@ -189,6 +189,20 @@ namespace Norsavan.ProductModel
             return fi.ScalarMultiply(Gravity.StandardG);
         }
 
+        /// <summary>
+        /// The sectional mean (second-order) drift force per unit length: six components for each
+        /// of the five near-field pressure terms (relative wave elevation, velocity squared,
+        /// first-order pressure gradient, rotation of the first-order force, second-order
+        /// potential). These need the diffracted wave at the waterline, which the stored
+        /// radiation potentials do not give, so the section does not provide them.
+        /// </summary>
+        /// <param name="omegaE">The encounter frequency.</param>
+        /// <param name="motion">The six complex motion amplitudes.</param>
+        public double[] ComputeMeanDrift(double omegaE, ComplexVal[] motion)
+        {
+            throw new NotSupportedException("Sectional mean drift needs the diffraction potentials at the waterline, which this section does not hold.");
+        }
+
         public ComplexVector ComputeHi(double omega0, double omegaE, double mu)
         {
             var vec = new ComplexVector(4);

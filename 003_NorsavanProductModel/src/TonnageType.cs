@@ -11,6 +11,10 @@ namespace Norsavan.ProductModel
         UnknownSpace,
         EnclosedSpace,
         CargoSpace,
-        ExcludedSpace
+        ExcludedSpace,
+        /// <summary>
+        /// The name the callers use for UnknownSpace.
+        /// </summary>
+        None = UnknownSpace
     }
 }

@@ -1,15 +1,10 @@
 using System;
 
-using Norsavan.Units;
 
-using FenleLio.Framework.Configuration;
-using FenleLio.Framework.Core;
 using FenleLio.Math;
 using FenleLio.Geometry;
 
-using Norsavan.ProductModel.Resistance;
 using System.Collections.Generic;
-using Norsavan.Series;
 using System.IO;
 
 namespace Norsavan.ProductModel
@@ -136,7 +131,7 @@ namespace Norsavan.ProductModel
     public void Export()
     {
       StreamWriter file = null;
-      file = File.CreateText(@"C:\Users\jdoe\AppData\Local\Temp\Trawler_Cr_SLR07.csv");
+      file = File.CreateText(Path.Combine(Path.GetTempPath(), "Trawler_Cr_SLR07.csv"));
       foreach (var curve in _cr_SLR07)
       {
         foreach (var p in curve)

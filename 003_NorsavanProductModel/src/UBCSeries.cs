@@ -1,5 +1,3 @@
-using Norsavan.Patterns.ResistanceAndPropulsion;
-using ExpressionCalculator;
 using System;
 
 namespace Norsavan.ProductModel

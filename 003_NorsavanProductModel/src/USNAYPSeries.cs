@@ -148,9 +148,9 @@ namespace Norsavan.ProductModel
             int indexHigh = 0;
             for (int index = 0; index<Fn.Length-1; index++)
             {
-                // Strict inequalities mean a Fn exactly on a grid point leaves indexHigh at 0, so
-                // the interpolation then uses the first interval.
-                if (frNo > Fn[index] && frNo < Fn[index + 1])
+                // The ends are included, so a Fn exactly on a grid point picks an interval that
+                // has it as an end.
+                if (frNo >= Fn[index] && frNo <= Fn[index + 1])
                     indexHigh = index;
             }
 

@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Linq;
 using FenleLio.Math;
 using FenleLio.Framework;
+using FenleLio.Geometry;
+using FenleLio.ProductModel;
 
 namespace Norsavan.ProductModel
 {
@@ -20,6 +22,69 @@ namespace Norsavan.ProductModel
         protected double _massDensity;
 
         protected string _kind;
+
+        #endregion
+
+        #region constructors
+
+        /// <summary>
+        /// An empty load: zero basis and density, no kind.
+        /// </summary>
+        public VariableLoadComponent()
+            : base()
+        {
+        }
+
+        /// <summary>
+        /// A load of the given basis (for example a number of rounds) and zero density.
+        /// </summary>
+        public VariableLoadComponent(Tbasis massBasis)
+            : this()
+        {
+            _massBasis = massBasis;
+            UpdateMass();
+        }
+
+        /// <summary>
+        /// A load of the given basis and kind, with zero density.
+        /// </summary>
+        public VariableLoadComponent(Tbasis massBasis, string kind)
+            : this(massBasis)
+        {
+            _kind = kind;
+        }
+
+        /// <summary>
+        /// A load of the given basis, kind and density; its mass is density times basis.
+        /// </summary>
+        public VariableLoadComponent(Tbasis massBasis, string kind, double massDensity)
+            : this(massBasis, kind)
+        {
+            _massDensity = massDensity;
+            UpdateMass();
+        }
+
+        /// <summary>
+        /// A load of the given basis, kind and density, with its mass at the given point.
+        /// </summary>
+        public VariableLoadComponent(Tbasis massBasis, string kind, double massDensity, IPoint3d centerOfMass)
+            : this(massBasis, kind, massDensity)
+        {
+            CenterOfMass = new Point3DVal(centerOfMass.X, centerOfMass.Y, centerOfMass.Z);
+        }
+
+        /// <summary>
+        /// Sets the mass to density times basis; a basis that does not convert to a number leaves
+        /// the mass as it is.
+        /// </summary>
+        private void UpdateMass()
+        {
+            TypeConverter tc = TypeDescriptor.GetConverter(typeof(Tbasis));
+            if (_massBasis != null && tc != null && tc.CanConvertTo(typeof(double)))
+            {
+                base.Mass = _massDensity * (double)tc.ConvertTo(_massBasis, typeof(double));
+            }
+        }
 
         #endregion
 
@@ -82,6 +147,13 @@ namespace Norsavan.ProductModel
         public Tbasis MassBasis
         {
             get { return _massBasis; }
+            set
+            {
+                // The density is kept, so the mass follows the new basis.
+                _massBasis = value;
+                UpdateMass();
+                RaiseNotifyPersistablePropertyChanged("MassBasis");
+            }
         }
 
         [RefreshProperties(RefreshProperties.All)]
@@ -94,6 +166,13 @@ namespace Norsavan.ProductModel
                     return _massDensity;
                 }
                 return 0.0;
+            }
+            set
+            {
+                // The basis is kept, so the mass follows the new density.
+                _massDensity = value;
+                UpdateMass();
+                RaiseNotifyPersistablePropertyChanged("MassDensity");
             }
         }
 

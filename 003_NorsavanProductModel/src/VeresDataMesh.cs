@@ -171,7 +171,7 @@ namespace Norsavan.ProductModel
                 Point3DVal pos;
                 // The panel centroid from the area properties gives the depth used for the
                 // hydrostatic term.
-                if (facePoly.AreaProperties(ref da, ref pf, ref mf))
+                if (facePoly.AreaProperties(out da, out pf, out mf))
                     pos = pf.Origin;
                 else
                     return false;

@@ -4,7 +4,6 @@ using FenleLio.Math;
 
 using FenleLio.Framework;
 
-using math = FenleLio.Math.MathExtension;
 
 namespace Norsavan.ProductModel
 {

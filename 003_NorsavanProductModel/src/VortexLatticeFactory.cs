@@ -287,7 +287,7 @@ namespace Norsavan.ProductModel
             for (int i = 0; i <= nChordSegments; i++)
             {
                 double s = (double)i / (double)nChordSegments;
-                if (! camber.Evaluate(s, ref mid))
+                if (! camber.Evaluate(s, out mid))
                     throw new InvalidOperationException(string.Format("Camber evaluation failed at s={0}", s.ToString()));
                 // Only the Y of the camber curve is kept, as a height-to-chord ratio at each
                 // chordwise fraction. X and Z are ignored.
@@ -303,9 +303,9 @@ namespace Norsavan.ProductModel
                 // Both halves sample the same curve parameter |i|/n. Negative stations are
                 // mirrored below, so the curves describe one half only.
                 double s = (double)System.Math.Abs(i) / (double)nSpanSegments;
-                if (! leadingEdge.Evaluate(s, ref le))
+                if (! leadingEdge.Evaluate(s, out le))
                     throw new InvalidOperationException(string.Format("Leading edge evaluation failed at s={0}", s.ToString()));
-                if (! trailingEdge.Evaluate(s, ref te))
+                if (! trailingEdge.Evaluate(s, out te))
                     throw new InvalidOperationException(string.Format("Trailing edge evaluation failed at s={0}", s.ToString()));
 
                 if (System.Math.Sign(i) == -1)

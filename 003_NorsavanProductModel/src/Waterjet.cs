@@ -755,7 +755,7 @@ namespace Norsavan.ProductModel
             writer.WriteSerializableInstance(nameof(SpeedDependantWaterjetParameters), _parmData);
             writer.WriteSerializableInstance(nameof(QHPStar), _coeffData);
             writer.WriteSerializableInstance(nameof(WaterJetInletLosses), _inletLosses);
-            writer.WriteSerializableInstance(nameof(SteeringAngleControl), _steeringAngleControl);
+            writer.WriteSerializableInstance(nameof(SteeringAngleControl), _steeringAngleControl as IFenleLioSerializable);
         }
 
         #endregion

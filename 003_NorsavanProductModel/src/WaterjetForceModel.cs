@@ -239,8 +239,8 @@ namespace Norsavan.ProductModel
                 foreach (KeyValuePair<IWaterjetPropulsor, IAxis2Placement> pair in _waterjets)
                 {
                     // Get the RPM control variable for this propulsor
-                    dynamicState.FindVariableByGuid(pair.Key.RPMControl.Descriptor.Guid, ref _rpmControlVariableIndex);
-                    dynamicState.FindVariableByGuid(pair.Key.SteeringAngleControl.Descriptor.Guid, ref _steeringAngleControlVariableIndex);
+                    dynamicState.FindVariableByGuid(pair.Key.RPMControl.Descriptor.Guid, out _rpmControlVariableIndex);
+                    dynamicState.FindVariableByGuid(pair.Key.SteeringAngleControl.Descriptor.Guid, out _steeringAngleControlVariableIndex);
 
                     if (_rpmControlVariableIndex < 0)
                     {
@@ -311,7 +311,7 @@ namespace Norsavan.ProductModel
 
             Vector3DVal radiusVector = new Vector3DVal(placement.Origin) * force;
 
-            ConvertForceAndMomentBetweenFrames(state.BodyToWorld, worldToEvaluate.Value, force, radiusVector, ref force, ref moment);
+            ConvertForceAndMomentBetweenFrames(state.BodyToWorld, worldToEvaluate.Value, force, radiusVector, out force, out moment);
         }
 
         #endregion

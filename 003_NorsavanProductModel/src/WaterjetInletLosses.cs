@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using FenleLio.Framework;
 using FenleLio.Math;
 using FenleLio.Geometry;
-using FenleLio.Geometry.Meshes;
 
 namespace Norsavan.ProductModel
 {

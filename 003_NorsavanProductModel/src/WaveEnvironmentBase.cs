@@ -8,7 +8,6 @@ using FenleLio.Math;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.Geometry;
-using FenleLio.Math.Analysis;
 using FenleLio.ProductModel;
 
 using Troschuetz.Random;

@@ -1,3 +1,8 @@
+using System.ComponentModel;
+using System.Globalization;
+using FenleLio.Framework;
+using FenleLio.Framework.Units;
+
 namespace Norsavan.ProductModel;
 
 /// <summary>

@@ -26,6 +26,10 @@ namespace Norsavan.ProductModel
         /// </summary>
         Percentages,
         Fractions,
-        Occurences
+        Occurences,
+        /// <summary>
+        /// The name the callers use for Percentages.
+        /// </summary>
+        Percent = Percentages
     }
 }

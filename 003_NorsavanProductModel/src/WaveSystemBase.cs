@@ -5,11 +5,9 @@ using System.Linq;
 using FenleLio.Framework;
 using FenleLio.Geometry;
 using FenleLio.Math;
-using FenleLio.Framework.Diagnostics;
-using trace = FenleLio.Framework.Diagnostics.Trace;
-using math = FenleLio.Math.MathExtension;
 using System.Collections.ObjectModel;
 using FenleLio.HPC;
+using Parallel = FenleLio.HPC.Parallel;
 using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 
 namespace Norsavan.ProductModel

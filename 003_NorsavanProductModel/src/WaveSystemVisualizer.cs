@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FenleLio.Geometry;
 using FenleLio.Math;
-using FenleLio.Framework.Diagnostics;
-using Trace = FenleLio.Framework.Diagnostics.Trace;
 using FenleLio.Framework;
 
 namespace Norsavan.ProductModel

@@ -57,7 +57,7 @@ namespace Norsavan.ProductModel
 			Vector3DVal massPt = new Vector3DVal(staticState.Position) * forceVec;
 
 			//  evaluate force and moment, eq. 5.7 and 5.8
-			worldToEvaluation.Value.TransformForceMoment(forceVec, massPt, ref force, ref moment);
+			worldToEvaluation.Value.TransformForceMoment(forceVec, massPt, out force, out moment);
 
 			// The origin of the inverse placement is the evaluation-frame origin expressed in
 			// world coordinates.

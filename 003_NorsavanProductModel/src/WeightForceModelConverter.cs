@@ -1,3 +1,7 @@
+using System.ComponentModel;
+using System.Globalization;
+using FenleLio.Framework;
+
 namespace Norsavan.ProductModel;
 
 /// <summary>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections;
 
 using FenleLio.Framework;
-using FenleLio.Framework.ExtensionMethods;
 using FenleLio.Math;
 using FenleLio.ProductModel;
 using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;

@@ -8,7 +8,6 @@ using FenleLio.Geometry;
 using FenleLio.Framework;
 using FenleLio.Framework.Utilities;
 using FenleLio.ProductModel;
-using FenleLio.Framework.Tools;
 using static FenleLio.Framework.MathUtil;
 
 namespace Norsavan.ProductModel
@@ -1055,7 +1054,7 @@ namespace Norsavan.ProductModel
 			var xFwd = xAft + LBP;
 			// Trim is computed by dividing by the length between the perpendiculars, so a zero
 			// length is rejected.
-			if (IsZero(LBP))
+			if (MathUtil.IsZero(LBP))
 			{
 				throw new InvalidOperationException("LBP must be defined");
 			}

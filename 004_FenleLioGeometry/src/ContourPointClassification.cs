@@ -7,5 +7,15 @@ namespace FenleLio.Geometry
     {
         None = 0,
         BreakPoint = 1,
+
+        /// <summary>
+        /// The point lies on the free surface (a waterline crossing).
+        /// </summary>
+        FreeSurface = 2,
+
+        /// <summary>
+        /// The point is a vertex of the original contour, before any cut.
+        /// </summary>
+        OriginVertex = 3,
     }
 }

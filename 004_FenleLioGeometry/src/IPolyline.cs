@@ -22,7 +22,7 @@ namespace FenleLio.Geometry
         /// <summary>
         /// The values are used with the Specified type.
         /// </summary>
-        void ChangeParameterization(ParameterizationType parameterizationType, IList<double> parametricValues);
+        void ChangeParameterization(ParameterizationType parameterizationType, IList<double> parametricValues = null);
         void AddVertex(Point3DVal vertex);
         void InsertVertexAt(int index, Point3DVal vertex);
         void RemoveVertexAt(int index);

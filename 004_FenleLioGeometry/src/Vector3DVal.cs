@@ -705,6 +705,14 @@ namespace FenleLio.Geometry
         }
         
         /// <summary>
+        ///   Returns the zero vector.
+        /// </summary>
+        public static Vector3DVal Zero
+        {
+            get { return new Vector3DVal(0, 0, 0); }
+        }
+
+        /// <summary>
         ///   Returns a vector that represents the unit x-axis vector.
         /// </summary>
         public static Vector3DVal UnitX

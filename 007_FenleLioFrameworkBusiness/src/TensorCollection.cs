@@ -23,6 +23,14 @@ namespace FenleLio.Framework.Business
         }
 
         /// <summary>
+        /// A grid of the given dimension lengths, each cell empty (the default of T).
+        /// </summary>
+        public TensorCollection(IList<int> dimensions)
+            : this(dimensions, default(T))
+        {
+        }
+
+        /// <summary>
         /// A grid of the given dimension lengths, each cell holding its own copy of fillValue.
         /// </summary>
         public TensorCollection(IList<int> dimensions, T fillValue)
@@ -76,9 +84,32 @@ namespace FenleLio.Framework.Business
             return _dimensions[dimension];
         }
 
+        /// <summary>
+        /// When true, reading an empty (null) cell gives a new default item of T, which is not
+        /// stored; otherwise the null is returned.
+        /// </summary>
+        public bool ReturnTemporaryDefaultForNullItem { get; set; }
+
+        /// <summary>
+        /// The item at the indices, or null when the cell is empty, whatever
+        /// <see cref="ReturnTemporaryDefaultForNullItem"/> says.
+        /// </summary>
+        public T GetItemNullIfEmpty(params int[] indices)
+        {
+            return _items[GetLinearIndex(indices)];
+        }
+
         public T this[IList<int> indices]
         {
-            get { return _items[GetLinearIndex(indices)]; }
+            get
+            {
+                T item = _items[GetLinearIndex(indices)];
+                if (item == null && ReturnTemporaryDefaultForNullItem)
+                {
+                    return Activator.CreateInstance<T>();
+                }
+                return item;
+            }
             set
             {
                 _items[GetLinearIndex(indices)] = value;

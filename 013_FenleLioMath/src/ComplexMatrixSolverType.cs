@@ -20,6 +20,14 @@ namespace FenleLio.Math
         /// <summary>
         /// Successive over-relaxation Gauss-Seidel iteration
         /// </summary>
-        SORGaussSeidel
+        SORGaussSeidel,
+
+        /// <summary>
+        /// Names part 003's callers use. LuDecomposition and SOR name the methods above; QRinPlace
+        /// asks for a direct (factorization) solve, given by the LU decomposition.
+        /// </summary>
+        LuDecomposition = LUDecomposition,
+        SOR = SORGaussSeidel,
+        QRinPlace = LUDecomposition
     }
 }

@@ -12,6 +12,12 @@ namespace FenleLio.Math
         /// <summary>
         /// Backword (inverse) transform.
         /// </summary>
-        Backward
+        Backward,
+
+        /// <summary>
+        /// Names part 003's callers use for Forward and Backward.
+        /// </summary>
+        ForwardTransform = Forward,
+        InverseTransform = Backward
     }
 }

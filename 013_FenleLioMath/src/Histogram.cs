@@ -1,6 +1,6 @@
 namespace FenleLio.Math;
 
-public enum HistBinCalculationType { Manual, Scott, Shimazaki };
+public enum HistBinCalculationType { Manual, Scott, Shimazaki, SquareRootRule };
 
 /// <summary>
 /// Binning of data can be set automatically using the Scott method or 
@@ -453,9 +453,30 @@ public class Histogram
                 bins = calculateShimazakiBins(data);
 
                 break;
+
+            case HistBinCalculationType.SquareRootRule:
+
+                bins = calculateSquareRootBins(data);
+
+                break;
         }
 
         return bins;
+    }
+
+    /// <summary>
+    /// Calculates the bin limits by the square root rule: ceil(sqrt(n)) bins of equal width
+    /// spanning the data from its minimum to its maximum.
+    /// </summary>
+    private HistogramBins calculateSquareRootBins(SampleDataStatistics data)
+    {
+        if (data.Count < 1)
+        {
+            throw new ArithmeticException("The Histogram object does not contain any data points to compute the square root bins");
+        }
+
+        int count = (int)System.Math.Ceiling(System.Math.Sqrt(data.Count));
+        return new HistogramBins(data.Min, data.Max, count);
     }
 
     /// <summary>

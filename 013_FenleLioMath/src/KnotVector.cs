@@ -704,7 +704,12 @@ namespace FenleLio.Math
       /// <summary>
       /// Another name for OpenUniform: the curve interpolates its end points.
       /// </summary>
-      Interpolatory = OpenUniform
+      Interpolatory = OpenUniform,
+
+      /// <summary>
+      /// Another name for OpenUniform, as part 003's callers spell it.
+      /// </summary>
+      Uniform = OpenUniform
     }
 
     /// <summary>

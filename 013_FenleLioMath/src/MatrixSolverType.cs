@@ -36,9 +36,21 @@ namespace FenleLio.Math
     /// </remarks>
     ConjugateGradient,
 
-    // Named as part 003's callers spell them.
-    LUMKL,
-    LuFactorDirect,
-    Managed
+    // Named as part 003's callers spell them: the LU factorizations (managed or MKL), the
+    // iterative methods, and the GPU targets that factor nothing in managed code.
+    LU = LUD,
+    LuFactorSerial = LUD,
+    Managed = LUD,
+    DirectSolve = LUD,
+    Default = LUD,
+    LUMKL = LUDmkl,
+    LuFactorDirect = LUDmkl,
+    MKL = LUDmkl,
+    GS = GaussSeidel,
+    SuccessiveOverRelaxation = SOR,
+    CGNE = ConjugateGradient,
+    Native,
+    CUDA,
+    GPU
   };
 }

@@ -8,6 +8,7 @@ namespace FenleLio.Math
     None, 
     Amplitude, // Scale as Amplitude
     Power, // Scale in terms of Power
-    LogPower // Scale by the log of the Power
+    LogPower, // Scale by the log of the Power
+    Spectral = Power // Named as part 003's callers spell it: a spectral (power) density scale
   }
 }

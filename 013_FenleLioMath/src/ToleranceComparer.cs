@@ -58,7 +58,7 @@ namespace FenleLio.Math
             return obj.GetHashCode();
         }
 
-        int IComparer<double>.Compare(double x, double y)
+        public int Compare(double x, double y)
         {
             // Values within tolerance compare as 0, which is not transitive: 0 and 0.6e-5 are
             // equal, 0.6e-5 and 1.2e-5 are equal, but 0 and 1.2e-5 are not.

@@ -184,5 +184,26 @@ namespace FenleLio.Math
 			// Five or more coefficients, or an empty array, end up here.
 			throw new ArgumentOutOfRangeException("Cannot find the roots of that polynomial.");
 		}
+
+		/// <summary>
+		/// The effective zero of the framework (see MathUtil.EffZero).
+		/// </summary>
+		public static double EffZero { get { return FenleLio.Framework.MathUtil.EffZero; } }
+
+		/// <summary>
+		/// True when the value lies within the effective zero of zero.
+		/// </summary>
+		public static bool IsZero(double value)
+		{
+			return FenleLio.Framework.MathUtil.IsZero(value);
+		}
+
+		/// <summary>
+		/// An angle in radians, in degrees.
+		/// </summary>
+		public static double RadiansToDegrees(double radians)
+		{
+			return radians * 180.0 / System.Math.PI;
+		}
 	}
 }

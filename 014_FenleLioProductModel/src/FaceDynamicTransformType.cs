@@ -13,6 +13,15 @@ namespace FenleLio.ProductModel
     /// <summary>
     /// The face stays fixed.
     /// </summary>
-    Fixed
+    Fixed,
+
+    /// <summary>
+    /// Names part 003's control surfaces use: the rudder blade (RudderBody, Parent) moves with the
+    /// rudder angle; the horn and stool (RudderHorn, Child) stay fixed.
+    /// </summary>
+    RudderBody = Movable,
+    Parent = Movable,
+    RudderHorn = Fixed,
+    Child = Fixed
   }
 }

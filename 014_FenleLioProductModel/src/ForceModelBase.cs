@@ -29,7 +29,18 @@ namespace FenleLio.ProductModel
 		/// Gets center of mass frame of the entity.  The frame is non-rotating with respect to<see cref="Inertial"/> and used internally for dynamics solution.
 		/// <see cref="StateBase.State_WorldToCenterOfMass"/>.
 		/// </summary>
-		CenterOfMass
+		CenterOfMass,
+
+		/// <summary>
+		/// Names part 003's callers use: World for the inertial frame; Local, BodyLocal, Ship, Hull
+		/// and Propulsor for the body frame of the entity in hand.
+		/// </summary>
+		World = Inertial,
+		Local = Body,
+		BodyLocal = Body,
+		Ship = Body,
+		Hull = Body,
+		Propulsor = Body
 	}
 	/// <summary>
 	/// Interface that defines a dynamics force model that can be evaluated.

@@ -18,6 +18,11 @@ namespace FenleLio.ProductModel
     /// <summary>
     /// Uses local extrema.
     /// </summary>
-    LocalExtrema
+    LocalExtrema,
+
+    /// <summary>
+    /// The name part 003's callers use for ZeroUpCrossing.
+    /// </summary>
+    Upcrossings = ZeroUpCrossing
   }
 }

@@ -22,5 +22,9 @@ namespace FenleLio.ProductModel
 
 		/// <summary>Motions defined by the user.</summary>
 		CustomUserDefinedMotions = 5,
+		/// <summary>Motions kept in a plane (two dimensional).</summary>
+		TwoDimensional = 6,
+		/// <summary>Only heel and trim are free.</summary>
+		HeelAndTrim = 7,
 	}
 }

@@ -59,5 +59,15 @@ namespace FenleLio.ProductModel
 
 		/// <summary>Stopping.</summary>
 		Stopping = 5,
+
+		/// <summary>
+		/// The names the simulation views of part 008 use: Ready is stopped (ready to record), Running
+		/// recording synchronously, Paused a paused recording, InManualStep a paused synchronous
+		/// recording (as left by a synchronous Step).
+		/// </summary>
+		Ready = Stopped,
+		Running = RecordingSynchronous,
+		Paused = RecordingPaused,
+		InManualStep = RecordingSynchronousPaused,
 	}
 }

@@ -21,6 +21,11 @@ namespace FenleLio.Framework
 		Time = 2,
 
 		/// <summary>
+		/// Time, as part 009's callers spell it.
+		/// </summary>
+		_time = Time,
+
+		/// <summary>
 		/// Current.
 		/// </summary>
 		ElectricCurrent = 3,
@@ -95,6 +100,11 @@ namespace FenleLio.Framework
 
 		M = 24,
 
-		const_0 = 25
+		const_0 = 25,
+
+		// Named as part 003's callers spell them.
+		None = 26,
+
+		NoDimension = 27
 	}
 }

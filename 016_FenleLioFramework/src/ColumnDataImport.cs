@@ -21,7 +21,7 @@ namespace FenleLio.Framework
         /// Per-line comments and header lines should be excluded before importing this way.
         /// </remarks>
         /// <exception cref="System.InvalidOperationException">The input file contains fewer columns than a row in the data file. Typically this means the input file is not rectangular.</exception>
-        public static IList<double[]> Import(string fileName, int headerLines)
+        public static IList<double[]> Import(string fileName, int headerLines = 0)
         {
             List<double[]> data = new List<double[]>();
             List<IList<double>> tmpData = new List<IList<double>>();

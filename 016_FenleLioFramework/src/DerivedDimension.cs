@@ -71,5 +71,10 @@ namespace FenleLio.Framework
     const_9,
     const_12,
     const_15,
+    // Named as part 003's callers spell them.
+    AccelerationLinear,
+    AreaSquared,
+    MassSquared,
+    VelocityLinear,
   }
 }

@@ -280,9 +280,14 @@ namespace FenleLio.Framework
         }
 
         [Browsable(false)]
-        public object Data
+        public T Data
         {
-            get { return _data.Data; }
+            get { return _data.Data as T; }
+        }
+
+        object IInstanceAttribute.Data
+        {
+            get { return Data; }
         }
 
         [Browsable(false)]

@@ -125,6 +125,12 @@ namespace FenleLio.Framework
         public static double EffZero { get { return _effZero; } }
 
         /// <summary>
+        /// Pi, and two Pi (one turn in radians).
+        /// </summary>
+        public const double PI = Math.PI;
+        public const double TwoPi = 2.0 * Math.PI;
+
+        /// <summary>
         /// Converts the degrees to radians.
         /// </summary>
         /// <remarks>
@@ -133,7 +139,7 @@ namespace FenleLio.Framework
         /// </remarks>
         /// <param name="degrees"></param>
         /// <returns></returns>
-        public static double DegreesToRadians(double degrees)
+        public static double DegreesToRadians(this double degrees)
         {
             return degrees * Math.PI / 180.0;
         }//public static double DegreesToRadians
@@ -146,7 +152,7 @@ namespace FenleLio.Framework
         /// </remarks>
         /// <param name="radians"></param>
         /// <returns></returns>
-        public static double RadiansToDegrees(double radians)
+        public static double RadiansToDegrees(this double radians)
         {
             return 180.0 * radians / Math.PI;
         }//public static double RadiansToDegrees
@@ -216,7 +222,7 @@ namespace FenleLio.Framework
         /// <param name="value"></param>
         /// <param name="minValue"></param>
         /// <returns></returns>
-        public static double NormalizeToCircularRange(double value, double minValue)
+        public static double NormalizeToCircularRange(this double value, double minValue)
         {
             // The interval is half-open, so minValue + 2*PI maps to minValue.
             double maxValue = minValue + (2.0 * Math.PI);

@@ -475,7 +475,7 @@ namespace FenleLio.Framework
 		/// contrarct, while the RaisePropertyChanged method implements the generic interface which supports no such contract.
 		/// </summary>
 		/// <param name="propertyName">This is the name of the property that has changed which should be tied to a specific event.</param>
-		protected virtual void RaiseNotifyPersistablePropertyChanged( string propertyName )
+		protected virtual void RaiseNotifyPersistablePropertyChanged( [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null )
 		{
 			// While suspended, PropertyChanged for this name is dropped rather than queued.
 			// EndEdit raises only PersistableStateChanged, so bound editors get no per-property

@@ -578,6 +578,16 @@ namespace FenleLio.Framework
         }//public string GetDisplayedUnitAbbreviation
 
         /// <summary>
+        /// The symbol of the preferred unit of the attribute's dimension in the current system,
+        /// whatever the value.
+        /// </summary>
+        public string GetDisplayedUnitAbbreviation(UnitAttribute attrib)
+        {
+            // A zero value keeps the preferred unit of the dimension.
+            return GetDisplayedUnitAbbreviation(attrib.DimensionName, 0.0);
+        }//public string GetDisplayedUnitAbbreviation
+
+        /// <summary>
         /// 
         /// </summary>
         /// <param name="dimensionName"></param>

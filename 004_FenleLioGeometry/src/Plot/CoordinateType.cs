@@ -12,5 +12,12 @@ namespace FenleLio.Geometry.Plot
         /// Another name for Rectangular, a free-aspect XY plot.
         /// </summary>
         Cartesian = Rectangular,
+
+        /// <summary>
+        /// Names part 003's callers use for plots of ship lines (sections in the YZ plane, cuts in
+        /// the ship's coincident global frame): equal-aspect plots.
+        /// </summary>
+        YZ = Square,
+        ShipCoincidentGlobal = Square,
     }
 }

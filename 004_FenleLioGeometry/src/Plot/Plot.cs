@@ -27,5 +27,8 @@ namespace FenleLio.Geometry.Plot
       AllInOne, //< Show real, imaginary, amplitude, and phase all in one plot.
       OnlyA, //< Only plot component A's
       OnlyB, //< Only plot component B's
+      BasicPair = RealImaginary, //< Named as part 003's callers spell it: two plots, A below B
+      VertPair = AmplitudePhase, //< Named as part 003's callers spell it: amplitude below phase
+      SpectralPair = RealImaginary, //< Named as part 003's callers spell it: two spectra, A below B
    }
 }
