@@ -260,6 +260,14 @@ namespace FenleLio.Framework.Client
             _isComplete = false;
         }
 
+        /// <summary>
+        /// Sets the value as complete, as part 018's callers use it.
+        /// </summary>
+        public void SetCanonical(T value)
+        {
+            SetCanonical(value, true);
+        }
+
         public void SetCanonical(T value, bool isComplete)
         {
             if (SetValue(value).IsValid)

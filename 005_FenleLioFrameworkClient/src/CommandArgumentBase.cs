@@ -103,6 +103,18 @@ namespace FenleLio.Framework.Client
             ITypeDescriptorContext context =
                 new ArgumentTypeDescriptorContext(this as ICommandArgument);
             converter = context.PropertyDescriptor.Converter;
+            // An argument without a converter attribute of its own takes the one its Value
+            // property is tagged with (e.g. TaxonConverter), as the property grid provider does.
+            if (!_attributes.Exists(a => a is TypeConverterAttribute))
+            {
+                PropertyDescriptor valueProperty = TypeDescriptor.GetProperties(this)["Value"];
+                TypeConverterAttribute valueConverter = valueProperty == null ? null :
+                    valueProperty.Attributes[typeof(TypeConverterAttribute)] as TypeConverterAttribute;
+                Type converterType = valueConverter == null || string.IsNullOrEmpty(valueConverter.ConverterTypeName) ?
+                    null : Type.GetType(valueConverter.ConverterTypeName);
+                if (converterType != null && typeof(TypeConverter).IsAssignableFrom(converterType))
+                    converter = (TypeConverter)Activator.CreateInstance(converterType);
+            }
             return context;
         }
 

@@ -26,7 +26,7 @@ namespace FenleLio.Framework.Client.Winforms
                 enumNames = enumNames + " " + s;
             }
             enumNames += ")";
-            _selectionFilterArg = new EnumCommandArgument<GraphicSelectionTypes>("Filter", enumNames, GraphicSelectionTypes.Object);
+            _selectionFilterArg = new EnumCommandArgument<GraphicSelectionTypes>("Filter", enumNames, GraphicSelectionTypes.Component);
             this.AddArgumentRange (new ICommandArgument[]{_operationArg, _selectionFilterArg});
             // The operation argument is asked for first.
             _currentArgumentIndex = 0;
@@ -66,7 +66,7 @@ namespace FenleLio.Framework.Client.Winforms
                                 default:
                                     selType = typeof(object);
                                     break;
-                                case GraphicSelectionTypes.Object:
+                                case GraphicSelectionTypes.Component:
                                     selType = typeof(FenleLio.Framework.IDataObjectHolder);
                                     break;
                                 case GraphicSelectionTypes.Brep:

@@ -22,7 +22,6 @@ using System.Drawing;
 
 using Aga.Controls.Tree;
 using FenleLio.Framework.Business;
-using FenleLio.Framework.Decoration;
 using FenleLio.Framework.Client.Controls;
 using FenleLio.Framework.Client.Winforms.Properties;
 using FenleLio.Scripting;
@@ -565,7 +564,7 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 										case ButtonEventTypes.Click:
 											cmi.Click += CmdMenuItemOnClickHandler;
 											break;
-										case ButtonEventTypes.DropDown:
+										case ButtonEventTypes.Popup:
 											cmi.DropDownOpening += CmdMenuItemOnPopupHandler;
 											break;
 										default:
@@ -706,7 +705,7 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 						if (ts != null) {
 							_toolBarManager.AddControl(ts);
 							_toolBarManager.GetHolder(ts).AllowedBorders = AllowedBorders.All & ~AllowedBorders.Bottom;
-							AddToolBarHandlers(ts);
+							if (!(ts is MenuStrip)) AddToolBarHandlers(ts); // the main menu's items got their handlers above
 						}
 						if (o is ShortcutManager) {
 							_shortcuts = o as ShortcutManager;
@@ -1109,7 +1108,7 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 			this.ClientSize = new System.Drawing.Size(603, 424);
 			this.Controls.Add(this._tabbedGroups);
 			this.Controls.Add(this._statusBar);
-			this.IsMdiContainer = true;
+			this.IsMdiContainer = false; // no MDI children are used; under Mono the MDI client window covers the tabbed pages
 			this.MainMenuStrip = this.baseMainMenu;
 			this.Name = "frmMain";
 			this.Load += new System.EventHandler(this.MainView_Load);
