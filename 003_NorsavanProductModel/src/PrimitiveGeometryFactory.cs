@@ -404,7 +404,7 @@ namespace Norsavan.ProductModel
         /// Parameters are length L, beam B, draft D, and depth H
         /// - Parabolic WL form:          half breadth Y = B/2 (1 - (2x/L)^2) (1 - (z/D)^2), Cb 4/9
         /// - Sinusoidal WL form:         half breadth Y = B/2 (1 - (z/D)^2) cos(PI x/L), Cb 0.4244
-        public enum WigleyWaterlineType { Parabolic, Sine }
+        public enum WigleyWaterlineType { Parabolic, Sine, Quadratic = Parabolic }
 
         /// <summary>
         /// Half breadth of a Journee Wigley hull at longitudinal position x and depth z below the waterline.

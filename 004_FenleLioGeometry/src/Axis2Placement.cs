@@ -55,6 +55,21 @@ namespace FenleLio.Geometry
         }
 
         /// <summary>
+        /// Construct an axis placement from an origin given as a position vector and two axis
+        /// vectors (see <see cref="Axis2Placement(Point3DVal, Vector3DVal, Vector3DVal)"/>).
+        /// </summary>
+        public Axis2Placement( IVector3d origin, IVector3d xAxis, IVector3d yAxis )
+            : this( new Point3DVal( origin.X, origin.Y, origin.Z ), new Vector3DVal( xAxis.X, xAxis.Y, xAxis.Z ), new Vector3DVal( yAxis.X, yAxis.Y, yAxis.Z ) )
+        { }
+
+        /// <summary>
+        /// Construct an axis placement from an origin point and two axis vectors.
+        /// </summary>
+        public Axis2Placement( IPoint3d origin, IVector3d xAxis, IVector3d yAxis )
+            : this( new Point3DVal( origin.X, origin.Y, origin.Z ), new Vector3DVal( xAxis.X, xAxis.Y, xAxis.Z ), new Vector3DVal( yAxis.X, yAxis.Y, yAxis.Z ) )
+        { }
+
+        /// <summary>
         /// Construct an axis placement from another <see cref="IAxis2Placement" />.
         /// </summary>
         public Axis2Placement( IAxis2Placement other )

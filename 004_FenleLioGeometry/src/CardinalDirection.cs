@@ -11,5 +11,14 @@ namespace FenleLio.Geometry
         NegativeXAxis = 3,
         NegativeYAxis = 4,
         NegativeZAxis = 5,
+
+        /// <summary>Same as <see cref="PositiveXAxis"/>.</summary>
+        X = PositiveXAxis,
+
+        /// <summary>Same as <see cref="PositiveYAxis"/>.</summary>
+        Y = PositiveYAxis,
+
+        /// <summary>Same as <see cref="PositiveZAxis"/>.</summary>
+        Z = PositiveZAxis,
     }
 }

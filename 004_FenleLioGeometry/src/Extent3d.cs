@@ -58,6 +58,22 @@ namespace FenleLio.Geometry
         {
         }
 
+        /// <summary>
+        /// An extent between two corner points.
+        /// </summary>
+        public Extent3d(IPoint3d min, IPoint3d max)
+            : this(new Point3DVal(min.X, min.Y, min.Z), new Point3DVal(max.X, max.Y, max.Z))
+        {
+        }
+
+        /// <summary>
+        /// An extent between two corners given as position vectors.
+        /// </summary>
+        public Extent3d(IVector3d min, IVector3d max)
+            : this(new Point3DVal(min.X, min.Y, min.Z), new Point3DVal(max.X, max.Y, max.Z))
+        {
+        }
+
         [TypeConverter(typeof(Point3DValConverter))]
         public Point3DVal Min
         {

@@ -88,6 +88,14 @@ namespace FenleLio.Geometry
 		}
 
         /// <summary>
+        /// The plane at a signed distance from the origin along the normal (n.x = distance).
+        /// </summary>
+        public Plane(Vector3d normal, double distance)
+            : this(normal.X, normal.Y, normal.Z, -distance * System.Math.Sqrt(normal.X * normal.X + normal.Y * normal.Y + normal.Z * normal.Z))
+        {
+        }
+
+        /// <summary>
         /// The normal comes from the winding of pt1, pt2 and pt3. The origin is placed at their
         /// centroid. Collinear points give a zero normal, and any exception is wrapped as
         /// InvalidOperationException.

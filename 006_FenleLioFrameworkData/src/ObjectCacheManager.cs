@@ -14,6 +14,56 @@ namespace FenleLio.Framework.Data
         public ObjectCacheManager()
         {
             _cache = new Dictionary<Guid, WeakAndStrongReference>();
+            lock (_allManagers)
+                _allManagers.Add(new WeakReference(this));
+        }
+
+        private static readonly List<WeakReference> _allManagers = new List<WeakReference>();
+        private static ObjectCacheManager _singleton;
+
+        /// <summary>
+        /// The process-wide cache: after <see cref="UpdateReferenceableObjects"/> it holds every
+        /// live object of every database's cache, by instance guid.
+        /// </summary>
+        public static ObjectCacheManager Singleton
+        {
+            get
+            {
+                lock (_allManagers)
+                {
+                    if (_singleton == null)
+                        _singleton = new ObjectCacheManager();
+                    return _singleton;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Refills this cache with the live objects of all the other caches (the databases' caches).
+        /// </summary>
+        public void UpdateReferenceableObjects()
+        {
+            List<ObjectCacheManager> managers = new List<ObjectCacheManager>();
+            lock (_allManagers)
+            {
+                _allManagers.RemoveAll(w => !w.IsAlive);
+                foreach (WeakReference w in _allManagers)
+                {
+                    ObjectCacheManager manager = w.Target as ObjectCacheManager;
+                    if (manager != null && !ReferenceEquals(manager, this))
+                        managers.Add(manager);
+                }
+            }
+            _cache.Clear();
+            foreach (ObjectCacheManager manager in managers)
+            {
+                foreach (KeyValuePair<Guid, WeakAndStrongReference> entry in new List<KeyValuePair<Guid, WeakAndStrongReference>>(manager._cache))
+                {
+                    IReferenceable live = entry.Value.StrongRef;
+                    if (live != null && !_cache.ContainsKey(entry.Key))
+                        _cache.Add(entry.Key, new WeakAndStrongReference(live));
+                }
+            }
         }
 
         public bool ReferenceableObjectExists(Guid guid)

@@ -16,7 +16,7 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 
 	public DynamicSimulationView() {
 		InitializeComponent();
-		_presenter = new ProductModel.Client.DynamicSimulationViewPresenter();
+		_presenter = new DynamicSimulationViewPresenter();
 		_presenter.View = this;			// cross reference
 
 		seriesColors[0] = Color.Black; 

@@ -86,7 +86,7 @@ namespace FenleLio.ProductModel.Client.Winforms
             get { return this._pBarProgress.Value; }
             // Clamped to 0–100, so 150 shows as 100 and -5 as 0, and the progress bar never throws
             // for an out-of-range value.
-            set { this._pBarProgress.Value = Math.Max(Math.Min(value, 100), 0); }
+            set { this._pBarProgress.Value = System.Math.Max(System.Math.Min(value, 100), 0); }
         }
 
         #endregion

@@ -205,5 +205,13 @@ namespace FenleLio.Math
 		{
 			return radians * 180.0 / System.Math.PI;
 		}
+
+		/// <summary>
+		/// An angle in degrees, in radians.
+		/// </summary>
+		public static double DegreesToRadians(double degrees)
+		{
+			return degrees * System.Math.PI / 180.0;
+		}
 	}
 }
