@@ -12,6 +12,14 @@ namespace FenleLio.Framework
     /// </summary>
     public static class Globalization
     {
+        /// <summary>
+        /// The value as text for a file: culture-independent (invariant), empty for null.
+        /// </summary>
+        public static string GetObjectStringForFile(object value)
+        {
+            return value == null ? string.Empty : Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+
         #region Public properties
 
         /// <summary>

@@ -7,7 +7,7 @@ using Pritatia;
 	/// <summary>
 	/// Point pick that moves one apex point and rebuilds the wizard while the mouse moves.
 	/// </summary>
-	class ApexPointGetter : GetPoint
+	partial class ApexPointGetter : GetPoint
 	{
 		private DevHullWizardForm wizardForm;
 		private int apexIndex;

@@ -159,7 +159,7 @@ public class CustomConditionsControl : Grid {
 		
 		get {
 			
-			OrcaManager currentOrca = OrcaManager.Instance();
+			OrcaManager currentOrca = OrcaManager.Instance;
 			IDictionary<string, IOperationalObjective> result = new Dictionary<string, IOperationalObjective>();
 			
 			for (int row=1;row<this.RowsCount;row++) {
@@ -212,13 +212,13 @@ public class CustomConditionsControl : Grid {
 				// by gravity to give mass. Fixed Plane instead pins Z at the negated sinkage.
 				if (((string)cells[_colType].Value).ToString() == "Free Float") {
 					zController = new ObjectQualifier(typeof(MassController));
-					zController.AddQualifier("SetPoint", currentOrca.Units().Convert("weight", cweight) / currentOrca.Gravity());
+					zController.AddQualifier("SetPoint", currentOrca.Units.Convert("weight", cweight) / currentOrca.Gravity());
 					zController.AddQualifier("MassProperty", "Mass");
 				}
 				else {
 					zController = new ObjectQualifier(typeof(StateController));
 					zController.AddQualifier("StateVariable", "Z");
-					zController.AddQualifier("SetPoint", currentOrca.Units().Convert("length", -csink));
+					zController.AddQualifier("SetPoint", currentOrca.Units.Convert("length", -csink));
 				}
 				controllers.Add(zController);
 				
@@ -228,12 +228,12 @@ public class CustomConditionsControl : Grid {
 				// the entered sign follows the model's axis direction.
 				if (cells[_colLcg].Value != null) {
 					xController = new ObjectQualifier(typeof(MassController));
-					xController.AddQualifier("SetPoint", currentOrca.Units().Convert("length", clcg * -System.Math.Sign(currentOrca.XComponent(currentOrca.XAxis()))));
+					xController.AddQualifier("SetPoint", currentOrca.Units.Convert("length", clcg * -System.Math.Sign(currentOrca.XComponent(currentOrca.XAxis()))));
 					xController.AddQualifier("MassProperty", "LCG");
 				} else {
 					xController = new ObjectQualifier(typeof(StateController));
 					xController.AddQualifier("StateVariable", "Theta");
-					xController.AddQualifier("SetPoint", currentOrca.Units().Convert("plane angle", ctrim * System.Math.Sign(currentOrca.YComponent(currentOrca.YAxis()))));
+					xController.AddQualifier("SetPoint", currentOrca.Units.Convert("plane angle", ctrim * System.Math.Sign(currentOrca.YComponent(currentOrca.YAxis()))));
 				}
 				controllers.Add(xController);
 				
@@ -242,12 +242,12 @@ public class CustomConditionsControl : Grid {
 				// otherwise heel (Phi) is fixed.
 				if (cells[_colTcg].Value != null) {
 					yController = new ObjectQualifier(typeof(MassController));
-					yController.AddQualifier("SetPoint", currentOrca.Units().Convert("length", ctcg * System.Math.Sign(currentOrca.YComponent(currentOrca.YAxis()))));
+					yController.AddQualifier("SetPoint", currentOrca.Units.Convert("length", ctcg * System.Math.Sign(currentOrca.YComponent(currentOrca.YAxis()))));
 					yController.AddQualifier("MassProperty", "TCG");
 				} else {
 					yController = new ObjectQualifier(typeof(StateController));
 					yController.AddQualifier("StateVariable", "Phi");
-					yController.AddQualifier("SetPoint", currentOrca.Units().Convert("plane angle", cheel * -System.Math.Sign(currentOrca.XComponent(currentOrca.XAxis()))));
+					yController.AddQualifier("SetPoint", currentOrca.Units.Convert("plane angle", cheel * -System.Math.Sign(currentOrca.XComponent(currentOrca.XAxis()))));
 				}
 				controllers.Add(yController);
 				
@@ -256,7 +256,7 @@ public class CustomConditionsControl : Grid {
 				// is the same condition under which CheckRow requires a VCG value.
 				if (((string)cells[_colType].Value).ToString() == "Free Float" || _rollover) {
 					vcgController = new ObjectQualifier(typeof(MassController));
-					vcgController.AddQualifier("SetPoint", currentOrca.Units().Convert("length", cvcg * System.Math.Sign(currentOrca.ZComponent(currentOrca.ZAxis()))));
+					vcgController.AddQualifier("SetPoint", currentOrca.Units.Convert("length", cvcg * System.Math.Sign(currentOrca.ZComponent(currentOrca.ZAxis()))));
 					vcgController.AddQualifier("MassProperty", "VCG");
 					
 					controllers.Add(vcgController);

@@ -296,8 +296,8 @@ namespace Pritatia
             {
                 Rhino.Geometry.Point3d start = curves[index].PointAtStart;
                 Rhino.Geometry.Point3d end = curves[index].PointAtEnd;
-                FenleLio.Geometry.IPoint3d startPoint = new FenleLio.Geometry.Vector3d(start.X, start.Y, start.Z);
-                FenleLio.Geometry.IPoint3d endPoint = new FenleLio.Geometry.Vector3d(end.X, end.Y, end.Z);
+                FenleLio.Geometry.IPoint3d startPoint = new FenleLio.Geometry.Point3d(start.X, start.Y, start.Z);
+                FenleLio.Geometry.IPoint3d endPoint = new FenleLio.Geometry.Point3d(end.X, end.Y, end.Z);
                 if (Pritatia.Utilities.OrcaManager.b().g(startPoint) > Pritatia.Utilities.OrcaManager.b().g(endPoint))
                 {
                     endPoints[index] = end;

@@ -1058,8 +1058,8 @@ namespace Pritatia
 
             Point3d start = cur.PointAtStart;
             Point3d end = cur.PointAtEnd;
-            FenleLio.Geometry.IPoint3d s = new FenleLio.Geometry.Vector3d(start.X, start.Y, start.Z);
-            FenleLio.Geometry.IPoint3d e = new FenleLio.Geometry.Vector3d(end.X, end.Y, end.Z);
+            FenleLio.Geometry.IPoint3d s = new FenleLio.Geometry.Point3d(start.X, start.Y, start.Z);
+            FenleLio.Geometry.IPoint3d e = new FenleLio.Geometry.Point3d(end.X, end.Y, end.Z);
             double sy = OrcaManager.GetInstance().LenToUserX(s);
             double ey = OrcaManager.GetInstance().LenToUserX(e);
 

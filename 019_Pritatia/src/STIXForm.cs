@@ -13,6 +13,8 @@ using Pritatia.Forms;
 using Rhino.Geometry;
 using RMA.OpenNURBS;
 using RMA.Rhino;
+using MisaDex;
+using Control = System.Windows.Forms.Control;
 
 namespace Pritatia
 {
@@ -1039,7 +1041,7 @@ namespace Pritatia
             this._txtDisplacement = new System.Windows.Forms.TextBox();
             this._radPlaneHeight = new System.Windows.Forms.RadioButton();
             this._chkCustom = new System.Windows.Forms.CheckBox();
-            this._gridConditions = new Pritatia.Control0();
+            this._gridConditions = new MisaDex.Control0();
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();
             this.groupBox1.SuspendLayout();
             this._gbLoadCond.SuspendLayout();

@@ -181,7 +181,7 @@ namespace Rhino.DocObjects
 		public bool IsLocked { get { return m.IsLocked(); } }
 		public bool Visible { get { return m.IsVisible(); } }
 		public uint RuntimeSerialNumber { get { return m.m_runtime_object_serial_number; } }
-		public bool IsSelected(bool checkSubObjects) { return m.IsSelected(checkSubObjects); }
+		public bool IsSelected(bool checkSubObjects) { return m.IsSelected(checkSubObjects) != 0; }
 		public int Select(bool on) { return m.Select(on, true); }
 		public int Select(bool on, bool syncHighlight) { return m.Select(on, syncHighlight); }
 		public bool Highlight(bool enable) { return m.Highlight(enable); }
@@ -362,7 +362,7 @@ namespace Rhino.DocObjects.Tables
 			{
 				if (o.IsDeleted() && !settings.DeletedObjects) continue;
 				if (o.IsHidden() && !settings.HiddenObjects) continue;
-				if (settings.SelectedObjectsFilter && !o.IsSelected(false)) continue;
+				if (settings.SelectedObjectsFilter && o.IsSelected(false) == 0) continue;
 				if (settings.LayerIndexFilter >= 0 && o.Attributes().m_layer_index != settings.LayerIndexFilter) continue;
 				if (settings.ObjectTypeFilter != ObjectType.AnyObject && (RhinoObject.TypeOf(o.Geometry()) & settings.ObjectTypeFilter) == 0) continue;
 				if (!string.IsNullOrEmpty(settings.NameFilter) && o.Attributes().m_name != settings.NameFilter) continue;

@@ -328,6 +328,10 @@ namespace Rhino.Geometry
 		public int GridMaxCount { get { return on.m_grid_max_count; } set { on.m_grid_max_count = value; } }
 		public double GridAspectRatio { get { return on.m_grid_aspect_ratio; } set { on.m_grid_aspect_ratio = value; } }
 		public double GridAngle { get { return on.m_grid_angle; } set { on.m_grid_angle = value; } }
+		/// <summary>The same settings as the older SDK's mesh parameters (both SDKs share them).</summary>
+		private MeshingParameters(OnMeshParameters p) { on = new OnMeshParameters(p); }
+		public static implicit operator MeshingParameters(OnMeshParameters p) { return p == null ? null : new MeshingParameters(p); }
+		public static implicit operator OnMeshParameters(MeshingParameters m) { return m == null ? null : new OnMeshParameters(m.on); }
 	}
 
 	/// <summary>The vertices of a mesh.</summary>

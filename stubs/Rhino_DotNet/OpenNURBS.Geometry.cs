@@ -1045,6 +1045,7 @@ namespace RMA.OpenNURBS
 		public void Empty() { items.Clear(); }
 		public void Clear() { items.Clear(); }
 		public T[] ToArray() { return items.ToArray(); }
+		public T[] Array() { return items.ToArray(); }
 		public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
 	}

@@ -131,6 +131,8 @@ namespace RMA.OpenNURBS
 
 		public void Default() { CopyFrom(new OnLayer()); }
 		public bool IsVisible() { return m_bVisible; }
+		/// <summary>A layer is valid when it has a name.</summary>
+		public bool IsValid() { return !string.IsNullOrEmpty(m_name); }
 		public bool IsLocked() { return m_bLocked; }
 		public void SetVisible(bool visible) { m_bVisible = visible; }
 		public void SetLocked(bool locked) { m_bLocked = locked; }

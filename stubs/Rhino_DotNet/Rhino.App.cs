@@ -202,11 +202,13 @@ namespace RMA.Rhino
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to, Color color, int thickness) { }
 		public void DrawDot(IOn3dPoint point, string text) { }
 		public void DrawDot(IOn3dPoint point, string text, uint dotColor) { }
+		public void DrawDot(IOn3dPoint point, string text, OnColor dotColor) { }
 		public void DrawDot(IOn3dPoint point, string text, uint dotColor, uint textColor) { }
 		public void DrawPoint(IOn3dPoint point) { }
 		public void DrawPoint(IOn3dPoint point, int size, int style, uint color) { }
 		public void DrawBrep(IOnBrep brep) { }
 		public void DrawBrep(IOnBrep brep, uint wireColor, int wireDensity) { }
+		public void DrawBrep(IOnBrep brep, OnColor color) { }
 		public void DrawCurve(IOnCurve curve) { }
 		public void DrawCurve(IOnCurve curve, uint color, int thickness) { }
 		public void DrawObject(IRhinoObject obj) { }
@@ -238,6 +240,9 @@ namespace RMA.Rhino
 		public void Enable(uint documentSerialNumber) { enabled = true; }
 		public void Disable() { enabled = false; }
 		public bool IsEnabled() { return enabled; }
+		/// <summary>Detaches the conduit from every view (it stops drawing).</summary>
+		public void UnbindAll() { enabled = false; }
+		public void Dispose() { enabled = false; }
 		public virtual bool ExecConduit(ref MRhinoDisplayPipeline pipeline, uint current_channel, ref bool termination_flag) { return true; }
 	}
 
@@ -343,6 +348,8 @@ namespace RMA.Rhino
 		}
 
 		public bool SetPaperSize(double width, double height) { this.width = width; this.height = height; return true; }
+		/// <summary>Sets the paper size given in a unit system; kept in the document's page units.</summary>
+		public bool SetPaperSize(IOn.unit_system units, double width, double height) { MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc(); double s = doc == null ? 1.0 : OnUtil.UnitScale(units, doc.PageUnits().m_unit_system); return SetPaperSize(width * s, height * s); }
 		public void GetPaperSize(ref double width, ref double height) { width = this.width; height = this.height; }
 	}
 }

@@ -41,7 +41,7 @@ namespace RMA.Rhino
 		IOnGeometry Geometry();
 		IOn.object_type ObjectType();
 		MRhinoDoc Document();
-		bool IsSelected(bool checkSubObjects);
+		int IsSelected(bool checkSubObjects);
 		int IsSelected();
 		bool IsSelectable();
 		bool IsSelectable(bool ignoreSelectionState, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility);
@@ -110,7 +110,7 @@ namespace RMA.Rhino
 		public override Guid ModelObjectId() { return attributes.m_uuid; }
 		public Guid Id() { return attributes.m_uuid; }
 		public MRhinoDoc Document() { return document; }
-		public bool IsSelected(bool checkSubObjects) { return selected != 0; }
+		public int IsSelected(bool checkSubObjects) { return selected; }
 		public int IsSelected() { return selected; }
 		public bool IsSelectable() { return !deleted && !IsLocked() && !IsHidden(); }
 		public bool IsSelectable(bool ignoreSelectionState) { return IsSelectable(); }

@@ -1,3 +1,4 @@
+using FenleLio.Framework.Data;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -193,7 +194,7 @@ namespace Pritatia.Commands
                     // geometry, and rank-2 materials for solids. For example, solids alone (rank
                     // 3) accept ranks 0, 2 and 3.
                     if (rank == iMaterialSource || rank == 0 || (iMaterialSource == 3 && rank == 2))
-                        candidateMaterials.Add(((IReferenceable)material).Guid, material);
+                        candidateMaterials.Add(material.Guid, material);
                 }
 
                 bool hasMaterialName = true;
@@ -477,14 +478,14 @@ namespace Pritatia.Commands
                     // The dialog gives weight; dividing by the gravity constant turns it into mass
                     // before converting to canonical units.
                     if (!form.IsMassComputed)
-                        ((IMass)stockMaterialObjectComponent).Mass = OrcaManager.Singleton.Units.ToCanonical("weight", form.Weight / OrcaManager.Singleton.GravityConstant);
+                        ((OrcaWeightCostComponent)stockMaterialObjectComponent).Mass = OrcaManager.Singleton.Units.ToCanonical("weight", form.Weight / OrcaManager.Singleton.GravityConstant);
 
                     if (!form.IsCenterOfMassComputed)
                     {
                         // The dialog's LCG, TCG and VCG become the x, y and z of the center of
                         // mass, each converted to canonical length.
                         On3dPoint centerOfMass = new On3dPoint(form.LCG, form.TCG, form.VCG);
-                        ((IMass)stockMaterialObjectComponent).CenterOfMass.SetCanonical(OrcaManager.Singleton.Units.ToCanonical("length", centerOfMass.x),
+                        ((OrcaWeightCostComponent)stockMaterialObjectComponent).CenterOfMass.SetCanonical(OrcaManager.Singleton.Units.ToCanonical("length", centerOfMass.x),
                                                                                          OrcaManager.Singleton.Units.ToCanonical("length", centerOfMass.y),
                                                                                          OrcaManager.Singleton.Units.ToCanonical("length", centerOfMass.z));
                     }

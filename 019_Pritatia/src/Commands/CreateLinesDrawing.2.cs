@@ -12,19 +12,15 @@ using Pritatia.Stability;
 using Pritatia.WeightAndCost;
 using Pritatia.Forms;
 using Pritatia.Utilities;
-using Pritatia.Rhinoceros;
 using Rhino.Input.Custom;
 using Rhino.Commands;
 using Rhino.Geometry;
 using Rhino.DocObjects;
 using Norsavan.ProductModel;
 using Microsoft.CSharp;
-using Category = FenleLio.ProductModel.Category;
-using ProductType = FenleLio.ProductModel.ProductType;
-using ProductRole = FenleLio.ProductModel.ProductRole;
-using Component = FenleLio.ProductModel.Component;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
+using IHydrostatics = Pritatia.Stability.IHydrostatics;
 
 namespace Pritatia.Commands
 {

@@ -304,10 +304,10 @@ namespace Pritatia.Commands
             weightCost.ShowCost(false);
             weightCost.MaterialCost = materialCost;
             weightCost.LaborCost = laborCost;
-            // The weight is entered in study units and stored as a ratio to
-            // OrcaManager.Singleton.Lb.
+            // The weight is entered in study units and stored as a mass (weight over the
+            // gravitational constant).
             weightCost.Mass =
-               OrcaManager.Singleton.GetStudyUnits().CreateUnitValue("weight", mass)/OrcaManager.Singleton.Lb;
+               OrcaManager.Singleton.GetStudyUnits().CreateUnitValue("weight", mass)/OrcaManager.Singleton.GravitationalConstant;
          }
 
          OrcaManager.Singleton.AddInstance(weightCost);

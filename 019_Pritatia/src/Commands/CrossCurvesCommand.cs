@@ -161,7 +161,7 @@ namespace Pritatia.Commands
                 {
                     // Angles from the form are converted through the "plane angle" unit before
                     // being passed to the simulation.
-                    heelAngles.Add(OrcaManager.Singleton().UnitSystem().Convert("plane angle", angle));
+                    heelAngles.Add(OrcaManager.Singleton.UnitSystem.Convert("plane angle", angle));
                 }
                 bWriteToCSV = crossCurvesForm.WriteToCSV;
                 csvFilename = crossCurvesForm.CSVFilename;
@@ -215,7 +215,7 @@ namespace Pritatia.Commands
                 {
                     foreach (double angle in parsedHeelAngles)
                     {
-                        heelAngles.Add(OrcaManager.Singleton().UnitSystem().Convert("plane angle", angle));
+                        heelAngles.Add(OrcaManager.Singleton.UnitSystem.Convert("plane angle", angle));
                     }
                 }
 
@@ -289,7 +289,7 @@ namespace Pritatia.Commands
                             heelAngles.Clear();
                             foreach (double angle in parsedHeelAngles)
                             {
-                                heelAngles.Add(OrcaManager.Singleton().UnitSystem().Convert("plane angle", angle));
+                                heelAngles.Add(OrcaManager.Singleton.UnitSystem.Convert("plane angle", angle));
                             }
                             strHeelAngles = gs.String();
                         }
@@ -637,8 +637,8 @@ namespace Pritatia.Commands
                 streamWriter.WriteLine(string.Format(cultureInfo, "Mesh Max Edge-Surf Distance, {0}", upright.MeshMaxDistance));
                 streamWriter.WriteLine(string.Format(cultureInfo, "Mesh Jagged Seams, {0}", upright.MeshJaggedSeams));
                 streamWriter.WriteLine(string.Format(cultureInfo, "Mesh Simple Planes, {0}", upright.MeshSimplePlanes));
-                streamWriter.WriteLine(string.Format(cultureInfo, "Forward Direction, {0}", OrcaManager.Singleton().ForwardDirection()));
-                streamWriter.WriteLine(string.Format(cultureInfo, "Up Direction, {0}", OrcaManager.Singleton().UpDirection()));
+                streamWriter.WriteLine(string.Format(cultureInfo, "Forward Direction, {0}", OrcaManager.Singleton.ForwardDirection()));
+                streamWriter.WriteLine(string.Format(cultureInfo, "Up Direction, {0}", OrcaManager.Singleton.UpDirection()));
                 streamWriter.WriteLine(string.Format(cultureInfo, "Number of Objects, {0}", upright.DisplacerData.Count));
                 streamWriter.WriteLine(string.Format(cultureInfo, "ObjectType, ObjectName, ObjectID"));
                 foreach (DisplacerObject displacer in upright.DisplacerData)

@@ -291,14 +291,14 @@ namespace Pritatia.Commands
                On3dPoint wetMax = orcaManager.d(hydrostatics.WetExtent.Max);
                // The corners are reordered component by component, so Min is not greater than Max
                // on any axis after conversion.
-               Extent3d wetExtent = new Extent3d((IPoint3d)new Vector3d(Math.Min(wetMin.x, wetMax.x), Math.Min(wetMin.y, wetMax.y), Math.Min(wetMin.z, wetMax.z)),
-                                                 (IPoint3d)new Vector3d(Math.Max(wetMin.x, wetMax.x), Math.Max(wetMin.y, wetMax.y), Math.Max(wetMin.z, wetMax.z)));
+               Extent3d wetExtent = new Extent3d(new Point3d(Math.Min(wetMin.x, wetMax.x), Math.Min(wetMin.y, wetMax.y), Math.Min(wetMin.z, wetMax.z)),
+                                                 new Point3d(Math.Max(wetMin.x, wetMax.x), Math.Max(wetMin.y, wetMax.y), Math.Max(wetMin.z, wetMax.z)));
                // The axis is the negated o() direction, with q() as the reference direction. The
                // placement is then mapped back through the inverse of the hydrostatics placement
                // into the hull frame.
                IVector3d axisDirection = new Vector3d(orcaManager.o().x, orcaManager.o().y, orcaManager.o().z).ScalarMultiply(-1.0);
                IVector3d referenceDirection = new Vector3d(orcaManager.q().x, orcaManager.q().y, orcaManager.q().z);
-               Axis2Placement hullPlacement = new Axis2Placement((IPoint3d)new Vector3d(0.0, 0.0, 0.0), axisDirection, referenceDirection);
+               Axis2Placement hullPlacement = new Axis2Placement(new Point3d(0.0, 0.0, 0.0), axisDirection, referenceDirection);
                IAxis2Placement placement = hydrostatics.Placement.Inverse.TransformAxis2Placement((IAxis2Placement)hullPlacement);
 
                // The condition tests resistance for null, but the error message below still calls

@@ -5,6 +5,7 @@ using System.IO;
 using System.Windows.Forms;
 
 using Pritatia.HullAssistant;
+using Pritatia.HullAssistant.Wizard.Commands;
 
 using RMA.OpenNURBS;
 using RMA.Rhino;
@@ -128,7 +129,7 @@ namespace Pritatia.Commands
 				{
 					// The library's own list is extended below. A missing list is replaced by an
 					// empty one so the built-in assistants still appear.
-					IList<IHullAssistant> assistants = Pritatia.Utilities.OrcaManager.Instance().GetLibrary(null).HullAssistants;
+					IList<IHullAssistant> assistants = Pritatia.Utilities.OrcaManager.Instance.GetLibrary(null).HullAssistants;
 					if (assistants == null)
 					{
 						assistants = new List<IHullAssistant>();

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using Pritatia.PlugIn;
-using Pritatia.Util;
 using Pritatia.Utilities;
 using Pritatia.WeightAndCost;
 using RMA.Rhino;

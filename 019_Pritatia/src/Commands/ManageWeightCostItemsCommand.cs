@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using Pritatia.Forms;
 using Pritatia.PlugIn;
-using Pritatia.Util;
 using Pritatia.WeightAndCost;
 using RMA.Rhino;
 using Rhino;

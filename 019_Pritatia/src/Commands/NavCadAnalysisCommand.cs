@@ -20,6 +20,8 @@ using RMA.Rhino;
 using FenleLio.ProductModel;
 using Norsavan.ProductModel;
 using FenleLio.Framework;
+using Hydrostatics = Pritatia.Stability.Hydrostatics;
+using IStabilitySimulation = Pritatia.Stability.IStabilitySimulation;
 
 namespace Pritatia.Commands
 {
@@ -45,7 +47,7 @@ namespace Pritatia.Commands
     double m_dHeel;
     double m_dWSA;
     Point3d m_centerOfGravity;
-    FenleLio.Geometry.Extent3d wlExtent;
+    FenleLio.Geometry.IExtent3d wlExtent;
     double m_dZshift;
     Transform m_orientation;
     Pritatia.Forms.NavCadAnalysisForm m_NavCadAnalysisForm = new NavCadAnalysisForm();
@@ -60,7 +62,7 @@ namespace Pritatia.Commands
       return "OrcaNavCadAnalysis";
     }
 
-    public enum NavCadAnalysisState { Initialize, DesignCondition, FloatBody, AssignFaceAttributes, CreateScript, CreateScriptAndLaunchNavCad };
+    public enum NavCadAnalysisState { Initialize, DesignCondition, FloatBody, AssignFaceAttributes, CreateScript, CreateScriptAndLaunchNavCad, PreviewFiles = CreateScript, CreateFiles = CreateScriptAndLaunchNavCad };
 
     public override IRhinoCommand.result RunCommand(IRhinoCommandContext context)
     {
@@ -759,7 +761,7 @@ namespace Pritatia.Commands
         orcaAxis.SetCanonical(point1, axis2Placement1.XAxis, axis2Placement1.YAxis);
 
         FenleLio.Geometry.Vector3d point2 = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, result);
-        FenleLio.Geometry.IVector3d zAxis = orcaAxis.Inverse.TransformVector(FenleLio.Geometry.Vector3d.Axis(FenleLio.Geometry.CardinalDirection.ZAxis));
+        FenleLio.Geometry.IVector3d zAxis = orcaAxis.Inverse.TransformVector(FenleLio.Geometry.Vector3d.Axis(FenleLio.Geometry.CardinalDirection.PositiveZAxis));
         On3dVector on3dVector2 = Pritatia.Utilities.OrcaManager.b().c(zAxis.X, zAxis.Y, zAxis.Z);
         FenleLio.Geometry.Vector3d vector3d = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().a(on3dVector2), Pritatia.Utilities.OrcaManager.b().b(on3dVector2), Pritatia.Utilities.OrcaManager.b().c(on3dVector2));
         // Only a vertical that points upward and is not close to horizontal gives a usable

@@ -68,7 +68,7 @@ namespace Pritatia.Commands
                 // The form is created once and reused, so entries made in a previous run are still
                 // there when it opens again.
                 if (_cfdReportForm == null)
-                    _cfdReportForm = new CfdReportForm(OrcaManager.Instance.Project, "CFD Project", "CFD Project Description", 10);
+                    _cfdReportForm = new CfdReportForm(OrcaManager.Instance.ProjectTitle, "CFD Project", "CFD Project Description", 10);
 
                 // Cancelling the dialog is not an error and ends the command with success.
                 if (_cfdReportForm.ShowDialog() != DialogResult.OK)

@@ -78,7 +78,7 @@ namespace Pritatia.Commands
             int optSpeedIncrementIdx;
             int optWriteToCSV;
 
-            PlugIn.PritatiaPlugInData plugInData = PlugIn.PritatiaPlugInData.Singleton;
+            Pritatia.PlugIn.PritatiaPlugInData plugInData = Pritatia.PlugIn.PritatiaPlugInData.Singleton;
 
             long number;
             DateTime dt = DateTime.Now.Date;
@@ -93,7 +93,7 @@ namespace Pritatia.Commands
             mNote %= 10000;
 
             string resParams = null;
-            number = PlugIn.PritatiaMath.Max(ref resParams, false, false);
+            number = Pritatia.PlugIn.PritatiaMath.Max(ref resParams, false, false);
 
             // The module is authorised only when the returned number lies in a window of four
             // values just above the computed key and the named module check returns that key.
@@ -110,7 +110,7 @@ namespace Pritatia.Commands
                  "MisaDex command not authorized", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return IRhinoCommand.result.failure;
             }
-            else if (PlugIn.PritatiaMath.Abs(4, "Resistance and Powering", ref resParams) != mNote)
+            else if (Pritatia.PlugIn.PritatiaMath.Abs(4, "Resistance and Powering", ref resParams) != mNote)
             {
                 MessageBox.Show(resParams + "\n\nPlease contact your MisaDex vendor\nif you wish to purchase additional modules.",
                  "MisaDex command not authorized", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -344,7 +344,7 @@ namespace Pritatia.Commands
                 // If we found a simulation, preload data.
                 if (stabilitySim != null)
                 {
-                    ((ISimulation)stabilitySim).PlaySynchronously();
+                    stabilitySim.PlaySynchronously();
                     // Only the first hydrostatic result of the first result set is used, and only
                     // when both sets are non-empty. Otherwise the form keeps its previous values.
                     if (stabilitySim.Results.Count > 0 && stabilitySim.Results[0].Results.Count > 0)

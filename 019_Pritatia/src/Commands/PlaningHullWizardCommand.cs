@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Pritatia.HullAssistant;
 using Pritatia.PlugIn;
 using Pritatia.Resistance;
-using Pritatia.UI;
 using Pritatia.Utilities;
 using FenleLio.Framework;
 

@@ -20,7 +20,7 @@ namespace Pritatia.Commands
         public override bool ContextHelpURL(ref string url)
         {
             url = string.Format(CultureInfo.InvariantCulture, "mk:@MSITStore:{0}/Help/Misadex.chm::/Orca_Points_of_Interest.htm",
-                                Path.GetDirectoryName(PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location));
+                                Path.GetDirectoryName(Pritatia.PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location));
             return true;
         }
 
@@ -206,10 +206,10 @@ namespace Pritatia.Commands
 
             // Each coordinate is converted with the length units of the active unit system before
             // it is stored.
-            var sCg = OrcaManager.Instance().GetUnitSystem().Convert("length", basePoint.x);
-            var sLc = OrcaManager.Instance().GetUnitSystem().Convert("length", basePoint.y);
-            var sVc = OrcaManager.Instance().GetUnitSystem().Convert("length", basePoint.z);
-            var basePoint3 = new Vector3d(sCg, sLc, sVc);
+            var sCg = OrcaManager.Instance.GetUnitSystem().Convert("length", basePoint.x);
+            var sLc = OrcaManager.Instance.GetUnitSystem().Convert("length", basePoint.y);
+            var sVc = OrcaManager.Instance.GetUnitSystem().Convert("length", basePoint.z);
+            var basePoint3 = new FenleLio.Geometry.Point3d(sCg, sLc, sVc);
             var pointOfInterest = new PritatiaPointOfInterest(point_name, basePoint3, calculateFlag, isDownflood);
             // The new point is appended, so points already stored are kept.
             sdkData.PointsOfInterest.Add(pointOfInterest);

@@ -87,7 +87,7 @@ namespace Pritatia.Commands
             // Create the real-time slice sample pattern...
             //
             List<FenleLio.Geometry.IPlane> planes = new List<FenleLio.Geometry.IPlane>();
-            foreach (Section section in plugInData.SectionList.Sections)
+            foreach (Section section in plugInData.SectionList.Sections())
             {
                 // Only visible sections produce planes. With none visible, the handler receives
                 // the sorted result of an empty list.

@@ -7,18 +7,13 @@ using System.Globalization;
 using RMA.OpenNURBS;
 using RMA.Rhino;
 
-using Pritatia.Hulls;
-using Pritatia.Maths;
 using Pritatia.Geometry;
 
 
 using Pritatia.Forms;
-using Pritatia.ClassExtenders;
-using Pritatia.GUI;
 using Pritatia.HullAssistant;
 using Pritatia.PlugIn;
 
-using FenleLio.Framework.Exceptions;
 using FenleLio.Framework.Business;
 using static FenleLio.Framework.Globalization;
 using FenleLio.Framework.Utilities;
@@ -120,7 +115,7 @@ namespace Pritatia.Commands
 
             footer5 = footer5 % 10000;
 
-            long maximum = PlugIn.PritatiaMath.Max(ref error_string, false, false);
+            long maximum = Pritatia.PlugIn.PritatiaMath.Max(ref error_string, false, false);
 
             // Only a value above footer5 and at most three above it passes. Anything else stops
             // the command before any option is read.
@@ -133,7 +128,7 @@ namespace Pritatia.Commands
 
             // The second check must return exactly footer5 for the "Hull Form Modeling" module.
             // The error text filled in here is what the message box shows.
-            long difference = PlugIn.PritatiaMath.Abs(1, "Hull Form Modeling", ref error_string);
+            long difference = Pritatia.PlugIn.PritatiaMath.Abs(1, "Hull Form Modeling", ref error_string);
 
             //Work out abs difference.
                  if (difference != footer5)
@@ -356,7 +351,7 @@ namespace Pritatia.Commands
                     {
                         On3dmNotes notes = new On3dmNotes();
                         notes.m_notes = context.m_doc.Properties().Notes().m_notes + String.Format("\n\nMisaDex RIB Assistant Geometry Creation\nCreation Date: {0}{1}",
-                                                        DateTime.Now.ToString(CurrentCulture.Engine), ribAssistant.ToString());
+                                                        DateTime.Now.ToString(CurrentCulture), ribAssistant.ToString());
 
                         context.m_doc.Properties().SetNotes(notes);
                     }

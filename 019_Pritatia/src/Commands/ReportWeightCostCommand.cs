@@ -48,7 +48,7 @@ namespace Pritatia.Commands
         /// </summary>
         public override bool ContextHelpURL(ref string sURL)
         {
-            string location = PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location;
+            string location = Pritatia.PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location;
             sURL = string.Format(CultureInfo.InvariantCulture, "mk:@MSITStore:{0}/Help/Misadex.chm::/Orca_WeightCost_Reporting.htm", Path.GetDirectoryName(location));
             return true;
         }
@@ -219,7 +219,7 @@ namespace Pritatia.Commands
 
         private IRhinoCommand.result CollectWeightCostComponents(bool showProgress, MRhinoDoc doc, out List<cm> weightCostComponents, out Dictionary<Guid, cl> shipsDictionary)
         {
-            FenleLio.ProductModel.Client.ProgressForm progressForm = null;
+            FenleLio.ProductModel.Client.Winforms.ProgressForm progressForm = null;
             weightCostComponents = new List<cm>();
             shipsDictionary = new Dictionary<Guid, cl>();
             try
@@ -231,7 +231,7 @@ namespace Pritatia.Commands
                     // Reset on each run because the flag lives on the command instance and would
                     // otherwise carry over a cancel from an earlier run.
                     this.cancelRequested = false;
-                    progressForm = new FenleLio.ProductModel.Client.ProgressForm();
+                    progressForm = new FenleLio.ProductModel.Client.Winforms.ProgressForm();
                     Application.UseWaitCursor = true;
                     progressForm.Text = "Progress";
                     progressForm.CancelClicked += new EventHandler<EventArgs>(this.OnProgressCancelClicked);

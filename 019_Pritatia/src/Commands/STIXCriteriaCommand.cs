@@ -228,7 +228,7 @@ namespace Pritatia.Commands
             // stored points unchanged.
             pritatiaPlugInData.PointsOfInterest.Clear();
 
-            foreach (PointOfInterest plotPoint in pointList.PointsOfInterest)
+            foreach (IPointOfInterest plotPoint in pointList.PointsOfInterest)
               pritatiaPlugInData.PointsOfInterest.Add(plotPoint);
           }
         }

@@ -298,7 +298,7 @@ namespace Pritatia.Commands
             if (context.m_doc.Properties().Notes() != null)
             {
                 string notes = context.m_doc.Properties().Notes().m_notes +
-                    string.Format("\n\nMisaDex Sailboat Hull Assistant Geometry Creation\nCreation Date: {0}{1}", DateTime.Now.ToString(CurrentCulture.Format), sailboatAssistant);
+                    string.Format("\n\nMisaDex Sailboat Hull Assistant Geometry Creation\nCreation Date: {0}{1}", DateTime.Now.ToString(CurrentCulture), sailboatAssistant);
                 On3dmNotes note = new On3dmNotes();
                 note.m_notes = notes;
                 context.m_doc.Properties().SetNotes(note);

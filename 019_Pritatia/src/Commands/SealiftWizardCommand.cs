@@ -92,7 +92,7 @@ namespace Pritatia.Commands
         /// <returns>True</returns>
         public override bool ContextHelpURL(ref String sHelpUrl)
         {
-            var current_dir = Path.GetDirectoryName(PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location);
+            var current_dir = Path.GetDirectoryName(Pritatia.PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location);
             sHelpUrl = string.Format(CultureInfo.InvariantCulture, "mk:@MSITStore:{0}/Help/Misadex.chm::/Orca_QuickStart_Hull_Assistants.htm", current_dir);
             return true;
         }
@@ -115,11 +115,11 @@ namespace Pritatia.Commands
             string str = null;
             // Fills str with a message that is shown to the user if the check fails. It is passed
             // by ref so the text from either licence call reaches the message box.
-            long licenseValue = PlugIn.PritatiaMath.Max(ref str, false, false);
+            long licenseValue = Pritatia.PlugIn.PritatiaMath.Max(ref str, false, false);
             // The command runs only if licenseValue is in (num3, num3 + 3] and the "Hull Form
             // Modeling" module check returns num3 exactly. Any other result stops it before any
             // option is offered or any geometry is made.
-            if (licenseValue <= num3 || licenseValue > num3 + 3L || PlugIn.PritatiaMath.Abs(1L, "Hull Form Modeling", ref str) != num3)
+            if (licenseValue <= num3 || licenseValue > num3 + 3L || Pritatia.PlugIn.PritatiaMath.Abs(1L, "Hull Form Modeling", ref str) != num3)
             {
                 MessageBox.Show(str + "\n\nPlease contact your MisaDex vendor\nif you wish to purchase additional modules.", "MisaDex command not authorized", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return IRhinoCommand.result.failure;
@@ -312,7 +312,7 @@ namespace Pritatia.Commands
                         // midnight. This gives the real creation time, formatted in the current
                         // culture.
                         now = System.DateTime.Now;
-                        string toString1 = now.ToString(CurrentCulture.Current);
+                        string toString1 = now.ToString(CurrentCulture);
                         string toString2 = hullAssistant.ToString();
                         on3dmNotes.m_notes = notes + string.Format(format, toString1, toString2);
                         context.m_doc.Properties().SetNotes(onNotes);

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 
 using Pritatia.Geometry;
+using Layer = Pritatia.HullAssistant.Wizard.Commands.LayersBy;
 
 
 namespace Pritatia.Commands

@@ -11,6 +11,7 @@ using Pritatia.Utilities;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using RMA.OpenNURBS;
+using IStabilitySimulation = Pritatia.Stability.IStabilitySimulation;
 
 namespace Pritatia.Commands
 {
@@ -143,7 +144,7 @@ namespace Pritatia.Commands
                 // from the one selected before the dialog.
                 selectDisplacers(designSimulation);
                 OnXform mirrorTransform = new OnXform();
-                mirrorTransform.Mirror(new On3dPoint(0d, 0d, 0d), OrcaManager.Instance().CenterplaneNormal());
+                mirrorTransform.Mirror(new On3dPoint(0d, 0d, 0d), OrcaManager.Instance.CenterplaneNormal());
 
                 // Setup deck edges for deck edge immersion calculations.
                 if (evaluationForm.EvaluationCriteria.DeckEdgesNeeded())
@@ -207,12 +208,12 @@ namespace Pritatia.Commands
                 }
 
                 // Downflood points are needed for downflood calculations.
-                List<PointOfInterest> floodPoints = new List<PointOfInterest>();
+                List<IPointOfInterest> floodPoints = new List<IPointOfInterest>();
                 if (evaluationForm.EvaluationCriteria.DownfloodPointsNeeded())
                 {
                     while (true)
                     {
-                        foreach (PointOfInterest poi in singleton.PointsOfInterest)
+                        foreach (IPointOfInterest poi in singleton.PointsOfInterest)
                         {
                             if (poi.Calculate && poi.IsDownflood)
                                 floodPoints.Add(poi);

@@ -98,9 +98,9 @@ namespace Pritatia.Commands
                     if (!originalObject.c9())
                         newObject.de(originalObject.dd());
                     if (!originalObject.c3())
-                        ((FenleLio.ProductModel.IMass)newObject).Mass = ((FenleLio.ProductModel.IMass)originalObject).Mass;
+                        ((OrcaWeightCostComponent)newObject).Mass = ((FenleLio.ProductModel.IMass)originalObject).Mass;
                     if (!originalObject.c5())
-                        ((FenleLio.ProductModel.IMass)newObject).CenterOfMass.SetCanonical(((FenleLio.ProductModel.IMass)originalObject).CenterOfMass);
+                        ((OrcaWeightCostComponent)newObject).CenterOfMass.SetCanonical(((OrcaWeightCostComponent)originalObject).CenterOfMass);
 
                     // Update is called after all fields are restored, so the manager sees one
                     // combined change.

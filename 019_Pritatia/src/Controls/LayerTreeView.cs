@@ -10,6 +10,7 @@ using Aga.Controls2.Tree.NodeControls;
 using Pritatia.PlugIn;
 using RMA.OpenNURBS;
 using RMA.Rhino;
+using Orca;
 
 namespace Pritatia.Controls
 {

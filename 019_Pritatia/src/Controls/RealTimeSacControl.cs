@@ -10,7 +10,6 @@ using ZedGraph;
 using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.Math;
-using FenleLio.Geometry.Data;
 using Pritatia.Utilities;
 using Pritatia.Stability;
 using RMA.OpenNURBS;

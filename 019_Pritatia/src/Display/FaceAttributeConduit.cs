@@ -10,10 +10,8 @@ using Rhino.Geometry;
 using Rhino.UI;
 
 using FenleLio.Framework;
-using FenleLio.Framework.ValueTypes;
 
 using Pritatia.Resistance;
-using Pritatia.Rhino;
 
 namespace Pritatia.Display
 {

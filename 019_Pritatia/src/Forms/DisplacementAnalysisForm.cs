@@ -7,6 +7,7 @@ using System.IO;
 using RMA.OpenNURBS;
 
 using RMA.Rhino;
+using RhinoObject = Rhino.DocObjects.RhinoObject;
 
 using FenleLio.Geometry;
 

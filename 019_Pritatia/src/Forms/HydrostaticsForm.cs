@@ -986,7 +986,7 @@ namespace Pritatia.Forms
             this._toolTipHelp = new System.Windows.Forms.ToolTip(this.components);
             this._chkCustom = new System.Windows.Forms.CheckBox();
             this._btnPreflight = new System.Windows.Forms.Button();
-            this._gridConditions = new Pritatia.Forms.CustomConditionsControl();
+            this._gridConditions = new Pritatia.CustomConditionsControl();
             this._cmbSortBy = new System.Windows.Forms.ComboBox();
             this.label5 = new System.Windows.Forms.Label();
             this._btnOrcaDesignCond = new System.Windows.Forms.Button();

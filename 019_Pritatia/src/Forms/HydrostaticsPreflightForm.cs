@@ -158,7 +158,7 @@ namespace Pritatia.Forms
 			}
 
 			//Get the hydrostatic form computation values for LCG, TCG, VCG
-			OrcaManager geometry = OrcaManager.Instance();
+			OrcaManager geometry = OrcaManager.Instance;
 			var bounds = new bool[] { true, true, true };
 			// The VCG text box is checked when it is enabled, while LCG and TCG depend on their
 			// radio buttons. If the box is inactive, that axis is reported as Passed without any
@@ -193,7 +193,7 @@ namespace Pritatia.Forms
 							{
 								// Entered values are in display units and are converted to model
 								// length before they are compared with the extent.
-								var value = geometry.Units().Dimensionalize("length", inputValue * boxSign[i]);
+								var value = geometry.Units.Dimensionalize("length", inputValue * boxSign[i]);
 								if (value < extentMin[i] || value > extentMax[i])
 								{
 									bounds[i] = false;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using Pritatia.Professional;
 using Pritatia.Geometry;
-using Pritatia.Styles;
 using Pritatia.Utilities;
 using Wintellect.PowerCollections;
 using Pritatia.PlugIn;
@@ -285,10 +283,10 @@ namespace Pritatia.Forms
                 {
                     continue;
                 }
-                VectorUtility.Unitize(current.Normal());
+                VectorUtility.Unitize(current.Normal);
                 // The normal is scaled by the length setting (default 1.0) before building the
                 // plane.
-                Plane plane = new Plane(new Vector3d(current.Normal().X * length, current.Normal().Y * length, current.Normal().Z * length), current.Offset());
+                Plane plane = new Plane(new Vector3d(current.Normal.X * length, current.Normal.Y * length, current.Normal.Z * length), current.Offset());
                 planes.Add(plane);
             }
             return planes;

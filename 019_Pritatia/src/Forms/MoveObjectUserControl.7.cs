@@ -10,6 +10,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using FenleLio.ProductModel;
+using IHydrostatics = Pritatia.Stability.IHydrostatics;
+using IStabilitySimulation = Pritatia.Stability.IStabilitySimulation;
 
 namespace Pritatia.Forms
 {

@@ -13,6 +13,7 @@ using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.ProductModel;
 using FenleLio.ProductModel.Client;
+using Control = System.Windows.Forms.Control;
 
 namespace Pritatia.Forms
 {
@@ -126,7 +127,7 @@ namespace Pritatia.Forms
                 // later controller for the same quantity overwrites the earlier value.
                 bool[] propertyCheck = new bool[7];
 
-                foreach (IOperationalObjective objective in ((ISimulation)this.designCondition).Scenario.OperationalObjectives)
+                foreach (IOperationalObjective objective in this.designCondition.Scenario.OperationalObjectives)
                 {
                     foreach (ObjectQualifier objectQualifier in objective.Controllers)
                     {

@@ -127,7 +127,7 @@ namespace Pritatia.Forms
             this.nameEditor = SourceGrid.Cells.Editors.Factory.Create(typeof(string));
             this.nameEditor.EditableMode = EditableMode.Focus | EditableMode.SingleClick | EditableMode.AnyKey;
             this.doubleEditor = new SourceGrid.Cells.Editors.TextBoxNumeric(typeof(double));
-            this.doubleEditor.TypeConverter = new ForcedCultureNumberTypeConverter(typeof(double), CurrentCulture.Ccf);
+            this.doubleEditor.TypeConverter = new ForcedCultureNumberTypeConverter(typeof(double), CurrentCulture);
             this.doubleEditor.EditableMode = EditableMode.Focus | EditableMode.SingleClick | EditableMode.AnyKey;
 
             this._gridPOI[0, 0] = new SourceGrid.Cells.ColumnHeader("Active");
@@ -183,24 +183,24 @@ namespace Pritatia.Forms
             switch (cell.Column.Index)
             {
                 case active:
-                    poi.Calculate = Convert.ToBoolean(cell.Value, CurrentCulture.Ccf);
+                    poi.Calculate = Convert.ToBoolean(cell.Value, CurrentCulture);
                     break;
                 case name:
-                    poi.Name = Convert.ToString(cell.Value, CurrentCulture.Ccf);
+                    poi.Name = Convert.ToString(cell.Value, CurrentCulture);
                     break;
                 case isDownflood:
-                    poi.IsDownflood = Convert.ToBoolean(cell.Value, CurrentCulture.Ccf);
+                    poi.IsDownflood = Convert.ToBoolean(cell.Value, CurrentCulture);
                     break;
                 case x:
                     // The grid shows lengths in the user's units, so edited values go through
                     // ConvertBack before being stored. Convert is used when cells are filled.
-                    poi.BodyLocation.X = OrcaManager.Instance.Units.ConvertBack("length", Convert.ToDouble(cell.Value, CurrentCulture.Ccf));
+                    poi.BodyLocation.X = OrcaManager.Instance.Units.ConvertBack("length", Convert.ToDouble(cell.Value, CurrentCulture));
                     break;
                 case y:
-                    poi.BodyLocation.Y = OrcaManager.Instance.Units.ConvertBack("length", Convert.ToDouble(cell.Value, CurrentCulture.Ccf));
+                    poi.BodyLocation.Y = OrcaManager.Instance.Units.ConvertBack("length", Convert.ToDouble(cell.Value, CurrentCulture));
                     break;
                 case z:
-                    poi.BodyLocation.Z = OrcaManager.Instance.Units.ConvertBack("length", Convert.ToDouble(cell.Value, CurrentCulture.Ccf));
+                    poi.BodyLocation.Z = OrcaManager.Instance.Units.ConvertBack("length", Convert.ToDouble(cell.Value, CurrentCulture));
                     break;
             }
         }
@@ -253,7 +253,7 @@ namespace Pritatia.Forms
         public void AddPoint(RMA.OpenNURBS.On3dPoint pointToAdd)
         {
             POIInformation info = new POIInformation("New POI",
-                new Vector3d(OrcaManager.Instance.Units.ConvertBack("length", pointToAdd.x),
+                new FenleLio.Geometry.Point3d(OrcaManager.Instance.Units.ConvertBack("length", pointToAdd.x),
                     OrcaManager.Instance.Units.ConvertBack("length", pointToAdd.y),
                     OrcaManager.Instance.Units.ConvertBack("length", pointToAdd.z)), true, false);
             int newPoint = this._gridPOI.RowsCount;

@@ -1,25 +1,16 @@
 using System;
 using System.Windows.Forms;
-using Pritatia.Geometry.GeoEntity;
-using Pritatia.Greet.Base;
-using Pritatia.Geometry.Series;
-using Pritatia.Geometry.SpecialCurve;
-using Pritatia.Hydrostatics;
 using Pritatia.Utilities;
-using Pritatia.ProductModel.GeoData;
 using RMA.Rhino;
 using Rhino;
 using Rhino.DocObjects;
-using Pritatia.Geometry.Numerics;
-using Pritatia.HullAssistant.HullCoordSystem;
 using Pritatia.Stability;
 using System.Collections.Generic;
-using Pritatia.Stability.StabilityCriterion;
 using Microsoft.Reporting.WinForms;
-using Pritatia.GlobalParameters;
 using FenleLio.Framework;
-using FenleLio.Geometry.Numerics;
 using System.Globalization;
+using POI = Pritatia.IPointOfInterest;
+using DisplacementData = Pritatia.Stability.DisplacerObject;
 
 namespace Pritatia.Forms
 {

@@ -22,6 +22,7 @@ using ColumnHeader = SourceGrid.Cells.ColumnHeader;
 using ColumnInfo = SourceGrid.ColumnInfo;
 using DataGridColumn = SourceGrid.DataGridColumn;
 using RowInfo = SourceGrid.RowInfo;
+using Range = SourceGrid.Range;
 #endregion
 
 namespace Pritatia.Forms

@@ -12,6 +12,7 @@ using FenleLio.Framework;
 using Pritatia.PlugIn;
 using Pritatia.Utilities;
 using Pritatia.WeightAndCost;
+using Button = System.Windows.Forms.Button;
 
 
 namespace Pritatia.Forms

@@ -1,4 +1,5 @@
-using System;using System.Windows.Forms;
+using System;
+using System.Globalization;using System.Windows.Forms;
 using static FenleLio.Framework.Globalization;
 using OrcaManager = Pritatia.Utilities.OrcaManager;
 using ShipAssistant = Pritatia.HullAssistant.ShipAssistant;

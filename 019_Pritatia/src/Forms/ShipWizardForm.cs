@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Resources;
 using DevAge.Windows.Forms;
 using Pritatia.HullAssistant;
-using FenleLio.Framework.Graphics;
 
 namespace Pritatia.Forms
 {

@@ -129,23 +129,23 @@ namespace Pritatia.Forms
                 this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
                 this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
 
-            UnitManager.UnitSystem unitSystem = Pritatia.Utilities.OrcaManager.Orca.DisplayUnitSystem;
+            UnitsManager unitSystem = Pritatia.Utilities.OrcaManager.Orca.DisplayUnitSystem;
 
             //Units for Mass Properties
-            _txtPlaneHeight.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.PlaneHeight));
-            _txtPlaneTrim.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(DerivedDimension.Angle, this.simericsParameters_0.PlaneTrim));
-            _txtPlaneHeel.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(DerivedDimension.Angle, this.simericsParameters_0.PlaneHeel));
+            _txtPlaneHeight.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.PlaneHeight));
+            _txtPlaneTrim.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Angle, this.simericsParameters_0.PlaneTrim));
+            _txtPlaneHeel.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Angle, this.simericsParameters_0.PlaneHeel));
             // Weight is held as a mass, so it is multiplied by the gravitational constant and
             // shown as a force. For example, 1000 with g = 9.81 gives 9810 in base force units
             // before conversion. The unit caption uses the Force abbreviation to match.
-            _txtWeight.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(DerivedDimension.Force, this.simericsParameters_0.Weight * Pritatia.Utilities.OrcaManager.Orca.GravitationalConstant));
-            _txtLCG.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.LCG));
-            _txtTCG.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.TCG));
+            _txtWeight.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Force, this.simericsParameters_0.Weight * Pritatia.Utilities.OrcaManager.Orca.GravitationalConstant));
+            _txtLCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.LCG));
+            _txtTCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.TCG));
             // VCG is always editable and does not depend on attitude or mass condition.
             _txtVCG.Enabled = true;
             _lblVCG.Enabled = true;
             _stcUnitsVCG.Enabled = true;
-            _txtVCG.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.VCG));
+            _txtVCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.VCG));
             // The design-condition button needs a stability simulation to read from.
             _btnOrcaDesignCond.Enabled = this.istabilitySimulation_0 != null;
 
@@ -178,25 +178,25 @@ namespace Pritatia.Forms
             _txtKyaw.Enabled = this._cbKyaw.Checked;
             // The radii of gyration are shown without unit conversion, but the inertias below are
             // converted.
-            _txtKroll.Text = string.Format(CurrentCulture.Data, "{0:F3}", simericsParameters_0.Kroll);
-            _txtKpitch.Text = string.Format(CurrentCulture.Data, "{0:F3}", simericsParameters_0.Kpitch);
-            _txtKyaw.Text = string.Format(CurrentCulture.Data, "{0:F3}", simericsParameters_0.Kyaw);
-            _txtIxx.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Ixx));
-            _txtIyy.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Iyy));
-            _txtIzz.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Izz));
-            _txtLoa.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Loa));
-            _txtBoa.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Boa));
-            _txtDepth.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Depth));
-            _txtLwl.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Lwl));
-            _txtBwl.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Bwl));
-            _txtDraft.Text = string.Format(CurrentCulture.Data, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Draft));
+            _txtKroll.Text = string.Format(CurrentCulture, "{0:F3}", simericsParameters_0.Kroll);
+            _txtKpitch.Text = string.Format(CurrentCulture, "{0:F3}", simericsParameters_0.Kpitch);
+            _txtKyaw.Text = string.Format(CurrentCulture, "{0:F3}", simericsParameters_0.Kyaw);
+            _txtIxx.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Ixx));
+            _txtIyy.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Iyy));
+            _txtIzz.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Izz));
+            _txtLoa.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Loa));
+            _txtBoa.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Boa));
+            _txtDepth.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Depth));
+            _txtLwl.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Lwl));
+            _txtBwl.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Bwl));
+            _txtDraft.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Draft));
             // Speeds are converted one at a time by dimension name and joined with commas. Each
             // uses the data culture's ToString with no fixed precision, unlike the F3 fields.
             var list1 = new List<string>();
             foreach (var speed in simericsParameters_0.SpeedsList)
             {
                 var simSpeed = unitSystem.Convert("speed", speed);
-                list1.Add(simSpeed.ToString(CurrentCulture.Data));
+                list1.Add(simSpeed.ToString(CurrentCulture));
             }
             _txtSpeedsList.Text = string.Join(",", list1);
             _txtSpeedsList.Enabled = true;
@@ -259,7 +259,7 @@ namespace Pritatia.Forms
             {
                 foreach (ISimericsPropulsorModel propulsor in ilist_0)
                 {
-                    var displayString = string.Format(CurrentCulture.Data, "Propulsor: {0}", propulsor.Name);
+                    var displayString = string.Format(CurrentCulture, "Propulsor: {0}", propulsor.Name);
                     var item = _lvPropulsors.Items.Add(new ListViewItem(displayString));
                     item.Tag = propulsor;
                     if (propulsor == selectedPropulsor)
@@ -276,7 +276,7 @@ namespace Pritatia.Forms
             {
                 // Zone columns are name, leading value to five decimals, zone type and the zone's
                 // ToString text. The Tag holds the zone itself for SelectedRefinementZone.
-                ListViewItem listViewItem = _lstZones.Items.Add(new ListViewItem(new string[] { simericsRefinementZone.Name, string.Format((IFormatProvider) CurrentCulture.Data, "{0:F5}", new object[] { simericsRefinementZone.Leading }), simericsRefinementZone.ZoneType.ToString(), simericsRefinementZone.ToString() }));
+                ListViewItem listViewItem = _lstZones.Items.Add(new ListViewItem(new string[] { simericsRefinementZone.Name, string.Format((IFormatProvider) CurrentCulture, "{0:F5}", new object[] { simericsRefinementZone.Leading }), simericsRefinementZone.ZoneType.ToString(), simericsRefinementZone.ToString() }));
                 if (listViewItem == null)
                     continue;
                 listViewItem.Checked = simericsRefinementZone.IsIncluded;

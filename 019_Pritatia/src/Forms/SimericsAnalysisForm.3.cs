@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using RMA.OpenNURBS;
 using Pritatia.Commands;
-using FenleLio.Math.TransformationMatrices;
 using Pritatia.Stability;
 using Pritatia.Resistance;
 using Pritatia.Utilities;
@@ -28,7 +27,7 @@ namespace Pritatia.Forms
                 MessageBox.Show("No Design Condition was found.", "MisaDex Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
-            OrcaManager manager = OrcaManager.Instance();
+            OrcaManager manager = OrcaManager.Instance;
             try
             {
                 // Position is the default, kept when the condition supplies neither a full mass

@@ -7,9 +7,6 @@ using System.Globalization;
 using System.Linq;
 
 using FenleLio.Framework;
-using FenleLio.Framework.Collections;
-using FenleLio.Framework.Forms;
-using FenleLio.Framework.UncDom;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using static FenleLio.Framework.Globalization;

@@ -7,6 +7,7 @@ using Pritatia.Resistance;
 using Norsavan.ProductModel;
 using Pritatia.Utilities;
 using Pritatia.Geometry;
+using IStabilitySimulation = Pritatia.Stability.IStabilitySimulation;
 
 namespace Pritatia.Forms
 {

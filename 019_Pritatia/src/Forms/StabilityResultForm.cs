@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using System.IO;
 using Microsoft.Reporting.WinForms;
 using System.Globalization;
+using Pritatia.Stability;
+using Pritatia.Utilities;
 
 namespace Pritatia.Forms
 {
@@ -148,7 +150,7 @@ namespace Pritatia.Forms
 					text = "file:///" + Pritatia.Utilities.OrcaManager.GetSettings().CompanyLogo;
 				}
 				ReportParameter[] array = new ReportParameter[16];
-				array[0] = new ReportParameter("Company", Pritatia.Utilities.OrcaManager.GetSettings().Company);
+				array[0] = new ReportParameter("Company", Pritatia.Utilities.OrcaManager.GetSettings().CompanyName);
 				array[1] = new ReportParameter("Project", Pritatia.Utilities.OrcaManager.GetSettings().ProjectName);
 				array[2] = new ReportParameter("Analysis", this._analysisDescription);
 				// Unsaved documents have no path, so the document title is used as the model name

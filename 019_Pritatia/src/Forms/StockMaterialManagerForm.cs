@@ -51,7 +51,7 @@ namespace Pritatia.Forms
             // Each state is built only from the stock material's type, so the dictionary keeps the
             // manager's Guids as keys while edits act on separate state objects.
             foreach (IOrcaStockMaterial orcaStockMaterial in StockMaterialsManager.getInstance().getMaterials())
-                _materials.Add(orcaStockMaterial.Guid, (IOrcaStockMaterialState)new OrcaStockMaterialState(orcaStockMaterial.getType()));
+                _materials.Add(orcaStockMaterial.Guid, (IOrcaStockMaterialState)new OrcaStockMaterialState(orcaStockMaterial.State));
 
         }
 

@@ -532,17 +532,17 @@ namespace Pritatia.Forms
 					}
 					else
 					{
-						((IMass)orcaWeightCostComponent).Mass = num;
+						((OrcaWeightCostComponent)orcaWeightCostComponent).Mass = num;
 					}
 					break;
 				case COLUMN_INDEX_LCG:
-					((IMass)orcaWeightCostComponent).CenterOfMass.X = num * num2;
+					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.X = num * num2;
 					break;
 				case COLUMN_INDEX_TCG:
-					((IMass)orcaWeightCostComponent).CenterOfMass.Y = num * num2;
+					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.Y = num * num2;
 					break;
 				case COLUMN_INDEX_VCG:
-					((IMass)orcaWeightCostComponent).CenterOfMass.Z = num * num2;
+					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.Z = num * num2;
 					break;
 				case COLUMN_INDEX_MAT_COST:
 					num = Convert.ToDouble(cell.Value, FenleLio.Framework.Globalization.CurrentCulture) * num4;

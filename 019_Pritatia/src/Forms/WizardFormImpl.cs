@@ -17,6 +17,10 @@ using FenleLio.Framework;
 using FenleLio.Geometry;
 using FenleLio.Math;
 using Wintellect.PowerCollections;
+using Pritatia.HullAssistant.Wizard.Commands;
+using SectionByOption = Pritatia.HullAssistant.Wizard.Commands.LayersBy;
+using Section = Pritatia.Geometry.Section;
+using IHydrostatics = Pritatia.Stability.IHydrostatics;
 
 namespace Pritatia.Forms
 {
@@ -613,8 +617,8 @@ namespace Pritatia.Forms
                                     Dictionary<IPoint3d, IPoint3d> lineSegments = new Dictionary<IPoint3d, IPoint3d>();
                                     for (int i = 1; i < sectionCurve.PointCount(); i++)
                                     {
-                                        IPoint3d sp = new Vector3d(sectionCurve.m_pline[i - 1].x, sectionCurve.m_pline[i - 1].y, sectionCurve.m_pline[i - 1].z);
-                                        IPoint3d ep = new Vector3d(sectionCurve.m_pline[i].x, sectionCurve.m_pline[i].y, sectionCurve.m_pline[i].z);
+                                        IPoint3d sp = new Point3d(sectionCurve.m_pline[i - 1].x, sectionCurve.m_pline[i - 1].y, sectionCurve.m_pline[i - 1].z);
+                                        IPoint3d ep = new Point3d(sectionCurve.m_pline[i].x, sectionCurve.m_pline[i].y, sectionCurve.m_pline[i].z);
                                         // Keys are segment start points, so a polyline that
                                         // revisits the same start point would make Add throw; that
                                         // exception is caught by the outer handler and ends the
@@ -640,7 +644,7 @@ namespace Pritatia.Forms
                             }
 
                             List<Tuple<OnCurve, OnColor>> coloredCurves = new List<Tuple<OnCurve, OnColor>>();
-                            foreach (Section section in GetSectionList(geometry).Sections)
+                            foreach (Section section in GetSectionList(geometry).Sections())
                             {
                                 List<OnCurve> curves = new List<OnCurve>();
                                 List<OnPolyline> polylines = new List<OnPolyline>();
@@ -1063,7 +1067,7 @@ namespace Pritatia.Forms
             // Scales the normal by one base unit expressed in model units; the coordinate is
             // passed through unchanged.
             double scale = OrcaManager.Instance.LengthConverter.FromBaseUnits(BaseDimension.Length, 1d);
-            foreach (Section section in sectionList.Sections)
+            foreach (Section section in sectionList.Sections())
             {
                 sectionPlanes.Add(new Plane(new Vector3d(section.Normal.X * scale, section.Normal.Y * scale, section.Normal.Z * scale), section.Coordinate));
             }

@@ -1,3 +1,4 @@
+using FenleLio.Framework.Data;
 using Pritatia.HullAssistant.RIB;
 using Pritatia.Stability;
 using Pritatia.Utilities;
@@ -9,18 +10,12 @@ using System;
 using System.Collections.Generic;
 using Pritatia.Resistance;
 using Pritatia.WeightAndCost;
-using Pritatia.HullAssistant.DevelopableHull;
-using Pritatia.HullAssistant.PlaningHull;
-using Pritatia.HullAssistant.Sailboat;
-using Pritatia.Properties.Res.V05;
 using System.Windows.Forms;
 using FenleLio.Framework;
 using RMA;
 using FenleLio.Math;
 using System.Collections;
 using FenleLio.Framework.Business;
-using Pritatia.HullAssistant.Ship;
-using FenleLio.Geometry.Curves;
 using FenleLio.Geometry;
 
 namespace Pritatia.PlugIn

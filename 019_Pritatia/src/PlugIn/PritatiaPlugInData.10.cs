@@ -42,18 +42,33 @@ namespace Pritatia.PlugIn
         {
             Heel,
             TCG,
+
+            /// <summary>Same as <see cref="TCG"/>.</summary>
+            Tcg = TCG,
         };
 
         public enum TrimType
         {
             Trim,
-            LCG
+            LCG,
+
+            /// <summary>Same as <see cref="LCG"/>.</summary>
+            Lcg = LCG,
+
+            /// <summary>Same as <see cref="LCG"/> (the centre of buoyancy under the LCG).</summary>
+            CBL = LCG
         }
 
         public enum SinkageType
         {
             Sinkage,
             Weight,
+
+            /// <summary>Same as <see cref="Weight"/>.</summary>
+            Displacement = Weight,
+
+            /// <summary>Same as <see cref="Sinkage"/>.</summary>
+            Draft = Sinkage,
         };
 
         #endregion

@@ -90,7 +90,7 @@ namespace Pritatia.PlugIn
 					// Body planes are rebuilt from the points of interest on each call rather than
 					// merged.
 					concept.BodyPlanes.Clear();
-					foreach (PointOfInterest bodyPlaneData in this.PointsOfInterest)
+					foreach (IPointOfInterest bodyPlaneData in this.PointsOfInterest)
 					{
 						BodyPlane newBodyPlane = new BodyPlane(bodyPlaneData.Name,
 							OrcaManager.GetDocument().GetPoint(bodyPlaneData.BodyLocation),

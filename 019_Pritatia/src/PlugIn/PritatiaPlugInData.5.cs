@@ -1,10 +1,12 @@
+using FenleLio.Framework;
+
 namespace Pritatia.PlugIn
 {
     public partial class PritatiaPlugInData
     {
         #region Properties
 
-        public System.Collections.Generic.IList<PointOfInterest> PointsOfInterest
+        public System.Collections.Generic.IList<IPointOfInterest> PointsOfInterest
         {
             get => ilist_0;
         }
@@ -255,7 +257,7 @@ namespace Pritatia.PlugIn
                     {
                         System.Windows.Forms.Application.UseWaitCursor = true;
 
-                        progressForm_0 = new FenleLio.ProductModel.Client.ProgressForm();
+                        progressForm_0 = new FenleLio.ProductModel.Client.Winforms.ProgressForm();
                         progressForm_0.Text = "Progress";
 
                         progressForm_0.CancelClicked += new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);

@@ -1,3 +1,4 @@
+using FenleLio.Framework.Data;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -15,19 +16,15 @@ using Aga.Controls.Tree;
 
 using FenleLio.Framework;
 using FenleLio.Framework.Utilities;
-using FenleLio.Framework.Persistence;
-using FenleLio.Framework.Persistence.ADO;
 using FenleLio.Framework.Business;
 using FenleLio.Math;
 using FenleLio.Geometry;
-using FenleLio.ProductModel.Utilities;
 using OpenNURBS = RMA.OpenNURBS;
 using MRhino = RMA.Rhino;
 
 using Norsavan.ProductModel;
 
 using Pritatia.Forms;
-using Pritatia.Stability.Commands;
 using Pritatia.Utilities;
 
 using ProductModel = FenleLio.ProductModel;
@@ -311,7 +308,7 @@ namespace Pritatia.PlugIn
                 if (!(disp is IOrcaComponent))
                   continue;
                 IOrcaComponent component = disp as IOrcaComponent;
-                if (!((ICompartment)disp).Mirror)
+                if (!disp.Mirror)
                   mirror = false;
                 MRhinoObject rhinoobject = RhUtil.RhinoApp().ActiveDoc().LookupObject(component.Id);
                 if (rhinoobject != null)

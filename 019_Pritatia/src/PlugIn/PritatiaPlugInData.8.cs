@@ -1,3 +1,4 @@
+using FenleLio.Framework.Data;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -261,7 +262,7 @@ namespace Pritatia.PlugIn
                 // objects loaded with this referenced database can be found by UID below.
                 ObjectCacheManager.Singleton.UpdateReferenceableObjects();
 
-                entryPointMoniker = databases[i].GetEntryPointMoniker("ProductModel");
+                entryPointMoniker = databases[i].GetEntryPointMoniker("ProductModel")?.MonikerAsString ?? string.Empty;
 
                 if (entryPointMoniker != string.Empty)
                 {

@@ -18,7 +18,6 @@ using Pritatia.HullAssistant.RIB;
 
 namespace Pritatia.PlugIn
 {
-    [ComVisible(true)]
     public partial class PritatiaPlugInData
     {
         /// <summary>

@@ -6,6 +6,7 @@ using Pritatia.Stability;
 using Pritatia.Utilities;
 using FenleLio.Framework;
 using FenleLio.ProductModel;
+using IStabilitySimulation = Pritatia.Stability.IStabilitySimulation;
 
 namespace Pritatia.PlugIn
 {

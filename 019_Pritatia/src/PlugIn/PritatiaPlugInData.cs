@@ -39,7 +39,7 @@ namespace Pritatia.PlugIn
         private Pritatia.Controls.OrcaTreeDockBar treeDockBar;
         private Pritatia.Controls.OrcaTreeTabPages treeTabPages;
 
-        private FenleLio.ProductModel.Client.ProgressForm progressForm;
+        private FenleLio.ProductModel.Client.Winforms.ProgressForm progressForm;
 
         private PritatiaEventWatch eventWatch;
 

@@ -13,6 +13,7 @@ using Pritatia.Utilities;
 using Pritatia.Geometry;
 using FenleLio.ProductModel;
 using FenleLio.Geometry;
+using IStabilitySimulation = Pritatia.Stability.IStabilitySimulation;
 
 namespace Pritatia.PlugIn
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using FenleLio.Geometry;
 using FenleLio.Math;
-using FenleLio.Math.LinearAlgebra;
 
 namespace Pritatia.HullAssistant.Wizard.Commands
 {

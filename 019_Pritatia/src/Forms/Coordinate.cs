@@ -1,0 +1,13 @@
+namespace Pritatia.Forms
+{
+    /// <summary>
+    /// The coordinates a move applies to.
+    /// </summary>
+    public enum Coordinate
+    {
+        All,
+        X,
+        Y,
+        Z
+    }
+}

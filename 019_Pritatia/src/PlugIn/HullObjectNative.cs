@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using RMA.Rhino;
+
+namespace Pritatia.PlugIn
+{
+    /// <summary>
+    /// Control-point state of document objects reached by their handles, and the brep-edit
+    /// callbacks registered for them.
+    /// </summary>
+    public static class HullObjectNative
+    {
+        private static readonly Dictionary<IntPtr, cf.a> brepEditCallbacks = new Dictionary<IntPtr, cf.a>();
+
+        /// <summary>1 when the object's control points are on, 0 when off or no object.</summary>
+        public static int IsPointsOn(IntPtr rhinoObject)
+        {
+            MRhinoObject o = MRhinoObject.WrapNativePointer(rhinoObject, true, false);
+            return o != null && o.GripsOn() != 0 ? 1 : 0;
+        }
+
+        /// <summary>As <see cref="IsPointsOn(IntPtr)"/>, and registers the callback told of brep edits.</summary>
+        public static int IsPointsOn(IntPtr rhinoObject, cf.a brepEditCallback)
+        {
+            if (brepEditCallback != null && rhinoObject != IntPtr.Zero)
+            {
+                lock (brepEditCallbacks)
+                    brepEditCallbacks[rhinoObject] = brepEditCallback;
+            }
+            return IsPointsOn(rhinoObject);
+        }
+
+        /// <summary>The brep-edit callback registered for the object, or null.</summary>
+        public static cf.a BrepEditCallback(IntPtr rhinoObject)
+        {
+            lock (brepEditCallbacks)
+            {
+                cf.a callback;
+                return brepEditCallbacks.TryGetValue(rhinoObject, out callback) ? callback : null;
+            }
+        }
+    }
+}

@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using Pritatia.Controls;
+using Rhino;
+using Rhino.FileIO;
+using RMA.OpenNURBS;
+using RMA.Rhino;
+
+namespace Pritatia.PlugIn
+{
+    /// <summary>
+    /// State and helpers of the plug-in data that its other parts name: the section list and the
+    /// points of interest kept with the document, the version of the document chunk, and the
+    /// readers the open and import paths share.
+    /// </summary>
+    public partial class PritatiaPlugInData
+    {
+        /// <summary>Major version of the document chunk this build writes and can read.</summary>
+        private const int int_0 = 1;
+
+        /// <summary>Minor version of the document chunk this build writes and can read.</summary>
+        private const int int_1 = 1;
+
+        private readonly IList<IPointOfInterest> ilist_0 = new List<IPointOfInterest>();
+
+        /// <summary>The section list written with the document.</summary>
+        private f f_0
+        {
+            get { return sections; }
+        }
+
+        /// <summary>The simulation running now, stopped when the progress form is cancelled.</summary>
+        private Pritatia.Stability.IStabilitySimulation istabilitySimulation_0
+        {
+            get { return stabilitySimulation; }
+            set { stabilitySimulation = value; }
+        }
+
+        private FenleLio.ProductModel.Client.Winforms.ProgressForm progressForm_0
+        {
+            get { return progressForm; }
+            set { progressForm = value; }
+        }
+
+        private OrcaTreeDockBar orcaTreeDockBar_0
+        {
+            get { return treeDockBar; }
+        }
+
+        private OrcaTreeTabPages orcaTreeTabPages_0
+        {
+            get { return treeTabPages; }
+        }
+
+        /// <summary>
+        /// Reads the document chunk with the host's current SDK, adding the points read to items.
+        /// </summary>
+        private bool method_10<T>(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, b0 readMode, f documentData, IList<T> items)
+            where T : class, IPointOfInterest
+        {
+            var read = new List<a0>();
+            bool ok = ReadDocumentData(doc, archive, options, readMode, documentData, read);
+            foreach (a0 item in read)
+                items.Add((T)(IPointOfInterest)item);
+            return ok;
+        }
+
+        /// <summary>
+        /// Reads the document chunk with the host's older SDK.
+        /// </summary>
+        private bool method_9(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, b0 readMode, f documentData, IList<a0> items)
+        {
+            return ReadOnDocument(doc, archive, options, readMode, documentData, items);
+        }
+
+        /// <summary>
+        /// Brings the plug-in's state in line with the manager just read: the product model root,
+        /// the real-time bars and the section visibility.
+        /// </summary>
+        private void method_7()
+        {
+            UpdateFromManager();
+        }
+
+        /// <summary>
+        /// Shows the section curves of the open document as the plug-in's visibility says, now
+        /// that the manager and the sections have been read.
+        /// </summary>
+        private void UpdateFromManager()
+        {
+            MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
+            if (doc != null)
+                RedrawVisibility(doc);
+        }
+
+        /// <summary>
+        /// Registers the weight and cost components of the referenced databases (see method_8).
+        /// </summary>
+        private void MergeImportedProperties(IList<FenleLio.Framework.IDatabase> databases)
+        {
+            method_8(databases);
+        }
+
+        /// <summary>
+        /// Shows or hides the section curves of one object as the plug-in's visibility says;
+        /// returns 1 when the object changed, else 0.
+        /// </summary>
+        private int method_3(MRhinoDoc doc, MRhinoObject rhinoObject, Visible what)
+        {
+            IOn.object_mode mode = IsVisible(what) ? IOn.object_mode.normal_object : IOn.object_mode.hidden_object;
+            MRhinoObjectAttributes attributes = new MRhinoObjectAttributes(rhinoObject.Attributes());
+            if (attributes.Mode() == mode)
+                return 0;
+            attributes.SetMode(mode);
+            return doc.ModifyObjectAttributes(new MRhinoObjRef(rhinoObject), attributes) ? 1 : 0;
+        }
+        /// <summary>
+        /// Creates a stability simulation of the given kind; plain hydrostatics keep their results
+        /// in the order computed.
+        /// </summary>
+        public Pritatia.Stability.IStabilitySimulation CreateStabilitySimulation(
+            bool isDesign,
+            bool isLinkedToWeightCost,
+            bool mirrorGeometry,
+            Pritatia.Stability.IStabilityConcept stabilityConcept,
+            FenleLio.ProductModel.IScenario stabilityScenario,
+            double initialHeight,
+            bool overrideHeight,
+            string description,
+            bool computeRA,
+            IList<double> heelAngles,
+            IDictionary<double, double> targetSac,
+            bool hideVCG,
+            Pritatia.Stability.StabilityAnalysis.SimulationType simulationType)
+        {
+            return CreateStabilitySimulation(isDesign, isLinkedToWeightCost, mirrorGeometry, stabilityConcept, stabilityScenario,
+                initialHeight, overrideHeight, description, computeRA, heelAngles, targetSac, hideVCG, Sorts.DoNotSort);
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.IO;
+using FenleLio.Geometry;
+using Pritatia.Forms;
+using Pritatia.Resistance;
+using RMA.Rhino;
+
+namespace Pritatia
+{
+    /// <summary>
+    /// The displacement-hull resistance prediction under the short names the Holtrop command
+    /// uses (see <see cref="DragLibraryHelper"/>).
+    /// </summary>
+    public class p : DragLibraryHelper
+    {
+        public bool a(IList<IRhinoObject> objects) { return Initialize(objects); }
+
+        public string a() { return GetErrorMessage(); }
+
+        public bool a(double lwl, double bwl, double draft, IAxis2Placement placement, IPoint3d waterplanePoint, Extent3d wetExtent,
+            bool useSurfaces, IList<o> derivedData, ref double halfEntrance, ref double transomArea, ref double sternCoefficient,
+            ref double sectionArea, ref double bulbArea, ref double bulbHeight)
+        {
+            List<Rhino.DocObjects.RhinoObject> surfaces = new List<Rhino.DocObjects.RhinoObject>();
+            bool ok = ComputeDerivedGeometry(lwl, bwl, draft, placement, waterplanePoint, wetExtent, useSurfaces, surfaces,
+                ref halfEntrance, ref transomArea, ref sternCoefficient, ref sectionArea, ref bulbArea, ref bulbHeight);
+            if (derivedData != null)
+            {
+                derivedData.Clear();
+                foreach (Rhino.DocObjects.RhinoObject surface in surfaces)
+                    derivedData.Add(new o(surface));
+            }
+            return ok;
+        }
+
+        public bool a(double weight, double lwl, double bwl, double draft, double wettedSurface, double ax, double awp, double lcb,
+            double bulbArea, double bulbHeight, double halfEntrance, double transomArea, double sternCoefficient, double margin,
+            double minSpeed, double maxSpeed, double speedIncrement, double? ca)
+        {
+            return SetupLibraryWithParameters(weight, lwl, bwl, draft, wettedSurface, ax, awp, lcb, bulbArea, bulbHeight, halfEntrance,
+                transomArea, sternCoefficient, margin, minSpeed, maxSpeed, speedIncrement, ca);
+        }
+
+        public bool a(ref k results)
+        {
+            if (results == null)
+                results = new k();
+            HoltropReportData data = results;
+            return CalculateDragAndPower(ref data);
+        }
+
+        public bool a(StreamWriter writer, k results, double propulsiveEfficiency) { return WriteDataToCSV(writer, results, propulsiveEfficiency); }
+    }
+
+    /// <summary>A Holtrop-Mennen prediction result (see <see cref="HoltropReportData"/>).</summary>
+    public class k : HoltropReportData
+    {
+    }
+
+    /// <summary>A hull surface the derived resistance data were taken from.</summary>
+    public class o
+    {
+        public o(Rhino.DocObjects.RhinoObject surface) { Surface = surface; }
+
+        public Rhino.DocObjects.RhinoObject Surface { get; private set; }
+    }
+}

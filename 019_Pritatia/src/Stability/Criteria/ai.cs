@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using Pritatia.PlugIn;
+using Rhino.FileIO;
+
+namespace Pritatia
+{
+    /// <summary>
+    /// The criteria sets and heeling arms as the document and the new-criterion dialog reach
+    /// them: a() the instance, b() back to defaults, c() the sets, a(archive) writes and
+    /// a(archive, mode) reads the document's copy.
+    /// </summary>
+    public class ai
+    {
+        private static ai instance;
+
+        public static ai a()
+        {
+            if (instance == null)
+                instance = new ai();
+            return instance;
+        }
+
+        /// <summary>Drops what a document brought and goes back to the default and saved sets.</summary>
+        public void b()
+        {
+            CriteriaSetManager.Instance().Reset();
+        }
+
+        public List<aj> c()
+        {
+            return new List<aj>(CriteriaSetManager.Instance().GetCriticsManager().ToArray());
+        }
+
+        /// <summary>Writes the sets and heeling arms into the document archive.</summary>
+        public bool a(BinaryArchiveWriter archive)
+        {
+            archive.WriteString(CriteriaSetManager.Instance().ToXml());
+            return true;
+        }
+
+        /// <summary>Writes the sets and heeling arms into a document archive of the older SDK.</summary>
+        public bool a(RMA.OpenNURBS.OnBinaryArchive archive)
+        {
+            return archive.WriteString(CriteriaSetManager.Instance().ToXml());
+        }
+
+        /// <summary>Reads the sets and heeling arms a document carries and adds them to those held.</summary>
+        public bool a(BinaryArchiveReader archive, b0 readMode)
+        {
+            string xml = archive.ReadString();
+            if (string.IsNullOrEmpty(xml))
+                return true;
+            try
+            {
+                CriteriaSetManager.Instance().Read(xml, readMode != b0.Import);
+                return true;
+            }
+            catch (System.Xml.XmlException)
+            {
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using FenleLio.Framework;
+using FenleLio.ProductModel;
+using Norsavan.ProductModel;
+using Pritatia.Utilities;
+using Section = Pritatia.Geometry.Section;
+
+namespace Pritatia.Stability
+{
+    /// <summary>
+    /// The concept a stability simulation floats: its displacers live in the component taxonomy;
+    /// it also carries the stations, the offset sections and the points of interest the results
+    /// report.
+    /// </summary>
+    public class StabilityConcept : Concept, IStabilityConcept
+    {
+        private bool isDesign;
+        private bool mirror;
+        private IList<Section> history = new List<Section>();
+        private IList<Section> gmData = new List<Section>();
+        private readonly List<BodyPlane> bodyPlanes = new List<BodyPlane>();
+        private readonly List<IPointOfInterest> pointsOfInterest = new List<IPointOfInterest>();
+
+        public StabilityConcept()
+        {
+        }
+
+        public bool IsDesign
+        {
+            get { return isDesign; }
+            set { isDesign = value; }
+        }
+
+        public bool bl()
+        {
+            return isDesign;
+        }
+
+        public bool Mirror
+        {
+            get { return mirror; }
+            set { mirror = value; }
+        }
+
+        public bool br()
+        {
+            return mirror;
+        }
+
+        public void bs(bool mirror)
+        {
+            Mirror = mirror;
+        }
+
+        /// <summary>The displacers as model components.</summary>
+        public IList<IOrcaComponent> Displacers
+        {
+            get
+            {
+                List<IOrcaComponent> list = new List<IOrcaComponent>();
+                foreach (Displacer displacer in GetDisplacers())
+                    list.Add(displacer);
+                return list;
+            }
+        }
+
+        /// <summary>The displacers bound in the component taxonomy.</summary>
+        public IList<Displacer> GetDisplacers()
+        {
+            List<Displacer> list = new List<Displacer>();
+            if (ComponentTaxonomy == null)
+                return list;
+            foreach (ILeafTaxon leaf in ComponentTaxonomy.GetLeafDescendents())
+            {
+                Displacer displacer = leaf.Data as Displacer;
+                if (displacer != null)
+                    list.Add(displacer);
+            }
+            return list;
+        }
+
+        public IEnumerable<IDisplacer> bo()
+        {
+            foreach (Displacer displacer in GetDisplacers())
+                yield return displacer;
+        }
+
+        public IList<Section> History
+        {
+            get { return history; }
+            set { history = value ?? new List<Section>(); }
+        }
+
+        public void bu(IList<Section> stations)
+        {
+            History = stations;
+        }
+
+        public IList<Section> GMData
+        {
+            get { return gmData; }
+            set { gmData = value ?? new List<Section>(); }
+        }
+
+        public IList<BodyPlane> BodyPlanes
+        {
+            get { return bodyPlanes; }
+        }
+
+        public IList<IPointOfInterest> bq()
+        {
+            return pointsOfInterest;
+        }
+    }
+}

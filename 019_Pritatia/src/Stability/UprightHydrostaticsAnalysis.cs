@@ -1,0 +1,34 @@
+namespace Pritatia.Stability
+{
+    /// <summary>
+    /// Hydrostatics of each load condition floated upright (or at its fixed heel and trim).
+    /// </summary>
+    public class UprightHydrostaticsAnalysis : IStabilityAnalysis
+    {
+        public UprightHydrostaticsAnalysis(string name, string description)
+        {
+            Name = name ?? string.Empty;
+            Description = description ?? string.Empty;
+        }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public virtual StabilityAnalysisType AnalysisType
+        {
+            get { return StabilityAnalysisType.Upright; }
+        }
+
+        public string bd()
+        {
+            return Description;
+        }
+
+        /// <summary>Names of the sections reported: none are added by the analysis itself.</summary>
+        public string SectionNames()
+        {
+            return string.Empty;
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using FenleLio.Framework;
+
+namespace Pritatia.Utilities
+{
+    /// <summary>
+    /// Conversions by dimension as the CFD analysis form names them.
+    /// </summary>
+    public partial class UnitsManager
+    {
+        /// <summary>An SI value in the current display unit.</summary>
+        public double Convert(BaseDimension dimension, double value) { return b(dimension, value); }
+
+        public double Convert(DerivedDimension dimension, double value) { return b(dimension, value); }
+
+        /// <summary>Symbol of the current display unit.</summary>
+        public string GetAbbreviation(BaseDimension dimension) { return a(dimension); }
+
+        public string GetAbbreviation(DerivedDimension dimension) { return a(dimension); }
+    }
+}

@@ -1,0 +1,131 @@
+using FenleLio.Framework;
+using FenleLio.Geometry;
+using Pritatia.Utilities;
+using RMA.Rhino;
+
+namespace Pritatia.WeightAndCost
+{
+    /// <summary>
+    /// A weight and cost item tied to a model object: its mass, centre of mass, material and labour
+    /// costs, each either entered or computed from an assigned stock material and the size of the
+    /// object. The callers use both plain and short member names; each short name is listed with
+    /// the plain member it reads or writes.
+    /// </summary>
+    public interface IOrcaWeightCostComponent : IOrcaComponent
+    {
+        /// <summary>The item's moniker as text, kept on the model object.</summary>
+        IXmlMoniker GetMoniker();
+
+        /// <summary>Material of a hull-assistant item, or null.</summary>
+        IOrcaStockMaterial Material { get; set; }
+
+        bool AutoCalculateValues { get; set; }
+
+        bool AutoCalculateCost { get; set; }
+
+        bool AutoCalculateDensity { get; set; }
+
+        bool AutoCalculateWeight { get; set; }
+
+        /// <summary>True while the item is open in the weight and cost manager.</summary>
+        bool InEditingProcess { get; set; }
+
+        /// <summary>True once the item's point location has been checked against its object.</summary>
+        bool LocationVerified { get; set; }
+
+        bool IsEnabled();
+
+        void SetEnabled(bool enabled);
+
+        /// <summary>Same as <see cref="IsEnabled"/>.</summary>
+        bool c1();
+
+        /// <summary>The assigned stock material, or null.</summary>
+        IOrcaStockMaterial c0();
+
+        void SetStockMaterial(IOrcaStockMaterial material);
+
+        /// <summary>Same as <see cref="SetStockMaterial"/>.</summary>
+        void cy(IOrcaStockMaterial material);
+
+        void ClearStockMaterial();
+
+        /// <summary>Same as <see cref="ClearStockMaterial"/>.</summary>
+        void cz();
+
+        /// <summary>True when the mass is computed from the stock material.</summary>
+        bool c3();
+
+        void SetMassComputed(bool computed);
+
+        /// <summary>Same as <see cref="SetMassComputed"/>.</summary>
+        void c4(bool computed);
+
+        /// <summary>True when the centre of mass is computed from the object.</summary>
+        bool c5();
+
+        void SetCenterOfMassComputed(bool computed);
+
+        /// <summary>Same as <see cref="SetCenterOfMassComputed"/>.</summary>
+        void c6(bool computed);
+
+        /// <summary>True when the material cost is computed from the stock material.</summary>
+        bool c7();
+
+        void SetMaterialCostComputed(bool computed);
+
+        /// <summary>Same as <see cref="SetMaterialCostComputed"/>.</summary>
+        void c8(bool computed);
+
+        /// <summary>True when the labour cost is computed from the stock material.</summary>
+        bool c9();
+
+        void SetLaborCostComputed(bool computed);
+
+        /// <summary>Same as <see cref="SetLaborCostComputed"/>.</summary>
+        void da(bool computed);
+
+        double GetMaterialCost();
+
+        void SetMaterialCost(double cost);
+
+        /// <summary>Same as <see cref="GetMaterialCost"/>.</summary>
+        double db();
+
+        /// <summary>Same as <see cref="SetMaterialCost"/>.</summary>
+        void dc(double cost);
+
+        double GetLaborCost();
+
+        void SetLaborCost(double cost);
+
+        /// <summary>Same as <see cref="GetLaborCost"/>.</summary>
+        double dd();
+
+        /// <summary>Same as <see cref="SetLaborCost"/>.</summary>
+        void de(double cost);
+
+        bool IsWeightReadOnly();
+
+        bool IsCenterOfMassReadOnly();
+
+        bool IsMaterialCostReadOnly();
+
+        bool IsLaborCostReadOnly();
+
+        /// <summary>Mass, centre of mass and the material and labour cost rates of the item.</summary>
+        void GetData(ref double mass, ref IPoint3d massCenter, ref double materialCostRate, ref double laborCostRate, ref double reserved);
+
+        /// <summary>Weight, centre of gravity, cost, labour hours and quantity of the item, for the report.</summary>
+        void df(ref double weight, ref IPoint3d centerOfGravity, ref double cost, ref double laborHours, ref double quantity);
+
+        /// <summary>True when the item is a block instance whose parts are items too.</summary>
+        bool cv();
+
+        /// <summary>The items of the parts of a block instance.</summary>
+        IOrcaWeightCostComponent[] cx();
+
+        /// <summary>A copy of the item for another model object (a copied object).</summary>
+        IOrcaWeightCostComponent ab(IRhinoObject rhinoObject);
+    }
+}

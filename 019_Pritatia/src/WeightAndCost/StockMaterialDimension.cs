@@ -1,0 +1,37 @@
+namespace Pritatia.WeightAndCost
+{
+    /// <summary>
+    /// What a stock material is measured by: each (rank 0), length (1), area (2) or volume (3).
+    /// </summary>
+    public class StockMaterialDimension
+    {
+        public StockMaterialDimension(int rank)
+        {
+            Rank = rank;
+        }
+
+        public int Rank { get; private set; }
+
+        /// <summary>
+        /// Same as <see cref="Rank"/>: 0 each, 1 length, 2 area, 3 volume.
+        /// </summary>
+        public int di()
+        {
+            return Rank;
+        }
+
+        /// <summary>
+        /// The unit a quantity of this material is counted in, in the current units.
+        /// </summary>
+        public string UnitLabel()
+        {
+            switch (Rank)
+            {
+                case 1: return Pritatia.Utilities.OrcaManager.b().aq().ct("length");
+                case 2: return Pritatia.Utilities.OrcaManager.b().aq().ct("area");
+                case 3: return Pritatia.Utilities.OrcaManager.b().aq().ct("volume");
+                default: return "ea";
+            }
+        }
+    }
+}
