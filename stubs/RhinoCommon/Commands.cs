@@ -148,7 +148,17 @@ namespace Rhino.PlugIns
 		public virtual object GetPlugInObject() { return null; }
 		protected virtual LoadReturnCode OnLoad(ref string errorMessage) { return LoadReturnCode.Success; }
 		protected virtual void OnShutdown() { }
-		protected virtual void CreateCommands() { commandsCreated = true; }
+		/// <summary>As the host does: the plug-in assembly's public command classes not yet registered are created and added.</summary>
+		protected virtual void CreateCommands()
+		{
+			commandsCreated = true;
+			foreach (Type t in Assembly.GetTypes())
+			{
+				if (!t.IsPublic || t.IsAbstract || t.ContainsGenericParameters || !typeof(Commands.Command).IsAssignableFrom(t) || t.GetConstructor(Type.EmptyTypes) == null) continue;
+				if (commands.Exists(c => c.GetType() == t)) continue;
+				RegisterCommand((Commands.Command)Activator.CreateInstance(t));
+			}
+		}
 		protected virtual bool ShouldCallWriteDocument(FileIO.FileWriteOptions options) { return false; }
 		protected virtual void WriteDocument(RhinoDoc doc, FileIO.BinaryArchiveWriter archive, FileIO.FileWriteOptions options) { }
 		protected virtual void ReadDocument(RhinoDoc doc, FileIO.BinaryArchiveReader archive, FileIO.FileReadOptions options) { }

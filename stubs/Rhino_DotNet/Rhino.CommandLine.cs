@@ -29,6 +29,7 @@ namespace RMA.Rhino
 		{
 			builtIns["SelNone"] = args => { MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc(); if (doc != null) doc.UnselectAll(); return true; };
 			builtIns["SelAll"] = args => { MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc(); if (doc != null) doc.SelectAll(); return true; };
+			builtIns["Undo"] = args => { MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc(); return doc != null && doc.UndoLast(); };
 			// View, options and display commands have nothing to act on without a display.
 			foreach (string name in new[] { "Zoom", "Options", "CullControlPolygon", "DocumentPropertiesPage", "Redraw", "Enter", "Cancel" })
 				builtIns[name] = args => true;

@@ -108,7 +108,7 @@ namespace Pritatia.Commands
                         monoHull.Vertices.Add(mesh.VertexList[i].X, mesh.VertexList[i].Y, mesh.VertexList[i].Z);
 
                     for (int j = 0; j < mesh.FaceList.Count; j++)
-                        monoHull.Faces.AddFace(mesh.FaceList[j][0], mesh.FaceList[j][1], mesh.FaceList[j][2], mesh.FaceList[j][3]);
+                        monoHull.Faces.AddFace(mesh.FaceList[j][0], mesh.FaceList[j][1], mesh.FaceList[j][2], mesh.FaceList[j][mesh.FaceList[j].Count - 1]);
 
                     doc.Objects.AddMesh(monoHull);
                     RhinoDocUtilities.Redraw(doc);

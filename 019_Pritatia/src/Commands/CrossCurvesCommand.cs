@@ -161,7 +161,7 @@ namespace Pritatia.Commands
                 {
                     // Angles from the form are converted through the "plane angle" unit before
                     // being passed to the simulation.
-                    heelAngles.Add(OrcaManager.Singleton.UnitSystem.Convert("plane angle", angle));
+                    heelAngles.Add(OrcaManager.Singleton.UnitSystem.ConvertToModelUnit("plane angle", angle));
                 }
                 bWriteToCSV = crossCurvesForm.WriteToCSV;
                 csvFilename = crossCurvesForm.CSVFilename;
@@ -215,7 +215,7 @@ namespace Pritatia.Commands
                 {
                     foreach (double angle in parsedHeelAngles)
                     {
-                        heelAngles.Add(OrcaManager.Singleton.UnitSystem.Convert("plane angle", angle));
+                        heelAngles.Add(OrcaManager.Singleton.UnitSystem.ConvertToModelUnit("plane angle", angle));
                     }
                 }
 
@@ -289,7 +289,7 @@ namespace Pritatia.Commands
                             heelAngles.Clear();
                             foreach (double angle in parsedHeelAngles)
                             {
-                                heelAngles.Add(OrcaManager.Singleton.UnitSystem.Convert("plane angle", angle));
+                                heelAngles.Add(OrcaManager.Singleton.UnitSystem.ConvertToModelUnit("plane angle", angle));
                             }
                             strHeelAngles = gs.String();
                         }

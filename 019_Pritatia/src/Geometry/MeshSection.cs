@@ -15,7 +15,17 @@ namespace Pritatia.Geometry
         /// </summary>
         public static List<OnPolyline> Cut(OnMesh mesh, On3dVector normal, double offset, double tolerance)
         {
+            return Cut(new[] { mesh }, normal, offset, tolerance);
+        }
+
+        /// <summary>
+        /// The cut of several meshes (the faces of one brep) chained together, so a closed hull
+        /// gives closed sections.
+        /// </summary>
+        public static List<OnPolyline> Cut(IEnumerable<OnMesh> meshes, On3dVector normal, double offset, double tolerance)
+        {
             var segments = new List<On3dPoint[]>();
+            foreach (OnMesh mesh in meshes)
             for (int f = 0; f < mesh.FaceCount(); f++)
             {
                 OnMeshFace face = mesh.Face(f);
@@ -36,7 +46,10 @@ namespace Pritatia.Geometry
                     if (crossings.TrueForAll(c => c.DistanceTo(p) > tolerance))
                         crossings.Add(p);
                 }
-                if (crossings.Count >= 2)
+                // An edge lying in the plane is met by both faces beside it; it is kept once.
+                if (crossings.Count >= 2 && !segments.Exists(g =>
+                        (g[0].DistanceTo(crossings[0]) <= tolerance && g[1].DistanceTo(crossings[1]) <= tolerance) ||
+                        (g[0].DistanceTo(crossings[1]) <= tolerance && g[1].DistanceTo(crossings[0]) <= tolerance)))
                     segments.Add(new[] { crossings[0], crossings[1] });
             }
             return Chain(segments, tolerance);

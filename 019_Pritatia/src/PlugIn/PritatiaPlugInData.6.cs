@@ -76,6 +76,9 @@ namespace Pritatia.PlugIn
 						cfdTaxon = studiesTaxon.CreateLeafFromPath("CFD Study", cfd) ;
 					}
 
+					// The stability study gets its design and underwater concepts (made when missing).
+					CleanupOrcaProductModel() ;
+
 					// Nothing was created, so the model is left unsaved.
 					if (null == stabilityTaxon && null == wcTaxon && null == cfdTaxon )
 						return true;

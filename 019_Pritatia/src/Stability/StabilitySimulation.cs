@@ -357,7 +357,8 @@ namespace Pritatia.Stability
         {
             try
             {
-                return OrcaManager.GetInstance().GetCurrentUnits().FromDisplay("plane angle", angle) * 180.0 / Math.PI;
+                // The commands hand the heel angles over in model units (radians, ConvertToModelUnit).
+                return angle * 180.0 / Math.PI;
             }
             catch (Exception)
             {

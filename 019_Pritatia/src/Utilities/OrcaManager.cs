@@ -530,11 +530,12 @@ namespace Pritatia.Utilities
 
         public On3dVector GlobalZ() { return new On3dVector(0, 0, 1); }
 
-        public On3dVector GetWorldXAxis() { return new On3dVector(1, 0, 0); }
+        /// <summary>The editing planes' axes (OrcaEditPlane): X across the ship, Y along it, Z up, so a station plane spans X and Z.</summary>
+        public On3dVector GetWorldXAxis() { return q(); }
 
-        public On3dVector GetWorldYAxis() { return new On3dVector(0, 1, 0); }
+        public On3dVector GetWorldYAxis() { return o(); }
 
-        public On3dVector GetWorldZAxis() { return new On3dVector(0, 0, 1); }
+        public On3dVector GetWorldZAxis() { return p(); }
 
         public On3dVector CenterplaneNormal() { return q(); }
 

@@ -52,7 +52,7 @@ namespace Pritatia.Stability
                 double value = degrees;
                 try
                 {
-                    value = OrcaManager.GetInstance().GetCurrentUnits().ToDisplay("plane angle", degrees * Math.PI / 180.0);
+                    value = degrees * Math.PI / 180.0;
                 }
                 catch (Exception)
                 {

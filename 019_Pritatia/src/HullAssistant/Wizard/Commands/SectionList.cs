@@ -223,9 +223,8 @@ namespace Pritatia.HullAssistant.Wizard.Commands
                 if (visibleOnly && !section.Visible)
                     continue;
                 On3dVector normal = new On3dVector(section.Normal.X, section.Normal.Y, section.Normal.Z);
-                foreach (OnMesh mesh in GeometryAnalysis.MeshesOf(geometry))
-                    foreach (OnPolyline polyline in MeshSection.Cut(mesh, normal, section.Coordinate, tolerance))
-                        result.Add(new OnPolylineCurve(polyline));
+                foreach (OnPolyline polyline in MeshSection.Cut(GeometryAnalysis.MeshesOf(geometry), normal, section.Coordinate, tolerance))
+                    result.Add(new OnPolylineCurve(polyline));
             }
             return result;
         }
@@ -277,14 +276,11 @@ namespace Pritatia.HullAssistant.Wizard.Commands
                 foreach (Section section in sections)
                 {
                     On3dVector normal = new On3dVector(section.Normal.X, section.Normal.Y, section.Normal.Z);
-                    foreach (OnMesh mesh in GeometryAnalysis.MeshesOf(rhinoObject.Geometry()))
+                    foreach (OnPolyline polyline in MeshSection.Cut(GeometryAnalysis.MeshesOf(rhinoObject.Geometry()), normal, section.Coordinate, tolerance))
                     {
-                        foreach (OnPolyline polyline in MeshSection.Cut(mesh, normal, section.Coordinate, tolerance))
-                        {
-                            MRhinoCurveObject curveObject = AddCurve(doc, new OnPolylineCurve(polyline), visible && section.Visible, section.Color);
-                            if (curveObject != null)
-                                section.GeometryReferences().Add(curveObject.ModelObjectId());
-                        }
+                        MRhinoCurveObject curveObject = AddCurve(doc, new OnPolylineCurve(polyline), visible && section.Visible, section.Color);
+                        if (curveObject != null)
+                            section.GeometryReferences().Add(curveObject.ModelObjectId());
                     }
                 }
             }

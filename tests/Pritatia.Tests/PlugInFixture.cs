@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Pritatia.PlugIn;
+using Rhino;
+using Rhino.Commands;
+using Rhino.Geometry;
+using Rhino.PlugIns;
+
+// The plug-in data and the host's active document are shared, so test classes run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Pritatia.Tests
+{
+	/// <summary>
+	/// Does the host's part for the plug-in tests: a headless document, the load through the host's
+	/// load path (which the licence check refuses), and what InitializePlugIn does past that check
+	/// (product model, dock bars, event watcher, section handler, command registration as the host
+	/// does after a successful load). The licence check itself is left as it is.
+	/// </summary>
+	internal static class PlugInFixture
+	{
+		private static readonly object gate = new object();
+		private static MisaDexPlugIn plugIn;
+		private static LoadReturnCode loadResult;
+		private static Timer answerTimer;
+
+		/// <summary>Texts of the message boxes answered so far (title, then the message).</summary>
+		public static readonly ArrayList Messages = new ArrayList();
+
+		public static LoadReturnCode LoadResult { get { Start(); return loadResult; } }
+
+		/// <summary>The message boxes the load showed.</summary>
+		public static string[] LoadMessages { get { Start(); return loadMessages; } }
+		private static string[] loadMessages;
+
+		/// <summary>The plug-in, loaded through the host's path, then set up behind the licence check.</summary>
+		public static MisaDexPlugIn Start()
+		{
+			lock (gate)
+			{
+				if (plugIn != null) return plugIn;
+				AnswerMessageBoxes();
+				RhinoDoc.CreateHeadless(null).Activate();
+				plugIn = new MisaDexPlugIn();
+				string message;
+				loadResult = Rhino.PlugIns.PlugIn.LoadPlugIn(plugIn, out message);
+				lock (Messages) loadMessages = Messages.Cast<string>().ToArray();
+				SetUpBehindCheck(plugIn);
+				return plugIn;
+			}
+		}
+
+		/// <summary>A new empty active document.</summary>
+		public static RhinoDoc NewDocument()
+		{
+			Start();
+			RhinoDoc doc = RhinoDoc.CreateHeadless(null);
+			doc.Activate();
+			return doc;
+		}
+
+		/// <summary>Adds a closed box hull from (0, -B/2, 0) to (L, B/2, D) and returns its id.</summary>
+		public static Guid AddBox(RhinoDoc doc, double length, double beam, double depth)
+		{
+			return doc.Objects.AddBrep(Brep.CreateFromBox(new BoundingBox(new Point3d(0, -beam / 2, 0), new Point3d(length, beam / 2, depth))));
+		}
+
+		/// <summary>Runs a typed command line as the host's prompt does.</summary>
+		public static bool Run(string line)
+		{
+			Start();
+			return RhinoApp.RunScript(line, true);
+		}
+
+		// What InitializePlugIn does once the licence check has passed, in the same order.
+		private static void SetUpBehindCheck(MisaDexPlugIn p)
+		{
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			Set(data, "orcaPlugIn", p);
+			FenleLio.Framework.Globalization.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+			if (!data.InitializeOrcaProductModel()) throw new InvalidOperationException("The product model did not initialise.");
+			data.SetRealtimeHydroProperties(null);
+			RMA.UI.MRhinoDockBarManager.DisableHideOnDeactivate(true);
+
+			var move = new Pritatia.Forms.MoveObjectUserControl(data);
+			Guid moveId = (Guid)typeof(PritatiaPlugInData).Assembly.GetType("Pritatia.PlugIn.Class0").GetMethod("smethod_0").Invoke(null, null);
+			var moveBar = new RMA.UI.MRhinoUiDockBar(moveId, "MisaDex Move", move);
+			Set(data, "moveObjectControl", move);
+			Set(data, "moveDockBar", moveBar);
+			RMA.UI.MRhinoDockBarManager.CreateRhinoDockBar(p, moveBar, false, RMA.UI.MRhinoUiDockBar.DockLocation.floating,
+				RMA.UI.MRhinoUiDockBar.DockStyle.left | RMA.UI.MRhinoUiDockBar.DockStyle.right, System.Drawing.Point.Empty);
+
+			var pages = new Pritatia.Controls.OrcaTreeTabPages(data);
+			var tree = new Pritatia.Controls.OrcaTreeDockBar(Pritatia.Controls.OrcaTreeDockBar.ID(), "MisaDex Tree", pages);
+			Set(data, "treeTabPages", pages);
+			Set(data, "treeDockBar", tree);
+			RMA.UI.MRhinoDockBarManager.CreateRhinoDockBar(p, tree, false, RMA.UI.MRhinoUiDockBar.DockLocation.floating,
+				RMA.UI.MRhinoUiDockBar.DockStyle.left | RMA.UI.MRhinoUiDockBar.DockStyle.right, System.Drawing.Point.Empty);
+
+			Set(data, "eventWatch", new PritatiaEventWatch(data));
+			Set(data, "realTimeSectionHandler", new RealTimeSectionHandler(data));
+
+			var m = Pritatia.Utilities.OrcaManager.b();
+			cf.a(m.ae(), m.af(), m.ag(), m.ah());
+			m.a((EventHandler)Delegate.CreateDelegate(typeof(EventHandler), data, "Refresh"));
+
+			// The host then creates the plug-in's commands and offers them on the command line.
+			typeof(MisaDexPlugIn).GetMethod("CreateCommands", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(p, null);
+			MethodInfo register = typeof(Command).GetMethod("Register", BindingFlags.Static | BindingFlags.NonPublic);
+			foreach (Command c in p.GetCommands()) register.Invoke(null, new object[] { c });
+		}
+
+		private static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
+		/// <summary>Message boxes are noted and answered with their first button, as the host example does.</summary>
+		private static void AnswerMessageBoxes()
+		{
+			answerTimer = new Timer { Interval = 200 };
+			answerTimer.Tick += (s, e) =>
+			{
+				foreach (Form form in new ArrayList(Application.OpenForms))
+				{
+					if (!form.GetType().Name.Contains("MessageBox")) continue;
+					string text = form.Text;
+					foreach (Control c in form.Controls)
+						if (!(c is Button) && !string.IsNullOrEmpty(c.Text)) text += "\n" + c.Text;
+					// Mono's message box draws its text itself, from this field.
+					FieldInfo body = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+					if (body != null) text += "\n" + body.GetValue(form);
+					lock (Messages) Messages.Add(text);
+					form.Close();
+				}
+			};
+			answerTimer.Start();
+		}
+	}
+}

@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Linq;
+using Pritatia.Geometry;
+using Pritatia.PlugIn;
+using Rhino;
+using Rhino.Commands;
+using Rhino.PlugIns;
+using RMA.OpenNURBS;
+using RMA.Rhino;
+using Xunit;
+
+namespace Pritatia.Tests
+{
+	public class ShellStabilitySectionsTests
+	{
+		[Fact]
+		public void P1_LoadIsRefusedThenBehindTheCheckTheModelAndCommandsAreSetUp()
+		{
+			Assert.Equal(LoadReturnCode.ErrorShowDialog, PlugInFixture.LoadResult);
+			Assert.Contains(PlugInFixture.LoadMessages, m => m.StartsWith("No MisaDex license found.") && m.Contains("not currently authorized to load"));
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			Assert.NotNull(data.StabilityStudy);
+			Assert.NotNull(data.WeightCostStudy);
+			Assert.NotNull(data.TreeDockbar);
+			Assert.NotNull(data.MoveObjectControl);
+			Assert.Contains(Command.GetCommandList(), c => c.EnglishName == "OrcaHydrostatics");
+			Assert.IsType<OrcaScriptData>(PlugInFixture.Start().GetPlugInObject());
+		}
+
+		[Fact]
+		public void P1_AGatedCommandKeepsItsOwnLicenceCheckAndLeavesTheDocumentAlone()
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
+			Assert.False(PlugInFixture.Run("OrcaSections " + box + " Enter"));
+			lock (PlugInFixture.Messages) Assert.Contains(PlugInFixture.Messages.Cast<string>(), m => m.StartsWith("MisaDex command not authorized"));
+			Assert.Single(doc.Objects);
+		}
+
+		[Fact]
+		public void P1_HelpContentsWithoutTheHelpFileSaysSo()
+		{
+			PlugInFixture.NewDocument();
+			lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
+			Assert.False(PlugInFixture.Run("OrcaHelp HelpType=Contents Enter"));
+			lock (PlugInFixture.Messages) Assert.Contains(PlugInFixture.Messages.Cast<string>(), m => m.StartsWith("MisaDex Error") && m.Contains("Could not locate MisaDex Help File"));
+		}
+
+		[Fact]
+		public void P2_CrossCurvesOfABoxAtOneMetreDraftGiveItsHydrostaticsAndRightingArm()
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			string csv = Path.Combine(Path.GetTempPath(), "box-cross-curves-" + Guid.NewGuid().ToString("N") + ".csv");
+			Assert.True(PlugInFixture.Run("OrcaCrossCurves " + box + " Enter SinkageOptions=SpecifySinkage 1 HeelAngles 0,10 WriteToCSV=Yes \"" + csv + "\" Enter"));
+			string[] lines = File.ReadAllLines(csv);
+			File.Delete(csv);
+			// 10 x 4 box at 1 m draft: V = 40, Awp = 40, KB = 0.5, BMt = B^2/12T = 4/3.
+			string[] header = lines[Array.IndexOf(lines, "Hydrostatic Data") + 1].Split(',').Select(h => h.Trim()).ToArray();
+			string[] upright = lines[Array.IndexOf(lines, "Hydrostatic Data") + 3].Split(',');
+			Func<string, double> col = name => double.Parse(upright[Array.IndexOf(header, name)], System.Globalization.CultureInfo.InvariantCulture);
+			Assert.Equal(40, col("Volume"), 6);
+			Assert.Equal(40, col("WpArea"), 6);
+			Assert.Equal(0.5, col("VCB"), 6);
+			Assert.Equal(4.0 / 3, col("BMt"), 6);
+			// Wall-sided at 10 deg with G at the keel: GZ = sin(10)(KB + BM + BM/2 tan^2(10)) = 0.32195.
+			string[] heeled = lines.First(l => l.StartsWith("10, ")).Split(',');
+			Assert.Equal(0.32195, double.Parse(heeled[2], System.Globalization.CultureInfo.InvariantCulture), 4);
+		}
+
+		[Fact]
+		public void P5_AStationOfTheBoxIsDrawnAsItsClosedCrossSection()
+		{
+			// What OrcaSections does past its own licence check: the picked hull and a station at x = 5
+			// go into the section list, then the list is drawn into the document.
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			var saved = data.SectionList;
+			try
+			{
+				data.SectionList = new Pritatia.HullAssistant.Wizard.Commands.SectionList();
+				data.SectionList.f().Add(box);
+				Assert.True(data.SectionList.a(new Section(SectionType.Station, 0, 5, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Red)), 0.001, 1));
+				data.SectionList.a(RhUtil.RhinoApp().ActiveDoc(), true);
+				var curve = (Rhino.Geometry.Curve)doc.Objects.Single(o => o.Id != box).Geometry;
+				Assert.True(curve.IsClosed);
+				Assert.Equal(2 * (4 + 3), curve.GetLength(), 6);
+				var bb = curve.GetBoundingBox(true);
+				Assert.Equal(5, bb.Min.X, 6);
+				Assert.Equal(5, bb.Max.X, 6);
+				Assert.Equal(4, bb.Max.Y - bb.Min.Y, 6);
+			}
+			finally
+			{
+				data.SectionList = saved;
+			}
+		}
+
+		[Fact]
+		public void P5_EditPlaneSetsTheStationAndWaterplaneConstructionPlanes()
+		{
+			PlugInFixture.NewDocument();
+			Assert.True(PlugInFixture.Run("OrcaEditPlane Station"));
+			IOnPlane plane = RhUtil.RhinoApp().ActiveView().ActiveViewport().ConstructionPlane().m_plane;
+			Assert.Equal(1, Math.Abs(plane.zaxis.x), 9);
+			Assert.True(PlugInFixture.Run("OrcaEditPlane Waterplane"));
+			plane = RhUtil.RhinoApp().ActiveView().ActiveViewport().ConstructionPlane().m_plane;
+			Assert.Equal(1, plane.zaxis.z, 9);
+		}
+	}
+}
