@@ -1,0 +1,367 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Aga.Controls.Tree;
+using FenleLio.Framework;
+using FenleLio.Framework.Business;
+using FenleLio.Framework.Client;
+using FenleLio.Framework.Client.Winforms.Controls;
+using FenleLio.Geometry;
+using FenleLio.Graphics3d;
+using FenleLio.Math;
+using FenleLio.ProductModel.Client.Winforms;
+using Xunit;
+using TabPage = Crownwood.Magic.Controls.TabPage;
+
+namespace FenleLio.ProductModel.Client.Tests
+{
+	/// <summary>A component that can be catalogued (made immutable).</summary>
+	public class Block : ComponentBase
+	{
+		public override bool CanMakeImmutable { get { return true; } }
+		public override bool MakeImmutable() { _mutability = new Mutability(MutabilityState.Immutable); return true; }
+	}
+
+	/// <summary>
+	/// The started workbench window (frmMain with the start's App.config) holding a document with study S
+	/// and concept Boat, all made by typed commands.
+	/// </summary>
+	public class Bench : IDisposable
+	{
+		public readonly frmMain Main;
+		public readonly string Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+		public ITaxonomy Root, Study;
+		public Concept Boat;
+
+		public Bench()
+		{
+			// xunit's -noappdomain run reads the runner's .config: point the domain at this assembly's
+			// copy of the start's App.config and drop Mono's cached configuration.
+			var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
+			setup.ConfigurationFile = typeof(Bench).Assembly.Location + ".config";
+			var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			system.SetValue(null, Activator.CreateInstance(system.GetValue(null).GetType(), true));
+			Directory.CreateDirectory(Folder);
+			Main = new frmMain();
+			Main.Show();
+			Application.DoEvents();
+			Run("_CreateNewDocument " + File("m.xml"));
+			Run("_CreateStudy Studies S Hull Trials Yard");
+			Run("_CreateConcept Studies/S/Concepts Boat Patrol Me Fast 500 {0,0,1.5} 100 200 300 0 0 0");
+			Root = (ITaxonomy)Main.Document.GetEntryPoint("ProductModel");
+			Study = (ITaxonomy)((ILeafTaxon)Root.Find("S")).Data;
+			Boat = (Concept)Data(Study.Find("Boat"));
+		}
+
+		public string File(string name) => Path.Combine(Folder, name);
+
+		/// <summary>Disposes the window and its pages now; Mono's finalizers would touch the closed display at exit.</summary>
+		public void Dispose()
+		{
+			foreach (var page in Pages.ToList())
+				page.Control?.Dispose();
+			Main.Dispose();
+		}
+
+		public static object Data(ITaxon taxon) => ((ILeafTaxon)taxon).Data;
+
+		/// <summary>Submits each line at the prompt; message boxes get OK, other dialogs get the steps in turn.</summary>
+		public List<string> Run(string line, params Action<Form>[] steps)
+		{
+			var prompt = (CommandPrompt)Main.DockingManager.Contents["Commands"].Control;
+			var boxes = new List<string>();
+			var queue = new Queue<Action<Form>>(steps);
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				var box = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal);
+				var text = box?.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (text != null) { boxes.Add((string)text.GetValue(box)); box.DialogResult = DialogResult.OK; }
+				else if (box != null && queue.Count > 0) { var step = queue.Dequeue(); box.BeginInvoke(new Action(() => step(box))); }
+			};
+			timer.Start();
+			try { prompt.SubmitInput(line); } finally { timer.Dispose(); }
+			return boxes;
+		}
+
+		public static void Accept(Form dialog) => dialog.AcceptButton.PerformClick();
+
+		public static T Field<T>(object o, string name)
+		{
+			for (var t = o.GetType(); t != null; t = t.BaseType)
+			{
+				var field = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+				if (field != null) return (T)field.GetValue(o);
+			}
+			throw new MissingFieldException(name);
+		}
+
+		public IEnumerable<TabPage> Pages => Main.TabbedGroups.ActiveLeaf.TabPages.Cast<TabPage>();
+
+		/// <summary>A simulation "Run1" of Boat at 1 m/s surge, 0 to 1 s in steps of 0.1 s, under Studies/S/Simulations.</summary>
+		public ILeafTaxon AddSimulation(out DynamicSimulation sim)
+		{
+			sim = new DynamicSimulation(new EulerDynamicState { U = 1 }.StateVector, Boat, true) { BeginTime = 0, EndTime = 1, TimeStep = 0.1 };
+			Main.Document.AddInstance(sim);
+			return (ILeafTaxon)((ITaxonomy)Study.Find("Simulations")).AppendChildTaxon("Run1", sim);
+		}
+	}
+
+	public class ProductModelClientTests
+	{
+		private static string Names(ITaxonomy taxonomy) => string.Join(",", taxonomy.Cast<ITaxon>().Select(t => t.Name));
+
+		/// <summary>Expands the navigator node and lists the names below it, e.g. "Studies(S(...))".</summary>
+		private static string Shown(TreeNodeAdv node, int depth)
+		{
+			node.IsExpanded = true;
+			Application.DoEvents();
+			return string.Join(",", node.Children.Select(c => ((ITaxon)c.Tag).Name + (depth > 1 && !c.IsLeaf ? "(" + Shown(c, depth - 1) + ")" : "")));
+		}
+
+		[Fact]
+		public void ATypedStudyAndConceptsFromPromptAndConceptFormAreEditedRenamedAndShownInTheNavigator()
+		{
+			using var b = new Bench();
+			var study = (IStudy)Bench.Data(b.Root.Find("S"));
+			Assert.Equal(new[] { "Hull", b.Main.CurrentUserName, "Trials", "Yard" }, new[] { study.Title, study.Author, study.Description, (string)study.GetType().GetProperty("Organization").GetValue(study) });
+			Assert.Equal(new[] { 500.0, 100, 200, 300 }, new[] { b.Boat.Mass, b.Boat.Ixx, b.Boat.Iyy, b.Boat.Izz });
+			Assert.Equal(1.5, b.Boat.CenterOfMass.Z);
+
+			Form dialog = null;
+			b.Run("CreateConcept Studies/S/Concepts", form =>
+			{
+				dialog = form;
+				Bench.Field<TextBox>(form, "_txtName").Text = "Skiff";
+				Bench.Field<TextBox>(form, "_txtTitle").Text = "Tender";
+				Bench.Field<Button>(form, "_btnOK").PerformClick();
+			});
+			Assert.IsType<ConceptForm>(dialog);
+			Assert.Equal("Tender", ((IConcept)Bench.Data(b.Study.Find("Skiff"))).Title);
+
+			b.Run("_EditConcept Studies/S/Concepts/Boat Cutter");
+			Assert.Equal("Cutter", b.Boat.Title);
+			Assert.Equal(500, b.Boat.Mass);
+			b.Run("_RenameTaxon Studies/S/Concepts/Skiff Dinghy");
+			var tree = (TaxonomyTreeView)b.Main.DockingManager.Contents["Navigator"].Control;
+			Assert.Equal("Studies(S(Requirements,Environments,Concepts(Boat,Dinghy),Force Model Configurations,Scenarios,Simulations)),Catalogs", Shown(tree.Root, 4));
+		}
+
+		[Fact]
+		public void ATerrainInANewTaxonomyIsCopiedAndItsTaxonomyMovedIntoACatalogAsAFrozenClone()
+		{
+			using var b = new Bench();
+			b.Main.SelectionSet.Add(b.Root.Find("Catalogs"));
+			b.Run("_CreateCatalog");
+			b.Run("Cat");
+			var catalog = (Catalog)Bench.Data(b.Root.Find("Cat"));
+			b.Run("_CreateTaxonomy Studies/S/Environments Seas");
+			b.Run("");
+			b.Run("_CreateFlatTerrain Studies/S/Environments/Seas Calm");
+			var terrain = (FlatTerrainEnvironment)Bench.Data(b.Study.Find("Calm"));
+
+			b.Run("_CopyTaxon Studies/S/Environments/Seas/Calm Studies/S/Environments");
+			b.Run("_MoveTaxon Studies/S/Environments/Seas Catalogs/Cat/Environments");
+			var environments = (ITaxonomy)b.Study.Find("Environments");
+			Assert.Equal("Calm", Names(environments));
+			Assert.NotSame(terrain, Bench.Data(environments.Find("Calm")));
+			var moved = (ITaxonomy)catalog.Find("Seas");
+			Assert.Equal("Environments", moved.Parent.Name);
+			Assert.IsType<FlatTerrainEnvironment>(Bench.Data(moved.Find("Calm")));
+			Assert.NotSame(terrain, Bench.Data(moved.Find("Calm")));
+			Assert.True(MutabilityHelpers.IsImmutable((IImmutable)Bench.Data(moved.Find("Calm"))));
+			Assert.False(MutabilityHelpers.IsImmutable((IImmutable)Bench.Data(environments.Find("Calm"))));
+		}
+
+		[Fact]
+		public void CatalogMaterialsAndInstancesComponentsRelationshipsAndAWbsReachTheConcept()
+		{
+			using var b = new Bench();
+			b.Main.SelectionSet.Add(b.Root.Find("Studies"));
+			Assert.Equal(new[] { "Restrictions on parent taxonomy are incompatable with cataloge" }, b.Run("_CreateCatalog"));
+			b.Run("_Cancel");
+			b.Main.SelectionSet.Add(b.Root.Find("Catalogs"));
+			b.Run("_CreateCatalog");
+			b.Run("Cat");
+			var catalog = (Catalog)Bench.Data(b.Root.Find("Cat"));
+			System.IO.File.WriteAllText(b.File("mat.xml"), "<Materials><Material name=\"Steel\" densityType=\"Volume\" density=\"7850\" /><Material name=\"Plate\" densityType=\"area\" density=\"40\" /></Materials>");
+			b.Main.SelectionSet.Add(catalog.Find("Materials"));
+			b.Run("_ImportMaterialCatalog");
+			b.Run(b.File("mat.xml"));
+			Assert.Equal("Steel,Plate", Names((ITaxonomy)catalog.Find("Materials")));
+			Assert.Equal(7850, ((VolumeMaterial)Bench.Data(catalog.Find("Steel"))).Density);
+			Assert.IsType<AreaMaterial>(Bench.Data(catalog.Find("Plate")));
+
+			var hull = new Block { Mass = 7 };
+			b.Main.Document.AddInstance(hull);
+			((ITaxonomy)catalog.Find("Components")).AppendChildTaxon("Hull", hull, true);
+			b.Main.SelectionSet.Add(catalog.Find("Hull"));
+			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy);
+			b.Run("_CreateCatalogInstance");
+			b.Run("");
+			b.Run("Hull1");
+			var engine = new Block { Mass = 3 };
+			b.Main.Document.AddInstance(engine);
+			((ITaxonomy)b.Root.Find("Catalogs")).AppendChildTaxon("Engine", engine);
+			b.Run("_AddComponentToConcept Studies/S/Concepts/Boat Catalogs/Engine Motor");
+			Assert.Equal("Hull1,Motor", Names(b.Boat.ComponentTaxonomy));
+			var hull1 = (IComponent)Bench.Data(b.Boat.ComponentTaxonomy.Find("Hull1"));
+			Assert.IsType<ComponentCatalogInstance>(hull1);
+			Assert.Equal(7, hull1.Mass);
+
+			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy.Find("Motor"));
+			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy.Find("Hull1"));
+			b.Run("_CreateComponentRelationship");
+			b.Run("");
+			b.Run("");
+			var relation = (IComponentRelationship)Assert.Single(engine.GetInstanceAttributes(typeof(ComponentRelationshipInstanceAttribute), typeof(ComponentRelationship))).Data;
+			Assert.Equal(ComponentRelationshipType.PartOf, relation.RelationshipType);
+			Assert.Same(hull1, relation.Component);
+			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy.Find("Motor"));
+			b.Run("_ShowRelatedComponent");
+			Assert.Same(hull1, Assert.Single(b.Main.SelectionSet));
+
+			System.IO.File.WriteAllText(b.File("wbs.xml"), "<WBS><Account name=\"100\" title=\"Hull\"><Account name=\"110\" title=\"Plating\" /></Account><Account name=\"200\" title=\"Machinery\" /></WBS>");
+			b.Run("_CreateWorkBreakdownStructure Studies/S/Concepts/Boat " + b.File("wbs.xml"));
+			Assert.Equal("100-Hull,200-Machinery", Names(b.Boat.WorkBreakdownStructure));
+			Assert.Equal("110-Plating", Names((ITaxonomy)b.Boat.WorkBreakdownStructure.Find("100-Hull")));
+		}
+
+		[Fact]
+		public void ASimulationGetsItsSolverRunsExportsItsHistoryAndIsCleared()
+		{
+			using var b = new Bench();
+			var leaf = b.AddSimulation(out var sim);
+			var body = sim.Bodies[0];
+
+			b.Main.SelectionSet.Add(leaf);
+			b.Run("_ChangeSolverType");
+			b.Run("");
+			b.Run("RungeKutta4");
+			Assert.Equal(DifferentialEquationSolverType.RungeKutta4, body.SystemOfEquations.SolverType);
+			b.Main.SelectionSet.Add(leaf);
+			b.Run("_RunAll");
+			b.Run("");
+			b.Run("");
+			var history = Assert.Single(body.Histories);
+
+			b.Main.SelectionSet.Add(new DecomposedPart(body, body.Histories[0], "History"));
+			b.Run("_ExportHistory");
+			b.Run("");
+			b.Run(b.File("h.csv"));
+			string[] lines = System.IO.File.ReadAllLines(b.File("h.csv"));
+			Assert.Equal(4 + history.Count, lines.Length);
+			int u = Array.IndexOf(lines[1].Split(','), "\"u\"");
+			Assert.Equal("\"kn\"", lines[3].Split(',')[u]);
+			string[] last = lines.Last().Split(',');
+			// X = 1 m after 1 s at 1 m/s, u = 1 m/s in knots (1852 m per 3600 s)
+			Assert.Equal(new[] { 1.0, 1.0, System.Math.Round(3600 / 1852.0, 9) }, new[] { last[0], last[1], last[u] }.Select(v => System.Math.Round(double.Parse(v, CultureInfo.InvariantCulture), 9)));
+
+			b.Main.SelectionSet.Add(leaf);
+			b.Run("_ClearHistories");
+			b.Run("");
+			Assert.Equal(new[] { "All histories in simulation Run1" + Environment.NewLine }, b.Run(""));
+			Assert.Empty(body.Histories);
+
+			var forces = new ForceModelConfiguration();
+			forces.AddForceModel("Load", typeof(Block).AssemblyQualifiedName);
+			forces.AddDataService("Waves", typeof(Block).AssemblyQualifiedName);
+			b.Main.Document.AddInstance(forces);
+			((ITaxonomy)b.Study.Find("Force Model Configurations")).AppendChildTaxon("Forces", forces);
+			b.Run("_ClearForceModelConfiguration Studies/S/Forces ForceModels");
+			Assert.Empty(forces.ForceModelNames);
+			Assert.Equal("Waves", Assert.Single(forces.DataServiceNames));
+			b.Run("_ClearForceModelConfiguration Studies/S/Forces All");
+			Assert.Empty(forces.DataServiceNames);
+		}
+
+		[Fact]
+		public void TheSimulationFormsRunPlayAndListTheSelectedSimulation()
+		{
+			using var b = new Bench();
+			var leaf = b.AddSimulation(out var sim);
+			b.Main.SelectionSet.Add(leaf);
+			b.Run("RunAllInteractive", Bench.Accept);
+			var run = (RunInteractiveForm)b.Pages.Single(p => p.Title == "Run All View: 01").Control;
+			Bench.Field<Button>(run, "_btnStart").PerformClick();
+			var log = Bench.Field<RichTextBox>(run, "_txtBox");
+			for (var until = DateTime.Now.AddSeconds(30); DateTime.Now < until && !log.Text.Contains("Finished 1 Simulations");)
+				Application.DoEvents();
+			Assert.Contains("Finished 1 Simulations", log.Text);
+			Assert.Equal(10, Assert.Single(sim.Bodies[0].Histories).Count);
+
+			b.Run("PlaySimulation Studies/S/Run1");
+			Assert.Equal(2, sim.Bodies[0].Histories.Count);
+			Assert.Equal(SimulationStatus.Ready, sim.CurrentStatus);
+
+			b.Main.SelectionSet.Add(leaf);
+			b.Run("CreateDynamicSimulationView", Bench.Accept);
+			var view = (DynamicSimulationView)b.Pages.Single(p => p.Title == "Simulation View: 01").Control;
+			Assert.Same(leaf, Assert.Single(view.Presenter.Simulations));
+			b.Run("CreateTaxonByIDView Simulations");
+			var ids = Bench.Field<DataGridView>(b.Pages.Single(p => p.Title == "Simulation Taxons").Control, "_taxons");
+			Assert.Equal("Run1", Assert.Single(ids.Rows.Cast<DataGridViewRow>()).Cells["_fullName"].Value);
+		}
+
+		[Fact]
+		public void AGraphicsWindowShowsTheConceptProjectsCutsCapturesAndTheComponentMeshExports()
+		{
+			using var b = new Bench();
+			var box = new Block();
+			box.SetGeometry(MeshFactory.RectangularSolid(new Point3DVal(0, 0, 0), new Point3DVal(2, 3, 4)));
+			b.Main.Document.AddInstance(box);
+			b.Boat.ComponentTaxonomy.AppendChildTaxon("Box", box);
+
+			b.Run("NewGraphicsWindow Hull FenleLio.Graphics3d.Winforms.TaxonGeometryView FenleLio.Graphics3d.Winforms");
+			var view = (IGraphic3dMVPView)b.Pages.Single(p => p.Title == "Hull 01").Control;
+			b.Main.SelectionSet.Add(b.Study.Find("Boat"));
+			b.Run("SetViewpart", Bench.Accept);
+			Assert.Same(b.Study.Find("Boat"), Assert.Single((IEnumerable<object>)((ITaxonGeometryPresenter)view.Presenter).ViewPart));
+			b.Run("FitScene");
+			b.Run("SetGraphicProjection Parallel");
+			Assert.Equal(Camera.Projection.Parallel, view.Presenter.CameraTransform.ProjectionType);
+			b.Run("ShowNormals true");
+			Assert.True(view.Presenter.RootNode.Attributes.Primitive.Value.HasFlag(PrimitiveType.Normals));
+			b.Run("InsertCuttingPlane {0,0,1} 1");
+			Assert.Single(Bench.Field<System.Collections.ICollection>(view.Presenter, "_clippingPlanes"));
+			b.Run("DisableCuttingPlane");
+			Assert.Empty(Bench.Field<System.Collections.ICollection>(view.Presenter, "_clippingPlanes"));
+			b.Run("CopyCaptureToClipboard");
+			Assert.True(Clipboard.ContainsImage());
+			Assert.Equal(((System.Windows.Forms.Control)view).ClientSize.Width, ((Bitmap)CommandMgr.Singleton.Result).Width);
+
+			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy.Find("Box"));
+			b.Run("_ExportComponentMesh");
+			b.Run(b.File("box.ply"));
+			string[] ply = System.IO.File.ReadAllLines(b.File("box.ply"));
+			Assert.Equal(new[] { "element vertex 8", "element face 6" }, new[] { ply[3], ply[7] });
+			Assert.Equal(new[] { "2 3 4", "0 0 0" }, new[] { ply[10], ply[16] });
+		}
+
+		[Fact]
+		public void TestGeometryArgumentsPrintsEachTypedGeometryArgument()
+		{
+			using var b = new Bench();
+			var output = new StringWriter();
+			var console = Console.Out;
+			Console.SetOut(output);
+			try
+			{
+				b.Run("_TestGeometryArguments true word 2.5 {4,5} {1,0,0} {0,1,0}");
+				foreach (string line in new[] { "{{1,2,3},{4,5,6}}", "{{7,8,9}}", "{0,0,1} {1,1,1}", "{{1,0,0}}", "{{2,2,2},{3,3,3}}" })
+					b.Run(line);
+			}
+			finally { Console.SetOut(console); }
+			Assert.Equal(new[] { "Bool: True", "String: word", "Double: 2.5 m", "DoubleCollection: {4 m, 5 m}", "Vector3DVal: {1,0,0}", "Point3DVal: {0,1,0}",
+				"Vector3DValCollection: {{1,2,3}, {4,5,6}}", "Point3DValCollection: {{7,8,9}}", "Vector3d: {0,0,1} m", "Point3d: {1,1,1} m",
+				"Vector3dCollection: {{1,0,0} m}", "Point3dCollection: {{2,2,2} m, {3,3,3} m}" },
+				output.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries));
+		}
+	}
+}
