@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using FenleLio.Geometry.Plot;
 using FenleLio.Geometry.Topology;
 using FenleLio.Math;
 using Xunit;
@@ -80,6 +81,23 @@ namespace FenleLio.Geometry.Tests
 			var union = ClipperUtility.Union(new List<Polygon2D> { a, b }, 10);
 			Assert.Equal(7, System.Math.Abs(Assert.Single(union).ComputeAreaProperties(out Point2DVal _)), 6);
 			Assert.Equal(1, System.Math.Abs(Polygon2D.Intersection(a, b).Sum(p => p.ComputeAreaProperties(out Point2DVal _))), 6);
+		}
+
+		[Fact]
+		public void ASurfacePlotTakesItsZRangeAndContoursFromItsData()
+		{
+			var data = new double[5, 3];
+			for (int i = 0; i < 5; i++)
+				for (int j = 0; j < 3; j++)
+					data[i, j] = i + 10 * j;
+			var plot = new SurfacePlot(new PlotVariableRange(0.0, 4.0, 5, PlotVariable.X), new PlotVariableRange(0.0, 2.0, 3, PlotVariable.Y));
+			plot.SetData(data, new PlotVariable("z"));
+
+			Assert.Equal(0, plot.MinZ);
+			Assert.Equal(24, plot.MaxZ);
+			// seven equal bands from 0 to 24, levels at their centres
+			Assert.Equal(7, plot.ContourLevels.Length);
+			Assert.Equal(24.0 / 14, plot.ContourLevels[0], 12);
 		}
 	}
 }

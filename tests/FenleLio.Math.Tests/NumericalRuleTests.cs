@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using FenleLio.Math.Blossoming;
 using Xunit;
 
 namespace FenleLio.Math.Tests
@@ -76,6 +78,55 @@ namespace FenleLio.Math.Tests
 
 			Assert.Equal(2, fit.Slope, 12);
 			Assert.Equal(1, fit.Intercept, 12);
+		}
+
+		[Fact]
+		public void AQuadraticBlossomGivesTheBezierValueOnItsDiagonalAndIsSymmetric()
+		{
+			var blossom = new Blossom<DoubleControlPoint, DoubleControlPoint>(new[] { new DoubleControlPoint(1), new DoubleControlPoint(0) }, 2);
+			blossom.SetCoefficient(new MultiIndex(1, 2, new[] { 2, 0 }), new DoubleControlPoint(1));
+			blossom.SetCoefficient(new MultiIndex(1, 2, new[] { 1, 1 }), new DoubleControlPoint(2));
+			blossom.SetCoefficient(new MultiIndex(1, 2, new[] { 0, 2 }), new DoubleControlPoint(5));
+
+			// t^2*1 + 2t(1-t)*2 + (1-t)^2*5 at t = 0.3
+			Assert.Equal(3.38, blossom.DiagonalEvaluate(new DoubleControlPoint(0.3)).Value, 12);
+			Assert.Equal(2.58, blossom.Evaluate(new[] { new DoubleControlPoint(0.2), new DoubleControlPoint(0.7) }).Value, 12);
+			Assert.Equal(2.58, blossom.Evaluate(new[] { new DoubleControlPoint(0.7), new DoubleControlPoint(0.2) }).Value, 12);
+		}
+
+		private class Decay : DifferentialEquation<DifferentialState>
+		{
+			public Decay()
+			{
+				_state.AddStateVariable(new StateVariable(new StateVariableDescriptor("t", Extent1d.Open), 0.0, true));
+				_state.AddStateVariable(new StateVariable(new StateVariableDescriptor("y", Extent1d.Open), 1.0, true));
+			}
+
+			public override IState CopyState() => new DifferentialState(_state);
+
+			public override bool Evaluate(IList<double> v)
+			{
+				_state.Update(v);
+				_state.RateVariables[0].Value = 1;
+				_state.RateVariables[1].Value = -v[1];
+				return true;
+			}
+		}
+
+		private static double OneStep(DifferentialEquationSolverType type, double h)
+		{
+			var decay = new Decay { SolverType = type };
+			decay.Initialize(new List<double> { 0, 1 });
+			((IDifferentialEquationSolver)decay.Solver).Step(h);
+			return decay.StateVector[1];
+		}
+
+		[Fact]
+		public void OneStepOfDecayMatchesTheTaylorTermsOfEachMethod()
+		{
+			double h = 0.1;
+			Assert.Equal(1 - h + h * h / 2 - h * h * h / 6 + h * h * h * h / 24, OneStep(DifferentialEquationSolverType.RungeKutta, h), 12);
+			Assert.Equal(0.9, OneStep(DifferentialEquationSolverType.StandardEuler, h), 12);
 		}
 	}
 }
