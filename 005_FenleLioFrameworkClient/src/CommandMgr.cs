@@ -321,6 +321,17 @@ namespace FenleLio.Framework.Client
 
             i++;
             status = cmd.GetCompletionStatus( false );
+
+            // A typed value that the command's checks refuse leaves the same argument current:
+            // its check's own message tells the user why before the argument is asked again.
+            if ( status == CommandStatus.Incomplete && !arg.IsCollection && cmd.CurrentArgumentIndex == argIdx
+                 && tokenArray[ i - 1 ] != String.Empty )
+            {
+              ArgumentValidationResultCollection results;
+              cmd.GetCommandStatus( out results );
+              if ( results.Contains( arg.Name ) && !results[ arg.Name ].IsValid && !String.IsNullOrEmpty( results[ arg.Name ].Message ) )
+                _context.WriteLine( results[ arg.Name ].Message );
+            }
           } // while( CommandStatus.Incomplete == status )
 
           // detect user canceling the command processing

@@ -239,6 +239,7 @@ namespace FenleLio.Workbench.Tests
 				Type(main, "_SetParallelThreadCount -1");
 				Assert.Equal("SetParallelThreadCount", Commands.CurrentCommand.Name);
 				Assert.Equal(threads, FenleLio.HPC.Parallel.ThreadsCount);
+				Assert.EndsWith("Thread Count must be greater than zero\n", Output(main));
 				Type(main, "_Cancel");
 				Assert.Null(Commands.CurrentCommand);
 				Assert.Equal("Command: ", prompt.PromptString);
