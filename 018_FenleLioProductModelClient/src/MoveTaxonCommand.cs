@@ -51,8 +51,13 @@ namespace FenleLio.ProductModel.Client
                 {
                     ITaxonomy newParent = _newParentTaxonomyArg.Value;
 
+					// A leaf is tested against the new parent's acceptance rule itself.
+					if (taxonToMove is ILeafTaxon && !newParent.IsAcceptable(taxonToMove))
+					{
+						argValRes.SetCanonical(false, "The taxon to move or one of its descendents fails to pass the new parent taxonomy's restriction test.");
+					}
 					// If the taxon to move is a taxonomy, then do a check to see if its children are acceptable
-					if (taxonToMove is ITaxonomy)
+					else if (taxonToMove is ITaxonomy)
 					{
 						ITaxonomy tenon = taxonToMove as ITaxonomy;
 						// Only leaf descendants are tested against the new parent's acceptance

@@ -167,6 +167,9 @@ namespace FenleLio.ProductModel.Client.Tests
 			var terrain = (FlatTerrainEnvironment)Bench.Data(b.Study.Find("Calm"));
 
 			b.Run("_CopyTaxon Studies/S/Environments/Seas/Calm Studies/S/Environments");
+			b.Run("_MoveTaxon Studies/S/Environments/Calm Studies/S/Concepts");
+			b.Run("_Cancel");
+			Assert.Null(((ITaxonomy)b.Study.Find("Concepts")).Find("Calm"));
 			b.Run("_MoveTaxon Studies/S/Environments/Seas Catalogs/Cat/Environments");
 			var environments = (ITaxonomy)b.Study.Find("Environments");
 			Assert.Equal("Calm", Names(environments));
