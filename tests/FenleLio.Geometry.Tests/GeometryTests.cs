@@ -73,6 +73,18 @@ namespace FenleLio.Geometry.Tests
 		}
 
 		[Fact]
+		public void ABilinearPatchEvaluatesToTheProductOfItsParameters()
+		{
+			var knots = new KnotVector(1, new List<Knot> { new Knot(0, 2), new Knot(1, 2) });
+			var net = new Point3DVal[2, 2];
+			net[0, 0] = new Point3DVal(0, 0, 0); net[1, 0] = new Point3DVal(1, 0, 0);
+			net[0, 1] = new Point3DVal(0, 1, 0); net[1, 1] = new Point3DVal(1, 1, 1);
+
+			Assert.True(new NurbsSurface(knots, new KnotVector(knots), net).Evaluate(0.3, 0.7, out Point3DVal p));
+			Assert.Equal(new[] { 0.3, 0.7, 0.21 }, new[] { p.X, p.Y, p.Z }.Select(v => System.Math.Round(v, 12)));
+		}
+
+		[Fact]
 		public void OverlappingSquaresClipToTheirUnionAndIntersection()
 		{
 			var a = new Polygon2D(new[] { new Point2DVal(0, 0), new Point2DVal(2, 0), new Point2DVal(2, 2), new Point2DVal(0, 2) });

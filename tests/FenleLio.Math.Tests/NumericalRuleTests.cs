@@ -71,6 +71,17 @@ namespace FenleLio.Math.Tests
 		}
 
 		[Fact]
+		public void DrawsFromAParetoDistributionHaveItsMean()
+		{
+			var pareto = new GeneralizedParetoDistribution(0.1, 1.0);
+			double sum = 0;
+			for (int i = 0; i < 200000; i++)
+				sum += pareto.NextDouble();
+
+			Assert.Equal(1 / 0.9, sum / 200000, 1);
+		}
+
+		[Fact]
 		public void ALineIsFittedThroughItsPoints()
 		{
 			var data = new[] { (0.0, 1.0), (1.0, 3.0), (2.0, 5.0) }.Select(p => new PersistableTuple<double, double>(p.Item1, p.Item2)).ToList();
