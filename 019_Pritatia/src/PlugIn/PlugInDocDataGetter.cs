@@ -24,17 +24,7 @@ namespace Pritatia.PlugIn
             string xml = string.Empty;
             if (archive == null || !archive.ReadString(ref xml))
                 return false;
-            if (string.IsNullOrEmpty(xml))
-                return true;
-            try
-            {
-                CriteriaSetManager.Instance().Read(xml, readMode != b0.Import);
-                return true;
-            }
-            catch (System.Xml.XmlException)
-            {
-                return false;
-            }
+            return ai.ReadSets(xml, readMode);
         }
     }
 }

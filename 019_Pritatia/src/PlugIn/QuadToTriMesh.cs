@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using FenleLio.Geometry;
 using RMA.OpenNURBS;
 using Wintellect.PowerCollections;
@@ -16,30 +17,16 @@ namespace Pritatia.PlugIn
         /// </summary>
         public static Pair<Point3DVal[], IList<IList<int>>> Quad2Tri(IEnumerable<IOnMesh> meshes)
         {
-            List<Point3DVal> vertices = new List<Point3DVal>();
+            Pair<IPoint3d[], List<IList<int>>> joined = cc.a(meshes);
             List<IList<int>> triangles = new List<IList<int>>();
-            if (meshes != null)
+            foreach (IList<int> face in joined.Second)
             {
-                foreach (IOnMesh mesh in meshes)
-                {
-                    if (mesh == null)
-                        continue;
-                    int offset = vertices.Count;
-                    for (int i = 0; i < mesh.VertexCount(); i++)
-                    {
-                        On3dPoint p = mesh.Vertex(i);
-                        vertices.Add(new Point3DVal(p.x, p.y, p.z));
-                    }
-                    for (int i = 0; i < mesh.FaceCount(); i++)
-                    {
-                        int[] vi = mesh.Face(i).vi;
-                        triangles.Add(new List<int> { vi[0] + offset, vi[1] + offset, vi[2] + offset });
-                        if (vi[2] != vi[3])
-                            triangles.Add(new List<int> { vi[0] + offset, vi[2] + offset, vi[3] + offset });
-                    }
-                }
+                triangles.Add(new List<int> { face[0], face[1], face[2] });
+                if (face.Count == 4)
+                    triangles.Add(new List<int> { face[0], face[2], face[3] });
             }
-            return new Pair<Point3DVal[], IList<IList<int>>>(vertices.ToArray(), triangles);
+            return new Pair<Point3DVal[], IList<IList<int>>>(
+                joined.First.Select(p => new Point3DVal(p.X, p.Y, p.Z)).ToArray(), triangles);
         }
     }
 }

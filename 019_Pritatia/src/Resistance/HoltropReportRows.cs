@@ -39,21 +39,13 @@ namespace Pritatia.Resistance
         public bool InRange { get { return Value >= Minimum && Value <= Maximum; } }
     }
 
-    /// <summary>A derived vessel property: name, value and unit.</summary>
-    public class VesselData
+    /// <summary>A derived vessel property: name, value and unit, held as a parameter is.</summary>
+    public class VesselData : PredictionParameter
     {
         public VesselData(string name, double value, string units)
+            : base(name, value, units)
         {
-            Name = name;
-            Value = value;
-            Units = units;
         }
-
-        public string Name { get; private set; }
-
-        public double Value { get; private set; }
-
-        public string Units { get; private set; }
     }
 
     /// <summary>The design margin added to the drag at a speed (display units).</summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Pritatia.WeightAndCost
 {
     /// <summary>
@@ -23,5 +25,19 @@ namespace Pritatia.WeightAndCost
 
         /// <summary>Value at the upper bound.</summary>
         public double EndDensity { get; private set; }
+
+        /// <summary>Segments in order as points (location, value), a shared end given once.</summary>
+        public static IList<double[]> ToPoints(IEnumerable<LinearDistribution> segments)
+        {
+            List<double[]> points = new List<double[]>();
+            foreach (LinearDistribution segment in segments)
+            {
+                double[] last = points.Count == 0 ? null : points[points.Count - 1];
+                if (last == null || last[0] != segment.LowerBound || last[1] != segment.StartDensity)
+                    points.Add(new[] { segment.LowerBound, segment.StartDensity });
+                points.Add(new[] { segment.UpperBound, segment.EndDensity });
+            }
+            return points;
+        }
     }
 }

@@ -50,18 +50,7 @@ namespace Pritatia.WeightAndCost
         /// </summary>
         public IList<double[]> GetWDData
         {
-            get
-            {
-                List<double[]> points = new List<double[]>();
-                foreach (LinearDistribution segment in segments)
-                {
-                    double[] last = points.Count == 0 ? null : points[points.Count - 1];
-                    if (last == null || last[0] != segment.LowerBound || last[1] != segment.StartDensity)
-                        points.Add(new[] { segment.LowerBound, segment.StartDensity });
-                    points.Add(new[] { segment.UpperBound, segment.EndDensity });
-                }
-                return points;
-            }
+            get { return LinearDistribution.ToPoints(segments); }
         }
     }
 }

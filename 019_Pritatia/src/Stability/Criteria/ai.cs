@@ -47,7 +47,15 @@ namespace Pritatia
         /// <summary>Reads the sets and heeling arms a document carries and adds them to those held.</summary>
         public bool a(BinaryArchiveReader archive, b0 readMode)
         {
-            string xml = archive.ReadString();
+            return ReadSets(archive.ReadString(), readMode);
+        }
+
+        /// <summary>
+        /// Adds the sets and heeling arms of the block's XML to those held (an import) or puts them
+        /// in their place (an open); false when the XML cannot be parsed.
+        /// </summary>
+        internal static bool ReadSets(string xml, b0 readMode)
+        {
             if (string.IsNullOrEmpty(xml))
                 return true;
             try
