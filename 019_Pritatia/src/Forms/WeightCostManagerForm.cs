@@ -188,7 +188,7 @@ namespace Pritatia.Forms
 
 				UnitsSystem unitsSystem = OrcaManager.Instance.UnitSystem;
 				double num = unitsSystem.ConversionFactor("length", 1.0);
-				double num2 = unitsSystem.ConversionFactor("weight", 1.0);
+				double num2 = unitsSystem.ConversionFactor("weight", OrcaManager.Instance.GravitationalAcceleration());
 				// The currency factor is always 1.0, so costs are shown and summed as stored.
 				double num3 = 1.0;
 				double totalWeight = 0.0;
@@ -318,7 +318,7 @@ namespace Pritatia.Forms
 				UnitsSystem unitsSystem = OrcaManager.Instance.UnitSystem;
 
 				double num = unitsSystem.ConversionFactor("length", 1.0);
-				double num2 = unitsSystem.ConversionFactor("weight", 1.0);
+				double num2 = unitsSystem.ConversionFactor("weight", OrcaManager.Instance.GravitationalAcceleration());
 				double num3 = 1.0;
 				double totalWeight = 0.0;
 				double totalLaborCost = 0.0;
