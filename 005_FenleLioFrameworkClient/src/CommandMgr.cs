@@ -1061,9 +1061,11 @@ namespace FenleLio.Framework.Client
       // Now find all matches.
       for ( Match parsedOutput = parser.Match( input ); parsedOutput.Success; parsedOutput = parsedOutput.NextMatch() )
       {
-        // The matched text is kept as typed, including quotes and braces, so argument parsers must
-        // strip them themselves.
-        items.Add( parsedOutput.ToString() );
+        // A quoted string loses its quotes; braces are kept for the list parsers. A blank quoted
+        // string gives no token.
+        string item = parsedOutput.ToString().Trim( '"' );
+        if ( item.Trim().Length > 0 )
+          items.Add( item );
       }
       // Now return all the matches.
       return items.ToArray();

@@ -84,38 +84,38 @@ namespace FenleLio.ProductModel.Client
 			{
 				// Load all of the argument value with the current value of the concept
 				// Load Title
-				_conceptTitleArg.SetValue(_conceptArg.BoundData.Title);
+				_conceptTitleArg.Reset(_conceptArg.BoundData.Title);
 				// Each loaded argument is marked invalid so the user is still prompted to confirm
 				// or change the value taken from the concept.
 				retVal[this._conceptTitleArg.Name].SetCanonical(false, "Not initialized");
 
 				// Load Author
-				_conceptAuthorArg.SetValue(_conceptArg.BoundData.Author);
+				_conceptAuthorArg.Reset(_conceptArg.BoundData.Author);
 				retVal[this._conceptAuthorArg.Name].SetCanonical(false, "Not initialized");
 
 				// Load Description
-				_conceptDescriptionArg.SetValue(_conceptArg.BoundData.Description);
+				_conceptDescriptionArg.Reset(_conceptArg.BoundData.Description);
 				retVal[this._conceptDescriptionArg.Name].SetCanonical(false, "Not initialized");
 
 				// Load mass properties
-				_conceptMassArg.SetValue(_conceptArg.BoundData.Mass);
+				_conceptMassArg.Reset(_conceptArg.BoundData.Mass);
 				retVal[this._conceptMassArg.Name].SetCanonical(false, "Not initialized");
 				// A new Point3d is built from the concept's center of mass rather than passing the
 				// concept's value straight in.
-				_conceptCenterOfMassArg.SetValue(new Point3d(_conceptArg.BoundData.CenterOfMass));
+				_conceptCenterOfMassArg.Reset(new Point3d(_conceptArg.BoundData.CenterOfMass));
 				retVal[this._conceptCenterOfMassArg.Name].SetCanonical(false, "Not initialized");
 
-				_conceptIxxArg.SetValue(_conceptArg.BoundData.Ixx);
+				_conceptIxxArg.Reset(_conceptArg.BoundData.Ixx);
 				retVal[this._conceptIxxArg.Name].SetCanonical(false, "Not initialized");
-				_conceptIyyArg.SetValue(_conceptArg.BoundData.Iyy);
+				_conceptIyyArg.Reset(_conceptArg.BoundData.Iyy);
 				retVal[this._conceptIyyArg.Name].SetCanonical(false, "Not initialized");
-				_conceptIzzArg.SetValue(_conceptArg.BoundData.Izz);
+				_conceptIzzArg.Reset(_conceptArg.BoundData.Izz);
 				retVal[this._conceptIzzArg.Name].SetCanonical(false, "Not initialized");
-				_conceptIxyArg.SetValue(_conceptArg.BoundData.Ixy);
+				_conceptIxyArg.Reset(_conceptArg.BoundData.Ixy);
 				retVal[this._conceptIxyArg.Name].SetCanonical(false, "Not initialized");
-				_conceptIxzArg.SetValue(_conceptArg.BoundData.Ixz);
+				_conceptIxzArg.Reset(_conceptArg.BoundData.Ixz);
 				retVal[this._conceptIxzArg.Name].SetCanonical(false, "Not initialized");
-				_conceptIyzArg.SetValue(_conceptArg.BoundData.Iyz);
+				_conceptIyzArg.Reset(_conceptArg.BoundData.Iyz);
 				retVal[this._conceptIyzArg.Name].SetCanonical(false, "Not initialized");
 
 				// Signal to the caller that we have initialized all of the arguments

@@ -138,17 +138,28 @@ namespace FenleLio.ProductModel.Client.Tests
 			b.Run("CreateConcept Studies/S/Concepts", form =>
 			{
 				dialog = form;
-				Bench.Field<TextBox>(form, "_txtName").Text = "Skiff";
+				Bench.Field<TextBox>(form, "_txtName").Text = "Small Skiff";
 				Bench.Field<TextBox>(form, "_txtTitle").Text = "Tender";
+				// the mass page's bindings start when the user opens the page
+				Bench.Field<TabControl>(form, "_tabControl").SelectedIndex = 1;
+				Application.DoEvents();
+				Bench.Field<TextBox>(form, "_txtMass").Text = "80";
+				Bench.Field<TextBox>(form, "_txtIzz").Text = "40";
 				Bench.Field<Button>(form, "_btnOK").PerformClick();
 			});
 			Assert.IsType<ConceptForm>(dialog);
-			Assert.Equal("Tender", ((IConcept)Bench.Data(b.Study.Find("Skiff"))).Title);
+			var skiff = (IConcept)Bench.Data(b.Study.Find("Small Skiff"));
+			Assert.Equal(new object[] { "Tender", 80.0, 40.0 }, new object[] { skiff.Title, skiff.Mass, skiff.Izz });
 
-			b.Run("_EditConcept Studies/S/Concepts/Boat Cutter");
-			Assert.Equal("Cutter", b.Boat.Title);
-			Assert.Equal(500, b.Boat.Mass);
-			b.Run("_RenameTaxon Studies/S/Concepts/Skiff Dinghy");
+			// each prompt offers the concept's own value: Enter keeps it, a typed value replaces it
+			b.Run("_EditConcept \"Studies/S/Concepts/Small Skiff\" \"Harbour Tender\"");
+			b.Run("");
+			b.Run("");
+			b.Run("650 {0,0,2} 120");
+			for (int i = 0; i < 5; i++)
+				b.Run("");
+			Assert.Equal(new object[] { "Harbour Tender", "Concept Description", 650.0, 2.0, 120.0, 0.0, 40.0 }, new object[] { skiff.Title, skiff.Description, skiff.Mass, skiff.CenterOfMass.Z, skiff.Ixx, skiff.Iyy, skiff.Izz });
+			b.Run("_RenameTaxon \"Studies/S/Concepts/Small Skiff\" Dinghy");
 			var tree = (TaxonomyTreeView)b.Main.DockingManager.Contents["Navigator"].Control;
 			Assert.Equal("Studies(S(Requirements,Environments,Concepts(Boat,Dinghy),Force Model Configurations,Scenarios,Simulations)),Catalogs", Shown(tree.Root, 4));
 		}
