@@ -829,10 +829,10 @@ namespace RMA.OpenNURBS
 			return false;
 		}
 
-		/// <summary>Inserts a knot (Boehm's algorithm), keeping the shape.</summary>
+		/// <summary>Inserts a knot (Boehm's algorithm), keeping the shape, up to that multiplicity (an existing knot counts).</summary>
 		public bool InsertKnot(int dir, double knotValue, int multiplicity)
 		{
-			for (int m = 0; m < Math.Max(1, multiplicity); m++)
+			for (int m = Array.FindAll(m_knot[dir], k => k == knotValue).Length; m < Math.Max(1, multiplicity); m++)
 				if (!InsertOneKnot(dir, knotValue)) return false;
 			return true;
 		}

@@ -341,8 +341,8 @@ namespace Pritatia.Commands
                 dictionary.Add("Flare", this.flare);
                 dictionary.Add("BilgeTurn", this.sectionTightness);
                 dictionary.Add("ForefootShape", this.forefootShape);
-                dictionary.Add("NumRows", this.numberRows);
-                dictionary.Add("NumCols", this.numberCols);
+                dictionary.Add("NRows", this.numberRows);
+                dictionary.Add("NCols", this.numberCols);
                 return dictionary;
 			}
 			set

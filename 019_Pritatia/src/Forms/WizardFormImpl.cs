@@ -163,7 +163,9 @@ namespace Pritatia.Forms
             // alive, so the dialog can be shown again with the same state; the preview geometry is
             // cleared first so nothing stays drawn in the viewports.
             e.Cancel = true;
-            this.Hide();
+            // A cancelled close clears DialogResult under Mono, so it is put back as the form hides.
+            DialogResult result = this.DialogResult;
+            this.BeginInvoke((MethodInvoker)delegate { this.DialogResult = result; this.Hide(); });
             RhUtil.RhinoApp().ActiveDoc().Regen();
         }
         private void WizardFormImpl_ControlAdded(object sender, ControlEventArgs e)
