@@ -394,7 +394,12 @@ namespace RMA.Rhino
 		public void ReplaceModelViews(On3dmView[] viewList)
 		{
 			views.RemoveAll(v => !(v is MRhinoPageView));
-			foreach (On3dmView v in viewList) AddView(new MRhinoView(v.m_name, v.m_cplane.m_plane, IOn.view_projection.parallel_view));
+			foreach (On3dmView v in viewList)
+			{
+				// A viewport's settings record carries that viewport's name, plane and projection.
+				MRhinoViewport vp = (v as MRhinoViewportSettings)?.m_vp;
+				AddView(vp == null ? new MRhinoView(v.m_name, v.m_cplane.m_plane, IOn.view_projection.parallel_view) : new MRhinoView(vp.Name(), vp.ConstructionPlane().m_plane, vp.Projection()));
+			}
 		}
 
 		public MRhinoView[] ViewList() { return views.ToArray(); }

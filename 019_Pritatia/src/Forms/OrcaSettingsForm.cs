@@ -83,7 +83,7 @@ namespace Pritatia.Forms
             manager.Forward = forward;
             manager.Up = up;
             DisplacerFluidType fluid = (DisplacerFluidType)_cmbFluid.SelectedItem;
-            if (fluid == DisplacerFluidType.Custom)
+            if (fluid == DisplacerFluidType.Other)
                 manager.FluidDensity = density;
             else
                 manager.FluidType = fluid;
@@ -106,7 +106,7 @@ namespace Pritatia.Forms
             if (_cmbFluid.SelectedItem == null)
                 return;
             DisplacerFluidType fluid = (DisplacerFluidType)_cmbFluid.SelectedItem;
-            _txtDensity.ReadOnly = fluid != DisplacerFluidType.Custom;
+            _txtDensity.ReadOnly = fluid != DisplacerFluidType.Other;
             OrcaManager manager = OrcaManager.b();
             if (fluid == DisplacerFluidType.Salt)
                 _txtDensity.Text = manager.DensitySaltWater.ToString(FenleLio.Framework.Globalization.CurrentCulture);
@@ -120,7 +120,10 @@ namespace Pritatia.Forms
             using (UnitsPreferencesForm form = new UnitsPreferencesForm(units))
             {
                 if (form.ShowDialog(this) == DialogResult.OK && !string.IsNullOrEmpty(form.GetUnitsPreference()))
+                {
+                    form.SetPreference();
                     units.CurrentSystemName = form.GetUnitsPreference();
+                }
             }
         }
 

@@ -7,6 +7,6 @@ namespace Pritatia.Utilities
     {
         Salt,
         Fresh,
-        Custom
+        Other
     }
 }

@@ -176,7 +176,7 @@ namespace Pritatia.Utilities
             set
             {
                 customFluidDensity = value;
-                fluidType = DisplacerFluidType.Custom;
+                fluidType = DisplacerFluidType.Other;
             }
         }
 

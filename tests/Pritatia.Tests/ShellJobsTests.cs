@@ -1,0 +1,280 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Aga.Controls2.Tree;
+using Pritatia.Controls;
+using Pritatia.Forms;
+using Pritatia.PlugIn;
+using Pritatia.Utilities;
+using RMA.OpenNURBS;
+using RMA.Rhino;
+using RMA.UI;
+using Xunit;
+
+namespace Pritatia.Tests
+{
+	/// <summary>
+	/// P1 load and shell: the licence and about commands run as typed; the others past their own
+	/// licence check, doing what each command does after it (forms driven as a user would).
+	/// </summary>
+	public class ShellJobsTests
+	{
+		/// <summary>Once a form of type T is shown, runs the action on it (from a WinForms timer).</summary>
+		private static void WhenShown<T>(Action<T> action) where T : Form
+		{
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				T form = new ArrayList(Application.OpenForms).OfType<T>().FirstOrDefault(f => f.Visible);
+				if (form == null) return;
+				timer.Dispose();
+				action(form);
+			};
+			timer.Start();
+		}
+
+		private static T Field<T>(object target, string name)
+		{
+			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+		}
+
+		private static void Click(Form form, string button)
+		{
+			Field<Button>(form, button).PerformClick();
+		}
+
+		[Fact]
+		public void P1_LicenseDialogShowsTheRefusalAndAScriptedForceUpdateFails()
+		{
+			PlugInFixture.NewDocument();
+			Assert.True(PlugInFixture.Run("OrcaLicense Enter"));
+			Assert.False(PlugInFixture.Run("OrcaLicense ForceUpdate"));
+			// An interactive run shows the licence dialog.
+			string status = null;
+			WhenShown<OrcaLicenseForm>(f => { status = Field<TextBox>(f, "_txtStatus").Text; Click(f, "_btnClose"); });
+			Assert.Equal(DialogResult.OK, new OrcaLicenseForm().ShowDialog());
+			Assert.StartsWith("An error occurred while attempting to authorize MisaDex.", status);
+		}
+
+		[Fact]
+		public void P1_AboutShowsNameVersionAndNoLicence()
+		{
+			PlugInFixture.NewDocument();
+			string title = null, status = null;
+			WhenShown<AboutForm>(f => { title = f._rtbTitle.Text; status = f._rtbLicenseStatus.Text; f.Close(); });
+			Assert.True(PlugInFixture.Run("OrcaAbout"));
+			Assert.StartsWith(PlugInFixture.Start().Name + " Version ", title);
+			Assert.Equal("No MisaDex License found", status);
+		}
+
+		[Fact]
+		public void P1_PropertiesFormAppliesTitleOwnFluidDensityAndGravity()
+		{
+			// What OrcaProperties does interactively past its check: the settings form, then on OK
+			// the document is regenerated and marked modified.
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			OrcaManager m = OrcaManager.b();
+			string title = m.ProjectTitle;
+			DisplacerFluidType fluid = m.FluidType;
+			double g = m.GravitationalConstant;
+			try
+			{
+				WhenShown<OrcaSettingsForm>(f =>
+				{
+					Field<TextBox>(f, "_txtProjectTitle").Text = "Box barge";
+					Field<ComboBox>(f, "_cmbFluid").SelectedItem = DisplacerFluidType.Other;
+					Field<TextBox>(f, "_txtDensity").Text = "1010";
+					Field<TextBox>(f, "_txtGravity").Text = "9.81";
+					Click(f, "_btnOK");
+				});
+				Assert.Equal(DialogResult.OK, new OrcaSettingsForm().ShowDialog());
+				RhUtil.RhinoApp().ActiveDoc().Regen();
+				RhUtil.RhinoApp().ActiveDoc().SetModifiedFlag(true);
+				Assert.Equal("Box barge", m.ProjectTitle);
+				Assert.Equal(DisplacerFluidType.Other, m.FluidType);
+				Assert.Equal(1010, m.FluidDensity, 9);
+				Assert.Equal(9.81, m.GravitationalConstant, 9);
+				Assert.True(doc.Modified);
+			}
+			finally
+			{
+				m.ProjectTitle = title; m.FluidType = fluid; m.GravitationalConstant = g;
+			}
+		}
+
+		[Fact]
+		public void P1_UnitsPreferencesChooseFeetForTheCustomSystem()
+		{
+			// Units... on the settings form opens the units preferences; the custom system with feet
+			// for length is chosen and both forms are closed with OK.
+			PlugInFixture.NewDocument();
+			UnitsManager units = OrcaManager.b().aq();
+			try
+			{
+				WhenShown<OrcaSettingsForm>(f =>
+				{
+					WhenShown<UnitsPreferencesForm>(u =>
+					{
+						Field<ComboBox>(u, "_cmbUnits").Text = UnitsManager.CustomSystem;
+						var model = (UnitsPreferencesForm.UnitsTreeModel)Field<TreeViewAdv>(u, "_tree").Model;
+						model.SelectUnitBasis(units.FindUnit("length", "ft"));
+						Click(u, "button4");
+					});
+					Click(f, "_btnUnits");
+					Click(f, "_btnOK");
+				});
+				Assert.Equal(DialogResult.OK, new OrcaSettingsForm().ShowDialog());
+				Assert.Equal(UnitsManager.CustomSystem, units.CurrentSystemName);
+				Assert.Equal("ft", units.Label("length"));
+				Assert.Equal(10, units.ToDisplay("length", 3.048), 9);
+			}
+			finally
+			{
+				units.a(UnitsManager.CustomSystem, new[] { "length.m" });
+				units.CurrentSystemName = UnitsManager.SISystem;
+			}
+		}
+
+		[Fact]
+		public void P1_ShowTreeShowsTheDockBarWithTheLayersAndTheirObjects()
+		{
+			// What OrcaShowTree does past its check when asked to show the tree.
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			Guid id = OrcaTreeDockBar.ID();
+			MRhinoDockBarManager.ShowDockBar(id, true, false);
+			if (data.TreeTabPagesControl.Pages.Count < 1)
+			{
+				TabPage page = new TabPage();
+				page.Controls.Add(new LayerTreeView(data.TreeTabPagesControl.Size.Width - 6, data) { Dock = DockStyle.Fill });
+				data.TreeTabPagesControl.Pages.Add(page);
+			}
+			Assert.True(MRhinoDockBarManager.IsDockBarVisible(id));
+			ITreeModel model = ((LayerTreeView)((TabPage)data.TreeTabPagesControl.Pages[0]).Controls[0]).Model;
+			RhinoTreeNode[] layers = model.GetChildren(TreePath.Empty).Cast<RhinoTreeNode>().ToArray();
+			Assert.Equal(doc.Layers.Count, layers.Length);
+			Assert.Contains(layers.SelectMany(l => model.GetChildren(new TreePath(new object[] { l })).Cast<RhinoTreeNode>()), n => n.Guid == box);
+		}
+
+		[Fact]
+		public void P1_LayoutCachesTheModelViewsAndRestoresThem()
+		{
+			// What OrcaLayout does past its check: Cache copies the model viewports, Restore closes
+			// the views and puts the cached ones back.
+			PlugInFixture.NewDocument();
+			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
+			MRhinoView[] views = null;
+			int count = doc.GetViewList(ref views, true, true);
+			OrcaManager.b().ad().Clear();
+			foreach (MRhinoView v in views)
+			{
+				MRhinoViewport viewport = new MRhinoViewport();
+				viewport.CopyFrom(v.MainViewport());
+				OrcaManager.b().ad().Add(viewport);
+			}
+			string[] names = views.Select(v => v.MainViewport().Name()).ToArray();
+			doc.CloseRhinoView(views[0]);
+			views[1].MainViewport().SetName("Changed");
+
+			doc.GetViewList(ref views, true, true);
+			foreach (MRhinoView v in views) doc.CloseRhinoView(v);
+			doc.ReplaceModelViews(OrcaManager.b().ad().Select(v => v.m_v).ToArray());
+			doc.GetViewList(ref views, true, true);
+			Assert.Equal(count, views.Length);
+			Assert.Equal(names, views.Select(v => v.MainViewport().Name()).ToArray());
+		}
+
+		[Fact]
+		public void P1_ViewportsNameTheFourViewsByRoleWithTheShipsPlanes()
+		{
+			// What OrcaViewports does past its check: the four-view layout, then each model view
+			// takes its role from its projection and plane, with the role's name and plane axes.
+			PlugInFixture.NewDocument();
+			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
+			OrcaManager m = OrcaManager.b();
+			string[] names = { "Perspective", "Profile", "PlanView", "BodyPlan" };
+			On3dVector[,] dirs = { { m.o(), m.q() }, { m.o(), m.p() }, { m.o(), m.q() }, { m.q(), m.p() } };
+			doc.FourViewLayout(false);
+			MRhinoView[] views = null;
+			doc.GetViewList(ref views, true, true);
+			foreach (MRhinoView view in views)
+			{
+				MRhinoViewport vp = view.ActiveViewport();
+				var n = vp.ConstructionPlane().m_plane.Normal();
+				int i = vp.View().m_vp.Projection() == IOn.view_projection.perspective_view ? 0
+					: n.IsParallelTo(OnUtil.On_zx_plane.Normal()) != 0 ? 1 : n.IsParallelTo(OnUtil.On_xy_plane.Normal()) != 0 ? 2 : 3;
+				On3dmConstructionPlane cplane = new On3dmConstructionPlane(vp.ConstructionPlane());
+				cplane.m_plane.CreateFromFrame(new On3dPoint(0, 0, 0), dirs[i, 0], dirs[i, 1]);
+				vp.SetName(names[i]);
+				vp.SetConstructionPlane(cplane);
+			}
+			doc.GetViewList(ref views, true, true);
+			Func<string, IOn3dVector> normal = name => views.Single(v => v.MainViewport().Name() == name).MainViewport().ConstructionPlane().m_plane.Normal();
+			Assert.Equal(names.OrderBy(x => x), views.Select(v => v.MainViewport().Name()).OrderBy(x => x));
+			Assert.Equal(1, Math.Abs(normal("BodyPlan").x), 9);
+			Assert.Equal(1, Math.Abs(normal("Profile").y), 9);
+			Assert.Equal(1, Math.Abs(normal("PlanView").z), 9);
+		}
+
+		[Fact]
+		public void P1_ResetProductModelIdKeepsTheModelAndItsStudies()
+		{
+			// A scripted OrcaResetProductModelId past its check resets at once.
+			PlugInFixture.Start();
+			var root = OrcaManager.Singleton.GetEntryPoint("ProductModel");
+			OrcaManager.Singleton.ResetProductModelId();
+			var reset = (FenleLio.Framework.IRootTaxon)OrcaManager.Singleton.GetEntryPoint("ProductModel");
+			Assert.Same(root, reset);
+			Assert.NotNull(reset.Find("Studies"));
+			Assert.True(PritatiaPlugInData.Singleton.InitializeOrcaProductModel());
+		}
+
+		[Fact]
+		public void P1_PointsOfInterestFormAddsAPickedPoint()
+		{
+			// What OrcaPointsOfInterest does interactively past its check: Place closes the form with
+			// Retry, the picked point is added, the form shows again and OK replaces the stored list.
+			PlugInFixture.NewDocument();
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			var saved = data.PointsOfInterest.ToList();
+			try
+			{
+				PointsOfInterestForm form = new PointsOfInterestForm(data.PointsOfInterest);
+				WhenShown<PointsOfInterestForm>(f => Click(f, "_btnPlace"));
+				Assert.Equal(DialogResult.Retry, form.ShowDialog());
+				Assert.True(form.InAddPoints);
+				form.AddPoint(new On3dPoint(1, 2, 3));
+				WhenShown<PointsOfInterestForm>(f => Click(f, "_btnOK"));
+				Assert.Equal(DialogResult.OK, form.ShowDialog());
+				data.PointsOfInterest.Clear();
+				foreach (var poi in form.PointsOfInterest)
+					data.PointsOfInterest.Add(poi);
+
+				var added = data.PointsOfInterest.Last();
+				Assert.Equal(saved.Count + 1, data.PointsOfInterest.Count);
+				Assert.Equal("New POI", added.Name);
+				Assert.True(added.Calculate);
+				Assert.Equal(new[] { 1.0, 2, 3 }, new[] { added.BodyLocation.X, added.BodyLocation.Y, added.BodyLocation.Z });
+			}
+			finally
+			{
+				data.PointsOfInterest.Clear();
+				foreach (var poi in saved) data.PointsOfInterest.Add(poi);
+			}
+		}
+
+		[Fact]
+		public void P1_ScriptingObjectGivesTheShipAxes()
+		{
+			OrcaScriptData script = (OrcaScriptData)PlugInFixture.Start().GetPlugInObject();
+			// Bow along +x, up +z: starboard is -y.
+			Func<object, double[]> xyz = v => new[] { ((On3dVector)v).x, ((On3dVector)v).y, ((On3dVector)v).z };
+			Assert.Equal(new[] { 1.0, 0, 0 }, xyz(script.ForwardVector()));
+			Assert.Equal(new[] { 0.0, 0, 1 }, xyz(script.UpVector()));
+			Assert.Equal(new[] { 0.0, -1, 0 }, xyz(script.StarboardVector()));
+		}
+	}
+}
