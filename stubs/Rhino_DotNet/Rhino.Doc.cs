@@ -263,7 +263,8 @@ namespace RMA.Rhino
 			if (old == null || old.geometry == null) return null;
 			MRhinoObject n = old.Copy();
 			n.geometry.Transform(xform);
-			if (deleteOriginal) return ReplaceObject(objRef, n) ? n : null;
+			// The copy that replaces the original stays selected as the original was.
+			if (deleteOriginal) { n.selected = old.selected; return ReplaceObject(objRef, n) ? n : null; }
 			n.attributes.m_uuid = Guid.Empty;
 			return AddObject(n) ? n : null;
 		}

@@ -236,7 +236,7 @@ namespace RMA.Rhino
 		public void AcceptUndo(bool enable) { acceptUndo = enable; }
 		public void SetDefaultNumber(double d) { defaultNumber = d; acceptNothing = true; }
 		public void SetDefaultString(string s) { defaultString = s; acceptNothing = true; }
-		public void SetDefaultInteger(int i) { defaultNumber = i; acceptNothing = true; }
+		public void SetDefaultInteger(int i) { defaultNumber = i; acceptNothing = true; acceptNumber = true; }
 		public void SetDefaultColor(IOnColor c) { color = new OnColor(c); acceptNothing = true; }
 		public void SetDefaultPoint(IOn3dPoint p) { point = new On3dPoint(p); acceptNothing = true; }
 		public void ClearDefault() { defaultNumber = double.NaN; defaultString = null; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using RMA.OpenNURBS;
 using RMA.Rhino;
 
 namespace Pritatia.PlugIn
@@ -12,10 +13,13 @@ namespace Pritatia.PlugIn
     {
         private static readonly Dictionary<IntPtr, cf.a> brepEditCallbacks = new Dictionary<IntPtr, cf.a>();
 
-        /// <summary>1 when the object's control points are on, 0 when off or no object.</summary>
+        /// <summary>Turns the object's control points on: 1 when they are on, 0 for a polysurface or no object.</summary>
         public static int IsPointsOn(IntPtr rhinoObject)
         {
             MRhinoObject o = MRhinoObject.WrapNativePointer(rhinoObject, true, false);
+            OnBrep brep = o == null ? null : o.Geometry() as OnBrep;
+            if (o != null && o.GripsOn() == 0 && (brep == null || brep.m_F.Count() == 1))
+                o.EnableGrips(true);
             return o != null && o.GripsOn() != 0 ? 1 : 0;
         }
 
