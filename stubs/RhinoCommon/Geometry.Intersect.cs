@@ -43,27 +43,12 @@ namespace Rhino.Geometry
 		/// <summary>Distance from the point to the segment, or to the infinite line.</summary>
 		public double DistanceTo(Point3d testPoint, bool limitToFiniteSegment) { return ClosestPoint(testPoint, limitToFiniteSegment).DistanceTo(testPoint); }
 
-		/// <summary>Makes the segment the part of the infinite line inside the box.</summary>
+		/// <summary>Makes the segment span the box's corners projected on the infinite line (the line need not cross the box).</summary>
 		public bool ExtendThroughBox(BoundingBox box)
 		{
-			if (!box.IsValid) return false;
-			Vector3d d = Direction;
-			if (d.IsTiny(RhinoMath.ZeroTolerance)) return false;
-			double t0 = double.NegativeInfinity, t1 = double.PositiveInfinity;
-			for (int i = 0; i < 3; i++)
-			{
-				double o = From[i], di = d[i], lo = box.Min[i], hi = box.Max[i];
-				if (Math.Abs(di) <= RhinoMath.ZeroTolerance)
-				{
-					if (o < lo || o > hi) return false;
-					continue;
-				}
-				double a = (lo - o) / di, b = (hi - o) / di;
-				if (a > b) { double t = a; a = b; b = t; }
-				t0 = Math.Max(t0, a);
-				t1 = Math.Min(t1, b);
-			}
-			if (t0 > t1) return false;
+			if (!box.IsValid || Direction.IsTiny(RhinoMath.ZeroTolerance)) return false;
+			double t0 = double.PositiveInfinity, t1 = double.NegativeInfinity;
+			foreach (Point3d c in box.GetCorners()) { t0 = Math.Min(t0, ClosestParameter(c)); t1 = Math.Max(t1, ClosestParameter(c)); }
 			Point3d p0 = PointAt(t0), p1 = PointAt(t1);
 			From = p0;
 			To = p1;

@@ -114,6 +114,8 @@ namespace Pritatia.Stability
 
         public double LCB_Lwl { get; set; }
 
+        public double LCF_Lwl { get; set; }
+
         public double Loa { get; set; }
 
         public double Boa { get; set; }

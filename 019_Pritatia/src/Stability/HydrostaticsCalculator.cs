@@ -197,12 +197,13 @@ namespace Pritatia.Stability
         {
             double area = 0.0;
             girth = 0.0;
+            // The faces' meshes are cut together so that a closed hull gives closed sections.
+            List<OnMesh> onMeshes = new List<OnMesh>();
             foreach (IOnMesh mesh in meshes)
+                if (mesh is OnMesh)
+                    onMeshes.Add((OnMesh)mesh);
             {
-                OnMesh onMesh = mesh as OnMesh;
-                if (onMesh == null)
-                    continue;
-                foreach (OnPolyline loop in Pritatia.Geometry.MeshSection.Cut(onMesh, new On3dVector(1.0, 0.0, 0.0), x, 1e-9))
+                foreach (OnPolyline loop in Pritatia.Geometry.MeshSection.Cut(onMeshes, new On3dVector(1.0, 0.0, 0.0), x, 1e-9))
                 {
                     List<On3dPoint> points = new List<On3dPoint>();
                     for (int i = 0; i < loop.Count(); i++)
@@ -322,6 +323,7 @@ namespace Pritatia.Stability
             r.Cws = Math.Sqrt(volume * r.Lwl) > 1e-12 ? r.WetArea / Math.Sqrt(volume * r.Lwl) : 0.0;
             r.DLRatio = r.Lwl > 1e-9 ? (FluidDensity * volume / 1016.05) / Math.Pow(0.01 * r.Lwl / 0.3048, 3.0) : 0.0;
             r.LCB_Lwl = r.Lwl > 1e-9 ? (cb.X - h.WaterplaneExtent.Min.X) / r.Lwl : 0.0;
+            r.LCF_Lwl = r.Lwl > 1e-9 ? (cf.X - h.WaterplaneExtent.Min.X) / r.Lwl : 0.0;
             r.WaterplaneExtent = h.WaterplaneExtent;
             r.WetExtent = h.WetExtent;
             r.MaxExtent = h.MaxExtent;

@@ -113,6 +113,9 @@ namespace Pritatia.Stability
         /// <summary>LCB as a fraction of Lwl from the forward end of the waterline.</summary>
         double LCB_Lwl { get; }
 
+        /// <summary>LCF as a fraction of Lwl, measured as LCB_Lwl is.</summary>
+        double LCF_Lwl { get; }
+
         double Loa { get; }
 
         double Boa { get; }

@@ -614,24 +614,27 @@ namespace Pritatia.Utilities
 
         public double GetVCG(IOn3dPoint point) { return c(point); }
 
-        /// <summary>Beam-wise and depth-wise coordinates of a point (the lines drawing layout).</summary>
-        public double Beam(IOn3dPoint point) { return b(point); }
+        /// <summary>
+        /// The lines drawing layout's axes: Beam along the ship (the page's x in plan and profile),
+        /// Offset across it and Depth up; the vector Length() is the transverse axis.
+        /// </summary>
+        public double Beam(IOn3dPoint point) { return a(point); }
 
         public double Depth(IOn3dPoint point) { return c(point); }
 
-        /// <summary>Beam (transverse) component of a vector.</summary>
-        public double Beam(IOn3dVector vector) { return b(new On3dPoint(vector)); }
+        /// <summary>Longitudinal component of a vector.</summary>
+        public double Beam(IOn3dVector vector) { return a(new On3dPoint(vector)); }
 
         /// <summary>Depth (vertical) component of a vector.</summary>
         public double Depth(IOn3dVector vector) { return c(new On3dPoint(vector)); }
 
         public double Offset(IOn3dPoint point) { return b(point); }
 
-        public On3dVector Beam() { return q(); }
+        public On3dVector Beam() { return o(); }
 
         public On3dVector Offset() { return p(); }
 
-        public On3dVector Length() { return o(); }
+        public On3dVector Length() { return q(); }
 
         /// <summary>
         /// World point of ship coordinates (longitudinal, transverse, vertical).

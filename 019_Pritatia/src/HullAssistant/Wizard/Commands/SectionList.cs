@@ -308,7 +308,11 @@ namespace Pritatia.HullAssistant.Wizard.Commands
                 attributes.m_color = color;
                 attributes.SetColorSource(IOn.object_color_source.color_from_object);
             }
-            return doc.AddCurveObject(curve, attributes);
+            // Drawn as the plug-in's section-curve objects, so they are found as sections.
+            MRhinoCurveObject curveObject = Pritatia.PlugIn.cf.b();
+            curveObject.SetCurve(curve);
+            curveObject.ModifyAttributes(attributes);
+            return doc.AddObject(curveObject) ? curveObject : null;
         }
 
         #endregion

@@ -1,0 +1,359 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FenleLio.Framework;
+using Pritatia.Commands;
+using Pritatia.Controls;
+using Pritatia.Geometry;
+using Pritatia.PlugIn;
+using Pritatia.Stability;
+using Pritatia.Utilities;
+using Rhino;
+using Rhino.Commands;
+using Rhino.Geometry;
+using RMA.OpenNURBS;
+using RMA.Rhino;
+using RMA.UI;
+using Xunit;
+
+namespace Pritatia.Tests
+{
+	/// <summary>
+	/// P2 float plane, stability simulation, longitudinal strength and real-time bars; P5 sections
+	/// recompute, show section and lines drawing. Each command checks its licence module first and
+	/// that check refuses here, so these run what the command does past it, on a 10 x 4 x 3 box.
+	/// </summary>
+	public class FloatStrengthSectionsJobsTests
+	{
+		private static object Field(object target, string name)
+		{
+			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		/// <summary>As OrcaDefineDesignSimulation's scripted path: design concept of the box, one sinkage, the simulation.</summary>
+		private static IStabilitySimulation DefineDesign(Guid box, double sinkage)
+		{
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			IStabilityConcept concept = data.UpdateStabilityConcept(true, new List<IRhinoObject> { RhUtil.RhinoApp().ActiveDoc().LookupObject(box) }, false);
+			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Sinkage, new List<double> { sinkage },
+				PritatiaPlugInData.TrimType.Trim, new List<double> { 0 }, PritatiaPlugInData.HeelType.Heel, new List<double> { 0 }, new List<double> { 0 }, false);
+			return data.CreateStabilitySimulation(true, false, false, concept, scenario, 0, false, "Box Design", false, new List<double>(), null, false,
+				StabilityAnalysis.SimulationType.Hydrostatics);
+		}
+
+		/// <summary>Answers for the next prompts, after clearing any a refused command left unread.</summary>
+		private static void Type(string answers)
+		{
+			while (new MRhinoGetString().GetString() != IRhinoGet.result.cancel) { }
+			RhinoApp.SendKeystrokes(answers, false);
+		}
+
+		private static Pritatia.HullAssistant.Wizard.Commands.SectionList Stations(Guid box, params double[] xs)
+		{
+			var list = new Pritatia.HullAssistant.Wizard.Commands.SectionList();
+			list.f().Add(box);
+			foreach (double x in xs)
+				Assert.True(list.a(new Section(SectionType.Station, 0, x, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Red)), 0.001, 1));
+			return list;
+		}
+
+		[Fact]
+		public void P2_FloatPlaneFromTwoFreeboardsIsTangentToBothAndTrimmedByTheirDifference()
+		{
+			// OrcaCreateFloatPlane past its check: the getter on the model extents and tolerance,
+			// freeboards of 1 at the stern and 2 at the bow measured from the deck, then the brep added.
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			PlugInFixture.AddBox(doc, 10, 4, 3);
+			Type("0,0,3 1 10,0,3 2 Enter");
+			Brep brep;
+			Assert.Equal(Result.Success, new CustomGetFloatPlane(doc.Objects.BoundingBox, doc.ModelAbsoluteTolerance).Get(out brep));
+			doc.Objects.AddBrep(brep);
+			Plane plane;
+			Assert.True(brep.Faces[0].TryGetPlane(out plane));
+			// Distances 1 and 2 from the two deck points, 10 apart: the normal leans by (2 - 1) / 10.
+			Assert.Equal(1, Math.Abs(plane.DistanceTo(new Point3d(0, 0, 3))), 6);
+			Assert.Equal(2, Math.Abs(plane.DistanceTo(new Point3d(10, 0, 3))), 6);
+			Assert.Equal(0.1, Math.Abs(plane.Normal.X), 6);
+			Assert.Equal(0, plane.Normal.Y, 9);
+			Assert.Equal(2, doc.Objects.Count());
+		}
+
+		[Fact]
+		public void P2_PlayingTheDesignSimulationGivesTheBoxHydrostatics()
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			IStabilitySimulation design = DefineDesign(box, 1);
+			// OrcaPlayStabilitySimulation past its check: the typed name found in the simulation
+			// taxonomy (any case), the concept updated, the simulation run, a result form per result.
+			IStabilitySimulation simulation = null;
+			foreach (ILeafTaxon taxon in data.StabilityStudy.SimulationTaxonomy)
+				if (taxon.Name.ToLower().CompareTo("box design") == 0)
+					simulation = taxon.GetBoundData() as IStabilitySimulation;
+			Assert.Same(design, simulation);
+			data.UpdateStabilityConcept(simulation.IsDesign);
+			Assert.True(data.RunStabilitySimulation(simulation, false));
+			Assert.True(simulation.Succeeded, simulation.LastError);
+			// 10 x 4 box at 1 m draft: V = 40, KB = 0.5, LCB = 5, Awp = 40, BMt = 4/3, Cb = 1.
+			IHydrostatics h = simulation.Results[0].Results[0];
+			Assert.Equal(40, h.Volume, 6);
+			Assert.Equal(0.5, h.VCB, 6);
+			Assert.Equal(5, h.LCB, 6);
+			Assert.Equal(40, h.WaterplaneArea, 6);
+			Assert.Equal(4.0 / 3, h.BMt, 6);
+			Assert.Equal(1, h.Cb, 6);
+			lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
+			using (var form = new Pritatia.Forms.StabilityResultForm())
+			{
+				form.AnalysisDescription = "Box Design";
+				form.SetDataSource(simulation.Results[0]);
+				form.Show();
+				Assert.Same(h, ((BindingSource)Field(form, "_hydrostaticsBindingSource"))[0]);
+			}
+			lock (PlugInFixture.Messages) Assert.DoesNotContain(PlugInFixture.Messages.Cast<string>(), m => m.StartsWith("MisaDex Report Error"));
+		}
+
+		[Fact]
+		public void P2_RealTimeBarsShowTheDesignHydrostaticsAndSectionAreasOfAChangedHull()
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			var saved = data.SectionList;
+			OrcaManager m = OrcaManager.Instance;
+			try
+			{
+				data.SectionList = Stations(box, 2, 5, 8);
+				DefineDesign(box, 1);
+				m.RTHydrostatics = true;
+				m.RTSectionAreaCurve = true;
+				// What the event watcher does when a command has changed the hull.
+				data.RealTimeSectionHandler.ShowDefaultHydrostaticsSimulationResult(new List<Guid> { box });
+				Guid hydroId = new Guid("{8D3F0C27-5A1E-4B69-A2C4-71E9D05B3F18}"), sacId = new Guid("{4655C0C8-23E7-49ad-A956-370567695511}");
+				Assert.True(MRhinoDockBarManager.IsDockBarVisible(hydroId));
+				Assert.True(MRhinoDockBarManager.IsDockBarVisible(sacId));
+				var hydro = (RealTimeHydroControl)MRhinoDockBarManager.FindDockBar(hydroId).BarControl;
+				Assert.Equal(new[] { "Displacement", "LCB_Lwl", "Cwp", "LCF_Lwl" }, hydro.GetProperties().Select(p => p.Name));
+				// Displacement rho g V = 1025 * 9.80665 * 40 N; LCB and LCF at half the waterline; Cwp = 1.
+				Func<int, double> shown = i => double.Parse(((Label)Field(hydro, "lblControl" + i)).Text, System.Globalization.CultureInfo.InvariantCulture);
+				Assert.Equal(1025 * 9.80665 * 40, shown(1), 3);
+				Assert.Equal(0.5, shown(2), 3);
+				Assert.Equal(1, shown(3), 3);
+				Assert.Equal(0.5, shown(4), 3);
+				var sac = (RealTimeSacControl)MRhinoDockBarManager.FindDockBar(sacId).BarControl;
+				var pane = ((ZedGraph.ZedGraphControl)Field(sac, "zedGraphControl1")).GraphPane;
+				var areas = pane.CurveList.First(c => (int)c.Tag == 1).Points;
+				Assert.Equal(3, areas.Count);
+				for (int i = 0; i < 3; i++)
+					Assert.Equal(4, areas[i].Y, 6);
+			}
+			finally
+			{
+				m.RTHydrostatics = false;
+				m.RTSectionAreaCurve = false;
+				data.RealTimeSectionHandler.HideHydrostaticsDockBar();
+				data.RealTimeSectionHandler.HideSacDockBar();
+				data.SectionList = saved;
+			}
+		}
+
+		[Fact]
+		public void P2_LongitudinalStrengthOfABoxLoadedAmidshipsGivesTheHandShearAndBending()
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			// W floats the box at 1 m; it is spread evenly over 2.45 to 7.55 m (a = 5.1 m, ends between
+			// the form's 0.1 m stations) against a buoyancy of W / 10 per metre: the shear at x is
+			// W x / 10 up to 2.45, nil amidships, and the bending moment amidships W (L - a) / 8.
+			// The form takes the distribution in display units (t/m); its results are in N and N-m.
+			const double W = 1.025 * 40, N = 1000 * 9.80665;
+			var weight = new Pritatia.WeightAndCost.OrcaWeightDistribution("Amidships", false, false);
+			weight.AddWeightDensity(2.45, W / 5.1, 7.55, W / 5.1);
+			// OrcaLongitudinalStrength past its check: the picked hull into the form, the dialog shown;
+			// there the weight distribution is given and Compute pressed.
+			var form = new Pritatia.Forms.LongitudinalStrengthForm();
+			form.SelectedObjects = new List<IRhinoObject> { RhUtil.RhinoApp().ActiveDoc().LookupObject(box) };
+			var rows = new Dictionary<string, string[]>();
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				timer.Stop();
+				form.GetType().GetField("weightDistribution", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, weight);
+				((Button)Field(form, "_btnCompute")).PerformClick();
+				foreach (DataGridViewRow row in ((DataGridView)Field(form, "_grid")).Rows)
+					rows[(string)row.Cells[0].Value] = row.Cells.Cast<DataGridViewCell>().Select(c => (string)c.Value).ToArray();
+				rows["summary"] = new[] { ((Label)Field(form, "_lblSummary")).Text };
+				form.Close();
+			};
+			timer.Start();
+			form.ShowDialog();
+			Assert.True(rows.ContainsKey("5"), rows.ContainsKey("summary") ? rows["summary"][0] : "no rows");
+			// Columns: x, buoyancy, weight, shear, bending.
+			Func<string, int, double> at = (x, column) => double.Parse(rows[x][column], System.Globalization.CultureInfo.CurrentCulture);
+			Assert.Equal(1, at("5", 1) / (W * N / 10), 4);
+			Assert.Equal(1, at("2", 3) / (W * N * 2 / 10), 4);
+			Assert.Equal(1, at("5", 4) / (W * N * (10 - 5.1) / 8), 3);
+			Assert.Equal(0, at("5", 3) / (W * N), 6);
+			Assert.Equal(0, at("10", 3) / (W * N), 6);
+			Assert.Equal(0, at("10", 4) / (W * N), 6);
+		}
+
+		private class InteractiveContext : IRhinoCommandContext
+		{
+			public MRhinoDoc m_doc { get { return RhUtil.RhinoApp().ActiveDoc(); } }
+			public IRhinoCommandContext.COMMAND_STYLE m_style { get { return IRhinoCommandContext.COMMAND_STYLE.interactive_ui; } }
+			public bool IsInteractive() { return true; }
+		}
+
+		[Fact]
+		public void P5_LinesDrawingDrawsEachStationInThePlanProfileAndBodyViews()
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			var saved = data.SectionList;
+			try
+			{
+				data.SectionList = Stations(box, 1, 5, 9);
+				MRhinoDoc mdoc = RhUtil.RhinoApp().ActiveDoc();
+				data.SectionList.Draw(mdoc, true);
+				int before = doc.Objects.Count();
+				// OrcaCreateLinesDrawing past its check, with no design condition: the form (OK on the
+				// MisaDex sections), the drawing's layers, page and views, then each curve into the views.
+				var command = new CreateLinesDrawing();
+				var form = new Pritatia.Forms.LinesDrawingForm(false, data);
+				var timer = new Timer { Interval = 100 };
+				timer.Tick += (s, e) => { timer.Stop(); ((Button)Field(form, "_btnOK")).PerformClick(); };
+				timer.Start();
+				Assert.Equal(DialogResult.OK, form.ShowDialog());
+				Assert.Equal(3, form.CurvesToDraw.Count);
+				Action<string, object> set = (name, value) => typeof(CreateLinesDrawing).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, value);
+				Func<string, object[], object> call = (name, args) => typeof(CreateLinesDrawing).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, args);
+				set("pritatiaPlugInData_0", data);
+				set("irhinoCommandContext_0", new InteractiveContext());
+				set("orcaManager_0", OrcaManager.b());
+				set("linesDrawingForm_0", form);
+				string charac = "Lines Drawing - test";
+				call("setDrawingLayers", new object[] { mdoc.m_layer_table, charac });
+				set("double_1", form.TextHeight);
+				set("double_5", OnUtil.UnitScale(form.UnitSystem, mdoc.PageUnits().m_unit_system));
+				object[] page = { charac, 1.0, null };
+				call("method_3", page);
+				var faceTo = (OnXform[])call("method_4", new object[] { page[1] });
+				call("method_6", new object[] { page[1] });
+				call("method_7", new object[] { faceTo });
+				call("method_8", new object[] { faceTo });
+				for (int p = 0; p < 3; p++)
+					if (form.AxesChecked) call("method_10", new object[] { faceTo[p], p });
+				foreach (MRhinoObject station in form.CurvesToDraw)
+				{
+					call("setCurveLayer", new object[] { station, charac });
+					OnNurbsCurve nurbs = OnCurve.ConstCast(station.Geometry()).NurbsCurve();
+					OnPlane curvePlane = new OnPlane();
+					Assert.True(nurbs.IsPlanar(curvePlane, mdoc.AbsoluteTolerance()));
+					// Classified by its plane; a station is drawn with the section curves (not as a diagonal).
+					foreach (string flag in new[] { "bool_5", "bool_1", "bool_6", "bool_3" }) set(flag, false);
+					call("method_11", new object[] { station, curvePlane });
+					Assert.True(((bool)Field(command, "bool_5") || (bool)Field(command, "bool_1") || (bool)Field(command, "bool_6")) && !(bool)Field(command, "bool_3"));
+					for (int view = 0; view < 3; view++)
+					{
+						object[] a = { nurbs.Duplicate(), new OnCurveArray() };
+						call("method_12", a);
+						object[] b = { a[1], new OnCurveArray(), new OnCurveArray() };
+						call("method_13", b);
+						object[] c = { view, a[0], b[1], b[2], curvePlane, faceTo };
+						call("method_9", c);
+						call("method_15", new object[] { c[1], view });
+						call("method_19", new object[] { station, c[2], c[3], view });
+					}
+				}
+				call("method_17", new object[0]);
+				// Three stations, each drawn in plan, profile and body view on the curves' layer, inside
+				// the views' boxes: in plan a line of the beam, in profile one of the depth, 4 m apart
+				// (bow to the left), and in the body view the whole 4 x 3 section, all at the page scale.
+				double sc = (double)page[1];
+				var lower = (On2dPoint[])Field(command, "on2dPoint_0");
+				var upper = (On2dPoint[])Field(command, "on2dPoint_1");
+				BoundingBox[] drawn = doc.Objects.Skip(before).Where(o => o.Attributes.LayerIndex == (int)Field(command, "int_9"))
+					.Select(o => o.Geometry.GetBoundingBox(true)).ToArray();
+				Assert.Equal(9, drawn.Length);
+				double[,] size = { { 0, 4 }, { 0, 3 }, { 4, 3 } };
+				for (int i = 0; i < 9; i++)
+				{
+					int view = i % 3;
+					Assert.Equal(size[view, 0] * sc, drawn[i].Max.X - drawn[i].Min.X, 9);
+					Assert.Equal(size[view, 1] * sc, drawn[i].Max.Y - drawn[i].Min.Y, 9);
+					Assert.True(drawn[i].Min.X > lower[view].x - 1e-9 && drawn[i].Max.X < upper[view].x + 1e-9
+						&& drawn[i].Min.Y > lower[view].y - 1e-9 && drawn[i].Max.Y < upper[view].y + 1e-9, "outside view " + view);
+					if (i >= 3 && view < 2)
+						Assert.Equal(-4 * sc, drawn[i].Min.X - drawn[i - 3].Min.X, 9);
+				}
+			}
+			finally
+			{
+				data.SectionList = saved;
+			}
+		}
+
+		[Fact]
+		public void P5_SectionsRecomputeRedrawsTheStationOfAWidenedHull()
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			var saved = data.SectionList;
+			try
+			{
+				data.SectionList = Stations(box, 5);
+				MRhinoDoc mdoc = RhUtil.RhinoApp().ActiveDoc();
+				data.SectionList.Draw(mdoc, true);
+				// The hull is widened to a beam of 6 in place; then OrcaSectionsRecompute past its check.
+				doc.Objects.Replace(box, Brep.CreateFromBox(new BoundingBox(new Point3d(0, -3, 0), new Point3d(10, 3, 3))));
+				data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", true, false);
+				data.SectionList.Draw(mdoc, data.IsVisible(PritatiaPlugInData.Visible.Section));
+				var curves = doc.Objects.Where(o => o.Geometry is Curve).Select(o => (Curve)o.Geometry).ToArray();
+				Assert.Single(curves);
+				Assert.Equal(2 * (6 + 3), curves[0].GetLength(), 6);
+			}
+			finally
+			{
+				data.SectionList = saved;
+			}
+		}
+
+		[Fact]
+		public void P5_ShowSectionTogglesOnEnterAndTakesTheTypedChoice()
+		{
+			PlugInFixture.NewDocument();
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			MethodInfo addOption = typeof(OrcaShowSectionCommand).GetMethod("AddOption", BindingFlags.Instance | BindingFlags.NonPublic);
+			var command = new OrcaShowSectionCommand();
+			Func<string, bool> run = typed =>
+			{
+				// OrcaShowSection past its check: the option prompt, then the visibility set.
+				Type(typed);
+				object[] args = { data.IsVisible(PritatiaPlugInData.Visible.Section) };
+				addOption.Invoke(command, args);
+				if ((bool)args[0]) data.AddVisibility(PritatiaPlugInData.Visible.Section);
+				else data.RemoveVisibility(PritatiaPlugInData.Visible.Section);
+				return data.IsVisible(PritatiaPlugInData.Visible.Section);
+			};
+			bool before = data.IsVisible(PritatiaPlugInData.Visible.Section);
+			try
+			{
+				Assert.Equal(!before, run("Enter"));
+				Assert.Equal(before, run("Enter"));
+				Assert.False(run("Section=Hide Enter"));
+				Assert.True(run("Section=Show Enter"));
+			}
+			finally
+			{
+				if (before) data.AddVisibility(PritatiaPlugInData.Visible.Section);
+				else data.RemoveVisibility(PritatiaPlugInData.Visible.Section);
+			}
+		}
+	}
+}
