@@ -67,27 +67,28 @@ namespace Pritatia.Display
 		}
 
 		/// <summary>
-		/// Rebuilds all meshes from the selected objects; flagged faces are recomputed only when
-		/// recompute is true.
+		/// Flags the faces past the cutoff of the display variable; the meshes are rebuilt from the
+		/// selected objects first only when recompute is true.
 		/// </summary>
 		public void UpdateMeshes(bool recompute)
 		{
-			_objectMeshes.Clear();
-			foreach (var rhinoObject in _selectedObjects)
+			if (recompute)
 			{
-				if (rhinoObject.MeshCount(MeshType.Any, null) > 0)
+				_objectMeshes.Clear();
+				foreach (var rhinoObject in _selectedObjects)
 				{
-					foreach (var mesh in rhinoObject.GetMeshes(MeshType.Any))
-						_objectMeshes.Add(new Tuple<System.Guid, Mesh, List<int>>(rhinoObject.Id, mesh, new List<int>()));
-				}
-				else
-				{
-					foreach (var mesh in RhinoLib.CreateMeshes(rhinoObject, MeshParameters))
-						_objectMeshes.Add(new Tuple<System.Guid, Mesh, List<int>>(rhinoObject.Id, mesh, new List<int>()));
+					if (rhinoObject.MeshCount(MeshType.Any, null) > 0)
+					{
+						foreach (var mesh in rhinoObject.GetMeshes(MeshType.Any))
+							_objectMeshes.Add(new Tuple<System.Guid, Mesh, List<int>>(rhinoObject.Id, mesh, new List<int>()));
+					}
+					else
+					{
+						foreach (var mesh in RhinoLib.CreateMeshes(rhinoObject, MeshParameters))
+							_objectMeshes.Add(new Tuple<System.Guid, Mesh, List<int>>(rhinoObject.Id, mesh, new List<int>()));
+					}
 				}
 			}
-			if (!recompute)
-				return;
 			foreach (var meshTuple in _objectMeshes)
 			{
 				var mesh = meshTuple.Item2;

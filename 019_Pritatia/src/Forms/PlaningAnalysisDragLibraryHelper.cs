@@ -97,7 +97,7 @@ namespace Pritatia.Forms
             speedIncrement = speedStep;
             try
             {
-                method = new Savitsky(beam, chineLength, vcgAboveKeel, lcgFromTransom, weight, deadrise, shaftAngle, f, 0.0);
+                method = new Savitsky(beam, chineLength, vcgAboveKeel, lcgFromTransom, weight / OrcaManager.Singleton.GravitationalConstant, deadrise * Math.PI / 180.0, epsilon, f, 0.0);
             }
             catch (Exception ex)
             {

@@ -166,14 +166,11 @@ namespace Pritatia.PlugIn
                                         draftController = new ObjectQualifier(typeof(MassController));
 
                                         // The weight is converted to internal units and then
-                                        // divided by the density from OrcaManager. For example, a
-                                        // converted weight of 1000 with density 1.025 gives about
-                                        // 975.6. A zero density gives infinity rather than an
-                                        // exception, because this is double division.
+                                        // divided by gravity to give the mass.
                                         draftController.AddQualifier("SetPoint", om.UnitSystem.ConvertFromUnitValue<double>(
                                             "weight",
                                             sinkage
-                                            ) / om.GetDensity());
+                                            ) / om.Gravity());
                                         draftController.AddQualifier("MassProperty", "Mass");
                                     }
                                     else

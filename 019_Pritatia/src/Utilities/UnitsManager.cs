@@ -201,6 +201,7 @@ namespace Pritatia.Utilities
                 case BaseDimension.LengthDimension:
                 case BaseDimension.LinearDisplacement:
                 case BaseDimension.M:
+                case BaseDimension.const_0:
                     return "length";
                 case BaseDimension.Mass:
                 case BaseDimension.MassMedium:
@@ -227,6 +228,7 @@ namespace Pritatia.Utilities
                 case DerivedDimension.Force:
                 case DerivedDimension.Weight:
                 case DerivedDimension.N:
+                case DerivedDimension.const_15:
                     return "weight";
                 case DerivedDimension.Angle:
                 case DerivedDimension.PlaneAngle:
@@ -234,11 +236,13 @@ namespace Pritatia.Utilities
                 case DerivedDimension.AngleReal:
                 case DerivedDimension.AngleOfAttack:
                 case DerivedDimension.HeadingAngle:
+                case DerivedDimension.const_9:
                     return "plane angle";
                 case DerivedDimension.Speed:
                 case DerivedDimension.Velocity:
                 case DerivedDimension.LinearSpeed:
                 case DerivedDimension.VelocityDim:
+                case DerivedDimension.const_12:
                     return "speed";
                 case DerivedDimension.Density:
                 case DerivedDimension.MassDensity:

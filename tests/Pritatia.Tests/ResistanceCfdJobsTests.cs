@@ -1,0 +1,354 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Pritatia.Commands;
+using Pritatia.Display;
+using Pritatia.Forms;
+using Pritatia.PlugIn;
+using Pritatia.Resistance;
+using Pritatia.Stability;
+using Pritatia.Utilities;
+using RMA.OpenNURBS;
+using RMA.Rhino;
+using Xunit;
+
+namespace Pritatia.Tests
+{
+	/// <summary>
+	/// P3 resistance and CFD jobs. Each command checks the "Resistance and Powering" (or "Intact
+	/// Stability") module first and that check refuses here, so each test runs what the command does
+	/// once its check has passed, through the same 019 classes (the CFD rendered view has no check).
+	/// </summary>
+	public class ResistanceCfdJobsTests
+	{
+		[Fact]
+		public void P3_PlaningAnalysisFollowsSavitskysEquationsAtOneSpeed()
+		{
+			PlugInFixture.NewDocument();
+			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
+			// One side of a 15 deg V bottom: beam 3 m, chine 10 m from the transom at x = 0.
+			const double b = 3, beta = 15, mass = 5000, lcg = 3.5, V = 15, rho = 1025.9, nu = 1.18831e-6, g = 9.80665;
+			double chine = b / 2 * Math.Tan(beta * Math.PI / 180);
+			var bottom = new OnNurbsSurface(3, false, 2, 2, 2, 2);
+			bottom.MakeClampedUniformKnotVector(0, 1.0);
+			bottom.MakeClampedUniformKnotVector(1, 1.0);
+			bottom.SetCV(0, 0, new On3dPoint(0, 0, 0)); bottom.SetCV(1, 0, new On3dPoint(10, 0, 0));
+			bottom.SetCV(0, 1, new On3dPoint(0, b / 2, chine)); bottom.SetCV(1, 1, new On3dPoint(10, b / 2, chine));
+			IRhinoObject surface = doc.AddSurfaceObject(bottom);
+
+			// OrcaPlaningAnalysis scripted past its check: G and the thrust line at the drag centre
+			// (b/4 tan beta above the keel), shaft angle 0, one speed of 15 m/s, no margin.
+			UnitsManager units = OrcaManager.Singleton.Units;
+			double kg = b / 4 * Math.Tan(beta * Math.PI / 180), speed = units.ToDisplay("speed", V);
+			var library = new w();
+			Assert.True(library.a(surface), library.a());
+			bool outOfRange = false;
+			Assert.True(library.a(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.a());
+			t results = null;
+			Assert.True(library.a(ref results), library.a());
+			PlaningDragRow row = results.Rows.Single();
+			Assert.Null(row.Error);
+
+			// Savitsky by hand: C_Lbeta, C_L0, then the wetted length whose centre of pressure lies
+			// under G, the trim from the lift equation and D = W tan(tau) + rho V1^2 lambda b^2 Cf / (2 cos beta cos tau).
+			double cv = V / Math.Sqrt(g * b), clb = mass * g / (0.5 * rho * V * V * b * b), cl0 = clb;
+			for (int i = 0; i < 200; i++) cl0 = clb + 0.0065 * beta * Math.Pow(cl0, 0.6);
+			double lo = 0.5, hi = 3.3;
+			for (int i = 0; i < 60; i++)
+			{
+				double mid = (lo + hi) / 2;
+				if (mid * (0.75 - 1 / (5.21 * cv * cv / (mid * mid) + 2.39)) < lcg / b) lo = mid; else hi = mid;
+			}
+			double lambda = lo, tau = Math.Pow(cl0 / (0.012 * Math.Sqrt(lambda) + 0.0055 * Math.Pow(lambda, 2.5) / (cv * cv)), 1 / 1.1);
+			double t = tau * Math.PI / 180, cl0d = 0.012 * Math.Sqrt(lambda) * Math.Pow(tau, 1.1);
+			double v1 = V * Math.Sqrt(1 - (cl0d - 0.0065 * beta * Math.Pow(cl0d, 0.6)) / (lambda * Math.Cos(t))), re = v1 * lambda * b / nu, cf = 0.002;
+			for (int i = 0; i < 200; i++) cf = Math.Pow(0.242 / Math.Log10(re * cf), 2);
+			double drag = mass * g * Math.Tan(t) + rho * v1 * v1 * lambda * b * b * cf / (2 * Math.Cos(beta * Math.PI / 180) * Math.Cos(t));
+
+			Assert.Equal(tau, row.Trim, 1);
+			Assert.InRange(row.Trim / tau, 0.99, 1.01);
+			Assert.InRange(units.FromDisplay("weight", row.Drag) / drag, 0.985, 1.015);
+			Assert.Equal(units.FromDisplay("weight", row.Drag) * V / 1000, row.EffectivePower, 6);
+			Assert.False(outOfRange);
+			var report = new PlaningAnalysisReportForm(0.5);
+			report.SetDataSource(results);
+			Assert.Equal(1, ((DataGridView)report.Controls["_gridResults"]).Rows.Count);
+		}
+
+		[Fact]
+		public void P3_DefineDesignSimulationMakesTheDesignConditionOfTheSelectedHull()
+		{
+			Guid id = PlugInFixture.AddBox(PlugInFixture.NewDocument(), 10, 4, 3);
+			IRhinoObject box = RhUtil.RhinoApp().ActiveDoc().LookupObject(id);
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			double rho = OrcaManager.Singleton.GetDensity(), g = OrcaManager.Singleton.GravitationalConstant;
+			// OrcaDefineDesignSimulation scripted past its check: the selected box, Weight of 60 m3
+			// of water (display unit), LCG 5, TCG 0, VCG 1.
+			IStabilityConcept concept = data.UpdateStabilityConcept(true, new List<IRhinoObject> { box }, false);
+			Assert.NotNull(concept);
+			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Weight, new List<double> { OrcaManager.Singleton.Units.ToDisplay("weight", 60 * rho * g) },
+				PritatiaPlugInData.TrimType.Lcg, new List<double> { 5 }, PritatiaPlugInData.HeelType.Tcg, new List<double> { 0 }, new List<double> { 1 }, false);
+			Assert.NotNull(scenario);
+			IStabilitySimulation simulation = data.CreateStabilitySimulation(true, false, false, concept, scenario, 0.0, false, "Design", false,
+				new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
+			Assert.NotNull(simulation);
+			Assert.Same(simulation, ((FenleLio.ProductModel.IStudy)data.StabilityStudy).Simulations.Cast<IStabilitySimulation>().First(s => s.IsDesign));
+
+			simulation.PlaySynchronously();
+			var hydrostatics = simulation.Results[0].Results[0];
+			Assert.Equal(1.5, hydrostatics.Draft, 4);
+			Assert.Equal(5, hydrostatics.LCB, 4);
+			Assert.Equal(0, hydrostatics.Trim, 4);
+		}
+
+		[Fact]
+		public void P3_CfdReportAveragesTheLastRowsOfEachResultTable()
+		{
+			PlugInFixture.Start();
+			string folder = Path.Combine(Path.GetTempPath(), "p3-cfd-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			string run1 = Path.Combine(folder, "Run 1.csv"), run2 = Path.Combine(folder, "Run 2.csv"), reports = Path.Combine(folder, "Reports");
+			File.WriteAllLines(run1, new[] { "Time,Drag,Lift", "1,100,5", "2,10,6", "3,20,7", "4,30,8" });
+			File.WriteAllLines(run2, new[] { "Time,Drag", "1,7", "2,9" });
+			try
+			{
+				// OrcaCreateCfdReport past its check: the form filled (both tables, the last 3 rows,
+				// a new report folder) and OK pressed; the folder is made and the report written.
+				var form = new CfdReportForm(OrcaManager.Instance.ProjectTitle, "CFD Project", "CFD Project Description", 10);
+				Assert.Equal(DialogResult.OK, Drive(form, f =>
+				{
+					((ListBox)f.Controls["_lstResultsFiles"]).Items.AddRange(new object[] { run1, run2 });
+					((NumericUpDown)f.Controls["_numAveragingRows"]).Value = 3;
+					f.Controls["_txtResultsFolder"].Text = reports;
+					((Button)f.Controls["_btnOK"]).PerformClick();
+				}));
+				OrcaManager.Instance.EnsureFolderExists(form.ResultsFolder);
+				var report = new CfdReportGenerator(form.ReportParameters);
+				report.CreateExcelReport(form.ResultsFiles);
+				Assert.Equal(Path.Combine(reports, "CFD Project CFD Report.csv"), report.ReportFile);
+				string[] lines = File.ReadAllLines(report.ReportFile);
+				Assert.Equal("Run,\"Time\",\"Drag\",\"Lift\"", lines[5]);
+				Assert.Equal("\"Run 1\",3,20,7", lines[6]);
+				Assert.Equal("\"Run 2\",1.5,8,", lines[7]);
+			}
+			finally { Directory.Delete(folder, true); }
+		}
+
+		[Fact]
+		public void P3_NavCadAnalysisFloatsTheBoxByItsWeightAndWritesTheHullAndScript()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 10, 4, 3)) };
+			string folder = Path.Combine(Path.GetTempPath(), "p3-navcad-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			double g = OrcaManager.Singleton.GravitationalConstant, weight = 60 * OrcaManager.Singleton.GetDensity() * g;
+			try
+			{
+				// OrcaNavCadAnalysis past its check: the parameters with a project, two speeds, then the
+				// form's weight entries and Float (weight of 60 m3 of water, G at 5, 0, 1).
+				var command = new NavCadAnalysisCommand();
+				var parameters = new SimericsParameters();
+				parameters.a("Box");
+				parameters.b(folder);
+				parameters.a(new double[] { 5, 10 });
+				parameters.a(10.0);
+				typeof(NavCadAnalysisCommand).GetField("plugInData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, PritatiaPlugInData.Singleton);
+				var form = (NavCadAnalysisForm)typeof(NavCadAnalysisCommand).GetField("m_NavCadAnalysisForm", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(command);
+				form.Initialize(null, parameters, null);
+				Assert.Equal(DialogResult.Retry, Drive(form, f =>
+				{
+					form._txtWeight.Text = OrcaManager.Singleton.Units.ToDisplay("weight", weight).ToString("R", CultureInfo.InvariantCulture);
+					form._txtLCG.Text = "5";
+					form._txtTCG.Text = "0";
+					form._txtVCG.Text = "1";
+					((Button)typeof(NavCadAnalysisForm).GetField("_btnFloatBody", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).PerformClick();
+				}));
+				Assert.Equal(NavCadAnalysisCommand.NavCadAnalysisState.FloatBody, form.AnalysisState);
+				Assert.Equal(60 * OrcaManager.Singleton.GetDensity(), parameters.l(), 6);
+
+				Func<string, object[], object> call = (name, args) => typeof(NavCadAnalysisCommand).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, args);
+				call("FloatBodyByWeight", new object[] { bodies, parameters.l() * g, new Rhino.Geometry.Vector3d(parameters.m(), parameters.n(), parameters.o()) });
+				Func<string, double> field = name => (double)typeof(NavCadAnalysisCommand).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(command);
+				Assert.Equal(1.5, field("m_dDraft"), 4);
+				Assert.Equal(0, field("m_dTrim"), 4);
+				Assert.Equal(5, field("m_dLCB"), 4);
+
+				// Create Files: the box as one STL in NavCad's axes (X forward, Y up, Z across) and the
+				// script with both speeds.
+				Assert.True((bool)call("CreateScriptFiles", new object[] { bodies, folder, "Box.txt", new List<double>(parameters.i()), new Rhino.Geometry.Point3d(5, 0, 1), parameters }));
+				var vertices = File.ReadAllLines(Path.Combine(folder, "unknown.stl")).Where(l => l.Contains("vertex"))
+					.Select(l => l.Trim().Split(' ').Skip(1).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToList();
+				Assert.Equal(0, vertices.Count % 3);
+				for (int i = 0; i < 3; i++)
+					Assert.Equal(new[] { 10.0, 3, 4 }[i], vertices.Max(v => v[i]) - vertices.Min(v => v[i]), 9);
+				string script = File.ReadAllText(Path.Combine(folder, "Box.txt"));
+				Assert.Contains("SpeedPerformance.Count 2", script);
+				string[] speeds = script.Split('\n').Single(l => l.Contains("SpeedPerformance.Speed ")).Trim().Split(' ');
+				UnitsManager units = OrcaManager.Singleton.Units;
+				Assert.Equal(new[] { 5.0, 10.0 }, speeds.Skip(1).Take(2).Select(v => units.FromDisplay("speed", double.Parse(v, CultureInfo.InvariantCulture))).Select(v => Math.Round(v, 3)));
+				Assert.Equal(units.Label("speed"), speeds[3]);
+				Assert.Contains("SpeedPerformance.DesignSpeedIndex 1", script);
+				Assert.Contains("\"unknown.stl\"", script);
+			}
+			finally { Directory.Delete(folder, true); }
+		}
+
+		[Fact]
+		public void P3_SimericsAnalysisFormWritesTheCfdProjectOfTheBox()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 10, 4, 3)) };
+			string folder = Path.Combine(Path.GetTempPath(), "p3-cfd-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				// OrcaSimericsAnalysis past its check: the form on the study's parameters; project, speeds
+				// and G entered, Float, a refinement zone added, then Create Files; each Retry is one step.
+				ICfdStudy study = PritatiaPlugInData.Singleton.CfdStudy;
+				SimericsParameters parameters = study.i();
+				Rhino.Geometry.BoundingBox box = bodies[0].Geometry.GetBoundingBox(true);
+				var form = new SimericsAnalysisForm();
+				form.Initialize(box, null, parameters, study.j());
+				Func<string, object> control = name => typeof(SimericsAnalysisForm).GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(form);
+				MethodInfo doStep = typeof(SimericsAnalysisCommand).GetMethod("DoStep", BindingFlags.Static | BindingFlags.NonPublic);
+				Action<SimericsAnalysisCommand.SimericsAnalysisState, Action> step = (state, act) =>
+				{
+					Assert.Equal(DialogResult.Retry, Drive(form, f => act()));
+					Assert.Equal(state, form.AnalysisState);
+					doStep.Invoke(null, new object[] { form.AnalysisState, parameters, study.j(), bodies, box, form });
+				};
+				step(SimericsAnalysisCommand.SimericsAnalysisState.FloatBody, () =>
+				{
+					((TextBox)control("_txtProjectName")).Text = "Box";
+					((TextBox)control("_txtSproFile")).Text = folder;
+					((TextBox)control("_txtSpeedsList")).Text = "5, 10";
+					((RadioButton)control("_radWeightCG")).Checked = true;
+					((TextBox)control("_txtWeight")).Text = "60";
+					((TextBox)control("_txtLCG")).Text = "5";
+					((TextBox)control("_txtTCG")).Text = "0";
+					((TextBox)control("_txtVCG")).Text = "1";
+					((Button)control("_btnFloatBody")).PerformClick();
+				});
+				step(SimericsAnalysisCommand.SimericsAnalysisState.DefineRefinementZones, () => ((ToolStripButton)control("_tsbtnAddRefinementZone")).PerformClick());
+				step(SimericsAnalysisCommand.SimericsAnalysisState.CreateFiles, () =>
+				{
+					((CheckBox)control("_chkCreateFilesOnly")).Checked = true;
+					((Button)control("_btnCreateFiles")).PerformClick();
+				});
+
+				// The zone reaches a quarter of the box beyond it on each side.
+				SimericsRefinementZone zone = parameters.ModeledAreas.Single();
+				Assert.Equal(new Rhino.Geometry.Point3d(-2.5, -3, -0.75), zone.BoundingBox.Min);
+				Assert.Equal(new Rhino.Geometry.Point3d(12.5, 3, 3.75), zone.BoundingBox.Max);
+				string project = Path.Combine(folder, "Box.spro");
+				var xml = new System.Xml.XmlDocument();
+				xml.Load(project);
+				CfdReportGenerator.SimulationInfo info = null;
+				string message = null;
+				Assert.True(CfdReportGenerator.GetSimulationInfo(xml, ref info, ref message), message);
+				Assert.Equal(new Rhino.Geometry.Point3d(5, 0, 1), info.BodyCG);
+				Assert.Equal(new Rhino.Geometry.Vector3d(0, 0, 1), info.UpDirection);
+				Assert.Equal(new Rhino.Geometry.Vector3d(1, 0, 0), info.ForwardDirection);
+				Assert.Equal(OrcaManager.Singleton.Units.FromDisplay("weight", 60) / OrcaManager.Singleton.GravitationalConstant, info.Expressions["mass"], 6);
+				var vertices = File.ReadAllLines(Path.Combine(folder, "Box_body1.stl")).Where(l => l.StartsWith("vertex"))
+					.Select(l => l.Split(' ').Skip(1).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToList();
+				for (int i = 0; i < 3; i++)
+					Assert.Equal(new[] { 10.0, 4, 3 }[i], vertices.Max(v => v[i]) - vertices.Min(v => v[i]), 6);
+			}
+			finally { if (Directory.Exists(folder)) Directory.Delete(folder, true); }
+		}
+
+		[Fact]
+		public void P3_PreviewMeshFlagsTheFacesPastTheCutoffTheFormSets()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			var body = doc.Objects.Find(PlugInFixture.AddBox(doc, 10, 4, 3));
+			// The mesh preview of OrcaHydrostatics: the conduit on the picked box, the form wired to
+			// the command's handlers; the user picks Area and types cutoffs.
+			var command = new HydrostaticsCommand();
+			var conduit = new PreviewMeshConduit(new List<Rhino.DocObjects.RhinoObject> { body });
+			typeof(HydrostaticsCommand).GetField("_conduit", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, conduit);
+			var form = new PreviewMeshForm { MeshParameters = OrcaManager.GetInstance().GetMeshParameters() };
+			form.DisplayVariableChanged += (EventHandler<EventArgs>)Delegate.CreateDelegate(typeof(EventHandler<EventArgs>), command, "hydrostaticsForm_DisplayVariableChanged");
+			conduit.MeshParameters = form.MeshParameters;
+			conduit.UpdateMeshes(true);
+			var meshes = (List<Tuple<Guid, Rhino.Geometry.Mesh, List<int>>>)typeof(PreviewMeshConduit).GetField("_objectMeshes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(conduit);
+			int faces = meshes.Sum(m => m.Item2.Faces.Count);
+			Assert.True(faces > 0);
+			Assert.Equal(10 * 4 * 2 + 10 * 3 * 2 + 4 * 3 * 2, meshes.Sum(m => Enumerable.Range(0, m.Item2.Faces.Count).Sum(f => TriangleArea(m.Item2, f))), 6);
+
+			Func<string, Control> control = name => (Control)typeof(PreviewMeshForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+			var list = (ComboBox)control("_cmbDisplayVariable");
+			list.SelectedItem = PreviewMeshConduit.DisplayVariableType.Area;
+			typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
+			Assert.Equal(PreviewMeshConduit.DisplayVariableType.Area, conduit.DisplayVariable);
+			// Every triangle is flagged below a cutoff larger than all, none below zero, and at a
+			// cutoff between the sizes only those no larger.
+			control("_txtDisplayObjective").Text = "1000";
+			Assert.Equal(faces, meshes.Sum(m => m.Item3.Distinct().Count()));
+			control("_txtDisplayObjective").Text = "0";
+			Assert.Equal(0, meshes.Sum(m => m.Item3.Count));
+			double cutoff = meshes.SelectMany(m => Enumerable.Range(0, m.Item2.Faces.Count).Select(f => TriangleArea(m.Item2, f))).Average();
+			control("_txtDisplayObjective").Text = cutoff.ToString("R", CultureInfo.InvariantCulture);
+			Assert.Equal(meshes.Sum(m => Enumerable.Range(0, m.Item2.Faces.Count).Count(f => TriangleArea(m.Item2, f) <= cutoff)), meshes.Sum(m => m.Item3.Distinct().Count()));
+			form.Dispose();
+		}
+
+		[Fact]
+		public void P3_CfdRenderedViewReadsTheProjectAttitudeButNeedsItsWaterMaterial()
+		{
+			// The water material file (OrcaWater.rmtl) is installed with the product, not held by the
+			// project: the typed command stops with its own error line.
+			PlugInFixture.NewDocument();
+			TextWriter console = Console.Out;
+			var printed = new StringWriter();
+			Console.SetOut(printed);
+			try { Assert.False(PlugInFixture.Run("OrcaCreateCFDRender 0")); }
+			finally { Console.SetOut(console); }
+			Assert.Contains("OrcaCreateCFDRender command encountered an error", printed.ToString());
+
+			// The sinkage, trim and pitch axis (up x forward) it places the hull by, from a project file.
+			string project = Path.Combine(Path.GetTempPath(), "p3-" + Guid.NewGuid().ToString("N") + ".spro");
+			File.WriteAllText(project, "<CfdProject><UpDirection x=\"0\" y=\"0\" z=\"1\" /><ForwardDirection x=\"1\" y=\"0\" z=\"0\" />" +
+				"<Expression name=\"sinkage\" value=\"0.25\" /><Expression name=\"trim\" value=\"0.05\" /></CfdProject>");
+			try
+			{
+				var command = new global::MisaDex.Commands.CFD.OrcaNewCFDRenderedViewCommand();
+				Type type = command.GetType();
+				type.GetMethod("ReadSimulationInfo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new object[] { project });
+				Func<string, object> field = name => type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(command);
+				Assert.Equal(0.25, (double)field("m_Sinkage"));
+				Assert.Equal(0.05, (double)field("m_Trim"));
+				Assert.Equal(new Rhino.Geometry.Vector3d(0, 1, 0), (Rhino.Geometry.Vector3d)field("m_RotationAxis"));
+			}
+			finally { File.Delete(project); }
+		}
+
+		private static double TriangleArea(Rhino.Geometry.Mesh mesh, int face)
+		{
+			var f = mesh.Faces[face];
+			Rhino.Geometry.Point3d a = mesh.Vertices[f.A], b = mesh.Vertices[f.B], c = mesh.Vertices[f.C];
+			return 0.5 * Rhino.Geometry.Vector3d.CrossProduct(b - a, c - a).Length;
+		}
+
+		/// <summary>Shows a form modally and, once it is up, does what the user does on it (fill, click).</summary>
+		private static DialogResult Drive(Form form, Action<Form> act)
+		{
+			var timer = new Timer { Interval = 200 };
+			timer.Tick += (s, e) =>
+			{
+				if (!form.Visible) return;
+				timer.Stop();
+				act(form);
+			};
+			timer.Start();
+			// As on Windows, each showing starts with no result (Mono keeps the last one).
+			form.DialogResult = DialogResult.None;
+			try { return form.ShowDialog(); }
+			finally { timer.Dispose(); }
+		}
+	}
+}
