@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using FenleLio.Framework;
 using Pritatia.Commands;
@@ -17,6 +16,7 @@ using RMA.OpenNURBS;
 using RMA.Rhino;
 using RMA.UI;
 using Xunit;
+using static Pritatia.Tests.PlugInFixture;
 
 namespace Pritatia.Tests
 {
@@ -27,11 +27,6 @@ namespace Pritatia.Tests
 	/// </summary>
 	public class FloatStrengthSectionsJobsTests
 	{
-		private static object Field(object target, string name)
-		{
-			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-		}
-
 		/// <summary>As OrcaDefineDesignSimulation's scripted path: design concept of the box, one sinkage, the simulation.</summary>
 		private static IStabilitySimulation DefineDesign(Guid box, double sinkage)
 		{
@@ -43,13 +38,6 @@ namespace Pritatia.Tests
 				StabilityAnalysis.SimulationType.Hydrostatics);
 		}
 
-		/// <summary>Answers for the next prompts, after clearing any a refused command left unread.</summary>
-		private static void Type(string answers)
-		{
-			while (new MRhinoGetString().GetString() != IRhinoGet.result.cancel) { }
-			RhinoApp.SendKeystrokes(answers, false);
-		}
-
 		private static Pritatia.HullAssistant.Wizard.Commands.SectionList Stations(Guid box, params double[] xs)
 		{
 			var list = new Pritatia.HullAssistant.Wizard.Commands.SectionList();
@@ -57,6 +45,26 @@ namespace Pritatia.Tests
 			foreach (double x in xs)
 				Assert.True(list.a(new Section(SectionType.Station, 0, x, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Red)), 0.001, 1));
 			return list;
+		}
+
+		/// <summary>Runs the test on a new 10 x 4 x 3 box whose stations at xs are drawn as the plug-in's section list, then puts the list back.</summary>
+		private static void OnDrawnStations(Action<RhinoDoc, Guid, PritatiaPlugInData, MRhinoDoc> test, params double[] xs)
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			var saved = data.SectionList;
+			try
+			{
+				data.SectionList = Stations(box, xs);
+				MRhinoDoc mdoc = RhUtil.RhinoApp().ActiveDoc();
+				data.SectionList.Draw(mdoc, true);
+				test(doc, box, data, mdoc);
+			}
+			finally
+			{
+				data.SectionList = saved;
+			}
 		}
 
 		[Fact]
@@ -111,7 +119,7 @@ namespace Pritatia.Tests
 				form.AnalysisDescription = "Box Design";
 				form.SetDataSource(simulation.Results[0]);
 				form.Show();
-				Assert.Same(h, ((BindingSource)Field(form, "_hydrostaticsBindingSource"))[0]);
+				Assert.Same(h, Field<BindingSource>(form, "_hydrostaticsBindingSource")[0]);
 			}
 			lock (PlugInFixture.Messages) Assert.DoesNotContain(PlugInFixture.Messages.Cast<string>(), m => m.StartsWith("MisaDex Report Error"));
 		}
@@ -138,13 +146,13 @@ namespace Pritatia.Tests
 				var hydro = (RealTimeHydroControl)MRhinoDockBarManager.FindDockBar(hydroId).BarControl;
 				Assert.Equal(new[] { "Displacement", "LCB_Lwl", "Cwp", "LCF_Lwl" }, hydro.GetProperties().Select(p => p.Name));
 				// Displacement rho g V = 1025 * 9.80665 * 40 N; LCB and LCF at half the waterline; Cwp = 1.
-				Func<int, double> shown = i => double.Parse(((Label)Field(hydro, "lblControl" + i)).Text, System.Globalization.CultureInfo.InvariantCulture);
+				Func<int, double> shown = i => double.Parse(Field<Label>(hydro, "lblControl" + i).Text, System.Globalization.CultureInfo.InvariantCulture);
 				Assert.Equal(1025 * 9.80665 * 40, shown(1), 3);
 				Assert.Equal(0.5, shown(2), 3);
 				Assert.Equal(1, shown(3), 3);
 				Assert.Equal(0.5, shown(4), 3);
 				var sac = (RealTimeSacControl)MRhinoDockBarManager.FindDockBar(sacId).BarControl;
-				var pane = ((ZedGraph.ZedGraphControl)Field(sac, "zedGraphControl1")).GraphPane;
+				var pane = Field<ZedGraph.ZedGraphControl>(sac, "zedGraphControl1").GraphPane;
 				var areas = pane.CurveList.First(c => (int)c.Tag == 1).Points;
 				Assert.Equal(3, areas.Count);
 				for (int i = 0; i < 3; i++)
@@ -177,19 +185,15 @@ namespace Pritatia.Tests
 			var form = new Pritatia.Forms.LongitudinalStrengthForm();
 			form.SelectedObjects = new List<IRhinoObject> { RhUtil.RhinoApp().ActiveDoc().LookupObject(box) };
 			var rows = new Dictionary<string, string[]>();
-			var timer = new Timer { Interval = 100 };
-			timer.Tick += (s, e) =>
+			Drive(form, f =>
 			{
-				timer.Stop();
-				form.GetType().GetField("weightDistribution", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, weight);
-				((Button)Field(form, "_btnCompute")).PerformClick();
-				foreach (DataGridViewRow row in ((DataGridView)Field(form, "_grid")).Rows)
+				Set(form, "weightDistribution", weight);
+				Field<Button>(form, "_btnCompute").PerformClick();
+				foreach (DataGridViewRow row in Field<DataGridView>(form, "_grid").Rows)
 					rows[(string)row.Cells[0].Value] = row.Cells.Cast<DataGridViewCell>().Select(c => (string)c.Value).ToArray();
-				rows["summary"] = new[] { ((Label)Field(form, "_lblSummary")).Text };
+				rows["summary"] = new[] { Field<Label>(form, "_lblSummary").Text };
 				form.Close();
-			};
-			timer.Start();
-			form.ShowDialog();
+			});
 			Assert.True(rows.ContainsKey("5"), rows.ContainsKey("summary") ? rows["summary"][0] : "no rows");
 			// Columns: x, buoyancy, weight, shear, bending.
 			Func<string, int, double> at = (x, column) => double.Parse(rows[x][column], System.Globalization.CultureInfo.CurrentCulture);
@@ -211,73 +215,61 @@ namespace Pritatia.Tests
 		[Fact]
 		public void P5_LinesDrawingDrawsEachStationInThePlanProfileAndBodyViews()
 		{
-			RhinoDoc doc = PlugInFixture.NewDocument();
-			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
-			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
-			var saved = data.SectionList;
-			try
+			OnDrawnStations((doc, box, data, mdoc) =>
 			{
-				data.SectionList = Stations(box, 1, 5, 9);
-				MRhinoDoc mdoc = RhUtil.RhinoApp().ActiveDoc();
-				data.SectionList.Draw(mdoc, true);
 				int before = doc.Objects.Count();
 				// OrcaCreateLinesDrawing past its check, with no design condition: the form (OK on the
 				// MisaDex sections), the drawing's layers, page and views, then each curve into the views.
 				var command = new CreateLinesDrawing();
 				var form = new Pritatia.Forms.LinesDrawingForm(false, data);
-				var timer = new Timer { Interval = 100 };
-				timer.Tick += (s, e) => { timer.Stop(); ((Button)Field(form, "_btnOK")).PerformClick(); };
-				timer.Start();
-				Assert.Equal(DialogResult.OK, form.ShowDialog());
+				Assert.Equal(DialogResult.OK, Drive(form, f => Click(f, "_btnOK")));
 				Assert.Equal(3, form.CurvesToDraw.Count);
-				Action<string, object> set = (name, value) => typeof(CreateLinesDrawing).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, value);
-				Func<string, object[], object> call = (name, args) => typeof(CreateLinesDrawing).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, args);
-				set("pritatiaPlugInData_0", data);
-				set("irhinoCommandContext_0", new InteractiveContext());
-				set("orcaManager_0", OrcaManager.b());
-				set("linesDrawingForm_0", form);
+				Set(command, "pritatiaPlugInData_0", data);
+				Set(command, "irhinoCommandContext_0", new InteractiveContext());
+				Set(command, "orcaManager_0", OrcaManager.b());
+				Set(command, "linesDrawingForm_0", form);
 				string charac = "Lines Drawing - test";
-				call("setDrawingLayers", new object[] { mdoc.m_layer_table, charac });
-				set("double_1", form.TextHeight);
-				set("double_5", OnUtil.UnitScale(form.UnitSystem, mdoc.PageUnits().m_unit_system));
+				Call(command, "setDrawingLayers", mdoc.m_layer_table, charac);
+				Set(command, "double_1", form.TextHeight);
+				Set(command, "double_5", OnUtil.UnitScale(form.UnitSystem, mdoc.PageUnits().m_unit_system));
 				object[] page = { charac, 1.0, null };
-				call("method_3", page);
-				var faceTo = (OnXform[])call("method_4", new object[] { page[1] });
-				call("method_6", new object[] { page[1] });
-				call("method_7", new object[] { faceTo });
-				call("method_8", new object[] { faceTo });
+				Call(command, "method_3", page);
+				var faceTo = (OnXform[])Call(command, "method_4", page[1]);
+				Call(command, "method_6", page[1]);
+				Call(command, "method_7", new object[] { faceTo });
+				Call(command, "method_8", new object[] { faceTo });
 				for (int p = 0; p < 3; p++)
-					if (form.AxesChecked) call("method_10", new object[] { faceTo[p], p });
+					if (form.AxesChecked) Call(command, "method_10", faceTo[p], p);
 				foreach (MRhinoObject station in form.CurvesToDraw)
 				{
-					call("setCurveLayer", new object[] { station, charac });
+					Call(command, "setCurveLayer", station, charac);
 					OnNurbsCurve nurbs = OnCurve.ConstCast(station.Geometry()).NurbsCurve();
 					OnPlane curvePlane = new OnPlane();
 					Assert.True(nurbs.IsPlanar(curvePlane, mdoc.AbsoluteTolerance()));
 					// Classified by its plane; a station is drawn with the section curves (not as a diagonal).
-					foreach (string flag in new[] { "bool_5", "bool_1", "bool_6", "bool_3" }) set(flag, false);
-					call("method_11", new object[] { station, curvePlane });
-					Assert.True(((bool)Field(command, "bool_5") || (bool)Field(command, "bool_1") || (bool)Field(command, "bool_6")) && !(bool)Field(command, "bool_3"));
+					foreach (string flag in new[] { "bool_5", "bool_1", "bool_6", "bool_3" }) Set(command, flag, false);
+					Call(command, "method_11", station, curvePlane);
+					Assert.True((Field<bool>(command, "bool_5") || Field<bool>(command, "bool_1") || Field<bool>(command, "bool_6")) && !Field<bool>(command, "bool_3"));
 					for (int view = 0; view < 3; view++)
 					{
 						object[] a = { nurbs.Duplicate(), new OnCurveArray() };
-						call("method_12", a);
+						Call(command, "method_12", a);
 						object[] b = { a[1], new OnCurveArray(), new OnCurveArray() };
-						call("method_13", b);
+						Call(command, "method_13", b);
 						object[] c = { view, a[0], b[1], b[2], curvePlane, faceTo };
-						call("method_9", c);
-						call("method_15", new object[] { c[1], view });
-						call("method_19", new object[] { station, c[2], c[3], view });
+						Call(command, "method_9", c);
+						Call(command, "method_15", c[1], view);
+						Call(command, "method_19", station, c[2], c[3], view);
 					}
 				}
-				call("method_17", new object[0]);
+				Call(command, "method_17");
 				// Three stations, each drawn in plan, profile and body view on the curves' layer, inside
 				// the views' boxes: in plan a line of the beam, in profile one of the depth, 4 m apart
 				// (bow to the left), and in the body view the whole 4 x 3 section, all at the page scale.
 				double sc = (double)page[1];
-				var lower = (On2dPoint[])Field(command, "on2dPoint_0");
-				var upper = (On2dPoint[])Field(command, "on2dPoint_1");
-				BoundingBox[] drawn = doc.Objects.Skip(before).Where(o => o.Attributes.LayerIndex == (int)Field(command, "int_9"))
+				var lower = Field<On2dPoint[]>(command, "on2dPoint_0");
+				var upper = Field<On2dPoint[]>(command, "on2dPoint_1");
+				BoundingBox[] drawn = doc.Objects.Skip(before).Where(o => o.Attributes.LayerIndex == Field<int>(command, "int_9"))
 					.Select(o => o.Geometry.GetBoundingBox(true)).ToArray();
 				Assert.Equal(9, drawn.Length);
 				double[,] size = { { 0, 4 }, { 0, 3 }, { 4, 3 } };
@@ -291,25 +283,14 @@ namespace Pritatia.Tests
 					if (i >= 3 && view < 2)
 						Assert.Equal(-4 * sc, drawn[i].Min.X - drawn[i - 3].Min.X, 9);
 				}
-			}
-			finally
-			{
-				data.SectionList = saved;
-			}
+			}, 1, 5, 9);
 		}
 
 		[Fact]
 		public void P5_SectionsRecomputeRedrawsTheStationOfAWidenedHull()
 		{
-			RhinoDoc doc = PlugInFixture.NewDocument();
-			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
-			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
-			var saved = data.SectionList;
-			try
+			OnDrawnStations((doc, box, data, mdoc) =>
 			{
-				data.SectionList = Stations(box, 5);
-				MRhinoDoc mdoc = RhUtil.RhinoApp().ActiveDoc();
-				data.SectionList.Draw(mdoc, true);
 				// The hull is widened to a beam of 6 in place; then OrcaSectionsRecompute past its check.
 				doc.Objects.Replace(box, Brep.CreateFromBox(new BoundingBox(new Point3d(0, -3, 0), new Point3d(10, 3, 3))));
 				data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", true, false);
@@ -317,11 +298,7 @@ namespace Pritatia.Tests
 				var curves = doc.Objects.Where(o => o.Geometry is Curve).Select(o => (Curve)o.Geometry).ToArray();
 				Assert.Single(curves);
 				Assert.Equal(2 * (6 + 3), curves[0].GetLength(), 6);
-			}
-			finally
-			{
-				data.SectionList = saved;
-			}
+			}, 5);
 		}
 
 		[Fact]
@@ -329,14 +306,13 @@ namespace Pritatia.Tests
 		{
 			PlugInFixture.NewDocument();
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
-			MethodInfo addOption = typeof(OrcaShowSectionCommand).GetMethod("AddOption", BindingFlags.Instance | BindingFlags.NonPublic);
 			var command = new OrcaShowSectionCommand();
 			Func<string, bool> run = typed =>
 			{
 				// OrcaShowSection past its check: the option prompt, then the visibility set.
 				Type(typed);
 				object[] args = { data.IsVisible(PritatiaPlugInData.Visible.Section) };
-				addOption.Invoke(command, args);
+				Call(command, "AddOption", args);
 				if ((bool)args[0]) data.AddVisibility(PritatiaPlugInData.Visible.Section);
 				else data.RemoveVisibility(PritatiaPlugInData.Visible.Section);
 				return data.IsVisible(PritatiaPlugInData.Visible.Section);

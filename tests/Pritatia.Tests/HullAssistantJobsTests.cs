@@ -13,6 +13,7 @@ using Rhino.Geometry;
 using RMA.OpenNURBS;
 using RMA.Rhino;
 using Xunit;
+using static Pritatia.Tests.PlugInFixture;
 
 namespace Pritatia.Tests
 {
@@ -22,30 +23,6 @@ namespace Pritatia.Tests
 	/// </summary>
 	public class HullAssistantJobsTests
 	{
-		private static T Field<T>(object target, string name)
-		{
-			for (Type t = target.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(target);
-			}
-			throw new MissingFieldException(target.GetType().Name, name);
-		}
-
-		/// <summary>Does what a user does on the first visible form of that type, from a WinForms timer.</summary>
-		private static void OnForm<T>(Action<T> user) where T : Form
-		{
-			Timer timer = new Timer { Interval = 100 };
-			timer.Tick += (s, e) =>
-			{
-				T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-				if (form == null) return;
-				timer.Stop();
-				user(form);
-			};
-			timer.Start();
-		}
-
 		/// <summary>Pumps messages while a modeless form is up, as the commands' wait loops do.</summary>
 		private static void WhileVisible(Form form)
 		{
@@ -94,14 +71,14 @@ namespace Pritatia.Tests
 				assistants.Add(a);
 			}
 			HullAssistantLibraryForm library = new HullAssistantLibraryForm(assistants);
-			OnForm<HullAssistantLibraryForm>(f => { Field<ListBox>(f, "_lstAssistants").SelectedIndex = assistants.Count - 2; Field<Button>(f, "_btnEdit").PerformClick(); });
+			WhenShown<HullAssistantLibraryForm>(f => { Field<ListBox>(f, "_lstAssistants").SelectedIndex = assistants.Count - 2; Field<Button>(f, "_btnEdit").PerformClick(); });
 			Assert.Equal(DialogResult.Retry, library.ShowDialog());
 			IHullAssistant picked = library.SelectedWizard;
 			picked.Description = picked.Description.TrimStart('*', ' ');
 
 			SailboatWizardForm form = new SailboatWizardForm(PritatiaPlugInData.Singleton);
 			form.Wizard = picked;
-			OnForm<SailboatWizardForm>(f => { Field<TextBox>(f, "_txtLOD").Text = "12"; Field<ToolStripSplitButton>(f, "_splitBtnCreateHull").PerformButtonClick(); });
+			WhenShown<SailboatWizardForm>(f => { Field<TextBox>(f, "_txtLOD").Text = "12"; Field<ToolStripSplitButton>(f, "_splitBtnCreateHull").PerformButtonClick(); });
 			form.Show(RhUtil.RhinoApp().MainWnd());
 			WhileVisible(form);
 			Assert.Equal(DialogResult.OK, form.DialogResult);
@@ -130,7 +107,7 @@ namespace Pritatia.Tests
 			SailboatAssistant assistant = new SailboatAssistant();
 			parameters.SetValue(command, assistant.Parameters);
 			foreach (var answer in new Dictionary<string, object> { { "lengthOnDeck", 9.0 }, { "stemRake", 0.0 }, { "transomRake", 0.0 }, { "numberRows", 5 }, { "numberCols", 11 } })
-				typeof(SailboatWizardCommand).GetField(answer.Key, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, answer.Value);
+				Set(command, answer.Key, answer.Value);
 			assistant.Parameters = (IDictionary<string, object>)parameters.GetValue(command);
 			List<IOnGeometry> geometry = new List<IOnGeometry>();
 			Assert.True(assistant.CalcGeometry(geometry, ModelingUnits.Meters));
@@ -191,7 +168,7 @@ namespace Pritatia.Tests
 			BrepFace face = new Rhino.DocObjects.ObjRef(doc.Objects.AddBrep(bottom)).Face();
 			CustomGetLiftingStrake getter = new CustomGetLiftingStrake(face, new LineCurve(new Point3d(1, 1, tan), new Point3d(9, 1, tan))) { Width = w };
 			object draw = Activator.CreateInstance(typeof(Rhino.Input.Custom.GetPointDrawEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { getter, new Point3d(5, 1, tan) }, null);
-			typeof(CustomGetLiftingStrake).GetMethod("OnDynamicDraw", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(getter, new[] { draw });
+			Call(getter, "OnDynamicDraw", draw);
 
 			Curve strake = getter.StrakeCurve, corner = getter.CornerCurve, edge = getter.OffsetCurve;
 			foreach (Curve c in new[] { strake, corner, edge })
@@ -226,7 +203,7 @@ namespace Pritatia.Tests
 			// and added under that name.
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			CreatePlateForm form = new CreatePlateForm();
-			OnForm<CreatePlateForm>(f =>
+			WhenShown<CreatePlateForm>(f =>
 			{
 				Field<TextBox>(f, "_txtName").Text = "Bulkhead";
 				TextBox[] a = Field<TextBox[]>(f, "_corner1"), b = Field<TextBox[]>(f, "_corner2");
@@ -292,7 +269,7 @@ namespace Pritatia.Tests
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
 			ShipWizardForm form = new ShipWizardForm(data);
-			OnForm<ShipWizardForm>(f => { Field<CheckBox>(f, "_chkPreviewSections").Checked = true; Field<ToolStripSplitButton>(f, "_splitBtnCreateHull").PerformButtonClick(); });
+			WhenShown<ShipWizardForm>(f => { Field<CheckBox>(f, "_chkPreviewSections").Checked = true; Field<ToolStripSplitButton>(f, "_splitBtnCreateHull").PerformButtonClick(); });
 			form.Show(RhUtil.RhinoApp().MainWnd());
 			WhileVisible(form);
 			Assert.Equal(DialogResult.OK, form.DialogResult);

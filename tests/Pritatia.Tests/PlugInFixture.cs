@@ -75,6 +75,97 @@ namespace Pritatia.Tests
 			return RhinoApp.RunScript(line, true);
 		}
 
+		/// <summary>A field of the object by name, private or public, declared on its type or a base type.</summary>
+		internal static T Field<T>(object target, string name)
+		{
+			return (T)FieldOf(target, name).GetValue(target);
+		}
+
+		/// <summary>Sets a field of the object by name, as <see cref="Field{T}"/> finds it.</summary>
+		internal static void Set(object target, string name, object value)
+		{
+			FieldOf(target, name).SetValue(target, value);
+		}
+
+		private static FieldInfo FieldOf(object target, string name)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+				if (f != null) return f;
+			}
+			throw new MissingFieldException(target.GetType().Name, name);
+		}
+
+		/// <summary>Calls a private instance method by name; ref and out values come back in args.</summary>
+		internal static object Call(object target, string method, params object[] args)
+		{
+			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+		}
+
+		/// <summary>The control of that name anywhere on the form.</summary>
+		internal static Control Find(Control form, string name)
+		{
+			return form.Controls.Find(name, true).Single();
+		}
+
+		/// <summary>Clicks the button of that name on the form.</summary>
+		internal static void Click(Control form, string button)
+		{
+			((Button)Find(form, button)).PerformClick();
+		}
+
+		/// <summary>Once a form of type T is up (the first visible one), does the user's part on it, from a WinForms timer.</summary>
+		internal static void WhenShown<T>(Action<T> user) where T : Form
+		{
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				T form = new ArrayList(Application.OpenForms).OfType<T>().FirstOrDefault(f => f.Visible);
+				if (form == null) return;
+				timer.Stop();
+				timer.Dispose();
+				user(form);
+			};
+			timer.Start();
+		}
+
+		/// <summary>
+		/// Shows the form modally and, once it is up, does the user's part on it (which must close it);
+		/// a failure there closes the form and is thrown here.
+		/// </summary>
+		internal static DialogResult Drive<T>(T form, Action<T> user) where T : Form
+		{
+			Exception failed = null;
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				if (!form.Visible) return;
+				timer.Stop();
+				try { user(form); }
+				catch (Exception ex) { failed = ex; form.Close(); }
+			};
+			timer.Start();
+			// As on Windows, each showing starts with no result (Mono keeps the last one).
+			form.DialogResult = DialogResult.None;
+			try { return form.ShowDialog(); }
+			finally
+			{
+				timer.Dispose();
+				if (failed != null) throw new Exception("Driving " + form.Name + " failed", failed);
+			}
+		}
+
+		/// <summary>
+		/// Types answers for the next prompts on the host's command line, after dropping any still queued
+		/// there (a refused command leaves its own unread); "" only drops them.
+		/// </summary>
+		internal static void Type(string answers)
+		{
+			typeof(RMA.Rhino.MRhinoDoc).Assembly.GetType("RMA.Rhino.CommandLine").GetMethod("Clear", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+			RhinoApp.SendKeystrokes(answers, false);
+		}
+
 		// What InitializePlugIn does once the licence check has passed, in the same order.
 		private static void SetUpBehindCheck(MisaDexPlugIn p)
 		{
@@ -108,14 +199,9 @@ namespace Pritatia.Tests
 			m.a((EventHandler)Delegate.CreateDelegate(typeof(EventHandler), data, "Refresh"));
 
 			// The host then creates the plug-in's commands and offers them on the command line.
-			typeof(MisaDexPlugIn).GetMethod("CreateCommands", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(p, null);
+			Call(p, "CreateCommands");
 			MethodInfo register = typeof(Command).GetMethod("Register", BindingFlags.Static | BindingFlags.NonPublic);
 			foreach (Command c in p.GetCommands()) register.Invoke(null, new object[] { c });
-		}
-
-		private static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		/// <summary>Message boxes are noted and answered with their first button, as the host example does.</summary>

@@ -15,6 +15,7 @@ using Pritatia.Utilities;
 using RMA.OpenNURBS;
 using RMA.Rhino;
 using Xunit;
+using static Pritatia.Tests.PlugInFixture;
 
 namespace Pritatia.Tests
 {
@@ -76,7 +77,7 @@ namespace Pritatia.Tests
 			Assert.False(outOfRange);
 			var report = new PlaningAnalysisReportForm(0.5);
 			report.SetDataSource(results);
-			Assert.Equal(1, ((DataGridView)report.Controls["_gridResults"]).Rows.Count);
+			Assert.Equal(1, ((DataGridView)Find(report, "_gridResults")).Rows.Count);
 		}
 
 		[Fact]
@@ -121,10 +122,10 @@ namespace Pritatia.Tests
 				var form = new CfdReportForm(OrcaManager.Instance.ProjectTitle, "CFD Project", "CFD Project Description", 10);
 				Assert.Equal(DialogResult.OK, Drive(form, f =>
 				{
-					((ListBox)f.Controls["_lstResultsFiles"]).Items.AddRange(new object[] { run1, run2 });
-					((NumericUpDown)f.Controls["_numAveragingRows"]).Value = 3;
-					f.Controls["_txtResultsFolder"].Text = reports;
-					((Button)f.Controls["_btnOK"]).PerformClick();
+					((ListBox)Find(f, "_lstResultsFiles")).Items.AddRange(new object[] { run1, run2 });
+					((NumericUpDown)Find(f, "_numAveragingRows")).Value = 3;
+					Find(f, "_txtResultsFolder").Text = reports;
+					Click(f, "_btnOK");
 				}));
 				OrcaManager.Instance.EnsureFolderExists(form.ResultsFolder);
 				var report = new CfdReportGenerator(form.ReportParameters);
@@ -212,7 +213,7 @@ namespace Pritatia.Tests
 				Rhino.Geometry.BoundingBox box = bodies[0].Geometry.GetBoundingBox(true);
 				var form = new SimericsAnalysisForm();
 				form.Initialize(box, null, parameters, study.j());
-				Func<string, object> control = name => typeof(SimericsAnalysisForm).GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(form);
+				Func<string, object> control = name => Field<object>(form, name);
 				MethodInfo doStep = typeof(SimericsAnalysisCommand).GetMethod("DoStep", BindingFlags.Static | BindingFlags.NonPublic);
 				Action<SimericsAnalysisCommand.SimericsAnalysisState, Action> step = (state, act) =>
 				{
@@ -270,20 +271,20 @@ namespace Pritatia.Tests
 			// the command's handlers; the user picks Area and types cutoffs.
 			var command = new HydrostaticsCommand();
 			var conduit = new PreviewMeshConduit(new List<Rhino.DocObjects.RhinoObject> { body });
-			typeof(HydrostaticsCommand).GetField("_conduit", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, conduit);
+			Set(command, "_conduit", conduit);
 			var form = new PreviewMeshForm { MeshParameters = OrcaManager.GetInstance().GetMeshParameters() };
 			form.DisplayVariableChanged += (EventHandler<EventArgs>)Delegate.CreateDelegate(typeof(EventHandler<EventArgs>), command, "hydrostaticsForm_DisplayVariableChanged");
 			conduit.MeshParameters = form.MeshParameters;
 			conduit.UpdateMeshes(true);
-			var meshes = (List<Tuple<Guid, Rhino.Geometry.Mesh, List<int>>>)typeof(PreviewMeshConduit).GetField("_objectMeshes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(conduit);
+			var meshes = Field<List<Tuple<Guid, Rhino.Geometry.Mesh, List<int>>>>(conduit, "_objectMeshes");
 			int faces = meshes.Sum(m => m.Item2.Faces.Count);
 			Assert.True(faces > 0);
 			Assert.Equal(10 * 4 * 2 + 10 * 3 * 2 + 4 * 3 * 2, meshes.Sum(m => Enumerable.Range(0, m.Item2.Faces.Count).Sum(f => TriangleArea(m.Item2, f))), 6);
 
-			Func<string, Control> control = name => (Control)typeof(PreviewMeshForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+			Func<string, Control> control = name => Field<Control>(form, name);
 			var list = (ComboBox)control("_cmbDisplayVariable");
 			list.SelectedItem = PreviewMeshConduit.DisplayVariableType.Area;
-			typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { EventArgs.Empty });
+			Call(list, "OnSelectionChangeCommitted", EventArgs.Empty);
 			Assert.Equal(PreviewMeshConduit.DisplayVariableType.Area, conduit.DisplayVariable);
 			// Every triangle is flagged below a cutoff larger than all, none below zero, and at a
 			// cutoff between the sizes only those no larger.
@@ -317,12 +318,10 @@ namespace Pritatia.Tests
 			try
 			{
 				var command = new global::MisaDex.Commands.CFD.OrcaNewCFDRenderedViewCommand();
-				Type type = command.GetType();
-				type.GetMethod("ReadSimulationInfo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, new object[] { project });
-				Func<string, object> field = name => type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(command);
-				Assert.Equal(0.25, (double)field("m_Sinkage"));
-				Assert.Equal(0.05, (double)field("m_Trim"));
-				Assert.Equal(new Rhino.Geometry.Vector3d(0, 1, 0), (Rhino.Geometry.Vector3d)field("m_RotationAxis"));
+				Call(command, "ReadSimulationInfo", project);
+				Assert.Equal(0.25, Field<double>(command, "m_Sinkage"));
+				Assert.Equal(0.05, Field<double>(command, "m_Trim"));
+				Assert.Equal(new Rhino.Geometry.Vector3d(0, 1, 0), Field<Rhino.Geometry.Vector3d>(command, "m_RotationAxis"));
 			}
 			finally { File.Delete(project); }
 		}
@@ -332,23 +331,6 @@ namespace Pritatia.Tests
 			var f = mesh.Faces[face];
 			Rhino.Geometry.Point3d a = mesh.Vertices[f.A], b = mesh.Vertices[f.B], c = mesh.Vertices[f.C];
 			return 0.5 * Rhino.Geometry.Vector3d.CrossProduct(b - a, c - a).Length;
-		}
-
-		/// <summary>Shows a form modally and, once it is up, does what the user does on it (fill, click).</summary>
-		private static DialogResult Drive(Form form, Action<Form> act)
-		{
-			var timer = new Timer { Interval = 200 };
-			timer.Tick += (s, e) =>
-			{
-				if (!form.Visible) return;
-				timer.Stop();
-				act(form);
-			};
-			timer.Start();
-			// As on Windows, each showing starts with no result (Mono keeps the last one).
-			form.DialogResult = DialogResult.None;
-			try { return form.ShowDialog(); }
-			finally { timer.Dispose(); }
 		}
 	}
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Aga.Controls2.Tree;
 using Pritatia.Controls;
@@ -12,6 +10,7 @@ using RMA.OpenNURBS;
 using RMA.Rhino;
 using RMA.UI;
 using Xunit;
+using static Pritatia.Tests.PlugInFixture;
 
 namespace Pritatia.Tests
 {
@@ -21,30 +20,6 @@ namespace Pritatia.Tests
 	/// </summary>
 	public class ShellJobsTests
 	{
-		/// <summary>Once a form of type T is shown, runs the action on it (from a WinForms timer).</summary>
-		private static void WhenShown<T>(Action<T> action) where T : Form
-		{
-			Timer timer = new Timer { Interval = 100 };
-			timer.Tick += (s, e) =>
-			{
-				T form = new ArrayList(Application.OpenForms).OfType<T>().FirstOrDefault(f => f.Visible);
-				if (form == null) return;
-				timer.Dispose();
-				action(form);
-			};
-			timer.Start();
-		}
-
-		private static T Field<T>(object target, string name)
-		{
-			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-		}
-
-		private static void Click(Form form, string button)
-		{
-			Field<Button>(form, button).PerformClick();
-		}
-
 		[Fact]
 		public void P1_LicenseDialogShowsTheRefusalAndAScriptedForceUpdateFails()
 		{

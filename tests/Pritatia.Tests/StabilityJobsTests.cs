@@ -11,6 +11,7 @@ using Pritatia.Stability;
 using Pritatia.Utilities;
 using RMA.Rhino;
 using Xunit;
+using static Pritatia.Tests.PlugInFixture;
 
 namespace Pritatia.Tests
 {
@@ -31,7 +32,7 @@ namespace Pritatia.Tests
 			var form = new HydrostaticsForm();
 			form.Initialize(orca.WeightCostStudy, false, null);
 			form.AddGeometry(box);
-			Drive<HydrostaticsForm>(f => { f._chkMirror.Checked = false; f._txtPlaneHeight.Text = "1.5"; Click(f, "_btnCalculate"); });
+			WhenShown<HydrostaticsForm>(f => { f._chkMirror.Checked = false; f._txtPlaneHeight.Text = "1.5"; Click(f, "_btnCalculate"); });
 			Assert.Equal(DialogResult.OK, form.ShowDialog());
 			var objects = new List<IRhinoObject> { RhUtil.RhinoApp().ActiveDoc().LookupObject(box) };
 			IStabilityConcept concept = orca.UpdateStabilityConcept(false, objects, form._chkMirror.Checked);
@@ -82,7 +83,7 @@ namespace Pritatia.Tests
 				0, false, "Design", false, new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
 			// StabilityCriteriaCommand past its check: the evaluation dialog with two IMO criteria checked, OK.
 			var form = new StabilityEvaluationForm(orca);
-			Drive<StabilityEvaluationForm>(f =>
+			WhenShown<StabilityEvaluationForm>(f =>
 			{
 				foreach (TreeNode node in ((TreeView)Find(f, "_tree")).Nodes[0].Nodes)
 					node.Checked = node.Text == "GZ at 30 deg" || node.Text == "Initial GM";
@@ -101,12 +102,7 @@ namespace Pritatia.Tests
 				i => i.Angle1Units() != OutputInterval.UnitsOf(i.Angle1()) || i.RequirementUnits() != OutputInterval.UnitsOf(i.RequirementValue()));
 			orca.UpdateStabilityConcept(true);
 			var simulation = new StabilityCriteriaSimulation(design);
-			foreach (FenleLio.ProductModel.IRigidBody body in simulation.Bodies)
-				if (body.ForceModelTaxonomy.Count == 0)
-				{
-					body.ForceModelTaxonomy.AppendChildTaxon("Self-Weight", new Norsavan.ProductModel.WeightForceModel());
-					body.ForceModelTaxonomy.AppendChildTaxon("Buoyancy", new Norsavan.ProductModel.HydrostaticForceModel());
-				}
+			AddForceModels(simulation);
 			simulation.SetEvaluationCriteria(form.EvaluationCriteria);
 			simulation.SetSelectedEdges(null);
 			orca.RunStabilitySimulation(simulation, true);
@@ -144,15 +140,15 @@ namespace Pritatia.Tests
 			{
 				// The dialog: New Set... named "My Rules" with a blank criterion, its limit GZ At 20 >= 0.3; OK.
 				var form = new ManageCriteriaForm(PritatiaPlugInData.Singleton);
-				Drive<ManageCriteriaForm>(f =>
+				WhenShown<ManageCriteriaForm>(f =>
 				{
-					Drive<NewCriterionForm>(n =>
+					WhenShown<NewCriterionForm>(n =>
 					{
 						Find(n, "_txt_Source").Text = "My Rules";
 						Find(n, "_txt_Description").Text = "GZ at 20 deg";
 						Click(n, "_btn_Ok");
 					});
-					Drive<LimitsForm>(l =>
+					WhenShown<LimitsForm>(l =>
 					{
 						((ComboBox)Find(l, "_cbHmmtType")).SelectedIndex = (int)HaType.Undefined;
 						((ComboBox)Find(l, "_cmbLimitType")).SelectedItem = "GZ";
@@ -194,9 +190,9 @@ namespace Pritatia.Tests
 			{
 				// The dialog: New..., a beam wind of 25 kt on 40 m^2 with a 2 m lever, cos^2 over heel, OK; then OK.
 				var form = new Pritatia.PlugIn.Ship.HeelingArmsForm();
-				Drive<Pritatia.PlugIn.Ship.HeelingArmsForm>(f =>
+				WhenShown<Pritatia.PlugIn.Ship.HeelingArmsForm>(f =>
 				{
-					Drive<NewHeelingArmForm>(n =>
+					WhenShown<NewHeelingArmForm>(n =>
 					{
 						Find(n, "HmmtName").Text = "Beam wind";
 						((RadioButton)Find(n, "_rb_form")).Checked = true;
@@ -251,7 +247,7 @@ namespace Pritatia.Tests
 			form.Initialize(orca.WeightCostStudy, false);
 			form.AddGeometry(hull);
 			form.UpdateGeometry(new List<IRhinoObject> { hull });
-			Drive<STIXForm>(f => { f._chkMirror.Checked = false; f._txtPlaneHeight.Text = "1.5"; f._txtVCG.Text = "1"; f._txtSailArea.Text = "20"; Click(f, "_btnCalculate"); });
+			WhenShown<STIXForm>(f => { f._chkMirror.Checked = false; f._txtPlaneHeight.Text = "1.5"; f._txtVCG.Text = "1"; f._txtSailArea.Text = "20"; Click(f, "_btnCalculate"); });
 			Assert.Equal(DialogResult.OK, form.ShowDialog());
 			IStabilityConcept concept = orca.UpdateStabilityConcept(false, new List<IRhinoObject> { hull }, form._chkMirror.Checked);
 			IList<double> sinkage = null, trim = null, heel = null, vcg = null;
@@ -260,12 +256,7 @@ namespace Pritatia.Tests
 			var scenario = orca.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Draft, sinkage, PritatiaPlugInData.TrimType.Trim, trim,
 				PritatiaPlugInData.HeelType.Heel, heel, vcg, false);
 			var simulation = new StabilityCriteriaSimulation(scenario, concept, model, new RMA.OpenNURBS.OnCurveArray()) { SortBy = form.SortBy };
-			foreach (FenleLio.ProductModel.IRigidBody body in simulation.Bodies)
-				if (body.ForceModelTaxonomy.Count == 0)
-				{
-					body.ForceModelTaxonomy.AppendChildTaxon("Self-Weight", new Norsavan.ProductModel.WeightForceModel());
-					body.ForceModelTaxonomy.AppendChildTaxon("Buoyancy", new Norsavan.ProductModel.HydrostaticForceModel());
-				}
+			AddForceModels(simulation);
 			Assert.True(orca.RunStabilitySimulation(simulation, true), simulation.LastError);
 			var result = (StabilityCriteriaResult)simulation.Results.Single();
 			var stix = new STIXResult("STIX Analysis", result.Results, result.GetCriteriaData().GetValues()[0], form.SailArea, form.CEHeight, form.CLRHeight, form.FloodedBuoyancy);
@@ -285,29 +276,15 @@ namespace Pritatia.Tests
 			finally { report.Close(); }
 		}
 
-		/// <summary>Runs an action once on the first open form of type T, from a WinForms timer, as a user at the dialog.</summary>
-		private static void Drive<T>(Action<T> action) where T : Form
+		/// <summary>As the criteria commands do: each body without force models gets its self-weight and buoyancy.</summary>
+		private static void AddForceModels(StabilityCriteriaSimulation simulation)
 		{
-			var timer = new Timer { Interval = 100 };
-			timer.Tick += (s, e) =>
-			{
-				T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-				if (form == null) return;
-				timer.Stop();
-				timer.Dispose();
-				action(form);
-			};
-			timer.Start();
-		}
-
-		private static Control Find(Control form, string name)
-		{
-			return form.Controls.Find(name, true).Single();
-		}
-
-		private static void Click(Control form, string button)
-		{
-			((Button)Find(form, button)).PerformClick();
+			foreach (FenleLio.ProductModel.IRigidBody body in simulation.Bodies)
+				if (body.ForceModelTaxonomy.Count == 0)
+				{
+					body.ForceModelTaxonomy.AppendChildTaxon("Self-Weight", new Norsavan.ProductModel.WeightForceModel());
+					body.ForceModelTaxonomy.AppendChildTaxon("Buoyancy", new Norsavan.ProductModel.HydrostaticForceModel());
+				}
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using FenleLio.Geometry;
 using FenleLio.Math;
@@ -12,6 +11,7 @@ using RMA.OpenNURBS;
 using RMA.Rhino;
 using RMA.UI;
 using Xunit;
+using static Pritatia.Tests.PlugInFixture;
 
 namespace Pritatia.Tests
 {
@@ -30,7 +30,7 @@ namespace Pritatia.Tests
 		private static MRhinoObject AddSurface(int nu, int nv, Func<int, int, On3dPoint> cv)
 		{
 			PlugInFixture.NewDocument();
-			typeof(MRhinoDoc).Assembly.GetType("RMA.Rhino.CommandLine").GetMethod("Clear", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+			Type("");
 			var surface = new OnNurbsSurface(3, false, 4, 4, nu, nv);
 			surface.MakeClampedUniformKnotVector(0, 1.0);
 			surface.MakeClampedUniformKnotVector(1, 1.0);
@@ -43,11 +43,6 @@ namespace Pritatia.Tests
 		private static OnNurbsSurface SurfaceOf(MRhinoObject o)
 		{
 			return new MRhinoObjRef(o.Attributes().m_uuid).Brep().m_S[0].NurbsSurface();
-		}
-
-		private static object Call(object target, string method, params object[] args)
-		{
-			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
 		}
 
 		[Fact]
@@ -245,10 +240,9 @@ namespace Pritatia.Tests
 			MoveObjectUserControl move = PritatiaPlugInData.Singleton.MoveObjectControl;
 			ro.Select(true);
 			Rhino.RhinoApp.SendKeystrokes("1,2,3", false);
-			Control set = move.Controls.Find("_buttonHandleSelect", true).Single();
-			((Button)set).PerformClick();
+			Click(move, "_buttonHandleSelect");
 			foreach (var value in new[] { Tuple.Create("_numericUpDownHandleX", 4m), Tuple.Create("_numericUpDownHandleY", 1m), Tuple.Create("_numericUpDownHandleZ", 5m) })
-				((NumericUpDown)move.Controls.Find(value.Item1, true).Single()).Value = value.Item2;
+				((NumericUpDown)Find(move, value.Item1)).Value = value.Item2;
 
 			// Moved by (4, 1, 5) - (1, 2, 3) = (3, -1, 2).
 			OnNurbsSurface after = SurfaceOf(doc.LookupObject(ro.Attributes().m_uuid));

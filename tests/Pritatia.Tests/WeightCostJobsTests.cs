@@ -11,6 +11,7 @@ using RMA.OpenNURBS;
 using RMA.Rhino;
 using SourceGrid;
 using Xunit;
+using static Pritatia.Tests.PlugInFixture;
 
 namespace Pritatia.Tests
 {
@@ -246,27 +247,6 @@ namespace Pritatia.Tests
 			return item;
 		}
 
-		/// <summary>Shows the dialog; once it is open the user's part acts on it (and must close it).</summary>
-		private static DialogResult Drive<T>(T form, Action<T> user) where T : Form
-		{
-			Exception failed = null;
-			var timer = new Timer { Interval = 100 };
-			timer.Tick += (s, e) =>
-			{
-				if (!form.Visible) return;
-				timer.Stop();
-				try { user(form); }
-				catch (Exception ex) { failed = ex; form.Close(); }
-			};
-			timer.Start();
-			try { return form.ShowDialog(); }
-			finally
-			{
-				timer.Dispose();
-				if (failed != null) throw new Exception("Driving " + form.Name + " failed", failed);
-			}
-		}
-
 		/// <summary>Types a value into a grid cell: focus opens its editor, moving on commits it.</summary>
 		private static void Edit(Grid grid, int row, int column, string text)
 		{
@@ -278,16 +258,6 @@ namespace Pritatia.Tests
 		private static string[] Totals(Form form)
 		{
 			return new[] { "Weight", "LCG", "TCG", "VCG", "MatCost", "LaborCost", "Cost" }.Select(n => Find(form, "_txtTotal" + n).Text).ToArray();
-		}
-
-		private static Control Find(Form form, string name)
-		{
-			return form.Controls.Find(name, true).Single();
-		}
-
-		private static void Click(Form form, string name)
-		{
-			((Button)Find(form, name)).PerformClick();
 		}
 	}
 }
