@@ -202,53 +202,51 @@ namespace Pritatia.Stability
             foreach (IOnMesh mesh in meshes)
                 if (mesh is OnMesh)
                     onMeshes.Add((OnMesh)mesh);
+            foreach (OnPolyline loop in Pritatia.Geometry.MeshSection.Cut(onMeshes, new On3dVector(1.0, 0.0, 0.0), x, 1e-9))
             {
-                foreach (OnPolyline loop in Pritatia.Geometry.MeshSection.Cut(onMeshes, new On3dVector(1.0, 0.0, 0.0), x, 1e-9))
+                List<On3dPoint> points = new List<On3dPoint>();
+                for (int i = 0; i < loop.Count(); i++)
+                    points.Add(loop[i]);
+                bool closed = points.Count > 2 && points[0].DistanceTo(points[points.Count - 1]) < 1e-9;
+                if (closed)
+                    points.RemoveAt(points.Count - 1);
+                if (points.Count < 2)
+                    continue;
+                List<On3dPoint> wet = new List<On3dPoint>();
+                int segments = closed ? points.Count : points.Count - 1;
+                for (int i = 0; i < points.Count; i++)
                 {
-                    List<On3dPoint> points = new List<On3dPoint>();
-                    for (int i = 0; i < loop.Count(); i++)
-                        points.Add(loop[i]);
-                    bool closed = points.Count > 2 && points[0].DistanceTo(points[points.Count - 1]) < 1e-9;
-                    if (closed)
-                        points.RemoveAt(points.Count - 1);
-                    if (points.Count < 2)
-                        continue;
-                    List<On3dPoint> wet = new List<On3dPoint>();
-                    int segments = closed ? points.Count : points.Count - 1;
-                    for (int i = 0; i < points.Count; i++)
+                    On3dPoint p = points[i];
+                    On3dPoint q = points[(i + 1) % points.Count];
+                    double zp = placement.TransformPoint(new Point3DVal(p.x, p.y, p.z)).Z;
+                    double zq = placement.TransformPoint(new Point3DVal(q.x, q.y, q.z)).Z;
+                    if (zp <= 0.0)
+                        wet.Add(p);
+                    On3dPoint crossing = null;
+                    if ((zp < 0.0 && zq > 0.0) || (zp > 0.0 && zq < 0.0))
                     {
-                        On3dPoint p = points[i];
-                        On3dPoint q = points[(i + 1) % points.Count];
-                        double zp = placement.TransformPoint(new Point3DVal(p.x, p.y, p.z)).Z;
-                        double zq = placement.TransformPoint(new Point3DVal(q.x, q.y, q.z)).Z;
-                        if (zp <= 0.0)
-                            wet.Add(p);
-                        On3dPoint crossing = null;
-                        if ((zp < 0.0 && zq > 0.0) || (zp > 0.0 && zq < 0.0))
-                        {
-                            double t = zp / (zp - zq);
-                            crossing = new On3dPoint(p.x + t * (q.x - p.x), p.y + t * (q.y - p.y), p.z + t * (q.z - p.z));
-                            wet.Add(crossing);
-                        }
-                        if (i < segments)
-                        {
-                            if (zp <= 0.0 && zq <= 0.0)
-                                girth += p.DistanceTo(q);
-                            else if (crossing != null)
-                                girth += zp < 0.0 ? p.DistanceTo(crossing) : crossing.DistanceTo(q);
-                        }
+                        double t = zp / (zp - zq);
+                        crossing = new On3dPoint(p.x + t * (q.x - p.x), p.y + t * (q.y - p.y), p.z + t * (q.z - p.z));
+                        wet.Add(crossing);
                     }
-                    if (!closed || wet.Count < 3)
-                        continue;
-                    double twice = 0.0;
-                    for (int i = 0; i < wet.Count; i++)
+                    if (i < segments)
                     {
-                        On3dPoint p = wet[i];
-                        On3dPoint q = wet[(i + 1) % wet.Count];
-                        twice += p.y * q.z - q.y * p.z;
+                        if (zp <= 0.0 && zq <= 0.0)
+                            girth += p.DistanceTo(q);
+                        else if (crossing != null)
+                            girth += zp < 0.0 ? p.DistanceTo(crossing) : crossing.DistanceTo(q);
                     }
-                    area += 0.5 * Math.Abs(twice);
                 }
+                if (!closed || wet.Count < 3)
+                    continue;
+                double twice = 0.0;
+                for (int i = 0; i < wet.Count; i++)
+                {
+                    On3dPoint p = wet[i];
+                    On3dPoint q = wet[(i + 1) % wet.Count];
+                    twice += p.y * q.z - q.y * p.z;
+                }
+                area += 0.5 * Math.Abs(twice);
             }
             return area;
         }
