@@ -137,9 +137,9 @@ namespace Pritatia.Tests
 				Assert.True(MRhinoDockBarManager.IsDockBarVisible(sacId));
 				var hydro = (RealTimeHydroControl)MRhinoDockBarManager.FindDockBar(hydroId).BarControl;
 				Assert.Equal(new[] { "Displacement", "LCB_Lwl", "Cwp", "LCF_Lwl" }, hydro.GetProperties().Select(p => p.Name));
-				// Displacement rho g V = 1025 * 9.80665 * 40 N; LCB and LCF at half the waterline; Cwp = 1.
+				// Displacement rho g V = 1025 * 9.80665 * 40 N in the display unit; LCB and LCF at half the waterline; Cwp = 1.
 				Func<int, double> shown = i => double.Parse(((Label)Field(hydro, "lblControl" + i)).Text, System.Globalization.CultureInfo.InvariantCulture);
-				Assert.Equal(1025 * 9.80665 * 40, shown(1), 3);
+				Assert.Equal(m.Units.ToDisplay("weight", 1025 * 9.80665 * 40), shown(1), 3);
 				Assert.Equal(0.5, shown(2), 3);
 				Assert.Equal(1, shown(3), 3);
 				Assert.Equal(0.5, shown(4), 3);

@@ -176,6 +176,7 @@ namespace Pritatia.Tests
 				Assert.Equal(1.5, field("m_dDraft"), 4);
 				Assert.Equal(0, field("m_dTrim"), 4);
 				Assert.Equal(5, field("m_dLCB"), 4);
+				Assert.Equal(1, field("m_dDisplacement") / weight, 5);
 
 				// Create Files: the box as one STL in NavCad's axes (X forward, Y up, Z across) and the
 				// script with both speeds.
@@ -185,6 +186,7 @@ namespace Pritatia.Tests
 				Assert.Equal(0, vertices.Count % 3);
 				for (int i = 0; i < 3; i++)
 					Assert.Equal(new[] { 10.0, 3, 4 }[i], vertices.Max(v => v[i]) - vertices.Min(v => v[i]), 9);
+				Assert.Equal(-1.5, vertices.Min(v => v[1]), 3);
 				string script = File.ReadAllText(Path.Combine(folder, "Box.txt"));
 				Assert.Contains("SpeedPerformance.Count 2", script);
 				string[] speeds = script.Split('\n').Single(l => l.Contains("SpeedPerformance.Speed ")).Trim().Split(' ');

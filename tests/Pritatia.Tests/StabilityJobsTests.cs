@@ -47,7 +47,7 @@ namespace Pritatia.Tests
 			// 10 x 4 box floating at 1.5 m: V = 60, Awp = 40, centres at mid-length, KB = 0.75,
 			// BMt = B^2/12T, BMl = L^2/12T, wetted area 40 + 2(15) + 2(6).
 			Assert.Equal(60, h.Volume, 6);
-			Assert.Equal(h.FluidDensity * 9.80665 * 60, h.Displacement, 3);
+			Assert.Equal(OrcaManager.Singleton.Units.ToDisplay("weight", h.FluidDensity * 9.80665 * 60), h.Displacement, 3);
 			Assert.Equal(5, h.LCB, 6);
 			Assert.Equal(0.75, h.VCB, 6);
 			Assert.Equal(40, h.WaterplaneArea, 6);
@@ -275,7 +275,7 @@ namespace Pritatia.Tests
 			Assert.Equal(0.5, stix.Gz90, 3);
 			Assert.Equal(180, stix.VanishingAngle, 6);
 			Assert.Equal(180 / Math.PI, stix.AreaToVanishing, 1);
-			Assert.Equal(60 * result.Results[0].FluidDensity * 9.80665, stix.Displacement, 0);
+			Assert.Equal(OrcaManager.Singleton.Units.ToDisplay("weight", 60 * result.Results[0].FluidDensity * 9.80665), stix.Displacement, 3);
 			Assert.Equal(new[] { 10.0, 4.0 }, new[] { stix.LWL, stix.BWL });
 			Assert.Equal(20, stix.SailArea);
 			var report = new STIXResultForm { AnalysisDescription = "STIX Analysis" };

@@ -787,6 +787,8 @@ namespace Pritatia.Commands
         Transform transform = ch.a(orcaAxis);
         Transform axisTransform = ch.a(new FenleLio.Geometry.Axis2Placement(new FenleLio.Geometry.Vector3d(0, 0, 0), new FenleLio.Geometry.Vector3d(-OrcaManager.b().o().x, -OrcaManager.b().o().y, -OrcaManager.b().o().z),
             new FenleLio.Geometry.Vector3d(OrcaManager.b().q().x, OrcaManager.b().q().y, OrcaManager.b().q().z)));
+        // The third axis is the model's up, as in the CG step above (an axis placement makes it x cross y, down).
+        axisTransform.M02 = OrcaManager.b().p().x; axisTransform.M12 = OrcaManager.b().p().y; axisTransform.M22 = OrcaManager.b().p().z;
         Transform inverseMatrix;
         if (!axisTransform.TryGetInverse(out inverseMatrix))
         {

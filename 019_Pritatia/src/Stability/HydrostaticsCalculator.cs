@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FenleLio.Geometry;
 using Norsavan.ProductModel;
+using Pritatia.Utilities;
 using RMA.OpenNURBS;
 
 namespace Pritatia.Stability
@@ -9,9 +10,9 @@ namespace Pritatia.Stability
     /// <summary>
     /// Hydrostatics of hull meshes at a placement in calm water, computed by the product model's
     /// plane hydrostatics, plus the floating position for a displaced volume and centre of
-    /// gravity. Lengths are metres, angles degrees; body x is forward, y to port, z up, and the
-    /// free surface is world z = 0. When Mirror is set the meshes are half a symmetric hull and
-    /// the results are for the whole hull.
+    /// gravity. Lengths are metres, angles degrees, the results' weights in the display unit;
+    /// body x is forward, y to port, z up, and the free surface is world z = 0. When Mirror is
+    /// set the meshes are half a symmetric hull and the results are for the whole hull.
     /// </summary>
     public class HydrostaticsCalculator
     {
@@ -172,7 +173,7 @@ namespace Pritatia.Stability
         /// <summary>World x of the centre of buoyancy less world x of the centre of gravity's vertical.</summary>
         private double LongitudinalOffset(double lcg)
         {
-            Point3DVal cb = placement.TransformPoint(result.CenterOfBuoyancy);
+            Point3DVal cb = placement.TransformPoint(new Point3DVal(result.LCB, result.TCB, result.VCB));
             Point3DVal g = placement.TransformPoint(new Point3DVal(lcg, 0.0, 0.0));
             return cb.X - g.X;
         }
@@ -183,7 +184,7 @@ namespace Pritatia.Stability
         /// </summary>
         public double RightingArm(Point3DVal centerOfGravity)
         {
-            Point3DVal cb = placement.TransformPoint(result.CenterOfBuoyancy);
+            Point3DVal cb = placement.TransformPoint(new Point3DVal(result.LCB, result.TCB, result.VCB));
             Point3DVal cg = placement.TransformPoint(centerOfGravity);
             return cg.Y - cb.Y;
         }
@@ -260,7 +261,11 @@ namespace Pritatia.Stability
             r.ResultType = StabilityResultType.AtFloatPlane;
             r.MirrorGeometry = Mirror;
             r.FluidDensity = FluidDensity;
-            r.Placement = new Axis2Placement(placement);
+            // The result's placement and centre of buoyancy are in the product model's frame (x aft),
+            // which the callers turn into model axes (HydrostaticsCommand.TransformModel, the NavCad export).
+            Vector3DVal px = placement.XAxis, py = placement.YAxis;
+            r.Placement = new Axis2Placement(new Point3DVal(-placement.Origin.X, placement.Origin.Y, placement.Origin.Z),
+                new Vector3DVal(px.X, -px.Y, -px.Z), new Vector3DVal(-py.X, py.Y, py.Z));
 
             double volume = h.Volume * factor;
             double wpArea = h.WaterplaneArea * factor;
@@ -287,10 +292,10 @@ namespace Pritatia.Stability
             }
 
             r.Volume = volume;
-            r.Displacement = FluidDensity * Gravity * volume;
+            r.Displacement = OrcaManager.Singleton.Units.ToDisplay("weight", FluidDensity * Gravity * volume);
             r.WetArea = h.WetArea * factor;
             r.WaterplaneArea = wpArea;
-            r.CenterOfBuoyancy = cb;
+            r.CenterOfBuoyancy = new Point3DVal(-cb.X, cb.Y, cb.Z);
             r.LCB = cb.X;
             r.TCB = cb.Y;
             r.VCB = cb.Z;
@@ -312,8 +317,8 @@ namespace Pritatia.Stability
             r.BMl = volume > 1e-12 ? il / volume : 0.0;
             r.TransverseMetacenter = r.VCB + r.BMt;
             r.LongitudinalMetacenter = r.VCB + r.BMl;
-            r.WeightToImmerse = FluidDensity * Gravity * wpArea / 100.0;
-            r.MomentToTrim = r.Lwl > 1e-9 ? FluidDensity * Gravity * volume * r.BMl / (100.0 * r.Lwl) : 0.0;
+            r.WeightToImmerse = OrcaManager.Singleton.Units.ToDisplay("weight", FluidDensity * Gravity * wpArea / 100.0);
+            r.MomentToTrim = r.Lwl > 1e-9 ? r.Displacement * r.BMl / (100.0 * r.Lwl) : 0.0;
             double block = r.Lwl * r.Bwl * r.Draft;
             r.Cb = block > 1e-12 ? volume / block : 0.0;
             r.Cwp = r.Lwl * r.Bwl > 1e-12 ? wpArea / (r.Lwl * r.Bwl) : 0.0;

@@ -194,10 +194,10 @@ namespace Pritatia.Stability
         /// <summary>Extent of the whole displacer.</summary>
         IExtent3d MaxExtent { get; }
 
-        /// <summary>Placement of the floated hull.</summary>
+        /// <summary>Placement of the floated hull, in the product model's frame (x aft, y to port, z up).</summary>
         IAxis2Placement Placement { get; }
 
-        /// <summary>Centre of buoyancy in body coordinates.</summary>
+        /// <summary>Centre of buoyancy in body coordinates of that frame.</summary>
         Point3DVal CenterOfBuoyancy { get; }
     }
 }

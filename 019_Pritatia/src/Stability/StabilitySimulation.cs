@@ -376,16 +376,16 @@ namespace Pritatia.Stability
                 hydrostatics.AnalysisDescription = analysis.Description;
             if (HideVCG)
                 hydrostatics.VCG = "None available";
-            // The values are SI, so the symbols are the SI ones.
+            // Lengths are SI and weights in the display unit, as the calculator gives them.
             hydrostatics.LengthUnitSymbol = "m";
             hydrostatics.AreaUnitSymbol = "m^2";
             hydrostatics.VolumeUnitSymbol = "m^3";
-            hydrostatics.WeightUnitSymbol = "N";
+            hydrostatics.WeightUnitSymbol = OrcaManager.Singleton.Units.Label("weight");
             hydrostatics.PlaneAngleUnitSymbol = "deg";
             hydrostatics.MassDensityUnitSymbol = "kg/m^3";
-            hydrostatics.MomentUnitSymbol = "N-m";
-            hydrostatics.MomentToTrimUnitSymbol = "N-m/cm";
-            hydrostatics.WeightToImmerseUnitSymbol = "N/cm";
+            hydrostatics.MomentUnitSymbol = hydrostatics.WeightUnitSymbol + "-m";
+            hydrostatics.MomentToTrimUnitSymbol = hydrostatics.WeightUnitSymbol + "-m/cm";
+            hydrostatics.WeightToImmerseUnitSymbol = hydrostatics.WeightUnitSymbol + "/cm";
             if (concept != null)
             {
                 foreach (Displacer displacer in concept.GetDisplacers())

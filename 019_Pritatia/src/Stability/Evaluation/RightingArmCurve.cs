@@ -54,7 +54,7 @@ namespace Pritatia.Stability
             get { return heeled; }
         }
 
-        /// <summary>Displacement weight, N.</summary>
+        /// <summary>Displacement weight in the display unit.</summary>
         public double Displacement
         {
             get { return Upright != null ? Upright.Displacement : (heeled.Count > 0 ? heeled[0].Displacement : 0.0); }
@@ -241,6 +241,7 @@ namespace Pritatia.Stability
             if (h == null || deckEdges == null || deckEdges.Count() == 0)
                 return double.NaN;
             double lowest = double.PositiveInfinity;
+            // The results' placements are in the product model's frame, x aft.
             foreach (OnCurve curve in deckEdges)
             {
                 if (curve == null)
@@ -249,7 +250,7 @@ namespace Pritatia.Stability
                 for (int i = 0; i <= 50; i++)
                 {
                     On3dPoint p = curve.PointAt(domain.m_t0 + (domain.m_t1 - domain.m_t0) * i / 50.0);
-                    lowest = Math.Min(lowest, h.Placement.TransformPoint(new Point3DVal(p.x, p.y, p.z)).Z);
+                    lowest = Math.Min(lowest, h.Placement.TransformPoint(new Point3DVal(-p.x, p.y, p.z)).Z);
                 }
             }
             return double.IsInfinity(lowest) ? double.NaN : lowest;
@@ -259,7 +260,7 @@ namespace Pritatia.Stability
         {
             double lowest = double.PositiveInfinity;
             foreach (IPoint3d p in floodPoints)
-                lowest = Math.Min(lowest, h.Placement.TransformPoint(new Point3DVal(p.X, p.Y, p.Z)).Z);
+                lowest = Math.Min(lowest, h.Placement.TransformPoint(new Point3DVal(-p.X, p.Y, p.Z)).Z);
             return lowest;
         }
 

@@ -106,10 +106,10 @@ namespace Pritatia.Stability
 
         public double Gz90 { get; private set; }
 
-        /// <summary>Displacement weight, N.</summary>
+        /// <summary>Displacement weight in the display unit.</summary>
         public double Displacement { get; private set; }
 
-        /// <summary>Sail area times the height of its centre above the centre of lateral resistance, per displacement weight (m^3/N).</summary>
+        /// <summary>Sail area times the height of its centre above the centre of lateral resistance, per displacement weight (m^3 per display weight unit).</summary>
         public double WindArm { get; private set; }
 
         /// <summary>The formal limits' outcomes.</summary>

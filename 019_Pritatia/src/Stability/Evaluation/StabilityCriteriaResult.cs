@@ -83,7 +83,7 @@ namespace Pritatia.Stability
 
         public double Gz90 { get; private set; }
 
-        /// <summary>Displacement weight, N.</summary>
+        /// <summary>Displacement weight in the display unit.</summary>
         public double Displacement { get; private set; }
     }
 }
