@@ -222,14 +222,34 @@ namespace Pritatia.Tests
 		[Fact]
 		public void P1_ResetProductModelIdKeepsTheModelAndItsStudies()
 		{
-			// A scripted OrcaResetProductModelId past its check resets at once.
+			// A scripted OrcaResetProductModelId past its check resets at once: the model's database
+			// (and so every moniker) gets a new Guid, the studies and their concepts stay, and the
+			// new id is what the model file saves and reads back (the load's initialisation included).
+			// It starts from a new model, as after a new file.
 			PlugInFixture.Start();
-			var root = OrcaManager.Singleton.GetEntryPoint("ProductModel");
-			OrcaManager.Singleton.ResetProductModelId();
-			var reset = (FenleLio.Framework.IRootTaxon)OrcaManager.Singleton.GetEntryPoint("ProductModel");
-			Assert.Same(root, reset);
-			Assert.NotNull(reset.Find("Studies"));
-			Assert.True(PritatiaPlugInData.Singleton.InitializeOrcaProductModel());
+			OrcaManager.Singleton.d();
+			OrcaManager m = OrcaManager.Singleton;
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			Assert.True(data.InitializeOrcaProductModel());
+			Func<FenleLio.Framework.IReferenceable, Guid> db = r => r.Moniker.DatabaseGuid;
+			Func<string[]> model = () => data.Studies.SelectMany(s => s.ConceptTaxonomy.GetLeafDescendents()
+				.Select(l => (FenleLio.Framework.IReferenceable)l.Data).Prepend((FenleLio.Framework.IReferenceable)s))
+				.Select(r => r.GetType().Name + r.Moniker.InstanceGuid + (db(r) == m.Databases[0].Guid)).ToArray();
+			Guid before = db(m.GetEntryPoint("ProductModel"));
+			string[] kept = model();
+			Assert.Equal(5, kept.Length);
+			Assert.Equal(2, kept.Count(s => s.StartsWith("StabilityConcept")));
+			m.ResetProductModelId();
+			Guid after = db(m.GetEntryPoint("ProductModel"));
+			Assert.NotEqual(before, after);
+			Assert.Equal(new[] { after }, m.Databases.Select(d => d.Guid));
+			Assert.Equal(kept, model());
+			System.IO.MemoryStream file = new System.IO.MemoryStream();
+			Assert.True(m.a((MRhinoDoc)null, new OnBinaryArchive(file, true), null));
+			Assert.True(m.Read(null, new OnBinaryArchive(new System.IO.MemoryStream(file.ToArray()), false), null, b0.Open));
+			Assert.True(data.InitializeOrcaProductModel());
+			Assert.Equal(after, db(m.GetEntryPoint("ProductModel")));
+			Assert.Equal(kept, model());
 		}
 
 		[Fact]

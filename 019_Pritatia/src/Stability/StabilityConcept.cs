@@ -111,5 +111,19 @@ namespace Pritatia.Stability
         {
             return pointsOfInterest;
         }
+
+        public override void SerializeSimpleTypeMembers(IFenleLioSimpleTypeWriter writer)
+        {
+            base.SerializeSimpleTypeMembers(writer);
+            writer.WriteValue("IsDesign", isDesign);
+            writer.WriteValue("Mirror", mirror);
+        }
+
+        public override void DeserializeSimpleTypeMembers(IFenleLioSimpleTypeReader reader)
+        {
+            base.DeserializeSimpleTypeMembers(reader);
+            reader.ReadValue("IsDesign", out isDesign);
+            reader.ReadValue("Mirror", out mirror);
+        }
     }
 }

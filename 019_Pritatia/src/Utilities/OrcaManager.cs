@@ -805,15 +805,35 @@ namespace Pritatia.Utilities
 
         /// <summary>
         /// Gives the product model a new identity, so a copied file no longer shares ids with its
-        /// source.
+        /// source: the saved model is read back as a copy whose database has a new Guid (monikers
+        /// within a database leave its Guid out, so every object keeps its links).
         /// </summary>
         public void ResetProductModelId()
         {
             IReferenceable root = GetEntryPoint("ProductModel");
-            if (root == null || document == null)
+            FenleLio.Framework.Business.Document doc = document as FenleLio.Framework.Business.Document;
+            if (root == null || doc == null)
                 return;
-            document.DeleteEntryPoint("ProductModel");
-            document.AddEntryPoint("ProductModel", root);
+            string current = Environment.CurrentDirectory;
+            try
+            {
+                doc.Save();
+                string fileName = Path.GetFullPath(doc.FileName);
+                string folder = Path.GetDirectoryName(fileName);
+                string copy = Path.Combine(Path.GetTempPath(), "Pritatia", Guid.NewGuid().ToString("N"));
+                string oldId = root.Moniker.DatabaseGuid.ToString("D"), newId = Guid.NewGuid().ToString("D");
+                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                {
+                    string target = copy + file.Substring(folder.Length);
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.WriteAllText(target, File.ReadAllText(file).Replace(oldId, newId));
+                }
+                document = FenleLio.Framework.Business.Document.Load(Path.Combine(copy, Path.GetFileName(fileName)));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
         }
 
         #endregion
