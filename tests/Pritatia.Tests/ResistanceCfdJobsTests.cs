@@ -88,11 +88,11 @@ namespace Pritatia.Tests
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
 			double rho = OrcaManager.Singleton.GetDensity(), g = OrcaManager.Singleton.GravitationalConstant;
 			// OrcaDefineDesignSimulation scripted past its check: the selected box, Weight of 60 m3
-			// of water (display unit), LCG 5, TCG 0, VCG 1.
+			// of water (display unit), LCG 4, TCG 0, VCG 3.
 			IStabilityConcept concept = data.UpdateStabilityConcept(true, new List<IRhinoObject> { box }, false);
 			Assert.NotNull(concept);
 			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Weight, new List<double> { OrcaManager.Singleton.Units.ToDisplay("weight", 60 * rho * g) },
-				PritatiaPlugInData.TrimType.Lcg, new List<double> { 5 }, PritatiaPlugInData.HeelType.Tcg, new List<double> { 0 }, new List<double> { 1 }, false);
+				PritatiaPlugInData.TrimType.Lcg, new List<double> { 4 }, PritatiaPlugInData.HeelType.Tcg, new List<double> { 0 }, new List<double> { 3 }, false);
 			Assert.NotNull(scenario);
 			IStabilitySimulation simulation = data.CreateStabilitySimulation(true, false, false, concept, scenario, 0.0, false, "Design", false,
 				new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
@@ -101,9 +101,12 @@ namespace Pritatia.Tests
 
 			simulation.PlaySynchronously();
 			var hydrostatics = simulation.Results[0].Results[0];
-			Assert.Equal(1.5, hydrostatics.Draft, 4);
-			Assert.Equal(5, hydrostatics.LCB, 4);
-			Assert.Equal(0, hydrostatics.Trim, 4);
+			// It floats trimmed by the head with its 60 m3, the centre of buoyancy on the vertical
+			// through the high centre of gravity (both in the result's x-aft frame).
+			Assert.Equal(60, hydrostatics.Volume, 4);
+			Assert.True(Math.Abs(hydrostatics.Trim) > 1, "trim " + hydrostatics.Trim);
+			Assert.Equal(hydrostatics.Placement.TransformPoint(new FenleLio.Geometry.Point3DVal(-4, 0, 3)).X,
+				hydrostatics.Placement.TransformPoint(hydrostatics.CenterOfBuoyancy).X, 3);
 		}
 
 		[Fact]

@@ -106,10 +106,10 @@ namespace Pritatia.Stability
         /// <summary>
         /// Floats the hull at the heel with the given displaced volume: the sinkage is found by
         /// Newton steps on the waterplane area and, with freeTrim, the trim is found so that the
-        /// centre of buoyancy lies under the longitudinal centre of gravity (lcg, body x).
+        /// centre of buoyancy lies under the centre of gravity (lcg and vcg, body x and z).
         /// Leaves the placement and result at the floating position.
         /// </summary>
-        public bool Float(double volume, double lcg, double heel, bool freeTrim, ref double sinkage, ref double trim)
+        public bool Float(double volume, double lcg, double heel, bool freeTrim, ref double sinkage, ref double trim, double vcg = 0.0)
         {
             if (volume <= 0.0)
             {
@@ -122,7 +122,7 @@ namespace Pritatia.Stability
                     return false;
                 if (!freeTrim)
                     return true;
-                double error = LongitudinalOffset(lcg);
+                double error = LongitudinalOffset(lcg, vcg);
                 if (Math.Abs(error) < 1e-5 * Math.Max(1.0, Length()))
                     return true;
                 // Trim stiffness from a small trial step.
@@ -130,7 +130,7 @@ namespace Pritatia.Stability
                 double trialSinkage = sinkage;
                 if (!SolveSinkage(volume, heel, trim + step, ref trialSinkage))
                     return false;
-                double slope = (LongitudinalOffset(lcg) - error) / step;
+                double slope = (LongitudinalOffset(lcg, vcg) - error) / step;
                 if (Math.Abs(slope) < 1e-12)
                     return false;
                 double delta = -error / slope;
@@ -171,10 +171,10 @@ namespace Pritatia.Stability
         }
 
         /// <summary>World x of the centre of buoyancy less world x of the centre of gravity's vertical.</summary>
-        private double LongitudinalOffset(double lcg)
+        private double LongitudinalOffset(double lcg, double vcg)
         {
             Point3DVal cb = placement.TransformPoint(new Point3DVal(result.LCB, result.TCB, result.VCB));
-            Point3DVal g = placement.TransformPoint(new Point3DVal(lcg, 0.0, 0.0));
+            Point3DVal g = placement.TransformPoint(new Point3DVal(lcg, 0.0, vcg));
             return cb.X - g.X;
         }
 

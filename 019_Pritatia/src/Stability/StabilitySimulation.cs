@@ -260,7 +260,7 @@ namespace Pritatia.Stability
 
             if (freeFloat)
             {
-                if (!calculator.Float(volume, condition.Lcg, heel, freeTrim, ref sinkage, ref trim))
+                if (!calculator.Float(volume, condition.Lcg, heel, freeTrim, ref sinkage, ref trim, double.IsNaN(condition.Vcg) ? 0.0 : condition.Vcg))
                 {
                     lastError += calculator.LastError + "\n";
                     return false;
@@ -307,7 +307,7 @@ namespace Pritatia.Stability
                 double angle = DisplayAngleToDegrees(displayAngle);
                 double s = sinkage;
                 double t = trim;
-                if (!calculator.Float(volume, lcg, angle, !double.IsNaN(condition.Lcg), ref s, ref t))
+                if (!calculator.Float(volume, lcg, angle, !double.IsNaN(condition.Lcg), ref s, ref t, condition.Vcg))
                 {
                     lastError += string.Format(System.Globalization.CultureInfo.InvariantCulture, "Heel {0}: {1}\n", angle, calculator.LastError);
                     ok = false;
