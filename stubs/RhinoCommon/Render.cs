@@ -78,11 +78,24 @@ namespace Rhino.Render
 		protected RenderContent() { Fields = new FieldDictionary(); }
 		public FieldDictionary Fields { get; private set; }
 
-		/// <summary>Loads a saved content; a material named after the file (null when the file is missing).</summary>
+		/// <summary>
+		/// Loads a saved material (null when the file is missing): plain XML, &lt;material name="..."&gt; with
+		/// one element per field, a colour as "r,g,b,a" in [0, 1], else a number.
+		/// </summary>
 		public static RenderContent LoadFromFile(string filename)
 		{
 			if (string.IsNullOrEmpty(filename) || !File.Exists(filename)) return null;
-			return new RenderMaterial { Name = Path.GetFileNameWithoutExtension(filename) };
+			System.Xml.Linq.XElement xml = System.Xml.Linq.XElement.Load(filename);
+			var material = new RenderMaterial { Name = (string)xml.Attribute("name") };
+			foreach (System.Xml.Linq.XElement e in xml.Elements())
+			{
+				string[] v = e.Value.Split(',');
+				Func<int, float> at = i => float.Parse(v[i], System.Globalization.CultureInfo.InvariantCulture);
+				object stored = v.Length == 4 ? (object)new Display.Color4f(at(0), at(1), at(2), at(3)) : double.Parse(e.Value, System.Globalization.CultureInfo.InvariantCulture);
+				if (!material.Fields.ContainsField(e.Name.LocalName)) material.Fields.Add(new Field(e.Name.LocalName, () => stored, x => stored = x));
+				material.Fields.GetField(e.Name.LocalName).SetValue(stored);
+			}
+			return material;
 		}
 	}
 

@@ -304,31 +304,45 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_CfdRenderedViewReadsTheProjectAttitudeButNeedsItsWaterMaterial()
+		public void P3_CfdRenderedViewAddsTheWaterOnceAndSinksAndTrimsTheHullByTheProject()
 		{
-			// The water material file (OrcaWater.rmtl) is installed with the product, not held by the
-			// project: the typed command stops with its own error line.
-			PlugInFixture.NewDocument();
-			TextWriter console = Console.Out;
-			var printed = new StringWriter();
-			Console.SetOut(printed);
-			try { Assert.False(PlugInFixture.Run("OrcaCreateCFDRender 0")); }
-			finally { Console.SetOut(console); }
-			Assert.Contains("OrcaCreateCFDRender command encountered an error", printed.ToString());
-
-			// The sinkage, trim and pitch axis (up x forward) it places the hull by, from a project file.
-			string project = Path.Combine(Path.GetTempPath(), "p3-" + Guid.NewGuid().ToString("N") + ".spro");
+			// The water material shipped with 019, put where the installer puts it.
+			string materials = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "MisaDex", "Resources", "Materials");
+			string water = Path.Combine(materials, "OrcaWater.rmtl"), project = Path.Combine(Path.GetTempPath(), "p3-" + Guid.NewGuid().ToString("N") + ".spro");
+			bool installed = File.Exists(water);
+			Directory.CreateDirectory(materials);
+			File.Copy(Path.Combine(Path.GetDirectoryName(typeof(ResistanceCfdJobsTests).Assembly.Location), "Resources", "Materials", "OrcaWater.rmtl"), water, true);
 			File.WriteAllText(project, "<CfdProject><UpDirection x=\"0\" y=\"0\" z=\"1\" /><ForwardDirection x=\"1\" y=\"0\" z=\"0\" />" +
 				"<Expression name=\"sinkage\" value=\"0.25\" /><Expression name=\"trim\" value=\"0.05\" /></CfdProject>");
 			try
 			{
-				var command = new global::MisaDex.Commands.CFD.OrcaNewCFDRenderedViewCommand();
-				Call(command, "ReadSimulationInfo", project);
-				Assert.Equal(0.25, Field<double>(command, "m_Sinkage"));
-				Assert.Equal(0.05, Field<double>(command, "m_Trim"));
-				Assert.Equal(new Rhino.Geometry.Vector3d(0, 1, 0), Field<Rhino.Geometry.Vector3d>(command, "m_RotationAxis"));
+				// OrcaCreateCFDRender, hydrostatic case, on a 10 x 4 x 3 box; then again over the first
+				// render, on the box still selected.
+				Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+				Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+				Assert.True(PlugInFixture.Run("OrcaCreateCFDRender 0 " + box + " Enter \"" + project + "\""));
+				Assert.True(PlugInFixture.Run("OrcaCreateCFDRender 0 \"" + project + "\""));
+				var material = doc.RenderMaterials.Single();
+				Assert.Equal("OrcaWater", material.Name);
+				// The free surface layer takes the file's diffuse 0.1, 0.35, 0.55 to the nearest byte.
+				Assert.Equal(System.Drawing.Color.FromArgb(26, 89, 140).ToArgb(), doc.Layers.FindName("Free Surface").Color.ToArgb());
+				Assert.True(doc.GroundPlane.Enabled);
+				Assert.Equal(0, doc.GroundPlane.Altitude);
+				Assert.Equal(material.Id, doc.GroundPlane.MaterialInstanceId);
+
+				// The hull's copy on the Hull layer: trimmed 0.05 rad by the stern about y, then down 0.25 m.
+				int hull = doc.Layers.FindName("Hull").Index;
+				var copy = doc.Objects.Single(o => o.Attributes.LayerIndex == hull).Geometry.GetBoundingBox(true);
+				double c = Math.Cos(0.05), s = Math.Sin(0.05);
+				Assert.True(copy.Min.DistanceTo(new Rhino.Geometry.Point3d(-3 * s, -2, -0.25)) < 1e-9, copy.Min.ToString());
+				Assert.True(copy.Max.DistanceTo(new Rhino.Geometry.Point3d(10 * c, 2, 10 * s + 3 * c - 0.25)) < 1e-9, copy.Max.ToString());
+				Assert.Equal(new Rhino.Geometry.Point3d(10, 2, 3), doc.Objects.Find(box).Geometry.GetBoundingBox(true).Max);
 			}
-			finally { File.Delete(project); }
+			finally
+			{
+				File.Delete(project);
+				if (!installed) File.Delete(water);
+			}
 		}
 
 		private static double TriangleArea(Rhino.Geometry.Mesh mesh, int face)

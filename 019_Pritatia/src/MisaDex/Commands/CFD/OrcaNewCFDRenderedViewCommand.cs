@@ -572,9 +572,10 @@ namespace MisaDex.Commands.CFD
             foreach (RenderMaterial _item in doc.RenderMaterials)
             {
                 // The material is found by name, and the loaded one is added only when no material
-                // of that name exists yet.
+                // of that name exists yet; otherwise the document's one is used.
                 if (_item.Name == "OrcaWater")
                 {
+                    m_WaterMaterial = _item;
                     found = true;
                     break;
                 }
