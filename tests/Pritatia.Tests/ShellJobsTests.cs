@@ -210,6 +210,11 @@ namespace Pritatia.Tests
 			Func<string[]> model = () => data.Studies.SelectMany(s => s.ConceptTaxonomy.GetLeafDescendents()
 				.Select(l => (FenleLio.Framework.IReferenceable)l.Data).Prepend((FenleLio.Framework.IReferenceable)s))
 				.Select(r => r.GetType().Name + r.Moniker.InstanceGuid + (db(r) == m.Databases[0].Guid)).ToArray();
+			MRhinoPointObject point = RhUtil.RhinoApp().ActiveDoc().AddPointObject(new On3dPoint(1, 2, 3));
+			var item = new WeightAndCost.OrcaWeightCostComponent(point.ModelObjectId()) { IsPointComponent = true };
+			m.AddInstance(item);
+			Assert.True(data.WeightCostStudy.AddComponent("Point", item, true));
+			point.Attributes().SetUserString("OrcaComponent", item.GetMoniker().MonikerAsString());
 			Guid before = db(m.GetEntryPoint("ProductModel"));
 			string[] kept = model();
 			Assert.Equal(5, kept.Length);
@@ -219,6 +224,8 @@ namespace Pritatia.Tests
 			Assert.NotEqual(before, after);
 			Assert.Equal(new[] { after }, m.Databases.Select(d => d.Guid));
 			Assert.Equal(kept, model());
+			string link = null;
+			Assert.True(point.Attributes().GetUserString("OrcaComponent", ref link) && link.Contains(after.ToString("D")) && !link.Contains(before.ToString("D")), link);
 			System.IO.MemoryStream file = new System.IO.MemoryStream();
 			Assert.True(m.a((MRhinoDoc)null, new OnBinaryArchive(file, true), null));
 			Assert.True(m.Read(null, new OnBinaryArchive(new System.IO.MemoryStream(file.ToArray()), false), null, b0.Open));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using FenleLio.Framework;
 using Norsavan.ProductModel;
 using Pritatia.Geometry;
 using Pritatia.Utilities;
@@ -196,5 +197,19 @@ namespace Pritatia.Stability
         }
 
         #endregion
+
+        public override void SerializeSimpleTypeMembers(IFenleLioSimpleTypeWriter writer)
+        {
+            base.SerializeSimpleTypeMembers(writer);
+            writer.WriteValue("RhinoObjectId", rhinoObjectId);
+            writer.WriteValue("Mirror", mirror);
+        }
+
+        public override void DeserializeSimpleTypeMembers(IFenleLioSimpleTypeReader reader)
+        {
+            base.DeserializeSimpleTypeMembers(reader);
+            reader.ReadValue("RhinoObjectId", out rhinoObjectId);
+            reader.ReadValue("Mirror", out mirror);
+        }
     }
 }

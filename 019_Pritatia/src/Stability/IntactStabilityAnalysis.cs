@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using FenleLio.Framework;
 
 namespace Pritatia.Stability
 {
@@ -11,6 +12,11 @@ namespace Pritatia.Stability
     {
         private readonly List<double> heelAngles;
         private readonly List<double> gzMaxAngles = new List<double>();
+
+        public IntactStabilityAnalysis()
+            : this(null, null, null)
+        {
+        }
 
         public IntactStabilityAnalysis(string name, string description, IList<double> heelAngles)
             : base(name, description)
@@ -44,6 +50,18 @@ namespace Pritatia.Stability
         public void ClearGZMaxAngles()
         {
             gzMaxAngles.Clear();
+        }
+
+        public override void SerializeSimpleTypeMembers(IFenleLioSimpleTypeWriter writer)
+        {
+            base.SerializeSimpleTypeMembers(writer);
+            writer.WriteValueCollection("HeelAngles", heelAngles);
+        }
+
+        public override void DeserializeSimpleTypeMembers(IFenleLioSimpleTypeReader reader)
+        {
+            base.DeserializeSimpleTypeMembers(reader);
+            reader.ReadValueCollection("HeelAngles", heelAngles);
         }
     }
 }

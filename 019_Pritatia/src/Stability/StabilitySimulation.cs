@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using FenleLio.Framework;
 using FenleLio.Framework.Business;
 using FenleLio.Geometry;
 using FenleLio.ProductModel;
@@ -21,8 +22,8 @@ namespace Pritatia.Stability
     /// </summary>
     public class StabilitySimulation : SimulationBase, IStabilitySimulation
     {
-        private readonly IScenario scenario;
-        private readonly IStabilityConcept concept;
+        private LateBoundObject<IScenario> scenario = new LateBoundObject<IScenario>();
+        private LateBoundObject<IConcept> concept = new LateBoundObject<IConcept>();
         private readonly List<IStabilityResult> results = new List<IStabilityResult>();
         private List<IOnMesh> modelMeshes = new List<IOnMesh>();
         private IStaticState initialState = new EulerStaticState();
@@ -37,8 +38,8 @@ namespace Pritatia.Stability
 
         public StabilitySimulation(IScenario scenario, IStabilityConcept concept, bool hideVCG, OrcaDefs.SortBy sortBy)
         {
-            this.scenario = scenario;
-            this.concept = concept;
+            this.scenario = new LateBoundObject<IScenario>(scenario);
+            this.concept = new LateBoundObject<IConcept>(concept);
             HideVCG = hideVCG;
             SortBy = sortBy;
             FluidDensity = 1025.0;
@@ -68,12 +69,17 @@ namespace Pritatia.Stability
 
         public IScenario Scenario
         {
-            get { return scenario; }
+            get { return scenario.Data; }
         }
 
         public IConcept Concept
         {
-            get { return concept; }
+            get { return concept.Data; }
+        }
+
+        private IStabilityConcept FloatedConcept
+        {
+            get { return concept.Data as IStabilityConcept; }
         }
 
         public IList<IStabilityResult> Results
@@ -99,6 +105,53 @@ namespace Pritatia.Stability
         /// <summary>Fluid mass density, kg/m^3.</summary>
         public double FluidDensity { get; set; }
 
+        public override void SerializeSimpleTypeMembers(IFenleLioSimpleTypeWriter writer)
+        {
+            base.SerializeSimpleTypeMembers(writer);
+            writer.WriteValue("IsDesign", IsDesign);
+            writer.WriteValue("IsLinkedToWeightCostStudy", IsLinkedToWeightCostStudy);
+            writer.WriteValue("OverrideInitialHeight", OverrideInitialHeight);
+            writer.WriteValue("MirrorGeometry", MirrorGeometry);
+            writer.WriteValue("HideVCG", HideVCG);
+            writer.WriteValue("SortBy", SortBy);
+            writer.WriteValue("FluidDensity", FluidDensity);
+        }
+
+        public override void DeserializeSimpleTypeMembers(IFenleLioSimpleTypeReader reader)
+        {
+            base.DeserializeSimpleTypeMembers(reader);
+            if (reader.ReadValue("IsDesign", out bool isDesign)) IsDesign = isDesign;
+            if (reader.ReadValue("IsLinkedToWeightCostStudy", out bool linked)) IsLinkedToWeightCostStudy = linked;
+            if (reader.ReadValue("OverrideInitialHeight", out bool overrideHeight)) OverrideInitialHeight = overrideHeight;
+            if (reader.ReadValue("MirrorGeometry", out bool mirror)) MirrorGeometry = mirror;
+            if (reader.ReadValue("HideVCG", out bool hideVCG)) HideVCG = hideVCG;
+            if (reader.ReadValue("SortBy", out OrcaDefs.SortBy sortBy)) SortBy = sortBy;
+            if (reader.ReadValue("FluidDensity", out double density)) FluidDensity = density;
+        }
+
+        public override void SerializeCompoundTypeMembers(IFenleLioCompoundTypeWriter writer)
+        {
+            base.SerializeCompoundTypeMembers(writer);
+            writer.WriteSerializableInstance("Scenario", scenario);
+            writer.WriteSerializableInstance("Concept", concept);
+            writer.WriteSerializableInstance("InitialState", (IFenleLioSerializable)initialState);
+            writer.WriteSerializableInstance("Analysis", Analysis as IFenleLioSerializable);
+            if (TargetSac != null)
+                SerializationHelper.WriteGenericDictionary<double, double>(writer, "TargetSac", TargetSac);
+        }
+
+        public override void DeserializeCompoundTypeMembers(IFenleLioCompoundTypeReader reader)
+        {
+            base.DeserializeCompoundTypeMembers(reader);
+            IFenleLioSerializable instance;
+            if (reader.ReadAndCreateInstance("Scenario", out instance)) scenario = instance as LateBoundObject<IScenario>;
+            if (reader.ReadAndCreateInstance("Concept", out instance)) concept = instance as LateBoundObject<IConcept>;
+            if (reader.ReadAndCreateInstance("InitialState", out instance)) InitialState = instance as IStaticState;
+            if (reader.ReadAndCreateInstance("Analysis", out instance)) Analysis = instance as IStabilityAnalysis;
+            Dictionary<double, double> targetSac = new Dictionary<double, double>();
+            if (SerializationHelper.ReadGenericDictionary(reader, "TargetSac", targetSac)) TargetSac = targetSac;
+        }
+
         public override void Stop()
         {
             stopRequested = true;
@@ -121,7 +174,7 @@ namespace Pritatia.Stability
             results.Clear();
             try
             {
-                if (concept == null)
+                if (FloatedConcept == null)
                     throw new InvalidOperationException("The simulation has no concept to float.");
                 IList<AnalysisMesh> meshes = CollectMeshes(out modelMeshes);
                 if (meshes.Count == 0)
@@ -167,7 +220,7 @@ namespace Pritatia.Stability
         private IList<AnalysisMesh> CollectMeshes(out List<IOnMesh> meshes)
         {
             meshes = new List<IOnMesh>();
-            foreach (Displacer displacer in concept.GetDisplacers())
+            foreach (Displacer displacer in FloatedConcept.GetDisplacers())
             {
                 bool mirror = displacer.Mirror;
                 displacer.Mirror = mirror || MirrorGeometry;
@@ -196,8 +249,8 @@ namespace Pritatia.Stability
         private IList<LoadCondition> ReadLoadConditions()
         {
             List<LoadCondition> conditions = new List<LoadCondition>();
-            FenleLio.Framework.ITaxonomy taxonomy = (scenario as FenleLio.Framework.ITaxonomy) == null ? null :
-                ((FenleLio.Framework.ITaxonomy)scenario).Find("Operational Objectives") as FenleLio.Framework.ITaxonomy;
+            FenleLio.Framework.ITaxonomy taxonomy = (Scenario as FenleLio.Framework.ITaxonomy) == null ? null :
+                ((FenleLio.Framework.ITaxonomy)Scenario).Find("Operational Objectives") as FenleLio.Framework.ITaxonomy;
             if (taxonomy != null)
             {
                 foreach (FenleLio.Framework.ILeafTaxon leaf in taxonomy.GetLeafDescendents())
@@ -336,10 +389,10 @@ namespace Pritatia.Stability
         /// <summary>The immersed area and girth at each station of the concept's history (the sectional-area curve).</summary>
         private void AddStationData(Hydrostatics hydrostatics, IAxis2Placement placement)
         {
-            if (concept == null || concept.History == null)
+            if (FloatedConcept == null || FloatedConcept.History == null)
                 return;
             List<double> locations = new List<double>();
-            foreach (Section station in concept.History)
+            foreach (Section station in FloatedConcept.History)
             {
                 if (station != null && station.SectionType == SectionType.Station)
                     locations.Add(station.Coordinate);
@@ -386,9 +439,9 @@ namespace Pritatia.Stability
             hydrostatics.MomentUnitSymbol = hydrostatics.WeightUnitSymbol + "-m";
             hydrostatics.MomentToTrimUnitSymbol = hydrostatics.WeightUnitSymbol + "-m/cm";
             hydrostatics.WeightToImmerseUnitSymbol = hydrostatics.WeightUnitSymbol + "/cm";
-            if (concept != null)
+            if (FloatedConcept != null)
             {
-                foreach (Displacer displacer in concept.GetDisplacers())
+                foreach (Displacer displacer in FloatedConcept.GetDisplacers())
                 {
                     RMA.Rhino.MRhinoObject rhinoObject = displacer.LookupObject();
                     string objectType = rhinoObject == null || rhinoObject.Geometry() == null ? string.Empty : rhinoObject.Geometry().ObjectType().ToString();

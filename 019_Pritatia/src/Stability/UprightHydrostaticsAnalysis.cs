@@ -1,10 +1,17 @@
+using FenleLio.Framework;
+
 namespace Pritatia.Stability
 {
     /// <summary>
     /// Hydrostatics of each load condition floated upright (or at its fixed heel and trim).
     /// </summary>
-    public class UprightHydrostaticsAnalysis : IStabilityAnalysis
+    public class UprightHydrostaticsAnalysis : PersistableBase, IStabilityAnalysis
     {
+        public UprightHydrostaticsAnalysis()
+            : this(null, null)
+        {
+        }
+
         public UprightHydrostaticsAnalysis(string name, string description)
         {
             Name = name ?? string.Empty;
@@ -29,6 +36,20 @@ namespace Pritatia.Stability
         public string SectionNames()
         {
             return string.Empty;
+        }
+
+        public override void SerializeSimpleTypeMembers(IFenleLioSimpleTypeWriter writer)
+        {
+            base.SerializeSimpleTypeMembers(writer);
+            writer.WriteValue("Name", Name);
+            writer.WriteValue("Description", Description);
+        }
+
+        public override void DeserializeSimpleTypeMembers(IFenleLioSimpleTypeReader reader)
+        {
+            base.DeserializeSimpleTypeMembers(reader);
+            if (reader.ReadValue("Name", out string name)) Name = name;
+            if (reader.ReadValue("Description", out string description)) Description = description;
         }
     }
 }

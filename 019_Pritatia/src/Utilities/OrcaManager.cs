@@ -829,6 +829,13 @@ namespace Pritatia.Utilities
                     File.WriteAllText(target, File.ReadAllText(file).Replace(oldId, newId));
                 }
                 document = FenleLio.Framework.Business.Document.Load(Path.Combine(copy, Path.GetFileName(fileName)));
+                // The model objects' links to their weight/cost items name the database too.
+                foreach (MRhinoObject rhinoObject in new MRhinoObjectIterator(IRhinoObjectIterator.object_state.undeleted_objects, IRhinoObjectIterator.object_category.active_objects))
+                {
+                    string link = string.Empty;
+                    if (rhinoObject.Attributes().GetUserString("OrcaComponent", ref link) && link.Contains(oldId))
+                        rhinoObject.Attributes().SetUserString("OrcaComponent", link.Replace(oldId, newId));
+                }
             }
             finally
             {
