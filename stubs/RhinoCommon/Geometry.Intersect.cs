@@ -48,7 +48,12 @@ namespace Rhino.Geometry
 		{
 			if (!box.IsValid || Direction.IsTiny(RhinoMath.ZeroTolerance)) return false;
 			double t0 = double.PositiveInfinity, t1 = double.NegativeInfinity;
-			foreach (Point3d c in box.GetCorners()) { t0 = Math.Min(t0, ClosestParameter(c)); t1 = Math.Max(t1, ClosestParameter(c)); }
+			foreach (Point3d c in box.GetCorners())
+			{
+				double t = ClosestParameter(c);
+				t0 = Math.Min(t0, t);
+				t1 = Math.Max(t1, t);
+			}
 			Point3d p0 = PointAt(t0), p1 = PointAt(t1);
 			From = p0;
 			To = p1;
