@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Aga.Controls2.Tree;
+using Pritatia.Commands;
 using Pritatia.Controls;
 using Pritatia.Forms;
 using Pritatia.PlugIn;
@@ -137,61 +138,55 @@ namespace Pritatia.Tests
 		[Fact]
 		public void P1_LayoutCachesTheModelViewsAndRestoresThem()
 		{
-			// What OrcaLayout does past its check: Cache copies the model viewports, Restore closes
-			// the views and puts the cached ones back.
+			// OrcaLayout past its check: Cache copies the model viewports; once the views have changed,
+			// Restore closes them and puts the cached ones back.
 			PlugInFixture.NewDocument();
 			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
+			var command = new OrcaCacheViewportsCommand();
 			MRhinoView[] views = null;
-			int count = doc.GetViewList(ref views, true, true);
-			OrcaManager.b().ad().Clear();
-			foreach (MRhinoView v in views)
-			{
-				MRhinoViewport viewport = new MRhinoViewport();
-				viewport.CopyFrom(v.MainViewport());
-				OrcaManager.b().ad().Add(viewport);
-			}
-			string[] names = views.Select(v => v.MainViewport().Name()).ToArray();
+			Func<string[]> layout = () => { doc.GetViewList(ref views, true, true); return views.Select(Describe).ToArray(); };
+			string[] before = layout();
+			Type("Cache");
+			Assert.Equal(IRhinoCommand.result.success, Call(command, "CacheOrRestore", new Context()));
+			Assert.Equal(before.Length, OrcaManager.b().ad().Count);
 			doc.CloseRhinoView(views[0]);
 			views[1].MainViewport().SetName("Changed");
-
-			doc.GetViewList(ref views, true, true);
-			foreach (MRhinoView v in views) doc.CloseRhinoView(v);
-			doc.ReplaceModelViews(OrcaManager.b().ad().Select(v => v.m_v).ToArray());
-			doc.GetViewList(ref views, true, true);
-			Assert.Equal(count, views.Length);
-			Assert.Equal(names, views.Select(v => v.MainViewport().Name()).ToArray());
+			Assert.NotEqual(before, layout());
+			Type("Restore");
+			Assert.Equal(IRhinoCommand.result.success, Call(command, "CacheOrRestore", new Context()));
+			Assert.Equal(before, layout());
 		}
 
 		[Fact]
 		public void P1_ViewportsNameTheFourViewsByRoleWithTheShipsPlanes()
 		{
-			// What OrcaViewports does past its check: the four-view layout, then each model view
-			// takes its role from its projection and plane, with the role's name and plane axes.
+			// OrcaViewports past its check: the four-view layout, then each model view takes its role
+			// from its projection and plane, with the role's name, projection and plane of the ship's
+			// axes (bow +x, port +y, up +z).
 			PlugInFixture.NewDocument();
 			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
-			OrcaManager m = OrcaManager.b();
-			string[] names = { "Perspective", "Profile", "PlanView", "BodyPlan" };
-			On3dVector[,] dirs = { { m.o(), m.q() }, { m.o(), m.p() }, { m.o(), m.q() }, { m.q(), m.p() } };
-			doc.FourViewLayout(false);
 			MRhinoView[] views = null;
 			doc.GetViewList(ref views, true, true);
-			foreach (MRhinoView view in views)
-			{
-				MRhinoViewport vp = view.ActiveViewport();
-				var n = vp.ConstructionPlane().m_plane.Normal();
-				int i = vp.View().m_vp.Projection() == IOn.view_projection.perspective_view ? 0
-					: n.IsParallelTo(OnUtil.On_zx_plane.Normal()) != 0 ? 1 : n.IsParallelTo(OnUtil.On_xy_plane.Normal()) != 0 ? 2 : 3;
-				On3dmConstructionPlane cplane = new On3dmConstructionPlane(vp.ConstructionPlane());
-				cplane.m_plane.CreateFromFrame(new On3dPoint(0, 0, 0), dirs[i, 0], dirs[i, 1]);
-				vp.SetName(names[i]);
-				vp.SetConstructionPlane(cplane);
-			}
+			doc.CloseRhinoView(views[0]);
+			Assert.Equal(IRhinoCommand.result.success, Call(new OrcaViewportsCommand(), "SetUpViews"));
 			doc.GetViewList(ref views, true, true);
-			Func<string, IOn3dVector> normal = name => views.Single(v => v.MainViewport().Name() == name).MainViewport().ConstructionPlane().m_plane.Normal();
-			Assert.Equal(names.OrderBy(x => x), views.Select(v => v.MainViewport().Name()).OrderBy(x => x));
-			Assert.Equal(1, Math.Abs(normal("BodyPlan").x), 9);
-			Assert.Equal(1, Math.Abs(normal("Profile").y), 9);
-			Assert.Equal(1, Math.Abs(normal("PlanView").z), 9);
+			Assert.Equal(new[] { "BodyPlan parallel_view 1 0 0", "Perspective perspective_view 0 0 1", "PlanView parallel_view 0 0 1", "Profile parallel_view 0 -1 0" },
+				views.Select(Describe).OrderBy(v => v));
+		}
+
+		/// <summary>A view's name, projection and construction plane normal.</summary>
+		private static string Describe(MRhinoView view)
+		{
+			MRhinoViewport vp = view.MainViewport();
+			var n = vp.ConstructionPlane().m_plane.Normal();
+			return string.Join(" ", vp.Name(), vp.Projection(), Math.Round(n.x) + 0.0, Math.Round(n.y) + 0.0, Math.Round(n.z) + 0.0);
+		}
+
+		private class Context : IRhinoCommandContext
+		{
+			public MRhinoDoc m_doc { get { return RhUtil.RhinoApp().ActiveDoc(); } }
+			public IRhinoCommandContext.COMMAND_STYLE m_style { get { return IRhinoCommandContext.COMMAND_STYLE.interactive_ui; } }
+			public bool IsInteractive() { return true; }
 		}
 
 		[Fact]

@@ -59,6 +59,14 @@ public class OrcaCacheViewportsCommand : MRhinoScriptCommand
 			MessageBox.Show(message + "\n\nPlease contact your MisaDex vendor\nif you wish to purchase additional modules.", "MisaDex command not authorized", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			return IRhinoCommand.result.failure;
 		}
+		return CacheOrRestore(context);
+	}
+
+	/// <summary>
+	/// What the command does once authorised: prompts for Cache or Restore and does it.
+	/// </summary>
+	private IRhinoCommand.result CacheOrRestore(IRhinoCommandContext context)
+	{
 		MRhinoGetOption getOption = new MRhinoGetOption();
 		getOption.SetCommandPrompt("Choose option");
 		getOption.AcceptNothing(true);
