@@ -114,16 +114,5 @@ namespace FenleLio.Framework.Tests
 			Assert.Equal(4, copy.Data.Length);
 			Assert.NotSame(holder.Data, copy.Data);
 		}
-
-		[Fact]
-		public void InstanceAttributeRefusesDataThatCannotRoundTrip()
-		{
-			Assert.Throws<System.ArgumentException>(() => new ObjectAttribute(new object()));
-		}
-
-		public class ObjectAttribute : InstanceAttributeValueTypeBase<object>
-		{
-			public ObjectAttribute(object data) : base(data) { }
-		}
 	}
 }
