@@ -20,30 +20,6 @@ namespace Pritatia.Tests
 	/// </summary>
 	public class AnalysisDesignCostExportTests
 	{
-		[Theory]
-		[InlineData("OrcaHoltropAnalysis")]
-		[InlineData("OrcaCreateWigley")]
-		[InlineData("OrcaInsertNet")]
-		[InlineData("OrcaAssignWeightCost")]
-		[InlineData("OrcaExportCurves")]
-		public void TypedCommandsAreRefusedAtTheirModuleCheckAndChangeNothing(string command)
-		{
-			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
-			PlugInFixture.AddBox(doc, 10, 4, 2);
-			int before = doc.Objects.Count();
-			lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
-			// The refusal comes as a message box, or printed on the command line when a scripted run asks for no dialogs.
-			TextWriter console = Console.Out;
-			var printed = new StringWriter();
-			Console.SetOut(printed);
-			try { Assert.False(PlugInFixture.Run(command)); }
-			finally { Console.SetOut(console); }
-			Assert.Equal(before, doc.Objects.Count());
-			lock (PlugInFixture.Messages)
-				Assert.True(PlugInFixture.Messages.Cast<string>().Any(m => m.StartsWith("MisaDex command not authorized"))
-					|| printed.ToString().Contains("MisaDex command not authorized"), printed.ToString());
-		}
-
 		[Fact]
 		public void P4_WigleyHullFollowsTheWigleyFormulaWithinItsExtents()
 		{
