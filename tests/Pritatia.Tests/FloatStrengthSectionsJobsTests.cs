@@ -172,37 +172,67 @@ namespace Pritatia.Tests
 		public void P2_LongitudinalStrengthOfABoxLoadedAmidshipsGivesTheHandShearAndBending()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
-			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
-			// W floats the box at 1 m; it is spread evenly over 2.45 to 7.55 m (a = 5.1 m, ends between
-			// the form's 0.1 m stations) against a buoyancy of W / 10 per metre: the shear at x is
-			// W x / 10 up to 2.45, nil amidships, and the bending moment amidships W (L - a) / 8.
-			// The form takes the distribution in display units (t/m); its results are in N and N-m.
-			const double W = 1.025 * 40, N = 1000 * 9.80665;
-			var weight = new Pritatia.WeightAndCost.OrcaWeightDistribution("Amidships", false, false);
-			weight.AddWeightDensity(2.45, W / 5.1, 7.55, W / 5.1);
+			Guid box = PlugInFixture.AddBox(doc, 12, 5, 4);
+			// 123 t (W = 1.206 MN) floats the 12 x 5 box at 2 m in sea water and at 2.05 m in a fluid of
+			// 1000 kg/m3. It is typed in t/m, spread evenly over 2.94 to 9.06 m (a = 6.12 m, ends between
+			// the form's 0.12 m stations) against a buoyancy of W / 12 per metre (100,518 N/m): the shear
+			// at x is W x / 12 up to 2.94, nil amidships, and the bending moment amidships W (L - a) / 8.
+			const double W = 123 * 1000 * 9.80665, a = 6.12;
+			OrcaManager m = OrcaManager.Singleton;
+			DisplacerFluidType fluid = m.FluidType;
 			// OrcaLongitudinalStrength past its check: the picked hull into the form, the dialog shown;
-			// there the weight distribution is given and Compute pressed.
+			// there Weight Distribution... (one segment typed, OK), then Compute; then again after
+			// OrcaProperties sets a fluid of 1000 kg/m3.
 			var form = new Pritatia.Forms.LongitudinalStrengthForm();
 			form.SelectedObjects = new List<IRhinoObject> { RhUtil.RhinoApp().ActiveDoc().LookupObject(box) };
 			var rows = new Dictionary<string, string[]>();
-			Drive(form, f =>
+			string fresh = null, unit = null;
+			try
 			{
-				Set(form, "weightDistribution", weight);
-				Field<Button>(form, "_btnCompute").PerformClick();
-				foreach (DataGridViewRow row in Field<DataGridView>(form, "_grid").Rows)
-					rows[(string)row.Cells[0].Value] = row.Cells.Cast<DataGridViewCell>().Select(c => (string)c.Value).ToArray();
-				rows["summary"] = new[] { Field<Label>(form, "_lblSummary").Text };
-				form.Close();
-			});
-			Assert.True(rows.ContainsKey("5"), rows.ContainsKey("summary") ? rows["summary"][0] : "no rows");
+				Drive(form, f =>
+				{
+					WhenShown<Pritatia.Forms.WeightDistributionForm>(w =>
+					{
+						Click(w, "_btnAdd");
+						var grid = (SourceGrid.Grid)Find(w, "_gridDistributions");
+						unit = (string)grid[0, 2].Value;
+						string density = (123 / a).ToString("R", System.Globalization.CultureInfo.CurrentCulture);
+						string[] typed = { "2.94", density, "9.06", density };
+						for (int column = 1; column <= 4; column++)
+						{
+							grid.Selection.Focus(new SourceGrid.Position(1, column), true);
+							((SourceGrid.Cells.Cell)grid[1, column]).Editor.Control.Text = typed[column - 1];
+							grid.Selection.Focus(new SourceGrid.Position(1, 0), true);
+						}
+						Click(w, "_btnOK");
+					});
+					Field<Button>(form, "_btnWeight").PerformClick();
+					Field<Button>(form, "_btnCompute").PerformClick();
+					foreach (DataGridViewRow row in Field<DataGridView>(form, "_grid").Rows)
+						rows[(string)row.Cells[0].Value] = row.Cells.Cast<DataGridViewCell>().Select(c => (string)c.Value).ToArray();
+					rows["summary"] = new[] { Field<Label>(form, "_lblSummary").Text };
+					m.FluidDensity = 1000;
+					Field<Button>(form, "_btnCompute").PerformClick();
+					fresh = Field<Label>(form, "_lblSummary").Text;
+					form.Close();
+				});
+			}
+			finally
+			{
+				m.FluidType = fluid;
+			}
+			Assert.Equal("Weight Density Start (t/m)", unit);
+			Assert.True(rows.ContainsKey("6"), rows.ContainsKey("summary") ? rows["summary"][0] : "no rows");
+			Assert.StartsWith("Weight 1.2062E+06 N, LCG 6 m; floated at sinkage 2 m, trim 0 deg.", rows["summary"][0]);
+			Assert.StartsWith("Weight 1.2062E+06 N, LCG 6 m; floated at sinkage 2.05 m, trim 0 deg.", fresh);
 			// Columns: x, buoyancy, weight, shear, bending.
 			Func<string, int, double> at = (x, column) => double.Parse(rows[x][column], System.Globalization.CultureInfo.CurrentCulture);
-			Assert.Equal(1, at("5", 1) / (W * N / 10), 4);
-			Assert.Equal(1, at("2", 3) / (W * N * 2 / 10), 4);
-			Assert.Equal(1, at("5", 4) / (W * N * (10 - 5.1) / 8), 3);
-			Assert.Equal(0, at("5", 3) / (W * N), 6);
-			Assert.Equal(0, at("10", 3) / (W * N), 6);
-			Assert.Equal(0, at("10", 4) / (W * N), 6);
+			Assert.Equal(1, at("6", 1) / (W / 12), 4);
+			Assert.Equal(1, at("2.4", 3) / (W * 2.4 / 12), 4);
+			Assert.Equal(1, at("6", 4) / (W * (12 - a) / 8), 3);
+			Assert.Equal(0, at("6", 3) / W, 6);
+			Assert.Equal(0, at("12", 3) / W, 6);
+			Assert.Equal(0, at("12", 4) / W, 6);
 		}
 
 		private class InteractiveContext : IRhinoCommandContext

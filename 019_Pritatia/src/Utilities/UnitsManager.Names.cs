@@ -98,9 +98,10 @@ namespace Pritatia.Utilities
 
         public double LowLevelConvert(DerivedDimension dimension, double value) { return b(dimension, value); }
 
-        public double GetQuantity(BaseDimension dimension, double value) { return b(dimension, value); }
+        // A typed value in SI, the other way from GetDisplayQuantity.
+        public double GetQuantity(BaseDimension dimension, double value) { return a(dimension, value); }
 
-        public double GetQuantity(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double GetQuantity(DerivedDimension dimension, double value) { return a(dimension, value); }
 
         public double GetDisplayQuantity(BaseDimension dimension, double value) { return b(dimension, value); }
 

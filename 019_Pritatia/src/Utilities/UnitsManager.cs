@@ -229,6 +229,8 @@ namespace Pritatia.Utilities
                 case DerivedDimension.Weight:
                 case DerivedDimension.N:
                 case DerivedDimension.const_15:
+                // The weight distribution form shows a weight density as this weight per length unit.
+                case DerivedDimension.WeightDensity:
                     return "weight";
                 case DerivedDimension.Angle:
                 case DerivedDimension.PlaneAngle:

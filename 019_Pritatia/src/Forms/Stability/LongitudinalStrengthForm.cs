@@ -25,7 +25,6 @@ namespace Pritatia.Forms
     public class LongitudinalStrengthForm : Form
     {
         private const int Stations = 101;
-        private const double WaterWeightDensity = 1025.0 * 9.80665;
 
         private IList<IRhinoObject> selectedObjects = new List<IRhinoObject>();
         private OrcaWeightDistribution weightDistribution;
@@ -82,20 +81,20 @@ namespace Pritatia.Forms
             UpdateSummary(null);
         }
 
-        /// <summary>Weight per unit length at x (N/m, x in m) from the distribution given in display units.</summary>
+        /// <summary>Weight per unit length at x (N/m, x in m) from the distribution, which holds SI values.</summary>
         private double WeightDensity(double x)
         {
             double total = 0.0;
             for (int i = 0; i < weightDistribution.SegmentCount; i++)
             {
                 LinearDistribution segment = weightDistribution.GetSegment(i);
-                double lower = Length(segment.LowerBound);
-                double upper = Length(segment.UpperBound);
+                double lower = segment.LowerBound;
+                double upper = segment.UpperBound;
                 if (x < lower || x > upper || upper <= lower)
                     continue;
                 double t = (x - lower) / (upper - lower);
                 double density = segment.StartDensity + t * (segment.EndDensity - segment.StartDensity);
-                total += Units("weight", density) / Length(1.0);
+                total += density;
             }
             return total;
         }
@@ -201,10 +200,11 @@ namespace Pritatia.Forms
                 return;
             }
             double lcg = moment / weight;
+            double waterWeightDensity = OrcaManager.Singleton.FluidDensity * OrcaManager.Singleton.GravitationalConstant;
 
             HydrostaticsCalculator calculator = new HydrostaticsCalculator(analysisMeshes, null, false, null, new CalmWaterEnvironment(), new Axis2Placement());
             double sinkage = 0.0, trim = 0.0;
-            if (!calculator.Float(weight / WaterWeightDensity, lcg, 0.0, true, ref sinkage, ref trim))
+            if (!calculator.Float(weight / waterWeightDensity, lcg, 0.0, true, ref sinkage, ref trim))
             {
                 UpdateSummary("The hull could not be floated: " + calculator.LastError);
                 return;
@@ -215,7 +215,7 @@ namespace Pritatia.Forms
             for (int i = 0; i < Stations; i++)
                 {
                 double girth;
-                b[i] = WaterWeightDensity * HydrostaticsCalculator.ImmersedSectionArea(meshes, xs[i], placement, out girth);
+                b[i] = waterWeightDensity * HydrostaticsCalculator.ImmersedSectionArea(meshes, xs[i], placement, out girth);
             }
             // The buoyancy is scaled so it balances the weight exactly; the section sampling
             // leaves a small difference from the floated volume.
