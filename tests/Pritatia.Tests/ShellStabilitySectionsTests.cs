@@ -71,10 +71,11 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P5_AStationOfTheBoxIsDrawnAsItsClosedCrossSection()
+		public void P5_AStationButtockAndWaterlineOfTheBoxAreDrawnAsItsClosedSections()
 		{
-			// What OrcaSections does past its own licence check: the picked hull and a station at x = 5
-			// go into the section list, then the list is drawn into the document.
+			// What OrcaSections does past its own licence check: the picked hull, the per-type settings,
+			// the typed station at x = 5, buttock at y = 1 and waterline at z = 1 into the section list,
+			// then the list is drawn into the document.
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
@@ -82,16 +83,29 @@ namespace Pritatia.Tests
 			try
 			{
 				data.SectionList = new Pritatia.HullAssistant.Wizard.Commands.SectionList();
-				data.SectionList.f().Add(box);
-				Assert.True(data.SectionList.a(new Section(SectionType.Station, 0, 5, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Red)), 0.001, 1));
+				var command = new Pritatia.Commands.CreateSectionCommand();
+				PlugInFixture.Field<System.Collections.Generic.List<Guid>>(command, "list_0").Add(box);
+				var types = (System.Collections.Generic.Dictionary<SectionType, Pritatia.Commands.SectionHelper>)command.GetType().GetField("dictionary_0", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+				foreach (SectionType type in new[] { SectionType.Station, SectionType.Buttock, SectionType.Waterline, SectionType.Diagonal, SectionType.Cant, SectionType.Incline })
+					if (!types.ContainsKey(type)) types.Add(type, new Pritatia.Commands.SectionHelper(type));
+				PlugInFixture.Type("ClearAll Stations Add 5 Enter Buttocks Add 1 Enter Waterlines Add 1 Enter Enter");
+				Assert.True((bool)PlugInFixture.Call(command, "GetSectionsFromCommandLine", data, 0.001, 1.0));
 				data.SectionList.a(RhUtil.RhinoApp().ActiveDoc(), true);
-				var curve = (Rhino.Geometry.Curve)doc.Objects.Single(o => o.Id != box).Geometry;
-				Assert.True(curve.IsClosed);
-				Assert.Equal(2 * (4 + 3), curve.GetLength(), 6);
-				var bb = curve.GetBoundingBox(true);
-				Assert.Equal(5, bb.Min.X, 6);
-				Assert.Equal(5, bb.Max.X, 6);
-				Assert.Equal(4, bb.Max.Y - bb.Min.Y, 6);
+				var curves = doc.Objects.Where(o => o.Id != box).Select(o => (Rhino.Geometry.Curve)o.Geometry).ToArray();
+				Assert.Equal(3, curves.Length);
+				// Each a closed rectangle: the 4 x 3 cross-section, the 10 x 3 profile, the 10 x 4 plan.
+				double[][] expected = { new double[] { 5, 5, -2, 2, 0, 3 }, new double[] { 0, 10, 1, 1, 0, 3 }, new double[] { 0, 10, -2, 2, 1, 1 } };
+				for (int i = 0; i < 3; i++)
+				{
+					Assert.True(curves[i].IsClosed);
+					var bb = curves[i].GetBoundingBox(true);
+					double[] e = expected[i];
+					Assert.Equal(2 * (e[1] - e[0] + e[3] - e[2] + e[5] - e[4]), curves[i].GetLength(), 6);
+					Assert.Equal(e, new[] { bb.Min.X, bb.Max.X, bb.Min.Y, bb.Max.Y, bb.Min.Z, bb.Max.Z }.Select(v => Math.Round(v, 6)).ToArray());
+				}
+				// The lines drawing takes every section curve, the waterline among them.
+				var form = new Pritatia.Forms.LinesDrawingForm(false, data);
+				Assert.Equal(3, form.CurvesToDraw.Count);
 			}
 			finally
 			{

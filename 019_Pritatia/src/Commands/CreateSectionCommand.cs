@@ -284,7 +284,7 @@ namespace Pritatia.Commands
 					{
 						// Each location becomes a new section with a fresh id and the type's
 						// current angle, colour and enabled state.
-						plugInData.SectionList.a(new Section(helper.PlanarType, helper.Angle, location, Guid.NewGuid(), helper.Calculate, helper.Color), absoluteTolerance, angleTolerance);
+						plugInData.SectionList.a(new Section(helper.SectionType, helper.Angle, location, Guid.NewGuid(), helper.Calculate, helper.Color), absoluteTolerance, angleTolerance);
 					}
 				}
 			}
