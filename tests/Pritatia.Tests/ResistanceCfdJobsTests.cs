@@ -81,6 +81,47 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P3_HoltropAnalysisFormPredictsTheExampleShipOfHoltropAndMennen()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			IRhinoObject hull = RhUtil.RhinoApp().ActiveDoc().LookupObject(PlugInFixture.AddBox(doc, 10, 4, 3));
+			UnitsManager units = OrcaManager.Singleton.Units;
+			double g = OrcaManager.Singleton.GravitationalConstant;
+			// OrcaHoltropAnalysis past its check: the form on the picked hull, "Manual Override" with
+			// the example ship of the 1982 paper (37,500 m3 of salt water), 15 to 25 kn, Calculate.
+			var form = new DisplacementAnalysisForm(new Pritatia.p());
+			form.SelectedObjects.Add(hull);
+			IList<DisplacementDragResult> drag = null;
+			IList<VesselData> vessel = null;
+			Drive(form, f =>
+			{
+				Assert.Equal("Manual Override", ((ComboBox)Find(f, "_cmbSource")).SelectedItem);
+				var values = new Dictionary<string, double> { { "_txtDisplacement", units.ToDisplay("weight", 37500 * 1025.9 * g) },
+					{ "_txtLwl", 205 }, { "_txtBwl", 32 }, { "_txtDraft", 10 }, { "_txtWetSrf", 7381.45 }, { "_txtAx", 313.6 }, { "_txtAwp", 4920 },
+					{ "_txtLCB", -0.75 }, { "_txtHalfEntrance", 12.08 }, { "_txtTransomArea", 16 }, { "_txtCStern", 10 }, { "_txtABulb", 20 },
+					{ "_txtZBulb", 4 }, { "_txtMinSpeed", 15 }, { "_txtMaxSpeed", 25 }, { "_txtSpeedIncr", 1 } };
+				foreach (var value in values) Find(f, value.Key).Text = value.Value.ToString("R", CultureInfo.InvariantCulture);
+				Click(f, "_btnCalculate");
+				var report = new System.Collections.ArrayList(Application.OpenForms).OfType<HoltropAnalysisReportForm>().Single();
+				drag = (IList<DisplacementDragResult>)Field<BindingSource>(report, "dragSummaryBindingSource").DataSource;
+				vessel = (IList<VesselData>)Field<BindingSource>(report, "holtrop_InputDataBindingSource").DataSource;
+				report.Close();
+				Click(f, "_btnClose");
+			});
+
+			// At 25 kn (Fn 0.2868) the paper gives RF 869 kN with 1 + k1 = 1.156, RW 557 kN and, with
+			// its 50 m2 of appendages (8.9 kN, none here), RT 1793 kN.
+			DisplacementDragResult row = drag.Last();
+			Func<double, double> kN = v => units.FromDisplay("weight", v) / 1000;
+			double formFactor = vessel.Single(r => r.Name == "Form factor (1+k1)").Value;
+			Assert.Equal(0.2868, row.FroudeNumber, 4);
+			Assert.InRange(formFactor / 1.156, 0.97, 1.03);
+			Assert.InRange(kN(row.Frictional) / formFactor / 869, 0.98, 1.02);
+			Assert.InRange(kN(row.Wave) / 557, 0.97, 1.03);
+			Assert.InRange((kN(row.Total) + 8.9) / 1793, 0.97, 1.03);
+		}
+
+		[Fact]
 		public void P3_DefineDesignSimulationMakesTheDesignConditionOfTheSelectedHull()
 		{
 			Guid id = PlugInFixture.AddBox(PlugInFixture.NewDocument(), 10, 4, 3);

@@ -451,7 +451,7 @@ namespace Pritatia.Commands
                // Every area is scaled by areaUnitScale before it is passed in, while lengths and
                // speeds are passed as entered. A value changed through an option must therefore be
                // typed in model units.
-               if (!resistance.a(weight,
+               if (!resistance.a(OrcaManager.b().aq().cr("weight", weight),
                                  lwl,
                                  bwl,
                                  draft,

@@ -673,7 +673,7 @@ namespace Pritatia.Forms
             {
                 // Setup must succeed before CalculateDragAndPower. The exports also depend on a
                 // completed calculation, as their error text says.
-                if( !_dragLibraryHelper.SetupLibraryWithParameters( _disp, _Lwl, _Bwl, _draft, _wetSrf, _Ax, _AWp, _LCB,
+                if( !_dragLibraryHelper.SetupLibraryWithParameters( OrcaManager.GetManager().GetUnitsService().ConvertFromDisplayUnits( "weight", _disp ), _Lwl, _Bwl, _draft, _wetSrf, _Ax, _AWp, _LCB,
                     _aBulb, _zBulb, _halfEnt, _transomArea, _cStern, _designMargin, _minSpeed, _maxSpeed, _speedIncr,
                     new double?( _holtropCa ) ) )
                 {
