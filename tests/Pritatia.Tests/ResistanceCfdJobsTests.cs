@@ -248,7 +248,7 @@ namespace Pritatia.Tests
 		public void P3_SimericsAnalysisFormWritesTheCfdProjectOfTheBox()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
-			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 10, 4, 3)) };
+			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 12, 5, 4)) };
 			string folder = Path.Combine(Path.GetTempPath(), "p3-cfd-" + Guid.NewGuid().ToString("N"));
 			try
 			{
@@ -273,13 +273,22 @@ namespace Pritatia.Tests
 					((TextBox)control("_txtSproFile")).Text = folder;
 					((TextBox)control("_txtSpeedsList")).Text = "5, 10";
 					((RadioButton)control("_radWeightCG")).Checked = true;
-					((TextBox)control("_txtWeight")).Text = "60";
-					((TextBox)control("_txtLCG")).Text = "5";
+					((TextBox)control("_txtWeight")).Text = "86.1";
+					((TextBox)control("_txtLCG")).Text = "6";
 					((TextBox)control("_txtTCG")).Text = "0";
-					((TextBox)control("_txtVCG")).Text = "1";
+					((TextBox)control("_txtVCG")).Text = "1.2";
 					((Button)control("_btnFloatBody")).PerformClick();
 				});
-				step(SimericsAnalysisCommand.SimericsAnalysisState.DefineRefinementZones, () => ((ToolStripButton)control("_tsbtnAddRefinementZone")).PerformClick());
+				// Floated, the form shows the box at 86.1 t of sea water over 60 m2, 1.4 m, level.
+				double draft = 86100 / OrcaManager.Singleton.GetDensity() / 60;
+				step(SimericsAnalysisCommand.SimericsAnalysisState.DefineRefinementZones, () =>
+				{
+					Assert.Equal(draft.ToString("F3", CultureInfo.InvariantCulture), ((TextBox)control("_txtDraft")).Text);
+					Assert.Equal("12.000", ((TextBox)control("_txtLwl")).Text);
+					Assert.Equal("5.000", ((TextBox)control("_txtBwl")).Text);
+					Assert.Equal("0.000", ((TextBox)control("_txtPlaneTrim")).Text);
+					((ToolStripButton)control("_tsbtnAddRefinementZone")).PerformClick();
+				});
 				step(SimericsAnalysisCommand.SimericsAnalysisState.CreateFiles, () =>
 				{
 					((CheckBox)control("_chkCreateFilesOnly")).Checked = true;
@@ -288,22 +297,24 @@ namespace Pritatia.Tests
 
 				// The zone reaches a quarter of the box beyond it on each side.
 				SimericsRefinementZone zone = parameters.ModeledAreas.Single();
-				Assert.Equal(new Rhino.Geometry.Point3d(-2.5, -3, -0.75), zone.BoundingBox.Min);
-				Assert.Equal(new Rhino.Geometry.Point3d(12.5, 3, 3.75), zone.BoundingBox.Max);
+				Assert.Equal(new Rhino.Geometry.Point3d(-3, -3.75, -1), zone.BoundingBox.Min);
+				Assert.Equal(new Rhino.Geometry.Point3d(15, 3.75, 5), zone.BoundingBox.Max);
 				string project = Path.Combine(folder, "Box.spro");
 				var xml = new System.Xml.XmlDocument();
 				xml.Load(project);
 				CfdReportGenerator.SimulationInfo info = null;
 				string message = null;
 				Assert.True(CfdReportGenerator.GetSimulationInfo(xml, ref info, ref message), message);
-				Assert.Equal(new Rhino.Geometry.Point3d(5, 0, 1), info.BodyCG);
+				Assert.Equal(new Rhino.Geometry.Point3d(6, 0, 1.2), info.BodyCG);
+				Assert.Equal(draft, info.Expressions["sinkage"], 6);
+				Assert.Equal(0, info.Expressions["trim"], 6);
 				Assert.Equal(new Rhino.Geometry.Vector3d(0, 0, 1), info.UpDirection);
 				Assert.Equal(new Rhino.Geometry.Vector3d(1, 0, 0), info.ForwardDirection);
-				Assert.Equal(OrcaManager.Singleton.Units.FromDisplay("weight", 60) / OrcaManager.Singleton.GravitationalConstant, info.Expressions["mass"], 6);
+				Assert.Equal(OrcaManager.Singleton.Units.FromDisplay("weight", 86.1) / OrcaManager.Singleton.GravitationalConstant, info.Expressions["mass"], 6);
 				var vertices = File.ReadAllLines(Path.Combine(folder, "Box_body1.stl")).Where(l => l.StartsWith("vertex"))
 					.Select(l => l.Split(' ').Skip(1).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToList();
 				for (int i = 0; i < 3; i++)
-					Assert.Equal(new[] { 10.0, 4, 3 }[i], vertices.Max(v => v[i]) - vertices.Min(v => v[i]), 6);
+					Assert.Equal(new[] { 12.0, 5, 4 }[i], vertices.Max(v => v[i]) - vertices.Min(v => v[i]), 6);
 			}
 			finally { if (Directory.Exists(folder)) Directory.Delete(folder, true); }
 		}

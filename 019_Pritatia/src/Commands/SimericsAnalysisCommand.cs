@@ -18,6 +18,8 @@ using Rhino.DocObjects;
 using Rhino.Geometry;
 using Rhino.Input.Custom;
 using RMA.Rhino;
+using Pritatia.Stability;
+using Hydrostatics = Pritatia.Stability.Hydrostatics;
 using IStabilitySimulation = Pritatia.Stability.IStabilitySimulation;
 
 namespace Pritatia.Commands
@@ -155,9 +157,45 @@ namespace Pritatia.Commands
                         parameters.UseRefinementZones = true;
                         break;
                     }
-                case SimericsAnalysisState.PreviewZones:
+                case SimericsAnalysisState.GetPropulsorGeometry:
                     {
-                        SimericsRefinementZoneConduit conduit = new SimericsRefinementZoneConduit(parameters.ModeledAreas);
+                        ISimericsPropulsorModel propulsor = form.SelectedPropulsor;
+                        GetPoint centre = new GetPoint();
+                        centre.SetCommandPrompt("Pick the centre of the propulsor disk");
+                        if (propulsor == null || centre.Get() != Rhino.Input.GetResult.Point)
+                            break;
+                        propulsor.Placement.Origin.X = centre.Point().X;
+                        propulsor.Placement.Origin.Y = centre.Point().Y;
+                        propulsor.Placement.Origin.Z = centre.Point().Z;
+                        break;
+                    }
+                case SimericsAnalysisState.EditRefinementZones:
+                    {
+                        SimericsRefinementZone zone = form.SelectedRefinementZone;
+                        GetPoint corner = new GetPoint();
+                        corner.SetCommandPrompt("First corner of the refinement zone");
+                        if (zone == null || corner.Get() != Rhino.Input.GetResult.Point)
+                            break;
+                        Point3d first = corner.Point();
+                        corner.SetCommandPrompt("Opposite corner of the refinement zone");
+                        if (corner.Get() == Rhino.Input.GetResult.Point)
+                            zone.BoundingBox = new BoundingBox(new[] { first, corner.Point() });
+                        break;
+                    }
+                case SimericsAnalysisState.SetCFDOptions:
+                    {
+                        MRhinoGetString solver = new MRhinoGetString();
+                        solver.SetCommandPrompt("Enter SimericsMP executable path");
+                        solver.SetDefaultString(OrcaManager.Singleton.MpExecutablePath);
+                        if (solver.GetString() == IRhinoGet.result.@string)
+                            OrcaManager.Singleton.MpExecutablePath = solver.String();
+                        break;
+                    }
+                case SimericsAnalysisState.PreviewZones:
+                case SimericsAnalysisState.PreviewMesh:
+                    {
+                        Rhino.Display.DisplayConduit conduit = state == SimericsAnalysisState.PreviewMesh ? (Rhino.Display.DisplayConduit)new PreviewMeshConduit(bodies)
+                            : new SimericsRefinementZoneConduit(parameters.ModeledAreas);
                         conduit.Enabled = true;
                         RhinoDoc.ActiveDoc.Views.Redraw();
                         MRhinoGetString wait = new MRhinoGetString();
@@ -168,6 +206,9 @@ namespace Pritatia.Commands
                         RhinoDoc.ActiveDoc.Views.Redraw();
                         break;
                     }
+                case SimericsAnalysisState.FloatBody:
+                    FloatBody(parameters, bodies);
+                    break;
                 case SimericsAnalysisState.AssignFaceAttributes:
                     form.IsAttributionInSync = true;
                     break;
@@ -186,10 +227,53 @@ namespace Pritatia.Commands
                         }
                         break;
                     }
-                default:
-                    RhUtil.RhinoApp().Print(string.Format(CultureInfo.InvariantCulture, "The step {0} is done in the analysis form.\n", state));
-                    break;
             }
+        }
+
+        /// <summary>
+        /// Floats the bodies by the weight and centre of gravity (or at the given plane) as the
+        /// NavCad command does, and keeps the floated attitude or mass and the main dimensions.
+        /// </summary>
+        private static void FloatBody(SimericsParameters parameters, IList<RhinoObject> bodies)
+        {
+            PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+            UnitsManager units = OrcaManager.Singleton.Units;
+            double g = OrcaManager.Singleton.GravitationalConstant;
+            List<IRhinoObject> objects = new List<IRhinoObject>();
+            foreach (RhinoObject body in bodies)
+                objects.Add(RhUtil.RhinoApp().ActiveDoc().LookupObject(body.Id));
+            bool byWeight = parameters.k() != SimericsParameters.FloatMethod.Attitude;
+            IScenario scenario = byWeight
+                ? data.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Weight, new[] { units.ToDisplay("weight", parameters.l() * g) },
+                    PritatiaPlugInData.TrimType.Lcg, new[] { units.ToDisplay("length", parameters.m()) }, PritatiaPlugInData.HeelType.Tcg,
+                    new[] { units.ToDisplay("length", parameters.n()) }, new[] { units.ToDisplay("length", parameters.o()) }, false)
+                : data.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Sinkage, new[] { units.ToDisplay("length", parameters.p()) },
+                    PritatiaPlugInData.TrimType.Trim, new[] { units.ToDisplay("plane angle", parameters.q()) }, PritatiaPlugInData.HeelType.Heel,
+                    new[] { units.ToDisplay("plane angle", parameters.r()) }, new[] { units.ToDisplay("length", parameters.o()) }, false);
+            IStabilitySimulation simulation = data.CreateStabilitySimulation(false, false, false, data.UpdateStabilityConcept(false, objects, false), scenario,
+                0.0, false, "CFD Analysis", false, new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
+            if (simulation != null)
+                simulation.PlaySynchronously();
+            Hydrostatics h = simulation == null || !simulation.Succeeded || simulation.Results.Count == 0 ? null : simulation.Results[0].Results[0] as Hydrostatics;
+            if (h == null)
+            {
+                MessageBox.Show("Selected hydrostatics computations failed.\nCheck your design condition and selected hull surfaces.", "Hydrostatics Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            if (byWeight)
+            {
+                parameters.f(units.FromDisplay("length", h.Sinkage));
+                parameters.g(h.Trim);
+                parameters.h(h.List);
+            }
+            else
+                parameters.b(units.FromDisplay("weight", h.Displacement) / g);
+            parameters.o(h.Loa);
+            parameters.p(h.Boa);
+            parameters.s(h.Depth);
+            parameters.q(h.Lwl);
+            parameters.r(h.Bwl);
+            parameters.t(h.Draft);
         }
 
         /// <summary>
