@@ -621,7 +621,7 @@ namespace Norsavan.ProductModel
                 x = 0.5 * length - dx * station;
                 for (int waterline = 0; waterline < nDivisions - 1; waterline++)
                 {
-                    z = -draft + dz * waterline;
+                    z = -dz * (nDivisions - 2 - waterline);
                     y = JourneeWigleyOffset(length, beam, draft, x, -z, a2, alpha);
                     portVertices.Add(new Point3DVal(x, y, z));
                 }
@@ -759,7 +759,7 @@ namespace Norsavan.ProductModel
                 x = 0.5 * length - dx * station;
                 for (int waterline = 0; waterline < nDivisions - 1; waterline++)
                 {
-                    z = -draft + dz * waterline;
+                    z = -dz * (nDivisions - 2 - waterline);
                     y = JourneeWigleyOffset(length, beam, draft, x, -z, a2, alpha);
                     vertices.Add(new Point3DVal(x, y, z));
                 }
@@ -801,7 +801,7 @@ namespace Norsavan.ProductModel
                 x = 0.5 * length - dx * station;
                 for (int waterline = 0; waterline < nDivisions - 1; waterline++)
                 {
-                    z = -draft + dz * waterline;
+                    z = -dz * (nDivisions - 2 - waterline);
                     y = WigleyOffset(type, length, beam, draft, x, -z);
                     vertices.Add(new Point3DVal(x, y, z));
                 }
@@ -969,7 +969,7 @@ namespace Norsavan.ProductModel
                 x = 0.5 * length - dx * station;
                 for (int waterline = 0; waterline < nDivisions - 1; waterline++)
                 {
-                    z = -draft + dz * waterline;
+                    z = -dz * (nDivisions - 2 - waterline);
                     y = WigleyOffset(type, length, beam, draft, x, -z);
                     portVertices.Add(new Point3DVal(x, y, z));
                 }
