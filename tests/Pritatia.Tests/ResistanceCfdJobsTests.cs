@@ -151,6 +151,46 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P3_DesignConditionOfTheWigleyMeshFloatsItAtItsDraft()
+		{
+			// OrcaCreateWigley past its check: L 100, B 10, T 6.25, D 10 with 24 divisions, the
+			// mesh added as the command adds it.
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			FenleLio.Geometry.Mesh wigley = Norsavan.ProductModel.PrimitiveGeometryFactory.CreateWigleyHullformMesh(
+				Norsavan.ProductModel.PrimitiveGeometryFactory.WigleyWaterlineType.Quadratic, 100, 10, 6.25, 10, 24);
+			var hull = new Rhino.Geometry.Mesh();
+			foreach (var v in wigley.VertexList) hull.Vertices.Add(v.X, v.Y, v.Z);
+			foreach (var f in wigley.FaceList) hull.Faces.AddFace(f[0], f[1], f[2], f[f.Count - 1]);
+			IRhinoObject mesh = RhUtil.RhinoApp().ActiveDoc().LookupObject(doc.Objects.AddMesh(hull));
+
+			// OrcaDefineDesignSimulation past its check: the weight of its 4/9 L B T of sea water,
+			// G at midship (x = 0) and VCG 0.
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			double rho = OrcaManager.Singleton.GetDensity(), g = OrcaManager.Singleton.GravitationalConstant, volume = 4.0 / 9 * 100 * 10 * 6.25;
+			IStabilityConcept concept = data.UpdateStabilityConcept(true, new List<IRhinoObject> { mesh }, false);
+			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Weight, new List<double> { OrcaManager.Singleton.Units.ToDisplay("weight", volume * rho * g) },
+				PritatiaPlugInData.TrimType.Lcg, new List<double> { 0 }, PritatiaPlugInData.HeelType.Tcg, new List<double> { 0 }, new List<double> { 0 }, false);
+			IStabilitySimulation simulation = data.CreateStabilitySimulation(true, false, false, concept, scenario, 0.0, false, "Design", false,
+				new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
+			simulation.PlaySynchronously();
+			Assert.True(simulation.Succeeded, ((Pritatia.Stability.StabilitySimulation)simulation).LastError);
+			var hydrostatics = simulation.Results[0].Results[0];
+			Assert.Equal(volume, hydrostatics.Volume, 1);
+			Assert.Equal(6.25, hydrostatics.Draft, 2);
+			Assert.Equal(10, hydrostatics.Bwl, 2);
+			Assert.InRange(hydrostatics.Lwl, 100 - 100 / 48.0 - 1e-6, 100);
+
+			// OrcaHoltropAnalysis past its check on the mesh: the form opens on the design condition.
+			var form = new DisplacementAnalysisForm(new Pritatia.p()) { SelectedCondition = simulation, StabilityStudy = data.StabilityStudy };
+			form.SelectedObjects.Add(mesh);
+			form.Show();
+			Assert.Equal(hydrostatics.Draft.ToString("F3", CultureInfo.InvariantCulture), Find(form, "_txtDraft").Text);
+			Assert.Equal(hydrostatics.Bwl.ToString("F3", CultureInfo.InvariantCulture), Find(form, "_txtBwl").Text);
+			Assert.Equal(OrcaManager.Singleton.Units.ToDisplay("weight", volume * rho * g), double.Parse(Find(form, "_txtDisplacement").Text, CultureInfo.InvariantCulture), 1);
+			form.Close();
+		}
+
+		[Fact]
 		public void P3_CfdReportAveragesTheLastRowsOfEachResultTable()
 		{
 			PlugInFixture.Start();

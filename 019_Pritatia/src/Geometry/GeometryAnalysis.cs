@@ -84,10 +84,14 @@ namespace Pritatia.Geometry
                 }
                 foreach (OnMeshFace face in mesh.m_F)
                 {
-                    if (face.IsTriangle())
-                        faces.Add(new List<int> { map[face.vi[0]], map[face.vi[1]], map[face.vi[2]] });
-                    else
-                        faces.Add(new List<int> { map[face.vi[0]], map[face.vi[1]], map[face.vi[2]], map[face.vi[3]] });
+                    // A corner welded onto another is dropped: a quad closing to a point at a stem
+                    // or keel is a triangle, and a face left with fewer than three corners is none.
+                    var corners = new List<int>();
+                    for (int k = 0; k < (face.IsTriangle() ? 3 : 4); k++)
+                        if (!corners.Contains(map[face.vi[k]]))
+                            corners.Add(map[face.vi[k]]);
+                    if (corners.Count >= 3)
+                        faces.Add(corners);
                 }
                 if (!combine)
                     analysisMeshes.Add(new Norsavan.ProductModel.AnalysisMesh(new FenleLio.Geometry.Mesh(points, faces)));
