@@ -81,6 +81,47 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P3_HoltropAnalysisFormPredictsTheExampleShipOfHoltropAndMennen()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			IRhinoObject hull = RhUtil.RhinoApp().ActiveDoc().LookupObject(PlugInFixture.AddBox(doc, 10, 4, 3));
+			UnitsManager units = OrcaManager.Singleton.Units;
+			double g = OrcaManager.Singleton.GravitationalConstant;
+			// OrcaHoltropAnalysis past its check: the form on the picked hull, "Manual Override" with
+			// the example ship of the 1982 paper (37,500 m3 of salt water), 15 to 25 kn, Calculate.
+			var form = new DisplacementAnalysisForm(new Pritatia.p());
+			form.SelectedObjects.Add(hull);
+			IList<DisplacementDragResult> drag = null;
+			IList<VesselData> vessel = null;
+			Drive(form, f =>
+			{
+				Assert.Equal("Manual Override", ((ComboBox)Find(f, "_cmbSource")).SelectedItem);
+				var values = new Dictionary<string, double> { { "_txtDisplacement", units.ToDisplay("weight", 37500 * 1025.9 * g) },
+					{ "_txtLwl", 205 }, { "_txtBwl", 32 }, { "_txtDraft", 10 }, { "_txtWetSrf", 7381.45 }, { "_txtAx", 313.6 }, { "_txtAwp", 4920 },
+					{ "_txtLCB", -0.75 }, { "_txtHalfEntrance", 12.08 }, { "_txtTransomArea", 16 }, { "_txtCStern", 10 }, { "_txtABulb", 20 },
+					{ "_txtZBulb", 4 }, { "_txtMinSpeed", 15 }, { "_txtMaxSpeed", 25 }, { "_txtSpeedIncr", 1 } };
+				foreach (var value in values) Find(f, value.Key).Text = value.Value.ToString("R", CultureInfo.InvariantCulture);
+				Click(f, "_btnCalculate");
+				var report = new System.Collections.ArrayList(Application.OpenForms).OfType<HoltropAnalysisReportForm>().Single();
+				drag = (IList<DisplacementDragResult>)Field<BindingSource>(report, "dragSummaryBindingSource").DataSource;
+				vessel = (IList<VesselData>)Field<BindingSource>(report, "holtrop_InputDataBindingSource").DataSource;
+				report.Close();
+				Click(f, "_btnClose");
+			});
+
+			// At 25 kn (Fn 0.2868) the paper gives RF 869 kN with 1 + k1 = 1.156, RW 557 kN and, with
+			// its 50 m2 of appendages (8.9 kN, none here), RT 1793 kN.
+			DisplacementDragResult row = drag.Last();
+			Func<double, double> kN = v => units.FromDisplay("weight", v) / 1000;
+			double formFactor = vessel.Single(r => r.Name == "Form factor (1+k1)").Value;
+			Assert.Equal(0.2868, row.FroudeNumber, 4);
+			Assert.InRange(formFactor / 1.156, 0.97, 1.03);
+			Assert.InRange(kN(row.Frictional) / formFactor / 869, 0.98, 1.02);
+			Assert.InRange(kN(row.Wave) / 557, 0.97, 1.03);
+			Assert.InRange((kN(row.Total) + 8.9) / 1793, 0.97, 1.03);
+		}
+
+		[Fact]
 		public void P3_DefineDesignSimulationMakesTheDesignConditionOfTheSelectedHull()
 		{
 			Guid id = PlugInFixture.AddBox(PlugInFixture.NewDocument(), 10, 4, 3);
@@ -107,6 +148,46 @@ namespace Pritatia.Tests
 			Assert.True(Math.Abs(hydrostatics.Trim) > 1, "trim " + hydrostatics.Trim);
 			Assert.Equal(hydrostatics.Placement.TransformPoint(new FenleLio.Geometry.Point3DVal(-4, 0, 3)).X,
 				hydrostatics.Placement.TransformPoint(hydrostatics.CenterOfBuoyancy).X, 3);
+		}
+
+		[Fact]
+		public void P3_DesignConditionOfTheWigleyMeshFloatsItAtItsDraft()
+		{
+			// OrcaCreateWigley past its check: L 100, B 10, T 6.25, D 10 with 24 divisions, the
+			// mesh added as the command adds it.
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			FenleLio.Geometry.Mesh wigley = Norsavan.ProductModel.PrimitiveGeometryFactory.CreateWigleyHullformMesh(
+				Norsavan.ProductModel.PrimitiveGeometryFactory.WigleyWaterlineType.Quadratic, 100, 10, 6.25, 10, 24);
+			var hull = new Rhino.Geometry.Mesh();
+			foreach (var v in wigley.VertexList) hull.Vertices.Add(v.X, v.Y, v.Z);
+			foreach (var f in wigley.FaceList) hull.Faces.AddFace(f[0], f[1], f[2], f[f.Count - 1]);
+			IRhinoObject mesh = RhUtil.RhinoApp().ActiveDoc().LookupObject(doc.Objects.AddMesh(hull));
+
+			// OrcaDefineDesignSimulation past its check: the weight of its 4/9 L B T of sea water,
+			// G at midship (x = 0) and VCG 0.
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			double rho = OrcaManager.Singleton.GetDensity(), g = OrcaManager.Singleton.GravitationalConstant, volume = 4.0 / 9 * 100 * 10 * 6.25;
+			IStabilityConcept concept = data.UpdateStabilityConcept(true, new List<IRhinoObject> { mesh }, false);
+			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Weight, new List<double> { OrcaManager.Singleton.Units.ToDisplay("weight", volume * rho * g) },
+				PritatiaPlugInData.TrimType.Lcg, new List<double> { 0 }, PritatiaPlugInData.HeelType.Tcg, new List<double> { 0 }, new List<double> { 0 }, false);
+			IStabilitySimulation simulation = data.CreateStabilitySimulation(true, false, false, concept, scenario, 0.0, false, "Design", false,
+				new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
+			simulation.PlaySynchronously();
+			Assert.True(simulation.Succeeded, ((Pritatia.Stability.StabilitySimulation)simulation).LastError);
+			var hydrostatics = simulation.Results[0].Results[0];
+			Assert.Equal(volume, hydrostatics.Volume, 1);
+			Assert.Equal(6.25, hydrostatics.Draft, 2);
+			Assert.Equal(10, hydrostatics.Bwl, 2);
+			Assert.InRange(hydrostatics.Lwl, 100 - 100 / 48.0 - 1e-6, 100);
+
+			// OrcaHoltropAnalysis past its check on the mesh: the form opens on the design condition.
+			var form = new DisplacementAnalysisForm(new Pritatia.p()) { SelectedCondition = simulation, StabilityStudy = data.StabilityStudy };
+			form.SelectedObjects.Add(mesh);
+			form.Show();
+			Assert.Equal(hydrostatics.Draft.ToString("F3", CultureInfo.InvariantCulture), Find(form, "_txtDraft").Text);
+			Assert.Equal(hydrostatics.Bwl.ToString("F3", CultureInfo.InvariantCulture), Find(form, "_txtBwl").Text);
+			Assert.Equal(OrcaManager.Singleton.Units.ToDisplay("weight", volume * rho * g), double.Parse(Find(form, "_txtDisplacement").Text, CultureInfo.InvariantCulture), 1);
+			form.Close();
 		}
 
 		[Fact]
@@ -207,7 +288,7 @@ namespace Pritatia.Tests
 		public void P3_SimericsAnalysisFormWritesTheCfdProjectOfTheBox()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
-			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 10, 4, 3)) };
+			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 12, 5, 4)) };
 			string folder = Path.Combine(Path.GetTempPath(), "p3-cfd-" + Guid.NewGuid().ToString("N"));
 			try
 			{
@@ -232,13 +313,22 @@ namespace Pritatia.Tests
 					((TextBox)control("_txtSproFile")).Text = folder;
 					((TextBox)control("_txtSpeedsList")).Text = "5, 10";
 					((RadioButton)control("_radWeightCG")).Checked = true;
-					((TextBox)control("_txtWeight")).Text = "60";
-					((TextBox)control("_txtLCG")).Text = "5";
+					((TextBox)control("_txtWeight")).Text = "86.1";
+					((TextBox)control("_txtLCG")).Text = "6";
 					((TextBox)control("_txtTCG")).Text = "0";
-					((TextBox)control("_txtVCG")).Text = "1";
+					((TextBox)control("_txtVCG")).Text = "1.2";
 					((Button)control("_btnFloatBody")).PerformClick();
 				});
-				step(SimericsAnalysisCommand.SimericsAnalysisState.DefineRefinementZones, () => ((ToolStripButton)control("_tsbtnAddRefinementZone")).PerformClick());
+				// Floated, the form shows the box at 86.1 t of sea water over 60 m2, 1.4 m, level.
+				double draft = 86100 / OrcaManager.Singleton.GetDensity() / 60;
+				step(SimericsAnalysisCommand.SimericsAnalysisState.DefineRefinementZones, () =>
+				{
+					Assert.Equal(draft.ToString("F3", CultureInfo.InvariantCulture), ((TextBox)control("_txtDraft")).Text);
+					Assert.Equal("12.000", ((TextBox)control("_txtLwl")).Text);
+					Assert.Equal("5.000", ((TextBox)control("_txtBwl")).Text);
+					Assert.Equal("0.000", ((TextBox)control("_txtPlaneTrim")).Text);
+					((ToolStripButton)control("_tsbtnAddRefinementZone")).PerformClick();
+				});
 				step(SimericsAnalysisCommand.SimericsAnalysisState.CreateFiles, () =>
 				{
 					((CheckBox)control("_chkCreateFilesOnly")).Checked = true;
@@ -247,22 +337,24 @@ namespace Pritatia.Tests
 
 				// The zone reaches a quarter of the box beyond it on each side.
 				SimericsRefinementZone zone = parameters.ModeledAreas.Single();
-				Assert.Equal(new Rhino.Geometry.Point3d(-2.5, -3, -0.75), zone.BoundingBox.Min);
-				Assert.Equal(new Rhino.Geometry.Point3d(12.5, 3, 3.75), zone.BoundingBox.Max);
+				Assert.Equal(new Rhino.Geometry.Point3d(-3, -3.75, -1), zone.BoundingBox.Min);
+				Assert.Equal(new Rhino.Geometry.Point3d(15, 3.75, 5), zone.BoundingBox.Max);
 				string project = Path.Combine(folder, "Box.spro");
 				var xml = new System.Xml.XmlDocument();
 				xml.Load(project);
 				CfdReportGenerator.SimulationInfo info = null;
 				string message = null;
 				Assert.True(CfdReportGenerator.GetSimulationInfo(xml, ref info, ref message), message);
-				Assert.Equal(new Rhino.Geometry.Point3d(5, 0, 1), info.BodyCG);
+				Assert.Equal(new Rhino.Geometry.Point3d(6, 0, 1.2), info.BodyCG);
+				Assert.Equal(draft, info.Expressions["sinkage"], 6);
+				Assert.Equal(0, info.Expressions["trim"], 6);
 				Assert.Equal(new Rhino.Geometry.Vector3d(0, 0, 1), info.UpDirection);
 				Assert.Equal(new Rhino.Geometry.Vector3d(1, 0, 0), info.ForwardDirection);
-				Assert.Equal(OrcaManager.Singleton.Units.FromDisplay("weight", 60) / OrcaManager.Singleton.GravitationalConstant, info.Expressions["mass"], 6);
+				Assert.Equal(OrcaManager.Singleton.Units.FromDisplay("weight", 86.1) / OrcaManager.Singleton.GravitationalConstant, info.Expressions["mass"], 6);
 				var vertices = File.ReadAllLines(Path.Combine(folder, "Box_body1.stl")).Where(l => l.StartsWith("vertex"))
 					.Select(l => l.Split(' ').Skip(1).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToList();
 				for (int i = 0; i < 3; i++)
-					Assert.Equal(new[] { 10.0, 4, 3 }[i], vertices.Max(v => v[i]) - vertices.Min(v => v[i]), 6);
+					Assert.Equal(new[] { 12.0, 5, 4 }[i], vertices.Max(v => v[i]) - vertices.Min(v => v[i]), 6);
 			}
 			finally { if (Directory.Exists(folder)) Directory.Delete(folder, true); }
 		}
