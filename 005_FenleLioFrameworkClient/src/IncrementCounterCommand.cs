@@ -51,8 +51,8 @@ namespace FenleLio.Framework.Client
         private void displayMessage(int currentCount)
         {
             string message = string.Format("Initial value: {0}\nIncrement value: {1}\nCurrent value: {2}",
-                                            _initialCountArg,
-                                            _incrementArg,
+                                            _initialCountArg.Value,
+                                            _incrementArg.Value,
                                             currentCount);
                                             
 

@@ -29,10 +29,8 @@ namespace FenleLio.Framework.Client
 		/// <inheritdoc />
 		public override IEnumerable CompositeExecute()
 		{
-			// Returns null rather than an empty sequence, so callers that enumerate the result
-			// must check for null.
 			_context.DisplayInformationAlert("Called and Executed a NoOpCompositeCommand");
-			return null;
+			return new object[0];
 		}
 
 		#endregion

@@ -56,9 +56,7 @@ namespace FenleLio.Framework.Client.Winforms
             XmlElement elContextMenus = (XmlElement)section.SelectSingleNode("contextMenus");
             if ((XmlElement)null != elContextMenus)
             {
-                // The whole array of context menus is added as a single entry, so consumers see a
-                // ContextMenuStrip[] inside the returned list.
-                _commandHolders.Add(this.BuildContextMenusInvariantCulture(elContextMenus));
+                _commandHolders.AddRange(this.BuildContextMenusInvariantCulture(elContextMenus));
             }
 
             //Read in the root node of the main menu

@@ -91,6 +91,7 @@ namespace FenleLio.Workbench.Tests
 				Type(main, "_Help", "");
 				Assert.Contains("\nRaiseToPower\n", Output(main));
 				Assert.Equal("Information: Called and Executed a NoOp Command", Answering(() => Menu(main, "&Tools", "&No Operation").PerformClick()).Single());
+				Assert.Equal("Information: Called and Executed a NoOpCompositeCommand", Type(main, "_NoOpComposite").Single());
 				Assert.StartsWith("Information: Current user: ", Answering(() => Menu(main, "&Help", "&User Info").PerformClick()).Single());
 				Type(main, "_About");
 				Assert.Contains("The following assemblies (file version) are loaded:", Output(main));
@@ -127,6 +128,14 @@ namespace FenleLio.Workbench.Tests
 				var back = (ITaxonomy)((ITaxonomy)main.Document.GetEntryPoint("ProductModel")).Find("Notes");
 				Assert.Equal(new[] { "Trim: level at 2 m draft", "Heel: 5 degrees" }, back.Cast<ILeafTaxon>().Select(l => l.Name + ": " + ((TextNote)l.Data).Body));
 				Assert.Equal(new[] { "Studies", "Catalogs", "Notes", "Trim", "Heel" }, TreeNames(main));
+
+				// A package document opened again after another one: the replaced document let go of its file.
+				Document.DefaultDatabaseType = typeof(PackageDB);
+				string hull = Path.Combine(_folder, "hull.xml");
+				Assert.Empty(Type(main, "_CreateNewDocument " + hull, "_CreateStudy Studies S Hull Trials Yard", "_SaveDocument"));
+				Document.DefaultDatabaseType = null;
+				Assert.Empty(Type(main, "_LoadDocument " + copy, "_LoadDocument " + hull, "_CreateStudy Studies T Hull Trials Yard"));
+				Assert.Equal(new[] { "S", "T" }, ((ITaxonomy)((ITaxonomy)main.Document.GetEntryPoint("ProductModel")).Find("Studies")).Cast<ITaxon>().Select(t => t.Name));
 				main.Document = null;
 			});
 		}
@@ -140,14 +149,21 @@ namespace FenleLio.Workbench.Tests
 				Type(main, "_IncrementCounter 10 3");
 				Assert.Equal(13, Commands.Result);
 				Answering(() => Menu(main, "&Edit", "&Undo").PerformClick());
-				Assert.EndsWith("Current value: 10\n", Output(main));
+				Assert.EndsWith("Initial value: 10\nIncrement value: 3\nCurrent value: 10\n", Output(main));
 				Type(main, "_Redo");
 				Assert.EndsWith("Current value: 13\n", Output(main));
 
 				var notes = NotesDocument(main);
 				TreeNames(main);
-				((TaxonomyTreeView)Pane(main, "Navigator")).FindNodeByTag(notes.Find("Trim")).IsSelected = true;
-				Assert.Equal("Are you sure you wish to delete these items: Trim\n", Type(main, "_Delete", "", "").Single());
+				// A right click on Trim in the navigator selects it and shows the menu configured for taxa; its Delete asks for the rest.
+				var tree = ((TaxonomyTreeView)Pane(main, "Navigator")).Controls.OfType<TreeView>().Single();
+				var trim = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "Notes").Nodes.Cast<TreeNode>().Single(n => n.Text == "Trim");
+				typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree,
+					new object[] { new TreeNodeMouseClickEventArgs(trim, MouseButtons.Right, 1, trim.Bounds.X + 2, trim.Bounds.Y + 2) });
+				var menu = main.GetContextMenu(notes.Find("Trim"));
+				Assert.True(menu.Visible);
+				var delete = menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Delete");
+				Assert.Equal(new[] { "Delete", "Are you sure you wish to delete these items: Trim\n" }, Answering(delete.PerformClick, DialogResult.Yes, d => d.AcceptButton.PerformClick()));
 				Assert.Equal(new[] { "Heel" }, notes.Cast<ITaxon>().Select(t => t.Name));
 				Assert.Equal(new[] { "Notes", "Heel" }, TreeNames(main));
 				main.Document = null;

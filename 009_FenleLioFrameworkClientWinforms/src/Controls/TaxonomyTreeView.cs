@@ -177,13 +177,17 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 		}
 
 		/// <summary>
-		/// Shows the tree's context menu, when one is set, at a point of the tree.
+		/// Shows the context menu the main window has for the type of the node at a point of the tree
+		/// (else the tree's own, when one is set) at that point.
 		/// </summary>
 		public void DisplayContextMenu(IContext context, int x, int y)
 		{
-			if (ContextMenuStrip != null)
+			TreeNodeAdv node = GetNodeAt(new Point(x, y));
+			frmMain main = context as frmMain;
+			ContextMenuStrip menu = main != null && node != null ? main.GetContextMenu(node.Tag) : ContextMenuStrip;
+			if (menu != null)
 			{
-				ContextMenuStrip.Show(this, new Point(x, y));
+				menu.Show(this, new Point(x, y));
 			}
 		}
 

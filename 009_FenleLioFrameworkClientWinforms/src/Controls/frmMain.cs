@@ -307,9 +307,14 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 					// notification. PropertyChanged listeners therefore already see the new
 					// current document. Assigning the same instance does nothing at all.
 					DatabaseManager.CurrentDoc = value;
+					IDocument replaced = this._modelDoc;
 					this._modelDoc = value;
 					
 					RaiseNotifyPropertyChanged("Document");
+					// The replaced document is disposed, so its databases let go of their files.
+					if (replaced != null) {
+						replaced.Dispose();
+					}
 				}
 			}
 		}
@@ -319,6 +324,19 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 			get {
 				return _commandMgr;
 			}
+		}
+		
+		/// <summary>
+		/// The context menu configured for the object's type (its class or an interface it has), or null.
+		/// </summary>
+		public ContextMenuStrip GetContextMenu(object selectedObject)
+		{
+			foreach (KeyValuePair<Type, ContextMenuStrip> pair in _contextMenus) {
+				if (pair.Key.IsInstanceOfType(selectedObject)) {
+					return pair.Value;
+				}
+			}
+			return null;
 		}
 		
 		public ITaskManager TaskMgr
@@ -497,7 +515,7 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 							AddMenuHandlers(ms.Items);
 						}
 						ToolStrip ts = o as ToolStrip;
-						if (ts != null) {
+						if (ts != null && cms == null) {
 							Control neighbor = null;
 							// The last toolbar already docked on the same edge becomes the
 							// neighbour. The new strip is placed on the side facing away from the
@@ -702,7 +720,7 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 							MainMenuStrip.Items.AddRange(_baseMainMenu.Items);
 						}
 						ToolStrip ts = o as ToolStrip;
-						if (ts != null) {
+						if (ts != null && cms == null) {
 							_toolBarManager.AddControl(ts);
 							_toolBarManager.GetHolder(ts).AllowedBorders = AllowedBorders.All & ~AllowedBorders.Bottom;
 							if (!(ts is MenuStrip)) AddToolBarHandlers(ts); // the main menu's items got their handlers above
