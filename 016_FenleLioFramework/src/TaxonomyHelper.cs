@@ -102,9 +102,11 @@ namespace FenleLio.Framework
 		/// <summary>
 		/// Appends to parent a copy of the source taxonomy of the same name and restriction, with
 		/// copies of its sub-taxonomies and leaves, each leaf holding a clone of the source data.
-		/// With keepImmutability the copies are immutable where the originals are. Returns the copy.
+		/// With keepImmutability the copies are immutable where the originals are. Each cloned data
+		/// that is referenceable is added to the document first, so it has a moniker there as the
+		/// source data has. Returns the copy.
 		/// </summary>
-		public static ITaxonomy AppendClonedTaxonomy( ITaxonomy parent, ITaxonomy source, bool keepImmutability )
+		public static ITaxonomy AppendClonedTaxonomy( ITaxonomy parent, ITaxonomy source, bool keepImmutability, IDocument document )
 		{
 			ITaxonomy copy = parent.AppendChildTaxonomy( source.Name, source.Restriction, keepImmutability && source.IsImmutable() );
 
@@ -113,7 +115,7 @@ namespace FenleLio.Framework
 				ITaxonomy childTaxonomy = child as ITaxonomy;
 				if ( childTaxonomy != null )
 				{
-					AppendClonedTaxonomy( copy, childTaxonomy, keepImmutability );
+					AppendClonedTaxonomy( copy, childTaxonomy, keepImmutability, document );
 					continue;
 				}
 
@@ -122,6 +124,8 @@ namespace FenleLio.Framework
 					continue;
 
 				IPersistable data = ( leaf.HasDataObject && leaf.Data != null ) ? leaf.Data.Clone() as IPersistable : null;
+				if ( data is IReferenceable )
+					document.AddInstance( ( IReferenceable )data );
 				copy.AppendChildTaxon( leaf.Name, data, keepImmutability && leaf.IsImmutable() );
 			}
 			return copy;

@@ -128,15 +128,19 @@ namespace FenleLio.ProductModel.Client
 			{				
 				if (taxonToCopy is ITaxonomy)
 				{
-					// Clones the whole subtree into the new parent.
-					TaxonomyHelper.AppendClonedTaxonomy(newParentTaxonomy, taxonToCopy as ITaxonomy, true);
+					// Clones the whole subtree into the new parent; the clones join the document.
+					TaxonomyHelper.AppendClonedTaxonomy(newParentTaxonomy, taxonToCopy as ITaxonomy, true, _context.Document);
 				}
 				else
 				{
 					//
-					// If taxonToCopy is not a composite, then it is a leaf; copy a clone of its data.
+					// If taxonToCopy is not a composite, then it is a leaf; copy a clone of its data,
+					// added to the document as the original is.
 					//
-					newParentTaxonomy.AppendChildTaxon(taxonToCopy.Name, (taxonToCopy as ILeafTaxon).Data.Clone() as IPersistable, taxonToCopy.IsImmutable());
+					IPersistable clone = (taxonToCopy as ILeafTaxon).Data.Clone() as IPersistable;
+					if (clone is IReferenceable)
+						_context.Document.AddInstance(clone as IReferenceable);
+					newParentTaxonomy.AppendChildTaxon(taxonToCopy.Name, clone, taxonToCopy.IsImmutable());
 				}
 			}
 			catch (Exception ex)

@@ -128,10 +128,16 @@ namespace FenleLio.ProductModel.Client
 				}
 				else // We are moving between catalog and non-catalog
 				{
+					// The clones join the document, so they have monikers as the originals do.
 					if (toAdd is ITaxonomy)
-						TaxonomyHelper.AppendClonedTaxonomy(parent, toAdd as ITaxonomy, true);
+						TaxonomyHelper.AppendClonedTaxonomy(parent, toAdd as ITaxonomy, true, _context.Document);
 					else
-                        parent.AppendChildTaxon((toAdd as ILeafTaxon).Name, (toAdd as ILeafTaxon).Data.Clone() as IPersistable, FenleLio.Framework.MutabilityHelpers.IsImmutable(toAdd));
+					{
+						IPersistable clone = (toAdd as ILeafTaxon).Data.Clone() as IPersistable;
+						if (clone is IReferenceable)
+							_context.Document.AddInstance(clone as IReferenceable);
+                        parent.AppendChildTaxon((toAdd as ILeafTaxon).Name, clone, FenleLio.Framework.MutabilityHelpers.IsImmutable(toAdd));
+					}
 				}
 
 			}

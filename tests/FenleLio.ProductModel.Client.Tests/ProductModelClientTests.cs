@@ -191,6 +191,20 @@ namespace FenleLio.ProductModel.Client.Tests
 			Assert.NotSame(terrain, Bench.Data(moved.Find("Calm")));
 			Assert.True(MutabilityHelpers.IsImmutable((IImmutable)Bench.Data(moved.Find("Calm"))));
 			Assert.False(MutabilityHelpers.IsImmutable((IImmutable)Bench.Data(environments.Find("Calm"))));
+
+			// the moved clone is catalogued as an item made in the catalog is, and survives a save and reload
+			b.Main.SelectionSet.Add(moved.Find("Calm"));
+			b.Main.SelectionSet.Add(environments);
+			b.Run("_CreateCatalogInstance");
+			b.Run("");
+			Assert.Empty(b.Run("Calm1"));
+			Assert.IsType<EnvironmentCatalogInstance>(Bench.Data(environments.Find("Calm1")));
+			b.Run("_SaveDocumentAs " + b.File("saved.xml"));
+			b.Run("_LoadDocument " + b.File("saved.xml"));
+			var study = (ITaxonomy)Bench.Data(((ITaxonomy)b.Main.Document.GetEntryPoint("ProductModel")).Find("S"));
+			var back = (ITaxonomy)study.Find("Environments");
+			Assert.Equal("Calm,Calm1", Names(back));
+			Assert.IsType<FlatTerrainEnvironment>(((EnvironmentCatalogInstance)Bench.Data(back.Find("Calm1"))).CatalogData);
 		}
 
 		[Fact]
