@@ -7,8 +7,8 @@ using FenleLio.Framework.Client.Winforms.Controls;
 namespace FenleLio.Framework.Client.Winforms
 {
     /// <summary>
-    /// Sets the line width and point size on the root node of the selected 3D view, then redraws
-    /// it.
+    /// Sets the rendering type, line width and point size on the root node of the selected 3D
+    /// view, then redraws it.
     /// </summary>
     public class SetRenderingPropertiesCommand : CommandBase
     {
@@ -18,7 +18,7 @@ namespace FenleLio.Framework.Client.Winforms
 
         public SetRenderingPropertiesCommand()
         {
-            // The rendering type is prompted for but never applied in Execute.
+            // None keeps the view's rendering type; any other type replaces the primitives drawn.
             _renderingArg = new EnumCommandArgument<Gfx3d.RenderingType>("Rendering Type",
                                                                           "Select the rendering options for the view.",
                                                                           Gfx3d.RenderingType.None);
@@ -68,6 +68,23 @@ namespace FenleLio.Framework.Client.Winforms
                     // line width of 3 and a point size of 10.
                     raf.LineWidth = new Gfx3d.RenderAttribute<float>((float) _lineWeightArg.Value, true);
                     raf.PointSize = new Gfx3d.RenderAttribute<float>((float) _vertexWeightArg.Value, true);
+                    Gfx3d.RenderingType rendering = _renderingArg.Value;
+                    if (rendering != Gfx3d.RenderingType.None)
+                    {
+                        // Each type draws its primitives: vertices as points, the mesh as triangle
+                        // edges, solid as filled triangles, shaded with the face material, paneled
+                        // data as the polygon edges; shaded vertex colours the faces per vertex.
+                        Gfx3d.PrimitiveType primitive = Gfx3d.PrimitiveType.None;
+                        if ((rendering & Gfx3d.RenderingType.Vertex) != 0) primitive |= Gfx3d.PrimitiveType.Points;
+                        if ((rendering & Gfx3d.RenderingType.Mesh) != 0) primitive |= Gfx3d.PrimitiveType.TriangleEdges;
+                        if ((rendering & Gfx3d.RenderingType.Solid) != 0) primitive |= Gfx3d.PrimitiveType.Triangles;
+                        if ((rendering & (Gfx3d.RenderingType.Shaded | Gfx3d.RenderingType.ShadedVertex)) != 0) primitive |= Gfx3d.PrimitiveType.FaceMaterial;
+                        if ((rendering & Gfx3d.RenderingType.PaneledData) != 0) primitive |= Gfx3d.PrimitiveType.Edges;
+                        // Replaces the inherited primitives and is locked, so the nodes below draw the
+                        // chosen type rather than adding their own.
+                        raf.Primitive = new Gfx3d.PrimitiveTypeRenderAttribute(primitive, Gfx3d.PrimitiveType.All, true);
+                        raf.PerVertexColor = new Gfx3d.PrimitiveTypeRenderAttribute((rendering & Gfx3d.RenderingType.ShadedVertex) != 0 ? Gfx3d.PrimitiveType.FaceMaterial : Gfx3d.PrimitiveType.None, true);
+                    }
                     view.Presenter.RootNode.Attributes = raf;
                     // The scene must be updated so the new attributes appear on screen.
                     view.UpdateScene(true);

@@ -125,7 +125,7 @@ namespace FenleLio.Graphics3d.Winforms
 					{
 						// Without Keep Frames, each run gets a new random folder under Temp, so
 						// frames from different runs never mix.
-						_sPath = Environment.GetEnvironmentVariable("Temp") + "\\" + Path.GetRandomFileName();
+						_sPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 					}
 					if (!Directory.Exists(_sPath))
 					{
@@ -168,7 +168,7 @@ namespace FenleLio.Graphics3d.Winforms
 						_frameRateMultTextBox.Update();
 					}
 					// ffmpeg -r 5 -i "frame%05d.png" -vcodec mpeg4 -b 5000k MyOutput.avi
-					String args = String.Format(@"-r {0} -i ""{1}\{4}%05d.png"" {2} -y ""{3}""", (dFrameRate * d).ToString("R"), _sPath, sPresets, _filenameTextBox.Text, sBaseFileName);
+					String args = String.Format(@"-r {0} -i ""{1}"" {2} -y ""{3}""", (dFrameRate * d).ToString("R"), Path.Combine(_sPath, sBaseFileName + "%05d.png"), sPresets, _filenameTextBox.Text);
 					// If this setting is absent, exePath is null and Start throws, which the catch
 					// below reports.
 					string exePath = ConfigurationManager.AppSettings["VideoEncoderExecutablePath"];

@@ -21,13 +21,6 @@ using TabPage = Crownwood.Magic.Controls.TabPage;
 
 namespace FenleLio.ProductModel.Client.Tests
 {
-	/// <summary>A component that can be catalogued (made immutable).</summary>
-	public class Block : ComponentBase
-	{
-		public override bool CanMakeImmutable { get { return true; } }
-		public override bool MakeImmutable() { _mutability = new Mutability(MutabilityState.Immutable); return true; }
-	}
-
 	/// <summary>
 	/// The started workbench window (frmMain with the start's App.config) holding a document with study S
 	/// and concept Boat, all made by typed commands.
@@ -42,9 +35,11 @@ namespace FenleLio.ProductModel.Client.Tests
 		public Bench()
 		{
 			// xunit's -noappdomain run reads the runner's .config: point the domain at this assembly's
-			// copy of the start's App.config and drop Mono's cached configuration.
+			// copy of the start's App.config and folder (where its ExternalReferences are found) and
+			// drop Mono's cached configuration.
 			var setup = (AppDomainSetup)typeof(AppDomain).GetProperty("SetupInformationNoCopy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
 			setup.ConfigurationFile = typeof(Bench).Assembly.Location + ".config";
+			setup.ApplicationBase = Path.GetDirectoryName(typeof(Bench).Assembly.Location);
 			var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
 			system.SetValue(null, Activator.CreateInstance(system.GetValue(null).GetType(), true));
 			Directory.CreateDirectory(Folder);
@@ -103,6 +98,33 @@ namespace FenleLio.ProductModel.Client.Tests
 		}
 
 		public IEnumerable<TabPage> Pages => Main.TabbedGroups.ActiveLeaf.TabPages.Cast<TabPage>();
+
+		/// <summary>
+		/// The product's own hull (7 kg, a 2 x 3 x 4 box mesh) and diesel engine (3 kg) under Catalogs, made
+		/// by a script run in the console's host as a user would write it.
+		/// </summary>
+		public void AddHullAndEngine()
+		{
+			System.IO.File.WriteAllText(File("parts.py"), string.Join("\n",
+				"import clr",
+				"clr.AddReference('FenleLio.Framework.Client')",
+				"clr.AddReference('FenleLio.Geometry')",
+				"from FenleLio.Framework.Client import CommandMgr",
+				"from FenleLio.Geometry import MeshFactory, Point3DVal",
+				"from Norsavan.ProductModel import Hull, DieselEngine",
+				"doc = CommandMgr.Singleton.Context.Document",
+				"catalogs = doc.GetEntryPoint('ProductModel').Find('Catalogs')",
+				"hull = Hull()",
+				"hull.Mass = 7",
+				"hull.SetGeometry(MeshFactory.RectangularSolid(Point3DVal(0, 0, 0), Point3DVal(2, 3, 4)))",
+				"doc.AddInstance(hull)",
+				"catalogs.AppendChildTaxon('Hull', hull)",
+				"engine = DieselEngine()",
+				"engine.Mass = 3",
+				"doc.AddInstance(engine)",
+				"catalogs.AppendChildTaxon('Engine', engine)", ""));
+			Run("_RunPythonScript " + File("parts.py"));
+		}
 
 		/// <summary>A simulation "Run1" of Boat at 1 m/s surge, 0 to 1 s in steps of 0.1 s, under Studies/S/Simulations.</summary>
 		public ILeafTaxon AddSimulation(out DynamicSimulation sim)
@@ -208,7 +230,7 @@ namespace FenleLio.ProductModel.Client.Tests
 		}
 
 		[Fact]
-		public void CatalogMaterialsAndInstancesComponentsRelationshipsAndAWbsReachTheConcept()
+		public void CatalogMaterialsComponentsRelationshipsAndAWbsReachTheConcept()
 		{
 			using var b = new Bench();
 			b.Main.SelectionSet.Add(b.Root.Find("Studies"));
@@ -226,22 +248,14 @@ namespace FenleLio.ProductModel.Client.Tests
 			Assert.Equal(7850, ((VolumeMaterial)Bench.Data(catalog.Find("Steel"))).Density);
 			Assert.IsType<AreaMaterial>(Bench.Data(catalog.Find("Plate")));
 
-			var hull = new Block { Mass = 7 };
-			b.Main.Document.AddInstance(hull);
-			((ITaxonomy)catalog.Find("Components")).AppendChildTaxon("Hull", hull, true);
-			b.Main.SelectionSet.Add(catalog.Find("Hull"));
-			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy);
-			b.Run("_CreateCatalogInstance");
-			b.Run("");
-			b.Run("Hull1");
-			var engine = new Block { Mass = 3 };
-			b.Main.Document.AddInstance(engine);
-			((ITaxonomy)b.Root.Find("Catalogs")).AppendChildTaxon("Engine", engine);
+			b.AddHullAndEngine();
+			b.Run("_AddComponentToConcept Studies/S/Concepts/Boat Catalogs/Hull Hull1");
 			b.Run("_AddComponentToConcept Studies/S/Concepts/Boat Catalogs/Engine Motor");
 			Assert.Equal("Hull1,Motor", Names(b.Boat.ComponentTaxonomy));
 			var hull1 = (IComponent)Bench.Data(b.Boat.ComponentTaxonomy.Find("Hull1"));
-			Assert.IsType<ComponentCatalogInstance>(hull1);
+			Assert.IsType<Norsavan.ProductModel.Hull>(hull1);
 			Assert.Equal(7, hull1.Mass);
+			var engine = (Norsavan.ProductModel.DieselEngine)Bench.Data(b.Boat.ComponentTaxonomy.Find("Motor"));
 
 			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy.Find("Motor"));
 			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy.Find("Hull1"));
@@ -298,8 +312,8 @@ namespace FenleLio.ProductModel.Client.Tests
 			Assert.Empty(body.Histories);
 
 			var forces = new ForceModelConfiguration();
-			forces.AddForceModel("Load", typeof(Block).AssemblyQualifiedName);
-			forces.AddDataService("Waves", typeof(Block).AssemblyQualifiedName);
+			forces.AddForceModel("Load", typeof(Norsavan.ProductModel.WeightForceModel).AssemblyQualifiedName);
+			forces.AddDataService("Waves", typeof(Norsavan.ProductModel.EnvironmentDataService).AssemblyQualifiedName);
 			b.Main.Document.AddInstance(forces);
 			((ITaxonomy)b.Study.Find("Force Model Configurations")).AppendChildTaxon("Forces", forces);
 			b.Run("_ClearForceModelConfiguration Studies/S/Forces ForceModels");
@@ -341,10 +355,8 @@ namespace FenleLio.ProductModel.Client.Tests
 		public void AGraphicsWindowShowsTheConceptProjectsCutsCapturesAndTheComponentMeshExports()
 		{
 			using var b = new Bench();
-			var box = new Block();
-			box.SetGeometry(MeshFactory.RectangularSolid(new Point3DVal(0, 0, 0), new Point3DVal(2, 3, 4)));
-			b.Main.Document.AddInstance(box);
-			b.Boat.ComponentTaxonomy.AppendChildTaxon("Box", box);
+			b.AddHullAndEngine();
+			b.Run("_AddComponentToConcept Studies/S/Concepts/Boat Catalogs/Hull Hull");
 
 			b.Run("NewGraphicsWindow Hull FenleLio.Graphics3d.Winforms.TaxonGeometryView FenleLio.Graphics3d.Winforms");
 			var view = (IGraphic3dMVPView)b.Pages.Single(p => p.Title == "Hull 01").Control;
@@ -364,7 +376,31 @@ namespace FenleLio.ProductModel.Client.Tests
 			Assert.True(Clipboard.ContainsImage());
 			Assert.Equal(((System.Windows.Forms.Control)view).ClientSize.Width, ((Bitmap)CommandMgr.Singleton.Result).Width);
 
-			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy.Find("Box"));
+			// the chosen rendering type reaches the view: the hull's mesh inks fewer pixels than its solid
+			var inked = new Dictionary<string, int>();
+			foreach (string type in new[] { "Mesh", "Solid" })
+			{
+				b.Run("_SetRenderingProperties " + type + " 1 1");
+				b.Run("CopyCaptureToClipboard");
+				var capture = (Bitmap)CommandMgr.Singleton.Result;
+				inked[type] = Enumerable.Range(0, capture.Width * capture.Height).Count(i => capture.GetPixel(i % capture.Width, i / capture.Width) != capture.GetPixel(0, 0));
+			}
+			Assert.Equal(PrimitiveType.Triangles, view.Presenter.RootNode.Attributes.Primitive.Value);
+			Assert.InRange(inked["Mesh"], 1, inked["Solid"] - 1);
+
+			// the turntable's frames end as a movie file through the encoder App.config names
+			Assert.Empty(b.Run("ExportMovie", form =>
+			{
+				Bench.Field<TextBox>(form, "_filenameTextBox").Text = b.File("turn.avi");
+				var export = Bench.Field<Button>(form, "_exportButton");
+				export.PerformClick();
+				for (var until = DateTime.Now.AddSeconds(60); DateTime.Now < until && !export.Enabled;)
+					Application.DoEvents();
+				form.Close();
+			}));
+			Assert.True(new FileInfo(b.File("turn.avi")).Length > 0);
+
+			b.Main.SelectionSet.Add(b.Boat.ComponentTaxonomy.Find("Hull"));
 			b.Run("_ExportComponentMesh");
 			b.Run(b.File("box.ply"));
 			string[] ply = System.IO.File.ReadAllLines(b.File("box.ply"));
