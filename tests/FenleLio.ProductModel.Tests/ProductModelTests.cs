@@ -8,20 +8,11 @@ using FenleLio.Framework.Business;
 using FenleLio.Framework.Data;
 using FenleLio.Geometry;
 using FenleLio.Math;
+using Norsavan.ProductModel;
 using Xunit;
 
 namespace FenleLio.ProductModel.Tests
 {
-	/// <summary>A plain component; it stays mutable.</summary>
-	public class Plain : ComponentBase { }
-
-	/// <summary>A component that can be catalogued (made immutable).</summary>
-	public class Box : ComponentBase
-	{
-		public override bool CanMakeImmutable { get { return true; } }
-		public override bool MakeImmutable() { _mutability = new Mutability(MutabilityState.Immutable); return true; }
-	}
-
 	/// <summary>A constant world-frame force and moment at the centre of mass.</summary>
 	public class ConstantLoad : ForceModelBase
 	{
@@ -76,27 +67,19 @@ namespace FenleLio.ProductModel.Tests
 		}
 
 		[Fact]
-		public void AConceptBuiltFromCatalogComponentsKeepsItsPartOfRelationshipThroughCloneAndSaveLoad()
+		public void AConceptBuiltFromTheProductsComponentsKeepsItsPartOfRelationshipThroughCloneAndSaveLoad()
 		{
 			var doc = NewDocument();
-			var catalog = new Catalog(new Dictionary<string, Type> { { "Components", typeof(IComponent) } });
-			var hullProto = new Box { Mass = 1000 };
-			var engineProto = new Box { Mass = 200 };
-			doc.AddInstance(hullProto); doc.AddInstance(engineProto); doc.AddInstance(catalog);
-			Components(catalog).AppendChildTaxon("Hull", hullProto, true);
-			Components(catalog).AppendChildTaxon("Engine", engineProto, true);
-			Assert.Equal("Components.Engine", Components(catalog).GetChildAt(1).Fullname);
-
 			var concept = new Concept { Mass = 1200 };
 			doc.AddInstance(concept);
-			var hull = new ComponentCatalogInstance((IComponent)((ILeafTaxon)catalog.Find("Hull")).Data);
-			var engine = new ComponentCatalogInstance((IComponent)((ILeafTaxon)catalog.Find("Engine")).Data);
+			var hull = new Hull { Mass = 1000 };
+			hull.SetGeometry(MeshFactory.RectangularSolid(new Point3DVal(0, 0, 0), new Point3DVal(2, 3, 4)));
+			var engine = new DieselEngine { Mass = 200 };
 			doc.AddInstance(hull); doc.AddInstance(engine);
 			concept.ComponentTaxonomy.AppendChildTaxon("Hull", hull);
 			concept.ComponentTaxonomy.AppendChildTaxon("Engine", engine);
 			engine.AddAttribute(new ComponentRelationshipInstanceAttribute(new ComponentRelationship(hull, ComponentRelationshipType.PartOf)));
 			Assert.Same(concept, ((IConceptContainable)concept.Components.First()).Concept);
-			Assert.Equal(1000, hull.Mass);
 
 			Assert.Equal(2, ((Concept)concept.Clone()).Components.Count());
 			doc.AddEntryPoint("ProductModel", concept);
@@ -105,7 +88,9 @@ namespace FenleLio.ProductModel.Tests
 			var loaded = (Document)Document.Load(doc.FileName);
 			var back = (Concept)loaded.GetEntryPoint("ProductModel");
 			Assert.Equal(2, back.Components.Count());
-			var backEngine = (IComponent)((ILeafTaxon)back.ComponentTaxonomy.Find("Engine")).Data;
+			var backHull = Assert.IsType<Hull>(((ILeafTaxon)back.ComponentTaxonomy.Find("Hull")).Data);
+			Assert.Equal(1000, backHull.Mass);
+			var backEngine = Assert.IsType<DieselEngine>(((ILeafTaxon)back.ComponentTaxonomy.Find("Engine")).Data);
 			var rel = (IComponentRelationship)((ComponentRelationshipInstanceAttribute)Assert.Single(backEngine.GetInstanceAttributes(typeof(ComponentRelationshipInstanceAttribute), typeof(ComponentRelationship)))).Data;
 			Assert.Equal(ComponentRelationshipType.PartOf, rel.RelationshipType);
 			Assert.Equal(hull.Moniker.InstanceGuid, rel.Component.Moniker.InstanceGuid);
@@ -113,18 +98,19 @@ namespace FenleLio.ProductModel.Tests
 		}
 
 		[Fact]
-		public void ACatalogTakesOnlyComponentsThatCanBeFrozenAndThenFixesThem()
+		public void ACatalogTakesOnlyItemsThatCanBeFrozenAndThenFixesThem()
 		{
 			var doc = NewDocument();
-			var catalog = new Catalog(new Dictionary<string, Type> { { "Components", typeof(IComponent) } });
-			var plain = new Plain();
-			var box = new Box();
-			doc.AddInstance(catalog); doc.AddInstance(plain); doc.AddInstance(box);
+			var catalog = new Catalog(new Dictionary<string, Type> { { "Components", typeof(IComponent) }, { "Environments", typeof(IEnvironment) } });
+			var hull = new Hull();
+			var water = new CalmWaterEnvironment();
+			doc.AddInstance(catalog); doc.AddInstance(hull); doc.AddInstance(water);
 
-			Assert.ThrowsAny<ArgumentException>(() => Components(catalog).AppendChildTaxon("Plain", plain, true));
-			var leaf = (ILeafTaxon)Components(catalog).AppendChildTaxon("Box", box, true);
-			Assert.True(MutabilityHelpers.IsImmutable(box));
-			Assert.Throws<InvalidOperationException>(() => leaf.Data = new Box());
+			Assert.ThrowsAny<ArgumentException>(() => Components(catalog).AppendChildTaxon("Hull", hull, true));
+			var leaf = (ILeafTaxon)((ITaxonomy)catalog.Find("Environments")).AppendChildTaxon("Calm", water, true);
+			Assert.Equal("Environments.Calm", leaf.Fullname);
+			Assert.True(MutabilityHelpers.IsImmutable(water));
+			Assert.Throws<InvalidOperationException>(() => leaf.Data = new CalmWaterEnvironment());
 			Assert.False(Components(catalog).IsAcceptable(new ForceModelConfiguration()));
 		}
 
