@@ -220,6 +220,9 @@ namespace FenleLio.Graphics3d.Winforms
 		/// <param name="e">Unused.</param>
 		void hbProcess_Exited(object sender, EventArgs e)
 		{
+			// Exited can come before the encoder's last output lines; waiting for them keeps any from
+			// reaching the form after the export has ended and the dialog may be closed.
+			((Process)sender).WaitForExit();
 			_hbProcess = null;
 			DeleteTempFiles();
 			SetEndCaptureEnabled();
