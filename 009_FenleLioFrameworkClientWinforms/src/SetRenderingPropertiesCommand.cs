@@ -83,7 +83,7 @@ namespace FenleLio.Framework.Client.Winforms
                         // Replaces the inherited primitives and is locked, so the nodes below draw the
                         // chosen type rather than adding their own.
                         raf.Primitive = new Gfx3d.PrimitiveTypeRenderAttribute(primitive, Gfx3d.PrimitiveType.All, true);
-                        raf.PerVertexColor = new Gfx3d.PrimitiveTypeRenderAttribute((rendering & Gfx3d.RenderingType.ShadedVertex) != 0 ? Gfx3d.PrimitiveType.FaceMaterial : Gfx3d.PrimitiveType.None, true);
+                        raf.PerVertexColor = (rendering & Gfx3d.RenderingType.ShadedVertex) != 0 ? new Gfx3d.PrimitiveTypeRenderAttribute(Gfx3d.PrimitiveType.FaceMaterial) : null;
                     }
                     view.Presenter.RootNode.Attributes = raf;
                     // The scene must be updated so the new attributes appear on screen.
