@@ -303,7 +303,6 @@ namespace Rhino.Geometry
 		/// <summary>Boolean operations are not computed by this stand-in: the first operand is returned.</summary>
 		public static Brep[] CreateBooleanDifference(Brep first, Brep second, double tolerance) { return first == null ? null : new[] { first.DuplicateBrep() }; }
 		public static Brep[] CreateBooleanUnion(IEnumerable<Brep> breps, double tolerance) { return new List<Brep>(breps).ToArray(); }
-		public static Brep[] JoinBreps(IEnumerable<Brep> breps, double tolerance) { return new List<Brep>(breps).ToArray(); }
 	}
 
 	/// <summary>Settings for meshing.</summary>

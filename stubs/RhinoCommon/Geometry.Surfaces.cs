@@ -1,7 +1,8 @@
 // Plain stand-in for the CAD host's SDK (more of Rhino.Geometry curves, surfaces and breps:
 // control points, trims, pull-back and push-up, edge surfaces, contours, projections, volumes),
 // written from the plug-in's calls. Curves made here are polylines through samples of the source;
-// edge surfaces are Coons patches on a point grid; brep trimming is not computed.
+// edge surfaces are Coons patches on a point grid; trimmed breps and joins are bilinear patches
+// and face lists.
 using System;
 using System.Collections.Generic;
 using RMA.OpenNURBS;
@@ -288,17 +289,217 @@ namespace Rhino.Geometry
 			return null;
 		}
 
-		/// <summary>Trimming is not computed by this stand-in: no pieces are returned.</summary>
-		public Brep[] Trim(Brep cutter, double intersectionTolerance) { return new Brep[0]; }
+		/// <summary>
+		/// The part of the brep on the cutter's inner side (opposite its normal): each face is cut on a
+		/// 32 x 32 grid of its parameters, along where the side of the cutter changes (found on the grid
+		/// lines), into bilinear patches (a triangle is a patch with one side collapsed).
+		/// </summary>
+		public Brep[] Trim(Brep cutter, double intersectionTolerance)
+		{
+			if (cutter == null) return new Brep[0];
+			List<On3dPoint> samples = new List<On3dPoint>();
+			List<int[]> at = new List<int[]>();
+			int mu = 128, mv = 16, n = 32;
+			for (int f = 0; f < cutter.B.m_F.Count(); f++)
+				for (int i = 0; i <= mu; i++)
+					for (int j = 0; j <= mv; j++)
+					{
+						OnSurface cs = cutter.B.m_F[f].SurfaceOf();
+						samples.Add(cs.PointAt(cs.Domain(0).ParameterAt((double)i / mu), cs.Domain(1).ParameterAt((double)j / mv)));
+						at.Add(new[] { f, i, j });
+					}
+			// Signed distance from the cutter: the nearest sample, refined on its face, against the face's normal.
+			Func<On3dPoint, double> side = p =>
+			{
+				int best = 0;
+				for (int k = 1; k < samples.Count; k++) if (samples[k].DistanceTo(p) < samples[best].DistanceTo(p)) best = k;
+				OnBrepFace face = cutter.B.m_F[at[best][0]];
+				OnSurface cs = face.SurfaceOf();
+				OnInterval du = cs.Domain(0), dv = cs.Domain(1);
+				double u = du.ParameterAt((double)at[best][1] / mu), v = dv.ParameterAt((double)at[best][2] / mv), hu = du.Length() / mu, hv = dv.Length() / mv;
+				double d = cs.PointAt(u, v).DistanceTo(p);
+				for (int k = 0; k < 30; k++, hu *= 0.5, hv *= 0.5)
+				{
+					double bu = u, bv = v;
+					for (int i = -1; i <= 1; i++)
+						for (int j = -1; j <= 1; j++)
+						{
+							double a = Math.Max(du.Min(), Math.Min(du.Max(), bu + i * hu)), b = Math.Max(dv.Min(), Math.Min(dv.Max(), bv + j * hv)), e = cs.PointAt(a, b).DistanceTo(p);
+							if (e < d) { d = e; u = a; v = b; }
+						}
+				}
+				// At a crease across u (or the seam of a face closed in u) the unit normals of both sides
+				// count alike: each side's from its first stretch of some length.
+				On3dPoint q = cs.PointAt(u, v);
+				bool closed = cs.PointAt(du.Min(), v).DistanceTo(cs.PointAt(du.Max(), v)) <= RhinoMath.SqrtEpsilon;
+				On3dVector across = cs.PointAt(u, Math.Min(dv.Max(), v + dv.Length() * 1e-5)) - cs.PointAt(u, Math.Max(dv.Min(), v - dv.Length() * 1e-5)), normal = new On3dVector();
+				foreach (int way in new[] { -1, 1 })
+					for (double h = du.Length() * 1e-6; h <= du.Length(); h *= 2)
+					{
+						double t = u + way * h;
+						if (closed) t = t < du.Min() ? t + du.Length() : t > du.Max() ? t - du.Length() : t;
+						On3dVector along = (cs.PointAt(Math.Max(du.Min(), Math.Min(du.Max(), t)), v) - q) * way, n = OnUtil.ON_CrossProduct(along, across);
+						if (along.Length() <= RhinoMath.SqrtEpsilon || !n.Unitize()) continue;
+						normal = normal + n;
+						break;
+					}
+				return OnUtil.ON_DotProduct(p - q, normal) * (face.m_bRev ? -1 : 1);
+			};
+			OnBrep kept = new OnBrep();
+			foreach (OnBrepFace f in B.m_F)
+			{
+				OnSurface s = f.SurfaceOf();
+				Func<double, double, Point2d> uv = (i, j) => new Point2d(s.Domain(0).ParameterAt(i / n), s.Domain(1).ParameterAt(j / n));
+				double[,] d = new double[n + 1, n + 1];
+				for (int i = 0; i <= n; i++)
+					for (int j = 0; j <= n; j++)
+					{
+						Point2d q = uv(i, j);
+						d[i, j] = side(s.PointAt(q.X, q.Y));
+					}
+				// Where the side changes along a grid line, by false position (kept per grid line, so neighbouring cells share it).
+				Dictionary<string, Point2d> crossings = new Dictionary<string, Point2d>();
+				Func<int, int, int, int, Point2d> cross = (i0, j0, i1, j1) =>
+				{
+					string key = Math.Min(i0, i1) + "," + Math.Min(j0, j1) + "," + (i0 != i1);
+					Point2d c;
+					if (crossings.TryGetValue(key, out c)) return c;
+					double a = 0, b = 1, da = d[i0, j0], db = d[i1, j1], t = 0;
+					for (int k = 0; k < 12; k++)
+					{
+						t = a + (b - a) * da / (da - db);
+						double dt = side(s.PointAt(uv(i0 + (i1 - i0) * t, j0 + (j1 - j0) * t).X, uv(i0 + (i1 - i0) * t, j0 + (j1 - j0) * t).Y));
+						if (dt == 0) break;
+						if ((dt < 0) == (da < 0)) { a = t; da = dt; } else { b = t; db = dt; }
+					}
+					return crossings[key] = uv(i0 + (i1 - i0) * t, j0 + (j1 - j0) * t);
+				};
+				for (int i = 0; i < n; i++)
+					for (int j = 0; j < n; j++)
+					{
+						int[,] corner = { { i, j }, { i + 1, j }, { i + 1, j + 1 }, { i, j + 1 } };
+						List<Point2d> polygon = new List<Point2d>();
+						for (int k = 0; k < 4; k++)
+						{
+							int a0 = corner[k, 0], a1 = corner[k, 1], b0 = corner[(k + 1) % 4, 0], b1 = corner[(k + 1) % 4, 1];
+							if (d[a0, a1] < 0) polygon.Add(uv(a0, a1));
+							if ((d[a0, a1] < 0) != (d[b0, b1] < 0)) polygon.Add(cross(a0, a1, b0, b1));
+						}
+						// Opposite corners kept: one band through the cell when its centre is kept, else two corners.
+						List<List<Point2d>> polygons = new List<List<Point2d>> { polygon };
+						Point2d centre = uv(i + 0.5, j + 0.5);
+						if (polygon.Count == 6 && (d[i, j] < 0) == (d[i + 1, j + 1] < 0) && !(side(s.PointAt(centre.X, centre.Y)) < 0))
+							polygons = d[i, j] < 0 ? new List<List<Point2d>> { new List<Point2d> { polygon[5], polygon[0], polygon[1] }, polygon.GetRange(2, 3) }
+								: new List<List<Point2d>> { polygon.GetRange(0, 3), polygon.GetRange(3, 3) };
+						foreach (List<Point2d> piece in polygons)
+							for (int k = 1; k + 1 < piece.Count; k += 2)
+							{
+								Point2d[] patch = { piece[0], piece[k], piece[k + 1], piece[Math.Min(k + 2, piece.Count - 1)] };
+								if (k + 2 >= piece.Count) patch[3] = patch[2];
+								OnNurbsSurface ns = new OnNurbsSurface(3, false, 2, 2, 2, 2);
+								ns.SetCV(0, 0, s.PointAt(patch[0].X, patch[0].Y));
+								ns.SetCV(1, 0, s.PointAt(patch[1].X, patch[1].Y));
+								ns.SetCV(1, 1, s.PointAt(patch[2].X, patch[2].Y));
+								ns.SetCV(0, 1, s.PointAt(patch[3].X, patch[3].Y));
+								kept.NewFace(ns).m_bRev = f.m_bRev;
+							}
+					}
+			}
+			return kept.m_F.Count() == 0 ? new Brep[0] : new[] { new Brep(kept) };
+		}
 
 		/// <summary>
-		/// A surface spanning two to four edge curves: a ruled surface between two, a Coons patch
-		/// on the loop the curves make (ends joined in turn) for three or four.
+		/// Joins breps whose open edges meet: two join where two points apart on one's open edges (or all
+		/// of them) lie within the tolerance of the other's. The open edges are the faces' sides no other
+		/// face of the brep shares.
+		/// </summary>
+		public static Brep[] JoinBreps(IEnumerable<Brep> breps, double tolerance)
+		{
+			List<Brep> list = new List<Brep>(breps);
+			List<List<On3dPoint[]>> open = list.ConvertAll(b => OpenEdges(b.B));
+			int[] group = new int[list.Count];
+			for (int i = 0; i < group.Length; i++) group[i] = i;
+			Func<int, int> root = null;
+			root = i => group[i] == i ? i : root(group[i]);
+			for (int i = 0; i < list.Count; i++)
+				for (int j = i + 1; j < list.Count; j++)
+					if (root(i) != root(j) && (Meet(open[i], open[j], tolerance) || Meet(open[j], open[i], tolerance))) group[root(j)] = root(i);
+			List<Brep> result = new List<Brep>();
+			for (int i = 0; i < list.Count; i++)
+			{
+				if (root(i) != i) continue;
+				OnBrep joined = new OnBrep();
+				for (int j = 0; j < list.Count; j++)
+					if (root(j) == i)
+						foreach (OnBrepFace f in list[j].B.m_F) joined.NewFace((OnSurface)f.SurfaceOf().Duplicate()).m_bRev = f.m_bRev;
+				result.Add(new Brep(joined));
+			}
+			return result.ToArray();
+		}
+
+		/// <summary>The sides of the faces (16 segments each) that no other face of the brep shares.</summary>
+		private static List<On3dPoint[]> OpenEdges(OnBrep brep)
+		{
+			Dictionary<string, List<On3dPoint[]>> sides = new Dictionary<string, List<On3dPoint[]>>();
+			foreach (OnBrepFace f in brep.m_F)
+			{
+				OnSurface s = f.SurfaceOf();
+				OnInterval du = s.Domain(0), dv = s.Domain(1);
+				for (int k = 0; k < 4; k++)
+				{
+					On3dPoint[] pts = new On3dPoint[17];
+					for (int i = 0; i <= 16; i++)
+					{
+						double t = i / 16.0;
+						pts[i] = k == 0 ? s.PointAt(du.ParameterAt(t), dv.Min()) : k == 1 ? s.PointAt(du.Max(), dv.ParameterAt(t))
+							: k == 2 ? s.PointAt(du.ParameterAt(t), dv.Max()) : s.PointAt(du.Min(), dv.ParameterAt(t));
+					}
+					if (pts[0].DistanceTo(pts[16]) + pts[0].DistanceTo(pts[8]) == 0) continue;
+					On3dPoint mid = pts[8];
+					string key = Math.Round(mid.x, 9) + "," + Math.Round(mid.y, 9) + "," + Math.Round(mid.z, 9);
+					List<On3dPoint[]> l;
+					if (!sides.TryGetValue(key, out l)) sides[key] = l = new List<On3dPoint[]>();
+					l.Add(pts);
+				}
+			}
+			List<On3dPoint[]> open = new List<On3dPoint[]>();
+			foreach (List<On3dPoint[]> l in sides.Values) if (l.Count == 1) open.Add(l[0]);
+			return open;
+		}
+
+		private static bool Meet(List<On3dPoint[]> a, List<On3dPoint[]> b, double tolerance)
+		{
+			On3dPoint first = null;
+			bool all = true;
+			foreach (On3dPoint[] side in a)
+				foreach (On3dPoint p in side)
+				{
+					bool near = b.Exists(other =>
+					{
+						for (int i = 0; i + 1 < other.Length; i++)
+						{
+							OnLine segment = new OnLine(other[i], other[i + 1]);
+							double t = 0;
+							segment.ClosestPointTo(p, ref t);
+							if (segment.PointAt(Math.Max(0, Math.Min(1, t))).DistanceTo(p) <= tolerance) return true;
+						}
+						return false;
+					});
+					if (!near) { all = false; continue; }
+					if (first != null && first.DistanceTo(p) > tolerance) return true;
+					if (first == null) first = p;
+				}
+			return all && first != null;
+		}
+
+		/// <summary>
+		/// A surface spanning two to four edge curves (curves of no length left out): a ruled surface
+		/// between two, a Coons patch on the loop the curves make (ends joined in turn) for three or four.
 		/// </summary>
 		public static Brep CreateEdgeSurface(IEnumerable<Curve> curves)
 		{
 			List<Curve> list = new List<Curve>();
-			foreach (Curve c in curves) if (c != null) list.Add(c);
+			foreach (Curve c in curves) if (c != null && c.GetLength() > RhinoMath.SqrtEpsilon) list.Add(c);
 			if (list.Count < 2 || list.Count > 4) return null;
 			Func<double, Point3d>[] e = new Func<double, Point3d>[4];
 			if (list.Count == 2)

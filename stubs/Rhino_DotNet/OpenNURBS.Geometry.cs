@@ -1,6 +1,7 @@
 // Plain stand-in for the CAD host's SDK (RMA.OpenNURBS geometry: curves, NURBS surfaces, breps,
 // meshes), written from the plug-in's calls. The geometry keeps its control points, knots and
-// faces; evaluation uses the plain NURBS formulas and intersections find nothing.
+// faces; evaluation uses the plain NURBS formulas, and curves meet surfaces where their distance
+// from the surface changes sign.
 using System;
 using System.Collections.Generic;
 
@@ -296,11 +297,11 @@ namespace RMA.OpenNURBS
 			return true;
 		}
 
-		/// <summary>Intersections with a surface: none are found by this stand-in.</summary>
+		/// <summary>Where the curve meets the surface (see <see cref="OnSurface.Crossings"/>).</summary>
 		public int IntersectSurface(IOnSurface surface, ref ArrayOnX_EVENT events)
 		{
 			if (events == null) events = new ArrayOnX_EVENT();
-			return 0;
+			return ((OnSurface)surface).Crossings(Domain(), PointAt, events);
 		}
 
 		/// <summary>Splits at t into two new curves.</summary>
@@ -669,6 +670,65 @@ namespace RMA.OpenNURBS
 				for (int j = 0; j <= 16; j++)
 					b.Set(PointAt(du.ParameterAt(i / 16.0), dv.ParameterAt(j / 16.0)), true);
 			return b;
+		}
+
+		/// <summary>
+		/// Where a path over the parameters d meets the surface: sign changes of its distance from the
+		/// surface (from the surface's plane where it is flat) refined by bisection, and runs of samples
+		/// lying on it as overlaps; each kept where the point lies on the surface, not beyond its edges.
+		/// </summary>
+		internal int Crossings(OnInterval d, Func<double, On3dPoint> at, ArrayOnX_EVENT events)
+		{
+			const double tolerance = 1e-7;
+			OnPlane plane = null;
+			bool planar = IsPlanar(ref plane, 1e-9);
+			Func<double, double> distance = t =>
+			{
+				On3dPoint p = at(t);
+				if (planar) return plane.DistanceTo(p);
+				double u = 0, v = 0;
+				GetClosestPoint(p, ref u, ref v);
+				return OnUtil.ON_DotProduct(p - PointAt(u, v), NormalAt(u, v));
+			};
+			int n = 64, before = events.Count();
+			double[] ts = new double[n + 1], ds = new double[n + 1];
+			for (int i = 0; i <= n; i++) { ts[i] = d.ParameterAt((double)i / n); ds[i] = distance(ts[i]); }
+			for (int i = 0; i <= n; i++)
+			{
+				if (Math.Abs(ds[i]) <= tolerance)
+				{
+					int j = i;
+					while (j < n && Math.Abs(ds[j + 1]) <= tolerance) j++;
+					AddEvent(ts[i], ts[j], at, events);
+					i = j;
+				}
+				else if (i < n && Math.Abs(ds[i + 1]) > tolerance && (ds[i] < 0) != (ds[i + 1] < 0))
+				{
+					double a = ts[i], b = ts[i + 1], da = ds[i];
+					for (int k = 0; k < 60; k++)
+					{
+						double m = 0.5 * (a + b), dm = distance(m);
+						if ((dm < 0) == (da < 0)) { a = m; da = dm; } else b = m;
+					}
+					AddEvent(0.5 * (a + b), 0.5 * (a + b), at, events);
+				}
+			}
+			return events.Count() - before;
+		}
+
+		private void AddEvent(double t0, double t1, Func<double, On3dPoint> at, ArrayOnX_EVENT events)
+		{
+			On3dPoint p = at(t0);
+			double u = 0, v = 0;
+			GetClosestPoint(p, ref u, ref v);
+			On3dPoint q = PointAt(u, v);
+			if (q.DistanceTo(p) > 1e-6) return;
+			OnX_EVENT e = new OnX_EVENT { m_type = t0 == t1 ? 1 : 2 };
+			e.m_a[0] = t0; e.m_a[1] = t1;
+			e.m_A[0] = p; e.m_A[1] = at(t1);
+			e.m_b[0] = u; e.m_b[1] = v;
+			e.m_B[0] = q; e.m_B[1] = new On3dPoint(q);
+			events.Append(e);
 		}
 
 		/// <summary>A grid mesh of the surface.</summary>

@@ -733,7 +733,7 @@ namespace RMA.Rhino
 				bool own = NextAnswer(out token, true);
 				if (!own)
 				{
-					if (lastResult == IRhinoGet.result.nothing && picked.Count >= Math.Max(1, minimumNumber)) { lastResult = IRhinoGet.result.@object; return lastResult; }
+					if ((lastResult == IRhinoGet.result.nothing || (token != null && CommandLine.IsEnter(token))) && picked.Count >= Math.Max(1, minimumNumber)) { lastResult = IRhinoGet.result.@object; return lastResult; }
 					if (lastResult == IRhinoGet.result.nothing && picked.Count > 0) continue;
 					if (lastResult == IRhinoGet.result.option || lastResult == IRhinoGet.result.number || lastResult == IRhinoGet.result.@string)
 					{

@@ -205,18 +205,32 @@ namespace Pritatia.Tests
 		[Fact]
 		public void P8_ExportMeshesWritesQuadPanelsAndRefusesTriangles()
 		{
-			// OrcaExportMeshes past its check: the picked meshes converted and written as GEO panels.
+			// OrcaExportMeshes past its check: two meshes picked by their typed ids and Enter, converted
+			// and written as GEO panels.
 			var quad = new OnMesh();
 			quad.SetVertex(0, new On3dPoint(0, 0, 0)); quad.SetVertex(1, new On3dPoint(2, 0, 0));
 			quad.SetVertex(2, new On3dPoint(2, 1, 0)); quad.SetVertex(3, new On3dPoint(0, 1, -0.5));
 			quad.SetQuad(0, 0, 1, 2, 3);
+			var moved = new OnMesh(quad);
+			var up = new OnXform();
+			up.Translation(0, 0, 1);
+			moved.Transform(up);
+			PlugInFixture.NewDocument();
+			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
+			Guid first = doc.AddMeshObject(quad).Attributes().m_uuid, second = doc.AddMeshObject(moved).Attributes().m_uuid;
 			string file = Path.Combine(Path.GetTempPath(), "p8-" + Guid.NewGuid().ToString("N") + ".geo");
 			try
 			{
+				Rhino.RhinoApp.SendKeystrokes(first + " " + second + " Enter", false);
+				var go = new MRhinoGetObject();
+				go.SetGeometryFilter(IRhinoGetObject.GEOMETRY_TYPE_FILTER.mesh_object);
+				Assert.Equal(IRhinoGet.result.@object, go.GetObjects(1, 0));
+				var picked = new List<IOnMesh>();
+				for (int i = 0; i < go.ObjectCount(); i++) picked.Add(go.Object(i).Mesh());
 				IList<FenleLio.Geometry.IMesh> geo = null;
-				Assert.True(MeshConversion.ToGeometryMeshes(new List<IOnMesh> { quad }, ref geo, true));
+				Assert.True(MeshConversion.ToGeometryMeshes(picked, ref geo, true));
 				Assert.True(PrecalGeoMesh.WritePrecalGeoMesh(geo, "MisaDex Model", file));
-				Assert.Equal(new[] { "MisaDex Model", "1", "0 0 0", "2 0 0", "2 1 0", "0 1 -0.5" }, File.ReadAllLines(file));
+				Assert.Equal(new[] { "MisaDex Model", "2", "0 0 0", "2 0 0", "2 1 0", "0 1 -0.5", "0 0 1", "2 0 1", "2 1 1", "0 1 0.5" }, File.ReadAllLines(file));
 
 				var triangle = new OnMesh(quad);
 				triangle.SetTriangle(0, 0, 1, 2);

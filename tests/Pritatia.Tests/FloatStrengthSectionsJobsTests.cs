@@ -217,13 +217,17 @@ namespace Pritatia.Tests
 		{
 			OnDrawnStations((doc, box, data, mdoc) =>
 			{
-				int before = doc.Objects.Count();
+				// Beside the stations, a buttock 1 m off the centreline.
+				Assert.True(data.SectionList.a(new Section(SectionType.Buttock, 0, 1, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Blue)), 0.001, 1));
+				data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", true, false);
+				data.SectionList.Draw(mdoc, true);
 				// OrcaCreateLinesDrawing past its check, with no design condition: the form (OK on the
-				// MisaDex sections), the drawing's layers, page and views, then each curve into the views.
+				// MisaDex sections, midship at 5), the drawing's layers, page and views, then each curve
+				// into the views and the section labels.
 				var command = new CreateLinesDrawing();
 				var form = new Pritatia.Forms.LinesDrawingForm(false, data);
-				Assert.Equal(DialogResult.OK, Drive(form, f => Click(f, "_btnOK")));
-				Assert.Equal(3, form.CurvesToDraw.Count);
+				Assert.Equal(DialogResult.OK, Drive(form, f => { Find(f, "_txtMidshipLocation").Text = "5"; Click(f, "_btnOK"); }));
+				Assert.Equal(4, form.CurvesToDraw.Count);
 				Set(command, "pritatiaPlugInData_0", data);
 				Set(command, "irhinoCommandContext_0", new InteractiveContext());
 				Set(command, "orcaManager_0", OrcaManager.b());
@@ -240,8 +244,11 @@ namespace Pritatia.Tests
 				Call(command, "method_8", new object[] { faceTo });
 				for (int p = 0; p < 3; p++)
 					if (form.AxesChecked) Call(command, "method_10", faceTo[p], p);
+				int stationLayer = -1;
+				var stationObjects = new List<int[]>();
 				foreach (MRhinoObject station in form.CurvesToDraw)
 				{
+					int first = doc.Objects.Count();
 					Call(command, "setCurveLayer", station, charac);
 					OnNurbsCurve nurbs = OnCurve.ConstCast(station.Geometry()).NurbsCurve();
 					OnPlane curvePlane = new OnPlane();
@@ -250,27 +257,44 @@ namespace Pritatia.Tests
 					foreach (string flag in new[] { "bool_5", "bool_1", "bool_6", "bool_3" }) Set(command, flag, false);
 					Call(command, "method_11", station, curvePlane);
 					Assert.True((Field<bool>(command, "bool_5") || Field<bool>(command, "bool_1") || Field<bool>(command, "bool_6")) && !Field<bool>(command, "bool_3"));
+					bool isStation = Field<bool>(command, "bool_5");
+					if (isStation) stationLayer = Field<int>(command, "int_9");
 					for (int view = 0; view < 3; view++)
 					{
 						object[] a = { nurbs.Duplicate(), new OnCurveArray() };
 						Call(command, "method_12", a);
 						object[] b = { a[1], new OnCurveArray(), new OnCurveArray() };
 						Call(command, "method_13", b);
+						// The buttock, 0 to 10 long, is split where it crosses midship into pieces aft and forward of it.
+						if (!isStation)
+						{
+							var sides = new[] { (OnCurveArray)b[1], (OnCurveArray)b[2] };
+							Assert.True(sides[0].Count() > 0 && sides[1].Count() > 0);
+							foreach (OnCurve piece in sides[0].Concat(sides[1]))
+								Assert.True(piece.BoundingBox().Max().x < 5 + 1e-6 || piece.BoundingBox().Min().x > 5 - 1e-6);
+						}
 						object[] c = { view, a[0], b[1], b[2], curvePlane, faceTo };
 						Call(command, "method_9", c);
 						Call(command, "method_15", c[1], view);
 						Call(command, "method_19", station, c[2], c[3], view);
 					}
+					if (isStation) stationObjects.Add(new[] { first, doc.Objects.Count() });
 				}
 				Call(command, "method_17");
+				// Each section labelled where it crosses its view's label line: the stations in the body
+				// view, the buttock in the profile.
+				var labels = new[] { "firstLeaders", "secondLeaders", "thirdLeaders", "fourthLeaders", "fifthLeaders" }
+					.SelectMany(f => Field<List<Leader>>(command, f)).Select(l => l.PlainText).OrderBy(t => t);
+				Assert.Equal(new[] { "1 m Btk", "1 m Sta", "5 m Sta", "9 m Sta" }, labels);
+				Assert.Equal(4, doc.Objects.Count(o => o.Attributes.LayerIndex == Field<int>(command, "int_7")));
 				// Three stations, each drawn in plan, profile and body view on the curves' layer, inside
 				// the views' boxes: in plan a line of the beam, in profile one of the depth, 4 m apart
 				// (bow to the left), and in the body view the whole 4 x 3 section, all at the page scale.
 				double sc = (double)page[1];
 				var lower = Field<On2dPoint[]>(command, "on2dPoint_0");
 				var upper = Field<On2dPoint[]>(command, "on2dPoint_1");
-				BoundingBox[] drawn = doc.Objects.Skip(before).Where(o => o.Attributes.LayerIndex == Field<int>(command, "int_9"))
-					.Select(o => o.Geometry.GetBoundingBox(true)).ToArray();
+				BoundingBox[] drawn = stationObjects.SelectMany(r => doc.Objects.Skip(r[0]).Take(r[1] - r[0]))
+					.Where(o => o.Attributes.LayerIndex == stationLayer).Select(o => o.Geometry.GetBoundingBox(true)).ToArray();
 				Assert.Equal(9, drawn.Length);
 				double[,] size = { { 0, 4 }, { 0, 3 }, { 4, 3 } };
 				for (int i = 0; i < 9; i++)

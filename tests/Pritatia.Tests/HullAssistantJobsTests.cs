@@ -161,11 +161,13 @@ namespace Pritatia.Tests
 		public void P4_LiftingStrakeUnderAVBottomHasItsWidthAndMeetsTheHull()
 		{
 			// As OrcaCreateStrake: a guide line on a 20 deg deadrise bottom, the strake getter's
-			// preview (drawn by the host as the pointer moves), then the command's surfaces.
+			// preview (drawn by the host as the pointer moves), then the command's surfaces, joined
+			// to the hull.
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			double tan = Math.Tan(20 * Math.PI / 180), w = 0.2;
 			Brep bottom = Brep.CreateEdgeSurface(new Curve[] { new LineCurve(new Point3d(0, 0, 0), new Point3d(10, 0, 0)), new LineCurve(new Point3d(0, 3, 3 * tan), new Point3d(10, 3, 3 * tan)) });
-			BrepFace face = new Rhino.DocObjects.ObjRef(doc.Objects.AddBrep(bottom)).Face();
+			var hull = new Rhino.DocObjects.ObjRef(doc.Objects.AddBrep(bottom));
+			BrepFace face = hull.Face();
 			CustomGetLiftingStrake getter = new CustomGetLiftingStrake(face, new LineCurve(new Point3d(1, 1, tan), new Point3d(9, 1, tan))) { Width = w };
 			object draw = Activator.CreateInstance(typeof(Rhino.Input.Custom.GetPointDrawEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { getter, new Point3d(5, 1, tan) }, null);
 			Call(getter, "OnDynamicDraw", draw);
@@ -178,13 +180,39 @@ namespace Pritatia.Tests
 			Assert.True(face.ClosestPoint(strake.PointAtStart, out su, out sv));
 			Assert.True(face.ClosestPoint(edge.PointAtStart, out eu, out ev));
 			Curve end = face.InterpolatedCurveOnSurfaceUV(new[] { new Point2d(su, sv), new Point2d(eu, ev) }, 0.0);
-			breps.Add(Brep.CreateEdgeSurface(new[] { end, new LineCurve(strake.PointAtStart, corner.PointAtStart), new LineCurve(corner.PointAtStart, edge.PointAtStart) }));
-			foreach (Brep b in Brep.JoinBreps(breps, tol)) doc.Objects.AddBrep(b);
+			Brep cap = Brep.CreateEdgeSurface(new[] { end, new LineCurve(strake.PointAtStart, corner.PointAtStart), new LineCurve(corner.PointAtStart, edge.PointAtStart) });
+			if (cap != null) breps.Add(cap);
+			Brep[] created = Brep.JoinBreps(breps, tol);
+			Assert.Single(created);
 			Curve[] outline = Curve.JoinCurves(new[] { end, strake, edge });
 			Assert.Single(outline);
 			Curve footprint = face.Pullback(outline[0], 0.1 * tol);
 			footprint.MakeClosed(0.1 * tol);
-			doc.Objects.AddCurve(face.Pushup(footprint, 0.1 * tol));
+			Curve position = face.Pushup(footprint, 0.1 * tol);
+			double mu, mv;
+			Assert.True(face.ClosestPoint(strake.PointAt(strake.Domain.Mid), out mu, out mv));
+			Vector3d normal = face.NormalAt(mu, mv);
+			Assert.True(normal.Unitize());
+			Brep splitter = Surface.CreateExtrusion(position, normal * tol * 4.0).ToBrep();
+			splitter.Translate(-normal * tol * 2.0);
+			Brep[] right = hull.Brep().Trim(splitter, tol);
+			splitter.Flip();
+			Brep[] left = hull.Brep().Trim(splitter, tol);
+			// The hull cut along the strake's outline: one side its footprint (the outline's area in
+			// the bottom's plane, where y runs 1 / cos 20 along it), the other the rest of the bottom.
+			Polyline p = ((PolylineCurve)position).ToPolyline();
+			double inside = 0;
+			for (int i = 0; i + 1 < p.Count; i++) inside += (p[i].X * p[i + 1].Y - p[i + 1].X * p[i].Y) / 2;
+			inside = Math.Abs(inside) * Math.Sqrt(1 + tan * tan);
+			double[] areas = { right.Sum(b => b.GetArea()), left.Sum(b => b.GetArea()) };
+			Assert.Equal(bottom.GetArea(), areas[0] + areas[1], 6);
+			Assert.Equal(1, areas.Min() / inside, 2);
+			var hullBreps = new List<Brep>(created);
+			hullBreps.AddRange(areas[0] > areas[1] ? right : left);
+			Brep[] joined = Brep.JoinBreps(hullBreps, tol);
+			Assert.Single(joined);
+			Assert.True(doc.Objects.Replace(hull.ObjectId, joined[0]));
+			Assert.Equal(areas.Max() + created[0].GetArea(), doc.Objects.Find(hull.ObjectId).Geometry is Brep replaced ? replaced.GetArea() : 0, 6);
 
 			// Full width between the tapers: the strake's bottom 0.2 wide at the guide's height, its
 			// outer edge up on the hull at (1.2, 1.2 tan 20); at both ends it runs out to the guide.
@@ -193,7 +221,7 @@ namespace Pritatia.Tests
 			Assert.Equal(1.0, box.Min.Y, 6); Assert.Equal(1 + w, box.Max.Y, 3);
 			Assert.Equal(tan, box.Min.Z, 6); Assert.Equal((1 + w) * tan, box.Max.Z, 3);
 			Assert.Equal(1.0, corner.PointAtStart.Y, 6); Assert.Equal(1.0, corner.PointAtEnd.Y, 6);
-			Assert.Equal(5, doc.Objects.Count());
+			Assert.Equal(1, doc.Objects.Count());
 		}
 
 		[Fact]
