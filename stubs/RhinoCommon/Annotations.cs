@@ -86,7 +86,6 @@ namespace Rhino.DocObjects
 		{
 			get { RhinoDoc d = Document ?? RhinoDoc.ActiveDoc; return d == null || Ref == null ? null : d.InstanceDefinitions.FindId(Ref.m_instance_definition_uuid); }
 		}
-		public Transform InstanceXform { get { return Ref == null ? Transform.Identity : Transform.FromOn(Ref.m_xform); } }
 	}
 
 	/// <summary>A block definition: a name and the objects it is made of.</summary>

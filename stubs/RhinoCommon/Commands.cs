@@ -53,9 +53,6 @@ namespace Rhino.Commands
 		public static Command[] GetCommandList() { lock (registered) return registered.ToArray(); }
 		/// <summary>Ids of the commands now running, innermost first.</summary>
 		public static Guid[] GetCommandStack() { lock (running) return running.ToArray(); }
-		public static bool InCommand() { lock (running) return running.Count > 0; }
-		public static bool InScriptRunnerCommand() { return InCommand(); }
-		public static bool IsCommand(string name) { return Find(name) != null; }
 		public static Guid LookupCommandId(string englishName, bool searchForEnglishName)
 		{
 			Command c = Find(englishName);
@@ -123,9 +120,7 @@ namespace Rhino.PlugIns
 		public string GetString(string key) { return GetString(key, null); }
 		public void SetString(string key, string value) { values[key] = value; }
 		public bool GetBool(string key, bool defaultValue) { string v; bool b; return values.TryGetValue(key, out v) && bool.TryParse(v, out b) ? b : defaultValue; }
-		public void SetBool(string key, bool value) { values[key] = value.ToString(); }
 		public int GetInteger(string key, int defaultValue) { string v; int i; return values.TryGetValue(key, out v) && int.TryParse(v, out i) ? i : defaultValue; }
-		public void SetInteger(string key, int value) { values[key] = value.ToString(); }
 		public bool TryGetString(string key, out string value) { return values.TryGetValue(key, out value); }
 	}
 
@@ -198,21 +193,6 @@ namespace Rhino.PlugIns
 			Commands.Command.Unregister(plugIn);
 			plugIn.OnShutdown();
 		}
-
-		/// <summary>Saves the plug-in's document data (as the host does when it saves a file).</summary>
-		public static bool WritePlugInDocument(PlugIn plugIn, RhinoDoc doc, Stream stream, FileIO.FileWriteOptions options)
-		{
-			if (!plugIn.ShouldCallWriteDocument(options)) return false;
-			FileIO.BinaryArchiveWriter w = new FileIO.BinaryArchiveWriter(stream);
-			plugIn.WriteDocument(doc, w, options);
-			return true;
-		}
-
-		/// <summary>Reads back the plug-in's document data.</summary>
-		public static void ReadPlugInDocument(PlugIn plugIn, RhinoDoc doc, Stream stream, FileIO.FileReadOptions options)
-		{
-			plugIn.ReadDocument(doc, new FileIO.BinaryArchiveReader(stream), options);
-		}
 	}
 
 	/// <summary>File types a file plug-in offers.</summary>
@@ -240,16 +220,6 @@ namespace Rhino.PlugIns
 	{
 		protected abstract FileTypeList AddFileTypes(FileIO.FileReadOptions options);
 		protected abstract bool ReadFile(string filename, int index, RhinoDoc doc, FileIO.FileReadOptions options);
-
-		/// <summary>Imports a file through the plug-in (as the host's Import does).</summary>
-		public static bool ImportFile(FileImportPlugIn plugIn, string filename, RhinoDoc doc)
-		{
-			FileIO.FileReadOptions options = new FileIO.FileReadOptions { ImportMode = true };
-			FileTypeList list = plugIn.AddFileTypes(options);
-			int index = list.IndexOf(filename);
-			if (index < 0) { CommandLine.Print("No file type of " + plugIn.Name + " reads " + filename + Environment.NewLine); return false; }
-			return plugIn.ReadFile(filename, index, doc, options);
-		}
 	}
 }
 
@@ -263,19 +233,12 @@ namespace Rhino.FileIO
 		public bool ImportReferenceMode { get; set; }
 		public bool InsertMode { get; set; }
 		public bool BatchMode { get; set; }
-		public bool UseScaleGeometry { get; set; }
 	}
 
 	/// <summary>How a file is written.</summary>
 	public class FileWriteOptions
 	{
 		public bool WriteUserData { get; set; } = true;
-		public bool WriteSelectedObjectsOnly { get; set; }
-		public bool WriteGeometryOnly { get; set; }
-		public bool IncludeHistory { get; set; } = true;
-		public bool IncludeRenderMeshes { get; set; } = true;
-		public bool IncludePreviewImage { get; set; } = true;
-		public bool SuppressDialogBoxes { get; set; } = true;
 		public int FileVersion { get; set; } = 6;
 	}
 
@@ -292,7 +255,6 @@ namespace Rhino.FileIO
 		public void WriteBool(bool v) { archive.WriteBool(v); }
 		public void WriteString(string v) { archive.WriteString(v); }
 		public void WriteGuid(Guid v) { archive.WriteUuid(v); }
-		public void WriteByteArray(byte[] bytes) { archive.WriteInt(bytes.Length); foreach (byte b in bytes) archive.WriteInt(b); }
 		public bool BeginWrite3dmChunk(uint typecode, int majorVersion, int minorVersion) { archive.BeginWrite3dmChunk(typecode, majorVersion); archive.WriteInt(minorVersion); return true; }
 		public bool BeginWrite3dmChunk(uint typecode, long value) { return archive.BeginWrite3dmChunk(typecode, value); }
 		public bool EndWrite3dmChunk() { return archive.EndWrite3dmChunk(); }
@@ -312,7 +274,6 @@ namespace Rhino.FileIO
 		public bool ReadBool() { bool v = false; archive.ReadBool(ref v); return v; }
 		public string ReadString() { string v = ""; archive.ReadString(ref v); return v; }
 		public Guid ReadGuid() { Guid v = Guid.Empty; archive.ReadUuid(ref v); return v; }
-		public byte[] ReadByteArray() { int n = ReadInt(); byte[] b = new byte[n]; for (int i = 0; i < n; i++) b[i] = (byte)ReadInt(); return b; }
 		public bool BeginRead3dmChunk(out uint typecode, out long value) { typecode = 0; value = 0; return archive.BeginRead3dmChunk(ref typecode, ref value); }
 		public bool BeginRead3dmChunk(uint typecode, out int majorVersion, out int minorVersion) { uint t = 0; majorVersion = 0; bool ok = archive.BeginRead3dmChunk(ref t, ref majorVersion); minorVersion = ReadInt(); return ok; }
 		public bool EndRead3dmChunk(bool suppressPartiallyReadChunkWarning) { return archive.EndRead3dmChunk(); }
@@ -330,14 +291,12 @@ namespace Rhino.Runtime
 		public static Brep FromOnBrep(object source) { OnBrep b = source as OnBrep; return b == null ? null : new Brep(b.DuplicateBrep()); }
 		public static Mesh FromOnMesh(object source) { OnMesh m = source as OnMesh; return m == null ? null : new Mesh(m.DuplicateMesh()); }
 		public static Surface FromOnSurface(object source) { OnSurface s = source as OnSurface; return s == null ? null : new Surface((OnSurface)s.Duplicate()); }
-		public static Curve FromOnCurve(object source) { OnCurve c = source as OnCurve; return c == null ? null : (Curve)GeometryBase.Wrap(c.DuplicateCurve()); }
 	}
 
 	/// <summary>Host helpers.</summary>
 	public static class HostUtils
 	{
 		public static bool RunningOnWindows { get { return Environment.OSVersion.Platform == PlatformID.Win32NT; } }
-		public static bool RunningInRhino { get { return false; } }
 	}
 }
 
@@ -395,7 +354,6 @@ namespace Rhino.ApplicationSettings
 		public static Color TrackingColor { get; set; } = Color.White;
 		public static Color FeedbackColor { get; set; } = Color.Black;
 		public static Color SelectedObjectColor { get; set; } = Color.Yellow;
-		public static Color DefaultLayerColor { get; set; } = Color.Black;
 	}
 }
 
@@ -421,7 +379,6 @@ namespace Rhino.Render
 		public string Name { get; set; } = "";
 		public Guid Id { get; } = Guid.NewGuid();
 		public Color DiffuseColor { get; set; } = Color.White;
-		public static RenderMaterial CreateBasicMaterial(DocObjects.Material material) { return new RenderMaterial { Name = material == null ? "" : material.Name, DiffuseColor = material == null ? Color.White : material.DiffuseColor }; }
 	}
 
 	/// <summary>The document's render materials.</summary>

@@ -26,16 +26,11 @@ namespace Rhino.Display
 		public Color Specular { get; set; } = Color.White;
 		public Color Emission { get; set; } = Color.Black;
 		public double Transparency { get; set; }
-		public double Shine { get; set; }
-		public bool IsTwoSided { get; set; }
 	}
 
 	/// <summary>Display settings of a pipeline.</summary>
 	public partial class DisplayPipelineAttributes
 	{
-		public bool ShowCurves { get; set; } = true;
-		public bool ShowSurfaceEdges { get; set; } = true;
-		public Color ObjectColor { get; set; } = Color.Black;
 		public string EnglishName { get; set; } = "Wireframe";
 	}
 
@@ -44,7 +39,6 @@ namespace Rhino.Display
 	{
 		public DisplayPipelineAttributes DisplayPipelineAttributes { get; } = new DisplayPipelineAttributes();
 		public RhinoViewport Viewport { get; } = new RhinoViewport();
-		public bool IsDynamicDisplay { get { return false; } }
 		public void DrawPoint(Point3d point) { }
 		public void DrawPoint(Point3d point, Color color) { }
 		public void DrawPoint(Point3d point, PointStyle style, int radius, Color color) { }
@@ -72,21 +66,14 @@ namespace Rhino.Display
 		public void DrawMeshShaded(Mesh mesh, DisplayMaterial material) { }
 		public void DrawMeshWires(Mesh mesh, Color color) { }
 		public void DrawMeshWires(Mesh mesh, Color color, int thickness) { }
-		public void DrawMeshFalseColors(Mesh mesh) { }
 		public void DrawDot(Point3d worldPosition, string text) { }
 		public void DrawDot(Point3d worldPosition, string text, Color dotColor, Color textColor) { }
 		public void Draw2dText(string text, Color color, Point3d worldPosition, bool middleJustified) { }
 		public void Draw2dText(string text, Color color, Point3d worldPosition, bool middleJustified, int height) { }
-		public void Draw3dText(string text, Color color, Plane textPlane, double height, string fontface) { }
 		public void DrawObject(DocObjects.RhinoObject rhinoObject) { }
 		public void DrawObject(DocObjects.RhinoObject rhinoObject, Transform xform) { }
 		public void DrawBox(BoundingBox box, Color color) { }
 		public void DrawBox(BoundingBox box, Color color, int thickness) { }
-		public void DrawConstructionPlane(DocObjects.ConstructionPlane constructionPlane) { }
-		public void PushModelTransform(Transform xform) { }
-		public void PopModelTransform() { }
-		public void EnableDepthWriting(bool enable) { }
-		public void EnableDepthTesting(bool enable) { }
 	}
 
 	/// <summary>A viewport (construction plane and projection of a view).</summary>
@@ -112,14 +99,7 @@ namespace Rhino.Display
 		}
 		/// <summary>The camera frame: the construction plane with its normal towards the viewer.</summary>
 		public bool GetCameraFrame(out Plane frame) { frame = ConstructionPlane(); return true; }
-		public Vector3d CameraDirection { get { return -ConstructionPlane().ZAxis; } }
-		public Point3d CameraLocation { get { return ConstructionPlane().Origin + ConstructionPlane().ZAxis * 100; } }
-		public bool ZoomExtents() { return true; }
-		public bool ZoomBoundingBox(BoundingBox box) { return true; }
-		public double GetPixelsPerUnit(Point3d point) { return 1.0; }
-		public bool GetFrustumLine(double screenX, double screenY, out Line worldLine) { worldLine = new Line(CameraLocation, CameraDirection); return true; }
 		public Size Size { get { return new Size(800, 600); } }
-		public Transform GetTransform(DocObjects.CoordinateSystem sourceSystem, DocObjects.CoordinateSystem destinationSystem) { return Transform.Identity; }
 		public DisplayModeDescription DisplayMode { get; set; } = new DisplayModeDescription();
 	}
 
@@ -144,10 +124,7 @@ namespace Rhino.Display
 		public void Redraw() { }
 		public bool Maximized { get; set; }
 		public bool Floating { get; set; }
-		public Rectangle ScreenRectangle { get { return new Rectangle(0, 0, 800, 600); } }
 		public Rectangle ClientRectangle { get { return new Rectangle(0, 0, 800, 600); } }
-		public Bitmap CaptureToBitmap() { return new Bitmap(800, 600); }
-		public Bitmap CaptureToBitmap(Size size) { return new Bitmap(Math.Max(1, size.Width), Math.Max(1, size.Height)); }
 		public bool Close() { RhinoDoc d = Document; return d != null && d.m.CloseRhinoView(m); }
 	}
 
@@ -183,7 +160,6 @@ namespace Rhino.Display
 		private bool enabled;
 		protected DisplayConduit() { }
 		public bool Enabled { get { return enabled; } set { enabled = value; } }
-		public Rhino.DocObjects.ObjectType SpaceFilter { get; set; }
 		protected virtual void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) { }
 		protected virtual void CalculateBoundingBoxZoomExtents(CalculateBoundingBoxEventArgs e) { }
 		protected virtual void PreDrawObjects(DrawEventArgs e) { }
@@ -204,6 +180,5 @@ namespace Rhino.DocObjects
 	{
 		public Plane Plane { get; set; } = Plane.WorldXY;
 		public string Name { get; set; } = "";
-		public double GridSpacing { get; set; } = 1.0;
 	}
 }

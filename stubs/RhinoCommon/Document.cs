@@ -59,9 +59,6 @@ namespace Rhino
 		public Render.GroundPlane GroundPlane { get; private set; }
 		public Render.RenderMaterialTable RenderMaterials { get; private set; }
 		public double ModelAbsoluteTolerance { get { return m.AbsoluteTolerance(); } set { m.SetAbsoluteTolerance(value); } }
-		public double ModelAngleToleranceDegrees { get { return m.AngleToleranceDegrees(); } }
-		public double ModelAngleToleranceRadians { get { return m.AngleToleranceRadians(); } }
-		public UnitSystem ModelUnitSystem { get { return (UnitSystem)(int)m.UnitSystem(); } set { m.SetUnitSystem((IOn.unit_system)(int)value); } }
 		public string Path { get { return m.GetPathName(); } }
 		public string Name { get { return m.GetTitle(); } }
 		public bool Modified { get { return m.IsModified(); } set { m.SetModifiedFlag(value); } }
@@ -131,10 +128,8 @@ namespace Rhino.DocObjects
 		public string Name { get { return a.m_name; } set { a.m_name = value ?? ""; } }
 		public int LayerIndex { get { return a.m_layer_index; } set { a.m_layer_index = value; } }
 		public Guid ObjectId { get { return a.m_uuid; } set { a.m_uuid = value; } }
-		public Color ObjectColor { get { return a.m_color.ToColor(); } set { a.m_color = new OnColor(value); } }
 		public ObjectColorSource ColorSource { get { return (ObjectColorSource)(int)a.ColorSource(); } set { a.SetColorSource((IOn.object_color_source)(int)value); } }
 		public ObjectMode Mode { get { return (ObjectMode)(int)a.Mode(); } set { a.SetMode((IOn.object_mode)(int)value); } }
-		public int MaterialIndex { get { return a.m_material_index; } set { a.m_material_index = value; } }
 		public bool Visible { get { return a.IsVisible(); } }
 		public bool SetUserString(string key, string value) { return a.SetUserString(key, value); }
 		public string GetUserString(string key) { string v = null; return a.GetUserString(key, ref v) ? v : null; }
@@ -185,7 +180,6 @@ namespace Rhino.DocObjects
 		public int Select(bool on) { return m.Select(on, true); }
 		public int Select(bool on, bool syncHighlight) { return m.Select(on, syncHighlight); }
 		public bool Highlight(bool enable) { return m.Highlight(enable); }
-		public bool CommitChanges() { return true; }
 		public string ShortDescription(bool plural) { return m.ShortDescription(plural); }
 		public BoundingBox GetBoundingBox() { return GeometryBase.ToBox(m.BoundingBox()); }
 		public Mesh[] GetMeshes(MeshType meshType) { OnMesh[] ms = null; m.GetMeshes(0, ref ms); return Array.ConvertAll(ms, x => (Mesh)GeometryBase.Wrap(x)); }
@@ -213,7 +207,6 @@ namespace Rhino.DocObjects
 		public BrepFace Face() { Brep b = Brep(); return b != null && b.Faces.Count > 0 ? b.Faces[0] : null; }
 		public Mesh Mesh() { return Geometry() as Mesh; }
 		public Rhino.Geometry.Point Point() { return Geometry() as Rhino.Geometry.Point; }
-		public ComponentIndex GeometryComponentIndex { get { return ComponentIndex.Unset; } }
 	}
 
 	/// <summary>A layer's settings.</summary>
@@ -225,7 +218,6 @@ namespace Rhino.DocObjects
 		internal Layer(IOnLayer l) { this.l = new OnLayer(l); }
 		/// <summary>A document's layer: reads and writes the table's own settings.</summary>
 		internal Layer(RhinoDoc doc, MRhinoLayer live) { this.doc = doc; l = live; }
-		public static Layer GetDefaultLayerProperties() { return new Layer(); }
 		public string Name { get { return l.m_name; } set { l.m_name = value; } }
 		public string FullPath { get { return l.m_name; } }
 		public Guid Id { get { return l.m_layer_id; } set { l.m_layer_id = value; } }
@@ -248,15 +240,10 @@ namespace Rhino.DocObjects
 	/// <summary>How objects are filtered when listed.</summary>
 	public class ObjectEnumeratorSettings
 	{
-		public bool NormalObjects { get; set; } = true;
-		public bool LockedObjects { get; set; } = true;
 		public bool HiddenObjects { get; set; }
 		public bool DeletedObjects { get; set; }
 		public bool SelectedObjectsFilter { get; set; }
-		public bool IncludeLights { get; set; }
 		public bool IncludeGrips { get; set; }
-		public bool IncludePhantoms { get; set; }
-		public bool ReferenceObjects { get; set; } = true;
 		public bool ActiveObjects { get; set; } = true;
 		public ObjectType ObjectTypeFilter { get; set; } = ObjectType.AnyObject;
 		public int LayerIndexFilter { get; set; } = -1;
@@ -296,16 +283,11 @@ namespace Rhino.DocObjects.Tables
 		public Guid AddMesh(Mesh mesh, ObjectAttributes attributes) { return Added(doc.m.AddMeshObject((OnMesh)mesh.On, A(attributes))); }
 		public Guid AddPoint(Point3d point) { return AddPoint(point, null); }
 		public Guid AddPoint(Point3d point, ObjectAttributes attributes) { return Added(doc.m.AddPointObject(new On3dPoint(point.X, point.Y, point.Z), A(attributes))); }
-		public Guid AddLine(Point3d from, Point3d to) { return AddCurve(new LineCurve(from, to)); }
-		public Guid AddLine(Line line, ObjectAttributes attributes) { return AddCurve(new LineCurve(line), attributes); }
 		public Guid AddPolyline(IEnumerable<Point3d> points) { return AddCurve(new PolylineCurve(points)); }
 		public Guid AddPolyline(IEnumerable<Point3d> points, ObjectAttributes attributes) { return AddCurve(new PolylineCurve(points), attributes); }
-		public Guid AddCircle(Circle circle) { return AddCurve(NurbsCurve.CreateFromCircle(circle)); }
-		public Guid AddSphere(Sphere sphere) { return AddBrep(sphere.ToBrep()); }
 		public Guid AddLeader(Leader leader) { return AddCurve(new PolylineCurve(leader.Points3D)); }
 		public Guid AddLeader(Leader leader, ObjectAttributes attributes) { return AddCurve(new PolylineCurve(leader.Points3D), attributes); }
 		public Guid AddLeader(string text, Plane plane, IEnumerable<Point2d> points) { List<Point3d> p = new List<Point3d>(); foreach (Point2d q in points) p.Add(plane.PointAt(q.X, q.Y)); return AddPolyline(p); }
-		public Guid AddTextDot(string text, Point3d location) { MRhinoTextDot d = new MRhinoTextDot(); d.SetTextString(text); d.SetPoint(new On3dPoint(location.X, location.Y, location.Z)); return doc.m.AddObject(d) ? Added(d) : Guid.Empty; }
 
 		public RhinoObject Find(Guid id) { return RhinoObject.Wrap(doc.m.LookupObject(id)); }
 		public RhinoObject FindId(Guid id) { return Find(id); }
@@ -373,12 +355,6 @@ namespace Rhino.DocObjects.Tables
 		{
 			foreach (MRhinoObject o in doc.m.SelectedObjectList()) yield return RhinoObject.Wrap(o);
 		}
-		public RhinoObject[] FindByLayer(Layer layer)
-		{
-			List<RhinoObject> r = new List<RhinoObject>();
-			foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted() && o.Attributes().m_layer_index == layer.LayerIndex) r.Add(RhinoObject.Wrap(o));
-			return r.ToArray();
-		}
 		public BoundingBox BoundingBox
 		{
 			get { BoundingBox b = Geometry.BoundingBox.Empty; foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted()) b.Union(GeometryBase.ToBox(o.BoundingBox())); return b; }
@@ -420,8 +396,6 @@ namespace Rhino.DocObjects.Tables
 		}
 		public int Add(string name, Color color) { return T.AddLayer(new OnLayer { m_name = name, m_color = new OnColor(color) }); }
 		public int Find(string name, bool ignoreDeletedLayers) { return T.FindLayer(name, ignoreDeletedLayers); }
-		public int FindByFullPath(string path, bool ignoreDeletedLayers) { return T.FindLayer(path, ignoreDeletedLayers); }
-		public int FindByFullPath(string path, int notFoundReturnValue) { int i = T.FindLayer(path); return i < 0 ? notFoundReturnValue : i; }
 		public Layer FindName(string name) { int i = T.FindLayer(name); return i < 0 ? null : this[i]; }
 		public Layer FindIndex(int index) { return this[index]; }
 		public bool Modify(Layer layer, int index, bool quiet) { return T.ModifyLayer(layer.l, index, quiet); }
@@ -436,7 +410,6 @@ namespace Rhino.DocObjects.Tables
 		private readonly RhinoDoc doc;
 		internal ViewTable(RhinoDoc doc) { this.doc = doc; }
 		public void Redraw() { }
-		public bool RedrawEnabled { get; set; } = true;
 		public Display.RhinoView ActiveView
 		{
 			get { MRhinoView v = RhUtil.RhinoApp().ActiveView(); return v == null ? null : new Display.RhinoView(v); }

@@ -251,7 +251,6 @@ namespace Rhino.Geometry
 		public int Count { get { return points.Count; } }
 		public Point3f this[int topologyVertexIndex] { get { return points[topologyVertexIndex]; } }
 		internal int TopologyVertexOf(int meshVertexIndex) { return topologyOf[meshVertexIndex]; }
-		public int[] MeshVertexIndices(int topologyVertexIndex) { return vertices[topologyVertexIndex].ToArray(); }
 
 		/// <summary>Indices of the faces that use the topology vertex.</summary>
 		public int[] ConnectedFaces(int topologyVertexIndex)

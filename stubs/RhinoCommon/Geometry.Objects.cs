@@ -43,7 +43,6 @@ namespace Rhino.Geometry
 		internal OnGeometry On { get { return on; } }
 		public DocObjects.ObjectType ObjectType { get { return DocObjects.RhinoObject.TypeOf(on); } }
 		public bool IsValid { get { return on != null && on.IsValid(); } }
-		public bool IsDocumentControlled { get; internal set; }
 		public BoundingBox GetBoundingBox(bool accurate) { return ToBox(on.BoundingBox()); }
 		public BoundingBox GetBoundingBox(Geometry.Transform xform) { OnGeometry g = on.Duplicate(); g.Transform(xform.ToOn()); return ToBox(g.BoundingBox()); }
 		public BoundingBox GetBoundingBox(Plane plane) { return GetBoundingBox(Geometry.Transform.ChangeBasis(Plane.WorldXY, plane)); }
@@ -102,23 +101,6 @@ namespace Rhino.Geometry
 			OnCurve a = null, b = null;
 			return C.Split(t, ref a, ref b) ? new[] { (Curve)Wrap(a), (Curve)Wrap(b) } : new Curve[0];
 		}
-		public Point3d[] DivideEquidistant(double distance)
-		{
-			List<Point3d> pts = new List<Point3d>();
-			double len = GetLength();
-			if (distance <= 0 || len <= 0) return pts.ToArray();
-			int n = (int)Math.Floor(len / distance);
-			Interval d = Domain;
-			for (int i = 0; i <= n; i++) pts.Add(PointAt(d.ParameterAt(i * distance / len)));
-			return pts.ToArray();
-		}
-		public double[] DivideByCount(int segmentCount, bool includeEnds)
-		{
-			List<double> ts = new List<double>();
-			Interval d = Domain;
-			for (int i = includeEnds ? 0 : 1; i <= (includeEnds ? segmentCount : segmentCount - 1); i++) ts.Add(d.ParameterAt((double)i / segmentCount));
-			return ts.ToArray();
-		}
 
 		/// <summary>Joins curves whose ends meet within tolerance.</summary>
 		public static Curve[] JoinCurves(IEnumerable<Curve> curves, double tolerance)
@@ -130,7 +112,6 @@ namespace Rhino.Geometry
 			return Array.ConvertAll(output ?? new OnCurve[0], c => (Curve)Wrap(c));
 		}
 		public static Curve[] JoinCurves(IEnumerable<Curve> curves) { return JoinCurves(curves, 0.001); }
-		public static Curve CreateInterpolatedCurve(IEnumerable<Point3d> points, int degree) { return new PolylineCurve(points); }
 	}
 
 	/// <summary>A curve of a kind the newer SDK has no class for here.</summary>
@@ -218,11 +199,8 @@ namespace Rhino.Geometry
 	{
 		private readonly OnBrepFace face;
 		internal BrepFace(OnBrepFace face) : base(face.SurfaceOf()) { this.face = face; }
-		public int FaceIndex { get { return face.m_face_index; } }
-		public bool OrientationIsReversed { get { return face.m_bRev; } }
 		public Brep Brep { get { return new Brep(face.Brep()); } }
 		public Brep DuplicateFace(bool duplicateMeshes) { OnBrep b = new OnBrep(); b.NewFace((OnSurface)face.SurfaceOf().Duplicate()).m_bRev = face.m_bRev; return new Brep(b); }
-		public Surface UnderlyingSurface() { return new Surface(face.SurfaceOf()); }
 	}
 
 	/// <summary>The faces of a brep.</summary>
@@ -250,7 +228,6 @@ namespace Rhino.Geometry
 		public double GetArea() { return B.GetArea(); }
 
 		public static Brep CreateFromBox(BoundingBox box) { return new Brep(OnBrep.FromBox(new OnBoundingBox(P(box.Min), P(box.Max)))); }
-		public static Brep CreateFromSurface(Surface surface) { return surface == null ? null : new Brep(((OnSurface)surface.On.Duplicate()).BrepForm()); }
 
 		/// <summary>A sphere as one NURBS-grid face.</summary>
 		public static Brep CreateFromSphere(Sphere sphere)
@@ -302,7 +279,6 @@ namespace Rhino.Geometry
 
 		/// <summary>Boolean operations are not computed by this stand-in: the first operand is returned.</summary>
 		public static Brep[] CreateBooleanDifference(Brep first, Brep second, double tolerance) { return first == null ? null : new[] { first.DuplicateBrep() }; }
-		public static Brep[] CreateBooleanUnion(IEnumerable<Brep> breps, double tolerance) { return new List<Brep>(breps).ToArray(); }
 	}
 
 	/// <summary>Settings for meshing.</summary>
@@ -312,10 +288,7 @@ namespace Rhino.Geometry
 		public MeshingParameters() { }
 		public MeshingParameters(double density) { on.m_grid_min_count = (int)(16 + density * 240); }
 		public static MeshingParameters Default { get { return new MeshingParameters(); } }
-		public static MeshingParameters Coarse { get { return new MeshingParameters { GridMinCount = 16 }; } }
 		public static MeshingParameters Smooth { get { return new MeshingParameters { GridMinCount = 256 }; } }
-		public static MeshingParameters FastRenderMesh { get { return new MeshingParameters(); } }
-		public static MeshingParameters QualityRenderMesh { get { return new MeshingParameters { GridMinCount = 256 }; } }
 		public bool SimplePlanes { get { return on.m_bSimplePlanes; } set { on.m_bSimplePlanes = value; } }
 		public bool RefineGrid { get { return on.m_bRefine; } set { on.m_bRefine = value; } }
 		public bool JaggedSeams { get { return on.m_bJaggedSeams; } set { on.m_bJaggedSeams = value; } }
@@ -342,7 +315,6 @@ namespace Rhino.Geometry
 		public Point3f this[int index] { get { On3dPoint p = mesh.m_V[index]; return new Point3f((float)p.x, (float)p.y, (float)p.z); } set { mesh.m_V[index] = new On3dPoint(value.X, value.Y, value.Z); } }
 		public int Add(double x, double y, double z) { mesh.m_V.Add(new On3dPoint(x, y, z)); return mesh.m_V.Count - 1; }
 		public int Add(Point3d p) { return Add(p.X, p.Y, p.Z); }
-		public Point3d[] ToPoint3dArray() { return mesh.m_V.ConvertAll(p => new Point3d(p.x, p.y, p.z)).ToArray(); }
 		public IEnumerator<Point3f> GetEnumerator() { for (int i = 0; i < Count; i++) yield return this[i]; }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -376,8 +348,6 @@ namespace Rhino.Geometry
 		private readonly OnMesh mesh;
 		internal MeshFaceList(OnMesh mesh) { this.mesh = mesh; }
 		public int Count { get { return mesh.m_F.Count; } }
-		public int QuadCount { get { return mesh.m_F.FindAll(f => f.IsQuad()).Count; } }
-		public int TriangleCount { get { return mesh.m_F.FindAll(f => f.IsTriangle()).Count; } }
 		public MeshFace this[int index] { get { int[] v = mesh.m_F[index].vi; return new MeshFace(v[0], v[1], v[2], v[3]); } }
 		public int AddFace(int a, int b, int c) { return AddFace(a, b, c, c); }
 		public int AddFace(int a, int b, int c, int d) { mesh.SetQuad(mesh.m_F.Count, a, b, c, d); return mesh.m_F.Count - 1; }
@@ -412,8 +382,6 @@ namespace Rhino.Geometry
 		public void Append(Mesh other) { M.Append(other.M); }
 		public void Flip(bool vertexNormals, bool faceNormals, bool faceOrientation) { if (faceOrientation) M.Flip(); }
 		public Mesh DuplicateMesh() { Mesh m = new Mesh(M.DuplicateMesh()); CopyUserDictionaryTo(m); return m; }
-		public bool Compact() { return true; }
-		public bool Normals_ComputeNormals() { return M.ComputeVertexNormals(); }
 
 		/// <summary>A grid mesh of each brep face.</summary>
 		public static Mesh[] CreateFromBrep(Brep brep, MeshingParameters parameters)

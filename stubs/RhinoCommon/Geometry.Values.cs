@@ -13,7 +13,6 @@ namespace Rhino
 		public const double ZeroTolerance = 1.0e-12;
 		public const double SqrtEpsilon = 1.490116119385e-8;
 		public static double ToRadians(double degrees) { return degrees * Math.PI / 180.0; }
-		public static double ToDegrees(double radians) { return radians * 180.0 / Math.PI; }
 		public static bool IsValidDouble(double x) { return x != UnsetValue && !double.IsNaN(x) && !double.IsInfinity(x); }
 		public static double Clamp(double v, double lo, double hi) { return v < lo ? lo : v > hi ? hi : v; }
 	}
@@ -36,7 +35,6 @@ namespace Rhino.Geometry
 		public double this[int i] { get { return i == 0 ? X : i == 1 ? Y : Z; } set { if (i == 0) X = value; else if (i == 1) Y = value; else Z = value; } }
 		public double DistanceTo(Point3d p) { return (p - this).Length; }
 		public void Transform(Transform xform) { this = xform * this; }
-		public bool EpsilonEquals(Point3d p, double e) { return Math.Abs(X - p.X) <= e && Math.Abs(Y - p.Y) <= e && Math.Abs(Z - p.Z) <= e; }
 		public static Point3d operator +(Point3d a, Vector3d b) { return new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
 		public static Point3d operator +(Point3d a, Point3d b) { return new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
 		public static Point3d operator -(Point3d a, Vector3d b) { return new Point3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
@@ -78,12 +76,10 @@ namespace Rhino.Geometry
 		public static Vector3d Zero { get { return new Vector3d(0, 0, 0); } }
 		public static Vector3d Unset { get { return new Vector3d(RhinoMath.UnsetValue, RhinoMath.UnsetValue, RhinoMath.UnsetValue); } }
 		public double Length { get { return Math.Sqrt(X * X + Y * Y + Z * Z); } }
-		public double SquareLength { get { return X * X + Y * Y + Z * Z; } }
 		public bool IsValid { get { return RhinoMath.IsValidDouble(X) && RhinoMath.IsValidDouble(Y) && RhinoMath.IsValidDouble(Z); } }
 		public bool IsZero { get { return X == 0 && Y == 0 && Z == 0; } }
 		public bool IsTiny() { return IsTiny(RhinoMath.ZeroTolerance); }
 		public bool IsTiny(double tolerance) { return Math.Abs(X) <= tolerance && Math.Abs(Y) <= tolerance && Math.Abs(Z) <= tolerance; }
-		public bool IsUnitVector { get { return Math.Abs(Length - 1) <= RhinoMath.SqrtEpsilon; } }
 		public double this[int i] { get { return i == 0 ? X : i == 1 ? Y : Z; } set { if (i == 0) X = value; else if (i == 1) Y = value; else Z = value; } }
 		public bool Unitize() { double l = Length; if (l <= 0) return false; X /= l; Y /= l; Z /= l; return true; }
 		public bool Reverse() { X = -X; Y = -Y; Z = -Z; return true; }
@@ -146,7 +142,6 @@ namespace Rhino.Geometry
 		public bool IsValid { get { return RhinoMath.IsValidDouble(T0) && RhinoMath.IsValidDouble(T1); } }
 		public double ParameterAt(double s) { return (1 - s) * T0 + s * T1; }
 		public double NormalizedParameterAt(double t) { double l = T1 - T0; return l == 0 ? 0 : (t - T0) / l; }
-		public bool IncludesParameter(double t) { return t >= Min && t <= Max; }
 	}
 
 	/// <summary>A 4x4 transform.</summary>
@@ -167,7 +162,6 @@ namespace Rhino.Geometry
 		public double M21 { get { return this[2, 1]; } set { this[2, 1] = value; } }
 		public double M22 { get { return this[2, 2]; } set { this[2, 2] = value; } }
 		public double M23 { get { return this[2, 3]; } set { this[2, 3] = value; } }
-		public double M30 { get { return this[3, 0]; } set { this[3, 0] = value; } }
 		public double M31 { get { return this[3, 1]; } set { this[3, 1] = value; } }
 		public double M32 { get { return this[3, 2]; } set { this[3, 2] = value; } }
 		public double M33 { get { return this[3, 3]; } set { this[3, 3] = value; } }
@@ -205,8 +199,6 @@ namespace Rhino.Geometry
 			return FromOn(x);
 		}
 		public static Transform Mirror(Plane plane) { return Mirror(plane.Origin, plane.ZAxis); }
-		/// <summary>Maps plane0's frame onto plane1's.</summary>
-		public static Transform PlaneToPlane(Plane plane0, Plane plane1) { return plane1.ToWorld() * plane0.ToWorld().Inverse(); }
 		public static Transform ChangeBasis(Plane plane0, Plane plane1) { return plane1.ToWorld().Inverse() * plane0.ToWorld(); }
 		public static Transform PlanarProjection(Plane plane)
 		{
@@ -271,8 +263,6 @@ namespace Rhino.Geometry
 		public Plane(Plane other) : this() { Origin = other.Origin; XAxis = other.XAxis; YAxis = other.YAxis; ZAxis = other.ZAxis; }
 
 		public static Plane WorldXY { get { return new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis); } }
-		public static Plane WorldYZ { get { return new Plane(Point3d.Origin, Vector3d.YAxis, Vector3d.ZAxis); } }
-		public static Plane WorldZX { get { return new Plane(Point3d.Origin, Vector3d.ZAxis, Vector3d.XAxis); } }
 		public static Plane Unset { get { return new Plane { Origin = Point3d.Unset, XAxis = Vector3d.Unset, YAxis = Vector3d.Unset, ZAxis = Vector3d.Unset }; } }
 		public bool IsValid { get { return Origin.IsValid && Math.Abs(ZAxis.Length - 1) < 1e-8; } }
 
@@ -292,7 +282,6 @@ namespace Rhino.Geometry
 		public bool Translate(Vector3d delta) { Origin = Origin + delta; return true; }
 		public bool Rotate(double angle, Vector3d axis) { return Transform(Geometry.Transform.Rotation(angle, axis, Origin)); }
 		public void Flip() { Vector3d x = XAxis; XAxis = YAxis; YAxis = x; ZAxis = -ZAxis; }
-		public double[] GetPlaneEquation() { return new[] { ZAxis.X, ZAxis.Y, ZAxis.Z, -(ZAxis * new Vector3d(Origin)) }; }
 		internal Transform ToWorld()
 		{
 			Transform t = Geometry.Transform.Identity;
@@ -350,7 +339,6 @@ namespace Rhino.Geometry
 		public Line(double x0, double y0, double z0, double x1, double y1, double z1) { From = new Point3d(x0, y0, z0); To = new Point3d(x1, y1, z1); }
 		public double Length { get { return From.DistanceTo(To); } }
 		public Vector3d Direction { get { return To - From; } }
-		public Vector3d UnitTangent { get { Vector3d d = Direction; d.Unitize(); return d; } }
 		public bool IsValid { get { return From.IsValid && To.IsValid && From != To; } }
 		public Point3d PointAt(double t) { return From + (To - From) * t; }
 		public double ClosestParameter(Point3d p) { Vector3d d = Direction; double dd = d * d; return dd == 0 ? 0 : ((p - From) * d) / dd; }
@@ -370,7 +358,6 @@ namespace Rhino.Geometry
 		public Circle(Plane plane, Point3d center, double radius) { Plane p = plane; p.Origin = center; Plane = p; Radius = radius; }
 		public Point3d Center { get { return Plane.Origin; } set { Plane p = Plane; p.Origin = value; Plane = p; } }
 		public Vector3d Normal { get { return Plane.ZAxis; } }
-		public double Circumference { get { return 2 * Math.PI * Radius; } }
 		public double Diameter { get { return 2 * Radius; } }
 		public bool IsValid { get { return Radius > 0 && Plane.IsValid; } }
 		public Point3d PointAt(double t) { return Plane.PointAt(Radius * Math.Cos(t), Radius * Math.Sin(t)); }
@@ -388,7 +375,6 @@ namespace Rhino.Geometry
 		public static Sphere Unset { get { return new Sphere(Point3d.Unset, RhinoMath.UnsetValue); } }
 		public bool IsValid { get { return Center.IsValid && Radius > 0 && RhinoMath.IsValidDouble(Radius); } }
 		public double Diameter { get { return 2 * Radius; } }
-		public Plane EquatorialPlane { get { return new Plane(Center, Vector3d.ZAxis); } }
 		public Brep ToBrep() { return Brep.CreateFromSphere(this); }
 	}
 
@@ -418,7 +404,6 @@ namespace Rhino.Geometry
 		public Point3d Last { get { return this[Count - 1]; } }
 		public void Transform(Transform xform) { for (int i = 0; i < Count; i++) this[i] = xform * this[i]; }
 		public PolylineCurve ToNurbsCurve() { return new PolylineCurve(this); }
-		public PolylineCurve ToPolylineCurve() { return new PolylineCurve(this); }
 		public BoundingBox BoundingBox { get { return new BoundingBox(this); } }
 	}
 }

@@ -50,17 +50,6 @@ namespace Rhino.Input
 			return gs.CommandResult();
 		}
 
-		public static Result GetOneObject(string prompt, bool acceptNothing, ObjectType filter, out ObjRef objref)
-		{
-			Custom.GetObject go = new Custom.GetObject();
-			go.SetCommandPrompt(prompt);
-			go.GeometryFilter = filter;
-			go.AcceptNothing(acceptNothing);
-			GetResult r = go.Get();
-			objref = r == GetResult.Object ? go.Object(0) : null;
-			return go.CommandResult();
-		}
-
 		public static Result GetMultipleObjects(string prompt, bool acceptNothing, ObjectType filter, out ObjRef[] rhObjects)
 		{
 			Custom.GetObject go = new Custom.GetObject();
@@ -156,13 +145,6 @@ namespace Rhino.Input.Custom
 			return i;
 		}
 		public int AddOptionDouble(string englishName, ref OptionDouble numberValue, string prompt) { return AddOptionDouble(englishName, ref numberValue); }
-		public int AddOptionInteger(string englishName, ref OptionInteger intValue)
-		{
-			OptionInteger d = intValue;
-			int i = G.AddCommandOptionInteger(new MRhinoCommandOptionName(englishName), d.CurrentValue, null);
-			optionSinks.Add(new KeyValuePair<int, Action<IRhinoCommandOption>>(i, o => d.CurrentValue = (int)o.m_number_option_value));
-			return i;
-		}
 
 		public int OptionIndex() { return G.OptionIndex(); }
 		public CommandLineOption Option() { IRhinoCommandOption o = G.Option(); return o == null ? null : new CommandLineOption(o); }
@@ -243,16 +225,10 @@ namespace Rhino.Input.Custom
 		private ObjectType filter = ObjectType.AnyObject;
 		public ObjectType GeometryFilter { get { return filter; } set { filter = value; g.SetGeometryFilter((uint)value); } }
 		public bool SubObjectSelect { get; set; }
-		public bool GroupSelect { get; set; }
 		public bool ReferenceObjectSelect { get; set; } = true;
-		public bool DeselectAllBeforePostSelect { get; set; } = true;
-		public bool OneByOnePostSelect { get; set; }
-		public bool ObjectsWerePreselected { get; private set; }
 		public void EnablePreSelect(bool enable, bool ignoreUnacceptablePreselectedObjects) { g.EnablePreSelect(enable); }
 		public void EnablePostSelect(bool enable) { g.EnablePostSelect(enable); }
 		public void EnableClearObjectsOnEntry(bool enable) { g.EnableClearObjectsOnEntry(enable); }
-		public void EnableHighlight(bool enable) { }
-		public void EnableUnselectObjectsOnExit(bool enable) { }
 		public void DisablePreSelect() { g.EnablePreSelect(false); }
 		public GetResult Get() { return Convert(g.GetObjects(1, 1)); }
 		public GetResult GetMultiple(int minimumNumber, int maximumNumber) { return Convert(g.GetObjects(minimumNumber, maximumNumber)); }
@@ -278,11 +254,7 @@ namespace Rhino.Input.Custom
 		internal GetPointMouseEventArgs(GetPoint source, Point3d point) { Source = source; Point = point; Viewport = new Display.RhinoViewport(); }
 		public GetPoint Source { get; private set; }
 		public Point3d Point { get; private set; }
-		public System.Drawing.Point WindowPoint { get { return System.Drawing.Point.Empty; } }
 		public Display.RhinoViewport Viewport { get; private set; }
-		public bool LeftButtonDown { get { return true; } }
-		public bool ShiftKeyDown { get { return false; } }
-		public bool ControlKeyDown { get { return false; } }
 	}
 
 	/// <summary>Asks for a point ("x,y,z"); the point passes through OnMouseMove and OnDynamicDraw.</summary>
@@ -295,10 +267,7 @@ namespace Rhino.Input.Custom
 		public event EventHandler<GetPointMouseEventArgs> MouseMove;
 		public System.Drawing.Color DynamicDrawColor { get; set; } = System.Drawing.Color.White;
 		public bool PermitObjectSnap(bool permit) { return true; }
-		public void PermitOrthoSnap(bool permit) { }
-		public void PermitElevatorMode(int permitMode) { }
 		public void SetBasePoint(Point3d point, bool showDistanceInStatusBar) { basePoint = point; }
-		public bool TryGetBasePoint(out Point3d point) { point = basePoint; return basePoint.IsValid; }
 		public void DrawLineFromPoint(Point3d point, bool showDistanceInStatusBar) { basePoint = point; }
 		/// <summary>Typed points are moved onto the constraint.</summary>
 		public bool Constrain(Plane plane, bool allowElevator) { return g.Constrain(GeometryBase.Pl(plane)); }

@@ -544,11 +544,7 @@ namespace RMA.OpenNURBS
 		public double[] m_b = new double[2];
 		public bool IsPointEvent() { return m_type == 1; }
 		public bool IsCSXEvent() { return true; }
-		public bool IsCCXEvent() { return false; }
 		public double get_m_a(int i) { return m_a[i]; }
-		public double get_m_b(int i) { return m_b[i]; }
-		public On3dPoint get_m_A(int i) { return m_A[i]; }
-		public On3dPoint get_m_B(int i) { return m_B[i]; }
 		public bool IsOverlapEvent() { return m_type == 2; }
 	}
 
@@ -1076,11 +1072,9 @@ namespace RMA.OpenNURBS
 		public int m_face_index;
 		public int m_si;
 		public bool m_bRev;
-		public int m_face_material_channel;
 		public OnBrepFace() { }
 		public OnSurface SurfaceOf() { return brep.m_S[m_si]; }
 		public OnBrep Brep() { return brep; }
-		public OnSurface NurbsSurfaceOf() { return brep.m_S[m_si]; }
 	}
 
 	/// <summary>An edge of a brep.</summary>
@@ -1089,7 +1083,6 @@ namespace RMA.OpenNURBS
 		public int m_edge_index;
 		public OnCurve m_curve;
 		public OnBrepEdge() { }
-		public OnCurve EdgeCurveOf() { return m_curve; }
 		public OnCurve DuplicateCurve() { return m_curve == null ? null : m_curve.DuplicateCurve(); }
 	}
 
@@ -1270,7 +1263,6 @@ namespace RMA.OpenNURBS
 		public bool m_bSimplePlanes;
 		public bool m_bRefine = true;
 		public bool m_bJaggedSeams;
-		public bool m_bComputeCurvature;
 		public double m_tolerance;
 		public double m_relative_tolerance;
 		public double m_min_edge_length = 0.0001;
@@ -1337,8 +1329,6 @@ namespace RMA.OpenNURBS
 		public bool SetVertex(int i, IOn3dPoint p) { while (m_V.Count <= i) m_V.Add(new On3dPoint()); m_V[i] = new On3dPoint(p); return true; }
 		public bool SetTriangle(int i, int a, int b, int c) { return SetQuad(i, a, b, c, c); }
 		public bool SetQuad(int i, int a, int b, int c, int d) { while (m_F.Count <= i) m_F.Add(new OnMeshFace()); m_F[i].vi = new[] { a, b, c, d }; return true; }
-		public bool HasVertexNormals() { return m_N.Count == m_V.Count && m_V.Count > 0; }
-		public bool ComputeVertexNormals() { m_N.Clear(); foreach (On3dPoint p in m_V) m_N.Add(new On3dVector(0, 0, 1)); return true; }
 		public bool ComputeFaceNormals()
 		{
 			m_FN.Clear();

@@ -11,9 +11,7 @@ namespace RMA.OpenNURBS
 	{
 		public const double On_UNSET_VALUE = -1.23432101234321e+308;
 		public const double On_ZERO_TOLERANCE = 1.0e-12;
-		public const double On_PI = Math.PI;
 
-		public static On3dPoint On_origin { get { return new On3dPoint(); } }
 		public static On3dVector On_xaxis { get { return new On3dVector(1, 0, 0); } }
 		public static On3dVector On_yaxis { get { return new On3dVector(0, 1, 0); } }
 		public static On3dVector On_zaxis { get { return new On3dVector(0, 0, 1); } }
@@ -113,10 +111,8 @@ namespace RMA.OpenNURBS
 		public OnColor m_color { get; set; } = new OnColor();
 		public bool m_bVisible = true;
 		public bool m_bLocked;
-		public int m_iges_level = -1;
 		public int m_material_index = -1;
 		public int m_linetype_index = -1;
-		public int m_display_material_index = -1;
 
 		public OnLayer() { }
 		public OnLayer(IOnLayer other) { CopyFrom(other); }
@@ -139,7 +135,6 @@ namespace RMA.OpenNURBS
 		public bool SetLayerName(string name) { m_name = name; return true; }
 		public string LayerName() { return m_name; }
 		public int LayerIndex() { return m_layer_index; }
-		public void SetLayerIndex(int index) { m_layer_index = index; }
 		public void SetColor(IOnColor c) { m_color = new OnColor(c); }
 		public OnColor Color() { return m_color; }
 	}
@@ -207,13 +202,10 @@ namespace RMA.OpenNURBS
 		public int LayerIndex() { return m_layer_index; }
 		public bool SetUserString(string key, string value) { if (value == null) userStrings.Remove(key); else userStrings[key] = value; return true; }
 		public bool GetUserString(string key, ref string value) { return userStrings.TryGetValue(key, out value); }
-		public int UserStringCount() { return userStrings.Count; }
 		public bool IsVisible() { return visible && mode != IOn.object_mode.hidden_object; }
 		public void SetVisible(bool isVisible) { visible = isVisible; }
 		public void AddToGroup(int groupIndex) { if (!groups.Contains(groupIndex)) groups.Add(groupIndex); }
-		public void RemoveFromGroup(int groupIndex) { groups.Remove(groupIndex); }
 		public int[] GetGroupList() { return groups.ToArray(); }
-		public int GroupCount() { return groups.Count; }
 	}
 
 	/// <summary>The notes text of a model.</summary>
@@ -238,10 +230,6 @@ namespace RMA.OpenNURBS
 	{
 		public OnPlane m_plane { get; set; } = new OnPlane();
 		public string m_name { get; set; } = "";
-		public double m_grid_spacing = 1.0;
-		public int m_grid_line_count = 70;
-		public int m_grid_thick_frequency = 5;
-		public bool m_bDepthBuffer = true;
 		public On3dmConstructionPlane() { }
 		public On3dmConstructionPlane(IOn3dmConstructionPlane other) { m_plane = new OnPlane(other.m_plane); m_name = other.m_name; }
 		public void Default() { m_plane = new OnPlane(); m_name = ""; }
@@ -278,9 +266,7 @@ namespace RMA.OpenNURBS
 		public double TextHeight() { return textHeight; }
 		public double m_textheight { get { return textHeight; } set { textHeight = value; } }
 		public void SetTextHeight(double h) { textHeight = h; }
-		public double TextGap() { return textGap; }
 		public void SetTextGap(double g) { textGap = g; }
-		public double LeaderArrowSize() { return leaderArrowSize; }
 		public void SetLeaderArrowSize(double s) { leaderArrowSize = s; }
 		public IOnDimStyle.eArrowType LeaderArrowType() { return leaderArrowType; }
 		public void SetLeaderArrowType(IOnDimStyle.eArrowType t) { leaderArrowType = t; }
@@ -321,7 +307,6 @@ namespace RMA.OpenNURBS
 		public OnGroup(OnGroup other) { name = other.name; m_group_index = other.m_group_index; m_group_id = other.m_group_id; }
 		public string GroupName() { return name; }
 		public bool SetGroupName(string groupName) { name = groupName ?? ""; return true; }
-		public int GroupIndex() { return m_group_index; }
 	}
 
 	/// <summary>A chunked binary archive over a stream (writes and reads back what it wrote).</summary>
@@ -342,7 +327,6 @@ namespace RMA.OpenNURBS
 		}
 
 		public int Archive3dmVersion() { return version; }
-		public void SetArchive3dmVersion(int v) { version = v; }
 
 		public bool WriteInt(int i) { writer.Write(i); return true; }
 		public bool ReadInt(ref int i) { if (stream.Position + 4 > stream.Length) return false; i = reader.ReadInt32(); return true; }

@@ -34,8 +34,6 @@ namespace RMA.Rhino
 	public class MRhinoAppModelAidSettings
 	{
 		public double m_nudge_key_step = 1.0;
-		public bool m_ortho_mode;
-		public bool m_grid_snap;
 	}
 
 	/// <summary>View settings.</summary>
@@ -174,10 +172,6 @@ namespace RMA.Rhino
 	public class MSupportChannels
 	{
 		public const uint SC_CALCBOUNDINGBOX = 0x00000001;
-		public const uint SC_PREDRAWOBJECTS = 0x00000020;
-		public const uint SC_DRAWOBJECT = 0x00000080;
-		public const uint SC_POSTDRAWOBJECTS = 0x00000100;
-		public const uint SC_DRAWFOREGROUND = 0x00000200;
 		public const uint SC_DRAWOVERLAY = 0x00000400;
 		public MSupportChannels(uint channels) { Channels = channels; }
 		public uint Channels { get; private set; }
@@ -195,7 +189,6 @@ namespace RMA.Rhino
 		internal MRhinoViewport viewport;
 		private readonly Stack<uint> objectColors = new Stack<uint>();
 		public MRhinoViewport GetRhinoVP() { return viewport; }
-		public MRhinoViewport VP() { return viewport; }
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to) { }
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to, uint color) { }
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to, uint color, int thickness) { }
@@ -219,10 +212,6 @@ namespace RMA.Rhino
 		public void DrawString(string text, uint color, On2dPoint point, bool middleJustified, int height) { }
 		public void PushObjectColor(uint color) { objectColors.Push(color); }
 		public void PopObjectColor() { if (objectColors.Count > 0) objectColors.Pop(); }
-		public void PushDepthWriting(bool enable) { }
-		public void PopDepthWriting() { }
-		public void PushDepthTesting(bool enable) { }
-		public void PopDepthTesting() { }
 	}
 
 	/// <summary>Hooks into the display pipeline; enabled conduits are kept, nothing is drawn.</summary>
@@ -298,9 +287,7 @@ namespace RMA.Rhino
 		public void DrawSurface(IOnSurface surface, int wireDensity) { }
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to) { }
 		public void DrawPoint(IOn3dPoint point) { }
-		public void DrawMesh(IOnMesh mesh, bool wires, bool shaded) { }
 		public bool GetWorldToScreenScale(IOn3dPoint point, ref double pixelsPerUnit) { pixelsPerUnit = 1.0; return true; }
-		public OnXform GetXform(IOn.coordinate_system from, IOn.coordinate_system to) { return new OnXform(1.0); }
 		public bool DollyExtents(OnBoundingBox box, IOn.coordinate_system cs) { return true; }
 	}
 
@@ -350,6 +337,5 @@ namespace RMA.Rhino
 		public bool SetPaperSize(double width, double height) { this.width = width; this.height = height; return true; }
 		/// <summary>Sets the paper size given in a unit system; kept in the document's page units.</summary>
 		public bool SetPaperSize(IOn.unit_system units, double width, double height) { MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc(); double s = doc == null ? 1.0 : OnUtil.UnitScale(units, doc.PageUnits().m_unit_system); return SetPaperSize(width * s, height * s); }
-		public void GetPaperSize(ref double width, ref double height) { width = this.width; height = this.height; }
 	}
 }

@@ -35,10 +35,6 @@ namespace RMA.Rhino
 		public virtual string LocalCommandName() { return EnglishCommandName(); }
 		public abstract IRhinoCommand.result RunCommand(IRhinoCommandContext context);
 		public virtual bool ContextHelpURL(ref string url) { return false; }
-		public virtual void LoadProfile(string section, object profileContext) { }
-		public virtual void SaveProfile(string section, object profileContext) { }
-		public virtual bool IsTransparent() { return false; }
-		public uint CommandSerialNumber() { return 0; }
 		/// <summary>The plug-in the command belongs to (the one its assembly holds).</summary>
 		public MRhinoPlugIn PlugIn() { return MRhinoPlugIn.Of(GetType().Assembly); }
 	}
@@ -93,7 +89,6 @@ namespace RMA.Rhino
 		public void Enable(bool enable) { enabled = enable; }
 		public void Enable() { enabled = true; }
 		public bool IsEnabled() { return enabled; }
-		public bool IsRegistered() { lock (registered) return registered.Contains(this); }
 
 		internal static void Raise(Action<MRhinoEventWatcher> call)
 		{
@@ -119,7 +114,6 @@ namespace RMA.Rhino
 		public virtual void OnDeselectObject(ref MRhinoDoc doc, IRhinoObject rhinoObj) { }
 		public virtual void OnDeselectObjects(ref MRhinoDoc doc, IRhinoObject[] objects) { }
 		public virtual void OnDeselectAllObjects(ref MRhinoDoc doc, int count) { }
-		public virtual void OnBeginCommand(IRhinoCommand command, IRhinoCommandContext context) { }
 		public virtual void OnEndCommand(IRhinoCommand command, IRhinoCommandContext context, IRhinoCommand.result result) { }
 		public virtual void LayerTableEvent(IRhinoEventWatcher.layer_event l_event, IRhinoLayerTable layer_table, int layer_index, IOnLayer old_settings) { }
 	}

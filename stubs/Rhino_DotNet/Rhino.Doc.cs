@@ -45,21 +45,16 @@ namespace RMA.Rhino
 
 		public double AbsoluteTolerance() { return modelUnits.m_absolute_tolerance; }
 		public void SetAbsoluteTolerance(double t) { modelUnits.m_absolute_tolerance = t; }
-		public double AngleToleranceRadians() { return modelUnits.m_angle_tolerance; }
 		public double AngleToleranceDegrees() { return modelUnits.m_angle_tolerance * 180.0 / Math.PI; }
 		public double RelativeTolerance() { return modelUnits.m_relative_tolerance; }
 		public OnUnitSystem ModelUnits() { return modelUnits.m_unit_system; }
 		public OnUnitSystem PageUnits() { return pageUnits.m_unit_system; }
 		public IOn.unit_system UnitSystem() { return modelUnits.m_unit_system.m_unit_system; }
-		public On3dmUnitsAndTolerances UnitsAndTolerances() { return modelUnits; }
-		public void SetUnitSystem(IOn.unit_system u) { modelUnits.m_unit_system = new OnUnitSystem(u); }
 		public MRhinoDocProperties Properties() { return properties; }
 		public string GetTitle() { return title; }
 		public void GetTitle(ref string t) { t = title; }
-		public void SetTitle(string t) { title = t; }
 		public string GetPathName() { return pathName; }
 		public void GetPathName(ref string p) { p = pathName; }
-		public void SetPathName(string p) { pathName = p ?? ""; title = string.IsNullOrEmpty(p) ? "Untitled" : System.IO.Path.GetFileNameWithoutExtension(p); }
 		public void SetModifiedFlag(bool modified) { this.modified = modified; }
 		public void SetModifiedFlag() { modified = true; }
 		public bool IsModified() { return modified; }
@@ -206,16 +201,6 @@ namespace RMA.Rhino
 			return true;
 		}
 
-		public bool UndeleteObject(IRhinoObject obj)
-		{
-			MRhinoObject o = obj as MRhinoObject;
-			if (o == null || !o.deleted) return false;
-			o.deleted = false;
-			MRhinoDoc d = this;
-			MRhinoEventWatcher.Raise(w => w.OnUnDeleteObject(ref d, ref o));
-			return true;
-		}
-
 		/// <summary>Puts a new object in the old one's place (same id).</summary>
 		public bool ReplaceObject(IRhinoObjRef objRef, MRhinoObject newObject)
 		{
@@ -315,7 +300,6 @@ namespace RMA.Rhino
 		public bool ShowObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return ShowObject(objRef); }
 		public bool HideObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.hidden_object, IOn.object_mode.normal_object); }
 		public bool HideObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return HideObject(objRef); }
-		public bool LockObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.locked_object, IOn.object_mode.normal_object); }
 		public bool UnlockObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.normal_object, IOn.object_mode.locked_object); }
 		public bool UnlockObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return UnlockObject(objRef); }
 

@@ -38,8 +38,6 @@ namespace RMA.Rhino
 		public void EnableSelectedFilter() { selectedOnly = true; }
 		public void EnableSelectedFilter(bool enable, bool checkSubObjects) { selectedOnly = enable; }
 		public void IncludeGrips(bool include) { includeGrips = include; }
-		public void IncludeLights(bool include) { includeLights = include; }
-		public void IncludePhantoms(bool include) { includePhantoms = include; }
 		public void SetLayerFilter(int layerIndex) { layerFilter = layerIndex; }
 		public void SetObjectFilter(IOn.object_type filter) { typeFilter = filter; }
 		public void SetObjectFilter(uint filter) { typeFilter = (IOn.object_type)filter; }
@@ -195,7 +193,6 @@ namespace RMA.Rhino
 
 		public int FindLayer(string name) { return layers.FindIndex(l => !l.deleted && string.Equals(l.m_name, name, StringComparison.OrdinalIgnoreCase)); }
 		public int FindLayer(string name, bool ignoreDeletedLayers) { return layers.FindIndex(l => (!ignoreDeletedLayers || !l.deleted) && string.Equals(l.m_name, name, StringComparison.OrdinalIgnoreCase)); }
-		public int FindLayerFromFullPathName(string name, int startIndex) { return FindLayer(name); }
 
 		public int AddLayer(IOnLayer settings)
 		{
@@ -235,8 +232,6 @@ namespace RMA.Rhino
 			return true;
 		}
 
-		public bool UndeleteLayer(int index) { if (index < 0 || index >= layers.Count) return false; layers[index].deleted = false; Raise(IRhinoEventWatcher.layer_event.layer_undeleted, index, null); return true; }
-
 		public bool SetCurrentLayerIndex(int index) { return SetCurrentLayerIndex(index, false); }
 		public bool SetCurrentLayerIndex(int index, bool quiet)
 		{
@@ -269,7 +264,6 @@ namespace RMA.Rhino
 	public class MRhinoGroupTable
 	{
 		private readonly List<OnGroup> groups = new List<OnGroup>();
-		public int GroupCount() { return groups.Count; }
 		public int AddGroup(string name) { OnGroup g = new OnGroup(); g.SetGroupName(name ?? ""); return AddGroup(g); }
 		public int AddGroup() { return AddGroup("Group" + groups.Count.ToString("00")); }
 		public int AddGroup(OnGroup group) { OnGroup g = new OnGroup(group); g.m_group_index = groups.Count; groups.Add(g); return g.m_group_index; }
@@ -285,7 +279,6 @@ namespace RMA.Rhino
 				}
 			return index;
 		}
-		public int FindGroup(string name) { return groups.FindIndex(g => string.Equals(g.GroupName(), name, StringComparison.OrdinalIgnoreCase)); }
 		public string GroupName(int index) { return groups[index].GroupName(); }
 		public OnGroup this[int index] { get { return index >= 0 && index < groups.Count ? groups[index] : null; } }
 	}
@@ -295,9 +288,6 @@ namespace RMA.Rhino
 	{
 		private readonly List<OnDimStyle> styles = new List<OnDimStyle> { new OnDimStyle() };
 		private int current;
-		public int DimStyleCount() { return styles.Count; }
-		public int CurrentDimStyleIndex() { return current; }
-		public IOnDimStyle CurrentDimStyle() { return styles[current]; }
 		public bool SetCurrentDimStyleIndex(int index, bool quiet) { if (index < 0 || index >= styles.Count) return false; current = index; return true; }
 		public bool SetCurrentDimStyleIndex(int index) { return SetCurrentDimStyleIndex(index, false); }
 		public int FindDimStyle(string name) { return styles.FindIndex(s => s.Name() == name); }

@@ -240,7 +240,6 @@ namespace RMA.Rhino
 		public void SetDefaultColor(IOnColor c) { color = new OnColor(c); acceptNothing = true; }
 		public void SetDefaultPoint(IOn3dPoint p) { point = new On3dPoint(p); acceptNothing = true; }
 		public void ClearDefault() { defaultNumber = double.NaN; defaultString = null; }
-		public void SetWaitDuration(int ms) { }
 
 		public IRhinoGet.result Result() { return lastResult; }
 		public IRhinoGet.result GetResult() { return lastResult; }
@@ -254,7 +253,6 @@ namespace RMA.Rhino
 		// Options -------------------------------------------------------------------------------
 
 		public void ClearCommandOptions() { options.Clear(); }
-		public int CommandOptionCount() { return options.Count; }
 
 		private int AddOption(MRhinoCommandOption o, string name)
 		{
@@ -532,7 +530,6 @@ namespace RMA.Rhino
 		public void SetDynamicDrawColor(uint color) { dynamicDrawColor = color; }
 		protected uint dynamicDrawColor;
 		public void PermitObjectSnap(bool permit) { }
-		public void PermitOrthoSnap(bool permit) { }
 		public void PermitConstraintOptions(bool permit) { }
 		public bool ConstrainToConstructionPlane(bool throughBasePoint) { constrainToCPlane = true; return true; }
 		/// <summary>Typed points are moved onto the constraint (plane, line, curve or surface).</summary>
@@ -564,9 +561,7 @@ namespace RMA.Rhino
 			return (OnSurface)constraintSurface;
 		}
 		public void AddSnapPoints(On3dPointArray points) { }
-		public void AddSnapPoint(IOn3dPoint point) { }
 		public On3dPoint Point() { return new On3dPoint(point); }
-		public MRhinoObjRef PointOnObject() { return null; }
 
 		/// <summary>Takes a point answer; the point goes through OnMouseMove and DynamicDraw as the host would.</summary>
 		public IRhinoGet.result GetPoint()
@@ -665,9 +660,6 @@ namespace RMA.Rhino
 		public void EnableOneByOnePostSelect(bool enable) { }
 		public void EnableClearObjectsOnEntry(bool enable) { clearOnEntry = enable; }
 		public void EnableDeselectAllBeforePostSelect(bool enable) { deselectAllBeforePostSelect = enable; }
-		public void EnableHighlight(bool enable) { }
-		public void EnableSelPrevious(bool enable) { }
-		public void EnableUnselectObjectsOnExit(bool enable) { }
 		public void ClearObjects() { picked.Clear(); }
 		public int ObjectCount() { return picked.Count; }
 		private bool preSelected;

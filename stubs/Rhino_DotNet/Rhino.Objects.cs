@@ -142,7 +142,6 @@ namespace RMA.Rhino
 		}
 		public bool SelectSubObject(IOnCOMPONENT_INDEX componentIndex, bool select, bool syncHighlight) { Select(select, syncHighlight); return true; }
 		public bool Highlight(bool enable) { highlighted = enable; return true; }
-		public bool IsHighlighted(bool checkSubObjects) { return highlighted; }
 
 		public bool IsLocked()
 		{
@@ -158,12 +157,9 @@ namespace RMA.Rhino
 			return layer == null || layer.IsVisible();
 		}
 		public bool IsDeleted() { return deleted; }
-		public bool IsNormal() { return attributes.Mode() == IOn.object_mode.normal_object; }
 		public bool IsSolid() { OnBrep b = geometry as OnBrep; return b != null && b.IsSolid(); }
 		public bool IsInstanceDefinitionGeometry() { return attributes.Mode() == IOn.object_mode.idef_object; }
-		public bool IsReference() { return false; }
 		public bool InAnalysisMode(Guid analysisModeId) { return false; }
-		public bool EnableAnalysisMode(Guid analysisModeId, bool enable) { return true; }
 		public new bool IsKindOf(IOnClassId id) { return id != null && (GetType().Name == id.ClassName() || (geometry != null && geometry.GetType().Name == id.ClassName())); }
 
 		public OnBoundingBox BoundingBox() { return geometry == null ? new OnBoundingBox() : geometry.BoundingBox(); }
@@ -295,7 +291,6 @@ namespace RMA.Rhino
 		public MRhinoTextDot() { geometry = new OnPoint(); }
 		public MRhinoTextDot(IOn3dmObjectAttributes attributes) : base(attributes) { geometry = new OnPoint(); }
 		public void SetTextString(string s) { textString = s ?? ""; }
-		public string TextString() { return textString; }
 		public void SetPoint(IOn3dPoint p) { geometry = new OnPoint(p); }
 		public On3dPoint Point() { return ((OnPoint)geometry).point; }
 		public override IOn.object_type ObjectType() { return IOn.object_type.annotation_object; }
@@ -318,7 +313,6 @@ namespace RMA.Rhino
 		internal MRhinoObjectGrips(MRhinoObject owner) { m_owner_object = owner; }
 
 		public MRhinoObject m_owner_object { get; private set; }
-		public bool m_bGripsMoved { get { return changed; } }
 
 		public OnNurbsCurve NurbsCurve() { return curve; }
 		public OnNurbsSurface NurbsSurface() { return surface; }
@@ -509,7 +503,6 @@ namespace RMA.Rhino
 		}
 		public IOnCOMPONENT_INDEX ComponentIndex() { return m_component_index; }
 		public bool IsSubGeometry() { return m_component_index.IsSet(); }
-		public int SelectionPoint(ref On3dPoint p) { return 0; }
 	}
 
 	/// <summary>The objects and grips a transform acts on.</summary>

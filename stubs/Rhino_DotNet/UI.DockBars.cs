@@ -75,8 +75,6 @@ namespace RMA.UI
 		/// <summary>The hosted control.</summary>
 		public Control BarControl { get { return m_control; } }
 		public Panel Panel { get { return bar; } }
-		public Guid DockBarID() { return m_id; }
-		public string BarName() { return m_name; }
 		public DockLocation GetDockLocation() { return location; }
 		internal void SetDockLocation(DockLocation l) { DockLocation old = location; location = l; if (old != l) OnDockBarPositionChanged(l); }
 		public bool IsVisible() { return MRhinoDockBarManager.IsDockBarVisible(m_id); }

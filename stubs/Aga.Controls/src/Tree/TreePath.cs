@@ -50,11 +50,6 @@ namespace Aga.Controls.Tree
 			get { return (object[])_path.Clone(); }
 		}
 
-		public object FirstNode
-		{
-			get { return _path.Length > 0 ? _path[0] : null; }
-		}
-
 		public object LastNode
 		{
 			get { return _path.Length > 0 ? _path[_path.Length - 1] : null; }
