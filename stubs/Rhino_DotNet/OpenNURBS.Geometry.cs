@@ -1,6 +1,7 @@
 // Plain stand-in for the CAD host's SDK (RMA.OpenNURBS geometry: curves, NURBS surfaces, breps,
 // meshes), written from the plug-in's calls. The geometry keeps its control points, knots and
-// faces; evaluation uses the plain NURBS formulas and intersections find nothing.
+// faces; evaluation uses the plain NURBS formulas, and curves meet surfaces where their distance
+// from the surface changes sign.
 using System;
 using System.Collections.Generic;
 
@@ -296,11 +297,11 @@ namespace RMA.OpenNURBS
 			return true;
 		}
 
-		/// <summary>Intersections with a surface: none are found by this stand-in.</summary>
+		/// <summary>Where the curve meets the surface (see <see cref="OnSurface.Crossings"/>).</summary>
 		public int IntersectSurface(IOnSurface surface, ref ArrayOnX_EVENT events)
 		{
 			if (events == null) events = new ArrayOnX_EVENT();
-			return 0;
+			return ((OnSurface)surface).Crossings(Domain(), PointAt, events);
 		}
 
 		/// <summary>Splits at t into two new curves.</summary>
@@ -543,11 +544,7 @@ namespace RMA.OpenNURBS
 		public double[] m_b = new double[2];
 		public bool IsPointEvent() { return m_type == 1; }
 		public bool IsCSXEvent() { return true; }
-		public bool IsCCXEvent() { return false; }
 		public double get_m_a(int i) { return m_a[i]; }
-		public double get_m_b(int i) { return m_b[i]; }
-		public On3dPoint get_m_A(int i) { return m_A[i]; }
-		public On3dPoint get_m_B(int i) { return m_B[i]; }
 		public bool IsOverlapEvent() { return m_type == 2; }
 	}
 
@@ -669,6 +666,65 @@ namespace RMA.OpenNURBS
 				for (int j = 0; j <= 16; j++)
 					b.Set(PointAt(du.ParameterAt(i / 16.0), dv.ParameterAt(j / 16.0)), true);
 			return b;
+		}
+
+		/// <summary>
+		/// Where a path over the parameters d meets the surface: sign changes of its distance from the
+		/// surface (from the surface's plane where it is flat) refined by bisection, and runs of samples
+		/// lying on it as overlaps; each kept where the point lies on the surface, not beyond its edges.
+		/// </summary>
+		internal int Crossings(OnInterval d, Func<double, On3dPoint> at, ArrayOnX_EVENT events)
+		{
+			const double tolerance = 1e-7;
+			OnPlane plane = null;
+			bool planar = IsPlanar(ref plane, 1e-9);
+			Func<double, double> distance = t =>
+			{
+				On3dPoint p = at(t);
+				if (planar) return plane.DistanceTo(p);
+				double u = 0, v = 0;
+				GetClosestPoint(p, ref u, ref v);
+				return OnUtil.ON_DotProduct(p - PointAt(u, v), NormalAt(u, v));
+			};
+			int n = 64, before = events.Count();
+			double[] ts = new double[n + 1], ds = new double[n + 1];
+			for (int i = 0; i <= n; i++) { ts[i] = d.ParameterAt((double)i / n); ds[i] = distance(ts[i]); }
+			for (int i = 0; i <= n; i++)
+			{
+				if (Math.Abs(ds[i]) <= tolerance)
+				{
+					int j = i;
+					while (j < n && Math.Abs(ds[j + 1]) <= tolerance) j++;
+					AddEvent(ts[i], ts[j], at, events);
+					i = j;
+				}
+				else if (i < n && Math.Abs(ds[i + 1]) > tolerance && (ds[i] < 0) != (ds[i + 1] < 0))
+				{
+					double a = ts[i], b = ts[i + 1], da = ds[i];
+					for (int k = 0; k < 60; k++)
+					{
+						double m = 0.5 * (a + b), dm = distance(m);
+						if ((dm < 0) == (da < 0)) { a = m; da = dm; } else b = m;
+					}
+					AddEvent(0.5 * (a + b), 0.5 * (a + b), at, events);
+				}
+			}
+			return events.Count() - before;
+		}
+
+		private void AddEvent(double t0, double t1, Func<double, On3dPoint> at, ArrayOnX_EVENT events)
+		{
+			On3dPoint p = at(t0);
+			double u = 0, v = 0;
+			GetClosestPoint(p, ref u, ref v);
+			On3dPoint q = PointAt(u, v);
+			if (q.DistanceTo(p) > 1e-6) return;
+			OnX_EVENT e = new OnX_EVENT { m_type = t0 == t1 ? 1 : 2 };
+			e.m_a[0] = t0; e.m_a[1] = t1;
+			e.m_A[0] = p; e.m_A[1] = at(t1);
+			e.m_b[0] = u; e.m_b[1] = v;
+			e.m_B[0] = q; e.m_B[1] = new On3dPoint(q);
+			events.Append(e);
 		}
 
 		/// <summary>A grid mesh of the surface.</summary>
@@ -1016,11 +1072,9 @@ namespace RMA.OpenNURBS
 		public int m_face_index;
 		public int m_si;
 		public bool m_bRev;
-		public int m_face_material_channel;
 		public OnBrepFace() { }
 		public OnSurface SurfaceOf() { return brep.m_S[m_si]; }
 		public OnBrep Brep() { return brep; }
-		public OnSurface NurbsSurfaceOf() { return brep.m_S[m_si]; }
 	}
 
 	/// <summary>An edge of a brep.</summary>
@@ -1029,7 +1083,6 @@ namespace RMA.OpenNURBS
 		public int m_edge_index;
 		public OnCurve m_curve;
 		public OnBrepEdge() { }
-		public OnCurve EdgeCurveOf() { return m_curve; }
 		public OnCurve DuplicateCurve() { return m_curve == null ? null : m_curve.DuplicateCurve(); }
 	}
 
@@ -1210,7 +1263,6 @@ namespace RMA.OpenNURBS
 		public bool m_bSimplePlanes;
 		public bool m_bRefine = true;
 		public bool m_bJaggedSeams;
-		public bool m_bComputeCurvature;
 		public double m_tolerance;
 		public double m_relative_tolerance;
 		public double m_min_edge_length = 0.0001;
@@ -1277,8 +1329,6 @@ namespace RMA.OpenNURBS
 		public bool SetVertex(int i, IOn3dPoint p) { while (m_V.Count <= i) m_V.Add(new On3dPoint()); m_V[i] = new On3dPoint(p); return true; }
 		public bool SetTriangle(int i, int a, int b, int c) { return SetQuad(i, a, b, c, c); }
 		public bool SetQuad(int i, int a, int b, int c, int d) { while (m_F.Count <= i) m_F.Add(new OnMeshFace()); m_F[i].vi = new[] { a, b, c, d }; return true; }
-		public bool HasVertexNormals() { return m_N.Count == m_V.Count && m_V.Count > 0; }
-		public bool ComputeVertexNormals() { m_N.Clear(); foreach (On3dPoint p in m_V) m_N.Add(new On3dVector(0, 0, 1)); return true; }
 		public bool ComputeFaceNormals()
 		{
 			m_FN.Clear();
