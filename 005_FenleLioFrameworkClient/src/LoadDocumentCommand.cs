@@ -109,6 +109,9 @@ namespace FenleLio.Framework.Client
             {
                 try // Database load can throw exceptions so we'll wrap them to indicate what we are trying to do when the error occurred.
                 {
+                    // The current document is closed first, so a package database it holds open
+                    // (its own, or one a Save As copy shares) can be opened by the load.
+                    _context.Document = null;
                     IDocument doc = FenleLio.Framework.Business.Document.Load(_fileNameArg.Value);
                     if (doc != null)
                     {

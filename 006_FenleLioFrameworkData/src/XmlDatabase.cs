@@ -70,6 +70,7 @@ namespace FenleLio.Framework.Data
                                 _filename = paths[0];
                                 _xmlDocument.Load(_filename);
                                 DatabasePostLoad();
+                                _isDirty = false;
                             }
                         }
 

@@ -29,6 +29,7 @@ namespace FenleLio.Framework.Business.Tests
 			doc.Dispose();
 
 			var loaded = (Document)Document.Load(doc.FileName);
+			Assert.False(loaded.DatabaseManager.Databases.Single().IsDirty);
 			var back = (ITaxonomy)loaded.GetEntryPoint("ProductModel");
 			var leaf = (ILeafTaxon)((ITaxonomy)back.Find("Notes")).Find("Trim");
 			Assert.Equal(root.TaxonID, back.TaxonID);

@@ -129,11 +129,14 @@ namespace FenleLio.Workbench.Tests
 				Assert.Equal(new[] { "Trim: level at 2 m draft", "Heel: 5 degrees" }, back.Cast<ILeafTaxon>().Select(l => l.Name + ": " + ((TextNote)l.Data).Body));
 				Assert.Equal(new[] { "Studies", "Catalogs", "Notes", "Trim", "Heel" }, TreeNames(main));
 
-				// A package document opened again after another one: the replaced document let go of its file.
+				// A package document loaded as its Save As copy, and opened again after another one: the replaced document let go of its file.
 				Document.DefaultDatabaseType = typeof(PackageDB);
-				string hull = Path.Combine(_folder, "hull.xml");
-				Assert.Empty(Type(main, "_CreateNewDocument " + hull, "_CreateStudy Studies S Hull Trials Yard", "_SaveDocument"));
+				string hull = Path.Combine(_folder, "hull.xml"), trials = Path.Combine(_folder, "trials.xml");
+				Assert.Empty(Type(main, "_CreateNewDocument " + hull, "_CreateStudy Studies S Hull Trials Yard", "_SaveDocument", "_SaveDocumentAs " + trials));
 				Document.DefaultDatabaseType = null;
+				before = main.Document;
+				Assert.Empty(Type(main, "_LoadDocument " + trials));
+				Assert.NotSame(before, main.Document);
 				Assert.Empty(Type(main, "_LoadDocument " + copy, "_LoadDocument " + hull, "_CreateStudy Studies T Hull Trials Yard"));
 				Assert.Equal(new[] { "S", "T" }, ((ITaxonomy)((ITaxonomy)main.Document.GetEntryPoint("ProductModel")).Find("Studies")).Cast<ITaxon>().Select(t => t.Name));
 				main.Document = null;
