@@ -455,7 +455,10 @@ namespace Norsavan.ProductModel
             // The mesh has a waterline edge loop as part of its wetted surface definition
             // Use that to determine the free surface extents
             foreach (var we in mesh.WaterlineEdges)
+            {
               _freeSurfaceExtent.IncludePoint(mesh.BodyPoints[we.LowVertex]);
+              _freeSurfaceExtent.IncludePoint(mesh.BodyPoints[we.HighVertex]);
+            }
             _wetArea += area;
             _wpArea += wparea;
             _wpInertia += wpMMoment;

@@ -178,7 +178,7 @@ namespace Pritatia.Tests
 			Assert.Equal(volume, hydrostatics.Volume, 1);
 			Assert.Equal(6.25, hydrostatics.Draft, 2);
 			Assert.Equal(10, hydrostatics.Bwl, 2);
-			Assert.InRange(hydrostatics.Lwl, 100 - 100 / 48.0 - 1e-6, 100);
+			Assert.Equal(100, hydrostatics.Lwl, 2);
 
 			// OrcaHoltropAnalysis past its check on the mesh: the form opens on the design condition.
 			var form = new DisplacementAnalysisForm(new Pritatia.p()) { SelectedCondition = simulation, StabilityStudy = data.StabilityStudy };
