@@ -92,11 +92,9 @@ namespace Rhino.DocObjects
 	public class InstanceDefinition
 	{
 		internal readonly List<MRhinoObject> objects = new List<MRhinoObject>();
-		internal InstanceDefinition(int index, string name, string description) { Index = index; Name = name; Description = description; }
 		public Guid Id { get; } = Guid.NewGuid();
 		public int Index { get; private set; }
 		public string Name { get; private set; }
-		public string Description { get; private set; }
 		public int ObjectCount { get { return objects.Count; } }
 		public RhinoObject Object(int index) { return index >= 0 && index < objects.Count ? RhinoObject.Wrap(objects[index]) : null; }
 		public RhinoObject[] GetObjects() { return objects.ConvertAll(RhinoObject.Wrap).ToArray(); }
@@ -109,7 +107,6 @@ namespace Rhino.DocObjects.Tables
 	public class FontTable
 	{
 		private readonly List<Font> fonts = new List<Font>();
-		public int Count { get { return fonts.Count; } }
 		public Font this[int index] { get { return index >= 0 && index < fonts.Count ? fonts[index] : null; } }
 
 		/// <summary>The index of the font with the face and style, added when missing.</summary>
@@ -126,18 +123,8 @@ namespace Rhino.DocObjects.Tables
 	public class InstanceDefinitionTable
 	{
 		private readonly List<InstanceDefinition> definitions = new List<InstanceDefinition>();
-		public int Count { get { return definitions.Count; } }
 		public InstanceDefinition this[int index] { get { return index >= 0 && index < definitions.Count ? definitions[index] : null; } }
 		public InstanceDefinition FindId(Guid id) { return definitions.Find(d => d.Id == id); }
-
-		/// <summary>Adds a definition made of copies of the geometry (moved so the base point is the origin).</summary>
-		public int Add(string name, string description, Point3d basePoint, IEnumerable<GeometryBase> geometry)
-		{
-			InstanceDefinition d = new InstanceDefinition(definitions.Count, name, description);
-			Fill(d, geometry, Transform.Translation(Point3d.Origin - basePoint));
-			definitions.Add(d);
-			return d.Index;
-		}
 
 		/// <summary>Replaces the definition's objects by copies of the geometry.</summary>
 		public bool ModifyGeometry(int idefIndex, IEnumerable<GeometryBase> newGeometry)

@@ -43,7 +43,6 @@ namespace Rhino.Commands
 		protected Command() { }
 
 		public abstract string EnglishName { get; }
-		public virtual string LocalName { get { return EnglishName; } }
 		public virtual Guid Id { get { return GetType().GUID; } }
 		protected virtual string CommandContextHelpUrl { get { return ""; } }
 		public PlugIns.PlugIn PlugIn { get; internal set; }
@@ -97,11 +96,6 @@ namespace Rhino.Commands
 			return r;
 		}
 	}
-
-	/// <summary>A command whose running can call other commands through scripts.</summary>
-	public abstract class ScriptRunnerCommand : Command
-	{
-	}
 }
 
 namespace Rhino.PlugIns
@@ -117,11 +111,7 @@ namespace Rhino.PlugIns
 	{
 		private readonly Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public string GetString(string key, string defaultValue) { string v; return values.TryGetValue(key, out v) ? v : defaultValue; }
-		public string GetString(string key) { return GetString(key, null); }
 		public void SetString(string key, string value) { values[key] = value; }
-		public bool GetBool(string key, bool defaultValue) { string v; bool b; return values.TryGetValue(key, out v) && bool.TryParse(v, out b) ? b : defaultValue; }
-		public int GetInteger(string key, int defaultValue) { string v; int i; return values.TryGetValue(key, out v) && int.TryParse(v, out i) ? i : defaultValue; }
-		public bool TryGetString(string key, out string value) { return values.TryGetValue(key, out value); }
 	}
 
 	/// <summary>Base of plug-ins: loading, commands, settings and document data.</summary>
@@ -136,7 +126,6 @@ namespace Rhino.PlugIns
 		public Assembly Assembly { get { return GetType().Assembly; } }
 		public string Name { get { return Assembly.GetName().Name; } }
 		public string Version { get { return Assembly.GetName().Version.ToString(); } }
-		public Guid Id { get { return GetType().GUID; } }
 		public virtual PlugInLoadTime LoadTime { get { return PlugInLoadTime.WhenNeeded; } }
 		public Commands.Command[] GetCommands() { return commands.ToArray(); }
 
@@ -200,19 +189,9 @@ namespace Rhino.PlugIns
 	{
 		private readonly List<KeyValuePair<string, string[]>> types = new List<KeyValuePair<string, string[]>>();
 		public FileTypeList() { }
-		public FileTypeList(string description, string extension) { AddFileType(description, extension); }
 		public int AddFileType(string description, params string[] extensions) { types.Add(new KeyValuePair<string, string[]>(description, extensions)); return types.Count - 1; }
 		public int AddFileType(string description, string extension) { return AddFileType(description, new[] { extension }); }
 		public int AddFileType(string description, string extension1, string extension2) { return AddFileType(description, new[] { extension1, extension2 }); }
-		public int Count { get { return types.Count; } }
-		public string Description(int index) { return types[index].Key; }
-		public string[] Extensions(int index) { return types[index].Value; }
-		/// <summary>Index of the type whose extension the file has, or -1.</summary>
-		public int IndexOf(string fileName)
-		{
-			string ext = System.IO.Path.GetExtension(fileName ?? "").TrimStart('.');
-			return types.FindIndex(t => Array.Exists(t.Value, e => string.Equals(e.TrimStart('.'), ext, StringComparison.OrdinalIgnoreCase)));
-		}
 	}
 
 	/// <summary>A plug-in that imports files.</summary>
@@ -232,7 +211,6 @@ namespace Rhino.FileIO
 		public bool ImportMode { get; set; }
 		public bool ImportReferenceMode { get; set; }
 		public bool InsertMode { get; set; }
-		public bool BatchMode { get; set; }
 	}
 
 	/// <summary>How a file is written.</summary>
@@ -246,8 +224,6 @@ namespace Rhino.FileIO
 	public class BinaryArchiveWriter
 	{
 		internal readonly OnBinaryArchive archive;
-		internal BinaryArchiveWriter(Stream stream) { archive = new OnBinaryArchive(stream, true); }
-		public BinaryArchiveWriter() : this(new MemoryStream()) { }
 		public int Archive3dmVersion { get { return archive.Archive3dmVersion(); } }
 		public void Write3dmChunkVersion(int major, int minor) { archive.Write3dmChunkVersion(major, minor); }
 		public void WriteInt(int v) { archive.WriteInt(v); }
@@ -255,19 +231,14 @@ namespace Rhino.FileIO
 		public void WriteBool(bool v) { archive.WriteBool(v); }
 		public void WriteString(string v) { archive.WriteString(v); }
 		public void WriteGuid(Guid v) { archive.WriteUuid(v); }
-		public bool BeginWrite3dmChunk(uint typecode, int majorVersion, int minorVersion) { archive.BeginWrite3dmChunk(typecode, majorVersion); archive.WriteInt(minorVersion); return true; }
 		public bool BeginWrite3dmChunk(uint typecode, long value) { return archive.BeginWrite3dmChunk(typecode, value); }
 		public bool EndWrite3dmChunk() { return archive.EndWrite3dmChunk(); }
-		/// <summary>The older SDK's archive behind this writer.</summary>
-		internal OnBinaryArchive On { get { return archive; } }
 	}
 
 	/// <summary>Reads a plug-in's document data.</summary>
 	public class BinaryArchiveReader
 	{
 		internal readonly OnBinaryArchive archive;
-		internal BinaryArchiveReader(Stream stream) { archive = new OnBinaryArchive(stream, false); }
-		public int Archive3dmVersion { get { return archive.Archive3dmVersion(); } }
 		public void Read3dmChunkVersion(out int major, out int minor) { major = minor = 0; archive.Read3dmChunkVersion(ref major, ref minor); }
 		public int ReadInt() { int v = 0; archive.ReadInt(ref v); return v; }
 		public double ReadDouble() { double v = 0; archive.ReadDouble(ref v); return v; }
@@ -275,7 +246,6 @@ namespace Rhino.FileIO
 		public string ReadString() { string v = ""; archive.ReadString(ref v); return v; }
 		public Guid ReadGuid() { Guid v = Guid.Empty; archive.ReadUuid(ref v); return v; }
 		public bool BeginRead3dmChunk(out uint typecode, out long value) { typecode = 0; value = 0; return archive.BeginRead3dmChunk(ref typecode, ref value); }
-		public bool BeginRead3dmChunk(uint typecode, out int majorVersion, out int minorVersion) { uint t = 0; majorVersion = 0; bool ok = archive.BeginRead3dmChunk(ref t, ref majorVersion); minorVersion = ReadInt(); return ok; }
 		public bool EndRead3dmChunk(bool suppressPartiallyReadChunkWarning) { return archive.EndRead3dmChunk(); }
 		public bool ReadErrorOccured { get; set; }
 	}
@@ -291,12 +261,6 @@ namespace Rhino.Runtime
 		public static Brep FromOnBrep(object source) { OnBrep b = source as OnBrep; return b == null ? null : new Brep(b.DuplicateBrep()); }
 		public static Mesh FromOnMesh(object source) { OnMesh m = source as OnMesh; return m == null ? null : new Mesh(m.DuplicateMesh()); }
 		public static Surface FromOnSurface(object source) { OnSurface s = source as OnSurface; return s == null ? null : new Surface((OnSurface)s.Duplicate()); }
-	}
-
-	/// <summary>Host helpers.</summary>
-	public static class HostUtils
-	{
-		public static bool RunningOnWindows { get { return Environment.OSVersion.Platform == PlatformID.Win32NT; } }
 	}
 }
 
@@ -314,11 +278,6 @@ namespace Rhino.UI
 	/// <summary>The host's dialogs. Without a window they write to the command line.</summary>
 	public static class Dialogs
 	{
-		public static ShowMessageResult ShowMessage(string message, string title)
-		{
-			return ShowMessage(message, title, ShowMessageButton.OK, ShowMessageIcon.None);
-		}
-
 		public static ShowMessageResult ShowMessage(string message, string title, ShowMessageButton buttons, ShowMessageIcon icon)
 		{
 			CommandLine.Print(string.Format("{0}: {1}{2}", title, message, Environment.NewLine));
@@ -386,8 +345,6 @@ namespace Rhino.Render
 	{
 		private readonly List<RenderMaterial> materials = new List<RenderMaterial>();
 		public bool Add(RenderMaterial material) { if (material == null || materials.Contains(material)) return false; materials.Add(material); return true; }
-		public bool Remove(RenderMaterial material) { return materials.Remove(material); }
-		public int Count { get { return materials.Count; } }
 		public IEnumerator<RenderMaterial> GetEnumerator() { return materials.GetEnumerator(); }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -395,13 +352,6 @@ namespace Rhino.Render
 
 namespace Rhino.DocObjects
 {
-	/// <summary>A material (name and colours).</summary>
-	public class Material
-	{
-		public string Name { get; set; } = "";
-		public Color DiffuseColor { get; set; } = Color.White;
-		public double Transparency { get; set; }
-	}
 }
 
 namespace Rhino.Geometry.Intersect
@@ -422,11 +372,4 @@ namespace Rhino.Geometry.Intersect
 
 namespace Rhino.Collections
 {
-	/// <summary>A list of points.</summary>
-	public class Point3dList : List<Point3d>
-	{
-		public Point3dList() { }
-		public Point3dList(IEnumerable<Point3d> points) : base(points) { }
-		public BoundingBox BoundingBox { get { return new BoundingBox(this); } }
-	}
 }

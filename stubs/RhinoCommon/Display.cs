@@ -19,61 +19,39 @@ namespace Rhino.Display
 	/// <summary>A shaded-display material.</summary>
 	public class DisplayMaterial
 	{
-		public DisplayMaterial() { }
 		public DisplayMaterial(Color diffuse) { Diffuse = diffuse; }
 		public DisplayMaterial(Color diffuse, double transparency) { Diffuse = diffuse; Transparency = transparency; }
 		public Color Diffuse { get; set; } = Color.White;
-		public Color Specular { get; set; } = Color.White;
-		public Color Emission { get; set; } = Color.Black;
 		public double Transparency { get; set; }
 	}
 
 	/// <summary>Display settings of a pipeline.</summary>
 	public partial class DisplayPipelineAttributes
 	{
-		public string EnglishName { get; set; } = "Wireframe";
 	}
 
 	/// <summary>The display pipeline (draws nothing).</summary>
 	public partial class DisplayPipeline
 	{
 		public DisplayPipelineAttributes DisplayPipelineAttributes { get; } = new DisplayPipelineAttributes();
-		public RhinoViewport Viewport { get; } = new RhinoViewport();
-		public void DrawPoint(Point3d point) { }
 		public void DrawPoint(Point3d point, Color color) { }
 		public void DrawPoint(Point3d point, PointStyle style, int radius, Color color) { }
-		public void DrawPoints(IEnumerable<Point3d> points, PointStyle style, int radius, Color color) { }
-		public void DrawLine(Line line, Color color) { }
-		public void DrawLine(Line line, Color color, int thickness) { }
-		public void DrawLine(Point3d from, Point3d to, Color color) { }
-		public void DrawLine(Point3d from, Point3d to, Color color, int thickness) { }
-		public void DrawLines(IEnumerable<Line> lines, Color color) { }
 		public void DrawDottedLine(Point3d from, Point3d to, Color color) { }
 		public void DrawArrow(Line line, Color color) { }
-		public void DrawArrow(Line line, Color color, double screenSize, double relativeSize) { }
 		public void DrawLineArrow(Line line, Color color, int thickness, double size) { }
 		public void DrawPolyline(IEnumerable<Point3d> polyline, Color color) { }
-		public void DrawPolyline(IEnumerable<Point3d> polyline, Color color, int thickness) { }
 		public void DrawCircle(Circle circle, Color color) { }
-		public void DrawCircle(Circle circle, Color color, int thickness) { }
 		public void DrawSphere(Sphere sphere, Color color) { }
-		public void DrawSphere(Sphere sphere, Color color, int thickness) { }
 		public void DrawCurve(Curve curve, Color color) { }
 		public void DrawCurve(Curve curve, Color color, int thickness) { }
 		public void DrawBrepWires(Brep brep, Color color) { }
-		public void DrawBrepWires(Brep brep, Color color, int wireDensity) { }
 		public void DrawBrepShaded(Brep brep, DisplayMaterial material) { }
 		public void DrawMeshShaded(Mesh mesh, DisplayMaterial material) { }
 		public void DrawMeshWires(Mesh mesh, Color color) { }
-		public void DrawMeshWires(Mesh mesh, Color color, int thickness) { }
 		public void DrawDot(Point3d worldPosition, string text) { }
 		public void DrawDot(Point3d worldPosition, string text, Color dotColor, Color textColor) { }
 		public void Draw2dText(string text, Color color, Point3d worldPosition, bool middleJustified) { }
-		public void Draw2dText(string text, Color color, Point3d worldPosition, bool middleJustified, int height) { }
-		public void DrawObject(DocObjects.RhinoObject rhinoObject) { }
-		public void DrawObject(DocObjects.RhinoObject rhinoObject, Transform xform) { }
 		public void DrawBox(BoundingBox box, Color color) { }
-		public void DrawBox(BoundingBox box, Color color, int thickness) { }
 	}
 
 	/// <summary>A viewport (construction plane and projection of a view).</summary>
@@ -83,7 +61,6 @@ namespace Rhino.Display
 		internal RhinoViewport(MRhinoViewport m) { this.m = m; }
 		public RhinoViewport() : this(new MRhinoViewport()) { }
 		public Guid Id { get { return m.ViewportId; } }
-		public string Name { get { return m.Name(); } set { m.SetName(value); } }
 		public bool IsPerspectiveProjection { get { return m.Projection() == IOn.view_projection.perspective_view; } }
 		public bool IsParallelProjection { get { return m.Projection() == IOn.view_projection.parallel_view; } }
 		public Plane ConstructionPlane()
@@ -91,15 +68,8 @@ namespace Rhino.Display
 			OnPlane p = m.ConstructionPlane().m_plane;
 			return new Plane(new Point3d(p.origin.x, p.origin.y, p.origin.z), new Vector3d(p.xaxis.x, p.xaxis.y, p.xaxis.z), new Vector3d(p.yaxis.x, p.yaxis.y, p.yaxis.z));
 		}
-		public void SetConstructionPlane(Plane plane)
-		{
-			On3dmConstructionPlane c = new On3dmConstructionPlane(m.ConstructionPlane());
-			c.m_plane = new OnPlane(new On3dPoint(plane.Origin.X, plane.Origin.Y, plane.Origin.Z), new On3dVector(plane.XAxis.X, plane.XAxis.Y, plane.XAxis.Z), new On3dVector(plane.YAxis.X, plane.YAxis.Y, plane.YAxis.Z));
-			m.SetConstructionPlane(c);
-		}
 		/// <summary>The camera frame: the construction plane with its normal towards the viewer.</summary>
 		public bool GetCameraFrame(out Plane frame) { frame = ConstructionPlane(); return true; }
-		public Size Size { get { return new Size(800, 600); } }
 		public DisplayModeDescription DisplayMode { get; set; } = new DisplayModeDescription();
 	}
 
@@ -107,7 +77,6 @@ namespace Rhino.Display
 	public class DisplayModeDescription
 	{
 		public string EnglishName { get; set; } = "Wireframe";
-		public Guid Id { get; } = Guid.NewGuid();
 		public static DisplayModeDescription[] GetDisplayModes() { return new[] { new DisplayModeDescription(), new DisplayModeDescription { EnglishName = "Shaded" }, new DisplayModeDescription { EnglishName = "Rendered" } }; }
 		public static DisplayModeDescription FindByName(string englishName) { return Array.Find(GetDisplayModes(), d => string.Equals(d.EnglishName, englishName, StringComparison.OrdinalIgnoreCase)); }
 	}
@@ -118,29 +87,18 @@ namespace Rhino.Display
 		internal readonly MRhinoView m;
 		internal RhinoView(MRhinoView m) { this.m = m; }
 		public RhinoViewport ActiveViewport { get { return new RhinoViewport(m.ActiveViewport()); } }
-		public RhinoViewport MainViewport { get { return new RhinoViewport(m.MainViewport()); } }
 		public Guid ActiveViewportID { get { return m.ActiveViewport().ViewportId; } }
-		public RhinoDoc Document { get { return RhinoDoc.For(m.Document()); } }
-		public void Redraw() { }
-		public bool Maximized { get; set; }
-		public bool Floating { get; set; }
-		public Rectangle ClientRectangle { get { return new Rectangle(0, 0, 800, 600); } }
-		public bool Close() { RhinoDoc d = Document; return d != null && d.m.CloseRhinoView(m); }
 	}
 
 	/// <summary>Arguments of the drawing channels.</summary>
 	public class DrawEventArgs : EventArgs
 	{
-		internal DrawEventArgs(RhinoDoc doc) { RhinoDoc = doc; Display = new DisplayPipeline(); Viewport = Display.Viewport; }
 		public DisplayPipeline Display { get; private set; }
-		public RhinoViewport Viewport { get; private set; }
-		public RhinoDoc RhinoDoc { get; private set; }
 	}
 
 	/// <summary>Arguments of the per-object drawing channel.</summary>
 	public class DrawObjectEventArgs : DrawEventArgs
 	{
-		internal DrawObjectEventArgs(RhinoDoc doc, DocObjects.RhinoObject obj) : base(doc) { RhinoObject = obj; }
 		public DocObjects.RhinoObject RhinoObject { get; private set; }
 		public bool DrawObject { get; set; } = true;
 	}
@@ -149,8 +107,6 @@ namespace Rhino.Display
 	public class CalculateBoundingBoxEventArgs : DrawEventArgs
 	{
 		private BoundingBox box = BoundingBox.Empty;
-		internal CalculateBoundingBoxEventArgs(RhinoDoc doc) : base(doc) { }
-		public BoundingBox BoundingBox { get { return box; } }
 		public void IncludeBoundingBox(BoundingBox b) { box.Union(b); }
 	}
 
@@ -162,23 +118,9 @@ namespace Rhino.Display
 		public bool Enabled { get { return enabled; } set { enabled = value; } }
 		protected virtual void CalculateBoundingBox(CalculateBoundingBoxEventArgs e) { }
 		protected virtual void CalculateBoundingBoxZoomExtents(CalculateBoundingBoxEventArgs e) { }
-		protected virtual void PreDrawObjects(DrawEventArgs e) { }
 		protected virtual void PreDrawObject(DrawObjectEventArgs e) { }
 		protected virtual void PostDrawObjects(DrawEventArgs e) { }
 		protected virtual void DrawForeground(DrawEventArgs e) { }
 		protected virtual void DrawOverlay(DrawEventArgs e) { }
-	}
-}
-
-namespace Rhino.DocObjects
-{
-	/// <summary>Coordinate systems of a viewport.</summary>
-	public enum CoordinateSystem { World = 0, Camera = 1, Clip = 2, Screen = 3 }
-
-	/// <summary>A named construction plane.</summary>
-	public class ConstructionPlane
-	{
-		public Plane Plane { get; set; } = Plane.WorldXY;
-		public string Name { get; set; } = "";
 	}
 }

@@ -11,9 +11,6 @@ using RMA.Rhino;
 
 namespace Rhino
 {
-	/// <summary>Units of a model.</summary>
-	public enum UnitSystem { None = 0, Millimeters = 2, Centimeters = 3, Meters = 4, Kilometers = 5, Inches = 8, Feet = 9, Miles = 10 }
-
 	/// <summary>A document; its objects live in the older SDK's document it wraps.</summary>
 	public partial class RhinoDoc
 	{
@@ -51,7 +48,6 @@ namespace Rhino
 
 		public static RhinoDoc ActiveDoc { get { return For(RhUtil.RhinoApp().ActiveDoc()); } }
 
-		public uint RuntimeSerialNumber { get { return (uint)m.RuntimeSerialNumber; } }
 		public DocObjects.Tables.ObjectTable Objects { get; private set; }
 		public DocObjects.Tables.LayerTable Layers { get; private set; }
 		public DocObjects.Tables.ViewTable Views { get; private set; }
@@ -79,11 +75,8 @@ namespace Rhino
 		public static void SetCommandPrompt(string prompt) { RhUtil.RhinoApp().SetCommandPrompt(prompt); }
 		public static void WriteLine(string text) { CommandLine.Print(text + Environment.NewLine); }
 		public static void WriteLine(string format, params object[] args) { CommandLine.Print(string.Format(format, args) + Environment.NewLine); }
-		public static void WriteLine() { CommandLine.Print(Environment.NewLine); }
-		public static void Write(string text) { CommandLine.Print(text); }
 		/// <summary>Runs a typed line: a command name followed by the answers its prompts take.</summary>
 		public static bool RunScript(string script, bool echo) { return CommandLine.RunScript(script); }
-		public static bool RunScript(string script, string mruDisplayString, bool echo) { return CommandLine.RunScript(script); }
 		public static Commands.Result ExecuteCommand(RhinoDoc document, string commandName)
 		{
 			return CommandLine.RunScript(commandName) ? Commands.Result.Success : Commands.Result.Failure;
@@ -97,8 +90,6 @@ namespace Rhino
 		}
 		public static IWin32Window MainWindow() { return null; }
 		public static IntPtr MainWindowHandle() { return IntPtr.Zero; }
-		public static Version Version { get { return new Version(6, 0); } }
-		public static event EventHandler Idle { add { } remove { } }
 	}
 }
 
@@ -113,28 +104,14 @@ namespace Rhino.DocObjects
 		BrepLoop = 0x80000 << 1, PolysrfFilter = 0x200000, EdgeFilter = 0x400000, Extrusion = 0x40000000, AnyObject = 0xFFFFFFFF
 	}
 
-	/// <summary>Object display mode.</summary>
-	public enum ObjectMode { Normal = 0, Hidden = 1, Locked = 2, InstanceDefinitionObject = 3 }
-
-	/// <summary>Where an object's colour comes from.</summary>
-	public enum ObjectColorSource { ColorFromLayer = 0, ColorFromObject = 1, ColorFromMaterial = 2, ColorFromParent = 3 }
-
 	/// <summary>Attributes of an object.</summary>
 	public partial class ObjectAttributes
 	{
 		internal readonly MRhinoObjectAttributes a;
-		public ObjectAttributes() { a = new MRhinoObjectAttributes(); }
 		internal ObjectAttributes(IOn3dmObjectAttributes a) { this.a = new MRhinoObjectAttributes(a); }
 		public string Name { get { return a.m_name; } set { a.m_name = value ?? ""; } }
 		public int LayerIndex { get { return a.m_layer_index; } set { a.m_layer_index = value; } }
 		public Guid ObjectId { get { return a.m_uuid; } set { a.m_uuid = value; } }
-		public ObjectColorSource ColorSource { get { return (ObjectColorSource)(int)a.ColorSource(); } set { a.SetColorSource((IOn.object_color_source)(int)value); } }
-		public ObjectMode Mode { get { return (ObjectMode)(int)a.Mode(); } set { a.SetMode((IOn.object_mode)(int)value); } }
-		public bool Visible { get { return a.IsVisible(); } }
-		public bool SetUserString(string key, string value) { return a.SetUserString(key, value); }
-		public string GetUserString(string key) { string v = null; return a.GetUserString(key, ref v) ? v : null; }
-		public ObjectAttributes Duplicate() { return new ObjectAttributes(a); }
-		public void AddToGroup(int groupIndex) { a.AddToGroup(groupIndex); }
 	}
 
 	/// <summary>A document object (a view of the older SDK's object).</summary>
@@ -171,17 +148,7 @@ namespace Rhino.DocObjects
 		public ObjectType ObjectType { get { return m is MRhinoGripObject ? ObjectType.Grip : TypeOf(m.Geometry()); } }
 		public GeometryBase Geometry { get { return GeometryBase.Wrap(m.Geometry()); } }
 		public ObjectAttributes Attributes { get { return new ObjectAttributes(m.Attributes()); } set { m.ModifyAttributes(value.a, true); } }
-		public bool IsDeleted { get { return m.IsDeleted(); } }
-		public bool IsHidden { get { return m.IsHidden(); } }
-		public bool IsLocked { get { return m.IsLocked(); } }
-		public bool Visible { get { return m.IsVisible(); } }
-		public uint RuntimeSerialNumber { get { return m.m_runtime_object_serial_number; } }
-		public bool IsSelected(bool checkSubObjects) { return m.IsSelected(checkSubObjects) != 0; }
 		public int Select(bool on) { return m.Select(on, true); }
-		public int Select(bool on, bool syncHighlight) { return m.Select(on, syncHighlight); }
-		public bool Highlight(bool enable) { return m.Highlight(enable); }
-		public string ShortDescription(bool plural) { return m.ShortDescription(plural); }
-		public BoundingBox GetBoundingBox() { return GeometryBase.ToBox(m.BoundingBox()); }
 		public Mesh[] GetMeshes(MeshType meshType) { OnMesh[] ms = null; m.GetMeshes(0, ref ms); return Array.ConvertAll(ms, x => (Mesh)GeometryBase.Wrap(x)); }
 		public override bool Equals(object obj) { RhinoObject o = obj as RhinoObject; return o != null && o.m == m; }
 		public override int GetHashCode() { return m.GetHashCode(); }
@@ -196,17 +163,13 @@ namespace Rhino.DocObjects
 		private readonly Guid id;
 		private readonly RhinoObject obj;
 		public ObjRef(Guid id) { this.id = id; }
-		public ObjRef(RhinoObject obj) { this.obj = obj; id = obj == null ? Guid.Empty : obj.Id; }
-		public ObjRef(RhinoDoc doc, Guid id) { this.id = id; }
 		public Guid ObjectId { get { return id; } }
 		public RhinoObject Object() { if (obj != null) return obj; RhinoDoc d = RhinoDoc.ActiveDoc; return d == null ? null : d.Objects.Find(id); }
 		public GeometryBase Geometry() { RhinoObject o = Object(); return o == null ? null : o.Geometry; }
 		public Curve Curve() { return Geometry() as Curve; }
 		public Brep Brep() { GeometryBase g = Geometry(); return g is Brep ? (Brep)g : g is Surface ? ((Surface)g).ToBrep() : null; }
-		public Surface Surface() { GeometryBase g = Geometry(); if (g is Surface) return (Surface)g; Brep b = g as Brep; return b != null && b.Faces.Count > 0 ? b.Faces[0] : null; }
 		public BrepFace Face() { Brep b = Brep(); return b != null && b.Faces.Count > 0 ? b.Faces[0] : null; }
 		public Mesh Mesh() { return Geometry() as Mesh; }
-		public Rhino.Geometry.Point Point() { return Geometry() as Rhino.Geometry.Point; }
 	}
 
 	/// <summary>A layer's settings.</summary>
@@ -215,26 +178,19 @@ namespace Rhino.DocObjects
 		internal OnLayer l;
 		internal RhinoDoc doc;
 		public Layer() { l = new OnLayer(); }
-		internal Layer(IOnLayer l) { this.l = new OnLayer(l); }
 		/// <summary>A document's layer: reads and writes the table's own settings.</summary>
 		internal Layer(RhinoDoc doc, MRhinoLayer live) { this.doc = doc; l = live; }
 		public string Name { get { return l.m_name; } set { l.m_name = value; } }
-		public string FullPath { get { return l.m_name; } }
 		public Guid Id { get { return l.m_layer_id; } set { l.m_layer_id = value; } }
 		public Guid ParentLayerId { get { return l.m_parent_layer_id; } set { l.m_parent_layer_id = value; } }
-		public int LayerIndex { get { return l.m_layer_index; } }
 		public int Index { get { return l.m_layer_index; } }
 		public Color Color { get { return l.m_color.ToColor(); } set { l.m_color = new OnColor(value); } }
-		public bool IsVisible { get { return l.IsVisible(); } set { l.SetVisible(value); } }
-		public bool IsLocked { get { return l.IsLocked(); } set { l.SetLocked(value); } }
 		public bool IsDeleted { get { return false; } }
 	}
 
 	/// <summary>A dimension style (name and text height).</summary>
 	public partial class DimensionStyle
 	{
-		public string Name { get; set; } = "Default";
-		public double TextHeight { get; set; } = 1.0;
 	}
 
 	/// <summary>How objects are filtered when listed.</summary>
@@ -243,7 +199,6 @@ namespace Rhino.DocObjects
 		public bool HiddenObjects { get; set; }
 		public bool DeletedObjects { get; set; }
 		public bool SelectedObjectsFilter { get; set; }
-		public bool IncludeGrips { get; set; }
 		public bool ActiveObjects { get; set; } = true;
 		public ObjectType ObjectTypeFilter { get; set; } = ObjectType.AnyObject;
 		public int LayerIndexFilter { get; set; } = -1;
@@ -277,26 +232,18 @@ namespace Rhino.DocObjects.Tables
 		public Guid AddCurve(Curve curve, ObjectAttributes attributes) { return Added(doc.m.AddCurveObject((OnCurve)curve.On, A(attributes))); }
 		public Guid AddBrep(Brep brep) { return AddBrep(brep, null); }
 		public Guid AddBrep(Brep brep, ObjectAttributes attributes) { return Added(doc.m.AddBrepObject((OnBrep)brep.On, A(attributes))); }
-		public Guid AddSurface(Surface surface) { return AddSurface(surface, null); }
 		public Guid AddSurface(Surface surface, ObjectAttributes attributes) { return Added(doc.m.AddSurfaceObject((OnSurface)surface.On, A(attributes))); }
 		public Guid AddMesh(Mesh mesh) { return AddMesh(mesh, null); }
 		public Guid AddMesh(Mesh mesh, ObjectAttributes attributes) { return Added(doc.m.AddMeshObject((OnMesh)mesh.On, A(attributes))); }
-		public Guid AddPoint(Point3d point) { return AddPoint(point, null); }
 		public Guid AddPoint(Point3d point, ObjectAttributes attributes) { return Added(doc.m.AddPointObject(new On3dPoint(point.X, point.Y, point.Z), A(attributes))); }
-		public Guid AddPolyline(IEnumerable<Point3d> points) { return AddCurve(new PolylineCurve(points)); }
-		public Guid AddPolyline(IEnumerable<Point3d> points, ObjectAttributes attributes) { return AddCurve(new PolylineCurve(points), attributes); }
-		public Guid AddLeader(Leader leader) { return AddCurve(new PolylineCurve(leader.Points3D)); }
 		public Guid AddLeader(Leader leader, ObjectAttributes attributes) { return AddCurve(new PolylineCurve(leader.Points3D), attributes); }
-		public Guid AddLeader(string text, Plane plane, IEnumerable<Point2d> points) { List<Point3d> p = new List<Point3d>(); foreach (Point2d q in points) p.Add(plane.PointAt(q.X, q.Y)); return AddPolyline(p); }
 
 		public RhinoObject Find(Guid id) { return RhinoObject.Wrap(doc.m.LookupObject(id)); }
 		public RhinoObject FindId(Guid id) { return Find(id); }
 		public RhinoObject MostRecentObject() { return RhinoObject.Wrap(mostRecent); }
 
 		public bool Delete(Guid id, bool quiet) { return doc.m.DeleteObject(new MRhinoObjRef(id), quiet); }
-		public bool Delete(ObjRef objref, bool quiet) { return Delete(objref.ObjectId, quiet); }
 		public bool Delete(RhinoObject obj, bool quiet) { return obj != null && Delete(obj.Id, quiet); }
-		public int Delete(IEnumerable<Guid> ids, bool quiet) { int n = 0; foreach (Guid id in ids) if (Delete(id, quiet)) n++; return n; }
 
 		public bool Replace(Guid id, GeometryBase geometry) { return Replace(new ObjRef(id), geometry); }
 		public bool Replace(ObjRef objref, GeometryBase geometry)
@@ -308,30 +255,18 @@ namespace Rhino.DocObjects.Tables
 			if (geometry is Mesh) return doc.m.ReplaceObject(r, (IOnMesh)geometry.On) != null;
 			return false;
 		}
-		public bool Replace(Guid id, Curve curve) { return Replace(id, (GeometryBase)curve); }
 		public bool Replace(Guid id, Brep brep) { return Replace(id, (GeometryBase)brep); }
-		public bool Replace(Guid id, Mesh mesh) { return Replace(id, (GeometryBase)mesh); }
 
 		public Guid Transform(Guid id, Transform xform, bool deleteOriginal)
 		{
 			MRhinoObject o = doc.m.TransformObject(new MRhinoObjRef(id), xform.ToOn(), deleteOriginal, false, false);
 			return o == null ? Guid.Empty : o.ModelObjectId();
 		}
-		public Guid Transform(ObjRef objref, Transform xform, bool deleteOriginal) { return Transform(objref.ObjectId, xform, deleteOriginal); }
 		public Guid Transform(RhinoObject obj, Transform xform, bool deleteOriginal) { return Transform(obj.Id, xform, deleteOriginal); }
 
-		public bool ModifyAttributes(Guid id, ObjectAttributes attributes, bool quiet) { return doc.m.ModifyObjectAttributes(new MRhinoObjRef(id), attributes.a, quiet); }
-		public bool ModifyAttributes(RhinoObject obj, ObjectAttributes attributes, bool quiet) { return ModifyAttributes(obj.Id, attributes, quiet); }
-		public bool ModifyAttributes(ObjRef objref, ObjectAttributes attributes, bool quiet) { return ModifyAttributes(objref.ObjectId, attributes, quiet); }
-
 		public bool Show(Guid id, bool ignoreLayerMode) { return doc.m.ShowObject(new MRhinoObjRef(id)); }
-		public bool Show(ObjRef objref, bool ignoreLayerMode) { return Show(objref.ObjectId, ignoreLayerMode); }
 		public bool Hide(Guid id, bool ignoreLayerMode) { return doc.m.HideObject(new MRhinoObjRef(id)); }
-		public bool Hide(ObjRef objref, bool ignoreLayerMode) { return Hide(objref.ObjectId, ignoreLayerMode); }
-		public bool Select(Guid id) { MRhinoObject o = doc.m.LookupObject(id); return o != null && o.Select(true, true) != 0; }
-		public bool Select(Guid id, bool select) { MRhinoObject o = doc.m.LookupObject(id); return o != null && o.Select(select, true) >= 0; }
 		public int UnselectAll() { return doc.m.UnselectAll(); }
-		public int UnselectAll(bool ignorePersistentSelections) { return doc.m.UnselectAll(ignorePersistentSelections); }
 
 		public IEnumerable<RhinoObject> GetObjectList(ObjectType typeFilter)
 		{
@@ -351,15 +286,10 @@ namespace Rhino.DocObjects.Tables
 				yield return RhinoObject.Wrap(o);
 			}
 		}
-		public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips)
-		{
-			foreach (MRhinoObject o in doc.m.SelectedObjectList()) yield return RhinoObject.Wrap(o);
-		}
 		public BoundingBox BoundingBox
 		{
 			get { BoundingBox b = Geometry.BoundingBox.Empty; foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted()) b.Union(GeometryBase.ToBox(o.BoundingBox())); return b; }
 		}
-		public int Count { get { int n = 0; foreach (MRhinoObject o in doc.m.AllObjects()) if (!o.IsDeleted()) n++; return n; } }
 		public IEnumerator<RhinoObject> GetEnumerator() { return GetObjectList(ObjectType.AnyObject).GetEnumerator(); }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -384,7 +314,6 @@ namespace Rhino.DocObjects.Tables
 				return views[index];
 			}
 		}
-		public int CurrentLayerIndex { get { return T.CurrentLayerIndex(); } }
 		public Layer CurrentLayer { get { return this[T.CurrentLayerIndex()]; } }
 		public bool SetCurrentLayerIndex(int index, bool quiet) { return T.SetCurrentLayerIndex(index, quiet); }
 		public int Add(Layer layer)
@@ -395,11 +324,8 @@ namespace Rhino.DocObjects.Tables
 			return i;
 		}
 		public int Add(string name, Color color) { return T.AddLayer(new OnLayer { m_name = name, m_color = new OnColor(color) }); }
-		public int Find(string name, bool ignoreDeletedLayers) { return T.FindLayer(name, ignoreDeletedLayers); }
 		public Layer FindName(string name) { int i = T.FindLayer(name); return i < 0 ? null : this[i]; }
 		public Layer FindIndex(int index) { return this[index]; }
-		public bool Modify(Layer layer, int index, bool quiet) { return T.ModifyLayer(layer.l, index, quiet); }
-		public bool Delete(int index, bool quiet) { return T.DeleteLayer(index, quiet); }
 		public IEnumerator<Layer> GetEnumerator() { for (int i = 0; i < Count; i++) yield return this[i]; }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -421,13 +347,6 @@ namespace Rhino.DocObjects.Tables
 			v.ActiveViewport().SetName(title);
 			doc.m.AddView(v);
 			return new Display.RhinoView(v);
-		}
-		public Display.RhinoView Find(string title, bool compareCase) { foreach (MRhinoView v in doc.m.ViewList()) if (string.Equals(v.Name(), title, compareCase ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase)) return new Display.RhinoView(v); return null; }
-		public Display.RhinoView[] GetViewList(bool includeStandardViews, bool includePageViews)
-		{
-			MRhinoView[] list = null;
-			doc.m.GetViewList(ref list, includeStandardViews, includePageViews);
-			return Array.ConvertAll(list, v => new Display.RhinoView(v));
 		}
 		public IEnumerator<Display.RhinoView> GetEnumerator() { foreach (MRhinoView v in doc.m.ViewList()) yield return new Display.RhinoView(v); }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }

@@ -176,7 +176,6 @@ namespace Rhino.Geometry
 	{
 		private readonly OnMesh mesh;
 		internal MeshFaceNormalList(OnMesh mesh) { this.mesh = mesh; }
-		public int Count { get { return mesh.m_FN.Count; } }
 		public Vector3f this[int index] { get { On3dVector n = mesh.m_FN[index]; return new Vector3f((float)n.x, (float)n.y, (float)n.z); } }
 		public void Clear() { mesh.m_FN.Clear(); }
 
@@ -201,8 +200,6 @@ namespace Rhino.Geometry
 	{
 		private readonly OnMesh mesh;
 		internal MeshVertexNormalList(OnMesh mesh) { this.mesh = mesh; }
-		public int Count { get { return mesh.m_N.Count; } }
-		public Vector3f this[int index] { get { On3dVector n = mesh.m_N[index]; return new Vector3f((float)n.x, (float)n.y, (float)n.z); } }
 		public void Clear() { mesh.m_N.Clear(); }
 
 		/// <summary>Each vertex normal is the unit average of the normals of the faces using it.</summary>
@@ -270,7 +267,6 @@ namespace Rhino.Collections
 	public class ArchivableDictionary
 	{
 		private readonly Dictionary<string, object> values = new Dictionary<string, object>();
-		public int Count { get { return values.Count; } }
 		public object this[string key] { get { object v; return values.TryGetValue(key, out v) ? v : null; } set { values[key] = value; } }
 		public bool ContainsKey(string key) { return values.ContainsKey(key); }
 		public bool Set(string key, string val) { values[key] = val; return true; }

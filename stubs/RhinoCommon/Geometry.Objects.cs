@@ -41,18 +41,11 @@ namespace Rhino.Geometry
 		}
 
 		internal OnGeometry On { get { return on; } }
-		public DocObjects.ObjectType ObjectType { get { return DocObjects.RhinoObject.TypeOf(on); } }
 		public bool IsValid { get { return on != null && on.IsValid(); } }
 		public BoundingBox GetBoundingBox(bool accurate) { return ToBox(on.BoundingBox()); }
-		public BoundingBox GetBoundingBox(Geometry.Transform xform) { OnGeometry g = on.Duplicate(); g.Transform(xform.ToOn()); return ToBox(g.BoundingBox()); }
-		public BoundingBox GetBoundingBox(Plane plane) { return GetBoundingBox(Geometry.Transform.ChangeBasis(Plane.WorldXY, plane)); }
 		public virtual bool Transform(Geometry.Transform xform) { return on.Transform(xform.ToOn()); }
 		public bool Translate(Vector3d v) { return Transform(Geometry.Transform.Translation(v)); }
-		public bool Rotate(double angle, Vector3d axis, Point3d center) { return Transform(Geometry.Transform.Rotation(angle, axis, center)); }
 		public bool Scale(double s) { return Transform(Geometry.Transform.Scale(Point3d.Origin, s)); }
-		public GeometryBase Duplicate() { return Wrap(on.Duplicate()); }
-		public bool SetUserString(string key, string value) { return on.SetUserString(key, value); }
-		public string GetUserString(string key) { return on.GetUserString(key); }
 		public void Dispose() { }
 
 		internal static BoundingBox ToBox(OnBoundingBox b) { return b.IsValid() ? new BoundingBox(P(b.m_min), P(b.m_max)) : BoundingBox.Empty; }
@@ -81,26 +74,11 @@ namespace Rhino.Geometry
 		public Point3d PointAtEnd { get { return P(C.PointAtEnd()); } }
 		public Point3d PointAt(double t) { return P(C.PointAt(t)); }
 		public bool IsClosed { get { return C.IsClosed(); } }
-		public bool IsPlanar() { return C.IsPlanar(); }
-		public bool IsPlanar(double tolerance) { OnPlane p = null; return C.IsPlanar(ref p, tolerance); }
-		public bool TryGetPlane(out Plane plane) { return TryGetPlane(out plane, RhinoMath.ZeroTolerance); }
-		public bool TryGetPlane(out Plane plane, double tolerance)
-		{
-			OnPlane p = null;
-			if (!C.IsPlanar(ref p, tolerance)) { plane = Plane.Unset; return false; }
-			plane = new Plane(P(p.origin), V(p.xaxis), V(p.yaxis));
-			return true;
-		}
 		public double GetLength() { double l = 0; C.GetLength(ref l); return l; }
 		public bool ClosestPoint(Point3d testPoint, out double t) { t = 0; return C.GetClosestPoint(P(testPoint), ref t); }
 		public bool Reverse() { return C.Reverse(); }
 		public Curve DuplicateCurve() { return (Curve)Wrap(C.DuplicateCurve()); }
 		public NurbsCurve ToNurbsCurve() { return new NurbsCurve(C.NurbsCurve()); }
-		public Curve[] Split(double t)
-		{
-			OnCurve a = null, b = null;
-			return C.Split(t, ref a, ref b) ? new[] { (Curve)Wrap(a), (Curve)Wrap(b) } : new Curve[0];
-		}
 
 		/// <summary>Joins curves whose ends meet within tolerance.</summary>
 		public static Curve[] JoinCurves(IEnumerable<Curve> curves, double tolerance)
@@ -124,12 +102,9 @@ namespace Rhino.Geometry
 	public partial class NurbsCurve : Curve
 	{
 		internal NurbsCurve(OnNurbsCurve c) : base(c) { }
-		public NurbsCurve(int degree, int pointCount) : base(new OnNurbsCurve(3, false, degree + 1, pointCount)) { }
 		public NurbsCurve(int dimension, bool rational, int order, int pointCount) : base(new OnNurbsCurve(dimension, rational, order, pointCount)) { }
 		internal OnNurbsCurve N { get { return (OnNurbsCurve)on; } }
-		public int Degree { get { return N.Degree(); } }
 		public int Order { get { return N.Order(); } }
-		public bool IsRational { get { return N.IsRational(); } }
 
 		/// <summary>A degree-2 rational curve through the circle (nine control points).</summary>
 		public static NurbsCurve CreateFromCircle(Circle circle)
@@ -164,7 +139,6 @@ namespace Rhino.Geometry
 		internal LineCurve(OnLineCurve c) : base(c) { }
 		public LineCurve(Line line) : base(new OnLineCurve(new OnLine(P(line.From), P(line.To)))) { }
 		public LineCurve(Point3d from, Point3d to) : this(new Line(from, to)) { }
-		public Line Line { get { OnLine l = ((OnLineCurve)on).m_line; return new Line(P(l.from), P(l.to)); } }
 	}
 
 	/// <summary>A polyline curve.</summary>
@@ -199,7 +173,6 @@ namespace Rhino.Geometry
 	{
 		private readonly OnBrepFace face;
 		internal BrepFace(OnBrepFace face) : base(face.SurfaceOf()) { this.face = face; }
-		public Brep Brep { get { return new Brep(face.Brep()); } }
 		public Brep DuplicateFace(bool duplicateMeshes) { OnBrep b = new OnBrep(); b.NewFace((OnSurface)face.SurfaceOf().Duplicate()).m_bRev = face.m_bRev; return new Brep(b); }
 	}
 
@@ -218,7 +191,6 @@ namespace Rhino.Geometry
 	public partial class Brep : GeometryBase
 	{
 		internal Brep(OnBrep b) : base(b) { }
-		public Brep() : base(new OnBrep()) { }
 		internal OnBrep B { get { return (OnBrep)on; } }
 		public BrepFaceList Faces { get { return new BrepFaceList(B); } }
 		public bool IsSolid { get { return B.IsSolid(); } }
@@ -228,23 +200,6 @@ namespace Rhino.Geometry
 		public double GetArea() { return B.GetArea(); }
 
 		public static Brep CreateFromBox(BoundingBox box) { return new Brep(OnBrep.FromBox(new OnBoundingBox(P(box.Min), P(box.Max)))); }
-
-		/// <summary>A sphere as one NURBS-grid face.</summary>
-		public static Brep CreateFromSphere(Sphere sphere)
-		{
-			int nu = 17, nv = 9;
-			OnNurbsSurface s = new OnNurbsSurface(3, false, 2, 2, nu, nv);
-			for (int i = 0; i < nu; i++)
-				for (int j = 0; j < nv; j++)
-				{
-					double u = 2 * Math.PI * i / (nu - 1), v = -Math.PI / 2 + Math.PI * j / (nv - 1);
-					s.SetCV(i, j, P(sphere.Center + new Vector3d(Math.Cos(v) * Math.Cos(u), Math.Cos(v) * Math.Sin(u), Math.Sin(v)) * sphere.Radius));
-				}
-			OnBrep b = new OnBrep();
-			b.NewFace(s);
-			b.solid = true;
-			return new Brep(b);
-		}
 
 		/// <summary>A cylinder as a side face (and flat caps when asked).</summary>
 		public static Brep CreateFromCylinder(Cylinder cylinder, bool capBottom, bool capTop)
@@ -286,9 +241,7 @@ namespace Rhino.Geometry
 	{
 		internal readonly OnMeshParameters on = new OnMeshParameters();
 		public MeshingParameters() { }
-		public MeshingParameters(double density) { on.m_grid_min_count = (int)(16 + density * 240); }
 		public static MeshingParameters Default { get { return new MeshingParameters(); } }
-		public static MeshingParameters Smooth { get { return new MeshingParameters { GridMinCount = 256 }; } }
 		public bool SimplePlanes { get { return on.m_bSimplePlanes; } set { on.m_bSimplePlanes = value; } }
 		public bool RefineGrid { get { return on.m_bRefine; } set { on.m_bRefine = value; } }
 		public bool JaggedSeams { get { return on.m_bJaggedSeams; } set { on.m_bJaggedSeams = value; } }
@@ -314,7 +267,6 @@ namespace Rhino.Geometry
 		public int Count { get { return mesh.m_V.Count; } }
 		public Point3f this[int index] { get { On3dPoint p = mesh.m_V[index]; return new Point3f((float)p.x, (float)p.y, (float)p.z); } set { mesh.m_V[index] = new On3dPoint(value.X, value.Y, value.Z); } }
 		public int Add(double x, double y, double z) { mesh.m_V.Add(new On3dPoint(x, y, z)); return mesh.m_V.Count - 1; }
-		public int Add(Point3d p) { return Add(p.X, p.Y, p.Z); }
 		public IEnumerator<Point3f> GetEnumerator() { for (int i = 0; i < Count; i++) yield return this[i]; }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
@@ -336,10 +288,8 @@ namespace Rhino.Geometry
 		public int B { get; set; }
 		public int C { get; set; }
 		public int D { get; set; }
-		public MeshFace(int a, int b, int c) : this(a, b, c, c) { }
 		public MeshFace(int a, int b, int c, int d) { A = a; B = b; C = c; D = d; }
 		public bool IsTriangle { get { return C == D; } }
-		public bool IsQuad { get { return C != D; } }
 	}
 
 	/// <summary>The faces of a mesh.</summary>
@@ -349,7 +299,6 @@ namespace Rhino.Geometry
 		internal MeshFaceList(OnMesh mesh) { this.mesh = mesh; }
 		public int Count { get { return mesh.m_F.Count; } }
 		public MeshFace this[int index] { get { int[] v = mesh.m_F[index].vi; return new MeshFace(v[0], v[1], v[2], v[3]); } }
-		public int AddFace(int a, int b, int c) { return AddFace(a, b, c, c); }
 		public int AddFace(int a, int b, int c, int d) { mesh.SetQuad(mesh.m_F.Count, a, b, c, d); return mesh.m_F.Count - 1; }
 		public int AddFace(MeshFace f) { return AddFace(f.A, f.B, f.C, f.D); }
 		public int ConvertQuadsToTriangles()
@@ -390,13 +339,6 @@ namespace Rhino.Geometry
 			brep.B.CreateMesh(parameters == null ? new OnMeshParameters() : parameters.on, ref meshes);
 			return Array.ConvertAll(meshes, m => new Mesh(m));
 		}
-		public static Mesh[] CreateFromBrep(Brep brep) { return CreateFromBrep(brep, null); }
-		public static Mesh CreateFromBox(BoundingBox box, int xCount, int yCount, int zCount)
-		{
-			Mesh m = new Mesh();
-			foreach (Mesh f in CreateFromBrep(Brep.CreateFromBox(box), new MeshingParameters { GridMinCount = Math.Max(1, xCount * yCount) })) m.Append(f);
-			return m;
-		}
 	}
 
 	/// <summary>A leader: a text with an arrow polyline (kept as its points and text).</summary>
@@ -410,13 +352,6 @@ namespace Rhino.Geometry
 		{
 			get { OnPolyline pl = ((OnPolylineCurve)on).m_pline; List<Point3d> r = new List<Point3d>(); foreach (On3dPoint p in pl) r.Add(P(p)); return r.ToArray(); }
 			set { OnPolyline pl = ((OnPolylineCurve)on).m_pline; pl.Empty(); foreach (Point3d p in value) pl.Append(P(p)); }
-		}
-
-		public static Leader Create(string text, Plane plane, DocObjects.DimensionStyle dimstyle, Point3d[] points)
-		{
-			Leader l = new Leader { Text = text, Plane = plane };
-			l.Points3D = points;
-			return l;
 		}
 	}
 }

@@ -15,7 +15,6 @@ namespace Rhino.Geometry
 	/// <summary>A control point: location and weight.</summary>
 	public struct ControlPoint
 	{
-		public ControlPoint(Point3d location) : this(location, 1.0) { }
 		public ControlPoint(Point3d location, double weight) { Location = location; Weight = weight; }
 		public Point3d Location { get; set; }
 		public double Weight { get; set; }

@@ -14,7 +14,6 @@ namespace Rhino
 		public const double SqrtEpsilon = 1.490116119385e-8;
 		public static double ToRadians(double degrees) { return degrees * Math.PI / 180.0; }
 		public static bool IsValidDouble(double x) { return x != UnsetValue && !double.IsNaN(x) && !double.IsInfinity(x); }
-		public static double Clamp(double v, double lo, double hi) { return v < lo ? lo : v > hi ? hi : v; }
 	}
 }
 
@@ -28,24 +27,18 @@ namespace Rhino.Geometry
 		public double Z { get; set; }
 		public Point3d(double x, double y, double z) { X = x; Y = y; Z = z; }
 		public Point3d(Point3d p) { X = p.X; Y = p.Y; Z = p.Z; }
-		public Point3d(Vector3d v) { X = v.X; Y = v.Y; Z = v.Z; }
 		public static Point3d Origin { get { return new Point3d(0, 0, 0); } }
 		public static Point3d Unset { get { return new Point3d(RhinoMath.UnsetValue, RhinoMath.UnsetValue, RhinoMath.UnsetValue); } }
 		public bool IsValid { get { return RhinoMath.IsValidDouble(X) && RhinoMath.IsValidDouble(Y) && RhinoMath.IsValidDouble(Z); } }
-		public double this[int i] { get { return i == 0 ? X : i == 1 ? Y : Z; } set { if (i == 0) X = value; else if (i == 1) Y = value; else Z = value; } }
 		public double DistanceTo(Point3d p) { return (p - this).Length; }
-		public void Transform(Transform xform) { this = xform * this; }
 		public static Point3d operator +(Point3d a, Vector3d b) { return new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
 		public static Point3d operator +(Point3d a, Point3d b) { return new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
 		public static Point3d operator -(Point3d a, Vector3d b) { return new Point3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
 		public static Vector3d operator -(Point3d a, Point3d b) { return new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
-		public static Point3d operator -(Point3d a) { return new Point3d(-a.X, -a.Y, -a.Z); }
 		public static Point3d operator *(Point3d a, double s) { return new Point3d(a.X * s, a.Y * s, a.Z * s); }
 		public static Point3d operator *(double s, Point3d a) { return new Point3d(a.X * s, a.Y * s, a.Z * s); }
-		public static Point3d operator /(Point3d a, double s) { return new Point3d(a.X / s, a.Y / s, a.Z / s); }
 		public static bool operator ==(Point3d a, Point3d b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
 		public static bool operator !=(Point3d a, Point3d b) { return !(a == b); }
-		public static implicit operator Vector3d(Point3d p) { return new Vector3d(p.X, p.Y, p.Z); }
 		public bool Equals(Point3d other) { return this == other; }
 		public override bool Equals(object obj) { return obj is Point3d && this == (Point3d)obj; }
 		public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() * 31) ^ (Z.GetHashCode() * 17); }
@@ -58,7 +51,6 @@ namespace Rhino.Geometry
 		public double X { get; set; }
 		public double Y { get; set; }
 		public Point2d(double x, double y) { X = x; Y = y; }
-		public double DistanceTo(Point2d p) { double dx = p.X - X, dy = p.Y - Y; return Math.Sqrt(dx * dx + dy * dy); }
 	}
 
 	/// <summary>A 3-D vector.</summary>
@@ -68,43 +60,22 @@ namespace Rhino.Geometry
 		public double Y { get; set; }
 		public double Z { get; set; }
 		public Vector3d(double x, double y, double z) { X = x; Y = y; Z = z; }
-		public Vector3d(Point3d p) { X = p.X; Y = p.Y; Z = p.Z; }
-		public Vector3d(Vector3d v) { X = v.X; Y = v.Y; Z = v.Z; }
 		public static Vector3d XAxis { get { return new Vector3d(1, 0, 0); } }
 		public static Vector3d YAxis { get { return new Vector3d(0, 1, 0); } }
 		public static Vector3d ZAxis { get { return new Vector3d(0, 0, 1); } }
-		public static Vector3d Zero { get { return new Vector3d(0, 0, 0); } }
 		public static Vector3d Unset { get { return new Vector3d(RhinoMath.UnsetValue, RhinoMath.UnsetValue, RhinoMath.UnsetValue); } }
 		public double Length { get { return Math.Sqrt(X * X + Y * Y + Z * Z); } }
 		public bool IsValid { get { return RhinoMath.IsValidDouble(X) && RhinoMath.IsValidDouble(Y) && RhinoMath.IsValidDouble(Z); } }
 		public bool IsZero { get { return X == 0 && Y == 0 && Z == 0; } }
-		public bool IsTiny() { return IsTiny(RhinoMath.ZeroTolerance); }
 		public bool IsTiny(double tolerance) { return Math.Abs(X) <= tolerance && Math.Abs(Y) <= tolerance && Math.Abs(Z) <= tolerance; }
 		public double this[int i] { get { return i == 0 ? X : i == 1 ? Y : Z; } set { if (i == 0) X = value; else if (i == 1) Y = value; else Z = value; } }
 		public bool Unitize() { double l = Length; if (l <= 0) return false; X /= l; Y /= l; Z /= l; return true; }
-		public bool Reverse() { X = -X; Y = -Y; Z = -Z; return true; }
-		public void Transform(Transform xform) { this = xform * this; }
 		public bool PerpendicularTo(Vector3d v)
 		{
 			if (Math.Abs(v.X) <= Math.Abs(v.Y) && Math.Abs(v.X) <= Math.Abs(v.Z)) this = new Vector3d(0, -v.Z, v.Y);
 			else if (Math.Abs(v.Y) <= Math.Abs(v.Z)) this = new Vector3d(-v.Z, 0, v.X);
 			else this = new Vector3d(-v.Y, v.X, 0);
 			return !IsZero;
-		}
-		public int IsParallelTo(Vector3d other) { return IsParallelTo(other, Math.PI / 180.0); }
-		public int IsParallelTo(Vector3d other, double angleTolerance)
-		{
-			double la = Length, lb = other.Length;
-			if (la <= 0 || lb <= 0) return 0;
-			double c = (this * other) / (la * lb), ct = Math.Cos(angleTolerance);
-			return c >= ct ? 1 : c <= -ct ? -1 : 0;
-		}
-		public bool IsPerpendicularTo(Vector3d other) { return IsPerpendicularTo(other, Math.PI / 180.0); }
-		public bool IsPerpendicularTo(Vector3d other, double angleTolerance)
-		{
-			double la = Length, lb = other.Length;
-			if (la <= 0 || lb <= 0) return false;
-			return Math.Abs((this * other) / (la * lb)) <= Math.Sin(angleTolerance);
 		}
 		public static Vector3d CrossProduct(Vector3d a, Vector3d b) { return new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X); }
 		public static double VectorAngle(Vector3d a, Vector3d b)
@@ -113,16 +84,13 @@ namespace Rhino.Geometry
 			if (la <= 0 || lb <= 0) return RhinoMath.UnsetValue;
 			return Math.Acos(Math.Max(-1, Math.Min(1, (a * b) / (la * lb))));
 		}
-		public static Vector3d operator +(Vector3d a, Vector3d b) { return new Vector3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
 		public static Vector3d operator -(Vector3d a, Vector3d b) { return new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
 		public static Vector3d operator -(Vector3d a) { return new Vector3d(-a.X, -a.Y, -a.Z); }
 		public static Vector3d operator *(Vector3d a, double s) { return new Vector3d(a.X * s, a.Y * s, a.Z * s); }
 		public static Vector3d operator *(double s, Vector3d a) { return new Vector3d(a.X * s, a.Y * s, a.Z * s); }
 		public static double operator *(Vector3d a, Vector3d b) { return a.X * b.X + a.Y * b.Y + a.Z * b.Z; }
-		public static Vector3d operator /(Vector3d a, double s) { return new Vector3d(a.X / s, a.Y / s, a.Z / s); }
 		public static bool operator ==(Vector3d a, Vector3d b) { return a.X == b.X && a.Y == b.Y && a.Z == b.Z; }
 		public static bool operator !=(Vector3d a, Vector3d b) { return !(a == b); }
-		public static explicit operator Point3d(Vector3d v) { return new Point3d(v.X, v.Y, v.Z); }
 		public bool Equals(Vector3d other) { return this == other; }
 		public override bool Equals(object obj) { return obj is Vector3d && this == (Vector3d)obj; }
 		public override int GetHashCode() { return X.GetHashCode() ^ (Y.GetHashCode() * 31) ^ (Z.GetHashCode() * 17); }
@@ -139,9 +107,7 @@ namespace Rhino.Geometry
 		public double Max { get { return Math.Max(T0, T1); } }
 		public double Mid { get { return 0.5 * (T0 + T1); } }
 		public double Length { get { return T1 - T0; } }
-		public bool IsValid { get { return RhinoMath.IsValidDouble(T0) && RhinoMath.IsValidDouble(T1); } }
 		public double ParameterAt(double s) { return (1 - s) * T0 + s * T1; }
-		public double NormalizedParameterAt(double t) { double l = T1 - T0; return l == 0 ? 0 : (t - T0) / l; }
 	}
 
 	/// <summary>A 4x4 transform.</summary>
@@ -162,17 +128,11 @@ namespace Rhino.Geometry
 		public double M21 { get { return this[2, 1]; } set { this[2, 1] = value; } }
 		public double M22 { get { return this[2, 2]; } set { this[2, 2] = value; } }
 		public double M23 { get { return this[2, 3]; } set { this[2, 3] = value; } }
-		public double M31 { get { return this[3, 1]; } set { this[3, 1] = value; } }
-		public double M32 { get { return this[3, 2]; } set { this[3, 2] = value; } }
-		public double M33 { get { return this[3, 3]; } set { this[3, 3] = value; } }
 
 		public Transform(double diagonal) { m = new double[16]; m[0] = m[5] = m[10] = diagonal; m[15] = 1; }
 		public static Transform Identity { get { return new Transform(1.0); } }
-		public bool IsIdentity { get { for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) if (this[i, j] != (i == j ? 1 : 0)) return false; return true; } }
-		public bool IsValid { get { foreach (double d in M) if (double.IsNaN(d) || double.IsInfinity(d)) return false; return true; } }
 
 		public static Transform Translation(Vector3d motion) { Transform t = Identity; t[0, 3] = motion.X; t[1, 3] = motion.Y; t[2, 3] = motion.Z; return t; }
-		public static Transform Translation(double dx, double dy, double dz) { return Translation(new Vector3d(dx, dy, dz)); }
 		public static Transform Scale(Point3d anchor, double s)
 		{
 			Transform t = Identity;
@@ -197,16 +157,6 @@ namespace Rhino.Geometry
 			RMA.OpenNURBS.OnXform x = new RMA.OpenNURBS.OnXform();
 			x.Mirror(new RMA.OpenNURBS.On3dPoint(pointOnMirrorPlane.X, pointOnMirrorPlane.Y, pointOnMirrorPlane.Z), new RMA.OpenNURBS.On3dVector(normal.X, normal.Y, normal.Z));
 			return FromOn(x);
-		}
-		public static Transform Mirror(Plane plane) { return Mirror(plane.Origin, plane.ZAxis); }
-		public static Transform ChangeBasis(Plane plane0, Plane plane1) { return plane1.ToWorld().Inverse() * plane0.ToWorld(); }
-		public static Transform PlanarProjection(Plane plane)
-		{
-			Transform t = Identity;
-			double[] x = { plane.XAxis.X, plane.XAxis.Y, plane.XAxis.Z }, y = { plane.YAxis.X, plane.YAxis.Y, plane.YAxis.Z }, o = { plane.Origin.X, plane.Origin.Y, plane.Origin.Z };
-			for (int i = 0; i < 3; i++) for (int j = 0; j < 3; j++) t[i, j] = x[i] * x[j] + y[i] * y[j];
-			for (int i = 0; i < 3; i++) { double s = 0; for (int j = 0; j < 3; j++) s += t[i, j] * o[j]; t[i, 3] = o[i] - s; }
-			return t;
 		}
 
 		internal static Transform FromOn(RMA.OpenNURBS.IOnXform x) { Transform t = new Transform(); for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) t[i, j] = x[i, j]; return t; }
@@ -260,14 +210,12 @@ namespace Rhino.Geometry
 			Origin = origin; XAxis = x; YAxis = y; ZAxis = z;
 		}
 		public Plane(Point3d origin, Point3d xPoint, Point3d yPoint) : this(origin, xPoint - origin, yPoint - origin) { }
-		public Plane(Plane other) : this() { Origin = other.Origin; XAxis = other.XAxis; YAxis = other.YAxis; ZAxis = other.ZAxis; }
 
 		public static Plane WorldXY { get { return new Plane(Point3d.Origin, Vector3d.XAxis, Vector3d.YAxis); } }
 		public static Plane Unset { get { return new Plane { Origin = Point3d.Unset, XAxis = Vector3d.Unset, YAxis = Vector3d.Unset, ZAxis = Vector3d.Unset }; } }
 		public bool IsValid { get { return Origin.IsValid && Math.Abs(ZAxis.Length - 1) < 1e-8; } }
 
 		public Point3d PointAt(double u, double v) { return Origin + XAxis * u + YAxis * v; }
-		public Point3d PointAt(double u, double v, double w) { return Origin + XAxis * u + YAxis * v + ZAxis * w; }
 		public bool ClosestParameter(Point3d p, out double s, out double t) { Vector3d d = p - Origin; s = d * XAxis; t = d * YAxis; return true; }
 		public Point3d ClosestPoint(Point3d p) { double s, t; ClosestParameter(p, out s, out t); return PointAt(s, t); }
 		public double DistanceTo(Point3d p) { return (p - Origin) * ZAxis; }
@@ -280,17 +228,7 @@ namespace Rhino.Geometry
 			return true;
 		}
 		public bool Translate(Vector3d delta) { Origin = Origin + delta; return true; }
-		public bool Rotate(double angle, Vector3d axis) { return Transform(Geometry.Transform.Rotation(angle, axis, Origin)); }
 		public void Flip() { Vector3d x = XAxis; XAxis = YAxis; YAxis = x; ZAxis = -ZAxis; }
-		internal Transform ToWorld()
-		{
-			Transform t = Geometry.Transform.Identity;
-			t[0, 0] = XAxis.X; t[1, 0] = XAxis.Y; t[2, 0] = XAxis.Z;
-			t[0, 1] = YAxis.X; t[1, 1] = YAxis.Y; t[2, 1] = YAxis.Z;
-			t[0, 2] = ZAxis.X; t[1, 2] = ZAxis.Y; t[2, 2] = ZAxis.Z;
-			t[0, 3] = Origin.X; t[1, 3] = Origin.Y; t[2, 3] = Origin.Z;
-			return t;
-		}
 	}
 
 	/// <summary>An axis-aligned box.</summary>
@@ -306,7 +244,6 @@ namespace Rhino.Geometry
 		public bool IsValid { get { return Min.IsValid && Max.IsValid && Min.X <= Max.X && Min.Y <= Max.Y && Min.Z <= Max.Z; } }
 		public Point3d Center { get { return 0.5 * (Min + Max); } }
 		public Vector3d Diagonal { get { return Max - Min; } }
-		public double Volume { get { Vector3d d = Diagonal; return IsValid ? d.X * d.Y * d.Z : 0; } }
 		public void Union(Point3d p)
 		{
 			if (!IsValid) { Min = p; Max = p; return; }
@@ -315,7 +252,6 @@ namespace Rhino.Geometry
 		}
 		public void Union(BoundingBox other) { if (!other.IsValid) return; Union(other.Min); Union(other.Max); }
 		public static BoundingBox Union(BoundingBox a, BoundingBox b) { BoundingBox r = a; r.Union(b); return r; }
-		public bool Contains(Point3d p) { return p.X >= Min.X && p.X <= Max.X && p.Y >= Min.Y && p.Y <= Max.Y && p.Z >= Min.Z && p.Z <= Max.Z; }
 		public Point3d[] GetCorners()
 		{
 			List<Point3d> c = new List<Point3d>();
@@ -324,7 +260,6 @@ namespace Rhino.Geometry
 			return c.ToArray();
 		}
 		public bool Transform(Transform xform) { Point3d[] c = GetCorners(); this = Empty; foreach (Point3d p in c) Union(xform * p); return true; }
-		public void Inflate(double amount) { Min = Min - new Vector3d(amount, amount, amount); Max = Max + new Vector3d(amount, amount, amount); }
 		public Brep ToBrep() { return Brep.CreateFromBox(this); }
 	}
 
@@ -336,15 +271,12 @@ namespace Rhino.Geometry
 		public Line(Point3d from, Point3d to) { From = from; To = to; }
 		public Line(Point3d start, Vector3d span) { From = start; To = start + span; }
 		public Line(Point3d start, Vector3d direction, double length) { Vector3d d = direction; d.Unitize(); From = start; To = start + d * length; }
-		public Line(double x0, double y0, double z0, double x1, double y1, double z1) { From = new Point3d(x0, y0, z0); To = new Point3d(x1, y1, z1); }
 		public double Length { get { return From.DistanceTo(To); } }
 		public Vector3d Direction { get { return To - From; } }
 		public bool IsValid { get { return From.IsValid && To.IsValid && From != To; } }
 		public Point3d PointAt(double t) { return From + (To - From) * t; }
 		public double ClosestParameter(Point3d p) { Vector3d d = Direction; double dd = d * d; return dd == 0 ? 0 : ((p - From) * d) / dd; }
 		public Point3d ClosestPoint(Point3d p, bool limitToFiniteSegment) { double t = ClosestParameter(p); if (limitToFiniteSegment) t = Math.Max(0, Math.Min(1, t)); return PointAt(t); }
-		public bool Transform(Transform xform) { From = xform * From; To = xform * To; return true; }
-		public LineCurve ToNurbsCurve() { return new LineCurve(this); }
 	}
 
 	/// <summary>A circle on a plane.</summary>
@@ -352,18 +284,14 @@ namespace Rhino.Geometry
 	{
 		public Plane Plane { get; set; }
 		public double Radius { get; set; }
-		public Circle(double radius) : this(Plane.WorldXY, radius) { }
 		public Circle(Plane plane, double radius) { Plane = plane; Radius = radius; }
-		public Circle(Point3d center, double radius) : this(new Plane(center, Vector3d.ZAxis), radius) { }
 		public Circle(Plane plane, Point3d center, double radius) { Plane p = plane; p.Origin = center; Plane = p; Radius = radius; }
 		public Point3d Center { get { return Plane.Origin; } set { Plane p = Plane; p.Origin = value; Plane = p; } }
 		public Vector3d Normal { get { return Plane.ZAxis; } }
-		public double Diameter { get { return 2 * Radius; } }
 		public bool IsValid { get { return Radius > 0 && Plane.IsValid; } }
 		public Point3d PointAt(double t) { return Plane.PointAt(Radius * Math.Cos(t), Radius * Math.Sin(t)); }
 		public bool Translate(Vector3d delta) { Plane p = Plane; p.Translate(delta); Plane = p; return true; }
 		public bool Transform(Transform xform) { Plane p = Plane; p.Transform(xform); Plane = p; return true; }
-		public NurbsCurve ToNurbsCurve() { return NurbsCurve.CreateFromCircle(this); }
 	}
 
 	/// <summary>A sphere.</summary>
@@ -374,8 +302,6 @@ namespace Rhino.Geometry
 		public Sphere(Point3d center, double radius) { Center = center; Radius = radius; }
 		public static Sphere Unset { get { return new Sphere(Point3d.Unset, RhinoMath.UnsetValue); } }
 		public bool IsValid { get { return Center.IsValid && Radius > 0 && RhinoMath.IsValidDouble(Radius); } }
-		public double Diameter { get { return 2 * Radius; } }
-		public Brep ToBrep() { return Brep.CreateFromSphere(this); }
 	}
 
 	/// <summary>A capped or open cylinder over a circle.</summary>
@@ -384,7 +310,6 @@ namespace Rhino.Geometry
 		public Circle BaseCircle { get; set; }
 		public double Height1 { get; set; }
 		public double Height2 { get; set; }
-		public Cylinder(Circle baseCircle) : this(baseCircle, 0) { }
 		public Cylinder(Circle baseCircle, double height) { BaseCircle = baseCircle; Height1 = 0; Height2 = height; }
 		public bool IsValid { get { return BaseCircle.IsValid && Height1 != Height2; } }
 		public Brep ToBrep(bool capBottom, bool capTop) { return Brep.CreateFromCylinder(this, capBottom, capTop); }
@@ -394,16 +319,5 @@ namespace Rhino.Geometry
 	public class Polyline : List<Point3d>
 	{
 		public Polyline() { }
-		public Polyline(int capacity) : base(capacity) { }
-		public Polyline(IEnumerable<Point3d> points) : base(points) { }
-		public double Length { get { double l = 0; for (int i = 1; i < Count; i++) l += this[i - 1].DistanceTo(this[i]); return l; } }
-		public bool IsValid { get { return Count >= 2; } }
-		public bool IsClosed { get { return Count >= 4 && this[0].DistanceTo(this[Count - 1]) <= RhinoMath.ZeroTolerance; } }
-		public int SegmentCount { get { return Math.Max(0, Count - 1); } }
-		public Point3d First { get { return this[0]; } }
-		public Point3d Last { get { return this[Count - 1]; } }
-		public void Transform(Transform xform) { for (int i = 0; i < Count; i++) this[i] = xform * this[i]; }
-		public PolylineCurve ToNurbsCurve() { return new PolylineCurve(this); }
-		public BoundingBox BoundingBox { get { return new BoundingBox(this); } }
 	}
 }

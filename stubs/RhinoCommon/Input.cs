@@ -28,17 +28,6 @@ namespace Rhino.Input
 			return gp.CommandResult();
 		}
 
-		public static Result GetNumber(string prompt, bool acceptNothing, ref double outputNumber)
-		{
-			Custom.GetNumber gn = new Custom.GetNumber();
-			gn.SetCommandPrompt(prompt);
-			gn.SetDefaultNumber(outputNumber);
-			gn.AcceptNothing(acceptNothing);
-			GetResult r = gn.Get();
-			if (r == GetResult.Number) outputNumber = gn.Number();
-			return gn.CommandResult();
-		}
-
 		public static Result GetString(string prompt, bool acceptNothing, ref string outputString)
 		{
 			Custom.GetString gs = new Custom.GetString();
@@ -84,23 +73,12 @@ namespace Rhino.Input.Custom
 		public double InitialValue { get; private set; }
 	}
 
-	/// <summary>An integer option's value holder.</summary>
-	public class OptionInteger
-	{
-		public OptionInteger(int initialValue) { CurrentValue = initialValue; InitialValue = initialValue; }
-		public OptionInteger(int initialValue, int lowerLimit, int upperLimit) : this(initialValue) { }
-		public OptionInteger(int initialValue, bool setLowerLimit, int limit) : this(initialValue) { }
-		public int CurrentValue { get; set; }
-		public int InitialValue { get; private set; }
-	}
-
 	/// <summary>The option the user picked.</summary>
 	public class CommandLineOption
 	{
 		internal CommandLineOption(IRhinoCommandOption o) { Index = o.m_option_index; EnglishName = o.m_english_option_name; CurrentListOptionIndex = o.m_list_option_current; }
 		public int Index { get; private set; }
 		public string EnglishName { get; private set; }
-		public string LocalName { get { return EnglishName; } }
 		public int CurrentListOptionIndex { get; private set; }
 	}
 
@@ -112,19 +90,11 @@ namespace Rhino.Input.Custom
 		internal GetResult last = GetResult.NoResult;
 
 		public void SetCommandPrompt(string prompt) { G.SetCommandPrompt(prompt); }
-		public void SetCommandPromptDefault(string defaultValue) { G.SetCommandPromptDefault(defaultValue); }
 		public void AcceptNothing(bool enable) { G.AcceptNothing(enable); }
 		public void AcceptNumber(bool enable, bool acceptZero) { G.AcceptNumber(enable); }
 		public void AcceptString(bool enable) { G.AcceptString(enable); }
-		public void AcceptPoint(bool enable) { G.AcceptPoint(enable); }
-		public void AcceptColor(bool enable) { G.AcceptColor(enable); }
-		public void AcceptUndo(bool enable) { G.AcceptUndo(enable); }
-		public void SetDefaultNumber(double n) { G.SetDefaultNumber(n); }
 		public void SetDefaultString(string s) { G.SetDefaultString(s); }
 		public void SetDefaultInteger(int i) { G.SetDefaultInteger(i); }
-		public void SetDefaultColor(Color c) { G.SetDefaultColor(new OnColor(c)); }
-		public void SetDefaultPoint(Point3d p) { G.SetDefaultPoint(new On3dPoint(p.X, p.Y, p.Z)); }
-		public void ClearDefault() { G.ClearDefault(); }
 		public void ClearCommandOptions() { G.ClearCommandOptions(); optionSinks.Clear(); }
 
 		public int AddOption(string englishName) { return G.AddCommandOption(new MRhinoCommandOptionName(englishName)); }
@@ -150,7 +120,6 @@ namespace Rhino.Input.Custom
 		public CommandLineOption Option() { IRhinoCommandOption o = G.Option(); return o == null ? null : new CommandLineOption(o); }
 		public double Number() { return G.Number(); }
 		public string StringResult() { return G.String(); }
-		public Color Color() { return G.ColorAnswer().ToColor(); }
 
 		internal GetResult Convert(IRhinoGet.result r)
 		{
@@ -193,17 +162,6 @@ namespace Rhino.Input.Custom
 		private readonly MRhinoGetString g = new MRhinoGetString();
 		internal override MRhinoGet G { get { return g; } }
 		public GetResult Get() { return Convert(g.GetString()); }
-		public GetResult GetLiteralString() { return Convert(g.GetLiteralString()); }
-	}
-
-	/// <summary>Asks for a number.</summary>
-	public class GetNumber : GetBaseClass
-	{
-		private readonly MRhinoGetNumber g = new MRhinoGetNumber();
-		internal override MRhinoGet G { get { return g; } }
-		public void SetLowerLimit(double limit, bool strictlyGreaterThan) { g.SetLowerLimit(limit, strictlyGreaterThan); }
-		public void SetUpperLimit(double limit, bool strictlyLessThan) { g.SetUpperLimit(limit, strictlyLessThan); }
-		public GetResult Get() { return Convert(g.GetNumber()); }
 	}
 
 	/// <summary>Asks for an integer.</summary>
@@ -227,8 +185,6 @@ namespace Rhino.Input.Custom
 		public bool SubObjectSelect { get; set; }
 		public bool ReferenceObjectSelect { get; set; } = true;
 		public void EnablePreSelect(bool enable, bool ignoreUnacceptablePreselectedObjects) { g.EnablePreSelect(enable); }
-		public void EnablePostSelect(bool enable) { g.EnablePostSelect(enable); }
-		public void EnableClearObjectsOnEntry(bool enable) { g.EnableClearObjectsOnEntry(enable); }
 		public void DisablePreSelect() { g.EnablePreSelect(false); }
 		public GetResult Get() { return Convert(g.GetObjects(1, 1)); }
 		public GetResult GetMultiple(int minimumNumber, int maximumNumber) { return Convert(g.GetObjects(minimumNumber, maximumNumber)); }
@@ -266,21 +222,14 @@ namespace Rhino.Input.Custom
 		public event EventHandler<GetPointDrawEventArgs> DynamicDraw;
 		public event EventHandler<GetPointMouseEventArgs> MouseMove;
 		public System.Drawing.Color DynamicDrawColor { get; set; } = System.Drawing.Color.White;
-		public bool PermitObjectSnap(bool permit) { return true; }
 		public void SetBasePoint(Point3d point, bool showDistanceInStatusBar) { basePoint = point; }
 		public void DrawLineFromPoint(Point3d point, bool showDistanceInStatusBar) { basePoint = point; }
-		/// <summary>Typed points are moved onto the constraint.</summary>
-		public bool Constrain(Plane plane, bool allowElevator) { return g.Constrain(GeometryBase.Pl(plane)); }
-		public bool Constrain(Line line) { return g.Constrain(new OnLine(GeometryBase.P(line.From), GeometryBase.P(line.To))); }
 		public bool Constrain(Curve curve, bool allowPickingPointOffObject) { return curve != null && g.Constrain((IOnCurve)curve.On); }
-		public bool Constrain(Brep brep, int wireDensity, int faceIndex, bool allowPickingPointOffObject) { return brep != null && g.Constrain((IOnBrep)brep.On, wireDensity, faceIndex, allowPickingPointOffObject); }
 		public bool Constrain(Surface surface, bool allowPickingPointOffObject) { return surface != null && g.Constrain((IOnSurface)surface.On); }
-		public bool Constrain(Point3d from, Point3d to) { return Constrain(new Line(from, to)); }
 		public bool ConstrainToConstructionPlane(bool throughBasePoint) { return true; }
 		public void ClearConstraints() { g.ClearConstraints(); }
 		public void AddSnapPoints(Point3d[] points) { }
 		public Point3d Point() { On3dPoint p = g.Point(); return new Point3d(p.x, p.y, p.z); }
-		public Display.RhinoView View() { MRhinoView v = g.View(); return v == null ? null : new Display.RhinoView(v); }
 
 		public GetResult Get() { return Get(false); }
 		public GetResult Get(bool onMouseUp) { return Get(onMouseUp, false); }
@@ -299,8 +248,6 @@ namespace Rhino.Input.Custom
 		}
 
 		protected virtual void OnMouseMove(GetPointMouseEventArgs e) { EventHandler<GetPointMouseEventArgs> h = MouseMove; if (h != null) h(this, e); }
-		protected virtual void OnMouseDown(GetPointMouseEventArgs e) { }
 		protected virtual void OnDynamicDraw(GetPointDrawEventArgs e) { EventHandler<GetPointDrawEventArgs> h = DynamicDraw; if (h != null) h(this, e); }
-		protected virtual void OnPostDrawObjects(Display.DrawEventArgs e) { }
 	}
 }

@@ -30,7 +30,6 @@ namespace Rhino.Display
 	public partial class DisplayPipeline
 	{
 		public void DrawCylinder(Cylinder cylinder, Color color) { }
-		public void DrawCylinder(Cylinder cylinder, Color color, int thickness) { }
 		public void DrawSurface(Surface surface, Color wireColor, int wireDensity) { }
 	}
 }

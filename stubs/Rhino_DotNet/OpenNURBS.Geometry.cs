@@ -10,8 +10,6 @@ namespace RMA.OpenNURBS
 	/// <summary>Read access to any object of the geometry library.</summary>
 	public interface IOnObject
 	{
-		bool IsValid();
-		OnClassId ClassId();
 		Guid ModelObjectId();
 		bool GetUserString(string key, ref string value);
 		OnObject DuplicateOnObject();
@@ -26,8 +24,6 @@ namespace RMA.OpenNURBS
 		public virtual OnClassId ClassId() { return new OnClassId(GetType().Name); }
 		public bool SetUserString(string key, string value) { if (value == null) userStrings.Remove(key); else userStrings[key] = value; return true; }
 		public bool GetUserString(string key, ref string value) { return userStrings.TryGetValue(key, out value); }
-		public string GetUserString(string key) { string v; return userStrings.TryGetValue(key, out v) ? v : null; }
-		public bool IsKindOf(IOnClassId id) { return id != null && id.ClassName() == GetType().Name; }
 		public virtual Guid ModelObjectId() { return Guid.Empty; }
 		public virtual OnObject DuplicateOnObject() { return (OnObject)MemberwiseClone(); }
 		/// <summary>A handle standing in for the native pointer of the object.</summary>
@@ -39,7 +35,6 @@ namespace RMA.OpenNURBS
 	public interface IOnClassId
 	{
 		string ClassName();
-		Guid Uuid();
 	}
 
 	/// <summary>Identifies a class of the geometry library by name and id; every id made is registered.</summary>
@@ -79,9 +74,7 @@ namespace RMA.OpenNURBS
 		bool GetUserString(string key, ref string value);
 		bool HasBrepForm();
 		OnBrep BrepForm();
-		OnGeometry Duplicate();
 		OnCOMPONENT_INDEX ComponentIndex();
-		OnGeometry BrepComponent(IOnCOMPONENT_INDEX ci);
 	}
 
 	/// <summary>Base of all geometry.</summary>
@@ -91,22 +84,13 @@ namespace RMA.OpenNURBS
 		public abstract OnBoundingBox BoundingBox();
 		public bool GetBoundingBox(ref OnBoundingBox box, bool growBox) { if (!growBox || box == null) box = BoundingBox(); else box.Union(BoundingBox()); return true; }
 		public bool GetTightBoundingBox(ref OnBoundingBox box, bool growBox) { return GetBoundingBox(ref box, growBox); }
-		public bool GetTightBoundingBox(ref OnBoundingBox box, bool growBox, IOnXform xform)
-		{
-			OnGeometry copy = Duplicate();
-			copy.Transform(xform);
-			return copy.GetBoundingBox(ref box, growBox);
-		}
 		public abstract bool Transform(IOnXform xform);
-		public bool Translate(IOn3dVector v) { OnXform xf = new OnXform(); xf.Translation(v); return Transform(xf); }
-		public bool Rotate(double angle, IOn3dVector axis, IOn3dPoint center) { OnXform xf = new OnXform(); xf.Rotation(angle, axis, center); return Transform(xf); }
 		public bool Scale(double s) { OnXform xf = new OnXform(); xf.Scale(new On3dPoint(), s); return Transform(xf); }
 		public virtual bool HasBrepForm() { return false; }
 		public virtual OnBrep BrepForm() { return null; }
 		/// <summary>A copy of the geometry (each class also offers a copy of its own type).</summary>
 		public OnGeometry Duplicate() { return DuplicateGeometry(); }
 		protected abstract OnGeometry DuplicateGeometry();
-		public int Dimension() { return 3; }
 		public override OnObject DuplicateOnObject() { return Duplicate(); }
 		public virtual OnCOMPONENT_INDEX ComponentIndex() { return new OnCOMPONENT_INDEX(); }
 		/// <summary>The piece of the geometry a component index names (a brep face's surface).</summary>
@@ -190,22 +174,15 @@ namespace RMA.OpenNURBS
 	{
 		OnInterval Domain();
 		On3dPoint PointAt(double t);
-		On3dPoint PointAtStart();
-		On3dPoint PointAtEnd();
-		bool IsPlanar(ref OnPlane plane, double tolerance);
 		bool IsPlanar(OnPlane plane, double tolerance);
-		bool IsPlanar();
-		bool IsClosed();
 		OnCurve DuplicateCurve();
 		bool GetLength(ref double length);
-		OnNurbsCurve NurbsCurve();
 	}
 
 	/// <summary>Base of curves.</summary>
 	public abstract class OnCurve : OnGeometry, IOnCurve
 	{
 		public static OnCurve ConstCast(IOnObject o) { return o as OnCurve; }
-		public static OnCurve Cast(IOnObject o) { return o as OnCurve; }
 
 		public override IOn.object_type ObjectType() { return IOn.object_type.curve_object; }
 		public abstract OnInterval Domain();
@@ -235,16 +212,12 @@ namespace RMA.OpenNURBS
 			return true;
 		}
 
-		public bool GetLength(ref double length, double fractionalTolerance) { return GetLength(ref length); }
-
 		public override OnBoundingBox BoundingBox()
 		{
 			OnBoundingBox b = new OnBoundingBox();
 			foreach (On3dPoint p in Samples(64)) b.Set(p, true);
 			return b;
 		}
-
-		public bool IsPlanar() { OnPlane p = null; return IsPlanar(ref p, OnUtil.On_ZERO_TOLERANCE); }
 
 		public bool IsPlanar(ref OnPlane plane, double tolerance)
 		{
@@ -267,12 +240,6 @@ namespace RMA.OpenNURBS
 		}
 
 		public bool IsPlanar(OnPlane plane, double tolerance) { OnPlane p = null; bool r = IsPlanar(ref p, tolerance); if (r && plane != null) plane.CreateFromFrame(p.origin, p.xaxis, p.yaxis); return r; }
-
-		public bool IsInPlane(IOnPlane plane, double tolerance)
-		{
-			foreach (On3dPoint p in Samples(32)) if (Math.Abs(plane.DistanceTo(p)) > tolerance) return false;
-			return true;
-		}
 
 		/// <summary>Closest curve parameter to a point, by sampling and refinement.</summary>
 		public bool GetClosestPoint(IOn3dPoint p, ref double t)
@@ -315,11 +282,6 @@ namespace RMA.OpenNURBS
 			return true;
 		}
 
-		public bool Trim(OnInterval interval)
-		{
-			return interval != null && interval.Length() != 0;
-		}
-
 		private OnCurve Resampled(double t0, double t1)
 		{
 			OnPolylineCurve pc = new OnPolylineCurve();
@@ -333,9 +295,6 @@ namespace RMA.OpenNURBS
 	/// <summary>Read access to a NURBS curve.</summary>
 	public interface IOnNurbsCurve : IOnCurve
 	{
-		int CVCount();
-		int Order();
-		int Degree();
 	}
 
 	/// <summary>A NURBS curve: order, control points (with weights) and knots.</summary>
@@ -349,7 +308,6 @@ namespace RMA.OpenNURBS
 		public On3dPoint[] m_cv = new On3dPoint[0];
 		public double[] m_w = new double[0];
 
-		public OnNurbsCurve() { }
 		public OnNurbsCurve(int dim, bool isRational, int order, int cvCount) { Create(dim, isRational, order, cvCount); }
 		public OnNurbsCurve(IOnNurbsCurve c) { OnNurbsCurve s = (OnNurbsCurve)c; CopyFrom(s); }
 
@@ -375,9 +333,6 @@ namespace RMA.OpenNURBS
 
 		public int CVCount() { return m_cv_count; }
 		public int Order() { return m_order; }
-		public int Degree() { return m_order - 1; }
-		public int KnotCount() { return m_knot.Length; }
-		public double Knot(int i) { return m_knot[i]; }
 		public bool SetKnot(int i, double k) { m_knot[i] = k; return true; }
 		public bool IsRational() { return m_is_rat; }
 		public bool GetCV(int i, ref On3dPoint p) { p = new On3dPoint(m_cv[i]); return true; }
@@ -385,7 +340,6 @@ namespace RMA.OpenNURBS
 		public bool SetCV(int i, IOn3dPoint p) { m_cv[i] = new On3dPoint(p); return true; }
 		public double Weight(int i) { return m_w[i]; }
 		public bool SetWeight(int i, double w) { m_w[i] = w; if (w != 1) m_is_rat = true; return true; }
-		public bool MakeClampedUniformKnotVector(double delta) { m_knot = Nurbs.ClampedUniformKnots(m_order, m_cv_count, 0, delta * (m_cv_count - m_order + 1)); return true; }
 
 		public override OnInterval Domain() { return new OnInterval(m_knot[m_order - 2], m_knot[m_cv_count - 1]); }
 		public override bool SetDomain(double t0, double t1)
@@ -423,7 +377,6 @@ namespace RMA.OpenNURBS
 		public override OnNurbsCurve NurbsCurve() { return new OnNurbsCurve(this); }
 		public override bool Transform(IOnXform xform) { for (int i = 0; i < m_cv.Length; i++) m_cv[i] = xform.Apply(m_cv[i]); return true; }
 		protected override OnGeometry DuplicateGeometry() { return new OnNurbsCurve(this); }
-		public bool SetStartPoint(IOn3dPoint p) { if (m_cv_count > 0) m_cv[0] = new On3dPoint(p); return true; }
 		public bool SetEndPoint(IOn3dPoint p) { if (m_cv_count > 0) m_cv[m_cv_count - 1] = new On3dPoint(p); return true; }
 	}
 
@@ -439,7 +392,6 @@ namespace RMA.OpenNURBS
 
 		public int PointCount() { return m_pline.Count(); }
 		public On3dPoint Point(int i) { return m_pline[i]; }
-		public bool SetPoint(int i, IOn3dPoint p) { m_pline[i] = new On3dPoint(p); return true; }
 
 		private double[] Params()
 		{
@@ -502,7 +454,6 @@ namespace RMA.OpenNURBS
 	{
 		public OnLine m_line = new OnLine();
 		public OnInterval m_t = new OnInterval(0, 1);
-		public OnLineCurve() { }
 		public OnLineCurve(IOn3dPoint a, IOn3dPoint b) { m_line = new OnLine(a, b); m_t = new OnInterval(0, a.DistanceTo(b)); }
 		public OnLineCurve(OnLine line) { m_line = new OnLine(line.from, line.to); m_t = new OnInterval(0, line.Length()); }
 		public override OnInterval Domain() { return new OnInterval(m_t.m_t0, m_t.m_t1); }
@@ -528,7 +479,6 @@ namespace RMA.OpenNURBS
 		public int Count() { return items.Count; }
 		public void Append(IOnCurve c) { items.Add((OnCurve)c); }
 		public void Empty() { items.Clear(); }
-		public void Remove(int i) { items.RemoveAt(i); }
 		public OnCurve this[int i] { get { return items[i]; } set { items[i] = value; } }
 		public IEnumerator<OnCurve> GetEnumerator() { return items.GetEnumerator(); }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
@@ -551,14 +501,12 @@ namespace RMA.OpenNURBS
 	/// <summary>Read access to a surface.</summary>
 	public interface IOnSurface : IOnGeometry
 	{
-		OnInterval Domain(int dir);
 		On3dPoint PointAt(double u, double v);
 		OnNurbsSurface NurbsSurface();
 		bool IsAtSingularity(double s, double t, bool exact);
 		bool GetClosestPoint(IOn3dPoint p, ref double u, ref double v);
 		OnCurve IsoCurve(int dir, double c);
 		int Degree(int dir);
-		int SpanCount(int dir);
 	}
 
 	/// <summary>Base of surfaces.</summary>
@@ -589,7 +537,6 @@ namespace RMA.OpenNURBS
 			plane = pl;
 			return true;
 		}
-		public bool IsPlanar(OnPlane plane, double tolerance) { OnPlane p = plane; bool r = IsPlanar(ref p, tolerance); if (r && plane != null && p != null) { plane.CreateFromFrame(p.origin, p.xaxis, p.yaxis); } return r; }
 
 		public On3dVector NormalAt(double u, double v)
 		{
@@ -749,14 +696,8 @@ namespace RMA.OpenNURBS
 	public interface IOnNurbsSurface : IOnSurface
 	{
 		int CVCount(int dir);
-		int get_m_cv_count(int dir);
 		bool GetCV(int i, int j, ref On3dPoint p);
-		int Order(int dir);
-		int KnotCount(int dir);
-		double Knot(int dir, int i);
-		bool IsRational();
 		bool GetGrevilleAbcissae(int dir, ref double[] g);
-		bool GetNextDiscontinuity(int dir, IOn.continuity c, double t0, double t1, ref double t);
 	}
 
 	/// <summary>A NURBS surface: orders, control net (with weights) and knots in both directions.</summary>
@@ -770,7 +711,6 @@ namespace RMA.OpenNURBS
 		private On3dPoint[,] cvs = new On3dPoint[0, 0];
 		private double[,] weights = new double[0, 0];
 
-		public OnNurbsSurface() { }
 		public OnNurbsSurface(int dim, bool isRational, int orderU, int orderV, int cvCountU, int cvCountV) { Create(dim, isRational, orderU, orderV, cvCountU, cvCountV); }
 		public OnNurbsSurface(IOnNurbsSurface s) { CopyFrom((OnNurbsSurface)s); }
 
@@ -798,7 +738,6 @@ namespace RMA.OpenNURBS
 		}
 
 		public int CVCount(int dir) { return m_cv_count[dir]; }
-		public int CVCount() { return m_cv_count[0] * m_cv_count[1]; }
 		public int get_m_cv_count(int dir) { return m_cv_count[dir]; }
 		public int Order(int dir) { return m_order[dir]; }
 		public override int Degree(int dir) { return m_order[dir] - 1; }
@@ -816,14 +755,6 @@ namespace RMA.OpenNURBS
 		public bool MakeClampedUniformKnotVector(int dir, double delta) { m_knot[dir] = Nurbs.ClampedUniformKnots(m_order[dir], m_cv_count[dir], 0, delta * (m_cv_count[dir] - m_order[dir] + 1)); return true; }
 
 		public override OnInterval Domain(int dir) { return new OnInterval(m_knot[dir][m_order[dir] - 2], m_knot[dir][m_cv_count[dir] - 1]); }
-
-		public bool SetDomain(int dir, double t0, double t1)
-		{
-			OnInterval d = Domain(dir);
-			double[] k = m_knot[dir];
-			for (int i = 0; i < k.Length; i++) k[i] = t0 + (k[i] - d.m_t0) * (t1 - t0) / (d.m_t1 - d.m_t0);
-			return true;
-		}
 
 		public override On3dPoint PointAt(double u, double v)
 		{
@@ -863,12 +794,6 @@ namespace RMA.OpenNURBS
 			return true;
 		}
 
-		/// <summary>The Greville abscissa of one control point.</summary>
-		public bool GetGrevilleAbcissae(int dir, ref double g)
-		{
-			return false;
-		}
-
 		/// <summary>Next parameter in (t0, t1] where a knot has full multiplicity (a kink).</summary>
 		public bool GetNextDiscontinuity(int dir, IOn.continuity c, double t0, double t1, ref double t)
 		{
@@ -892,8 +817,6 @@ namespace RMA.OpenNURBS
 				if (!InsertOneKnot(dir, knotValue)) return false;
 			return true;
 		}
-
-		public bool InsertKnot(int dir, double knotValue) { return InsertKnot(dir, knotValue, 1); }
 
 		private bool InsertOneKnot(int dir, double t)
 		{
@@ -942,34 +865,6 @@ namespace RMA.OpenNURBS
 		public override OnNurbsSurface NurbsSurface() { return new OnNurbsSurface(this); }
 		public override bool Transform(IOnXform xform) { for (int i = 0; i < m_cv_count[0]; i++) for (int j = 0; j < m_cv_count[1]; j++) cvs[i, j] = xform.Apply(cvs[i, j]); return true; }
 		protected override OnGeometry DuplicateGeometry() { return new OnNurbsSurface(this); }
-		public bool Reverse(int dir)
-		{
-			int nu = m_cv_count[0], nv = m_cv_count[1];
-			On3dPoint[,] nc = new On3dPoint[nu, nv];
-			double[,] nw = new double[nu, nv];
-			for (int i = 0; i < nu; i++) for (int j = 0; j < nv; j++)
-				{
-					int a = dir == 0 ? nu - 1 - i : i, b = dir == 1 ? nv - 1 - j : j;
-					nc[i, j] = cvs[a, b]; nw[i, j] = weights[a, b];
-				}
-			cvs = nc; weights = nw;
-			double[] k = m_knot[dir];
-			for (int i = 0; i < k.Length; i++) k[i] = -k[i];
-			Array.Reverse(k);
-			return true;
-		}
-		public bool Transpose()
-		{
-			int nu = m_cv_count[0], nv = m_cv_count[1];
-			On3dPoint[,] nc = new On3dPoint[nv, nu];
-			double[,] nw = new double[nv, nu];
-			for (int i = 0; i < nu; i++) for (int j = 0; j < nv; j++) { nc[j, i] = cvs[i, j]; nw[j, i] = weights[i, j]; }
-			cvs = nc; weights = nw;
-			m_order = new[] { m_order[1], m_order[0] };
-			m_cv_count = new[] { nv, nu };
-			m_knot = new[] { m_knot[1], m_knot[0] };
-			return true;
-		}
 	}
 
 	/// <summary>A rectangular piece of a plane.</summary>
@@ -979,7 +874,6 @@ namespace RMA.OpenNURBS
 		private OnInterval[] extents = { new OnInterval(0, 1), new OnInterval(0, 1) };
 		private OnInterval[] domain = { new OnInterval(0, 1), new OnInterval(0, 1) };
 
-		public OnPlaneSurface() { }
 		public OnPlaneSurface(IOnPlane plane) { m_plane = new OnPlane(plane); }
 
 		public bool SetExtents(int dir, OnInterval extent) { return SetExtents(dir, extent, false); }
@@ -991,7 +885,6 @@ namespace RMA.OpenNURBS
 		}
 		public OnInterval Extents(int dir) { return new OnInterval(extents[dir].m_t0, extents[dir].m_t1); }
 		public bool SetDomain(int dir, double t0, double t1) { domain[dir] = new OnInterval(t0, t1); return true; }
-		public bool SetDomain(int dir, OnInterval d) { return SetDomain(dir, d.m_t0, d.m_t1); }
 		public override OnInterval Domain(int dir) { return new OnInterval(domain[dir].m_t0, domain[dir].m_t1); }
 
 		public override On3dPoint PointAt(double u, double v)
@@ -1020,7 +913,6 @@ namespace RMA.OpenNURBS
 			p.domain = new[] { Domain(0), Domain(1) };
 			return p;
 		}
-		public OnBrep ToBrep() { return BrepForm(); }
 	}
 
 	/// <summary>A cone (apex on the plane's normal at height).</summary>
@@ -1029,10 +921,7 @@ namespace RMA.OpenNURBS
 		public OnPlane plane = new OnPlane();
 		public double radius;
 		public double height;
-		public OnCone() { }
 		public OnCone(IOnPlane plane, double height, double radius) { this.plane = new OnPlane(plane); this.height = height; this.radius = radius; }
-		public bool Create(IOnPlane plane, double height, double radius) { this.plane = new OnPlane(plane); this.height = height; this.radius = radius; return true; }
-		public bool IsValid() { return height != 0 && radius > 0; }
 		/// <summary>The cone as a surface of revolution (here a NURBS grid through its profile).</summary>
 		public OnRevSurface RevSurfaceForm() { return new OnRevSurface(this); }
 	}
@@ -1074,7 +963,6 @@ namespace RMA.OpenNURBS
 		public bool m_bRev;
 		public OnBrepFace() { }
 		public OnSurface SurfaceOf() { return brep.m_S[m_si]; }
-		public OnBrep Brep() { return brep; }
 	}
 
 	/// <summary>An edge of a brep.</summary>
@@ -1094,10 +982,7 @@ namespace RMA.OpenNURBS
 		public T this[int i] { get { return items[i]; } set { items[i] = value; } }
 		public void Append(T item) { items.Add(item); }
 		public void Add(T item) { items.Add(item); }
-		public void Remove(int i) { items.RemoveAt(i); }
-		public void Empty() { items.Clear(); }
 		public void Clear() { items.Clear(); }
-		public T[] ToArray() { return items.ToArray(); }
 		public T[] Array() { return items.ToArray(); }
 		public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
@@ -1120,11 +1005,8 @@ namespace RMA.OpenNURBS
 	{
 		OnBrepFaceArray m_F { get; }
 		OnSurfaceArray m_S { get; }
-		OnBrepEdgeArray m_E { get; }
 		bool IsSurface();
-		bool IsSolid();
 		int CreateMesh(IOnMeshParameters mp, ref OnMesh[] meshes);
-		double GetArea();
 	}
 
 	/// <summary>A boundary representation: faces on surfaces (trims are not kept).</summary>
@@ -1190,11 +1072,9 @@ namespace RMA.OpenNURBS
 
 		public bool Create(IOnSurface surface) { m_S.Clear(); m_F.Clear(); NewFace(surface); return true; }
 		public bool Create(OnNurbsSurface surface) { return Create((IOnSurface)surface); }
-		public bool Create(OnPlaneSurface surface) { return Create((IOnSurface)surface); }
 
 		public void Flip() { foreach (OnBrepFace f in m_F) f.m_bRev = !f.m_bRev; }
 
-		public int FaceCount() { return m_F.Count(); }
 		public override OnGeometry BrepComponent(IOnCOMPONENT_INDEX ci)
 		{
 			if (ci == null || ci.m_index < 0) return null;
@@ -1308,7 +1188,6 @@ namespace RMA.OpenNURBS
 		public List<On3dVector> m_FN = new List<On3dVector>();
 
 		public OnMesh() { }
-		public OnMesh(int faceCapacity, int vertexCapacity, bool hasVertexNormals, bool hasTextureCoordinates) { }
 		public OnMesh(IOnMesh other)
 		{
 			OnMesh m = (OnMesh)other;
@@ -1319,7 +1198,6 @@ namespace RMA.OpenNURBS
 		}
 
 		public static OnMesh ConstCast(IOnObject o) { return o as OnMesh; }
-		public static OnMesh Cast(IOnObject o) { return o as OnMesh; }
 
 		public override IOn.object_type ObjectType() { return IOn.object_type.mesh_object; }
 		public int VertexCount() { return m_V.Count; }
@@ -1329,17 +1207,6 @@ namespace RMA.OpenNURBS
 		public bool SetVertex(int i, IOn3dPoint p) { while (m_V.Count <= i) m_V.Add(new On3dPoint()); m_V[i] = new On3dPoint(p); return true; }
 		public bool SetTriangle(int i, int a, int b, int c) { return SetQuad(i, a, b, c, c); }
 		public bool SetQuad(int i, int a, int b, int c, int d) { while (m_F.Count <= i) m_F.Add(new OnMeshFace()); m_F[i].vi = new[] { a, b, c, d }; return true; }
-		public bool ComputeFaceNormals()
-		{
-			m_FN.Clear();
-			foreach (OnMeshFace f in m_F)
-			{
-				On3dVector n = OnUtil.ON_CrossProduct(m_V[f.vi[2]] - m_V[f.vi[0]], m_V[f.vi[3]] - m_V[f.vi[1]]);
-				n.Unitize();
-				m_FN.Add(n);
-			}
-			return true;
-		}
 		public void Flip() { foreach (OnMeshFace f in m_F) { if (f.IsTriangle()) { int t = f.vi[1]; f.vi[1] = f.vi[2]; f.vi[2] = t; f.vi[3] = f.vi[2]; } else { int t = f.vi[1]; f.vi[1] = f.vi[3]; f.vi[3] = t; } } }
 		public void FlipFaceOrientation() { Flip(); }
 		public void Append(IOnMesh other)
@@ -1371,7 +1238,6 @@ namespace RMA.OpenNURBS
 	public interface IOnInstanceRef : IOnGeometry
 	{
 		Guid m_instance_definition_uuid { get; }
-		OnXform m_xform { get; }
 	}
 
 	/// <summary>An instance reference: a block definition id and its placement.</summary>

@@ -54,9 +54,6 @@ namespace RMA.OpenNURBS
 
 		/// <summary>Factor that converts a length in units "from" to units "to".</summary>
 		public static double UnitScale(IOn.unit_system from, IOn.unit_system to) { return Meters(from) / Meters(to); }
-		public static double UnitScale(IOnUnitSystem from, IOnUnitSystem to) { return UnitScale(from.m_unit_system, to.m_unit_system); }
-		public static double UnitScale(IOn.unit_system from, IOnUnitSystem to) { return UnitScale(from, to.m_unit_system); }
-		public static double UnitScale(IOnUnitSystem from, IOn.unit_system to) { return UnitScale(from.m_unit_system, to); }
 	}
 
 	/// <summary>Read access to a unit system.</summary>
@@ -98,7 +95,6 @@ namespace RMA.OpenNURBS
 		bool IsLocked();
 		string LayerName();
 		int LayerIndex();
-		OnColor Color();
 	}
 
 	/// <summary>Layer settings.</summary>
@@ -125,7 +121,6 @@ namespace RMA.OpenNURBS
 			m_material_index = o.m_material_index; m_linetype_index = o.m_linetype_index;
 		}
 
-		public void Default() { CopyFrom(new OnLayer()); }
 		public bool IsVisible() { return m_bVisible; }
 		/// <summary>A layer is valid when it has a name.</summary>
 		public bool IsValid() { return !string.IsNullOrEmpty(m_name); }
@@ -136,7 +131,6 @@ namespace RMA.OpenNURBS
 		public string LayerName() { return m_name; }
 		public int LayerIndex() { return m_layer_index; }
 		public void SetColor(IOnColor c) { m_color = new OnColor(c); }
-		public OnColor Color() { return m_color; }
 	}
 
 	/// <summary>Read access to object attributes.</summary>
@@ -151,15 +145,12 @@ namespace RMA.OpenNURBS
 		IOn.object_color_source ColorSource();
 		int TopGroup();
 		bool SetUserString(string key, string value);
-		int MaterialSource();
 		bool GetUserString(string key, ref string value);
 	}
 
 	/// <summary>Attributes of an object: name, layer, colour, mode and user strings.</summary>
 	public class On3dmObjectAttributes : IOn3dmObjectAttributes, IOnObject
 	{
-		public bool IsValid() { return true; }
-		public OnClassId ClassId() { return new OnClassId(GetType().Name); }
 		public Guid ModelObjectId() { return m_uuid; }
 		public OnObject DuplicateOnObject() { return null; }
 		public int TopGroup() { return groups.Count == 0 ? -1 : groups[groups.Count - 1]; }
@@ -199,11 +190,9 @@ namespace RMA.OpenNURBS
 		public void SetColorSource(IOn.object_color_source c) { colorSource = c; }
 		public int MaterialSource() { return materialSource; }
 		public void SetMaterialSource(int s) { materialSource = s; }
-		public int LayerIndex() { return m_layer_index; }
 		public bool SetUserString(string key, string value) { if (value == null) userStrings.Remove(key); else userStrings[key] = value; return true; }
 		public bool GetUserString(string key, ref string value) { return userStrings.TryGetValue(key, out value); }
 		public bool IsVisible() { return visible && mode != IOn.object_mode.hidden_object; }
-		public void SetVisible(bool isVisible) { visible = isVisible; }
 		public void AddToGroup(int groupIndex) { if (!groups.Contains(groupIndex)) groups.Add(groupIndex); }
 		public int[] GetGroupList() { return groups.ToArray(); }
 	}
@@ -232,7 +221,6 @@ namespace RMA.OpenNURBS
 		public string m_name { get; set; } = "";
 		public On3dmConstructionPlane() { }
 		public On3dmConstructionPlane(IOn3dmConstructionPlane other) { m_plane = new OnPlane(other.m_plane); m_name = other.m_name; }
-		public void Default() { m_plane = new OnPlane(); m_name = ""; }
 	}
 
 	/// <summary>Settings of a view.</summary>
@@ -248,8 +236,6 @@ namespace RMA.OpenNURBS
 	public interface IOnDimStyle
 	{
 		enum eArrowType { solidtriangle = 0, dot = 1, tick = 2, shorttriangle = 3, arrow = 4, rectangle = 5, longtriangle = 6, longertriangle = 7 }
-		string Name();
-		double TextHeight();
 		double m_textheight { get; }
 	}
 
@@ -263,12 +249,10 @@ namespace RMA.OpenNURBS
 		public OnDimStyle(IOnDimStyle other) { OnDimStyle o = (OnDimStyle)other; name = o.name; textHeight = o.textHeight; textGap = o.textGap; leaderArrowSize = o.leaderArrowSize; leaderArrowType = o.leaderArrowType; }
 		public string Name() { return name; }
 		public void SetName(string n) { name = n; }
-		public double TextHeight() { return textHeight; }
 		public double m_textheight { get { return textHeight; } set { textHeight = value; } }
 		public void SetTextHeight(double h) { textHeight = h; }
 		public void SetTextGap(double g) { textGap = g; }
 		public void SetLeaderArrowSize(double s) { leaderArrowSize = s; }
-		public IOnDimStyle.eArrowType LeaderArrowType() { return leaderArrowType; }
 		public void SetLeaderArrowType(IOnDimStyle.eArrowType t) { leaderArrowType = t; }
 	}
 
@@ -286,7 +270,6 @@ namespace RMA.OpenNURBS
 		public OnCOMPONENT_INDEX.TYPE m_type { get; set; }
 		public int m_index { get; set; } = -1;
 		public OnCOMPONENT_INDEX() { }
-		public OnCOMPONENT_INDEX(OnCOMPONENT_INDEX.TYPE type, int index) { m_type = type; m_index = index; }
 		public bool IsSet() { return m_type != TYPE.invalid_type && m_index >= 0; }
 	}
 
@@ -319,7 +302,6 @@ namespace RMA.OpenNURBS
 		private readonly Stack<long> chunkEnds = new Stack<long>();
 		private int version = 60;
 
-		public OnBinaryArchive() : this(new MemoryStream(), true) { }
 		public OnBinaryArchive(Stream stream, bool writing)
 		{
 			this.stream = stream;

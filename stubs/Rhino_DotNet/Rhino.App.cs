@@ -77,19 +77,15 @@ namespace RMA.Rhino
 		public MRhinoAppSettings AppSettings() { return settings; }
 		/// <summary>The host's main window; there is none here.</summary>
 		public IWin32Window MainWnd() { return null; }
-		public IntPtr MainWindowHandle() { return IntPtr.Zero; }
 		public void RestoreWindowBars(bool restore) { }
 
 		/// <summary>Writes to the command line (standard output).</summary>
 		public void Print(string text) { CommandLine.Print(text); }
-		public void Print(string format, params object[] args) { CommandLine.Print(string.Format(format, args)); }
 		public void SetCommandPrompt(string prompt) { CommandLine.Prompt = string.IsNullOrEmpty(prompt) ? "Command" : prompt; }
-		public void SetCommandPrompt(string prompt, string defaultValue) { SetCommandPrompt(prompt); }
 
 		/// <summary>Runs a typed line: a command name followed by the answers its prompts take.</summary>
 		public bool RunScript(string script) { return CommandLine.RunScript(script); }
 		public bool RunScript(string script, int echoMode) { return CommandLine.RunScript(script); }
-		public bool RunScript(string script, bool echo) { return CommandLine.RunScript(script); }
 	}
 
 	/// <summary>Global functions of the host.</summary>
@@ -118,10 +114,8 @@ namespace RMA.Rhino
 
 		private static bool cullControlPolygon = true;
 		public static bool RhinoCullControlPolygon() { return cullControlPolygon; }
-		internal static void SetCullControlPolygon(bool cull) { cullControlPolygon = cull; }
 
 		public static bool RhinoDollyExtents(MRhinoView view, bool selectedOnly) { return view != null; }
-		public static bool RhinoDollyExtents(MRhinoViewport viewport, bool selectedOnly) { return viewport != null; }
 
 		/// <summary>Joins curves whose ends meet within tolerance into polylines through their samples.</summary>
 		public static bool RhinoMergeCurves(OnCurve[] input, ref OnCurve[] output, double tolerance)
@@ -193,23 +187,15 @@ namespace RMA.Rhino
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to, uint color) { }
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to, uint color, int thickness) { }
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to, Color color, int thickness) { }
-		public void DrawDot(IOn3dPoint point, string text) { }
 		public void DrawDot(IOn3dPoint point, string text, uint dotColor) { }
 		public void DrawDot(IOn3dPoint point, string text, OnColor dotColor) { }
-		public void DrawDot(IOn3dPoint point, string text, uint dotColor, uint textColor) { }
 		public void DrawPoint(IOn3dPoint point) { }
 		public void DrawPoint(IOn3dPoint point, int size, int style, uint color) { }
-		public void DrawBrep(IOnBrep brep) { }
 		public void DrawBrep(IOnBrep brep, uint wireColor, int wireDensity) { }
 		public void DrawBrep(IOnBrep brep, OnColor color) { }
-		public void DrawCurve(IOnCurve curve) { }
 		public void DrawCurve(IOnCurve curve, uint color, int thickness) { }
 		public void DrawObject(IRhinoObject obj) { }
 		public void DrawObject(IRhinoObject obj, IOnXform xform) { }
-		public void DrawPolyline(On3dPointArray points, uint color, int thickness) { }
-		public void DrawString(string text, uint color, IOn3dPoint point) { }
-		public void DrawString(string text, uint color, IOn3dPoint point, bool middleJustified, int height) { }
-		public void DrawString(string text, uint color, On2dPoint point, bool middleJustified, int height) { }
 		public void PushObjectColor(uint color) { objectColors.Push(color); }
 		public void PopObjectColor() { if (objectColors.Count > 0) objectColors.Pop(); }
 	}
@@ -218,15 +204,12 @@ namespace RMA.Rhino
 	public class MRhinoDisplayConduit
 	{
 		private bool enabled;
-		protected MRhinoDisplayConduit() : this(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY)) { }
 		protected MRhinoDisplayConduit(MSupportChannels channels) { Channels = channels; }
-		protected MRhinoDisplayConduit(MSupportChannels channels, bool enable) { Channels = channels; enabled = enable; }
 		public MSupportChannels Channels { get; private set; }
 		/// <summary>The viewport being drawn (the active view's, as there is one display here).</summary>
 		protected MRhinoViewport m_pVP { get { MRhinoView v = RhUtil.RhinoApp().ActiveView(); return v != null ? v.ActiveViewport() : idle; } }
 		private readonly MRhinoViewport idle = new MRhinoViewport();
 		public void Enable() { enabled = true; }
-		public void Enable(uint documentSerialNumber) { enabled = true; }
 		public void Disable() { enabled = false; }
 		public bool IsEnabled() { return enabled; }
 		/// <summary>Detaches the conduit from every view (it stops drawing).</summary>
@@ -262,7 +245,6 @@ namespace RMA.Rhino
 		public bool SetToPerspectiveView(string name, bool updateConstructionPlane) { projection = IOn.view_projection.perspective_view; if (name != null) this.name = name; return true; }
 		public bool SetTargetAndCameraLocation(IOn3dPoint target, IOn3dPoint camera, bool updateTargetLocation) { return true; }
 		public bool SetCameraDirection(IOn3dVector direction) { return true; }
-		public bool SetCameraDirection(IOn3dVector direction, bool updateTargetLocation) { return true; }
 		public void SetShowWorldAxes(bool show) { }
 		public void SetShowConstructionGrid(bool show) { }
 		public void SetShowConstructionAxes(bool show) { }
@@ -272,21 +254,17 @@ namespace RMA.Rhino
 		public void SetConstructionPlane(IOn3dmConstructionPlane plane) { cplane = new On3dmConstructionPlane(plane); }
 		public MRhinoDisplayPipeline DisplayPipeline() { return pipeline; }
 		public IOn.view_projection Projection() { return projection; }
-		public bool SetProjection(IOn.view_projection p, string viewName, bool updateConstructionPlane) { projection = p; if (viewName != null) name = viewName; return true; }
 		public bool SetProjection(IOn.view_projection p) { projection = p; return true; }
 		public bool SetCameraUp(IOn3dVector up) { return true; }
 		public void CopyFrom(MRhinoViewport other) { cplane = new On3dmConstructionPlane(other.cplane); name = other.name; projection = other.projection; }
 		public OnColor SetDrawColor(IOnColor c) { OnColor old = drawColor; drawColor = new OnColor(c); return old; }
 		/// <summary>Sets the colour given packed as the host packs it (0x00BBGGRR); returns the old one.</summary>
 		public OnColor SetDrawColor(uint packed) { return SetDrawColor(new OnColor((int)(packed & 0xFF), (int)((packed >> 8) & 0xFF), (int)((packed >> 16) & 0xFF), (int)((packed >> 24) & 0xFF))); }
-		public OnColor DrawColor() { return drawColor; }
 		public void DrawBrep(IOnBrep brep) { }
 		public void DrawCurve(IOnCurve curve) { }
-		public void DrawSurface(IOnSurface surface) { }
 		public void Flush() { }
 		public void DrawSurface(IOnSurface surface, int wireDensity) { }
 		public void DrawLine(IOn3dPoint from, IOn3dPoint to) { }
-		public void DrawPoint(IOn3dPoint point) { }
 		public bool GetWorldToScreenScale(IOn3dPoint point, ref double pixelsPerUnit) { pixelsPerUnit = 1.0; return true; }
 		public bool DollyExtents(OnBoundingBox box, IOn.coordinate_system cs) { return true; }
 	}
@@ -303,7 +281,6 @@ namespace RMA.Rhino
 	{
 		internal MRhinoDoc document;
 		private readonly MRhinoViewport viewport;
-		private Color backColor = Color.Gray;
 
 		public MRhinoView() : this("View", new OnPlane(), IOn.view_projection.parallel_view) { }
 		internal MRhinoView(string name, IOnPlane plane, IOn.view_projection projection) { viewport = new MRhinoViewport(name, plane, projection); viewport.view = this; }
@@ -311,12 +288,7 @@ namespace RMA.Rhino
 
 		public MRhinoViewport ActiveViewport() { return viewport; }
 		public MRhinoViewport MainViewport() { return viewport; }
-		public MRhinoDoc Document() { return document; }
-		public Color BackColor() { return backColor; }
 		public void Redraw() { }
-		public void Redraw(uint flags) { }
-		public string Name() { return viewport.Name(); }
-		public IntPtr Handle() { return IntPtr.Zero; }
 	}
 
 	/// <summary>A page (layout) view.</summary>

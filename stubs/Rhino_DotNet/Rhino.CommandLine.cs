@@ -84,8 +84,6 @@ namespace RMA.Rhino
 
 		internal static void Clear() { answers.Clear(); }
 
-		internal static int Count { get { return answers.Count; } }
-
 		/// <summary>Takes the next answer; null when nothing is left.</summary>
 		internal static string Next()
 		{
@@ -94,8 +92,6 @@ namespace RMA.Rhino
 			answers.RemoveFirst();
 			return t;
 		}
-
-		internal static string Peek() { return answers.Count == 0 ? null : answers.First.Value; }
 
 		/// <summary>Runs a typed line: each command name takes the answers that follow it.</summary>
 		internal static bool RunScript(string script)

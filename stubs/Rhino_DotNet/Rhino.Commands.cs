@@ -10,9 +10,7 @@ namespace RMA.Rhino
 	public interface IRhinoCommand
 	{
 		enum result { success = 0, cancel = 1, nothing = 2, failure = 3, unknown_command = 4, cancel_modeless_dialog = 5, exit_rhino = 0x0fffffff }
-		Guid CommandUUID();
 		string EnglishCommandName();
-		string LocalCommandName();
 	}
 
 	/// <summary>What a running command is given: the document, its style and whether it is interactive.</summary>
@@ -20,7 +18,6 @@ namespace RMA.Rhino
 	{
 		enum COMMAND_STYLE { interactive_ui = 0, script_ui = 1, batch_ui = 2 }
 		MRhinoDoc m_doc { get; }
-		COMMAND_STYLE m_style { get; }
 		bool IsInteractive();
 	}
 
@@ -28,11 +25,9 @@ namespace RMA.Rhino
 	public abstract class MRhinoCommand : IRhinoCommand
 	{
 		protected MRhinoCommand() { }
-		protected MRhinoCommand(bool transparent, bool doNotRepeat, MRhinoPlugIn plugIn) { }
 
 		public abstract Guid CommandUUID();
 		public abstract string EnglishCommandName();
-		public virtual string LocalCommandName() { return EnglishCommandName(); }
 		public abstract IRhinoCommand.result RunCommand(IRhinoCommandContext context);
 		public virtual bool ContextHelpURL(ref string url) { return false; }
 		/// <summary>The plug-in the command belongs to (the one its assembly holds).</summary>
@@ -43,7 +38,6 @@ namespace RMA.Rhino
 	public abstract class MRhinoScriptCommand : MRhinoCommand
 	{
 		protected MRhinoScriptCommand() { }
-		protected MRhinoScriptCommand(bool transparent, bool doNotRepeat, MRhinoPlugIn plugIn) : base(transparent, doNotRepeat, plugIn) { }
 	}
 
 	/// <summary>The host's view of a plug-in: the assembly it was loaded from.</summary>
@@ -88,7 +82,6 @@ namespace RMA.Rhino
 		public void UnRegister() { lock (registered) registered.Remove(this); }
 		public void Enable(bool enable) { enabled = enable; }
 		public void Enable() { enabled = true; }
-		public bool IsEnabled() { return enabled; }
 
 		internal static void Raise(Action<MRhinoEventWatcher> call)
 		{

@@ -46,17 +46,13 @@ namespace RMA.Rhino
 		public double AbsoluteTolerance() { return modelUnits.m_absolute_tolerance; }
 		public void SetAbsoluteTolerance(double t) { modelUnits.m_absolute_tolerance = t; }
 		public double AngleToleranceDegrees() { return modelUnits.m_angle_tolerance * 180.0 / Math.PI; }
-		public double RelativeTolerance() { return modelUnits.m_relative_tolerance; }
 		public OnUnitSystem ModelUnits() { return modelUnits.m_unit_system; }
 		public OnUnitSystem PageUnits() { return pageUnits.m_unit_system; }
 		public IOn.unit_system UnitSystem() { return modelUnits.m_unit_system.m_unit_system; }
 		public MRhinoDocProperties Properties() { return properties; }
 		public string GetTitle() { return title; }
-		public void GetTitle(ref string t) { t = title; }
 		public string GetPathName() { return pathName; }
-		public void GetPathName(ref string p) { p = pathName; }
 		public void SetModifiedFlag(bool modified) { this.modified = modified; }
-		public void SetModifiedFlag() { modified = true; }
 		public bool IsModified() { return modified; }
 
 		// Objects -------------------------------------------------------------------------------
@@ -69,7 +65,6 @@ namespace RMA.Rhino
 
 		/// <summary>Adds an object created by the caller.</summary>
 		public bool AddObject(MRhinoObject obj) { return AddObject(obj, false, false); }
-		public bool AddObject(MRhinoObject obj, bool reference) { return AddObject(obj, reference, false); }
 		public bool AddObject(MRhinoObject obj, bool reference, bool inHistory)
 		{
 			if (obj == null || objects.Contains(obj)) return false;
@@ -99,11 +94,7 @@ namespace RMA.Rhino
 			o.SetCurve(curve);
 			return Add(o, attributes);
 		}
-		public MRhinoCurveObject AddCurveObject(IOnCurve curve, IOn3dmObjectAttributes attributes, MRhinoHistory history, bool reference) { return AddCurveObject(curve, attributes); }
-		public MRhinoCurveObject AddCurveObject(OnPolyline polyline) { return AddCurveObject(polyline, null); }
 		public MRhinoCurveObject AddCurveObject(OnPolyline polyline, IOn3dmObjectAttributes attributes) { return AddCurveObject(new OnPolylineCurve(polyline), attributes); }
-		public MRhinoCurveObject AddCurveObject(IOnLine line) { return AddCurveObject(line, null); }
-		public MRhinoCurveObject AddCurveObject(IOnLine line, IOn3dmObjectAttributes attributes) { return AddCurveObject(new OnLineCurve(new OnLine(line.from, line.to)), attributes); }
 
 		public MRhinoBrepObject AddBrepObject(IOnBrep brep) { return AddBrepObject(brep, null); }
 		public MRhinoBrepObject AddBrepObject(IOnBrep brep, IOn3dmObjectAttributes attributes)
@@ -113,7 +104,6 @@ namespace RMA.Rhino
 			o.SetBrep(brep);
 			return Add(o, attributes);
 		}
-		public MRhinoBrepObject AddBrepObject(IOnBrep brep, IOn3dmObjectAttributes attributes, MRhinoHistory history, bool reference) { return AddBrepObject(brep, attributes); }
 
 		public MRhinoBrepObject AddSurfaceObject(IOnSurface surface) { return AddSurfaceObject(surface, null); }
 		public MRhinoBrepObject AddSurfaceObject(IOnSurface surface, IOn3dmObjectAttributes attributes)
@@ -253,8 +243,6 @@ namespace RMA.Rhino
 			n.attributes.m_uuid = Guid.Empty;
 			return AddObject(n) ? n : null;
 		}
-		public MRhinoObject TransformObject(IRhinoObjRef objRef, IOnXform xform, bool deleteOriginal, bool ignoreModes) { return TransformObject(objRef, xform, deleteOriginal, ignoreModes, false); }
-		public MRhinoObject TransformObject(IRhinoObjRef objRef, IOnXform xform) { return TransformObject(objRef, xform, true, false, false); }
 		/// <summary>Moves the object; the reference is pointed at the object that replaced it.</summary>
 		public MRhinoObject TransformObject(ref MRhinoObjRef objRef, IOnXform xform)
 		{
@@ -262,8 +250,6 @@ namespace RMA.Rhino
 			if (o != null) objRef = new MRhinoObjRef(o);
 			return o;
 		}
-		public MRhinoObject TransformObject(IRhinoObjRef objRef, IOnXform xform, bool deleteOriginal) { return TransformObject(objRef, xform, deleteOriginal, false, false); }
-		public MRhinoObject TransformObject(IRhinoObject obj, IOnXform xform, bool deleteOriginal, bool ignoreModes, bool addTransformHistory) { return TransformObject(new MRhinoObjRef(obj), xform, deleteOriginal, ignoreModes, addTransformHistory); }
 
 		/// <summary>Transforms every object the iterator gives (each is replaced by its transformed copy).</summary>
 		public int TransformObjects(ref MRhinoObjectIterator iterator, IOnXform xform) { return TransformObjects(ref iterator, xform, true, false, false); }
@@ -299,7 +285,6 @@ namespace RMA.Rhino
 		public bool ShowObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.normal_object, IOn.object_mode.hidden_object); }
 		public bool ShowObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return ShowObject(objRef); }
 		public bool HideObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.hidden_object, IOn.object_mode.normal_object); }
-		public bool HideObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return HideObject(objRef); }
 		public bool UnlockObject(IRhinoObjRef objRef) { return SetMode(objRef, IOn.object_mode.normal_object, IOn.object_mode.locked_object); }
 		public bool UnlockObject(IRhinoObjRef objRef, bool ignoreLayerMode) { return UnlockObject(objRef); }
 
@@ -333,7 +318,6 @@ namespace RMA.Rhino
 		// Undo ----------------------------------------------------------------------------------
 
 		public uint BeginUndoRecord(string description) { undoDepth++; return (uint)undoDepth; }
-		public bool EndUndoRecord(uint serial) { if (undoDepth > 0) undoDepth--; return true; }
 		public bool EndUndoRecord() { if (undoDepth > 0) undoDepth--; return true; }
 		public bool AddCustomUndoEvent(MRhinoUndoEventHandler handler) { if (handler == null) return false; undoEvents.Add(handler); return true; }
 		/// <summary>Undoes the last custom undo event (the host's Undo command).</summary>
@@ -349,7 +333,6 @@ namespace RMA.Rhino
 		// Views ---------------------------------------------------------------------------------
 
 		public void Redraw() { }
-		public void Redraw(int flags) { }
 		public void Regen() { }
 		public void ViewModified(MRhinoView view) { }
 
@@ -388,13 +371,6 @@ namespace RMA.Rhino
 		}
 
 		public MRhinoView[] ViewList() { return views.ToArray(); }
-
-		/// <summary>Empties the document (the host's New).</summary>
-		internal void Clear()
-		{
-			objects.Clear();
-			undoEvents.Clear();
-		}
 
 		public override string ToString() { return title; }
 	}

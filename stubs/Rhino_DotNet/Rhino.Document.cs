@@ -24,7 +24,6 @@ namespace RMA.Rhino
 		private List<MRhinoObject> snapshot;
 		private int position;
 
-		public MRhinoObjectIterator() : this(RhUtil.RhinoApp().ActiveDoc(), IRhinoObjectIterator.object_state.normal_objects, IRhinoObjectIterator.object_category.active_objects) { }
 		public MRhinoObjectIterator(IRhinoObjectIterator.object_state state) : this(RhUtil.RhinoApp().ActiveDoc(), state, IRhinoObjectIterator.object_category.active_objects) { }
 		public MRhinoObjectIterator(IRhinoObjectIterator.object_state state, IRhinoObjectIterator.object_category category) : this(RhUtil.RhinoApp().ActiveDoc(), state, category) { }
 		public MRhinoObjectIterator(MRhinoDoc doc, IRhinoObjectIterator.object_state state) : this(doc, state, IRhinoObjectIterator.object_category.active_objects) { }
@@ -35,13 +34,10 @@ namespace RMA.Rhino
 		}
 
 		public void EnableSelectedFilter(bool enable) { selectedOnly = enable; }
-		public void EnableSelectedFilter() { selectedOnly = true; }
 		public void EnableSelectedFilter(bool enable, bool checkSubObjects) { selectedOnly = enable; }
 		public void IncludeGrips(bool include) { includeGrips = include; }
 		public void SetLayerFilter(int layerIndex) { layerFilter = layerIndex; }
-		public void SetObjectFilter(IOn.object_type filter) { typeFilter = filter; }
 		public void SetObjectFilter(uint filter) { typeFilter = (IOn.object_type)filter; }
-		public void SetSpaceFilter(IOn.active_space space) { }
 		/// <summary>Model space is the only space here: a filter on page space lists nothing.</summary>
 		public void SetSpaceFilter(bool enable, IOn.active_space space, bool alsoIncludeReferences) { pageSpaceOnly = enable && space == IOn.active_space.page_space; }
 		private bool pageSpaceOnly;
@@ -105,15 +101,8 @@ namespace RMA.Rhino
 		bool m_sublayer_bVisible { get; }
 		bool m_sublayer_bLocked { get; }
 		bool IsDeleted();
-		bool IsValid();
-		Guid ParentLayerId();
 		IRhinoLayer ParentLayer();
 		IRhinoLayer ParentLayer(bool rootLevelParent);
-		int GetChildren(ref IRhinoLayer[] children);
-		IRhinoLayer[] Children();
-		bool IsChildOf(IRhinoLayer other);
-		bool SetPerViewportVisible(Guid viewportId, bool visible);
-		int Tag { get; set; }
 	}
 
 	/// <summary>A layer of the document's layer table.</summary>
@@ -126,12 +115,7 @@ namespace RMA.Rhino
 
 		public bool m_sublayer_bVisible { get; set; } = true;
 		public bool m_sublayer_bLocked { get; set; }
-		public int Tag { get; set; }
 		public bool IsDeleted() { return deleted; }
-		public new bool IsVisible() { IRhinoLayer p = ParentLayer(); return m_bVisible && (p == null || p.IsVisible()); }
-		public new bool IsLocked() { IRhinoLayer p = ParentLayer(); return m_bLocked || (p != null && p.IsLocked()); }
-		public bool IsValid() { return !deleted && !string.IsNullOrEmpty(m_name); }
-		public Guid ParentLayerId() { return m_parent_layer_id; }
 		public IRhinoLayer ParentLayer() { return m_parent_layer_id == Guid.Empty ? null : table.FindLayer(m_parent_layer_id); }
 		/// <summary>The parent layer, or the top-level ancestor when asked; null at the top level.</summary>
 		public IRhinoLayer ParentLayer(bool rootLevelParent)
@@ -142,7 +126,6 @@ namespace RMA.Rhino
 			return p;
 		}
 		public IRhinoLayer[] Children() { return table.ChildrenOf(m_layer_id); }
-		public int GetChildren(ref IRhinoLayer[] children) { children = Children(); return children.Length; }
 		public bool IsChildOf(IRhinoLayer other)
 		{
 			for (IRhinoLayer p = ParentLayer(); p != null; p = p.ParentLayer())
@@ -150,22 +133,12 @@ namespace RMA.Rhino
 			return false;
 		}
 		public bool SetPerViewportVisible(Guid viewportId, bool visible) { return true; }
-		public MRhinoLayer GetRhinoLayer() { return this; }
 	}
 
 	/// <summary>Read access to the layer table.</summary>
 	public interface IRhinoLayerTable
 	{
-		int LayerCount();
-		int CurrentLayerIndex();
-		IRhinoLayer CurrentLayer();
 		IRhinoLayer this[int index] { get; }
-		int FindLayer(string name);
-		int AddLayer(IOnLayer layer);
-		bool ModifyLayer(IOnLayer layer, int index);
-		bool ModifyLayer(IOnLayer layer, int index, bool quiet);
-		bool SetCurrentLayerIndex(int index);
-		bool SetCurrentLayerIndex(int index, bool quiet);
 	}
 
 	/// <summary>The document's layers.</summary>
@@ -205,8 +178,6 @@ namespace RMA.Rhino
 			Raise(IRhinoEventWatcher.layer_event.layer_added, layer.m_layer_index, null);
 			return layer.m_layer_index;
 		}
-
-		public int AddLayer(IOnLayer settings, bool reference) { return AddLayer(settings); }
 
 		public bool ModifyLayer(IOnLayer settings, int index) { return ModifyLayer(settings, index, false); }
 		public bool ModifyLayer(IOnLayer settings, int index, bool quiet)
@@ -248,12 +219,6 @@ namespace RMA.Rhino
 			return sortedList.Length;
 		}
 
-		public int GetSortedList(out IRhinoLayer[] sortedList, bool ignoreDeletedLayers)
-		{
-			sortedList = layers.FindAll(l => !ignoreDeletedLayers || !l.deleted).ToArray();
-			return sortedList.Length;
-		}
-
 		private void Raise(IRhinoEventWatcher.layer_event e, int index, IOnLayer old)
 		{
 			MRhinoEventWatcher.Raise(w => w.LayerTableEvent(e, this, index, old));
@@ -264,8 +229,6 @@ namespace RMA.Rhino
 	public class MRhinoGroupTable
 	{
 		private readonly List<OnGroup> groups = new List<OnGroup>();
-		public int AddGroup(string name) { OnGroup g = new OnGroup(); g.SetGroupName(name ?? ""); return AddGroup(g); }
-		public int AddGroup() { return AddGroup("Group" + groups.Count.ToString("00")); }
 		public int AddGroup(OnGroup group) { OnGroup g = new OnGroup(group); g.m_group_index = groups.Count; groups.Add(g); return g.m_group_index; }
 		/// <summary>Adds the group and puts the objects in it.</summary>
 		public int AddGroup(OnGroup group, IRhinoObject[] objects)
@@ -279,7 +242,6 @@ namespace RMA.Rhino
 				}
 			return index;
 		}
-		public string GroupName(int index) { return groups[index].GroupName(); }
 		public OnGroup this[int index] { get { return index >= 0 && index < groups.Count ? groups[index] : null; } }
 	}
 
@@ -293,8 +255,6 @@ namespace RMA.Rhino
 		public int FindDimStyle(string name) { return styles.FindIndex(s => s.Name() == name); }
 		public int AddDimStyle(IOnDimStyle style) { styles.Add(new OnDimStyle(style)); return styles.Count - 1; }
 		public int AddDimStyle(IOnDimStyle style, bool reference) { return AddDimStyle(style); }
-		public bool ModifyDimStyle(IOnDimStyle style, int index) { return ModifyDimStyle(style, index, false); }
-		public bool ModifyDimStyle(IOnDimStyle style, int index, bool quiet) { if (index < 0 || index >= styles.Count) return false; styles[index] = new OnDimStyle(style); return true; }
 		public IOnDimStyle this[int index] { get { return styles[index]; } }
 		public bool DeleteDimStyle(int index, bool quiet) { if (index <= 0 || index >= styles.Count || index == current) return false; styles.RemoveAt(index); return true; }
 	}

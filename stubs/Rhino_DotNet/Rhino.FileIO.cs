@@ -13,15 +13,6 @@ namespace RMA.Rhino
 		bool Mode(ModeFlag flag);
 	}
 
-	/// <summary>How a document is being written (the flags the write was started with).</summary>
-	public class MRhinoFileWriteOptions : IRhinoFileWriteOptions
-	{
-		private IRhinoFileWriteOptions.ModeFlag flags;
-		public MRhinoFileWriteOptions() { }
-		public bool Mode(IRhinoFileWriteOptions.ModeFlag flag) { return (flags & flag) != 0; }
-		public void SetMode(IRhinoFileWriteOptions.ModeFlag flag, bool on) { if (on) flags |= flag; else flags &= ~flag; }
-	}
-
 	/// <summary>How a document is being read.</summary>
 	public interface IRhinoFileReadOptions
 	{

@@ -13,7 +13,6 @@ namespace RMA.Rhino
 	public class MRhinoCommandOptionName
 	{
 		public MRhinoCommandOptionName(string englishName) { EnglishName = englishName; LocalName = englishName; }
-		public MRhinoCommandOptionName(string englishName, string localName) { EnglishName = englishName; LocalName = localName; }
 		public string EnglishName { get; private set; }
 		public string LocalName { get; private set; }
 		public static implicit operator MRhinoCommandOptionName(string name) { return new MRhinoCommandOptionName(name); }
@@ -24,7 +23,6 @@ namespace RMA.Rhino
 	public class MRhinoCommandOptionValue
 	{
 		public MRhinoCommandOptionValue(string englishValue) { EnglishValue = englishValue; LocalValue = englishValue; }
-		public MRhinoCommandOptionValue(string englishValue, string localValue) { EnglishValue = englishValue; LocalValue = localValue; }
 		public string EnglishValue { get; private set; }
 		public string LocalValue { get; private set; }
 		public static implicit operator MRhinoCommandOptionValue(string value) { return new MRhinoCommandOptionValue(value); }
@@ -36,13 +34,9 @@ namespace RMA.Rhino
 	{
 		int m_option_index { get; }
 		string m_english_option_name { get; }
-		string m_local_option_name { get; }
 		int m_toggle_option_value { get; }
 		int m_list_option_current { get; }
 		double m_number_option_value { get; }
-		bool m_bIntegerNumberValue { get; }
-		int CurrentListOptionIndex { get; }
-		MRhinoCommandOption.option_type m_type { get; }
 	}
 
 	/// <summary>A command-line option as the get classes keep it.</summary>
@@ -57,7 +51,6 @@ namespace RMA.Rhino
 		public int m_list_option_current { get; internal set; }
 		public double m_number_option_value { get; internal set; }
 		public bool m_bIntegerNumberValue { get; internal set; }
-		public int CurrentListOptionIndex { get { return m_list_option_current; } }
 		public option_type m_type { get; internal set; }
 		public string m_string_option_value { get; internal set; }
 		public OnColor m_color_option_value { get; internal set; }
@@ -175,15 +168,12 @@ namespace RMA.Rhino
 			public BooleanOption(bool initialValue) { Value = initialValue; InitialValue = initialValue; }
 			public bool Value { get; set; }
 			public bool InitialValue { get; private set; }
-			public static implicit operator bool(BooleanOption o) { return o.Value; }
 		}
 
 		/// <summary>A number option's value holder, with optional limits.</summary>
 		public class DoubleOption
 		{
 			public DoubleOption(double initialValue) { Value = initialValue; InitialValue = initialValue; }
-			public DoubleOption(double initialValue, double lowerLimit, double upperLimit) : this(initialValue) { LowerLimit = lowerLimit; UpperLimit = upperLimit; HasLimits = true; }
-			public DoubleOption(double initialValue, bool setLowerLimit, double limit) : this(initialValue) { if (setLowerLimit) LowerLimit = limit; else UpperLimit = limit; HasLimits = true; }
 			public double Value { get; set; }
 			public double InitialValue { get; private set; }
 			public double LowerLimit { get; set; } = double.MinValue;
@@ -196,14 +186,11 @@ namespace RMA.Rhino
 		public class IntegerOption
 		{
 			public IntegerOption(int initialValue) { Value = initialValue; InitialValue = initialValue; }
-			public IntegerOption(int initialValue, int lowerLimit, int upperLimit) : this(initialValue) { LowerLimit = lowerLimit; UpperLimit = upperLimit; HasLimits = true; }
-			public IntegerOption(int initialValue, bool setLowerLimit, int limit) : this(initialValue) { if (setLowerLimit) LowerLimit = limit; else UpperLimit = limit; HasLimits = true; }
 			public int Value { get; set; }
 			public int InitialValue { get; private set; }
 			public int LowerLimit { get; set; } = int.MinValue;
 			public int UpperLimit { get; set; } = int.MaxValue;
 			internal bool HasLimits;
-			public static implicit operator int(IntegerOption o) { return o.Value; }
 		}
 
 		private string prompt = "";
@@ -223,25 +210,20 @@ namespace RMA.Rhino
 
 		public void SetCommandPrompt(string prompt) { this.prompt = prompt ?? ""; }
 		public void SetCommandPromptDefault(string defaultValue) { promptDefault = defaultValue; }
-		public string CommandPrompt() { return prompt; }
 		public void AcceptNothing(bool enable) { acceptNothing = enable; }
 		public void AcceptNothing() { acceptNothing = true; }
 		public void AcceptNumber(bool enable) { acceptNumber = enable; }
-		public void AcceptNumber(bool enable, bool acceptZero) { acceptNumber = enable; }
 		public void AcceptString(bool enable) { acceptString = enable; }
 		public void AcceptString() { acceptString = true; }
 		public void AcceptPoint(bool enable) { acceptPoint = enable; }
 		public void AcceptPoint() { acceptPoint = true; }
 		public void AcceptColor(bool enable) { acceptColor = enable; }
-		public void AcceptUndo(bool enable) { acceptUndo = enable; }
 		public void SetDefaultNumber(double d) { defaultNumber = d; acceptNothing = true; }
 		public void SetDefaultString(string s) { defaultString = s; acceptNothing = true; }
 		public void SetDefaultInteger(int i) { defaultNumber = i; acceptNothing = true; acceptNumber = true; }
 		public void SetDefaultColor(IOnColor c) { color = new OnColor(c); acceptNothing = true; }
 		public void SetDefaultPoint(IOn3dPoint p) { point = new On3dPoint(p); acceptNothing = true; }
-		public void ClearDefault() { defaultNumber = double.NaN; defaultString = null; }
 
-		public IRhinoGet.result Result() { return lastResult; }
 		public IRhinoGet.result GetResult() { return lastResult; }
 		public double Number() { return number; }
 		public string String() { return text; }
@@ -269,7 +251,6 @@ namespace RMA.Rhino
 		{
 			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.simple_option, values = new[] { value.EnglishValue } }, name.EnglishName);
 		}
-		public int AddCommandOption(MRhinoCommandOptionName name, MRhinoCommandOptionValue value, bool hidden) { return AddCommandOption(name, value); }
 		/// <summary>An option showing a text value; picking it takes the next answer as the new text.</summary>
 		public int AddCommandOption(string name, string value, bool hidden)
 		{
@@ -286,10 +267,6 @@ namespace RMA.Rhino
 			options[i - 1].boolTarget = value;
 			return i;
 		}
-		public int AddCommandOptionToggle(MRhinoCommandOptionName name, MRhinoCommandOptionValue offValue, MRhinoCommandOptionValue onValue, BooleanOption value)
-		{
-			return AddCommandOptionToggle(name, offValue, onValue, value.Value, value);
-		}
 
 		public int AddCommandOptionList(MRhinoCommandOptionName name, MRhinoCommandOptionValue[] values, int currentIndex)
 		{
@@ -297,17 +274,9 @@ namespace RMA.Rhino
 			for (int i = 0; i < v.Length; i++) v[i] = values[i].EnglishValue;
 			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.list_option, values = v, m_list_option_current = currentIndex }, name.EnglishName);
 		}
-		public int AddCommandOptionList(MRhinoCommandOptionName name, IEnumerable<MRhinoCommandOptionValue> values, int currentIndex)
-		{
-			return AddCommandOptionList(name, new List<MRhinoCommandOptionValue>(values).ToArray(), currentIndex);
-		}
 		public int AddCommandOptionList(string name, string[] values, int currentIndex)
 		{
 			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.list_option, values = (string[])values.Clone(), m_list_option_current = currentIndex }, name);
-		}
-		public int AddCommandOptionList(MRhinoCommandOptionName name, string[] values, int currentIndex)
-		{
-			return AddCommandOptionList(name.EnglishName, values, currentIndex);
 		}
 
 		public int AddCommandOptionNumber(MRhinoCommandOptionName name, DoubleOption value)
@@ -347,21 +316,11 @@ namespace RMA.Rhino
 		{
 			int i = AddCommandOptionInteger(name, value); options[i - 1].prompt = prompt; return i;
 		}
-		public int AddCommandOptionInteger(MRhinoCommandOptionName name, int value, string prompt)
-		{
-			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.number_option, m_bIntegerNumberValue = true, m_number_option_value = value, prompt = prompt }, name.EnglishName);
-		}
-		public int AddCommandOptionInteger(MRhinoCommandOptionName name, int value, string prompt, int lowerLimit, int upperLimit)
-		{
-			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.number_option, m_bIntegerNumberValue = true, m_number_option_value = value, prompt = prompt, hasLimits = true, lower = lowerLimit, upper = upperLimit }, name.EnglishName);
-		}
 
 		public int AddCommandOptionColor(MRhinoCommandOptionName name, IOnColor value, string prompt)
 		{
 			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.color_option, m_color_option_value = new OnColor(value), prompt = prompt }, name.EnglishName);
 		}
-		public int AddCommandOptionColor(string name, IOnColor value, string prompt) { return AddCommandOptionColor(new MRhinoCommandOptionName(name), value, prompt); }
-		public int AddCommandOptionColor(string name, Color value, string prompt) { return AddCommandOptionColor(new MRhinoCommandOptionName(name), new OnColor(value), prompt); }
 		public int AddCommandOptionColor(string name, OnColor value, string prompt) { return AddCommandOptionColor(new MRhinoCommandOptionName(name), value, prompt); }
 
 		// Answers -------------------------------------------------------------------------------
@@ -470,8 +429,6 @@ namespace RMA.Rhino
 	public class MRhinoGetString : MRhinoGet
 	{
 		public MRhinoGetString() { }
-
-		public IRhinoGet.result GetLiteralString() { return GetString(); }
 	}
 
 	/// <summary>Asks for a number.</summary>
@@ -480,9 +437,7 @@ namespace RMA.Rhino
 		private double lower = double.MinValue, upper = double.MaxValue;
 		public MRhinoGetNumber() { acceptNumber = true; }
 		public void SetLowerLimit(double limit, bool strictlyGreaterThan) { lower = limit; }
-		public void SetLowerLimit(double limit) { lower = limit; }
 		public void SetUpperLimit(double limit, bool strictlyLessThan) { upper = limit; }
-		public void SetUpperLimit(double limit) { upper = limit; }
 
 		public IRhinoGet.result GetNumber()
 		{
@@ -524,20 +479,14 @@ namespace RMA.Rhino
 		public MRhinoGetPoint() { acceptPoint = true; }
 
 		public void SetBasePoint(IOn3dPoint p) { basePoint = new On3dPoint(p); }
-		public void SetBasePoint(IOn3dPoint p, bool showDistance) { basePoint = new On3dPoint(p); }
-		public void DrawLineFromPoint(IOn3dPoint p, bool showDistance) { basePoint = new On3dPoint(p); }
 		/// <summary>The colour dynamic drawing uses (packed as the host packs colours).</summary>
 		public void SetDynamicDrawColor(uint color) { dynamicDrawColor = color; }
 		protected uint dynamicDrawColor;
 		public void PermitObjectSnap(bool permit) { }
-		public void PermitConstraintOptions(bool permit) { }
 		public bool ConstrainToConstructionPlane(bool throughBasePoint) { constrainToCPlane = true; return true; }
 		/// <summary>Typed points are moved onto the constraint (plane, line, curve or surface).</summary>
 		private Func<On3dPoint, On3dPoint> constraint;
 		private IOnSurface constraintSurface;
-		public bool Constrain(IOnPlane plane) { OnPlane p = new OnPlane(plane); constraint = q => p.ClosestPointTo(q); constraintSurface = null; return true; }
-		public bool Constrain(IOnPlane plane, bool allowElevator) { return Constrain(plane); }
-		public bool Constrain(IOnLine line) { OnLine l = new OnLine(line.from, line.to); constraint = q => l.ClosestPointTo(q); constraintSurface = null; return true; }
 		public bool Constrain(IOnCurve curve) { OnCurve c = (OnCurve)curve; constraint = q => { double t = 0; c.GetClosestPoint(q, ref t); return c.PointAt(t); }; constraintSurface = null; return true; }
 		public bool Constrain(IOnSurface surface)
 		{
@@ -560,7 +509,6 @@ namespace RMA.Rhino
 			constraintSurface.GetClosestPoint(point, ref u, ref v);
 			return (OnSurface)constraintSurface;
 		}
-		public void AddSnapPoints(On3dPointArray points) { }
 		public On3dPoint Point() { return new On3dPoint(point); }
 
 		/// <summary>Takes a point answer; the point goes through OnMouseMove and DynamicDraw as the host would.</summary>
@@ -590,16 +538,9 @@ namespace RMA.Rhino
 			return lastResult;
 		}
 
-		public IRhinoGet.result GetPoint(MRhinoHistory history) { return GetPoint(); }
-
 		public virtual void OnMouseMove(MRhinoViewport viewport, uint nFlags, IOn3dPoint point, Point view_wnd_point) { }
 		public virtual void OnMouseDown(MRhinoViewport viewport, uint nFlags, IOn3dPoint point, Point view_wnd_point) { }
 		public virtual void DynamicDraw(IntPtr hdc, MRhinoViewport viewport, IOn3dPoint point) { }
-	}
-
-	/// <summary>Command history record (kept empty).</summary>
-	public class MRhinoHistory
-	{
 	}
 
 	/// <summary>Asks for a direction: two points.</summary>
@@ -650,7 +591,6 @@ namespace RMA.Rhino
 
 		public void SetGeometryFilter(IRhinoGetObject.GEOMETRY_TYPE_FILTER f) { filter = f; }
 		public void SetGeometryFilter(uint f) { filter = (IRhinoGetObject.GEOMETRY_TYPE_FILTER)f; }
-		public IRhinoGetObject.GEOMETRY_TYPE_FILTER GeometryFilter() { return filter; }
 		public void EnablePreSelect(bool enable) { preSelect = enable; }
 		public void EnablePreSelect(bool enable, bool ignoreUnacceptablePreselectedObjects) { preSelect = enable; }
 		public void EnablePostSelect(bool enable) { postSelect = enable; }

@@ -10,7 +10,6 @@ namespace RMA.Rhino
 	public interface IRhinoObjectAttributes : IOn3dmObjectAttributes
 	{
 		OnColor DrawColor();
-		OnColor DrawColor(MRhinoDoc doc);
 	}
 
 	/// <summary>Attributes of a document object.</summary>
@@ -41,31 +40,21 @@ namespace RMA.Rhino
 		IOnGeometry Geometry();
 		IOn.object_type ObjectType();
 		MRhinoDoc Document();
-		int IsSelected(bool checkSubObjects);
 		int IsSelected();
 		bool IsSelectable();
-		bool IsSelectable(bool ignoreSelectionState, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility);
 		int Select(bool select, bool syncHighlight);
 		int Select(bool select);
 		int Select(bool select, bool syncHighlight, bool persistentSelect, bool ignoreGripsState);
 		int Select(bool select, bool syncHighlight, bool persistentSelect, bool ignoreGripsState, bool ignoreLayerLocking, bool ignoreLayerVisibility);
 		bool IsLocked();
-		bool IsHidden();
 		bool IsVisible();
 		bool IsDeleted();
 		bool IsSolid();
 		bool IsInstanceDefinitionGeometry();
-		OnBoundingBox BoundingBox();
 		bool GetTightBoundingBox(ref OnBoundingBox box, bool growBox);
 		bool GetTightBoundingBox(ref OnBoundingBox box);
 		string ShortDescription(bool plural);
-		IRhinoLayer ObjectLayer();
-		int GripsOn();
-		bool EnableGrips(bool enable);
-		int MeshCount(int meshType, IOnMeshParameters mp);
-		int GetMeshes(int meshType, ref OnMesh[] meshes);
 		uint m_runtime_object_serial_number { get; }
-		bool SelectSubObject(IOnCOMPONENT_INDEX componentIndex, bool select, bool syncHighlight);
 		bool Highlight(bool enable);
 	}
 
@@ -108,7 +97,6 @@ namespace RMA.Rhino
 		public IOnGeometry Geometry() { return geometry; }
 		public virtual IOn.object_type ObjectType() { return geometry == null ? IOn.object_type.unknown_object_type : geometry.ObjectType(); }
 		public override Guid ModelObjectId() { return attributes.m_uuid; }
-		public Guid Id() { return attributes.m_uuid; }
 		public MRhinoDoc Document() { return document; }
 		public int IsSelected(bool checkSubObjects) { return selected; }
 		public int IsSelected() { return selected; }
@@ -160,12 +148,11 @@ namespace RMA.Rhino
 		public bool IsSolid() { OnBrep b = geometry as OnBrep; return b != null && b.IsSolid(); }
 		public bool IsInstanceDefinitionGeometry() { return attributes.Mode() == IOn.object_mode.idef_object; }
 		public bool InAnalysisMode(Guid analysisModeId) { return false; }
-		public new bool IsKindOf(IOnClassId id) { return id != null && (GetType().Name == id.ClassName() || (geometry != null && geometry.GetType().Name == id.ClassName())); }
+		public bool IsKindOf(IOnClassId id) { return id != null && (GetType().Name == id.ClassName() || (geometry != null && geometry.GetType().Name == id.ClassName())); }
 
 		public OnBoundingBox BoundingBox() { return geometry == null ? new OnBoundingBox() : geometry.BoundingBox(); }
 		public bool GetTightBoundingBox(ref OnBoundingBox box, bool growBox) { if (geometry == null) return false; return geometry.GetTightBoundingBox(ref box, growBox); }
 		public bool GetTightBoundingBox(ref OnBoundingBox box) { return GetTightBoundingBox(ref box, false); }
-		public bool GetTightBoundingBox(ref OnBoundingBox box, bool growBox, IOnXform xform) { if (geometry == null) return false; return geometry.GetTightBoundingBox(ref box, growBox, xform); }
 
 		public string ShortDescription(bool plural)
 		{
@@ -212,7 +199,6 @@ namespace RMA.Rhino
 		public bool ModifyAttributes(IOn3dmObjectAttributes newAttributes, bool enableUndo, bool quiet) { return ModifyAttributes(newAttributes, quiet); }
 
 		public new bool SetUserString(string key, string value) { return attributes.SetUserString(key, value); }
-		public new bool GetUserString(string key, ref string value) { return attributes.GetUserString(key, ref value); }
 
 		/// <summary>Display has nothing to draw in.</summary>
 		public void Draw(MRhinoDisplayPipeline pipeline) { }
@@ -279,7 +265,6 @@ namespace RMA.Rhino
 	{
 		public MRhinoMeshObject() { }
 		public MRhinoMeshObject(IOn3dmObjectAttributes attributes) : base(attributes) { }
-		public OnMesh Mesh() { return geometry as OnMesh; }
 		public OnMesh SetMesh(IOnMesh mesh) { geometry = ((OnMesh)mesh).DuplicateMesh(); return (OnMesh)geometry; }
 		public OnMesh SetMesh(OnMesh mesh) { geometry = mesh; return mesh; }
 	}
@@ -292,7 +277,6 @@ namespace RMA.Rhino
 		public MRhinoTextDot(IOn3dmObjectAttributes attributes) : base(attributes) { geometry = new OnPoint(); }
 		public void SetTextString(string s) { textString = s ?? ""; }
 		public void SetPoint(IOn3dPoint p) { geometry = new OnPoint(p); }
-		public On3dPoint Point() { return ((OnPoint)geometry).point; }
 		public override IOn.object_type ObjectType() { return IOn.object_type.annotation_object; }
 	}
 
@@ -420,9 +404,7 @@ namespace RMA.Rhino
 		public override IOn.object_type ObjectType() { return IOn.object_type.point_object; }
 		public void MoveGrip(IOn3dPoint p) { m_grip_owner.Move(this, p); }
 		public void MoveGrip(IOnXform xform) { m_grip_owner.Move(this, xform.Apply(m_base_point)); }
-		public void MoveGrip(IOn3dVector delta) { On3dPoint b = m_base_point; m_grip_owner.Move(this, new On3dPoint(b.x + delta.x, b.y + delta.y, b.z + delta.z)); }
 		public MRhinoGripObject NeighborGrip(int dr, int ds, int dt) { return m_grip_owner.Neighbor(this, dr, ds, false); }
-		public MRhinoGripObject NeighborGrip(int dr, int ds, int dt, bool wrap) { return m_grip_owner.Neighbor(this, dr, ds, wrap); }
 
 		/// <summary>Appends this grip's curve control point index.</summary>
 		public bool GetCurveCVIndices(ref Arrayint cvIndices)
@@ -446,7 +428,6 @@ namespace RMA.Rhino
 	/// <summary>Read access to an object reference.</summary>
 	public interface IRhinoObjRef
 	{
-		Guid m_uuid { get; }
 		MRhinoObject Object();
 		IOnGeometry Geometry();
 	}
@@ -458,10 +439,8 @@ namespace RMA.Rhino
 		public Guid m_uuid { get; private set; }
 		public OnCOMPONENT_INDEX m_component_index = new OnCOMPONENT_INDEX();
 
-		public MRhinoObjRef() { }
 		public MRhinoObjRef(IRhinoObject o) { obj = o as MRhinoObject; m_uuid = o == null ? Guid.Empty : o.ModelObjectId(); }
 		public MRhinoObjRef(Guid id) { m_uuid = id; }
-		public MRhinoObjRef(MRhinoObjRef other) { obj = other.obj; m_uuid = other.m_uuid; }
 
 		public MRhinoObject Object()
 		{
@@ -486,13 +465,6 @@ namespace RMA.Rhino
 			OnBrep b = g as OnBrep;
 			return b != null && b.m_S.Count() > 0 ? b.m_S[b.m_F.Count() > 0 ? b.m_F[0].m_si : 0] : null;
 		}
-		public OnBrepFace Face()
-		{
-			OnBrep b = Geometry() as OnBrep;
-			if (b == null || b.m_F.Count() == 0) return null;
-			int i = m_component_index.m_type == OnCOMPONENT_INDEX.TYPE.brep_face && m_component_index.m_index >= 0 ? m_component_index.m_index : 0;
-			return b.m_F[i];
-		}
 		public OnCurve Curve() { return Geometry() as OnCurve; }
 		public OnMesh Mesh() { return Geometry() as OnMesh; }
 		public OnPoint Point()
@@ -501,7 +473,6 @@ namespace RMA.Rhino
 			if (o is MRhinoGripObject) return ((MRhinoGripObject)o).Point();
 			return Geometry() as OnPoint;
 		}
-		public IOnCOMPONENT_INDEX ComponentIndex() { return m_component_index; }
 		public bool IsSubGeometry() { return m_component_index.IsSet(); }
 	}
 
@@ -524,9 +495,6 @@ namespace RMA.Rhino
 				return owners.ToArray();
 			}
 		}
-
-		public int ObjectCount() { return objects.Count; }
-		public int GripCount() { return grips.Count; }
 
 		public bool AddObject(IRhinoObject o)
 		{
@@ -557,22 +525,6 @@ namespace RMA.Rhino
 				if (AddObject(o)) n++;
 			}
 			return n;
-		}
-
-		public int AddObjects(MRhinoObjectIterator it, bool includeGrips)
-		{
-			int n = 0;
-			for (MRhinoObject o = it.First(); o != null; o = it.Next())
-				if (AddObject(o)) n++;
-			return n;
-		}
-
-		public OnBoundingBox BoundingBox()
-		{
-			OnBoundingBox b = new OnBoundingBox();
-			foreach (MRhinoObject o in objects) b.Union(o.BoundingBox());
-			foreach (MRhinoGripObject g in grips) b.Set(g.GripLocation(), true);
-			return b;
 		}
 	}
 }

@@ -34,7 +34,6 @@ namespace RMA.UI
 			public static System.Windows.Forms.DockStyle Right { get { return System.Windows.Forms.DockStyle.Right; } }
 			public static System.Windows.Forms.DockStyle Bottom { get { return System.Windows.Forms.DockStyle.Bottom; } }
 			public static DockStyle operator |(DockStyle a, DockStyle b) { return new DockStyle(a.value | b.value); }
-			public bool Allows(DockStyle side) { return (value & side.value) != 0; }
 			public static implicit operator System.Windows.Forms.DockStyle(DockStyle s)
 			{
 				switch (s.value) { case 1: return System.Windows.Forms.DockStyle.Left; case 2: return System.Windows.Forms.DockStyle.Top; case 4: return System.Windows.Forms.DockStyle.Right; case 8: return System.Windows.Forms.DockStyle.Bottom; case 15: return System.Windows.Forms.DockStyle.Fill; default: return System.Windows.Forms.DockStyle.None; }
@@ -74,10 +73,8 @@ namespace RMA.UI
 
 		/// <summary>The hosted control.</summary>
 		public Control BarControl { get { return m_control; } }
-		public Panel Panel { get { return bar; } }
 		public DockLocation GetDockLocation() { return location; }
 		internal void SetDockLocation(DockLocation l) { DockLocation old = location; location = l; if (old != l) OnDockBarPositionChanged(l); }
-		public bool IsVisible() { return MRhinoDockBarManager.IsDockBarVisible(m_id); }
 		/// <summary>Whether the bar sits at a side of the main window rather than floating.</summary>
 		public bool IsDocked() { return location != DockLocation.floating; }
 
