@@ -52,8 +52,6 @@ namespace Cudafy
 	public struct dim3
 	{
 		public int x;
-		public int y;
-		public int z;
 	}
 
 	/// <summary>The running thread as kernel code sees it.</summary>

@@ -9,10 +9,6 @@ namespace Aga.Controls.Tree
 	/// </summary>
 	public class TreePathEventArgs : EventArgs
 	{
-		public TreePathEventArgs()
-			: this(TreePath.Empty)
-		{
-		}
 
 		public TreePathEventArgs(TreePath path)
 		{

@@ -43,14 +43,6 @@ namespace Aga.Controls.Tree
 		}
 
 		/// <summary>
-		/// Position among the parent's children, or -1 for the root.
-		/// </summary>
-		public int Index
-		{
-			get { return Parent == null ? -1 : Parent._children.IndexOf(this); }
-		}
-
-		/// <summary>
 		/// True when the model says the object can have no children.
 		/// </summary>
 		public bool IsLeaf { get; internal set; }

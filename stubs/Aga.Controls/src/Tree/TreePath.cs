@@ -19,11 +19,6 @@ namespace Aga.Controls.Tree
 			_path = new object[0];
 		}
 
-		public TreePath(object node)
-		{
-			_path = new object[] { node };
-		}
-
 		public TreePath(object[] path)
 		{
 			if (path == null)
