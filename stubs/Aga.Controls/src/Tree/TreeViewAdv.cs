@@ -184,15 +184,6 @@ namespace Aga.Controls.Tree
 		}
 
 		/// <summary>
-		/// The node of the object at <paramref name="path"/>, reading children from the model
-		/// along the way; null when the path leads nowhere. Nodes are not expanded.
-		/// </summary>
-		public TreeNodeAdv FindNode(TreePath path)
-		{
-			return FindNode(path, true);
-		}
-
-		/// <summary>
 		/// The first node read so far whose model object equals <paramref name="tag"/>, or null.
 		/// </summary>
 		public TreeNodeAdv FindNodeByTag(object tag)
