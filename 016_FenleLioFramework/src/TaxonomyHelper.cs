@@ -102,9 +102,8 @@ namespace FenleLio.Framework
 		/// <summary>
 		/// Appends to parent a copy of the source taxonomy of the same name and restriction, with
 		/// copies of its sub-taxonomies and leaves, each leaf holding a clone of the source data.
-		/// With keepImmutability the copies are immutable where the originals are. Each cloned data
-		/// that is referenceable is added to the document first, so it has a moniker there as the
-		/// source data has. Returns the copy.
+		/// With keepImmutability the copies are immutable where the originals are; each leaf is
+		/// cloned as AppendClonedLeaf clones it. Returns the copy.
 		/// </summary>
 		public static ITaxonomy AppendClonedTaxonomy( ITaxonomy parent, ITaxonomy source, bool keepImmutability, IDocument document )
 		{
@@ -123,12 +122,22 @@ namespace FenleLio.Framework
 				if ( leaf == null )
 					continue;
 
-				IPersistable data = ( leaf.HasDataObject && leaf.Data != null ) ? leaf.Data.Clone() as IPersistable : null;
-				if ( data is IReferenceable )
-					document.AddInstance( ( IReferenceable )data );
-				copy.AppendChildTaxon( leaf.Name, data, keepImmutability && leaf.IsImmutable() );
+				AppendClonedLeaf( copy, leaf, keepImmutability, document );
 			}
 			return copy;
+		}
+
+		/// <summary>
+		/// Appends to parent a leaf of the source leaf's name holding a clone of its data, which is
+		/// added to the document first when referenceable, so it has a moniker there as the source
+		/// data has. With keepImmutability the leaf is immutable where the source is.
+		/// </summary>
+		public static void AppendClonedLeaf( ITaxonomy parent, ILeafTaxon leaf, bool keepImmutability, IDocument document )
+		{
+			IPersistable data = ( leaf.HasDataObject && leaf.Data != null ) ? leaf.Data.Clone() as IPersistable : null;
+			if ( data is IReferenceable )
+				document.AddInstance( ( IReferenceable )data );
+			parent.AppendChildTaxon( leaf.Name, data, keepImmutability && leaf.IsImmutable() );
 		}
 
 		/// <summary>

@@ -137,10 +137,7 @@ namespace FenleLio.ProductModel.Client
 					// If taxonToCopy is not a composite, then it is a leaf; copy a clone of its data,
 					// added to the document as the original is.
 					//
-					IPersistable clone = (taxonToCopy as ILeafTaxon).Data.Clone() as IPersistable;
-					if (clone is IReferenceable)
-						_context.Document.AddInstance(clone as IReferenceable);
-					newParentTaxonomy.AppendChildTaxon(taxonToCopy.Name, clone, taxonToCopy.IsImmutable());
+					TaxonomyHelper.AppendClonedLeaf(newParentTaxonomy, taxonToCopy as ILeafTaxon, true, _context.Document);
 				}
 			}
 			catch (Exception ex)

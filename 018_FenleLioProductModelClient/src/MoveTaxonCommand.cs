@@ -132,12 +132,7 @@ namespace FenleLio.ProductModel.Client
 					if (toAdd is ITaxonomy)
 						TaxonomyHelper.AppendClonedTaxonomy(parent, toAdd as ITaxonomy, true, _context.Document);
 					else
-					{
-						IPersistable clone = (toAdd as ILeafTaxon).Data.Clone() as IPersistable;
-						if (clone is IReferenceable)
-							_context.Document.AddInstance(clone as IReferenceable);
-                        parent.AppendChildTaxon((toAdd as ILeafTaxon).Name, clone, FenleLio.Framework.MutabilityHelpers.IsImmutable(toAdd));
-					}
+						TaxonomyHelper.AppendClonedLeaf(parent, toAdd as ILeafTaxon, true, _context.Document);
 				}
 
 			}
