@@ -235,13 +235,6 @@ namespace Pritatia.Tests
 			Assert.Equal(0, at("12", 4) / W, 6);
 		}
 
-		private class InteractiveContext : IRhinoCommandContext
-		{
-			public MRhinoDoc m_doc { get { return RhUtil.RhinoApp().ActiveDoc(); } }
-			public IRhinoCommandContext.COMMAND_STYLE m_style { get { return IRhinoCommandContext.COMMAND_STYLE.interactive_ui; } }
-			public bool IsInteractive() { return true; }
-		}
-
 		[Fact]
 		public void P5_LinesDrawingDrawsEachStationInThePlanProfileAndBodyViews()
 		{

@@ -226,4 +226,12 @@ namespace Pritatia.Tests
 			answerTimer.Start();
 		}
 	}
+
+	/// <summary>An interactive command context on the host's active document, as the host hands a command.</summary>
+	internal class InteractiveContext : RMA.Rhino.IRhinoCommandContext
+	{
+		public RMA.Rhino.MRhinoDoc m_doc { get { return RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(); } }
+		public RMA.Rhino.IRhinoCommandContext.COMMAND_STYLE m_style { get { return RMA.Rhino.IRhinoCommandContext.COMMAND_STYLE.interactive_ui; } }
+		public bool IsInteractive() { return true; }
+	}
 }

@@ -147,13 +147,13 @@ namespace Pritatia.Tests
 			Func<string[]> layout = () => { doc.GetViewList(ref views, true, true); return views.Select(Describe).ToArray(); };
 			string[] before = layout();
 			Type("Cache");
-			Assert.Equal(IRhinoCommand.result.success, Call(command, "CacheOrRestore", new Context()));
+			Assert.Equal(IRhinoCommand.result.success, Call(command, "CacheOrRestore", new InteractiveContext()));
 			Assert.Equal(before.Length, OrcaManager.b().ad().Count);
 			doc.CloseRhinoView(views[0]);
 			views[1].MainViewport().SetName("Changed");
 			Assert.NotEqual(before, layout());
 			Type("Restore");
-			Assert.Equal(IRhinoCommand.result.success, Call(command, "CacheOrRestore", new Context()));
+			Assert.Equal(IRhinoCommand.result.success, Call(command, "CacheOrRestore", new InteractiveContext()));
 			Assert.Equal(before, layout());
 		}
 
@@ -180,13 +180,6 @@ namespace Pritatia.Tests
 			MRhinoViewport vp = view.MainViewport();
 			var n = vp.ConstructionPlane().m_plane.Normal();
 			return string.Join(" ", vp.Name(), vp.Projection(), Math.Round(n.x) + 0.0, Math.Round(n.y) + 0.0, Math.Round(n.z) + 0.0);
-		}
-
-		private class Context : IRhinoCommandContext
-		{
-			public MRhinoDoc m_doc { get { return RhUtil.RhinoApp().ActiveDoc(); } }
-			public IRhinoCommandContext.COMMAND_STYLE m_style { get { return IRhinoCommandContext.COMMAND_STYLE.interactive_ui; } }
-			public bool IsInteractive() { return true; }
 		}
 
 		[Fact]
