@@ -90,6 +90,9 @@ namespace Pritatia.Tests
 			Assert.Equal(7.85 * 10.0, component.Mass, 9);
 			Assert.Equal(3.0, component.CenterOfMass.X, 6);
 			Assert.Equal(4.0, component.CenterOfMass.Y, 6);
+			// The costs are per unit length, as the stock material manager enters them: 2.0 and 0.5 $/m on 10 m.
+			Assert.Equal(20.0, component.GetMaterialCost(), 9);
+			Assert.Equal(5.0, component.GetLaborCost(), 9);
 
 			// OrcaCreateWeightCostPoint past its check (scripted: Weight 21.5 kg at 10, 0, 2), then the
 			// OrcaReportWeightAndCost totals: 100 kg at x = (78.5*3 + 21.5*10)/100 = 4.505, y = 3.14, z = 1.215.
