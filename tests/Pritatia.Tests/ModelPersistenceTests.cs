@@ -23,11 +23,7 @@ namespace Pritatia.Tests
 			OrcaManager m = OrcaManager.Singleton;
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
 			// OrcaDefineDesignSimulation past its check (as the P3 test does), then a save and a file open.
-			IStabilityConcept concept = data.UpdateStabilityConcept(true, new List<IRhinoObject> { box }, false);
-			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Weight, new List<double> { m.Units.ToDisplay("weight", 60 * m.GetDensity() * m.GravitationalConstant) },
-				PritatiaPlugInData.TrimType.Lcg, new List<double> { 4 }, PritatiaPlugInData.HeelType.Tcg, new List<double> { 0 }, new List<double> { 3 }, false);
-			IStabilitySimulation before = data.CreateStabilitySimulation(true, false, false, concept, scenario, 0.0, false, "Design", false,
-				new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
+			IStabilitySimulation before = PlugInFixture.DefineDesignByWeight(box, 60, 4, 3);
 			before.PlaySynchronously();
 			System.IO.MemoryStream file = new System.IO.MemoryStream();
 			Assert.True(m.a((MRhinoDoc)null, new OnBinaryArchive(file, true), null));

@@ -68,6 +68,24 @@ namespace Pritatia.Tests
 			return doc.Objects.AddBrep(Brep.CreateFromBox(new BoundingBox(new Point3d(0, -beam / 2, 0), new Point3d(length, beam / 2, depth))));
 		}
 
+		/// <summary>
+		/// As OrcaDefineDesignSimulation's scripted path by weight, past its check: the design concept of
+		/// the hull, the weight of that volume of the fluid (display unit) at LCG, TCG 0 and VCG, and the
+		/// design simulation "Design".
+		/// </summary>
+		public static Pritatia.Stability.IStabilitySimulation DefineDesignByWeight(RMA.Rhino.IRhinoObject hull, double volume, double lcg, double vcg)
+		{
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			Pritatia.Utilities.OrcaManager m = Pritatia.Utilities.OrcaManager.Singleton;
+			Pritatia.Stability.IStabilityConcept concept = data.UpdateStabilityConcept(true, new System.Collections.Generic.List<RMA.Rhino.IRhinoObject> { hull }, false);
+			Xunit.Assert.NotNull(concept);
+			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Weight, new[] { m.Units.ToDisplay("weight", volume * m.GetDensity() * m.GravitationalConstant) },
+				PritatiaPlugInData.TrimType.Lcg, new[] { lcg }, PritatiaPlugInData.HeelType.Tcg, new[] { 0.0 }, new[] { vcg }, false);
+			Xunit.Assert.NotNull(scenario);
+			return data.CreateStabilitySimulation(true, false, false, concept, scenario, 0.0, false, "Design", false,
+				new System.Collections.Generic.List<double>(), null, false, Pritatia.Stability.StabilityAnalysis.SimulationType.Hydrostatics);
+		}
+
 		/// <summary>Runs a typed command line as the host's prompt does.</summary>
 		public static bool Run(string line)
 		{

@@ -127,16 +127,9 @@ namespace Pritatia.Tests
 			Guid id = PlugInFixture.AddBox(PlugInFixture.NewDocument(), 10, 4, 3);
 			IRhinoObject box = RhUtil.RhinoApp().ActiveDoc().LookupObject(id);
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
-			double rho = OrcaManager.Singleton.GetDensity(), g = OrcaManager.Singleton.GravitationalConstant;
 			// OrcaDefineDesignSimulation scripted past its check: the selected box, Weight of 60 m3
 			// of water (display unit), LCG 4, TCG 0, VCG 3.
-			IStabilityConcept concept = data.UpdateStabilityConcept(true, new List<IRhinoObject> { box }, false);
-			Assert.NotNull(concept);
-			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Weight, new List<double> { OrcaManager.Singleton.Units.ToDisplay("weight", 60 * rho * g) },
-				PritatiaPlugInData.TrimType.Lcg, new List<double> { 4 }, PritatiaPlugInData.HeelType.Tcg, new List<double> { 0 }, new List<double> { 3 }, false);
-			Assert.NotNull(scenario);
-			IStabilitySimulation simulation = data.CreateStabilitySimulation(true, false, false, concept, scenario, 0.0, false, "Design", false,
-				new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
+			IStabilitySimulation simulation = DefineDesignByWeight(box, 60, 4, 3);
 			Assert.NotNull(simulation);
 			Assert.Same(simulation, ((FenleLio.ProductModel.IStudy)data.StabilityStudy).Simulations.Cast<IStabilitySimulation>().First(s => s.IsDesign));
 
@@ -167,11 +160,7 @@ namespace Pritatia.Tests
 			// G at midship (x = 0) and VCG 0.
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
 			double rho = OrcaManager.Singleton.GetDensity(), g = OrcaManager.Singleton.GravitationalConstant, volume = 4.0 / 9 * 100 * 10 * 6.25;
-			IStabilityConcept concept = data.UpdateStabilityConcept(true, new List<IRhinoObject> { mesh }, false);
-			var scenario = data.CreateStabilityScenario(true, PritatiaPlugInData.SinkageType.Weight, new List<double> { OrcaManager.Singleton.Units.ToDisplay("weight", volume * rho * g) },
-				PritatiaPlugInData.TrimType.Lcg, new List<double> { 0 }, PritatiaPlugInData.HeelType.Tcg, new List<double> { 0 }, new List<double> { 0 }, false);
-			IStabilitySimulation simulation = data.CreateStabilitySimulation(true, false, false, concept, scenario, 0.0, false, "Design", false,
-				new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
+			IStabilitySimulation simulation = DefineDesignByWeight(mesh, volume, 0, 0);
 			simulation.PlaySynchronously();
 			Assert.True(simulation.Succeeded, ((Pritatia.Stability.StabilitySimulation)simulation).LastError);
 			var hydrostatics = simulation.Results[0].Results[0];
