@@ -204,9 +204,11 @@ namespace RMA.OpenNURBS
 			return pts;
 		}
 
+		/// <summary>The length: a polyline's (order 2) is the sum of its segments, others are summed over 256 samples.</summary>
 		public bool GetLength(ref double length)
 		{
-			List<On3dPoint> pts = Samples(256);
+			OnNurbsCurve nc = NurbsCurve();
+			List<On3dPoint> pts = nc.m_order == 2 ? new List<On3dPoint>(nc.m_cv) : Samples(256);
 			length = 0;
 			for (int i = 1; i < pts.Count; i++) length += pts[i - 1].DistanceTo(pts[i]);
 			return true;
@@ -277,17 +279,21 @@ namespace RMA.OpenNURBS
 			OnNurbsCurve nc = NurbsCurve();
 			OnInterval d = Domain();
 			if (nc == null || t <= d.Min() || t >= d.Max()) return false;
-			left = Resampled(d.Min(), t);
-			right = Resampled(t, d.Max());
+			left = Resampled(nc, d.Min(), t);
+			right = Resampled(nc, t, d.Max());
 			return true;
 		}
 
-		private OnCurve Resampled(double t0, double t1)
+		/// <summary>The piece from t0 to t1 as a polyline: through a polyline's (order 2) vertices, at 64 even parameters otherwise.</summary>
+		private OnCurve Resampled(OnNurbsCurve nc, double t0, double t1)
 		{
 			OnPolylineCurve pc = new OnPolylineCurve();
 			int n = 64;
-			for (int i = 0; i <= n; i++) pc.m_pline.Append(PointAt(t0 + (t1 - t0) * i / n));
-			pc.SetDomain(t0, t1);
+			pc.m_t.Add(t0);
+			if (nc.m_order == 2) { foreach (double k in nc.m_knot) if (k > pc.m_t[pc.m_t.Count - 1] && k < t1) pc.m_t.Add(k); }
+			else for (int i = 1; i < n; i++) pc.m_t.Add(t0 + (t1 - t0) * i / n);
+			pc.m_t.Add(t1);
+			foreach (double s in pc.m_t) pc.m_pline.Append(PointAt(s));
 			return pc;
 		}
 	}

@@ -116,9 +116,7 @@ namespace RMA.Rhino
 						return true;
 					}
 				case option_type.string_option:
-					if (value == null) value = CommandLine.Next();
-					if (value == null) return false;
-					m_string_option_value = value;
+					if (value != null) m_string_option_value = value;
 					return true;
 				default:
 					return true;
@@ -251,7 +249,7 @@ namespace RMA.Rhino
 		{
 			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.simple_option, values = new[] { value.EnglishValue } }, name.EnglishName);
 		}
-		/// <summary>An option showing a text value; picking it takes the next answer as the new text.</summary>
+		/// <summary>An option showing a text value; picking it takes no answer (the command asks for the text).</summary>
 		public int AddCommandOption(string name, string value, bool hidden)
 		{
 			return AddOption(new MRhinoCommandOption { m_type = MRhinoCommandOption.option_type.string_option, m_string_option_value = value }, name);

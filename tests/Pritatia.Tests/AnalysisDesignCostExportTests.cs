@@ -93,6 +93,11 @@ namespace Pritatia.Tests
 			// The costs are per unit length, as the stock material manager enters them: 2.0 and 0.5 $/m on 10 m.
 			Assert.Equal(20.0, component.GetMaterialCost(), 9);
 			Assert.Equal(5.0, component.GetLaborCost(), 9);
+			// On a polyline the length is the sum of its segments, 10 + 10 sqrt 2 + 2 = 26.1421 m.
+			var bent = new OrcaWeightCostComponent(doc.AddCurveObject(new OnPolylineCurve(new[] { new On3dPoint(0, 0, 1), new On3dPoint(6, 8, 1), new On3dPoint(16, 18, 1), new On3dPoint(16, 18, 3) })).ModelObjectId());
+			bent.SetStockMaterial(flatBar);
+			bent.SetMassComputed(true);
+			Assert.Equal(7.85 * (12 + 10 * Math.Sqrt(2)), bent.Mass, 9);
 
 			// OrcaCreateWeightCostPoint past its check (scripted: Weight 21.5 kg at 10, 0, 2), then the
 			// OrcaReportWeightAndCost totals: 100 kg at x = (78.5*3 + 21.5*10)/100 = 4.505, y = 3.14, z = 1.215.
@@ -177,6 +182,17 @@ namespace Pritatia.Tests
 				Assert.Equal(IRhinoCommand.result.success, CurveExporter.exportSingleIdf(new List<IRhinoObjRef> { new MRhinoObjRef(curve) }, file, "MisaDex", "1", options));
 				Assert.Equal(new[] { "IDF", "PROGRAM MisaDex 1", "PART Hull", "UNITS MM", "POLYLINES 1", "5",
 					"0 0 0", "2500 0 500", "5000 0 1000", "7500 0 1500", "10000 0 2000" }, File.ReadAllLines(file));
+				// In a millimetre model a 6000 mm line is written as 6000 mm, or 19.685 ft.
+				PlugInFixture.NewDocument();
+				doc = RhUtil.RhinoApp().ActiveDoc();
+				doc.Properties().ModelUnitsAndTolerances().m_unit_system = IOn.unit_system.millimeters;
+				curve = doc.AddCurveObject(new OnLineCurve(new On3dPoint(0, 0, 0), new On3dPoint(6000, 0, 0)));
+				foreach (bool mm in new[] { true, false })
+				{
+					options = new CurveExporter.ExportOptions(1, 1, 0, 0, 0, 0.001, 0, 0, -1, -1, "Hull", false, mm, 0, 0, 0);
+					Assert.Equal(IRhinoCommand.result.success, CurveExporter.exportSingleIdf(new List<IRhinoObjRef> { new MRhinoObjRef(curve) }, file, "MisaDex", "1", options));
+					Assert.Equal(mm ? new[] { "UNITS MM", "POLYLINES 1", "2", "0 0 0", "6000 0 0" } : new[] { "UNITS FT", "POLYLINES 1", "2", "0 0 0", "19.685039 0 0" }, File.ReadAllLines(file).Skip(3));
+				}
 			}
 			finally { File.Delete(file); }
 		}

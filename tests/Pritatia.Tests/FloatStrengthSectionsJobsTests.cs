@@ -295,6 +295,7 @@ namespace Pritatia.Tests
 							Assert.True(sides[0].Count() > 0 && sides[1].Count() > 0);
 							foreach (OnCurve piece in sides[0].Concat(sides[1]))
 								Assert.True(piece.BoundingBox().Max().x < 5 + 1e-6 || piece.BoundingBox().Min().x > 5 - 1e-6);
+							Assert.Equal(26, sides[0].Concat(sides[1]).Sum(piece => { double l = 0; piece.GetLength(ref l); return l; }), 6);
 						}
 						object[] c = { view, a[0], b[1], b[2], curvePlane, faceTo };
 						Call(command, "method_9", c);

@@ -135,10 +135,10 @@ namespace Pritatia.Commands
             return Math.Acos(dot);
         }
 
-        private static double Scale(ExportOptions options)
+        /// <summary>From the model's length unit (the document's) to millimetres, or feet otherwise.</summary>
+        private static double Scale(bool millimeters)
         {
-            // Model lengths are in metres; feet otherwise.
-            return options.Millimeters ? 1000.0 : 1.0 / 0.3048;
+            return OnUtil.UnitScale(RhUtil.RhinoApp().ActiveDoc().UnitSystem(), millimeters ? IOn.unit_system.millimeters : IOn.unit_system.feet);
         }
 
         private static string F(double value)
@@ -206,7 +206,7 @@ namespace Pritatia.Commands
             foreach (IRhinoObjRef objRef in curveList)
                 curves.Add(CurveOf(objRef));
             List<List<On3dPoint>> lines = Polylines(curves, options);
-            double scale = Scale(options);
+            double scale = Scale(options.Millimeters);
             StringBuilder text = new StringBuilder();
             text.AppendLine("IDF");
             text.AppendLine("PROGRAM " + program + " " + version);
@@ -225,6 +225,7 @@ namespace Pritatia.Commands
         /// <summary>PIAS: one contour per curve, points as (x, y, z) in millimetres.</summary>
         public static IRhinoCommand.result exportPIASCurves(IList<IRhinoObjRef> curveList, string fileName, ExportOptions options)
         {
+            double mm = Scale(true);
             StringBuilder text = new StringBuilder();
             text.AppendLine(options.Partname);
             int index = 0;
@@ -236,7 +237,7 @@ namespace Pritatia.Commands
                 List<On3dPoint> points = Divide(curve, options);
                 text.AppendLine("CONTOUR " + (++index).ToString(Invariant) + " " + points.Count.ToString(Invariant));
                 foreach (On3dPoint p in points)
-                    text.AppendLine(F(p.x * 1000.0) + " " + F(p.y * 1000.0) + " " + F(p.z * 1000.0));
+                    text.AppendLine(F(p.x * mm) + " " + F(p.y * mm) + " " + F(p.z * mm));
             }
             return Write(fileName, text);
         }
@@ -249,7 +250,7 @@ namespace Pritatia.Commands
         {
             if (options.FreeboardFwd < 0 || options.FreeboardAft < 0 || options.FreeboardFwd >= stations.Count || options.FreeboardAft >= stations.Count)
                 return IRhinoCommand.result.failure;
-            double scale = Scale(options);
+            double scale = Scale(options.Millimeters);
             StringBuilder text = new StringBuilder();
             text.AppendLine(options.Partname);
             text.AppendLine(stations.Count.ToString(Invariant) + " " + (options.Millimeters ? "MM" : "FT"));
@@ -271,6 +272,7 @@ namespace Pritatia.Commands
         /// <summary>Precal hull: part name, Lpp, Bmax and FP location, then each station's points in millimetres.</summary>
         public static IRhinoCommand.result exportPrecalCurves(SortedDictionary<double, IList<IOnCurve>> stations, string fileName, ExportOptions options)
         {
+            double mm = Scale(true);
             StringBuilder text = new StringBuilder();
             text.AppendLine(options.Partname);
             text.AppendLine(F(options.Lpp * 1000.0) + " " + F(options.Bmax * 1000.0) + " " + F(options.FPLoc * 1000.0));
@@ -280,9 +282,9 @@ namespace Pritatia.Commands
                 List<On3dPoint> points = new List<On3dPoint>();
                 foreach (List<On3dPoint> line in Polylines(station.Value, options))
                     points.AddRange(line);
-                text.AppendLine(F(station.Key * 1000.0) + " " + points.Count.ToString(Invariant));
+                text.AppendLine(F(station.Key * mm) + " " + points.Count.ToString(Invariant));
                 foreach (On3dPoint p in points)
-                    text.AppendLine(F(p.y * 1000.0) + " " + F(p.z * 1000.0));
+                    text.AppendLine(F(p.y * mm) + " " + F(p.z * mm));
             }
             return Write(fileName, text);
         }
