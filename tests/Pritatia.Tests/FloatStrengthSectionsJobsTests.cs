@@ -182,38 +182,48 @@ namespace Pritatia.Tests
 			DisplacerFluidType fluid = m.FluidType;
 			// OrcaLongitudinalStrength past its check: the picked hull into the form, the dialog shown;
 			// there Weight Distribution... (one segment typed, OK), then Compute; then again after
-			// OrcaProperties sets a fluid of 1000 kg/m3.
+			// OrcaProperties sets a fluid of 1000 kg/m3; then in sea water with two segments, 0 to 6 m
+			// at 12 t/m and 6 to 12 m at 8.5 t/m.
 			var form = new Pritatia.Forms.LongitudinalStrengthForm();
 			form.SelectedObjects = new List<IRhinoObject> { RhUtil.RhinoApp().ActiveDoc().LookupObject(box) };
-			var rows = new Dictionary<string, string[]>();
+			Dictionary<string, string[]> rows = null, two = null;
 			string fresh = null, unit = null;
+			Func<string[][], Dictionary<string, string[]>> compute = segments =>
+			{
+				WhenShown<Pritatia.Forms.WeightDistributionForm>(w =>
+				{
+					var grid = (SourceGrid.Grid)Find(w, "_gridDistributions");
+					while (grid.RowsCount <= segments.Length)
+						Click(w, "_btnAdd");
+					unit = (string)grid[0, 2].Value;
+					for (int row = 1; row <= segments.Length; row++)
+						for (int column = 1; column <= 4; column++)
+						{
+							grid.Selection.Focus(new SourceGrid.Position(row, column), true);
+							((SourceGrid.Cells.Cell)grid[row, column]).Editor.Control.Text = segments[row - 1][column - 1];
+							grid.Selection.Focus(new SourceGrid.Position(row, 0), true);
+						}
+					Click(w, "_btnOK");
+				});
+				Field<Button>(form, "_btnWeight").PerformClick();
+				Field<Button>(form, "_btnCompute").PerformClick();
+				var read = new Dictionary<string, string[]>();
+				foreach (DataGridViewRow row in Field<DataGridView>(form, "_grid").Rows)
+					read[(string)row.Cells[0].Value] = row.Cells.Cast<DataGridViewCell>().Select(c => (string)c.Value).ToArray();
+				read["summary"] = new[] { Field<Label>(form, "_lblSummary").Text };
+				return read;
+			};
 			try
 			{
 				Drive(form, f =>
 				{
-					WhenShown<Pritatia.Forms.WeightDistributionForm>(w =>
-					{
-						Click(w, "_btnAdd");
-						var grid = (SourceGrid.Grid)Find(w, "_gridDistributions");
-						unit = (string)grid[0, 2].Value;
-						string density = (123 / a).ToString("R", System.Globalization.CultureInfo.CurrentCulture);
-						string[] typed = { "2.94", density, "9.06", density };
-						for (int column = 1; column <= 4; column++)
-						{
-							grid.Selection.Focus(new SourceGrid.Position(1, column), true);
-							((SourceGrid.Cells.Cell)grid[1, column]).Editor.Control.Text = typed[column - 1];
-							grid.Selection.Focus(new SourceGrid.Position(1, 0), true);
-						}
-						Click(w, "_btnOK");
-					});
-					Field<Button>(form, "_btnWeight").PerformClick();
-					Field<Button>(form, "_btnCompute").PerformClick();
-					foreach (DataGridViewRow row in Field<DataGridView>(form, "_grid").Rows)
-						rows[(string)row.Cells[0].Value] = row.Cells.Cast<DataGridViewCell>().Select(c => (string)c.Value).ToArray();
-					rows["summary"] = new[] { Field<Label>(form, "_lblSummary").Text };
+					string density = (123 / a).ToString("R", System.Globalization.CultureInfo.CurrentCulture);
+					rows = compute(new[] { new[] { "2.94", density, "9.06", density } });
 					m.FluidDensity = 1000;
 					Field<Button>(form, "_btnCompute").PerformClick();
 					fresh = Field<Label>(form, "_lblSummary").Text;
+					m.FluidType = fluid;
+					two = compute(new[] { new[] { "0", "12", "6", "12" }, new[] { "6", "8.5", "12", "8.5" } });
 					form.Close();
 				});
 			}
@@ -226,13 +236,26 @@ namespace Pritatia.Tests
 			Assert.StartsWith("Weight 1.2062E+06 N, LCG 6 m; floated at sinkage 2 m, trim 0 deg.", rows["summary"][0]);
 			Assert.StartsWith("Weight 1.2062E+06 N, LCG 6 m; floated at sinkage 2.05 m, trim 0 deg.", fresh);
 			// Columns: x, buoyancy, weight, shear, bending.
-			Func<string, int, double> at = (x, column) => double.Parse(rows[x][column], System.Globalization.CultureInfo.CurrentCulture);
-			Assert.Equal(1, at("6", 1) / (W / 12), 4);
-			Assert.Equal(1, at("2.4", 3) / (W * 2.4 / 12), 4);
-			Assert.Equal(1, at("6", 4) / (W * (12 - a) / 8), 3);
-			Assert.Equal(0, at("6", 3) / W, 6);
-			Assert.Equal(0, at("12", 3) / W, 6);
-			Assert.Equal(0, at("12", 4) / W, 6);
+			Func<Dictionary<string, string[]>, string, int, double> at = (r, x, column) => double.Parse(r[x][column], System.Globalization.CultureInfo.CurrentCulture);
+			Assert.Equal(1, at(rows, "6", 1) / (W / 12), 4);
+			Assert.Equal(1, at(rows, "2.4", 3) / (W * 2.4 / 12), 4);
+			Assert.Equal(1, at(rows, "6", 4) / (W * (12 - a) / 8), 3);
+			Assert.Equal(0, at(rows, "6", 3) / W, 6);
+			Assert.Equal(0, at(rows, "12", 3) / W, 6);
+			Assert.Equal(0, at(rows, "12", 4) / W, 6);
+			// Two segments: the same 123 t, its LCG at 675 / 123 m, buoyancy balanced about it along the
+			// hull: drafts 2 +- 6 tan(trim) at the ends with 6 tan(trim) = 6 - LCG (4.879 deg), so
+			// 126,261 N/m aft falling to 74,776 N/m at the bow; moments 19,307 N-m at 3 m, nil
+			// amidships, -19,307 N-m at 9 m and nil at the free bow end, to within the 100 N-m
+			// the form's trapezoidal sums over 0.12 m leave.
+			Assert.Matches(@"^Weight 1\.2062E\+06 N, LCG 5\.4878 m; floated at sinkage \S+ m, trim -?4\.879 deg\.", two["summary"][0]);
+			Assert.Equal(126261, at(two, "0", 1), 0);
+			Assert.Equal(74776, at(two, "12", 1), 0);
+			Assert.Equal(0, at(two, "12", 3), 0);
+			Assert.Equal(19307, at(two, "3", 4), 100.0);
+			Assert.Equal(0, at(two, "6", 4), 100.0);
+			Assert.Equal(-19307, at(two, "9", 4), 100.0);
+			Assert.Equal(0, at(two, "12", 4), 100.0);
 		}
 
 		[Fact]
@@ -338,13 +361,24 @@ namespace Pritatia.Tests
 		{
 			OnDrawnStations((doc, box, data, mdoc) =>
 			{
-				// The hull is widened to a beam of 6 in place; then OrcaSectionsRecompute past its check.
+				// The hull is widened to a beam of 6 in place; then OrcaSectionsRecompute past its check,
+				// with section visibility Show.
 				doc.Objects.Replace(box, Brep.CreateFromBox(new BoundingBox(new Point3d(0, -3, 0), new Point3d(10, 3, 3))));
-				data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", true, false);
-				data.SectionList.Draw(mdoc, data.IsVisible(PritatiaPlugInData.Visible.Section));
-				var curves = doc.Objects.Where(o => o.Geometry is Curve).Select(o => (Curve)o.Geometry).ToArray();
+				bool shown = data.IsVisible(PritatiaPlugInData.Visible.Section);
+				data.AddVisibility(PritatiaPlugInData.Visible.Section);
+				try
+				{
+					data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", true, false);
+					data.SectionList.Draw(mdoc, data.IsVisible(PritatiaPlugInData.Visible.Section));
+				}
+				finally
+				{
+					if (!shown) data.RemoveVisibility(PritatiaPlugInData.Visible.Section);
+				}
+				var curves = doc.Objects.Where(o => o.Geometry is Curve).ToArray();
 				Assert.Single(curves);
-				Assert.Equal(2 * (6 + 3), curves[0].GetLength(), 6);
+				Assert.Equal(2 * (6 + 3), ((Curve)curves[0].Geometry).GetLength(), 6);
+				Assert.False(mdoc.LookupObject(curves[0].Id).IsHidden());
 			}, 5);
 		}
 

@@ -79,10 +79,13 @@ namespace Pritatia.Geometry
             Calculate = calculate;
         }
 
-        /// <summary>Shows or hides the section.</summary>
-        public void a(bool visible)
+        /// <summary>True when a curve of the section was last seen in curvature-graph analysis mode.</summary>
+        public bool CurvatureGraph { get; private set; }
+
+        /// <summary>Sets <see cref="CurvatureGraph"/>.</summary>
+        public void a(bool curvatureGraph)
         {
-            Visible = visible;
+            CurvatureGraph = curvatureGraph;
         }
 
         /// <summary>Ids of the curves drawn for the section.</summary>

@@ -106,7 +106,8 @@ namespace Pritatia.Stability
         /// <summary>
         /// Floats the hull at the heel with the given displaced volume: the sinkage is found by
         /// Newton steps on the waterplane area and, with freeTrim, the trim is found so that the
-        /// centre of buoyancy lies under the centre of gravity (lcg and vcg, body x and z).
+        /// centre of buoyancy lies under the centre of gravity (lcg and vcg, body x and z); with vcg
+        /// NaN (no height known), so that it lies at lcg along the hull.
         /// Leaves the placement and result at the floating position.
         /// </summary>
         public bool Float(double volume, double lcg, double heel, bool freeTrim, ref double sinkage, ref double trim, double vcg = 0.0)
@@ -170,9 +171,11 @@ namespace Pritatia.Stability
             return result == null ? 1.0 : Math.Max(1e-3, result.Loa);
         }
 
-        /// <summary>World x of the centre of buoyancy less world x of the centre of gravity's vertical.</summary>
+        /// <summary>World x of the centre of buoyancy less world x of the centre of gravity's vertical (body x with vcg NaN).</summary>
         private double LongitudinalOffset(double lcg, double vcg)
         {
+            if (double.IsNaN(vcg))
+                return result.LCB - lcg;
             Point3DVal cb = placement.TransformPoint(new Point3DVal(result.LCB, result.TCB, result.VCB));
             Point3DVal g = placement.TransformPoint(new Point3DVal(lcg, 0.0, vcg));
             return cb.X - g.X;

@@ -81,10 +81,15 @@ namespace Pritatia.Forms
             UpdateSummary(null);
         }
 
-        /// <summary>Weight per unit length at x (N/m, x in m) from the distribution, which holds SI values.</summary>
+        /// <summary>
+        /// Weight per unit length at x (N/m, x in m) from the distribution, which holds SI values;
+        /// at the shared end of two segments, the mean of theirs (a step's mean, which the
+        /// trapezoidal sums integrate exactly).
+        /// </summary>
         private double WeightDensity(double x)
         {
             double total = 0.0;
+            int count = 0;
             for (int i = 0; i < weightDistribution.SegmentCount; i++)
             {
                 LinearDistribution segment = weightDistribution.GetSegment(i);
@@ -95,8 +100,9 @@ namespace Pritatia.Forms
                 double t = (x - lower) / (upper - lower);
                 double density = segment.StartDensity + t * (segment.EndDensity - segment.StartDensity);
                 total += density;
+                count++;
             }
-            return total;
+            return count == 0 ? 0.0 : total / count;
         }
 
         private double Modulus(double x)
@@ -204,7 +210,9 @@ namespace Pritatia.Forms
 
             HydrostaticsCalculator calculator = new HydrostaticsCalculator(analysisMeshes, null, false, null, new CalmWaterEnvironment(), new Axis2Placement());
             double sinkage = 0.0, trim = 0.0;
-            if (!calculator.Float(weight / waterWeightDensity, lcg, 0.0, true, ref sinkage, ref trim))
+            // The distribution gives no height of G: the buoyancy is balanced about LCG along the
+            // hull, where the shear and moment are summed.
+            if (!calculator.Float(weight / waterWeightDensity, lcg, 0.0, true, ref sinkage, ref trim, double.NaN))
             {
                 UpdateSummary("The hull could not be floated: " + calculator.LastError);
                 return;
