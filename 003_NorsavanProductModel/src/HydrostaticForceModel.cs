@@ -130,8 +130,8 @@ namespace Norsavan.ProductModel
 				double ixx;
 				Vector3DVal moments;
 				mesh.IntegrateWetSurface(CoordinateFrame.World, 
-                    out volume, 
                     out ixx, 
+                    out volume, 
                     out moments);
 				double waterplaneArea;
 				Vector3DVal vwp;

@@ -109,10 +109,15 @@ namespace FenleLio.Framework.Client
             {
                 try // Database load can throw exceptions so we'll wrap them to indicate what we are trying to do when the error occurred.
                 {
-                    // The current document is closed first, so a package database it holds open
-                    // (its own, or one a Save As copy shares) can be opened by the load.
-                    _context.Document = null;
-                    IDocument doc = FenleLio.Framework.Business.Document.Load(_fileNameArg.Value);
+                    // A file holding a document closes the current one first, so a package database
+                    // it holds open (its own, or one a Save As copy shares) can be opened by the load;
+                    // any other file leaves the current document open.
+                    bool isDocument;
+                    using (System.IO.TextReader tr = new System.IO.StreamReader(_fileNameArg.Value))
+                        isDocument = System.Xml.XmlReader.Create(tr).ReadToFollowing(FenleLioXmlSerializer.GetTypeNameForXml(typeof(FenleLio.Framework.Business.Document)));
+                    if (isDocument)
+                        _context.Document = null;
+                    IDocument doc = isDocument ? FenleLio.Framework.Business.Document.Load(_fileNameArg.Value) : null;
                     if (doc != null)
                     {
                         _context.Document = doc;
@@ -125,6 +130,8 @@ namespace FenleLio.Framework.Client
                             ds.Save();
                         }
                     }
+                    else
+                        _context.DisplayInformationAlert("The file did not load as a document.");
                 }
                 catch (Exception e)
                 {

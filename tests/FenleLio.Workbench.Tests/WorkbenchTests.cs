@@ -137,7 +137,15 @@ namespace FenleLio.Workbench.Tests
 				before = main.Document;
 				Assert.Empty(Type(main, "_LoadDocument " + trials));
 				Assert.NotSame(before, main.Document);
-				Assert.Empty(Type(main, "_LoadDocument " + copy, "_LoadDocument " + hull, "_CreateStudy Studies T Hull Trials Yard"));
+				Assert.Empty(Type(main, "_LoadDocument " + copy, "_LoadDocument " + hull));
+				// A file that is not a document does not load: the user is told and goes on with the open document.
+				string wbs = Path.Combine(_folder, "wbs.xml");
+				File.WriteAllText(wbs, "<WBS><Account name=\"100\" title=\"Hull\" /></WBS>");
+				before = main.Document;
+				Assert.Equal(new[] { "Information: The file did not load as a document.", "File Exists: File Exists, Overwrite?" },
+					Type(main, "_LoadDocument " + wbs, "_CreateStudy Studies T Hull Trials Yard", "_SaveDocument"));
+				Assert.Same(before, main.Document);
+				Assert.Empty(Type(main, "_LoadDocument " + hull));
 				Assert.Equal(new[] { "S", "T" }, ((ITaxonomy)((ITaxonomy)main.Document.GetEntryPoint("ProductModel")).Find("Studies")).Cast<ITaxon>().Select(t => t.Name));
 				main.Document = null;
 			});
