@@ -226,8 +226,8 @@ namespace Pritatia.Tests
 		{
 			PlugInFixture.Start();
 			// OrcaHoltropAnalysis past its check, scripted: L 100, B 16, T 6 m, volume 6000 m3, Ax 0.98 B T.
-			const double L = 100, B = 16, T = 6, rho = 1025.9;
-			double g = OrcaManager.Singleton.GravitationalConstant, ax = 0.98 * B * T;
+			const double L = 100, B = 16, T = 6;
+			double g = OrcaManager.Singleton.GravitationalConstant, rho = OrcaManager.Singleton.GetDensity(), ax = 0.98 * B * T;
 			var resistance = new Pritatia.p();
 			Assert.True(resistance.a(6000 * rho * g, L, B, T, 0, ax, 0.8 * L * B, -1.0, 0, 0, 0, 0, 0, 10, 10, 16, 2, null), resistance.a());
 			Pritatia.k results = null;

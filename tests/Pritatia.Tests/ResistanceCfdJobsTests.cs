@@ -88,7 +88,7 @@ namespace Pritatia.Tests
 			UnitsManager units = OrcaManager.Singleton.Units;
 			double g = OrcaManager.Singleton.GravitationalConstant;
 			// OrcaHoltropAnalysis past its check: the form on the picked hull, "Manual Override" with
-			// the example ship of the 1982 paper (37,500 m3 of salt water), 15 to 25 kn, Calculate.
+			// the example ship of the 1982 paper (37,500 m3 of the salt water in use), 15 to 25 kn, Calculate.
 			var form = new DisplacementAnalysisForm(new Pritatia.p());
 			form.SelectedObjects.Add(hull);
 			IList<DisplacementDragResult> drag = null;
@@ -96,7 +96,7 @@ namespace Pritatia.Tests
 			Drive(form, f =>
 			{
 				Assert.Equal("Manual Override", ((ComboBox)Find(f, "_cmbSource")).SelectedItem);
-				var values = new Dictionary<string, double> { { "_txtDisplacement", units.ToDisplay("weight", 37500 * 1025.9 * g) },
+				var values = new Dictionary<string, double> { { "_txtDisplacement", units.ToDisplay("weight", 37500 * OrcaManager.Singleton.GetDensity() * g) },
 					{ "_txtLwl", 205 }, { "_txtBwl", 32 }, { "_txtDraft", 10 }, { "_txtWetSrf", 7381.45 }, { "_txtAx", 313.6 }, { "_txtAwp", 4920 },
 					{ "_txtLCB", -0.75 }, { "_txtHalfEntrance", 12.08 }, { "_txtTransomArea", 16 }, { "_txtCStern", 10 }, { "_txtABulb", 20 },
 					{ "_txtZBulb", 4 }, { "_txtMinSpeed", 15 }, { "_txtMaxSpeed", 25 }, { "_txtSpeedIncr", 1 } };
@@ -169,13 +169,55 @@ namespace Pritatia.Tests
 			Assert.Equal(10, hydrostatics.Bwl, 2);
 			Assert.Equal(100, hydrostatics.Lwl, 2);
 
-			// OrcaHoltropAnalysis past its check on the mesh: the form opens on the design condition.
+			// OrcaHoltropAnalysis past its check on the mesh: the form opens on the design condition,
+			// with no stations the midship area and the rest derived from the hull: 2/3 B T, the
+			// waterline's slope 2 B / L at the bow (a little less on the mesh), no transom, no bulb.
 			var form = new DisplacementAnalysisForm(new Pritatia.p()) { SelectedCondition = simulation, StabilityStudy = data.StabilityStudy };
 			form.SelectedObjects.Add(mesh);
 			form.Show();
+			Func<string, double> value = name => double.Parse(Find(form, name).Text, CultureInfo.InvariantCulture);
 			Assert.Equal(hydrostatics.Draft.ToString("F3", CultureInfo.InvariantCulture), Find(form, "_txtDraft").Text);
 			Assert.Equal(hydrostatics.Bwl.ToString("F3", CultureInfo.InvariantCulture), Find(form, "_txtBwl").Text);
-			Assert.Equal(OrcaManager.Singleton.Units.ToDisplay("weight", volume * rho * g), double.Parse(Find(form, "_txtDisplacement").Text, CultureInfo.InvariantCulture), 1);
+			Assert.Equal(OrcaManager.Singleton.Units.ToDisplay("weight", volume * rho * g), value("_txtDisplacement"), 1);
+			Assert.InRange(value("_txtAx") / (2.0 / 3 * 10 * 6.25), 0.99, 1.01);
+			Assert.InRange(value("_txtHalfEntrance"), 10, Math.Atan(0.2) * 180 / Math.PI);
+			Assert.Equal(0, value("_txtTransomArea"), 3);
+			Assert.Equal(0, value("_txtABulb"), 3);
+			Assert.Equal(0, value("_txtCStern"), 3);
+
+			// Calculate from 10 to 15 kn: the prediction takes that area and angle.
+			Find(form, "_txtMinSpeed").Text = "10";
+			Find(form, "_txtMaxSpeed").Text = "15";
+			Click(form, "_btnCalculate");
+			var report = new System.Collections.ArrayList(Application.OpenForms).OfType<HoltropAnalysisReportForm>().Single();
+			var drag = (IList<DisplacementDragResult>)Field<BindingSource>(report, "dragSummaryBindingSource").DataSource;
+			var vessel = (IList<VesselData>)Field<BindingSource>(report, "holtrop_InputDataBindingSource").DataSource;
+			report.Close();
+			Assert.Equal(value("_txtHalfEntrance"), vessel.Single(r => r.Name == "Half entrance angle").Value, 6);
+			Assert.Equal(value("_txtAx") / (value("_txtBwl") * value("_txtDraft")), vessel.Single(r => r.Name == "Midship coefficient").Value, 6);
+			Assert.Equal(volume / (value("_txtAx") * value("_txtLwl")), vessel.Single(r => r.Name == "Prismatic coefficient").Value, 4);
+			Assert.Equal(6, drag.Count);
+			Assert.All(drag, row => Assert.True(row.Wave > 0 && row.Total > row.Frictional + row.Wave));
+			form.Close();
+		}
+
+		[Fact]
+		public void P3_HoltropAnalysisDerivesTheTransomAndSquareBowOfABox()
+		{
+			// OrcaHoltropAnalysis past its check on a 12 x 5 box floating level at 1.4 m (84 m3, G over
+			// B): its midship section and its transom are both 5 x 1.4 m, its bow meets the water square on.
+			Guid id = PlugInFixture.AddBox(PlugInFixture.NewDocument(), 12, 5, 4);
+			IRhinoObject box = RhUtil.RhinoApp().ActiveDoc().LookupObject(id);
+			IStabilitySimulation simulation = DefineDesignByWeight(box, 84, 6, 1.2);
+			var form = new DisplacementAnalysisForm(new Pritatia.p()) { SelectedCondition = simulation, StabilityStudy = PritatiaPlugInData.Singleton.StabilityStudy };
+			form.SelectedObjects.Add(box);
+			form.Show();
+			Func<string, double> value = name => double.Parse(Find(form, name).Text, CultureInfo.InvariantCulture);
+			Assert.Equal(1.4, value("_txtDraft"), 3);
+			Assert.Equal(7, value("_txtAx"), 3);
+			Assert.Equal(7, value("_txtTransomArea"), 3);
+			Assert.Equal(90, value("_txtHalfEntrance"), 3);
+			Assert.Equal(0, value("_txtABulb"), 3);
 			form.Close();
 		}
 
@@ -278,13 +320,15 @@ namespace Pritatia.Tests
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 12, 5, 4)) };
-			string folder = Path.Combine(Path.GetTempPath(), "p3-cfd-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(Path.GetTempPath(), "p3-cfd-" + Guid.NewGuid().ToString("N")), water = null;
 			try
 			{
 				// OrcaSimericsAnalysis past its check: the form on the study's parameters; project, speeds
-				// and G entered, Float, a refinement zone added, then Create Files; each Retry is one step.
+				// and G entered, Float, a refinement zone and a propulsor (its centre picked) added, then
+				// Create Files; each Retry is one step.
 				ICfdStudy study = PritatiaPlugInData.Singleton.CfdStudy;
 				SimericsParameters parameters = study.i();
+				parameters.AnalyzeType = SimericsParameters.AnalysisType.Nominal;
 				Rhino.Geometry.BoundingBox box = bodies[0].Geometry.GetBoundingBox(true);
 				var form = new SimericsAnalysisForm();
 				form.Initialize(box, null, parameters, study.j());
@@ -303,20 +347,28 @@ namespace Pritatia.Tests
 					((TextBox)control("_txtSpeedsList")).Text = "5, 10";
 					((RadioButton)control("_radWeightCG")).Checked = true;
 					((TextBox)control("_txtWeight")).Text = "86.1";
-					((TextBox)control("_txtLCG")).Text = "6";
+					((TextBox)control("_txtLCG")).Text = "5.5";
 					((TextBox)control("_txtTCG")).Text = "0";
 					((TextBox)control("_txtVCG")).Text = "1.2";
 					((Button)control("_btnFloatBody")).PerformClick();
 				});
-				// Floated, the form shows the box at 86.1 t of sea water over 60 m2, 1.4 m, level.
-				double draft = 86100 / OrcaManager.Singleton.GetDensity() / 60;
+				// By hand: 86.1 t of sea water over 60 m2 is 1.4 m; G 0.5 m aft of B trims the wall-sided
+				// box by tan(t) (GML + BML tan2(t) / 2) = 0.5, BML = L2 / 12 T, by the stern (-3.54 deg).
+				double draft = 86100 / OrcaManager.Singleton.GetDensity() / 60, bml = 144 / (12 * draft), tan = 0;
+				for (int i = 0; i < 50; i++) tan = 0.5 / (draft / 2 + bml - 1.2 + bml * tan * tan / 2);
+				double trim = -Math.Atan(tan);
 				step(SimericsAnalysisCommand.SimericsAnalysisState.DefineRefinementZones, () =>
 				{
-					Assert.Equal(draft.ToString("F3", CultureInfo.InvariantCulture), ((TextBox)control("_txtDraft")).Text);
-					Assert.Equal("12.000", ((TextBox)control("_txtLwl")).Text);
+					Assert.Equal(trim * 180 / Math.PI, double.Parse(((TextBox)control("_txtPlaneTrim")).Text, CultureInfo.InvariantCulture), 3);
 					Assert.Equal("5.000", ((TextBox)control("_txtBwl")).Text);
-					Assert.Equal("0.000", ((TextBox)control("_txtPlaneTrim")).Text);
 					((ToolStripButton)control("_tsbtnAddRefinementZone")).PerformClick();
+				});
+				step(SimericsAnalysisCommand.SimericsAnalysisState.GetPropulsorGeometry, () =>
+				{
+					((TabControl)control("_tbSimericsAnalysis")).SelectedTab = (TabPage)control("_tabPropulsors");
+					((ToolStripButton)control("_tsbtnAddPropulsor")).PerformClick();
+					Type("-0.5,0,0.8");
+					((Button)control("_btnGeometry")).PerformClick();
 				});
 				step(SimericsAnalysisCommand.SimericsAnalysisState.CreateFiles, () =>
 				{
@@ -324,19 +376,24 @@ namespace Pritatia.Tests
 					((Button)control("_btnCreateFiles")).PerformClick();
 				});
 
-				// The zone reaches a quarter of the box beyond it on each side.
+				// The zone reaches a quarter of the box beyond it on each side; the project gives its
+				// corners, the propulsor's centre and the attitude in radians.
 				SimericsRefinementZone zone = parameters.ModeledAreas.Single();
 				Assert.Equal(new Rhino.Geometry.Point3d(-3, -3.75, -1), zone.BoundingBox.Min);
 				Assert.Equal(new Rhino.Geometry.Point3d(15, 3.75, 5), zone.BoundingBox.Max);
 				string project = Path.Combine(folder, "Box.spro");
 				var xml = new System.Xml.XmlDocument();
 				xml.Load(project);
+				Func<string, string> corner = path => string.Join(" ", new[] { "x", "y", "z" }.Select(a => ((System.Xml.XmlElement)xml.SelectSingleNode(path)).GetAttribute(a)));
+				Assert.Equal("-3 -3.75 -1", corner("/CfdProject/RefinementZone/Min"));
+				Assert.Equal("15 3.75 5", corner("/CfdProject/RefinementZone/Max"));
+				Assert.Equal("-0.5 0 0.8", corner("/CfdProject/Propulsor/Center"));
 				CfdReportGenerator.SimulationInfo info = null;
 				string message = null;
 				Assert.True(CfdReportGenerator.GetSimulationInfo(xml, ref info, ref message), message);
-				Assert.Equal(new Rhino.Geometry.Point3d(6, 0, 1.2), info.BodyCG);
-				Assert.Equal(draft, info.Expressions["sinkage"], 6);
-				Assert.Equal(0, info.Expressions["trim"], 6);
+				Assert.Equal(new Rhino.Geometry.Point3d(5.5, 0, 1.2), info.BodyCG);
+				Assert.Equal(trim, info.Expressions["trim"], 4);
+				Assert.Equal(0, info.Expressions["heel"], 6);
 				Assert.Equal(new Rhino.Geometry.Vector3d(0, 0, 1), info.UpDirection);
 				Assert.Equal(new Rhino.Geometry.Vector3d(1, 0, 0), info.ForwardDirection);
 				Assert.Equal(OrcaManager.Singleton.Units.FromDisplay("weight", 86.1) / OrcaManager.Singleton.GravitationalConstant, info.Expressions["mass"], 6);
@@ -344,8 +401,20 @@ namespace Pritatia.Tests
 					.Select(l => l.Split(' ').Skip(1).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToList();
 				for (int i = 0; i < 3; i++)
 					Assert.Equal(new[] { 12.0, 5, 4 }[i], vertices.Max(v => v[i]) - vertices.Min(v => v[i]), 6);
+
+				// OrcaCreateCFDRender, hydrostatic case, on the box and that project: the hull's copy
+				// floats upright at the floated waterline, 1.4 m deep at midships, its stern keel lowest.
+				water = InstallWaterMaterial();
+				Assert.True(PlugInFixture.Run("OrcaCreateCFDRender 0 " + bodies[0].Id + " Enter \"" + project + "\""));
+				var copy = doc.Objects.Single(o => o.Attributes.LayerIndex == doc.Layers.FindName("Hull").Index).Geometry.GetBoundingBox(true);
+				Assert.Equal(-draft * Math.Cos(trim) + 6 * Math.Sin(trim), copy.Min.Z, 3);
+				Assert.Equal((4 - draft) * Math.Cos(trim) - 6 * Math.Sin(trim), copy.Max.Z, 3);
 			}
-			finally { if (Directory.Exists(folder)) Directory.Delete(folder, true); }
+			finally
+			{
+				if (Directory.Exists(folder)) Directory.Delete(folder, true);
+				if (water != null) File.Delete(water);
+			}
 		}
 
 		[Fact]
@@ -387,12 +456,7 @@ namespace Pritatia.Tests
 		[Fact]
 		public void P3_CfdRenderedViewAddsTheWaterOnceAndSinksAndTrimsTheHullByTheProject()
 		{
-			// The water material shipped with 019, put where the installer puts it.
-			string materials = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "MisaDex", "Resources", "Materials");
-			string water = Path.Combine(materials, "OrcaWater.rmtl"), project = Path.Combine(Path.GetTempPath(), "p3-" + Guid.NewGuid().ToString("N") + ".spro");
-			bool installed = File.Exists(water);
-			Directory.CreateDirectory(materials);
-			File.Copy(Path.Combine(Path.GetDirectoryName(typeof(ResistanceCfdJobsTests).Assembly.Location), "Resources", "Materials", "OrcaWater.rmtl"), water, true);
+			string water = InstallWaterMaterial(), project = Path.Combine(Path.GetTempPath(), "p3-" + Guid.NewGuid().ToString("N") + ".spro");
 			File.WriteAllText(project, "<CfdProject><UpDirection x=\"0\" y=\"0\" z=\"1\" /><ForwardDirection x=\"1\" y=\"0\" z=\"0\" />" +
 				"<Expression name=\"sinkage\" value=\"0.25\" /><Expression name=\"trim\" value=\"0.05\" /></CfdProject>");
 			try
@@ -411,19 +475,34 @@ namespace Pritatia.Tests
 				Assert.Equal(0, doc.GroundPlane.Altitude);
 				Assert.Equal(material.Id, doc.GroundPlane.MaterialInstanceId);
 
-				// The hull's copy on the Hull layer: trimmed 0.05 rad by the stern about y, then down 0.25 m.
+				// The hull's copy on the Hull layer: trimmed 0.05 rad about y (up x forward, by the head),
+				// then down 0.25 m.
 				int hull = doc.Layers.FindName("Hull").Index;
 				var copy = doc.Objects.Single(o => o.Attributes.LayerIndex == hull).Geometry.GetBoundingBox(true);
 				double c = Math.Cos(0.05), s = Math.Sin(0.05);
-				Assert.True(copy.Min.DistanceTo(new Rhino.Geometry.Point3d(-3 * s, -2, -0.25)) < 1e-9, copy.Min.ToString());
-				Assert.True(copy.Max.DistanceTo(new Rhino.Geometry.Point3d(10 * c, 2, 10 * s + 3 * c - 0.25)) < 1e-9, copy.Max.ToString());
+				Assert.True(copy.Min.DistanceTo(new Rhino.Geometry.Point3d(0, -2, -10 * s - 0.25)) < 1e-9, copy.Min.ToString());
+				Assert.True(copy.Max.DistanceTo(new Rhino.Geometry.Point3d(10 * c + 3 * s, 2, 3 * c - 0.25)) < 1e-9, copy.Max.ToString());
 				Assert.Equal(new Rhino.Geometry.Point3d(10, 2, 3), doc.Objects.Find(box).Geometry.GetBoundingBox(true).Max);
 			}
 			finally
 			{
 				File.Delete(project);
-				if (!installed) File.Delete(water);
+				if (water != null) File.Delete(water);
 			}
+		}
+
+		/// <summary>
+		/// Puts the water material shipped with 019 where the installer puts it; returns the file to
+		/// remove afterwards, or null when it was there already.
+		/// </summary>
+		private static string InstallWaterMaterial()
+		{
+			string materials = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "MisaDex", "Resources", "Materials");
+			string water = Path.Combine(materials, "OrcaWater.rmtl");
+			bool installed = File.Exists(water);
+			Directory.CreateDirectory(materials);
+			File.Copy(Path.Combine(Path.GetDirectoryName(typeof(ResistanceCfdJobsTests).Assembly.Location), "Resources", "Materials", "OrcaWater.rmtl"), water, true);
+			return installed ? null : water;
 		}
 
 		private static double TriangleArea(Rhino.Geometry.Mesh mesh, int face)

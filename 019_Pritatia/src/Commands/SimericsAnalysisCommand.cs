@@ -263,8 +263,9 @@ namespace Pritatia.Commands
             if (byWeight)
             {
                 parameters.f(units.FromDisplay("length", h.Sinkage));
-                parameters.g(h.Trim);
-                parameters.h(h.List);
+                // The hydrostatics give the trim and heel in degrees; the parameters hold radians.
+                parameters.g(h.Trim * Math.PI / 180.0);
+                parameters.h(h.List * Math.PI / 180.0);
             }
             else
                 parameters.b(units.FromDisplay("weight", h.Displacement) / g);
@@ -346,6 +347,11 @@ namespace Pritatia.Commands
                     writer.WriteAttributeString("name", zone.Name);
                     writer.WriteAttributeString("type", zone.Type.ToString());
                     writer.WriteAttributeString("cellSize", zone.Leading.ToString("R", c));
+                    if (zone.Type == RefinementZoneType.BoundingBox)
+                    {
+                        WriteVector(writer, "Min", zone.BoundingBox.Min.X, zone.BoundingBox.Min.Y, zone.BoundingBox.Min.Z);
+                        WriteVector(writer, "Max", zone.BoundingBox.Max.X, zone.BoundingBox.Max.Y, zone.BoundingBox.Max.Z);
+                    }
                     writer.WriteEndElement();
                 }
                 foreach (ISimericsPropulsorModel propulsor in propulsors)
@@ -355,6 +361,7 @@ namespace Pritatia.Commands
                     writer.WriteAttributeString("diameter", propulsor.Diameter.ToString("R", c));
                     writer.WriteAttributeString("hubDiameter", propulsor.HubDiameter.ToString("R", c));
                     writer.WriteAttributeString("rotation", propulsor.Rotation.ToString());
+                    WriteVector(writer, "Center", propulsor.Placement.Origin.X, propulsor.Placement.Origin.Y, propulsor.Placement.Origin.Z);
                     writer.WriteEndElement();
                 }
                 writer.WriteEndElement();

@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using FenleLio.Geometry;
 using Norsavan.ProductModel;
 using Pritatia.Resistance;
+using Pritatia.Stability;
 using Pritatia.Utilities;
+using RMA.OpenNURBS;
 using RMA.Rhino;
 
 namespace Pritatia.Forms
@@ -20,7 +23,6 @@ namespace Pritatia.Forms
     /// </summary>
     public class DragLibraryHelper
     {
-        private const double SaltWaterDensity = 1025.9;
         private readonly List<IRhinoObject> hullObjects = new List<IRhinoObject>();
         private string errorMessage = string.Empty;
         private HoltropMennen method;
@@ -49,10 +51,13 @@ namespace Pritatia.Forms
         }
 
         /// <summary>
-        /// Lists the hull surfaces the derived data come from and sets the derived values the
-        /// method estimates itself: half entrance angle 0 (estimated from the form coefficients),
-        /// no transom, a normal stern section, no bulb, and no section area (the hydrostatic
-        /// midship area is kept).
+        /// Lists the hull surfaces the derived data come from and derives the rest from the hull
+        /// objects' meshes at even keel, the waterplane through the given point at the forward end
+        /// of the waterline: the section areas half way along the waterline (midship), at its aft
+        /// end (transom) and, when the wetted hull reaches further forward, where it meets the stem
+        /// (bulb, with the height of its centre above the keel), and the half entrance angle (deg),
+        /// the steepest the waterline runs from its forward end; the stern coefficient is that of a
+        /// normal stern section (0).
         /// </summary>
         public bool ComputeDerivedGeometry(double waterlineLength, double waterlineBeam, double hullDraft, IAxis2Placement placement,
             IPoint3d forwardPoint, Extent3d wetExtent, bool useSurfaces, IList<Rhino.DocObjects.RhinoObject> surfaces,
@@ -73,12 +78,47 @@ namespace Pritatia.Forms
                         surfaces.Add(rhinoObject);
                 }
             }
-            halfEntranceAngle = 0.0;
-            transom = 0.0;
+            // The hull in ship axes (x forward, y to port, z up), as the section code cuts it.
+            OrcaManager manager = OrcaManager.Singleton;
+            List<OnMesh> meshes = new List<OnMesh>();
+            foreach (IRhinoObject hull in hullObjects)
+                foreach (OnMesh mesh in Geometry.GeometryAnalysis.MeshesOf(hull.Geometry()))
+                {
+                    OnMesh ship = new OnMesh(mesh);
+                    for (int i = 0; i < ship.m_V.Count; i++)
+                        ship.m_V[i] = new On3dPoint(manager.a(mesh.m_V[i]), manager.b(mesh.m_V[i]), manager.c(mesh.m_V[i]));
+                    meshes.Add(ship);
+                }
+            On3dPoint point = new On3dPoint(forwardPoint.X, forwardPoint.Y, forwardPoint.Z);
+            double bow = manager.a(point), waterline = manager.c(point), end = 1e-6 * waterlineLength, girth, moment = 0.0;
+            IAxis2Placement floating = HydrostaticsCalculator.PlacementFor(waterline, 0.0, 0.0);
+            sectionArea = HydrostaticsCalculator.ImmersedSectionArea(meshes, bow - waterlineLength / 2.0, floating, out girth);
+            transom = HydrostaticsCalculator.ImmersedSectionArea(meshes, bow - waterlineLength + end, floating, out girth);
+            // A bulb reaches forward of the waterline below it; its section's moment about the
+            // waterline is the section's immersed area summed over the waterline heights.
+            double front = Math.Max(manager.a(new On3dPoint(wetExtent.Min.X, wetExtent.Min.Y, wetExtent.Min.Z)),
+                manager.a(new On3dPoint(wetExtent.Max.X, wetExtent.Max.Y, wetExtent.Max.Z)));
+            bulb = front > bow + end ? HydrostaticsCalculator.ImmersedSectionArea(meshes, bow - end, floating, out girth) : 0.0;
+            for (int i = 0; bulb > 0.0 && i < 50; i++)
+                moment += HydrostaticsCalculator.ImmersedSectionArea(meshes, bow - end,
+                    HydrostaticsCalculator.PlacementFor(waterline - hullDraft * (i + 0.5) / 50.0, 0.0, 0.0), out girth) * hullDraft / 50.0;
+            bulbCenterHeight = bulb > 0.0 ? hullDraft - moment / bulb : 0.0;
             sternCoeff = 0.0;
-            sectionArea = 0.0;
-            bulb = 0.0;
-            bulbCenterHeight = 0.0;
+
+            // The waterline seen from its forward end (the point there nearest the centreline).
+            List<On3dPoint> points = new List<On3dPoint>();
+            foreach (OnPolyline line in Geometry.MeshSection.Cut(meshes, new On3dVector(0.0, 0.0, 1.0), waterline, 1e-9))
+                for (int i = 0; i < line.Count(); i++)
+                    points.Add(line[i]);
+            On3dPoint stem = points.OrderByDescending(p => p.x).ThenBy(p => Math.Abs(p.y)).FirstOrDefault();
+            if (stem == null)
+            {
+                errorMessage = "The hull does not reach the waterline.";
+                return false;
+            }
+            halfEntranceAngle = 0.0;
+            foreach (On3dPoint p in points)
+                halfEntranceAngle = Math.Max(halfEntranceAngle, Math.Atan2(Math.Abs(p.y - stem.y), stem.x - p.x) * 180.0 / Math.PI);
             errorMessage = string.Empty;
             return true;
         }
@@ -122,7 +162,8 @@ namespace Pritatia.Forms
             speedIncrement = speedStep;
             correlationAllowance = ca.HasValue && ca.Value != 0.0 ? ca : null;
 
-            double volume = weight / (SaltWaterDensity * OrcaManager.Singleton.GravitationalConstant);
+            double density = OrcaManager.Singleton.FluidDensity;
+            double volume = weight / (density * OrcaManager.Singleton.GravitationalConstant);
             double cm = midshipArea / (bwl * draft);
             double cwp = waterplaneArea / (lwl * bwl);
             double cp = volume / (midshipArea * lwl);
@@ -130,7 +171,7 @@ namespace Pritatia.Forms
             method = new HoltropMennen(lwl, lwl, bwl, draft, draft, volume, lcbFromForward, bulbArea, bulbHeight, cm, cwp,
                 transomArea, sternCoefficient, cp, new List<HoltropMennenAppendage>(),
                 halfEntrance > 0.0 ? (double?)halfEntrance : null, wettedSurface > 0.0 ? (double?)wettedSurface : null,
-                correlationAllowance, SaltWaterDensity, null);
+                correlationAllowance, density, null);
             errorMessage = string.Empty;
             return true;
         }

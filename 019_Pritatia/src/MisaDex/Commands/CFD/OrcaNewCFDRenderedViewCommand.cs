@@ -262,8 +262,10 @@ namespace MisaDex.Commands.CFD
             }
 
             ReadSimulationInfo(projectFile);
-            // Only the sign of this value is used, to pick the rotation direction of the trim.
-            int sign = Math.Sign(OrcaManager.b().b(-OrcaManager.b().q()));
+            // Only the sign of this value is used, to pick the rotation direction of the trim: the
+            // trim turns the hull about the lateral axis as the floating position and the simulated
+            // pitch do (a negative trim lifts the bow).
+            int sign = Math.Sign(OrcaManager.b().b(OrcaManager.b().q()));
             Transform translation = Transform.Translation(-(m_Sinkage * m_UnitScale) * m_SimulationInfo.UpDirection);
             Transform rotation = Transform.Rotation(sign * m_Trim, m_RotationAxis, Point3d.Origin);
             // The trim rotation about the origin applies first and the sinkage shift second, so
@@ -407,7 +409,7 @@ namespace MisaDex.Commands.CFD
             }
 
             ReadSimulationInfo(projectFile);
-            int sign = Math.Sign(OrcaManager.b().b(-OrcaManager.b().q()));
+            int sign = Math.Sign(OrcaManager.b().b(OrcaManager.b().q()));
             Transform translation = Transform.Translation(-(m_Sinkage * m_UnitScale) * m_SimulationInfo.UpDirection);
             Transform rotation = Transform.Rotation(sign * m_Trim, m_RotationAxis, Point3d.Origin);
 
