@@ -20,8 +20,8 @@ namespace Norsavan.ProductModel
 
 		protected override double CalcZ0(double uStar)
 		{
-			// The product of KinematicViscosity and MassDensity is used as nu here.
-			double nu = _fluidProperties.KinematicViscosity * _fluidProperties.MassDensity; //Kinematic viscosity!
+			// KinematicViscosity is used as nu here.
+			double nu = _fluidProperties.KinematicViscosity; //Kinematic viscosity!
 			// Smooth-surface roughness length: z0 = 0.11 nu / u*. A u* of zero gives an infinite
 			// or NaN result.
 			return _smoothConst * nu / uStar;
