@@ -1951,10 +1951,10 @@ namespace Norsavan.ProductModel
             // The extent is valid only after ComputeAnalysisData has run. At construction time the
             // world points are used instead, and these equal the body points until a placement is
             // set.
-            if (_maxExtentBody.IsValid)
+            if (_maxExtentWorld.IsValid)
             {
-                max = _maxExtentBody.Max;
-                min = _maxExtentBody.Min;
+                max = _maxExtentWorld.Max;
+                min = _maxExtentWorld.Min;
             }
             else
             {
