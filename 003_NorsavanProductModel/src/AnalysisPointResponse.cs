@@ -127,9 +127,9 @@ namespace Norsavan.ProductModel
 
             for ( int ifreq = 0; ifreq < _poiRao.Frequencies.Count; ifreq++ )
             {
-              // Amplitude index 0 is always read from the ship RAO, so each amplitude entry gets
-              // the same ship response; amplitude changes only the storage slot.
-              ComplexVal[] crao = _shipRAO[iv, ib, ifreq, 0];
+              // Each amplitude entry is read from the ship RAO at the same amplitude index, so
+              // amplitude-dependent ship responses carry over to the point.
+              ComplexVal[] crao = _shipRAO[iv, ib, ifreq, ia];
               ComplexVector3D disp = new ComplexVector3D( crao[0], crao[1], crao[2] );
               ComplexVector3D rot = new ComplexVector3D( crao[3], crao[4], crao[5] );
               ComplexVector dr = (ComplexVector)disp.Add( rot.CrossProduct( r ) );
