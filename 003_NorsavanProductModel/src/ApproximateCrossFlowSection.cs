@@ -30,6 +30,8 @@ namespace Norsavan.ProductModel
         public override double EvaluateCk(CrossFlowSectionState state)
         {
             // Example: Cd 1.0, draft 2, wet area 8 give 0.125*1*16/8 = 0.25.
+            if (state.Draft <= 0)
+                return 0.0;
             return 0.125 * EvaluateCd(state) * System.Math.Pow(2.0 * state.Draft, 2) / state.WetArea;
         }
 
