@@ -99,6 +99,7 @@ namespace Norsavan.ProductModel {
          }
 
          _bodyBoundaries = new Dictionary<IRigidBody, PaneledAnalysisMesh>();
+         _bvpSolver = null;
 
          int bodyCount = 1;
          // Every body must have at least one hull, and a wave environment must be present.
@@ -175,9 +176,9 @@ namespace Norsavan.ProductModel {
             boundary.PreSolve(x);
          }
 
-         // The block matrix is rebuilt only at x == 0 or for nonlinear runs. A linear run that has
-         // not yet solved at x == 0 would call Solve on a null solver.
-         if (x == 0 || !_isLinear) {
+         // The block matrix is rebuilt at x == 0, for nonlinear runs, or when no solver has yet
+         // been built for the current run.
+         if (_bvpSolver == null || x == 0 || !_isLinear) {
             _bvpSolver = new BVPBlockSolver(boundaries, _matrixSolver);
          }
          _bvpSolver.Solve();
