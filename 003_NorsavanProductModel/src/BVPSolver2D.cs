@@ -97,8 +97,8 @@ namespace Norsavan.ProductModel
 			switch (_solverType)
 			{
 				case MatrixSolverType.Managed:
-					// Only the Managed and MKL cases create a factor; the other listed types leave
-					// it null, so any later Solve call would throw.
+					// Only the Managed and MKL cases create a factor; the other listed types reuse
+					// the managed factor.
 					_GLU = new LuDecomposition2(_Gmixed);
 					_GLU.Decompose();
 					break;
@@ -109,7 +109,7 @@ namespace Norsavan.ProductModel
 				case MatrixSolverType.Native:
 				case MatrixSolverType.CUDA:
 				case MatrixSolverType.GPU:
-					break;
+					goto case MatrixSolverType.Managed;
 				default:
 					throw new InvalidOperationException("Matrix Solver Type not found");
 			}
