@@ -191,9 +191,16 @@ namespace Norsavan.ProductModel
             {
                 if (_mutability.IsMutable)
                 {
-                    // Assigning here does not move the PersistableStateChanged subscription, so a
-                    // new object's changes are not forwarded and the old object's still are.
+                    // Assigning here moves the PersistableStateChanged subscription to the new object.
+                    if (_fluidProperties != null)
+                    {
+                        _fluidProperties.PersistableStateChanged -= CalmWaterEnvPersistableStateChanged;
+                    }
                     _fluidProperties = value;
+                    if (_fluidProperties != null)
+                    {
+                        _fluidProperties.PersistableStateChanged += CalmWaterEnvPersistableStateChanged;
+                    }
                     RaiseNotifyPersistablePropertyChanged("FluidProperties");
                 }
             }
@@ -351,8 +358,8 @@ namespace Norsavan.ProductModel
         public CalmWaterEnvironment GetEquivalentCalmWater()
         {
             CalmWaterEnvironment retVal = new CalmWaterEnvironment();
-            // The copy is assigned through the property, which does not resubscribe. Its change
-            // events stay on the default fluid built by the constructor.
+            // The copy is assigned through the property, which moves the change event subscription
+            // to it.
             retVal.FluidProperties = new FluidProperties(_fluidProperties);
             return retVal;
         }
