@@ -94,7 +94,8 @@ namespace Norsavan.ProductModel
                 // Ids with no matching space in the owner are dropped without error.
                 foreach (Guid spaceId in _spaceIds)
                 {
-                    if (spaceMap.ContainsKey(spaceId))
+                    if (spaceMap.ContainsKey(spaceId) && !_spaces.Contains(spaceMap[spaceId])
+                        && !addCollection.Contains(spaceMap[spaceId]))
                     {
                         addCollection.Add(spaceMap[spaceId]);
                     }
