@@ -13,6 +13,6 @@ namespace Norsavan.ProductModel
         /// A compartment or section that should be considered a sail.
         /// Currently used in stability calculations of river craft.
         /// </summary>
-        Sail = 0
+        Sail = 1
     }
 }
