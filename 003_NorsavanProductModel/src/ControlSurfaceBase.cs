@@ -602,7 +602,7 @@ namespace Norsavan.ProductModel
                 if (EffectiveAspectRatio < 3.0)
                     _stallAngle = 1.225 - 0.445 * EffectiveAspectRatio +
                                                   0.075 * Math.Pow(EffectiveAspectRatio, 2.0);
-                else if (EffectiveAspectRatio > 3.0)
+                else
                     _stallAngle = 0.565;
             }
 
