@@ -41,6 +41,7 @@ namespace Norsavan.ProductModel
                 // Above 100° the flow comes from the other end, so the position is mirrored along
                 // the length.
                 x_red = 1.0 - x_red;
+                factor = c_x - 0.3 + 0.01 * (180.0 - deg_beta) + 0.2;
                 return System.Math.Min(1.0, System.Math.Max(0.0, 5.0 * (factor - x_red)));
             }
             // Between 80° and 100° there is no reduction at all.
