@@ -271,7 +271,7 @@ namespace Norsavan.ProductModel
                 int heelAngleI = int.Parse(iter.Current.GetAttribute("HeelAngleI", ""));
                 int draftI = int.Parse(iter.Current.GetAttribute("DraftI", ""));
 
-                tensor[reI, heelAngleI, draftI].Value = iter.Current.ValueAsDouble;
+                tensor[reI, heelAngleI, draftI].Value = double.Parse(iter.Current.Value);
             }
         }
 
@@ -357,8 +357,8 @@ namespace Norsavan.ProductModel
                     for (int draftI = 0; draftI < tensor.GetDimensionLength(2); draftI++)
                     {
                         XmlElement item = doc.CreateElement("Value");
-                        // Written with the current culture, matching double.Parse and
-                        // ValueAsDouble on the read side.
+                        // Written with the current culture, matching double.Parse on the
+                        // read side.
                         item.InnerText = tensor[reI, heelAngleI, draftI].Value.ToString();
                         item.SetAttribute("ReI", reI.ToString());
                         item.SetAttribute("HeelAngleI", heelAngleI.ToString());
