@@ -69,7 +69,7 @@ namespace Norsavan.ProductModel
     {
       IList<IWaveComponent> waves = new List<IWaveComponent>();
       double twoPi = 2.0 * Math.PI;
-      // The seed comes from a new Guid, so phases differ on every call and cannot be reproduced
+      // The seed comes from a new Guid, so random phases differ on every call and cannot be reproduced
       // between runs.
       Troschuetz.Random.XorShift128Generator generator = new Troschuetz.Random.XorShift128Generator(Guid.NewGuid().GetHashCode());
 
@@ -94,7 +94,7 @@ namespace Norsavan.ProductModel
           if (a > FenleLio.Framework.MathUtil.EffZero)
           {
             // The component uses the step's lower frequency and the mean of the two headings.
-            AiryWaveComponent wave = new AiryWaveComponent(a, _ssData[i].Item1, generator.NextDouble() * twoPi, meanBeta);
+            AiryWaveComponent wave = new AiryWaveComponent(a, _ssData[i].Item1, randomPhase ? generator.NextDouble() * twoPi : 0.0, meanBeta);
             waves.Add(wave);
           }
         }
@@ -106,7 +106,7 @@ namespace Norsavan.ProductModel
         {
           // Here the stored spectral value is used directly as amplitude, one component per point,
           // including zero-valued points.
-          AiryWaveComponent wave = new AiryWaveComponent(_ssData[i].Item3, _ssData[i].Item1, generator.NextDouble() * twoPi, _ssData[i].Item2);
+          AiryWaveComponent wave = new AiryWaveComponent(_ssData[i].Item3, _ssData[i].Item1, randomPhase ? generator.NextDouble() * twoPi : 0.0, _ssData[i].Item2);
           waves.Add(wave);
         }
       }
