@@ -129,7 +129,7 @@ namespace Norsavan.ProductModel
 			{
 				addedMassInterp = new Matrix(6, 6);
 
-				bool match = false;
+				bool match = _frequencies.Length == 1;
 				int low = 0;
 				int high = 0;
 				//determine which frequencies omegaE lies within

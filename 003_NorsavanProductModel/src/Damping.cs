@@ -149,7 +149,7 @@ namespace Norsavan.ProductModel
             if (omegaE >= _frequencies[0] && omegaE <= _frequencies[_frequencies.Length - 1])
             {
                 dampMatrix = new Matrix(6, 6);
-                bool found = false;
+                bool found = _frequencies.Length == 1;
                 int index_1 = 0;
                 int index_2 = 0;
 
