@@ -309,9 +309,9 @@ namespace Norsavan.ProductModel
                         return true;
                     }
                     double angularDistance = Math.Abs(Vector3DVal.AngleBetween(direction, xyzDistance));
-                    // Folds the angle into [0, pi), so a projection along either +direction or
+                    // Folds the angle into [0, pi/2], so a projection along either +direction or
                     // -direction counts the same.
-                    while (angularDistance>=Math.PI)
+                    while (angularDistance>Math.PI/2)
                     {
                         angularDistance = Math.Abs(angularDistance - Math.PI);
                     }
