@@ -95,7 +95,7 @@ namespace Norsavan.ProductModel
             // Two extrema per requested cycle; dd holds exactly that many.
             int remaining = maxCount * 2;
             double[] dd = new double[remaining];
-            bool peakFound = true;
+            bool peakFound = inc;
             for (int i = 2; i < n && remaining > 0; ++i)
             {
                 first = second;
