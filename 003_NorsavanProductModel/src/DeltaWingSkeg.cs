@@ -331,9 +331,9 @@ namespace Norsavan.ProductModel
             get
             {
                 var segCenAreaList = new List<PersistableTuple<Point3DVal, double>>();
-                // A fresh AnalysisMesh over the unsegmented _deltaWing is built on every read, so
-                // the list reflects that mesh rather than the segmented _analysisMesh.
-                var segMesh = new AnalysisMesh(_deltaWing);
+                // A fresh AnalysisMesh over the segmented wing for the current _nSegments is built
+                // on every read.
+                var segMesh = new AnalysisMesh(SegmentDeltaWing(_nSegments));
                 foreach (var af in segMesh.AnalysisFaces)
                 {
                     segCenAreaList.Add(new PersistableTuple<Point3DVal, double>(af.Centroid, af.Area));
