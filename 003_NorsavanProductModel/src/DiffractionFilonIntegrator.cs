@@ -78,9 +78,12 @@ namespace Norsavan.ProductModel
         /// </remarks>
         private void SingularStep(double x, CMatrix h)
         {
-            double x1 = _xLast;
-            double x3 = x;
+            // Expand the exponential about the step start: x = x0 + u, u in [0, dx2].
+            double x0 = _xLast;
+            double x1 = 0.0;
+            double x3 = x - x0;
             double dx2 = x3 - x1;
+            ComplexVal e0 = ComplexVal.Polar(1.0, -_b * x0);
 
             for (int i = 0; i < 4; i++)
             {
@@ -92,14 +95,15 @@ namespace Norsavan.ProductModel
                 ComplexVal h2x2 = x1 * (x1 * (3.0 * h1 + h3) + 2.0 * h1 * x3) + x3 * (x3 * (3.0 * h3 + h1) + 2.0 * h3 * x1);
                 ComplexVal h3x3 = x1 * x1 * (x1 * (4.0 * h1 + h3) + x3 * (3.0 * h1 + 2.0 * h3)) + x3 * x3 * (x3 * (4.0 * h3 + h1) + x1 * (3.0 * h3 + 2.0 * h1));
 
-                _F[i, 0] = _F[i, 0] + dx2 * (h0 / 2.0 - h1x * _bi / 6.0 - h2x2 * _b * _b / 24.0);
+                ComplexVal f0 = dx2 * (h0 / 2.0 - h1x * _bi / 6.0 - h2x2 * _b * _b / 24.0);
+                _F[i, 0] = _F[i, 0] + e0 * f0;
                 if (i == 2)
                 {
-                    _F[4, 0] = _F[4, 0] + -1.0 * dx2 * (h1x / 6.0 - h2x2 * _bi / 12.0 - h3x3 * _b * _b / 40.0);
+                    _F[4, 0] = _F[4, 0] + -1.0 * e0 * (dx2 * (h1x / 6.0 - h2x2 * _bi / 12.0 - h3x3 * _b * _b / 40.0) + x0 * f0);
                 }
                 if (i == 1)
                 {
-                    _F[5, 0] = _F[5, 0] + 1.0 * dx2 * (h1x / 6.0 - h2x2 * _bi / 12.0 - h3x3 * _b * _b / 40.0);
+                    _F[5, 0] = _F[5, 0] + 1.0 * e0 * (dx2 * (h1x / 6.0 - h2x2 * _bi / 12.0 - h3x3 * _b * _b / 40.0) + x0 * f0);
                 }
             }
         }
