@@ -47,7 +47,7 @@ namespace Norsavan.ProductModel {
       _mode = MotionType.Heave;
       _diffraction = Complex.Zero;
       // The handler is attached to the Complex value, so an edit inside it marks this record as
-      // changed. Replacing the value through the property leaves the new value without a handler.
+      // changed. Replacing the value through the property moves the handler to the new value.
       _diffraction.PersistableStateChanged += new EventHandler(DiffractionRecordPersistableStateChanged);
     }
 
@@ -177,7 +177,9 @@ namespace Norsavan.ProductModel {
         return _diffraction;
       }
       set {
+        _diffraction.PersistableStateChanged -= new EventHandler(DiffractionRecordPersistableStateChanged);
         _diffraction = value;
+        _diffraction.PersistableStateChanged += new EventHandler(DiffractionRecordPersistableStateChanged);
         RaiseNotifyPersistablePropertyChanged("Diffraction");
       }
     }
@@ -261,9 +263,11 @@ namespace Norsavan.ProductModel {
       base.DeserializeCompoundTypeMembers(reader);
       IFenleLioSerializable tempInstance;
       // If the stored value is missing, the constructor's zero and its handler remain. If it is
-      // present, the new instance is assigned without a change handler.
+      // present, the new instance is assigned and the change handler moves to it.
       if (reader.ReadAndCreateInstance("diffraction", out tempInstance)) {
+        _diffraction.PersistableStateChanged -= new EventHandler(DiffractionRecordPersistableStateChanged);
         _diffraction = (Complex)tempInstance;
+        _diffraction.PersistableStateChanged += new EventHandler(DiffractionRecordPersistableStateChanged);
       }
     }
 
