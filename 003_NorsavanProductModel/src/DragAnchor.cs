@@ -151,11 +151,19 @@ namespace Norsavan.ProductModel
             set 
             {
                 // The new area is stored before the range check in LengthA. An out-of-range value
-                // therefore throws but leaves _flukeArea changed while the width and height stay
-                // at their old values.
+                // throws and the previous area is restored, so the width and height stay consistent.
+                var previousArea = _flukeArea;
                 _flukeArea = value; 
-                _width = LengthA();
-                _height = LengthB();
+                try
+                {
+                    _width = LengthA();
+                    _height = LengthB();
+                }
+                catch (ArgumentException)
+                {
+                    _flukeArea = previousArea;
+                    throw;
+                }
                 CreateMesh();
                 RaiseNotifyPersistablePropertyChanged("FlukeArea");
             }
