@@ -64,9 +64,11 @@ namespace Norsavan.ProductModel
             get => _dragData;
             set
             {
-                // The new table is not subscribed to, so its later edits no longer raise this
-                // object's state-changed event; the old table keeps its subscription.
+                // The subscription moves from the old table to the new one, so later edits keep
+                // raising this object's state-changed event.
+                if (_dragData != null) _dragData.PersistableStateChanged -= DragComponentImplPersistableStateChanged;
                 _dragData = value;
+                if (_dragData != null) _dragData.PersistableStateChanged += DragComponentImplPersistableStateChanged;
                 RaiseNotifyPersistablePropertyChanged("DragData");
             }
         }
@@ -205,10 +207,14 @@ namespace Norsavan.ProductModel
         {
             base.DeserializeCompoundTypeMembers(reader);
             IFenleLioSerializable piecewiseinst;
-            // The loaded table is assigned without the state-changed subscription made in the
+            // The loaded table takes over the state-changed subscription made in the
             // constructor.
             if (reader.ReadAndCreateInstance("DragInterpolation", out piecewiseinst))
+            {
+                if (_dragData != null) _dragData.PersistableStateChanged -= DragComponentImplPersistableStateChanged;
                 _dragData = (DragInterpolation)piecewiseinst;
+                if (_dragData != null) _dragData.PersistableStateChanged += DragComponentImplPersistableStateChanged;
+            }
         }
 
         public override void SerializeSimpleTypeMembers(IFenleLioSimpleTypeWriter writer)
