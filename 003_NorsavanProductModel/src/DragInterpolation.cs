@@ -27,6 +27,7 @@ namespace Norsavan.ProductModel
         private BSpline1p<ValueControlPoint> _drag;
         private BSpline1p<ValueControlPoint> _coefficients;
         private BSpline1p<ValueControlPoint> _speeds;
+        private int _splineDegree = -1;
 
         public DragInterpolation()
         {
@@ -54,10 +55,9 @@ namespace Norsavan.ProductModel
         /// <param name="degree">degree of the spline</param>
         private void LazyUpdateSplines(int degree)
         {
-            // The degree used is the one passed on the first query after a change. A later query
-            // with another degree reuses the splines built for the earlier degree until the data
-            // changes again.
-            if (_dataChanged == true)
+            // The splines are rebuilt when the data changes or a query asks for a different
+            // degree than the one they were built with.
+            if (_dataChanged == true || degree != _splineDegree)
             {
                 // A degree-p spline needs at least p+1 points. For example, cubic (3) needs 4
                 // speeds, and with fewer every query returns 0.
@@ -73,6 +73,7 @@ namespace Norsavan.ProductModel
                     _coefficients = BuildCoefficientBSpline(degree);
                     _speeds = BuildSpeedBSpline(degree);
                 }
+                _splineDegree = degree;
                 _dataChanged = false;
             }
         }
@@ -131,9 +132,9 @@ namespace Norsavan.ProductModel
                 // tangent[1] is taken as the first derivative at the last key. The line is F(v) =
                 // F(vmax) + slope*(v - vmax). For example, 100 + 5*(12-10) = 110.
                 double slope = tangent[1].Value;
-                // The velocity here is signed and the result is multiplied by Sign afterwards, so
-                // a negative velocity is measured from +lastkey.
-                double deltaspeed = velocity - lastkey;
+                // The distance is taken from |velocity| and the result is multiplied by Sign
+                // afterwards, so a negative velocity mirrors the positive case.
+                double deltaspeed = Math.Abs(velocity) - lastkey;
                 force = v.Value + (slope * deltaspeed);
             }
             return force * Math.Sign(velocity);
@@ -186,7 +187,7 @@ namespace Norsavan.ProductModel
                 double lastkey = _dragAtSpeed.Keys.Last<double>();
                 ValueControlPoint v = _coefficients.Evaluate(Math.Abs(lastkey), out tangent, true);
                 double slope = tangent[1].Value;
-                double deltaspeed = velocity - lastkey;
+                double deltaspeed = Math.Abs(velocity) - lastkey;
                 coefficient =  v.Value + (slope * deltaspeed);
             }
             return coefficient * Math.Sign(velocity);
