@@ -180,11 +180,11 @@ namespace Norsavan.ProductModel
                 // field is assigned.
                 if((value != _temperature) && (_fluidType != FluidType.UserDefined))
                 {
-                    _temperature = value;
                     // Compute builds a new FluidProperties, and its setters run with NaN already
                     // present, so no recursion occurs; a NaN compares unequal, so each assignment
                     // takes effect.
                     var properties = TemperatureCorrectedProperties.Compute(_fluidType, value);
+                    _temperature = value;
                     _massDensityFluid = properties.MassDensity;
                     _kinematicViscosityFluid = properties.KinematicViscosity;
                     RaiseNotifyPersistablePropertyChanged("Temperature");
