@@ -87,9 +87,9 @@ namespace Norsavan.ProductModel
                         if (nextLine == null) throw new FileFormatException("File not in expected format");
                         var data = nextLine.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                         if (data.Length != 2) throw new FileFormatException("File not in expected format");
-                        // Radial positions are stored as a ratio of position to diameter; for
-                        // example 1.5 with a diameter of 6.0 gives 0.25.
-                        var radius = double.Parse(data[1], Globalization.CurrentCulture) / diameter;
+                        // Radial positions are stored as a ratio of position to tip radius (r/R); for
+                        // example 1.5 with a diameter of 6.0 gives 0.5.
+                        var radius = double.Parse(data[1], Globalization.CurrentCulture) / (diameter / 2.0);
                         // Only the first occurrence of a radius gets an index, so the radial axis
                         // holds distinct values in file order and is never sorted.
                         if (!_tensorValues[_radialIndex].Contains(radius))
