@@ -5,6 +5,7 @@ using FenleLio.Math;
 using FenleLio.Framework;
 using FenleLio.ProductModel;
 using System.IO;
+using System.Globalization;
 using FenleLio.Geometry;
 
 namespace Norsavan.ProductModel
@@ -111,7 +112,7 @@ namespace Norsavan.ProductModel
                     sa = new List<string>(
                             line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                     double bogus;
-                    if (sa.Count > 0 && !double.TryParse(sa[0], out bogus))
+                    if (sa.Count > 0 && !double.TryParse(sa[0], NumberStyles.Float, CultureInfo.InvariantCulture, out bogus))
                     {
                         sa.RemoveAt(0);
                     }
@@ -125,7 +126,7 @@ namespace Norsavan.ProductModel
                     for (int i = 0; i < sa.Count; i += 3)
                     {
                         string name = "Point " + ((i / 3) + 1).ToString();
-                        Point3DVal loc = new Point3DVal(double.Parse(sa[i]), double.Parse(sa[i + 1]), double.Parse(sa[i + 2]));
+                        Point3DVal loc = new Point3DVal(double.Parse(sa[i], CultureInfo.InvariantCulture), double.Parse(sa[i + 1], CultureInfo.InvariantCulture), double.Parse(sa[i + 2], CultureInfo.InvariantCulture));
                         holdLocations.Add(new PersistableTuple<string, Point3DVal, int, int, int>(name, loc, i + 1, i + 2, i + 3));
                     }
 
@@ -140,14 +141,14 @@ namespace Norsavan.ProductModel
                         line = file.ReadLine();
                         sa = new List<string>(
                                 line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
-                        if (sa.Count == 0 || !double.TryParse(sa[0], out bogus))
+                        if (sa.Count == 0 || !double.TryParse(sa[0], NumberStyles.Float, CultureInfo.InvariantCulture, out bogus))
                         {
                             continue;
                         }
                         if (sa.Count != holdChannelNames.Count) return false;
                         for (int i = 0; i < holdChannelNames.Count; i++)
                         {
-                            tempChannels[i].Add(double.Parse(sa[i]));
+                            tempChannels[i].Add(double.Parse(sa[i], CultureInfo.InvariantCulture));
                         }
                     }
 

@@ -5,6 +5,7 @@ using FenleLio.Math;
 using FenleLio.Framework;
 using FenleLio.ProductModel;
 using System.IO;
+using System.Globalization;
 using FenleLio.Geometry;
 
 namespace Norsavan.ProductModel
@@ -147,7 +148,7 @@ namespace Norsavan.ProductModel
                             {
                                 for (int i = 0; i < holdChannelNames.Count; i++)
                                 {
-                                    tempChannels[i].Add(double.Parse(sa[i]));
+                                    tempChannels[i].Add(double.Parse(sa[i], CultureInfo.InvariantCulture));
                                 }
                             }
                             else return false;

@@ -5,6 +5,7 @@ using FenleLio.Math;
 using FenleLio.Framework;
 using FenleLio.ProductModel;
 using System.IO;
+using System.Globalization;
 using FenleLio.Geometry;
 
 namespace Norsavan.ProductModel
@@ -117,7 +118,7 @@ namespace Norsavan.ProductModel
                                 line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                         // A non-numeric first token is a label and is dropped. A blank location
                         // line makes sa[0] throw, which is caught as a failure.
-                        if (!double.TryParse(sa[0], out bogus))
+                        if (!double.TryParse(sa[0], NumberStyles.Float, CultureInfo.InvariantCulture, out bogus))
                         {
                             sa.RemoveAt(0);
                         }
@@ -131,7 +132,7 @@ namespace Norsavan.ProductModel
                             for (int i = 0; i < sa.Count; i += 6)
                             {
                                 string name = "Point " + ((i / 6) + 1).ToString();
-                                Point3DVal loc = new Point3DVal(double.Parse(sa[i]), double.Parse(sa[i + 1]), double.Parse(sa[i + 2]));
+                                Point3DVal loc = new Point3DVal(double.Parse(sa[i], CultureInfo.InvariantCulture), double.Parse(sa[i + 1], CultureInfo.InvariantCulture), double.Parse(sa[i + 2], CultureInfo.InvariantCulture));
                                 // The six ints are indexes of channels, offset by one for the time
                                 // column: point 1 maps to channels 1-6 and point 2 to 7-12.
                                 var tuple = new PersistableTuple<string, Point3DVal, int, int, int, int, int, int>(name, loc, i+1, i+2, i+3, i+4, i+5, i+6);
@@ -160,7 +161,7 @@ namespace Norsavan.ProductModel
                             {
                                 for (int i = 0; i < holdChannelNames.Count; i++)
                                 {
-                                    tempChannels[i].Add(double.Parse(sa[i]));
+                                    tempChannels[i].Add(double.Parse(sa[i], CultureInfo.InvariantCulture));
                                 }
                             }
                             else return false;
