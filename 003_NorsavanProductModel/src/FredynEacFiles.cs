@@ -138,7 +138,7 @@ namespace Norsavan.ProductModel
                             {
                                 for (int i = 0; i < holdChannelNames.Count; i++)
                                 {
-                                    tempChannels[i].Add(double.Parse(sa[i]));
+                                    tempChannels[i].Add(double.Parse(sa[i], System.Globalization.CultureInfo.InvariantCulture));
                                 }
                             }
                             else return false;
