@@ -74,9 +74,9 @@ namespace Norsavan.ProductModel
         {
             FluidProperties sw = TemperatureCorrectedProperties.Compute(FluidType.SaltWater, 288.15);
             double Rn = (Math.Abs(velocity) * lwl) / sw.KinematicViscosity;
-            // Same form as ITTC1957 with 0.066 in place of 0.075, so the result is always 0.88 of
-            // it for the same Rn.
-            return 0.066 / Math.Pow(Math.Log10(Rn) - 2, 2);
+            // Similar form to ITTC1957 with 0.066 in place of 0.075 and an offset of 2.03 in place
+            // of 2.
+            return 0.066 / Math.Pow(Math.Log10(Rn) - 2.03, 2);
         }
         /// <summary>
         /// Computes the Schoenherr skin friction coefficient as defined in Circular 24
