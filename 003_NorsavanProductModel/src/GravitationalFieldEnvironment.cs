@@ -85,12 +85,19 @@ namespace Norsavan.ProductModel
 
             set
             {
-                // Assignment is ignored when the entity is not mutable. The new instance is not
-                // subscribed to PersistableStateChanged, so its own changes no longer mark this
-                // entity dirty.
+                // Assignment is ignored when the entity is not mutable. The new instance is
+                // subscribed to PersistableStateChanged, so its own changes mark this entity dirty.
                 if (_mutability.IsMutable)
                 {
+                    if (_gravityNominal != null)
+                    {
+                        _gravityNominal.PersistableStateChanged -= this.GravitationalFieldPersistableStateChanged;
+                    }
                     _gravityNominal = value;
+                    if (_gravityNominal != null)
+                    {
+                        _gravityNominal.PersistableStateChanged += this.GravitationalFieldPersistableStateChanged;
+                    }
                     RaiseNotifyPersistablePropertyChanged("Gravity");
                 }
             }
@@ -151,8 +158,16 @@ namespace Norsavan.ProductModel
             if (reader.ReadAndCreateInstance("GravityNominal", out gravity))
             {
                 // The deserialized instance replaces the one subscribed in the constructor, and it
-                // is not subscribed itself.
+                // is subscribed itself.
+                if (_gravityNominal != null)
+                {
+                    _gravityNominal.PersistableStateChanged -= this.GravitationalFieldPersistableStateChanged;
+                }
                 _gravityNominal = (Gravity)gravity;
+                if (_gravityNominal != null)
+                {
+                    _gravityNominal.PersistableStateChanged += this.GravitationalFieldPersistableStateChanged;
+                }
             }
         }
 
