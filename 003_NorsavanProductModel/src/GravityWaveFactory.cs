@@ -152,7 +152,7 @@ namespace Norsavan.ProductModel
                 {
                     double freq = pair.Item2;
 
-                    double inverseHeadingCount = pair.Item1 / headingCount;
+                    double inverseHeadingCount = 1.0 / headingCount;
 
 
                     IList<double> unusedBetaAreas;
@@ -177,7 +177,7 @@ namespace Norsavan.ProductModel
                 {
                     foreach (PersistableTuple<double, double> pair in freqList)
                     {
-                        inverseHeadingCount = pair.Item1 / headingCount;
+                        inverseHeadingCount = 1.0 / headingCount;
                         double a = System.Math.Sqrt(2.0 * inverseHeadingCount * pair.Item1);
                         double freq = pair.Item2;
                         double phase = _TWOPI * rand.NextDouble();
@@ -247,9 +247,9 @@ namespace Norsavan.ProductModel
             var rangeBeta = seaSpectrum.BetaRange;
 
 
-            // With headingCount = 1 this divides by zero; the result is only used in the fallback
-            // branch below.
-            var spacingBeta = (rangeBeta.Max - rangeBeta.Min) / (headingCount - 1);
+            // With headingCount = 1 the whole range is one bin; the result is only used in the
+            // fallback branch below.
+            var spacingBeta = headingCount > 1 ? (rangeBeta.Max - rangeBeta.Min) / (headingCount - 1) : (rangeBeta.Max - rangeBeta.Min);
             var spacingOmega = (maxFreq - minFreq) / freqCount;
             ISeaSpectrum temporalSpectrum = null;
             ISpreadingFunction spreadingFunction = null;
@@ -278,7 +278,7 @@ namespace Norsavan.ProductModel
                     IList<double> unusedBetaAreas;
                     IList<double> directions = spreadingFunction.ComputeEqualAreaHeadingList(headingCount, currFreq, out unusedBetaAreas);
 
-                    double amp = System.Math.Sqrt(2.0 * area * (area / headingCount));
+                    double amp = System.Math.Sqrt(2.0 * area / headingCount);
 
                     foreach (double direction in directions)
                     {
@@ -300,7 +300,7 @@ namespace Norsavan.ProductModel
                     double currFreq = minFreq + n * spacingOmega;
                     double area = temporalSpectrum.GetAreaBetweenFrequencies(prevFreq, currFreq);
 
-                    double inverseHeadingCount = area / headingCount;
+                    double inverseHeadingCount = 1.0 / headingCount;
                     IList<double> directions = spreadingFunction.ComputeEqualAreaHeadingList(headingCount, currFreq, out unusedFreqAreas);
 
                     var a = System.Math.Sqrt(2.0 * inverseHeadingCount * area);
