@@ -163,9 +163,8 @@ namespace Norsavan.ProductModel
 
     public static double LinearWaveNumberShallow(double omega, double g, double h)
     {
-      // This returns sqrt(kDeep * h), which has different form from LinearWaveNumberDeep and the
-      // blended method above.
-      return Math.Sqrt((omega * omega / g) * h);
+      // This returns omega / sqrt(g * h), the inverse of LinearFrequencyShallow.
+      return omega / Math.Sqrt(g * h);
     }
 
     /// <summary>
@@ -288,7 +287,7 @@ namespace Norsavan.ProductModel
     /// <param name="k">The wave number</param>
     /// <param name="g">The acceleration of gravity</param>
     /// <param name="h">The still fluid level</param>
-    /// <returns>0.5 * sqrt(g / k) * (1 + k * h * (1 - Tanh(k * h))) / Tanh(k * h))</returns>
+    /// <returns>0.5 * sqrt(g / k * Tanh(k * h)) * (1 + k * h * (1 - Tanh(k * h))) / Tanh(k * h))</returns>
     public static double GroupVelocity(double k, double g, double h)
     {
       double k2 = Math.Sqrt(g / k);
@@ -296,7 +295,7 @@ namespace Norsavan.ProductModel
         return 0.5 * k2;
       double k3 = Math.Tanh(k * h);
       // cg = 0.5 c (1 + k h (1 - tanh²)/tanh); with a large kh this tends to half the phase speed.
-      return 0.5 * k2 * (1 + k * h * (1 - k3 * k3) / k3);
+      return 0.5 * Math.Sqrt(g / k * k3) * (1 + k * h * (1 - k3 * k3) / k3);
     }
     #endregion
 
@@ -321,9 +320,9 @@ namespace Norsavan.ProductModel
     public static double EncounterFrequency(double omega, double speed, double mu, double h = Double.PositiveInfinity)
     {
       double g = Gravity.StandardG;
-      // The depth argument is not passed on, so the deep-water wave number is always used whatever
-      // h is given.
-      double k = LinearWaveNumber(omega, g);
+      // The depth argument is passed on, so the deep-water wave number is used only when h is
+      // infinite.
+      double k = LinearWaveNumber(omega, g, h);
       // ω_e = ω - k U cos μ; the result can be negative, which EncounterFrequencyAbs folds back.
       double omegae = omega - k * speed * Math.Cos(mu);
       return omegae;
