@@ -9,8 +9,8 @@ namespace Norsavan.ProductModel
         /// <summary>
         /// The numeric values are the appendage codes themselves, not positions in a list.
         /// </summary>
-        HullBossings = 2,
-        Shafts = 4,
+        HullBossings = 20,
+        Shafts = 40,
         Skeg=19,
         RudderBehindSkeg=18,
         RudderBehindStern=15,
