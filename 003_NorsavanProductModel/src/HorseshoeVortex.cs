@@ -65,7 +65,7 @@ namespace Norsavan.ProductModel
 
         public Int32 P1
         {
-            get { return _segments[0].Ip1; }
+            get { return _segments[1].Ip1; }
         }
 
         public Int32 P2
