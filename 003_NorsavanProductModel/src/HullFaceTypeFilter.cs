@@ -234,9 +234,19 @@ namespace Norsavan.ProductModel
                         }
                         break;
                     case Logical.Xor:
-                        // Xor passes only when the face type equals the mask, which differs from
-                        // the one-shared-bit rule used in Filter.
-                        if ((hft ^ _hft) == HullFaceType.None)
+                        // Xor passes when exactly one single-bit value is shared by the face type
+                        // and the mask, the same rule used in Filter.
+                        int count = 0;
+                        foreach (HullFaceType value in (HullFaceType[])Enum.GetValues(typeof(HullFaceType)))
+                        {
+                            if (Math.Log((int)value, 2) % 1.0 <= 1.0e-6 &&
+                                (value & _hft) != HullFaceType.None &&
+                                (value & hft) != HullFaceType.None)
+                            {
+                                count++;
+                            }
+                        }
+                        if (count == 1)
                         {
                             return true;
                         }
