@@ -394,7 +394,9 @@ namespace Norsavan.ProductModel
             // An explicit WaveSystem element takes precedence over deriving one from the
             // WaveEnvironment.
             IWaveSystem waveSys = null;
-            if(MediatorService.Elements.ContainsKey("WaveSystem"))
+            if (MediatorService == null)
+                waveSys = _environment.GetStateful(dynamicState.Time);
+            else if(MediatorService.Elements.ContainsKey("WaveSystem"))
                 waveSys = MediatorService.Elements["WaveSystem"].Value as IWaveSystem;
             else if (MediatorService.Elements.ContainsKey("WaveEnvironment"))
                 waveSys = ((IWaveEnvironment)MediatorService.Elements["WaveEnvironment"].Value).GetStateful(dynamicState.Time);
@@ -409,10 +411,9 @@ namespace Norsavan.ProductModel
             // sees the current position.
             _paneledBody.SetState(dynamicState, waveSys);
 
-            // A linear model builds its solver only at time zero and reuses it afterwards; a
-            // nonlinear model rebuilds it at every step. If the first call comes at a nonzero
-            // time, _bvpSolver is still null.
-            if (dynamicState.Time == 0.0 || !_isLinear)
+            // A linear model builds its solver on the first call or at time zero and reuses it
+            // afterwards; a nonlinear model rebuilds it at every step.
+            if (_bvpSolver == null || dynamicState.Time == 0.0 || !_isLinear)
             {
                 IList<IBVPBoundary> boundaries = new List<IBVPBoundary>();
                 boundaries.Add(_paneledBody);
