@@ -302,9 +302,8 @@ namespace Norsavan.ProductModel
 
 			for (int i = 3; i < 6; i++)
 			{
-				// Only the first two columns of this block are written back, so column 2 keeps its
-				// earlier value.
-				for (int j = 0; j < 2; j++)
+				// All three columns of this block are written back.
+				for (int j = 0; j < 3; j++)
 				{
 					jacobian[i, j] = jtemp3[i - 3, j];
 				}
