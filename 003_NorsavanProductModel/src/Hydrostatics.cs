@@ -126,9 +126,11 @@ namespace Norsavan.ProductModel {
                 // the metacentre itself does not move.
                 base_object._transverseGM = sourceHydros._transverseGM - deltaCG;
                 base_object._longitudinalGM = sourceHydros._longitudinalGM - deltaCG;
-                // The trimming moment drops by deltaCG times the displacement. For example, 0.1 ×
-                // 20000 lowers it by 2000.
-                base_object._momentToTrim = sourceHydros._momentToTrim - deltaCG * sourceHydros._displacement;
+                // The trimming moment drops by deltaCG times the displacement over the waterline
+                // length. For example, 0.1 × 20000 / 10 lowers it by 200.
+                if (MathUtil.IsNotZero(sourceHydros.Lwl)) {
+                    base_object._momentToTrim = sourceHydros._momentToTrim - deltaCG * sourceHydros._displacement / sourceHydros.Lwl;
+                }
             }
             return base_object;
         }
@@ -429,7 +431,7 @@ namespace Norsavan.ProductModel {
                 }
                 // Vertical position of center of gravity (m) (should be replaced by CG and COM)
                 var vcg = values.ContainsKey("vcg") ? Convert.ToDouble(values["vcg"], System.Globalization.CultureInfo.InvariantCulture) : Double.NaN;
-                if (vcg != _cg.Z) {
+                if (!Double.IsNaN(vcg) && vcg != _cg.Z) {
                     _cg = new Point3DVal(_cg.X, _cg.Y, vcg);
                 }
                 _mirrorGeometry = values.ContainsKey("mirrorGeometry") ? Convert.ToBoolean(values["mirrorGeometry"]) : false;
