@@ -455,7 +455,7 @@ namespace Norsavan.ProductModel
         /// <summary>
         /// Gets the transverse righting moment per weight times transverse righting arm.
         /// </summary>
-        [Unit("length")]
+        [Unit("moment")]
         [DisplayName("Transverse Righting Moment")]
         double TransverseRightingMoment { get; }
 
