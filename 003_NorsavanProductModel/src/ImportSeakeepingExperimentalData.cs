@@ -305,7 +305,7 @@ namespace Norsavan.ProductModel
                     {
                         sed.AddMotion(depth, dirIndex, 3, Repack(omegas, parsed[dex], parsed[dex + 1], 1.0, 1.0, 1.0, omitVal));
                         // A.5 is real s, and imag c  A.6 is real c, and imag -s
-                        sed.AddMotion(depth, dirIndex, 5, Repack(omegas, parsed[dex + 2], parsed[dex + 3], 1.0, 2.0 * Math.PI / np.Length, 1.0, omitVal));
+                        sed.AddMotion(depth, dirIndex, 5, Repack(omegas, parsed[dex + 2], parsed[dex + 3], 1.0, 1.0, 1.0, omitVal, true));
                         sed.AddDrift(depth, dirIndex, 1, Repack(omegas, parsed[dex + 4], sec, 1.0, radHydroScaleC53, 1.0, omitVal));
                     }
                 }
@@ -329,7 +329,7 @@ namespace Norsavan.ProductModel
                     sed.AddExciting(0d, dirIndex, 1, Repack(wts, parsed[2], parsed[3], 1.0, 1.0, 1.0, omitVal, true));
                     sed.AddMotion(0d, dirIndex, 3, Repack(wts, parsed[4], parsed[5], 1.0, 1.0, 1.0, omitVal));
                     // A.6 is real cos, and imag sin. Scale by k to get wavenumber
-                    sed.AddMotion(0d, dirIndex, 5, Repack(wts, parsed[6], parsed[7], 1.0, 2.0 * Math.PI / np.Length, 1.0, omitVal));
+                    sed.AddMotion(0d, dirIndex, 5, Repack(wts, parsed[6], parsed[7], 1.0, 1.0, 1.0, omitVal, true));
                     // C.3 is in 3 units, but sec is dimensionless. No omega^2/g funny business
                     sed.AddDrift(0d, dirIndex, 1, Repack(wts, parsed[8], sec, 1.0, radHydroScaleC53, 1.0, omitVal));
                 }
