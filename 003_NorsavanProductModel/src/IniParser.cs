@@ -314,7 +314,7 @@ namespace Norsavan.ProductModel
             string s = GetString(section, option, ignoreCase);
             try
             {
-                return Double.Parse(s, CultureInfo.CurrentCulture);
+                return Double.Parse(s, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -324,7 +324,7 @@ namespace Norsavan.ProductModel
 
         /// <summary>
         /// Returns the content of a given section and option as a string array.  The
-        /// string is required to be delimited by the current culture's list separator,
+        /// string is required to be delimited by commas,
         /// which is the only separator recognized
         /// </summary>
         /// <param name="section">The section containing the option</param>
@@ -336,9 +336,8 @@ namespace Norsavan.ProductModel
             string s = GetString(section, option, ignoreCase);
             try
             {
-                // Splitting uses the current culture's list separator; continuation lines are
-                // joined with ',', so they split correctly only where that separator is a comma.
-                var sep = CultureInfo.CurrentCulture.TextInfo.ListSeparator.ToCharArray();
+                // Splitting uses ',', the same character continuation lines are joined with.
+                var sep = new[] { ',' };
                      // Empty entries are removed, so "1,,2" yields two items.
                      return Array.ConvertAll(s.Split(sep, StringSplitOptions.RemoveEmptyEntries), p => p.Trim());
             }
@@ -350,8 +349,8 @@ namespace Norsavan.ProductModel
 
         /// <summary>
         /// Returns the content of a given section and option as an array of double
-        /// The string is required to be delimited by the current culture's list
-        /// separator, which is the only thing recognized
+        /// The string is required to be delimited by commas,
+        /// which is the only thing recognized
         /// </summary>
         /// <param name="section">The section containing the option</param>
         /// <param name="option">The option to look for</param>
@@ -365,7 +364,7 @@ namespace Norsavan.ProductModel
             {
                 // A bad element throws the parser's FormatException directly, not the
                 // ArgumentException the other getters use.
-                d[i] = Double.Parse(s[i], CultureInfo.CurrentCulture);
+                d[i] = Double.Parse(s[i], CultureInfo.InvariantCulture);
             }
 
             return d;
@@ -373,8 +372,8 @@ namespace Norsavan.ProductModel
 
         /// <summary>
         /// Returns the content of a given section and option as a 3-array of double
-        /// The string is required to be delimited by the current culture's list
-        /// separator, which is the only thing recognized
+        /// The string is required to be delimited by commas,
+        /// which is the only thing recognized
         /// </summary>
         /// <param name="section">The section containing the option</param>
         /// <param name="option">The option to look for</param>
