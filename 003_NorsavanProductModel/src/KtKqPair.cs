@@ -57,16 +57,15 @@ namespace Norsavan.ProductModel
     #region IComparer Members
 
     /// <summary>
-    /// This ordering treats a pair as smaller when either coefficient is smaller, so two pairs can
-    /// each compare less than the other. It is not a consistent total order for sorting.
+    /// This ordering compares the thrust coefficient first and uses the torque coefficient to break
+    /// ties, which gives a consistent total order for sorting.
     /// </summary>
     public int Compare(KtKqPair x, KtKqPair y)
     {
-      if ((x.Kt == y.Kt) && (x.Kq == y.Kq))
-        return 0;
-      if ((x.Kt < y.Kt) || (x.Kq < y.Kq))
-        return -1;
-      return 1;
+      int result = x.Kt.CompareTo(y.Kt);
+      if (result != 0)
+        return result;
+      return x.Kq.CompareTo(y.Kq);
     }
 
     #endregion
@@ -75,11 +74,10 @@ namespace Norsavan.ProductModel
 
     public int CompareTo(KtKqPair other)
     {
-      if ((Kt == other.Kt) && (Kq == other.Kq))
-        return 0;
-      if ((Kt < other.Kt) || (Kq < other.Kq))
-        return -1;
-      return 1;
+      int result = Kt.CompareTo(other.Kt);
+      if (result != 0)
+        return result;
+      return Kq.CompareTo(other.Kq);
     }
 
     #endregion
