@@ -623,7 +623,7 @@ namespace Norsavan.ProductModel
             // Produce some file content for this RAO plot
             String outdata = GetSafeFilename(stringSpeedj + "_" + file);
 
-            RAODataSetPlot rps = data.GetPlot(0, i, 0, 0);
+            RAODataSetPlot rps = data.GetIJPlot(i, k, j);
 
             PlotPair pp = new PlotPair(rps.A, rps.B, rps.Title);
 
