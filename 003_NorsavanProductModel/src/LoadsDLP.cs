@@ -182,10 +182,9 @@ namespace Norsavan.ProductModel
         /// <returns> True if the DLPs are equal </returns>
         bool IEquatable<LoadsDLP>.Equals(LoadsDLP other)
         {
-            // Only checks that each of this DLP's cut locations is in the other's list. Extra
-            // locations in the other list are not detected, and an empty list here counts as not
-            // equal.
-            bool cutLocsEquals = false;
+            // Checks that each DLP's cut locations are all in the other's list, so two empty
+            // lists count as equal.
+            bool cutLocsEquals = true;
             foreach (var locs in _cutLocations)
             {
                 if (other._cutLocations.Contains(locs))
@@ -199,9 +198,10 @@ namespace Norsavan.ProductModel
                 }
             }
 
-            // Cut type is not part of this comparison, but the descriptor is.
+            // Cut type and the descriptor are part of this comparison.
             return _loadType == other._loadType && _loadAxis == other._loadAxis && _descriptor == other._descriptor
-                && cutLocsEquals;
+                && _cutType == other._cutType
+                && cutLocsEquals && other._cutLocations.All(l => _cutLocations.Contains(l));
         }
 
 
