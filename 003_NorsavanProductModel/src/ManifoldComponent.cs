@@ -264,7 +264,7 @@ namespace Norsavan.ProductModel
             // directly and not through RemoveCompartment.
             baseCompt.AddSpaces(comptToJoin.Spaces);
             _compartments.Remove(comptToJoin);
-            // TopologyChanged is raised for joins but not for explodes.
+            // TopologyChanged is raised for joins and for explodes.
             OnTopologyChanged(new EventArgs());
             return true;
         }
@@ -295,10 +295,16 @@ namespace Norsavan.ProductModel
                 newCompt.ClearSpaces();
                 newCompt.AddSpaces(new List<ISpace>() { space });
                 // New compartments skip InternalAddCompartment, so neither name nor space checks
-                // run and no state or property handlers are attached.
+                // run; the state and property handlers are attached here.
+                (newCompt as IPersistableEvents).PersistableStateChanged += CompartmentPersistableStateChanged;
+                if (newCompt is System.ComponentModel.INotifyPropertyChanged)
+                {
+                    (newCompt as System.ComponentModel.INotifyPropertyChanged).PropertyChanged += OnCompartmentPropertyChanged;
+                }
                 _compartments.Add(newCompt);
             }
             _compartments.Remove(compt);
+            OnTopologyChanged(new EventArgs());
             return true;
         }
 
@@ -314,10 +320,10 @@ namespace Norsavan.ProductModel
                 // The unbounded outer region has no finite volume, so it gets no space.
                 if (region.IsInfiniteRegion == false)
                 {
-                    _spaces.Add(new Space(this, $"Space {region.Index}", region));
+                    InternalAddSpace(new Space(this, $"Space {region.Index}", region));
                     // Each finite region gets one space and one compartment holding only that
                     // space, both named by region index.
-                    _compartments.Add(new Compartment(this, $"Cmpt {region.Index}", new List<ISpace>() { _spaces[_spaces.Count - 1] }));
+                    InternalAddCompartment(new Compartment(this, $"Cmpt {region.Index}", new List<ISpace>() { _spaces[_spaces.Count - 1] }));
                 }
             }
             OnTopologyChanged(new EventArgs());
