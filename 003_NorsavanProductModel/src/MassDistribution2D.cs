@@ -5,6 +5,7 @@ using FenleLio.Geometry;
 using FenleLio.Math;
 using System.Linq;
 using System.IO;
+using System.Globalization;
 
 namespace Norsavan.ProductModel
 {
@@ -167,7 +168,7 @@ namespace Norsavan.ProductModel
                         double[] splval = new double[splstr.Length];
                         for (int j = 0; j < splstr.Length; j++)
                         {
-                            splval[j] = double.Parse(splstr[j]);
+                            splval[j] = double.Parse(splstr[j], CultureInfo.InvariantCulture);
                         }
                         // Columns are x, z, mass, moment; y is fixed at zero.
                         _pointDistribution.Add(new Point3DVal(splval[0], 0.0, splval[1]));
