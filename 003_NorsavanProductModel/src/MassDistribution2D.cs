@@ -165,6 +165,7 @@ namespace Norsavan.ProductModel
                     for (int i = 0; i < count; i++)
                     {
                         string[] splstr = GetSplitNextLine(input);
+                        if (splstr == null) break;
                         double[] splval = new double[splstr.Length];
                         for (int j = 0; j < splstr.Length; j++)
                         {
@@ -174,8 +175,7 @@ namespace Norsavan.ProductModel
                         _pointDistribution.Add(new Point3DVal(splval[0], 0.0, splval[1]));
                         _massMomentDistribution.Add(new PersistableTuple<double, double>(splval[2], splval[3]));
                     }
-                    // A short file makes GetSplitNextLine return null and throws before this check
-                    // is reached.
+                    // A short file ends the loop early, so this check returns false.
                     if (count != _pointDistribution.Count)
                     {
                         return false;

@@ -52,12 +52,12 @@ namespace Norsavan.ProductModel
                     for (int i = 0; i < count; i++)
                     {
                         string[] splstr = GetSplitNextLine(input);
-                        if (splstr.Length == 4)
+                        if (splstr != null && splstr.Length == 4)
                         {
                             double[] splval = new double[splstr.Length];
                             for (int j = 0; j < splstr.Length; j++)
                             {
-                                splval[j] = double.Parse(splstr[j]);
+                                splval[j] = double.Parse(splstr[j], System.Globalization.CultureInfo.InvariantCulture);
                             }
                             // Points are dictionary keys, so a repeated point throws instead of
                             // adding its mass.
