@@ -330,7 +330,7 @@ namespace Norsavan.ProductModel
             foreach (double station in offsets.Keys)
             {
                 //z is from highest to lowest as iterating through offsets
-                double mid = -offsets[station][0].Z;
+                double mid = -offsets[station][offsets[station].Count - 1].Z;
                 double sqrttemp = 0.0;
 
                 //the length along the station girth
