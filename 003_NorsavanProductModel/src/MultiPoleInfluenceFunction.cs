@@ -70,10 +70,10 @@ namespace Norsavan.ProductModel
             zz = -pl.Z * t2;
 
             // second derivative moments
-            xx = 3.0 * pl.X * (Tnoz + 10.0 * pl.X * pl.X) * t3;
+            xx = 3.0 * pl.X * (3.0 * Tnoz + 10.0 * pl.X * pl.X) * t3;
             xy = 3.0 * pl.Y * Tnoz * t3;
             xz = 3.0 * pl.X * Tnox * t3;
-            yy = pl.Y * (3.0 * Tnox + 10.0 * pl.Y * pl.Y) * t3;
+            yy = 3.0 * pl.Y * (3.0 * Tnox + 10.0 * pl.Y * pl.Y) * t3;
             yz = 3.0 * pl.Z * Tnoz * t3;
             xyz = -15 * pl.X * pl.Y * pl.Z * t3;
             zyy = 3.0 * pl.Z * Tnox * t3;
@@ -102,7 +102,7 @@ namespace Norsavan.ProductModel
 
             // moment y x * xyz'
             Q3 += (panel.Ixy * xyz);
-            Q3 += (panel.Iyy * zyy);
+            Q3 += (.5 * panel.Iyy * zyy);
             Q3 = -Q3;
 
             return new Vector3DVal(Q1, Q2, Q3);
@@ -165,7 +165,7 @@ namespace Norsavan.ProductModel
             double yz = 3.0 * y * z * r5;
             double xz = 3.0 * x * z * r5;
             double xyz = -15.0 * x * y * z * r7;
-            double xxz = -3.0 * z * r5 - 15.0 * x * x * z * r7;
+            double xxz = 3.0 * z * r5 - 15.0 * x * x * z * r7;
             double yyz = (3.0 * z) * r5 - 15.0 * y * y * z * r7;
 
             // The 0.5 factor matches the halving in PointSourceInfluenceFunction.DipolePotential,
@@ -194,7 +194,7 @@ namespace Norsavan.ProductModel
             double yz = 3 * y * z * r5;
             double xz = 3 * x * z * r5;
             double xyz = -15 * x * y * z * r7;
-            double xxz = -3 * z * r5 - 15 * x * x * z * r7;
+            double xxz = 3 * z * r5 - 15 * x * x * z * r7;
             double xxxz = y * z * (105 * x * x * r9 - 15 * r7);
             double yyz = (3 * z) * r5 - 15 * y * y * z * r7;
             double yyyz = x * (105 * y * y * z * r9 - 15 * z * r7);
