@@ -425,7 +425,10 @@ namespace Norsavan.ProductModel
                 for (int i = 0; i < _section.Count; i++)
                 {
                     if (iSegment < _section[i].Count)
-                        _section[i].GetSegment(iSegment - i, out normal);
+                    {
+                        _section[i].GetSegment(iSegment, out normal);
+                        break;
+                    }
                     iSegment -= _section[i].Count;
                 }
             }
