@@ -128,6 +128,7 @@ namespace Norsavan.ProductModel
                         // The error is relative to the reference value. For example, 1.02 against
                         // 1.00 gives 0.02.
                         double error = ComplexVal.Modulus((thisA[i, j] - Astandard[i, j]) / Astandard[i, j]);
+                        if (double.IsNaN(error)) error = double.PositiveInfinity;
                         if (error > maxError) maxError = error;
                     }
                 }
@@ -168,6 +169,7 @@ namespace Norsavan.ProductModel
                     (ComplexVal.Modulus(Bstandard[i]) > tol))
                 {
                     double error = ComplexVal.Modulus((thisB[i] - Bstandard[i]) / Bstandard[i]);
+                    if (double.IsNaN(error)) error = double.PositiveInfinity;
                     if (error > maxError) maxError = error;
                 }
             }
@@ -208,6 +210,7 @@ namespace Norsavan.ProductModel
                     (ComplexVal.Modulus(standard[i,0]) > tol))
                 {
                     double error = ComplexVal.Modulus((thisPot[i,0] - standard[i,0]) / standard[i,0]);
+                    if (double.IsNaN(error)) error = double.PositiveInfinity;
                     if (error > maxError) maxError = error;
                 }
             }
