@@ -5,6 +5,7 @@ using FenleLio.Math;
 using FenleLio.Framework;
 using FenleLio.ProductModel;
 using System.IO;
+using System.Globalization;
 
 namespace Norsavan.ProductModel
 {
@@ -113,7 +114,7 @@ namespace Norsavan.ProductModel
                             {
                                 for (int i = 0; i < holdChannelNames.Count; i++)
                                 {
-                                    tempChannels[i].Add(double.Parse(sa[i]));
+                                    tempChannels[i].Add(double.Parse(sa[i], CultureInfo.InvariantCulture));
                                 }
                             }
                             else return false;
