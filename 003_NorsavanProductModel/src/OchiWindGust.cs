@@ -155,7 +155,11 @@ namespace Norsavan.ProductModel
 			get { return _numFrequencies; }
 			set
 			{
-				// A value of zero or less makes updateFStar throw after the field is already set.
+				// A value of zero or less is rejected before the field is set.
+				if (value <= 0)
+				{
+					throw new ArgumentOutOfRangeException("value", "Number of frequencies must be greater than zero");
+				}
 				_numFrequencies = value;
 				updateFStar();
 				updatePhases();
