@@ -680,9 +680,9 @@ namespace Norsavan.ProductModel
 
             if (_exportFormat == ExportDataFormat.Tecplot || _exportFormat == ExportDataFormat.All)
             {
-                // The Tecplot writer is created only on step 0. If export starts later with
-                // Tecplot enabled, _writer is still null here.
-                if (_currentStep == 0)
+                // The Tecplot writer is created on step 0, or on the first export step if
+                // export starts later with Tecplot enabled.
+                if (_currentStep == 0 || _writer == null)
                     _writer = new TecplotWriter(ptfName + ".tp", heading);
                 _writer.WriteZone(new TecplotIZone(this, _name, _state.Time));
             }
