@@ -244,7 +244,7 @@ namespace Norsavan.ProductModel
           // mass 1000 lift it by 0.05.
           if (freeT == LoadCaseFreeSurfaceType.Virtual || 
               freeT == LoadCaseFreeSurfaceType.ActualAndVirtual)
-            cg = cg.Add(new Point3DVal(0.0, 0.0, -_loadCase.GetVirtualFreeSurfaceMoment().X / _loadCase.GetMass(_placement)));
+            cg = cg.Add(new Point3DVal(0.0, 0.0, _loadCase.GetVirtualFreeSurfaceMoment().X / _loadCase.GetMass(_placement)));
 
           cgws = _placement.TransformPoint(cg);
           // GM = KB + BM - KG with BM = I / V, e.g. cb.Z 1.2, inertia 800, volume 200 and cg 3.0
