@@ -90,8 +90,8 @@ namespace Norsavan.ProductModel
 
                 if (faceAttributes != null && faceAttributes.Count == 1)
                 {
-                    // A deck edge index is the deck panel that touches shell. It is i when deck
-                    // follows shell, and i - 1 when shell follows deck. The index is later read as
+                    // A deck edge index is the vertex where deck and shell meet. It is i both when
+                    // deck follows shell and when shell follows deck. The index is later read as
                     // a vertex index into the transformed points.
                     if ((HullFaceType) faceAttributes.First().Data == HullFaceType.Deck)
                     {
@@ -105,7 +105,7 @@ namespace Norsavan.ProductModel
                     else if ((HullFaceType) faceAttributes.First().Data == HullFaceType.Shell)
                     {
                         if (curFace == HullFaceType.Deck)
-                            _deckEdges.Add(i - 1);
+                            _deckEdges.Add(i);
 
                         curFace = HullFaceType.Shell;
                     }
