@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -246,7 +247,7 @@ namespace Norsavan.ProductModel
                 xmlWriter.WriteStartElement("geo");
                 // This is the same Z as ackw, so the translation is minus the meanDraft written
                 // above.
-                xmlWriter.WriteElementString("translationWrtShipACK", "0.000,0.000," + ackw.Z.ToString("F4"));
+                xmlWriter.WriteElementString("translationWrtShipACK", "0.000,0.000," + ackw.Z.ToString("F4", CultureInfo.InvariantCulture));
                 xmlWriter.WriteEndElement();
 
                 xmlWriter.WriteStartElement("parMES");
@@ -266,7 +267,7 @@ namespace Norsavan.ProductModel
                 MeshDataWriters.VtkUnstructuredGrid(Path.Combine(precalDirectory, meshFileName), hydroMesh, $"{simName} AutoMesh from Norsavan", "G6");
 
                 xmlWriter.WriteStartElement("geo");
-                xmlWriter.WriteElementString("translationWrtShipACK", "0.000,0.000," + ackw.Z.ToString("F4"));
+                xmlWriter.WriteElementString("translationWrtShipACK", "0.000,0.000," + ackw.Z.ToString("F4", CultureInfo.InvariantCulture));
                 xmlWriter.WriteEndElement();
 
                 xmlWriter.WriteStartElement("parMES");
@@ -308,7 +309,7 @@ namespace Norsavan.ProductModel
         {
             // The braces from the point's string form are trimmed so the value reads as
             // comma-separated X, Y, Z.
-            string cg = cgWrtAck.ToString("F4").Trim(new char[] { '{', '}' });
+            string cg = cgWrtAck.ToString("F4", CultureInfo.InvariantCulture).Trim(new char[] { '{', '}' });
             double mass = st.MassMatrix[0, 0];
             // The radius of gyration is the square root of inertia over mass. For example, I44 =
             // 4.0e8 with mass 1.0e7 gives 6.3246. A zero mass gives NaN or infinity here.
@@ -371,11 +372,11 @@ namespace Norsavan.ProductModel
 
         private static void WriteOptions(XmlWriter xmlWriter, StripTheory st)
         {
-            string speeds = string.Join(",",st.SpeedVars.Knots.Data.Select(p => p.ToString("F4")).ToArray());
+            string speeds = string.Join(",",st.SpeedVars.Knots.Data.Select(p => p.ToString("F4", CultureInfo.InvariantCulture)).ToArray());
             // Headings are converted to Int16, which rounds to the nearest whole degree (135.6
             // becomes 136) and throws when a value is outside the Int16 range.
             string headings = string.Join(",", st.HeadingVars.DegreeHeadings.Data.Select(p => Convert.ToInt16(p).ToString()).ToArray());
-            string frequency = string.Join(",", st.FrequencyAbsVars.Frequencies.Data.Select(p => p.ToString("F4")).ToArray());
+            string frequency = string.Join(",", st.FrequencyAbsVars.Frequencies.Data.Select(p => p.ToString("F4", CultureInfo.InvariantCulture)).ToArray());
 
             xmlWriter.WriteStartElement("parHYD");
             xmlWriter.WriteElementString("shipSpeedInp", speeds);
