@@ -28,6 +28,7 @@ namespace Norsavan.ProductModel
         /// </summary>
         protected Vector3DVal? _totalForce;
         protected Vector3DVal? _totalMoment;
+        private int _cachedChannel;
 
         public PressureCondition()
         {
@@ -69,7 +70,6 @@ namespace Norsavan.ProductModel
             set
             {
                 _hulls = value;
-                _cg = null;
                 _totalForce = null;
                 _totalMoment = null;
             }
@@ -165,9 +165,8 @@ namespace Norsavan.ProductModel
         }
         public Vector3DVal ComputeTotalForce(int channel)
         {
-            // The cache ignores the channel: once a result exists, asking for another channel
-            // returns the first one's value.
-            if (_totalForce != null)
+            // The cache holds the results of the last channel computed.
+            if (_totalForce != null && _cachedChannel == channel)
                 return _totalForce.Value;
 
             Vector3DVal totalForce;
@@ -175,6 +174,7 @@ namespace Norsavan.ProductModel
 
             ComputeForceTorque(out totalForce, out totalMoment, channel);
 
+            _cachedChannel = channel;
             _totalForce = totalForce;
             // If the CG is not set, the moment would be zero, so it is not cached.
             if (_cg == null)
@@ -189,7 +189,7 @@ namespace Norsavan.ProductModel
         }
         public Vector3DVal ComputeTotalTorque(int channel)
         {
-            if (_totalMoment != null)
+            if (_totalMoment != null && _cachedChannel == channel)
                 return _totalMoment.Value;
             if (_cg == null)
             {
@@ -202,6 +202,7 @@ namespace Norsavan.ProductModel
 
             ComputeForceTorque(out totalForce, out totalMoment, channel);
 
+            _cachedChannel = channel;
             _totalForce = totalForce;
             _totalMoment = totalMoment;
             return _totalMoment.Value;
