@@ -559,7 +559,7 @@ namespace Norsavan.ProductModel
             // deduction and the wake fraction before the lookup.
             if (useCorrections)
             {
-                t = thrust * (1.0 - ThrustDeduction);
+                t = thrust / (1.0 - ThrustDeduction);
                 u = speed * (1.0 - WakeFraction);
             }
 
@@ -670,11 +670,19 @@ namespace Norsavan.ProductModel
                 _ktkq = serializableObject as KtKqInterpolation;
                 _ktkq.PersistableStateChanged += OnPersistableStateChanged;
             }
+            else if (_ktkq != null)
+            {
+                _ktkq.PersistableStateChanged += OnPersistableStateChanged;
+            }
 
-            if (reader.ReadAndCreateInstance<KtKqInterpolation>("RadialBladeDistributions", out serializableObject)
+            if (reader.ReadAndCreateInstance<PropulsorBladeRadialDistributions>("RadialBladeDistributions", out serializableObject)
                 && serializableObject is PropulsorBladeRadialDistributions)
             {
                 _radialBladeDistributions = serializableObject as PropulsorBladeRadialDistributions;
+                _radialBladeDistributions.PersistableStateChanged += OnPersistableStateChanged;
+            }
+            else if (_radialBladeDistributions != null)
+            {
                 _radialBladeDistributions.PersistableStateChanged += OnPersistableStateChanged;
             }
         }
