@@ -123,8 +123,12 @@ namespace Norsavan.ProductModel
                     {
                         theta1 += 2.0 * Math.PI;
                     }
-                    // The cell constructor throws if the wrapped theta1 does not exceed theta0.
-                    // This happens, for example, on the last column when q maps back to 0.
+                    if (theta1 <= theta0)
+                    {
+                        theta1 += 2.0 * Math.PI;
+                    }
+                    // An end angle that wraps back to or below theta0, for example on the last
+                    // column when q maps back to 0, is moved up by 2 PI to close the ring.
                     _cells[i, j] = new PropellerDiscreteCell(uvLength, wqLength, theta0, theta1);
                 }
             }
