@@ -300,11 +300,10 @@ namespace Norsavan.ProductModel
             _ratedSpeed = ratedSpeed;
             Mass = mass;
             // The entries are copied into a new observable dictionary. Because the handler is
-            // attached afterwards, the curve is not built here, so an engine made with this
-            // constructor throws in GetSFCAtPowerLevel until the table changes again or is
-            // reloaded.
+            // attached afterwards, the curve is built here directly from the copied table.
             _engineSFC = new ObservableDictionary<double, double>(engineSFC);
             _engineSFC.ObservableCollectionChanged += new EventHandler<ObservableCollectionChangedEventArgs>(EngineSFCCollectionChanged);
+            _engineSFCCurve = BuildSFCBSpline(2);
         }
 
         #region IEngine Members
