@@ -193,8 +193,8 @@ namespace Norsavan.ProductModel
 
             IStateVariableDescriptor OmegaVar = new StateVariableDescriptor("Frequency " + UnitScaleMgr.GetDisplayedUnitAbbreviation(FrequencyUnits), new Extent1d(extentMag.Min.X, extentMag.Max.X), FrequencyUnits);
             IStateVariableDescriptor MotionVar = new StateVariableDescriptor("Motion Magnitude " + UnitScaleMgr.GetDisplayedUnitAbbreviation(MotionUnits), new Extent1d(extentMag.Min.Y, extentMag.Max.Y), MotionUnits);
-            // The phase axis is built with frequency units.
-            StateVariableDescriptor PhaseVar = new StateVariableDescriptor("Motion Phase " + UnitScaleMgr.GetDisplayedUnitAbbreviation(FrequencyUnits), new Extent1d(extentPhase.Min.Y, extentPhase.Max.Y), FrequencyUnits);
+            // The phase axis is built with angle units.
+            StateVariableDescriptor PhaseVar = new StateVariableDescriptor("Motion Phase " + UnitScaleMgr.GetDisplayedUnitAbbreviation(AngleUnits), new Extent1d(extentPhase.Min.Y, extentPhase.Max.Y), AngleUnits);
 
             IStateVariable Omega = new StateVariable(OmegaVar, extentMag.Max.X - extentMag.Min.X);
             IStateVariable MotionMagn = new StateVariable(MotionVar, extentMag.Max.Y - extentMag.Min.Y);
