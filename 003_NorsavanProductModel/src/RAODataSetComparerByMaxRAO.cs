@@ -44,7 +44,7 @@ namespace Norsavan.ProductModel
 
         private RAOResultType GetDerivative(RAOResultType rao)
         {
-            return rao.Derivative(_order);
+            return rao is null ? rao : rao.Derivative(_order);
         }
 
         private int MaxCompare(RAOResultType x, RAOResultType y)
