@@ -153,10 +153,11 @@ namespace Norsavan.ProductModel
             // Hackathon API
             foreach (var child in ship.Components)
             {
-                // Each component overwrites hull, so only the last component decides the result.
-                // If that component is not a ComponentLeafTaxon, the cast gives null and the
-                // member access throws.
-                hull = (child as ComponentLeafTaxon).Data as IShipHull;
+                // The last leaf component whose data is a hull decides the result.
+                if ((child as ComponentLeafTaxon)?.Data is IShipHull childHull)
+                {
+                    hull = childHull;
+                }
             }
 
             if (hull != null)
@@ -252,7 +253,8 @@ namespace Norsavan.ProductModel
             // Only the first Count-1 nominal points are kept here, because Slice(0, Count-2)
             // yields Count-1 items in this framework's convention. The next point is the first
             // entry of highOmegas, and that entry starts at omegas.Max. The low-side points in
-            // lowOmegas are built but never added to the list.
+            // lowOmegas come first, without their last entry, which equals omegas.Min.
+            encOmegas.AddRange(lowOmegas.Take(nEnc - 1));
             encOmegas.AddRange(omegas.Data.Slice(0, omegas.Count - 2));
             encOmegas.AddRange(highOmegas);
             return new FrequencyRangeVariants(encOmegas.ToArray(), _ndParams.Length, _ndParams.G);
@@ -305,9 +307,9 @@ namespace Norsavan.ProductModel
 
         public void SetEvaluationRangesNondim(IList<double> froudeNums, IList<double> betasRad, IList<double> omegasND = null)
         {
-            // omegasND defaults to null, and ToArray on null throws, so callers must pass
-            // frequencies.
-            _omegas = new FrequencyRangeVariants(omegasND.ToArray(), _ndParams.Length, _ndParams.G);
+            // omegasND defaults to null, in which case the existing frequencies are kept.
+            if (omegasND != null)
+                _omegas = new FrequencyRangeVariants(omegasND.ToArray(), _ndParams.Length, _ndParams.G);
             _betas = new HeadingRangeVariants(betasRad.ToArray());
             _speeds = new SpeedRangeVariants(froudeNums.ToArray(), _ndParams.Length, _ndParams.G);
 
@@ -1019,10 +1021,10 @@ namespace Norsavan.ProductModel
                                     }
                                 }                                
                             }
-                            // The slot only advances when the source has this RAO type. If it is
-                            // missing, later data shifts down and the last slots stay empty.
-                            ++iSpd;
                         }
+                        // The slot advances for every merged speed. If the source lacks this RAO
+                        // type, its slots stay empty.
+                        ++iSpd;
                     }
                 }
             }
@@ -1085,8 +1087,8 @@ namespace Norsavan.ProductModel
                                     }
                                 }
                             }
-                            ++iAmp;
                         }
+                        ++iAmp;
                     }
                 }
             }
