@@ -232,10 +232,10 @@ namespace Norsavan.ProductModel
 					addedMassTensor = new AddedMass(frequencies.Count);
 					dampingTensor = new Damping(frequencies.Count);
 					int counter = 0;
-					// Stops one short of the last slot, which is reserved for the
+					// Fills every slot but the last, which is reserved for the
 					// infinite-frequency block. That block itself is skipped, so the slots stay
 					// dense.
-					for (int i = 0; i < frequencies.Count - 1; i++)
+					for (int i = 0; i < frequencies.Count; i++)
 					{
 						if (frequencies[i] != double.PositiveInfinity)
 						{
