@@ -911,11 +911,12 @@ namespace Norsavan.ProductModel
             {
                 var massMatDisp = m[2, 2];
                 var loadCond = double.NaN;
-                foreach (var part in veres.LoadingCondition.Split(' '))
+                foreach (var part in veres.LoadingCondition.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    if (part[part.Length - 1].Equals('t'))
+                    double tonnes;
+                    if (part[part.Length - 1].Equals('t') && double.TryParse(part.Replace("t", ""), out tonnes))
                     {
-                        loadCond = double.Parse(part.Replace("t", "")) * 1000;
+                        loadCond = tonnes * 1000;
                     }
                 }
                 if (massMatDisp > 0)
