@@ -46,7 +46,12 @@ namespace Norsavan.ProductModel
                 {
                     _channels.Add(channel); // shallow copy the valuetype
                 }
-                // else not supported
+                else
+                {
+                    // other reference types are cloned when cloneable, otherwise shared
+                    ICloneable cloneable = channel as ICloneable;
+                    _channels.Add(cloneable != null ? cloneable.Clone() as T : channel);
+                }
             }
         }
 
@@ -69,7 +74,12 @@ namespace Norsavan.ProductModel
                 {
                     _channels.Add(channel); // shallow copy the valuetype
                 }
-                // else not supported
+                else
+                {
+                    // other reference types are cloned when cloneable, otherwise shared
+                    ICloneable cloneable = channel as ICloneable;
+                    _channels.Add(cloneable != null ? cloneable.Clone() as T : channel);
+                }
             }
         }
 
