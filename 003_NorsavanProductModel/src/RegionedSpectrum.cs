@@ -84,7 +84,7 @@ namespace Norsavan.ProductModel
         /// </summary>
         protected void InsertAsymptoteCorrector()
         {
-            if (this[2].Count == 0)
+            if (_spectrum.Length < 3 || this[2] == null || this[2].Count == 0)
             {
                 return;
             }
