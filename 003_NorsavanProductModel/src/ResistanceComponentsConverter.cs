@@ -59,9 +59,14 @@ public class ResistanceComponentsConverter : UnitizedCollectionConverter
             PropertyInfo? itemProperty = value!.GetType().GetProperty("Item");
             if ((PropertyInfo?)null != itemProperty)
             {
+                if (!(value as IEnumerable)!.GetEnumerator().MoveNext())
+                {
+                    return PropertyDescriptorCollection.Empty;
+                }
+
                 TypeConverterAttribute? unitConvAttr = new(typeof(UnitConverter));
                 // The first element decides which converter every row gets. An empty collection
-                // makes this indexer call throw.
+                // has no rows and is returned above.
                 object? firstItem = itemProperty.GetValue(value, [0]);
                 if (firstItem is not double)
                 {

@@ -54,7 +54,7 @@ namespace FenleLio.Framework
           }
         }
         var indexer = value.GetType().GetProperty("Item");
-        if (null != indexer)
+        if (null != indexer && (value as System.Collections.IEnumerable).GetEnumerator().MoveNext())
         {
           var converter = new TypeConverterAttribute(typeof(UnitConverter));
           // Element 0 is read, so the collection must not be empty here. A double selects
