@@ -294,8 +294,13 @@ public class ResponseAmplitudeOperator : PersistableBase, IDictionary<double, Co
         set
         {
             // Writing an equal value is skipped, so no change notification is raised for it; a
-            // missing key throws from the getter first.
-            if (value != _data[key])
+            // missing key is added.
+            Complex existing;
+            if (!_data.TryGetValue(key, out existing))
+            {
+                _data.Add(key, value);
+            }
+            else if (value != existing)
             {
                 _data[key] = value;
             }
