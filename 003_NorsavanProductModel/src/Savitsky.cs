@@ -261,12 +261,9 @@ namespace Norsavan.ProductModel
             double reynolds = velocityFps_ * ratio * _effectiveBeamFt / _kinematicViscosity;
             double frictionalCoefficient = Cf(reynolds);
 
-            // Surface roughness is added here directly to Cf. Cf itself returns its value without
-            // roughness only because this method calls Cf on a value that already includes it;
-            // note that Cf also adds _surfaceRoughness, so roughness is counted twice on this
-            // path.
+            // Cf already includes _surfaceRoughness, so it is used here as returned.
             drag = _deltaLbs*Math.Tan(MathUtil.DegreesToRadians(tau)) +
-                           (_rho * velocityFps_ * velocityFps_ * ratio * _effectiveBeamFt * _effectiveBeamFt * (frictionalCoefficient+_surfaceRoughness)) / (2 * Math.Cos(MathUtil.DegreesToRadians(_effectiveDeadriseDeg))*Math.Cos(MathUtil.DegreesToRadians(tau)));
+                           (_rho * velocityFps_ * velocityFps_ * ratio * _effectiveBeamFt * _effectiveBeamFt * frictionalCoefficient) / (2 * Math.Cos(MathUtil.DegreesToRadians(_effectiveDeadriseDeg))*Math.Cos(MathUtil.DegreesToRadians(tau)));
 
             return true;
         }
@@ -418,10 +415,9 @@ namespace Norsavan.ProductModel
             {
                 currentEfficiency = NetForceEqulibriumCheck(velocityFps, trim);
 
-                // Starting at negative infinity means the first step compares against −1, so an
-                // already positive moment at 1° stops the loop immediately with trim − step = 0.5°
-                // used in the interpolation.
-                if (Math.Sign(previousEfficiency) != Math.Sign(currentEfficiency))
+                // The first step only seeds previousEfficiency; a sign change is looked for from
+                // the second step on.
+                if (!Double.IsNegativeInfinity(previousEfficiency) && Math.Sign(previousEfficiency) != Math.Sign(currentEfficiency))
                     break;
 
                 previousEfficiency = currentEfficiency;
@@ -461,7 +457,7 @@ namespace Norsavan.ProductModel
             lhs = _deltaLbs * (lhs - thrustMoment);
 
 
-            double dragMoment = Drag(velocityFps, tauDeg) * (DistanceFromVcgToDragCenter(velocityFps, tauDeg) - _distanceFromShaftLineToCGFt);
+            double dragMoment = Df(velocityFps, tauDeg) * (DistanceFromVcgToDragCenter(velocityFps, tauDeg) - _distanceFromShaftLineToCGFt);
 
             lhs = lhs + dragMoment;
 
@@ -494,7 +490,7 @@ namespace Norsavan.ProductModel
             double previous = 0;
             // Fixed-point solve of Cl0 from ClΔ = Cl0 − 0.0065·β·Cl0^0.6, iterated until
             // successive values agree within MathUtil's zero tolerance.
-            while (!MathUtil.IsZero(previous - result))
+            while (!double.IsInfinity(result) && !MathUtil.IsZero(previous - result))
             {
                 previous = result;
                 result = cl + 0.0065 * _effectiveDeadriseDeg * Math.Pow(previous, 0.6);
