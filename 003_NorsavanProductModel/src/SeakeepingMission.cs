@@ -230,7 +230,8 @@ namespace Norsavan.ProductModel
                 if (NeedsResponse(sp))
                 {
                     LimitingCriteria lc = FindLimitingCriteria(sp);
-                    opMatrices.Add(ComputeOperabilityMatrix(sp, lc));
+                    if (lc != null)
+                        opMatrices.Add(ComputeOperabilityMatrix(sp, lc));
                 }
             }
 
@@ -325,7 +326,7 @@ namespace Norsavan.ProductModel
             }
 
             IFenleLioSerializable ser;
-            if (reader.ReadAndCreateInstance<SeaCondition>("SpeedTimeProfile", out ser))
+            if (reader.ReadAndCreateInstance<SpeedTimeProfile>("SpeedTimeProfile", out ser))
             {
                 // The loaded profile is copied into a new instance instead of being kept as read.
                 _speedTimeProfile = new SpeedTimeProfile((SpeedTimeProfile)ser);
