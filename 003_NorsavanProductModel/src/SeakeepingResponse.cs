@@ -289,9 +289,9 @@ namespace Norsavan.ProductModel
                     {
                         for (int j = 0; j < _db.Headings.Count; j++)
                         {
-                            // Unlike ComputeShipMotionResponse, no radian-to-degree conversion is
-                            // applied here, although the rotational units are labelled in degrees.
-                            rmsVals[i, j] = Math.Sqrt(moments[ii][i, j]);
+                            // As in ComputeShipMotionResponse, rotational values are converted from
+                            // radians to degrees to match the rotational unit labels.
+                            rmsVals[i, j] = Math.Sqrt(moments[ii][i, j]) * ((int)jDof > 2 ? 180.0 / Math.PI : 1.0);
                         }
                     }
                     int modeRow = ii / 2;
