@@ -808,6 +808,7 @@ namespace Norsavan.ProductModel
                 // found.
                 foreach (IContour trimmedSection in contour.TrimToPlane(waterplane))
                 {
+                    contourGirth = 0;
                     if (null == trimmedSection)
                     {
                         success = false;
