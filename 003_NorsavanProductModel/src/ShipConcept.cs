@@ -179,11 +179,11 @@ namespace Norsavan.ProductModel
             sp.LengthOverall = hs.Loa;
             sp.BeamOverall = hs.Boa;
             sp.DepthOverall = hs.Depth;
-            // The forward end of the waterplane plus LCB, minus the aft perpendicular. For
-            // example, a waterplane ending at x = 40, LCB = 2 and XAftPerpendicular = 1 gives 40 +
-            // 2 - 1 = 41. XAftPerpendicular must be set before this call.
-            sp.LengthBetweenPerpendiculars = hs.WaterplaneExtent.Max.X +
-                hs.LCB - XAftPerpendicular;
+            // The forward end of the waterplane minus the aft perpendicular. For
+            // example, a waterplane ending at x = 40 and XAftPerpendicular = 1 gives 40 -
+            // 1 = 39. XAftPerpendicular must be set before this call.
+            sp.LengthBetweenPerpendiculars = hs.WaterplaneExtent.Max.X -
+                XAftPerpendicular;
             sp.WaterlineLength = hs.Lwl;
             sp.WaterlineBeam = hs.Bwl;
 

@@ -133,8 +133,8 @@ namespace Norsavan.ProductModel
             get { return _lengthBetweenPerpendiculars; }
             set
             {
-                // ShipConcept.UpdateParticulars derives this value from the waterplane extent, LCB
-                // and the aft perpendicular position, so a value set here is overwritten by the
+                // ShipConcept.UpdateParticulars derives this value from the waterplane extent and
+                // the aft perpendicular position, so a value set here is overwritten by the
                 // next update.
                 _lengthBetweenPerpendiculars = value;
                 RaiseNotifyPersistablePropertyChanged("LengthBetweenPerpendiculars");
