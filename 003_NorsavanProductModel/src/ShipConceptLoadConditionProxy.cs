@@ -230,6 +230,8 @@ namespace Norsavan.ProductModel
             if (reader.ReadAndCreateInstance("DeltaLoadCondition", out serialized))
             {
                 _deltaLoadCondition = serialized as LoadCondition;
+                if (_deltaLoadCondition != null)
+                    _deltaLoadCondition.PersistableStateChanged += new EventHandler(_LoadCondition_PersistableStateChanged);
             }
 
         }
