@@ -65,11 +65,14 @@ namespace Norsavan.ProductModel
         /// </summary>
         private void InvalidateFreeFloatPlacements()
         {
-            // Every item is cast to ShipSimulationViewMemento, so an item of any other memento
-            // type makes this throw InvalidCastException.
+            // Only ShipSimulationViewMemento items carry a free float placement; items of any
+            // other memento type are skipped.
             foreach(ISimulationViewMemento item in _items)
             {
-                ((ShipSimulationViewMemento)item).InvalidateFreeFloatPlacement();
+                if (item is ShipSimulationViewMemento)
+                {
+                    ((ShipSimulationViewMemento)item).InvalidateFreeFloatPlacement();
+                }
             }
         }
 
