@@ -92,12 +92,11 @@ namespace Norsavan.ProductModel
         public IList<double> Evaluate(IList<PersistableTuple<double, double>> freqHeadingPairs)
         {
             IList<double> values = new List<double>();
-            // Unlike the single-pair overload, this skips the frequency bounds check, so
-            // out-of-range frequencies go straight to the spectrum's Evaluate.
+            // Each pair goes through the single-pair overload, so
+            // out-of-range frequencies give zero.
             foreach (PersistableTuple<double, double> pair in freqHeadingPairs)
             {
-                double val = _spreadingFunction.Evaluate(pair.Item2, pair.Item1)
-                        * _spectrum.Evaluate(pair.Item1);
+                double val = Evaluate(pair.Item1, pair.Item2);
                 values.Add(val);
             }
 
