@@ -8,6 +8,7 @@ using FenleLio.Framework.Business;
 using FenleLio.Math;
 using System.Linq;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using FenleLio.ProductModel;
 using DisplayNameAttribute = FenleLio.Framework.DisplayNameAttribute;
 
@@ -274,10 +275,11 @@ namespace Norsavan.ProductModel
 
         public void ImportData(string file, bool inputInDegrees = true)
         {
+            TensorCollection<RangeArray> previousTensor = _tensorCollection;
             try
             {
                 // The symmetry cache and the tensor are reset before loading. If loading fails,
-                // the attribute keeps the empty tensor and its previous axes.
+                // the previous tensor is restored along with its previous axes.
                 _isSymmetric = null;
                 TensorData = new TensorCollection<RangeArray>();
                 XmlDocument doc = new XmlDocument();
@@ -288,6 +290,7 @@ namespace Norsavan.ProductModel
             {
                 // Every failure is wrapped as InvalidOperationException, with the inner message
                 // appended to the outer one for display.
+                TensorData = previousTensor;
                 throw new InvalidOperationException("Import failed.\n" + ex.Message, ex);
             }
         }
@@ -491,7 +494,7 @@ namespace Norsavan.ProductModel
             expr = navigator.Compile("/*/" + el);
             XPathNodeIterator iterator = navigator.Select(expr);
             if (iterator.MoveNext())
-                return Double.Parse(iterator.Current.Value);
+                return Double.Parse(iterator.Current.Value, CultureInfo.InvariantCulture);
 
             throw new ArgumentException("Could not find " + el + " in xml file.");
         }
@@ -506,7 +509,7 @@ namespace Norsavan.ProductModel
             var vals = new List<double>();
             while (iterator.MoveNext())
             {
-                vals.Add(Double.Parse(iterator.Current.Value));
+                vals.Add(Double.Parse(iterator.Current.Value, CultureInfo.InvariantCulture));
             }
             
             // An empty or missing list is an error, so each axis has at least one value.
@@ -546,7 +549,13 @@ namespace Norsavan.ProductModel
             base.DeserializeCompoundTypeMembers(reader);
             IFenleLioSerializable obj;
             if (reader.ReadAndCreateInstance("SinkAndTrimCollection", out obj))
+            {
+                if (_tensorCollection != null)
+                    _tensorCollection.PersistableStateChanged -= _tensorCollection_PersistableStateChanged;
                 _tensorCollection = obj as TensorCollection<RangeArray>;
+                if (_tensorCollection != null)
+                    _tensorCollection.PersistableStateChanged += _tensorCollection_PersistableStateChanged;
+            }
         }
 
 
