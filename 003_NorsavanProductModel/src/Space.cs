@@ -307,7 +307,7 @@ namespace Norsavan.ProductModel
             }
 
             // Spaces are equal when they refer to the same region object, so two spaces without
-            // geometry always compare equal. GetHashCode does not follow this rule.
+            // geometry always compare equal. GetHashCode follows this rule.
             if (BrepRegion != other.BrepRegion)
             {
                 return false;
@@ -337,7 +337,8 @@ namespace Norsavan.ProductModel
         /// <inheritdoc/>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            var region = BrepRegion;
+            return region == null ? 0 : region.GetHashCode();
         }
 
         #region Serialization
