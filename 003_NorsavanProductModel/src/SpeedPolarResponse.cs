@@ -463,9 +463,8 @@ namespace Norsavan.ProductModel
         {
             UnitScaleManager nc = UnitScaleManager.Current;
 
-            // Rejecting zero prevents the loop below from never ending. A negative interval would
-            // also never pass max.
-            if (interval.IsZero())
+            // Rejecting zero or a negative interval prevents the loop below from never ending.
+            if (interval.IsZero() || interval < 0)
             {
                 return false;
             }
@@ -563,7 +562,7 @@ namespace Norsavan.ProductModel
 
             // Each value is created through the type argument and then cast with as, so a type
             // mismatch leaves the field null rather than throwing.
-            if (reader.ReadAndCreateInstance<SeaCondition>("ResponseUnitsAttribute", out obj))
+            if (reader.ReadAndCreateInstance<UnitAttribute>("ResponseUnitsAttribute", out obj))
                 _responseUnitsAttribute = obj as UnitAttribute;
 
             if (reader.ReadAndCreateInstance<SeaCondition>("SeaCondition", out obj))
