@@ -206,13 +206,18 @@ namespace Norsavan.ProductModel
             base.DeserializeCompoundTypeMembers(reader);
             IFenleLioSerializable item;
             // A stored instance that is not an IStaticState is ignored and the current state is
-            // kept. Unlike the setter, this path does not move the change subscription to the new
+            // kept. As in the setter, this path moves the change subscription to the new
             // state.
             if (reader.ReadAndCreateInstance("InitialState", out item))
             {
                 if (item is IStaticState)
                 {
+                    if (_initialState != null)
+                    {
+                        _initialState.PersistableStateChanged -= ScenarioPersistableStateChanged;
+                    }
                     _initialState = (IStaticState)item;
+                    _initialState.PersistableStateChanged += ScenarioPersistableStateChanged;
                 }
             }
             SerializationHelper.ReadGenericCollection(reader, "LoadCases", _loadCases);
