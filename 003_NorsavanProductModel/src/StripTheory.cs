@@ -270,14 +270,15 @@ namespace Norsavan.ProductModel
                     // Evaluate the potentials for the Niirid method in parallel
                     try
                     {
-                        // A solver failure is not rethrown. The section's data is written to a
-                        // file, and whatever potentials it holds are still used.
+                        // On a solver failure the section's data is written to a file and the
+                        // error is rethrown.
                         Niirid.EvaluateSection(sectDD, _solver);
                     }
                     catch (Exception)
                     {
                         var filename = System.IO.Path.Combine(WorkingDirectory, "NiiridErrorX" + section.PlaneConstant.ToString());
                         sectDD.WriteData(filename);
+                        throw;
                     }
 
                     // Copy the potentials
