@@ -239,8 +239,7 @@ namespace Norsavan.ProductModel
             (int phiIndex, int relativeHeightIndex, IList<StripTheorySegment> segments)
         {
             // Longer lists are rejected because the segment dimension was sized at construction.
-            // Shorter lists overwrite only the first segments.Count slots, so entries beyond them
-            // keep their old values.
+            // Slots beyond a shorter list are cleared, so no entries from an earlier list remain.
             if (segments.Count > _maxSegmentCount)
             {
                 throw new ArgumentOutOfRangeException("segments");
@@ -252,6 +251,10 @@ namespace Norsavan.ProductModel
                 // items.
                 _perTransformedSectionData[phiIndex, relativeHeightIndex, i] = new StripTheorySegment(segments[i]);
                 _perTransformedSectionData[phiIndex, relativeHeightIndex, i].PersistableStateChanged += new EventHandler(STS_PersistableStateChanged);
+            }
+            for (int i = segments.Count; i < _maxSegmentCount; i++)
+            {
+                _perTransformedSectionData[phiIndex, relativeHeightIndex, i] = null;
             }
             RaiseNotifyPersistableStateChanged();
             return true;
@@ -295,7 +298,7 @@ namespace Norsavan.ProductModel
 			get { return ((ComplexVal)(_perSegmentData[i, j, k, m, n])); }
 			// An existing Complex is updated in place to keep its event subscription; a new one is
 			// created only where the slot is still null.
-			set { Complex c = _perSegmentData[i, j, k, m, n]; if (c == null) _perSegmentData[i, j, k, m, n] = new Complex(value); else c.Value = value; }
+			set { Complex c = _perSegmentData.GetItemNullIfEmpty(i, j, k, m, n); if (c == null) _perSegmentData[i, j, k, m, n] = new Complex(value); else c.Value = value; }
 		}
 	
 		///<summary>The station calculation headings (in radians).</summary>
