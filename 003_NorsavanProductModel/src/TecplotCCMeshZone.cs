@@ -93,7 +93,7 @@ namespace Norsavan.ProductModel
 
                 if (!double.IsNaN(_solntime))
                 {
-                    txt += string.Format(", SOLUTIONTIME={0}", _solntime);
+                    txt += string.Format(System.Globalization.CultureInfo.InvariantCulture, ", SOLUTIONTIME={0}", _solntime);
                 }
                 // The variables are X, Y, Z and then the channels, so channel values start at
                 // variable 4 and are written per face, not per vertex. For example, three

@@ -88,7 +88,7 @@ namespace Norsavan.ProductModel
         string line = string.Format("ZONE T=\"{0}\", DATAPACKING=BLOCK, NODES={1}, ELEMENTS={2}, ZONETYPE=FEQUADRILATERAL", _zonetitle, _mesh.VertexCount, _mesh.FaceListCount);
         if (!double.IsNaN(_solntime))
         {
-          line += string.Format(", SOLUTIONTIME={0}", _solntime);
+          line += string.Format(System.Globalization.CultureInfo.InvariantCulture, ", SOLUTIONTIME={0}", _solntime);
         }
         
         writer.WriteLine(line);

@@ -194,7 +194,7 @@ namespace Norsavan.ProductModel
       int nrows = _data[0].GetLength(0);
       int ncols = _data[0].GetLength(1);
 
-      string time = double.IsNaN(_time) ? "" : String.Format(", SOLUTIONTIME={0}", _time);
+      string time = double.IsNaN(_time) ? "" : String.Format(System.Globalization.CultureInfo.InvariantCulture, ", SOLUTIONTIME={0}", _time);
 
       writer.WriteLine("ZONE T=\"{0}\", I={1}, J={2}, DATAPACKING=BLOCK {3}", _ztitle, nrows, ncols, time);
 

@@ -182,7 +182,7 @@ namespace Norsavan.ProductModel
       // here.
       int rows = _data[0].Count();
 
-      string time = double.IsNaN(_time) ? "" : String.Format(", SOLUTIONTIME={0}", _time);
+      string time = double.IsNaN(_time) ? "" : String.Format(System.Globalization.CultureInfo.InvariantCulture, ", SOLUTIONTIME={0}", _time);
       // When there is no title, the T= clause is omitted entirely rather than written as an empty
       // string.
       string title = _title == null ? "" : String.Format("T=\"{0}\",", _title);

@@ -81,11 +81,11 @@ namespace Norsavan.ProductModel {
     /// <param name="text"></param>
     /// <param name="o"></param>
     public void Write (string text, params object[] o) {
-      _output.Write (text, o);
+      _output.Write (string.Format (System.Globalization.CultureInfo.InvariantCulture, text, o));
     }
 
     public void WriteLine (string text, params object[] o) {
-      _output.WriteLine (text, o);
+      _output.WriteLine (string.Format (System.Globalization.CultureInfo.InvariantCulture, text, o));
     }
 
 
@@ -106,7 +106,7 @@ namespace Norsavan.ProductModel {
         if (Double.IsNaN (enumer.Current) || Double.IsInfinity(enumer.Current))
           item = "0";
         else
-          item  = enumer.Current.ToString (formatter);
+          item  = enumer.Current.ToString (formatter, System.Globalization.CultureInfo.InvariantCulture);
         int length = item.Length;
         if ((charCount + length + 1) > maxLineLen) {
           charCount = 0;
