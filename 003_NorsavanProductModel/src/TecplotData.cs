@@ -73,7 +73,7 @@ namespace Norsavan.ProductModel
 				// give an angle of 90, so x is about 0 and y is 10.
 				double x = Math.Cos((-1.0 * esign * theta + esign * 90.0) * Math.PI / 180.0) * r;
 				double y = Math.Sin((-1.0 * esign * theta + esign * 90.0) * Math.PI / 180.0) * r;
-				output.WriteLine(string.Format("{0} {1} {2}", x, y, z));
+				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", x, y, z));
 			}
 		}
 
@@ -92,12 +92,12 @@ namespace Norsavan.ProductModel
 				double x = Math.Cos((-1.0 * esign * theta + esign * 90.0) * Math.PI / 180.0) * r;
 				double y = Math.Sin((-1.0 * esign * theta + esign * 90.0) * Math.PI / 180.0) * r;
 
-				string toWrite = string.Format("{0} {1}", x, y);
+				string toWrite = string.Format(CultureInfo.InvariantCulture, "{0} {1}", x, y);
 				foreach (IMesh response in responses)
 				{
 					// Each response contributes its Z value as one variable column, in the same
 					// order as the names written to the variables line.
-					toWrite += string.Format(" {0}", response[i].Z);
+					toWrite += string.Format(CultureInfo.InvariantCulture, " {0}", response[i].Z);
 				}
 
 				output.WriteLine(toWrite);
@@ -189,9 +189,8 @@ namespace Norsavan.ProductModel
 				// iterate through one dimension
 				foreach (double[] entry in data)
 				{
-					// This line formats with the current culture rather than the invariant "R"
-					// formatting used by the x, y, z overload.
-					toWrite += (entry[i].ToString() + " ");
+					// This line uses the same invariant "R" formatting as the x, y, z overload.
+					toWrite += (entry[i].ToString("R", CultureInfo.InvariantCulture) + " ");
 				}
 
 				toWrite += "\n";
@@ -336,7 +335,7 @@ namespace Norsavan.ProductModel
 			{
 				// AnalysisData is indexed by vertex, so it needs at least one entry per body
 				// point.
-				toOutput.Add(string.Format("{0} {1} {2} {3} {4} {5} {6}", 
+				toOutput.Add(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3} {4} {5} {6}", 
 					// Location
 					mesh.BodyPoints[i].X,			
 					mesh.BodyPoints[i].Y,			
@@ -493,7 +492,7 @@ namespace Norsavan.ProductModel
 		{
 			for (int i = 0; i < mesh.VertexCount; i++)
 			{
-				output.WriteLine(string.Format("{0} {1} {2}", mesh[i].X, mesh[i].Y, mesh[i].Z)); 
+				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", mesh[i].X, mesh[i].Y, mesh[i].Z)); 
 			}
 		}
 

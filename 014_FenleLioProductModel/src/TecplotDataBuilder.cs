@@ -105,15 +105,13 @@ namespace FenleLio.ProductModel
                     foreach (var zone in Zones)
                     {
                         int strandID = 1;
-                        var zoneHeader = string.Format("ZONE T=\"{0}\", I={1}, SOLUTIONTIME={2}\n", zone, strandID, time);
+                        var zoneHeader = string.Format(System.Globalization.CultureInfo.InvariantCulture, "ZONE T=\"{0}\", I={1}, SOLUTIONTIME={2}\n", zone, strandID, time);
                         var zoneData = "";
 
                         // Iterate through state variables, create a line for each zone and output time
                         foreach (string var in Variables)
                         {
-                            // Numbers are formatted with the current culture, so a decimal comma
-                            // can appear in the file.
-                            zoneData += string.Format("{0} ", Find(1, time, zone, var).Value.ToString());
+                            zoneData += string.Format("{0} ", Find(1, time, zone, var).Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
                         }
                         zoneData += "\n";
 
