@@ -246,9 +246,9 @@ namespace Norsavan.ProductModel
             // follow directly after it.
             output.WriteLine(count.ToString());
 
-            // Evenly spaced levels: min 0, max 10, count 5 gives a step of 2 and levels 0, 2, 4,
+            // Evenly spaced levels: min 0, max 10, count 6 gives a step of 2 and levels 0, 2, 4,
             // 6, 8, 10.
-            double step = (max - min) / count;
+            double step = (max - min) / (count - 1);
 
             // One level needs no stepping. This branch is how callers write a single threshold
             // level.
@@ -258,10 +258,10 @@ namespace Norsavan.ProductModel
                 return;
             }
 
-            // The loop steps by repeated addition, so rounding decides whether max itself is
-            // written when the step is not exact in binary.
-            for (double value = min; value <= max; value += step)
+            // The loop counts levels, so exactly count values are written, matching the header.
+            for (int i = 0; i < count; i++)
             {
+                double value = min + i * step;
                 // ToString uses the current culture, so the decimal separator in the macro follows
                 // the machine's settings.
                 output.WriteLine(value.ToString());
