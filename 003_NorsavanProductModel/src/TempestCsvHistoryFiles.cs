@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using FenleLio.Geometry;
@@ -63,15 +64,20 @@ namespace Norsavan.ProductModel
                 while (!sr.EndOfStream)
                 {
                     // Handle the data.
-                    string[] numberHolder = sr.ReadLine().Split(new[] { ',' },
+                    string row = sr.ReadLine();
+                    if (string.IsNullOrWhiteSpace(row))
+                    {
+                        continue;
+                    }
+
+                    string[] numberHolder = row.Split(new[] { ',' },
                         StringSplitOptions.RemoveEmptyEntries);
 
                     IList<double> items = new List<double>();
                     foreach (string num in numberHolder)
                     {
-                        // Parsing uses the current culture, so a locale with a decimal comma
-                        // conflicts with the comma separator.
-                        items.Add(double.Parse(num));
+                        // Parsing uses the invariant culture, so a dot is always the decimal separator.
+                        items.Add(double.Parse(num, CultureInfo.InvariantCulture));
                     }
 
                     if (dimension != items.Count)
