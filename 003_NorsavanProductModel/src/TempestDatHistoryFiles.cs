@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using FenleLio.Framework;
@@ -233,7 +234,7 @@ namespace Norsavan.ProductModel
                     // Currently, we assume the columns are evenly spaced and only extract the first and second
                     // rows to determine the sample rate.
 
-                    line = sr.ReadLine(); // fourth line contains first row of data
+                    line = sr.ReadLine(); // fourth line contains the header records; the data follows it
 
                     // Create a list of lists, number of channels in size
                     List<List<double>> rawChannels = new();
@@ -253,7 +254,7 @@ namespace Norsavan.ProductModel
                         {
                             for (int i = 0; i < holdChannelNames.Count; i++)
                             {
-                                rawChannels[i].Add(double.Parse(tnames[i]));
+                                rawChannels[i].Add(double.Parse(tnames[i], CultureInfo.InvariantCulture));
                             }
                         }
                         else
@@ -434,7 +435,7 @@ namespace Norsavan.ProductModel
                         // The value in the file is taken to be in the currently displayed unit for
                         // that quantity and converted to SI.
                         string dispUnit = mgr.GetDisplayedUnitAbbreviation(svd.UnitsAttribute);
-                        items.Add(mgr.GetSIEquivalent(svd.UnitsAttribute, dispUnit, double.Parse(numberHolder[i])));
+                        items.Add(mgr.GetSIEquivalent(svd.UnitsAttribute, dispUnit, double.Parse(numberHolder[i], CultureInfo.InvariantCulture)));
                     }
                     if (dimension != items.Count)
                     {
