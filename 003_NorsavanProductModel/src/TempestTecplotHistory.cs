@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions ;
 using FenleLio.Math;
@@ -43,7 +44,7 @@ namespace Norsavan.ProductModel {
             IList<double> item = new List<double> ();
             // parse out the numbers
             foreach (Match match in dataRegex.Matches(reader.ReadLine())) {
-              item.Add (Double.Parse (match.Groups["data"].Value));
+              item.Add (Double.Parse (match.Groups["data"].Value, CultureInfo.InvariantCulture));
             }
             // Every data line must hold exactly one number per column, so a blank line also fails
             // here.
