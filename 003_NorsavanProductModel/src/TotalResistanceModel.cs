@@ -387,7 +387,7 @@ namespace Norsavan.ProductModel
 
                 // Check that the total drag value is correct.
                 if (Math.Abs(RT - CT * 0.5 * fluid.MassDensity * u * 
-                                Math.Abs(u) * _calmWaterSurfaceArea) > RT * 0.1)
+                                Math.Abs(u) * _calmWaterSurfaceArea) > Math.Abs(RT) * 0.1)
                     throw new ArgumentException("Total Drag is not consistant with expansion of " +
                                                                 "total drag coefficient");
 
