@@ -206,13 +206,11 @@ namespace Norsavan.ProductModel
             DataTable table = new DataTable(ConditionDescription());
             table.ExtendedProperties.Add("Title", _title);
 
-            // The frequency column is taken from the first channel. Every other channel must have
-            // the same abscissae in the same order, or the check below throws.
+            // The frequency column holds every frequency found in any channel, in the first
+            // channel's order followed by any others. A channel lacking a frequency leaves its cells empty.
             TransferFunction tempTF = Component(_channels[0]);
-            int nPoints = tempTF.Count;
-            double[] auxOmegaArr = new double[nPoints];
-            for (int i=0;i<nPoints;i++)
-                auxOmegaArr[i] = tempTF.Abscissae[i];
+            double[] auxOmegaArr = _channels.SelectMany((c) => Component(c).Abscissae).Distinct().ToArray();
+            int nPoints = auxOmegaArr.Length;
             string absName = null;
             string absCaption = null;
             // This is the array of abscissae
@@ -297,7 +295,8 @@ namespace Norsavan.ProductModel
                 for (int i = 0; i < tempTF.Count; i++)
                 {
                     var omega = tempTF.Abscissae[i];
-                    if (auxOmegaArr[i] != omega)
+                    int row = Array.IndexOf(auxOmegaArr, omega);
+                    if (row < 0)
                         throw new MemberAccessException("Frequency mismatch in the table.");
                     Complex tv = tempTF.Ordinates[i];
 
@@ -351,15 +350,15 @@ namespace Norsavan.ProductModel
                     }
 
                     // OK, avoid conversion and conform to .Net standards for fast insertion.   
-                    table.Rows[i][titleAmp] = ampResult;
-                    table.Rows[i][titlePhase] = phaseResult;
+                    table.Rows[row][titleAmp] = ampResult;
+                    table.Rows[row][titlePhase] = phaseResult;
                     // Statistics are matched on an exact double equality of omega, which is the
                     // same value passed to Add.
                     var statistic = _stats.Where((s) => ((s.Channel == channelName) && (s.Omega == omega)));
                     if (statistic != null && statistic.Count() == 1)
                     {
-                        table.Rows[i]["NormalizedRMSError"] = statistic.First().RMSError;
-                        table.Rows[i]["NPeriods"] = statistic.First().NumberPeriods;
+                        table.Rows[row]["NormalizedRMSError"] = statistic.First().RMSError;
+                        table.Rows[row]["NPeriods"] = statistic.First().NumberPeriods;
                     }
                 } // Foreach data point in the transfer function
             } // Foreach transfer function for a channel
