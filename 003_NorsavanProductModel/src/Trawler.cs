@@ -102,9 +102,9 @@ namespace Norsavan.ProductModel
       double V = _displacedVolume;
       double r = fp.MassDensity;
 
-      // Displacement-length ratio, volume over (LWL/100) cubed root; e.g. volume 1000 and LWL 100
+      // Displacement-length ratio, volume over (LWL/100) cubed; e.g. volume 1000 and LWL 100
       // gives 1000/1 = 1000, outside the 200 to 500 range.
-      var D = _displacedVolume / System.Math.Pow(0.01 * _lwl, 1.0 / 3.0);
+      var D = _displacedVolume / System.Math.Pow(0.01 * _lwl, 3.0);
       // Both ratios must fall inside the series range or the method throws instead of returning a
       // value.
       if (_primsaticExtents.ContainsValue(Cp) && _displacementLengthRatioExtents.ContainsValue(D))
