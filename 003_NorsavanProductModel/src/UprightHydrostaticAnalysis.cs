@@ -77,6 +77,7 @@ namespace Norsavan.ProductModel
         {
 
             bool solved = false;
+            bool allSolved = true;
             result = new StabilityResult();
             foreach (var body in bodies)
             {
@@ -146,9 +147,10 @@ namespace Norsavan.ProductModel
                     }
                     result.AddResult(opResult);
                 }
+                allSolved &= solved;
             }
-            // Returns the outcome for the last body only.
-            return solved;
+            // Returns true only when every body was solved.
+            return solved && allSolved;
         }
 
         #region Serialization
