@@ -120,7 +120,7 @@ namespace Norsavan.ProductModel
                     return false;
 
                 // Swap the ordering...
-                vals.Reverse(0, 2);
+                vals.Reverse();
 
                 // Put these in the new list.
                 sortList.AddRange(vals);
