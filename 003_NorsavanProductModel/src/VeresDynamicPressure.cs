@@ -339,6 +339,16 @@ namespace Norsavan.ProductModel
                                         double.Parse(words[4]) * _lengthScale,
                                         double.Parse(words[5]) * _lengthScale + _draft);
                             }
+                            else if (words.Length == 5)
+                            {
+                                string[] temp = reader.ReadLine().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                                _foilCentroid[f] = new Point3DVal(double.Parse(words[0]) * _lengthScale + zTranslate,
+                                                                  double.Parse(words[1]) * _lengthScale,
+                                                                  double.Parse(words[2]) * _lengthScale + _draft);
+                                _foilHullConnect[f] = new Point3DVal(double.Parse(words[3]) * _lengthScale + zTranslate,
+                                                                     double.Parse(words[4]) * _lengthScale,
+                                                                     double.Parse(temp[0]) * _lengthScale + _draft);
+                            }
                             else
                             {
                                 // Invalid Veres file format.
@@ -1106,21 +1116,24 @@ namespace Norsavan.ProductModel
                                 // for the hull in position "hullNumber".
                                 for (int hull = 0; hull < hullCount; hull++)
                                 {
-                                    // The per-panel outputs are reallocated for each hull, sized
-                                    // by faceCount.
-                                    centroids = new Point3DVal[faceCount];
-                                    pressures = new List<Complex[]>(11);
-                                    areas = new double[faceCount];
-                                    normals = new Vector3DVal[faceCount];
-                                    // One array per channel, 11 channels, taken from the first 22
-                                    // numbers of the pressure line. These include the total
-                                    // pressure.
-                                    for (int k = 0; k < 11; k++)
+                                    // The per-panel outputs are allocated for the requested hull
+                                    // only, sized by faceCount.
+                                    if (hull == hullNumber)
                                     {
-                                        pressures.Add(new Complex[faceCount]);
-                                    }
+                                        centroids = new Point3DVal[faceCount];
+                                        pressures = new List<Complex[]>(11);
+                                        areas = new double[faceCount];
+                                        normals = new Vector3DVal[faceCount];
+                                        // One array per channel, 11 channels, taken from the first 22
+                                        // numbers of the pressure line. These include the total
+                                        // pressure.
+                                        for (int k = 0; k < 11; k++)
+                                        {
+                                            pressures.Add(new Complex[faceCount]);
+                                        }
 
-                                    viscousPanelForces = new PersistableTuple<Vector3DVal, Vector3DVal>[faceCount];
+                                        viscousPanelForces = new PersistableTuple<Vector3DVal, Vector3DVal>[faceCount];
+                                    }
 
                                     //The number of pressure data lines in each hull.
                                     for (int p = 0; p < faceCount; p++)
@@ -1166,7 +1179,7 @@ namespace Norsavan.ProductModel
                                         }
                                         line = reader.ReadLine();
                                         // Get restoring and visc damping force data.
-                                        if (isGoodCondition)
+                                        if (isGoodCondition && hull == hullNumber)
                                         {
                                             words = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                                             if (words.Length == 6)
