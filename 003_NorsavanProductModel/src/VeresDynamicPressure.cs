@@ -122,6 +122,11 @@ namespace Norsavan.ProductModel
 
             if (System.IO.File.Exists(fileName))
             {
+                // Values in the file are written with a point, so they are read in the invariant culture.
+                System.Globalization.CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                try
+                {
                 using (StreamReader reader = System.IO.File.OpenText(fileName))
                 {
                     // Read first line of the PLT file.
@@ -474,6 +479,11 @@ namespace Norsavan.ProductModel
                         }
                     }
                 }
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
+                }
             }
             else
             {
@@ -493,6 +503,11 @@ namespace Norsavan.ProductModel
 
             if (System.IO.File.Exists(fileName))
             {
+                // Values in the file are written with a point, so they are read in the invariant culture.
+                System.Globalization.CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                try
+                {
                 using (StreamReader reader = System.IO.File.OpenText(fileName))
                 {
                     // Read first line of the PLT file.
@@ -831,6 +846,11 @@ namespace Norsavan.ProductModel
                         }
                     }
                 }
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
+                }
             }
             else
             {
@@ -867,6 +887,11 @@ namespace Norsavan.ProductModel
 
             if (System.IO.File.Exists(fileName))
             {
+                // Values in the file are written with a point, so they are read in the invariant culture.
+                System.Globalization.CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                try
+                {
                 using (StreamReader reader = System.IO.File.OpenText(fileName))
                 {
                     // Read first line of the PLT file.
@@ -1250,6 +1275,11 @@ namespace Norsavan.ProductModel
                             }
                         }
                     }
+                }
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
                 }
             }
             else

@@ -148,6 +148,10 @@ namespace Norsavan.ProductModel
             if (System.IO.File.Exists(fileName))
             {
 
+                System.Globalization.CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+                try
+                {
                 using (System.IO.StreamReader input = System.IO.File.OpenText(fileName))
                 {
                     // Card 1: Heading card
@@ -173,8 +177,8 @@ namespace Norsavan.ProductModel
                     input_line = input.ReadLine().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     if (input_line.Length == 2)
                     {
-                        // double.Parse uses the current culture, so a comma decimal separator in
-                        // the culture will misread values written with a point.
+                        // double.Parse uses the current culture, which is set to the invariant
+                        // culture while reading, so values written with a point are read correctly.
                         _rho = double.Parse(input_line[0]);
                         _gravity = double.Parse(input_line[1]);
                     }
@@ -519,6 +523,11 @@ namespace Norsavan.ProductModel
                     // failed read leaves this list without the new sets.
                     CreateEnumeration();
                 }
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
+                }
             }
             else
             {
@@ -766,8 +775,8 @@ namespace Norsavan.ProductModel
                                             int frequencyIndex, int iSec)
         {
             // With no transverse cuts, six default entries are returned instead of indexing the
-            // arrays. If the cut array was never allocated, this line throws.
-            if (_positionOfTransverseCuts.Length < 1)
+            // arrays. The same holds when the cut array was never allocated.
+            if (_positionOfTransverseCuts == null || _positionOfTransverseCuts.Length < 1)
             {
                 ComplexVal[] XXX0 = new ComplexVal[6];
                 return XXX0;

@@ -56,7 +56,7 @@ namespace Norsavan.ProductModel {
           if (items.Length == _numberH)
           {
             for (int i = 0; i < _numberH; i++)
-              _Hs.Add (Double.Parse(items[i]));
+              _Hs.Add (Double.Parse(items[i], System.Globalization.CultureInfo.InvariantCulture));
           }
           else
             return false;
@@ -64,7 +64,7 @@ namespace Norsavan.ProductModel {
           if (items.Length == _numberT)
           {
             for (int i = 0; i < _numberT; i++)
-              _Tx.Add (Double.Parse(items[i]));
+              _Tx.Add (Double.Parse(items[i], System.Globalization.CultureInfo.InvariantCulture));
           }
           else
             return false;
@@ -81,7 +81,7 @@ namespace Norsavan.ProductModel {
               {
                 // Occurrence counts are parsed as doubles and truncated toward zero, so 3.7 is
                 // stored as 3.
-                int occ = (int)(Double.Parse(items[j]));
+                int occ = (int)(Double.Parse(items[j], System.Globalization.CultureInfo.InvariantCulture));
                 _seaScatter[(_Hs[i]),(_Tx[j])] = occ;
               }
             }

@@ -63,6 +63,10 @@ namespace Norsavan.ProductModel {
 
       // First test the absolute files
       if (File.Exists (fileName)) {
+        // Values in the file are written with a point, so they are read in the invariant culture.
+        System.Globalization.CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        try {
         using (StreamReader f = File.OpenText (fileName)) {
           // File type header
           string substrdash = f.ReadLine ();
@@ -232,6 +236,10 @@ namespace Norsavan.ProductModel {
           }
           // Build the enumeration for selecting datasets
           CreateEnumeration ();
+        }
+        }
+        finally {
+          System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
         }
         return true;
       }
