@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using FenleLio.Framework;
 using FenleLio.Math;
@@ -108,13 +109,13 @@ namespace Norsavan.ProductModel
                      FRLEN   = Froude scaling length
                     --------------------------------------------*/
                     string[] var = reader.ReadLine().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    // double.Parse and int.Parse use the current culture. A culture whose decimal
-                    // separator is a comma reads these values differently or throws.
+                    // double.Parse uses the invariant culture, so a period is always the decimal
+                    // separator. int.Parse uses the current culture.
                     if (var.Length == 3)
                     {
-                        _rho = double.Parse(var[0]);
-                        _gravity = double.Parse(var[1]);
-                        _lengthScale = double.Parse(var[2]);
+                        _rho = double.Parse(var[0], CultureInfo.InvariantCulture);
+                        _gravity = double.Parse(var[1], CultureInfo.InvariantCulture);
+                        _lengthScale = double.Parse(var[2], CultureInfo.InvariantCulture);
                     }
                     else
                         return false;
@@ -128,9 +129,9 @@ namespace Norsavan.ProductModel
                         // Hull sizes are multiplied by the Froude length scale. The conversion
                         // factors below use the scaled length, so these lines must run before
                         // vConv and tConv are computed.
-                        _length = double.Parse(var[0])*_lengthScale;
-                        _beam = double.Parse(var[1])*_lengthScale;
-                        _draft = double.Parse(var[2])*_lengthScale;
+                        _length = double.Parse(var[0], CultureInfo.InvariantCulture)*_lengthScale;
+                        _beam = double.Parse(var[1], CultureInfo.InvariantCulture)*_lengthScale;
+                        _draft = double.Parse(var[2], CultureInfo.InvariantCulture)*_lengthScale;
                     }
                     else
                         return false;
@@ -143,8 +144,8 @@ namespace Norsavan.ProductModel
                     {
                         // The centre-of-gravity values get the same length scaling as the hull
                         // sizes.
-                        _lcg = double.Parse(var[0])*_lengthScale;
-                        _vcg = double.Parse(var[1])*_lengthScale;
+                        _lcg = double.Parse(var[0], CultureInfo.InvariantCulture)*_lengthScale;
+                        _vcg = double.Parse(var[1], CultureInfo.InvariantCulture)*_lengthScale;
                     }
                     else
                         return false;
@@ -259,12 +260,12 @@ namespace Norsavan.ProductModel
                                 var = reader.ReadLine().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                                 if (var.Length == 3)
                                 {
-                                    double spd = (double.Parse(var[0])*vConv);
+                                    double spd = (double.Parse(var[0], CultureInfo.InvariantCulture)*vConv);
                                     // The file heading is rotated by pi and wrapped back into the
                                     // 0 to 2*pi range. For example, 0 becomes pi and pi becomes 0
                                     // (or 2*pi, depending on how the wrap treats the boundary).
-                                    double head = MathUtil.FitToCircularRange((double.Parse(var[1])+Math.PI), 0, 2*Math.PI);
-                                    double freq = (double.Parse(var[2])*tConv);
+                                    double head = MathUtil.FitToCircularRange((double.Parse(var[1], CultureInfo.InvariantCulture)+Math.PI), 0, 2*Math.PI);
+                                    double freq = (double.Parse(var[2], CultureInfo.InvariantCulture)*tConv);
                                     // Values are de-duplicated by exact double equality and kept
                                     // in order of first appearance. The position of a value in
                                     // each list is assumed to equal the loop index used for the
@@ -298,8 +299,8 @@ namespace Norsavan.ProductModel
                                         // selects the array slot, so rows are expected in response
                                         // order.
                                         int responseIdx  = int.Parse(var[0])-1;
-                                        double amplitude = double.Parse(var[1]);
-                                        double phase     = double.Parse(var[2]);
+                                        double amplitude = double.Parse(var[1], CultureInfo.InvariantCulture);
+                                        double phase     = double.Parse(var[2], CultureInfo.InvariantCulture);
                                         // Only responses whose units are exactly "m" get the
                                         // length scale. All other responses keep the values from
                                         // the file.
@@ -634,8 +635,8 @@ namespace Norsavan.ProductModel
             // scaling the modulus by powers of w_e.
             double mod = Complex.Modulus(rao);
             double phs = Complex.Arg(rao);
-            double rvel = -mod * w * Math.Cos(phs);
-            double ivel = mod * w * Math.Sin(phs);
+            double rvel = -mod * w * Math.Sin(phs);
+            double ivel = mod * w * Math.Cos(phs);
             return new Complex(rvel,ivel);
         }
 
