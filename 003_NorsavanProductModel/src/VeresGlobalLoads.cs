@@ -678,8 +678,8 @@ namespace Norsavan.ProductModel
 
         void CreateEnumeration()
         {
-            // Appends to the list rather than replacing it, so reading twice into the same
-            // instance accumulates sets from both files.
+            // The list is replaced, so reading twice into the same instance keeps only the last file's sets.
+            _transferFunctions.Clear();
             foreach (RAOLoadDataSet LoadRun in this)
                 _transferFunctions.Add(LoadRun);
         }

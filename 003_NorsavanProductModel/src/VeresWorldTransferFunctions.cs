@@ -247,6 +247,7 @@ namespace Norsavan.ProductModel {
     }
 
     private void CreateEnumeration () {
+      _transferFunctionList.Clear ();
       foreach (RAOMotionDataSet rao in this) {
         _transferFunctionList.Add (rao);
       }
@@ -344,9 +345,9 @@ namespace Norsavan.ProductModel {
       double we = w - w * w * Math.Cos (_headings[headingI]) * _speeds[speedI] / Gravity;
       double mod = Complex.Modulus (v);
       double arg = Complex.Arg (v);
-      // The velocity multiplies the modulus by we and flips the sign of the real part only.
-      double Re = -mod * we * Math.Cos (arg);
-      double Im = mod * we * Math.Sin (arg);
+      // The velocity is i·we times the response, so the phase advances by a quarter turn.
+      double Re = -mod * we * Math.Sin (arg);
+      double Im = mod * we * Math.Cos (arg);
       return new Complex (Re, Im);
     }
 
