@@ -93,6 +93,7 @@ namespace Norsavan.ProductModel
                     _symmetry |= PlaneOfSymmetry.XYPlane;
                 else
                     _symmetry &= (PlaneOfSymmetry.XZPlane | PlaneOfSymmetry.YZPlane);
+                _recomputeRequired = true;
             }
         }
 
@@ -112,6 +113,7 @@ namespace Norsavan.ProductModel
                     _symmetry |= PlaneOfSymmetry.XZPlane;
                 else
                     _symmetry &= (PlaneOfSymmetry.XYPlane | PlaneOfSymmetry.YZPlane);
+                _recomputeRequired = true;
             }
         }
 
@@ -130,6 +132,7 @@ namespace Norsavan.ProductModel
                     _symmetry |= PlaneOfSymmetry.YZPlane;
                 else
                     _symmetry &= (PlaneOfSymmetry.XYPlane | PlaneOfSymmetry.XZPlane);
+                _recomputeRequired = true;
             }
         }
 
@@ -376,16 +379,10 @@ namespace Norsavan.ProductModel
             {
                 mid = _loops[i].Midpoint;
                 // Midpoint on the base loop always returns the origin unless a subclass overrides
-                // it, so for such loops both the inflow sample and the induced sum are taken at
-                // the origin.
+                // it, so for such loops the inflow sample is taken at the origin.
+                // The loop adds its own induced term at each segment midpoint, so only the
+                // sampled free stream is passed in.
                 effectiveInflow = inflowFunc(mid.X);
-                for (int j = 0; j < _loops.Count; j++)
-                {
-                    // The induced velocity of the whole lattice is added to the sampled free
-                    // stream. The loop then adds its own induced term at each segment midpoint, so
-                    // the induced velocity is counted twice.
-                    effectiveInflow += _loops[j].Gamma * _loops[j].InfluenceAtPosition(mid);
-                }
                 total += _loops[i].EvaluateCirculationForce(rho, effectiveInflow, out m);
                 moment += m;
             }
