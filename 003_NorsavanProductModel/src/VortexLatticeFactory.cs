@@ -211,7 +211,7 @@ namespace Norsavan.ProductModel
                     {
                         // Correct the camber height
                         double phi =
-                            System.Math.Asin((xp + 0.5 * chord - 0.25 * local_chord / nchord) / rCamber);
+                            System.Math.Asin((-local_chord * v + 0.5 * chord - 0.25 * local_chord / nchord) / rCamber);
                         // zw is the height of the arc above its ends. It equals maxCamberAmtCr
                         // when phi is zero, that is, at mid root chord.
                         double zw = maxCamberAmtCr - rCamber * (1.0 - System.Math.Cos(phi));
@@ -240,7 +240,8 @@ namespace Norsavan.ProductModel
                     double yp = 0.5 * (puv[i, j].Y + puv[i, jp1].Y);
                     double zp = 0.5 * (puv[i, j].Z + puv[i, jp1].Z);
                     // Add the camber height
-                    double phi = System.Math.Asin((xp + 0.5 * chord) / rCamber);
+                    double xle = 0.5 * (puv[0, j].X + puv[0, jp1].X);
+                    double phi = System.Math.Asin((xp - xle + 0.5 * chord) / rCamber);
                     double zw = maxCamberAmtCr - rCamber * (1.0 - System.Math.Cos(phi));
                     cm = new Point3DVal(xp, yp, zp + zw);
                     vL.AddHorseshoeVortex(index2, index1, downstream, cm);
@@ -300,9 +301,11 @@ namespace Norsavan.ProductModel
 
             for (int i = (spanSymmetry ? -nSpanSegments : 0); i <= nSpanSegments; i++)
             {
-                // Both halves sample the same curve parameter |i|/n. Negative stations are
-                // mirrored below, so the curves describe one half only.
-                double s = (double)System.Math.Abs(i) / (double)nSpanSegments;
+                // Both halves sample the same curve parameter, with station zero at the center
+                // when mirrored. Negative stations are mirrored below, so the curves describe one half only.
+                double s = spanSymmetry
+                    ? 1.0 - (double)System.Math.Abs(i) / (double)nSpanSegments
+                    : (double)System.Math.Abs(i) / (double)nSpanSegments;
                 if (! leadingEdge.Evaluate(s, out le))
                     throw new InvalidOperationException(string.Format("Leading edge evaluation failed at s={0}", s.ToString()));
                 if (! trailingEdge.Evaluate(s, out te))
@@ -319,7 +322,7 @@ namespace Norsavan.ProductModel
                 spanwiseLoading.Add(Vector3DVal.Normalize(chord));
                 // If the product means the cross product, the camber offset is perpendicular to
                 // both the chord and +Y. That holds only while the chord is not parallel to Y.
-                Vector3DVal ny = chord * Vector3DVal.UnitY;
+                Vector3DVal ny = Vector3DVal.Normalize(chord * Vector3DVal.UnitY);
                 double chordLen = chord.Length;
                 for (int j = 0; j <= nChordSegments; j++)
                 {
