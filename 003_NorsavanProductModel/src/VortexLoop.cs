@@ -179,21 +179,29 @@ namespace Norsavan.ProductModel
                 if (_lattice.HasXYPlaneSymmetry)
                 {
                     // The mirror image is taken by reflecting the evaluation point rather than the
-                    // segment. With two or more planes active, the combined images (such as the
-                    // point reflected in both) are not added.
+                    // segment, and the velocity found there is reflected back. With two or more
+                    // planes active, the combined images are added below.
                     evalPoint = new Point3DVal(position.X, position.Y, -position.Z);
-                    V += v.InfluenceAtPosition(evalPoint);
+                    V += Reflect(v.InfluenceAtPosition(evalPoint), 1.0, 1.0, -1.0);
                 }
                 if (_lattice.HasXZPlaneSymmetry)
                 {
                     evalPoint = new Point3DVal(position.X, -position.Y, position.Z);
-                    V += v.InfluenceAtPosition(evalPoint);
+                    V += Reflect(v.InfluenceAtPosition(evalPoint), 1.0, -1.0, 1.0);
                 }
                 if (_lattice.HasYZPlaneSymmetry)
                 {
                     evalPoint = new Point3DVal(-position.X, position.Y, position.Z);
-                    V += v.InfluenceAtPosition(evalPoint);
+                    V += Reflect(v.InfluenceAtPosition(evalPoint), -1.0, 1.0, 1.0);
                 }
+                if (_lattice.HasXYPlaneSymmetry && _lattice.HasXZPlaneSymmetry)
+                    V += Reflect(v.InfluenceAtPosition(new Point3DVal(position.X, -position.Y, -position.Z)), 1.0, -1.0, -1.0);
+                if (_lattice.HasXYPlaneSymmetry && _lattice.HasYZPlaneSymmetry)
+                    V += Reflect(v.InfluenceAtPosition(new Point3DVal(-position.X, position.Y, -position.Z)), -1.0, 1.0, -1.0);
+                if (_lattice.HasXZPlaneSymmetry && _lattice.HasYZPlaneSymmetry)
+                    V += Reflect(v.InfluenceAtPosition(new Point3DVal(-position.X, -position.Y, position.Z)), -1.0, -1.0, 1.0);
+                if (_lattice.HasXYPlaneSymmetry && _lattice.HasXZPlaneSymmetry && _lattice.HasYZPlaneSymmetry)
+                    V += Reflect(v.InfluenceAtPosition(new Point3DVal(-position.X, -position.Y, -position.Z)), -1.0, -1.0, -1.0);
 
             }
             return V;
@@ -204,8 +212,8 @@ namespace Norsavan.ProductModel
         /// <summary>
         /// Evaluate the circulation force by applying the Joukowski rule to each segment, using the
         /// free stream plus the velocity induced by the lattice at the segment midpoint.
-        /// When symmetry forces are included, the moment of each mirrored control point is added and
-        /// the force is doubled for each plane of symmetry.
+        /// When symmetry forces are included, the mirror image force and moment are added for each
+        /// plane of symmetry.
         /// </summary>
         public Vector3DVal EvaluateCirculationForce( double rho, Vector3DVal inflow, out Vector3DVal moment )
         {
@@ -236,28 +244,33 @@ namespace Norsavan.ProductModel
                 if (_lattice.HasXYPlaneSymmetry)
                 {
                     arm = new Vector3DVal(cp.X, cp.Y, -cp.Z);
-                    // Each mirror adds a moment about the origin using the reflected control point
-                    // as arm and the unreflected force.
-                    moment += arm * total;
-                    scale *= 2.0;
+                    // Each mirror adds the reflected force and the reflected moment about the origin
+                    // (a moment reflects as a pseudovector).
+                    moment += Reflect(moment, -1.0, -1.0, 1.0);
+                    total += Reflect(total, 1.0, 1.0, -1.0);
                 }
                 if (_lattice.HasXZPlaneSymmetry)
                 {
                     arm = new Vector3DVal(cp.X, -cp.Y, cp.Z);
-                    moment += arm * total;
-                    scale *= 2.0;
+                    moment += Reflect(moment, -1.0, 1.0, -1.0);
+                    total += Reflect(total, 1.0, -1.0, 1.0);
                 }
                 if (_lattice.HasYZPlaneSymmetry)
                 {
                     arm = new Vector3DVal(-cp.X, cp.Y, cp.Z);
-                    moment += arm * total;
-                    scale *= 2.0;
+                    moment += Reflect(moment, 1.0, -1.0, -1.0);
+                    total += Reflect(total, -1.0, 1.0, 1.0);
                 }
             }
 
-            // The force doubles for each active plane, but only when IncludeSymmetryForces is set.
-            // The returned moment is not scaled.
+            // Mirror images are added for each active plane, but only when IncludeSymmetryForces is set.
+            // The returned moment includes the same mirror images.
             return scale * total;
+        }
+
+        private static Vector3DVal Reflect( Vector3DVal u, double sx, double sy, double sz )
+        {
+            return new Vector3DVal(sx * u.X, sy * u.Y, sz * u.Z);
         }
 
         #endregion
