@@ -287,7 +287,7 @@ namespace Norsavan.ProductModel
             double rpm = state.StateVariables[_rpmControlVariableIndex].Value;
             double speed = state.U;
 
-            double density = 88.0;
+            double density = this._environment.FluidProperties.MassDensity;
 
             double frictionResistance = 0.0;
             double tangentialForce = 0.0;
