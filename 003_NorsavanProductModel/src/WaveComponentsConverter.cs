@@ -59,10 +59,13 @@ namespace Norsavan.ProductModel
 
                 // If there is an indexer available
                 PropertyInfo prop = value.GetType().GetProperty("Item");
-                // Only indexable collections are expanded; an empty collection fails on the zeroth
-                // read below.
+                // Only indexable collections are expanded; an empty one has no rows, since element
+                // zero is read below.
                 if (null != prop)
                 {
+                    if (!(value as IEnumerable).GetEnumerator().MoveNext())
+                        return PropertyDescriptorCollection.Empty;
+
                     // The type converter is the converter for a measure.
                     TypeConverterAttribute tca = new TypeConverterAttribute(typeof(UnitConverter));
 
