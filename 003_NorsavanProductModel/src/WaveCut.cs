@@ -52,7 +52,7 @@ namespace Norsavan.ProductModel
 				{
 					// A transverse cut that does not start at zero must already run from -T to +T,
 					// e.g. start -3 with 12 samples at 0.5.
-					if (data.StartValue != -(data.StartValue + data.Count*data.Delta))
+					if (!MathUtil.IsZero(data.StartValue + (data.StartValue + data.Count*data.Delta)))
 						throw new ArgumentException("The transverse wave cut data is not symmetric about the x-axis.  The starting y value must equal the negative of the ending y value");
 
 					_truncationPoint = Math.Abs(data.StartValue);
