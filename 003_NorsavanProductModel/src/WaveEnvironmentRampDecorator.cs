@@ -126,9 +126,9 @@ namespace Norsavan.ProductModel
             // The chain rule gives d/dt = (d/du) / RampTime. For example, a slope of 1 with a 60 s
             // ramp becomes 1/60 per second.
             derivatives[1] = rampVals[1].Value / RampTime;
-            // The second derivative is read only for degrees above 1, because a degree 1 spline
-            // returns too few derivatives for index 2.
-            derivatives[2] = (RampDegree > 1) ? rampVals[2].Value / (RampTime * RampTime) : 0.0;
+            // The second derivative is read only for degrees 2 to 5, because a degree 1 spline,
+            // which is also the fallback, returns too few derivatives for index 2.
+            derivatives[2] = (RampDegree > 1 && RampDegree <= 5) ? rampVals[2].Value / (RampTime * RampTime) : 0.0;
             return true;
         }
 
@@ -143,6 +143,12 @@ namespace Norsavan.ProductModel
             out double depth, out double pressure, out Vector3DVal orbitalVelocity, out Vector3DVal orbitalAcceleration)
         {
             base.EvaluateAll(x, y, z, t, out depth, out pressure, out orbitalVelocity, out orbitalAcceleration);
+            double[] rampDerivs;
+            if (EvaluateRamp(t, out rampDerivs))
+            {
+                orbitalAcceleration = orbitalAcceleration * rampDerivs[0] + orbitalVelocity * rampDerivs[1];
+                orbitalVelocity = orbitalVelocity * rampDerivs[0];
+            }
         }
 
         public override Vector3DVal EvaluateOrbitalVelocity(
@@ -157,10 +163,9 @@ namespace Norsavan.ProductModel
                 Vector3DVal orbitalAcceleration;
                 base.EvaluateAll(x, y, z, t,
                 out depth, out pressure, out orbitalVelocity, out orbitalAcceleration);
-                // This is the ramped velocity combination used during the ramp: velocity times the
-                // ramp slope plus acceleration times the ramp value. It runs a full EvaluateAll
+                // During the ramp the velocity is scaled by the ramp value. It runs a full EvaluateAll
                 // and ignores the filter argument.
-                return orbitalVelocity * rampDerivs[1] + orbitalAcceleration * rampDerivs[0];
+                return orbitalVelocity * rampDerivs[0];
             }
             else
                 return base.EvaluateOrbitalVelocity(x, y, z, t, filter);
@@ -180,7 +185,7 @@ namespace Norsavan.ProductModel
                 double waveHeight = EvaluateWaveHeight(x, y, t);
                 base.EvaluateAll(x, y, waveHeight - MathUtil.EffZero, t,
                 out depth, out pressure, out orbitalVelocity, out orbitalAcceleration);
-                return orbitalVelocity * rampDerivs[1] + orbitalAcceleration * rampDerivs[0];
+                return orbitalVelocity * rampDerivs[0];
             }
             else
                 return base.EvaluateOrbitalVelocityAtFreeSurface(x, y, t);
