@@ -127,7 +127,7 @@ namespace Norsavan.ProductModel
                 throw new ArgumentException("The two transverse wave cuts must have the same starting value or tuncation point.");
             }
 
-            // Equal locations make sin(Su(x1 - x2)) zero, and the coefficients below divide by it.
+            // Equal locations make sin(h(x1 - x2)) zero, and the coefficients below divide by it.
             if (waveCut1.Location == waveCut2.Location)
             {
                 throw new ArgumentException("The two transverse wave cuts must be from different locations.  That is, they must have differnt x values.");
@@ -141,7 +141,7 @@ namespace Norsavan.ProductModel
             double x2 = waveCut2.Location;
             // The difference x1 - x2 also has to keep this sine away from zero, or comp1 and comp2
             // grow without bound.
-            double sin = Math.Sin(Su(x1 - x2));
+            double sin;
             double u;                 // dimensionless location
             double h;                 // dimensional wavenumber (rad/m)
             double dodd;              // Dodd's correction factor
@@ -165,6 +165,7 @@ namespace Norsavan.ProductModel
                 // 0.1, 0.2, ...
                 u = start + i * delta;              // u (dimensionless)
                 h = Su(u);                          // u/b (dimensional)
+                sin = Math.Sin(h * (x1 - x2));
                 // Dodd's factor rises from 0.5 at u = 0 toward 1 as u grows, e.g. u = 1 gives
                 // sqrt(5)/(1+sqrt(5)) ≈ 0.691.
                 dodd = Math.Sqrt(1 + 4 * u * u) /   // Dodd's correction factor
@@ -179,7 +180,7 @@ namespace Norsavan.ProductModel
                 c1_i = waveCut1.ComplexSpectrum[i].Imaginary;
                 c2_i = waveCut2.ComplexSpectrum[i].Imaginary;
                 // Real and imaginary parts of the two cuts are combined with the phase of the
-                // other cut's location, scaled by the common sine.
+                // other cut's location, scaled by the sine for this wavenumber.
                 comp1 = (2 * c1_r * two_coefficients - 2 * c2_r * one_coefficients) / sin;
                 comp2 = (-2 * c1_i * two_coefficients + 2 * c2_i * one_coefficients) / sin;
 
