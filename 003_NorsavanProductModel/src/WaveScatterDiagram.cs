@@ -81,7 +81,7 @@ namespace Norsavan.ProductModel
                     retVal = (_probabilities[_waveHeights[waveHeight].Index,
                         _wavePeriods[wavePeriod].Index]) / (int)this.Total;
                 // For example, a stored value of 12.5 in a percent diagram reads back as 0.125.
-                if(_type == WaveScatterDiagramType.Percent)
+                if(_type == WaveScatterDiagramType.Percentages)
                     // This returns a fraction.
                     retVal = (_probabilities[_waveHeights[waveHeight].Index,
                         _wavePeriods[wavePeriod].Index]) / 100.0;
