@@ -181,10 +181,11 @@ namespace Norsavan.ProductModel
             _scaledAmp = new double[this._waveComponents.Count];
             _timePhase = new double[this._waveComponents.Count];
 
-            // Assigning the seed through the property re-randomizes component phases when the seed
-            // is non-negative; the backing field already holds the same value, so here the
-            // setter's equality check skips that.
-            PhaseSeed = _phaseSeed;
+            // Component phases are re-randomized from the seed when the seed is non-negative.
+            if (_phaseSeed >= 0)
+            {
+                GravityWaveFactory.ChangeWavePhases(_waveComponents, _phaseSeed);
+            }
         }
 
         /// <summary>
