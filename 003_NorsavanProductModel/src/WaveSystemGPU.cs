@@ -565,6 +565,8 @@ kernel void Wave(
 			)
 		{
 			int index = thread.threadIdx.x + thread.blockIdx.x * thread.blockDim.x;
+			if (index >= nPoints)
+				return;
 			int resultIndex = index * 9;
 
 			// local copy of xyzt
@@ -578,8 +580,8 @@ kernel void Wave(
 
 			float arg;
 
-			// Surplus threads in the last block skip the sums but still run the reads and writes
-			// outside this guard.
+			// Surplus threads in the last block have already returned before any reads or
+			// writes.
 			if (index < nPoints)
 			{
 				for (int i = 0; i < nWaves; i++)
