@@ -224,9 +224,11 @@ public abstract class WindEnvironmentBase : EntityBase, IWindEnvironment
         {
             if (this._mutability.IsMutable)
             {
-                // The new object is not subscribed to, so its own later changes raise no notice
+                // The handler is moved to the new object so its own later changes raise a notice
                 // from this environment.
+                if (this._fluidProperties != null) this._fluidProperties.PersistableStateChanged -= this.WindEnvPersistableStateChanged;
                 this._fluidProperties = value;
+                if (value != null) value.PersistableStateChanged += this.WindEnvPersistableStateChanged;
                 this.RaiseNotifyPersistablePropertyChanged("FluidProperties");
             }
         }
@@ -243,7 +245,9 @@ public abstract class WindEnvironmentBase : EntityBase, IWindEnvironment
         {
             if (this._mutability.IsMutable)
             {
+                if (this._gravity != null) this._gravity.PersistableStateChanged -= this.WindEnvPersistableStateChanged;
                 this._gravity = value;
+                if (value != null) value.PersistableStateChanged += this.WindEnvPersistableStateChanged;
                 this.RaiseNotifyPersistablePropertyChanged("Gravity");
             }
         }
