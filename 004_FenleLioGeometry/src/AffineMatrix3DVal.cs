@@ -745,9 +745,8 @@ namespace FenleLio.Geometry
                     return false;
                 }
 
-                // The projection uses only the X and Y axes and no offset. Its Z is derived as X ×
-                // Y.
-                AffineMatrix3DVal projMtx = new AffineMatrix3DVal(XAxis, YAxis, new Point3DVal());
+                // The projection uses the X, Y and Z axes as stored and no offset.
+                AffineMatrix3DVal projMtx = new AffineMatrix3DVal(_m11, _m12, _m13, _m21, _m22, _m23, _m31, _m32, _m33, 0, 0, 0);
 
                 // The images of the unit points are the rows of projMtx. p4 is the image of the
                 // origin and is subtracted to get the images of the basis vectors.
