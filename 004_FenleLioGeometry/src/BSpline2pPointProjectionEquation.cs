@@ -113,8 +113,8 @@ namespace FenleLio.Geometry
             resultantJacobian[1, 0] = resultantJacobian[0, 1];
             resultantJacobian[1, 1] = sv.Length*sv.Length + Vector3DVal.DotProduct(_r, svv);
 
-            _u.Value = resultant[0];
-            _v.Value = resultant[1];
+            _u.Value = u;
+            _v.Value = v;
 
             // Copies are kept so Jacobian and Resultant return the last evaluation even if the
             // caller reuses its buffers.
@@ -193,7 +193,7 @@ namespace FenleLio.Geometry
         {
             var newResultant = new double[2];
             // The Jacobian is written into the stored matrix from the previous evaluation.
-            Evaluate(stateVector, newResultant, _resultantJacobian);
+            Evaluate(stateVector, newResultant, _resultantJacobian ?? new Matrix(2, 2));
             _resultant = new ColumnVector(newResultant);
             return true;
         }
