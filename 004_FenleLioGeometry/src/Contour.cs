@@ -278,9 +278,10 @@ namespace FenleLio.Geometry
 
          // Index 0 splits the closing edge, which is the last edge, not edge -1.
          int edgeIndex = (index == 0) ? _edgeList.Count - 1 : index - 1;
-         _edgeList[edgeIndex].Normal = normalLow;
+         ContourEdge splitEdge = _edgeList[edgeIndex];
+         splitEdge.Normal = normalLow;
          _edgeList.Insert(index, new ContourEdge(normalHigh));
-         _edgeList[index].AddAttributeRange(_edgeList[edgeIndex].GetInstanceAttributes());
+         _edgeList[index].AddAttributeRange(splitEdge.GetInstanceAttributes());
 
          OnGeometryChanged();
          this.RaiseNotifyPersistableStateChanged();
@@ -529,7 +530,7 @@ namespace FenleLio.Geometry
             if (orig._vertexList[nextIntersectionIndex].Value.DistanceTo(intersections[nextIntersectionIndexIntersections]) < tol)
             {
                // move to the start of the curve and go to the next
-               int nextCurveStartInIntersectionsIndex = (nextIntersectionIndexIntersections + 1) % (intersections.Count - 1); // get next edge (not end of next edge)
+               int nextCurveStartInIntersectionsIndex = (nextIntersectionIndexIntersections + 1) % intersections.Count; // get next edge (not end of next edge)
                while (orig._vertexList[nextIntersectionIndex].Value.DistanceTo(intersections[nextCurveStartInIntersectionsIndex]) > tol) // invariant is start of edge
                {
                   pointList.Add(orig._vertexList[nextIntersectionIndex]);
@@ -1190,7 +1191,7 @@ namespace FenleLio.Geometry
          }
 
          // Find out which cell it's in
-         for (int i = 1; i < _vertexList.Count; i++)
+         for (int i = 1; i <= _vertexList.Count; i++)
          {
             double v0 = i - 1;
             double v1 = i;
@@ -1201,7 +1202,7 @@ namespace FenleLio.Geometry
                // Send back a blend
                double dblend = (s - v0) / (v1 - v0);
 
-               pointOnCurve = Point3DVal.Blend(_vertexList[i - 1].Value, _vertexList[i].Value, dblend);
+               pointOnCurve = Point3DVal.Blend(_vertexList[i - 1].Value, _vertexList[i % _vertexList.Count].Value, dblend);
                return true;
             }
          }
