@@ -58,6 +58,7 @@ namespace FenleLio.Geometry
                     // The first placement is the reference frame, and each section's rotation is
                     // measured against its x axis.
                     Vector3DVal localXInOCP = ocp.TransformVector(Vector3DVal.UnitX);
+                    Vector3DVal localYInOCP = ocp.TransformVector(Vector3DVal.UnitY);
 
                     double It = 0.0;
                     double Ir = 0.0;
@@ -66,8 +67,10 @@ namespace FenleLio.Geometry
                     for (int i = 0; i < localPlacements.Count; i++)
                     {
                         totalArea += localAreas[i];
-                        double localAngleToOCP = Vector3DVal.AngleBetween(
-                            localPlacements[i].TransformVector(Vector3DVal.UnitX), localXInOCP);
+                        Vector3DVal localX = localPlacements[i].TransformVector(Vector3DVal.UnitX);
+                        double localAngleToOCP = Vector3DVal.AngleBetween(localX, localXInOCP);
+                        if (Vector3DVal.AngleBetween(localX, localYInOCP) < 0.5 * Math.PI)
+                            localAngleToOCP = -localAngleToOCP;
                         Point3DVal origInOCP = ocp.Inverse.TransformPoint(localPlacements[i].Origin);
                         // A section origin that lies off the reference plane cannot be combined in
                         // 2D.
@@ -161,7 +164,7 @@ namespace FenleLio.Geometry
                 double zScale = 1.0;
                 while ((data = sr.ReadLine()) != null)
                 {
-                    if (readSections)
+                    if (readSections && string.Compare(data, "$END ENTITY", ignoreCase: true) != 0)
                     {
                         // Units and coordinate system are honoured only before the first $CURVE in
                         // the entity; later ones are treated as ordinary lines.
@@ -318,6 +321,8 @@ namespace FenleLio.Geometry
                         readEntity = false;
                         readSections = false;
                         haveCurve = false;
+                        xScale = yScale = zScale = 1.0;
+                        reverseX = reverseY = reverseZ = false;
                     }
                 }
             }
