@@ -100,8 +100,12 @@ namespace FenleLio.Geometry
         public void IncludeExtent(IExtent2d extent)
         {
             // Including the two corners is enough because every point of an axis-aligned box lies
-            // between them. Including an empty, inverted extent adds infinite coordinates to this
-            // one.
+            // between them. An empty, inverted extent is skipped, so it adds nothing to this one.
+            if (!(extent.Min.X <= extent.Max.X && extent.Min.Y <= extent.Max.Y))
+            {
+                return;
+            }
+
             this.IncludePoint(extent.Min);
             this.IncludePoint(extent.Max);
         }

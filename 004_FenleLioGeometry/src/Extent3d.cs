@@ -129,6 +129,9 @@ namespace FenleLio.Geometry
 
         public void IncludeExtent(IExtent3d ext)
         {
+            Point3DVal extMin = ext.Min, extMax = ext.Max;
+            if (!((extMin.X <= extMax.X) && (extMin.Y <= extMax.Y) && (extMin.Z <= extMax.Z)))
+                return;
             IncludePoint(ext.Min);
             IncludePoint(ext.Max);
         }
