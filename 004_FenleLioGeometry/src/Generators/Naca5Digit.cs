@@ -197,10 +197,10 @@ namespace FenleLio.Geometry.Generators
                 // ordinate is given by the above equation.
                 y[i] = (0.2969 * Math.Sqrt(x[i]) - 0.1260 * x[i] - 0.3516 * Math.Pow(x[i], 2) + 0.2843 * Math.Pow(x[i], 3) - 0.1015 * Math.Pow(x[i], 4)) * thickness / 0.2;
 
-                // The camber line is a cubic ahead of maxCamberPoint and linear in (1 - x) behind
+                // The camber line is a cubic ahead of maxCamber and linear in (1 - x) behind
                 // it, reaching zero at x = 1.
-                if (x[i] < maxCamberPoint)
-                    yc[i] = camberFactor / 6 * (Math.Pow(maxCamberPoint, 3) - 3 * maxCamber * Math.Pow(x[i], 2) + Math.Pow(maxCamber, 2) * (3 - maxCamber) * x[i]);
+                if (x[i] < maxCamber)
+                    yc[i] = camberFactor / 6 * (Math.Pow(x[i], 3) - 3 * maxCamber * Math.Pow(x[i], 2) + Math.Pow(maxCamber, 2) * (3 - maxCamber) * x[i]);
                 else
                     yc[i] = camberFactor / 6 * Math.Pow(maxCamber, 3) * (1 - x[i]);
             }
