@@ -72,10 +72,10 @@ namespace FenleLio.Geometry
                     AppendIfNotNull(data, AppendValue(builder, FormatDouble(cp.Z) + ",", string.Format("{0}P{1,7}", sequenceIndex.ToString("D7"), data.Count + 1)));
                 }
 
-                Extent1d domain = uKnots.Extent;
+                Extent1d domain = vKnots.Extent;
                 AppendIfNotNull(data, AppendValue(builder, FormatDouble(domain.Min) + ",", string.Format("{0}P{1,7}", sequenceIndex.ToString("D7"), data.Count + 1)));
                 AppendIfNotNull(data, AppendValue(builder, FormatDouble(domain.Max) + ",", string.Format("{0}P{1,7}", sequenceIndex.ToString("D7"), data.Count + 1)));
-                domain = vKnots.Extent;
+                domain = uKnots.Extent;
                 AppendIfNotNull(data, AppendValue(builder, FormatDouble(domain.Min) + ",", string.Format("{0}P{1,7}", sequenceIndex.ToString("D7"), data.Count + 1)));
                 // The final value ends with a semicolon, which closes the entity's parameter data.
                 AppendIfNotNull(data, AppendValue(builder, FormatDouble(domain.Max) + ";", string.Format("{0}P{1,7}", sequenceIndex.ToString("D7"), data.Count + 1)));
@@ -99,7 +99,7 @@ namespace FenleLio.Geometry
             str.WriteLine(",                                                                       G      5");
             str.WriteLine("1.0E0,6,1HM,1,0.254E0,{0},                                 G      6", dateString);
             str.WriteLine("0.001E0,                                                                G      7");
-            str.WriteLine(Create80CharLine(FormatDouble(maxCoordinate), "G      8"));
+            str.WriteLine(Create80CharLine(FormatDouble(maxCoordinate) + ",", "G      8"));
             str.WriteLine(",                                                                       G      9");
             str.WriteLine(",                                                                       G     10");
             str.WriteLine("10,0,{0};                                                  G     11", dateString);
