@@ -423,6 +423,7 @@ namespace FenleLio.Geometry
                 _vertexList[i] = axis2Placement.TransformPoint(_vertexList[i]);
             }
             OnGeometryChanged();
+            InvalidateTopology();
         }
         public override bool CanTransform(ITransformation transformation)
         {
@@ -437,6 +438,7 @@ namespace FenleLio.Geometry
                 _vertexList[i] = transformation.TransformPoint(_vertexList[i]);
             }
             OnGeometryChanged();
+            InvalidateTopology();
         }
 
         public override IGeometry GetPlacedGeometry(IAxis2Placement axis2Placement)
@@ -858,8 +860,8 @@ namespace FenleLio.Geometry
             // Add the triangles, and perform the addition.
             c.AddClip(subjects);
 
-            // EvenOdd fill is used here, unlike the NonZero union in ClipCreateSilhouettePolygons.
-            if (!c.Execute(ClipType.Union, FillRule.EvenOdd, solution))
+            // NonZero fill is used here, as in the union in ClipCreateSilhouettePolygons.
+            if (!c.Execute(ClipType.Union, FillRule.NonZero, solution))
             {
                 throw new InvalidOperationException(string.Format("Clipper failed on geometry panel"));
             }
