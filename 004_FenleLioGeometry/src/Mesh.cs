@@ -180,10 +180,11 @@ namespace FenleLio.Geometry
 				throw new ArgumentException("Attempt to assign 3rd face use to AnalysisEdge (eg. self-intersecting mesh)");
 			}
 
-			// Only the vertex pair and faces are kept. The reverse flag is recomputed as false,
-			// and edge1's aux vertex is dropped.
-			return new MeshEdge(edge1.LowVertex, edge1.HighVertex,
-				edge1.Face, edge2.Face);
+			// The vertex pair is passed in edge1's original order so its reverse flag is kept,
+			// along with edge1's aux vertex.
+			return new MeshEdge(edge1.ReverseOrder ? edge1.HighVertex : edge1.LowVertex,
+				edge1.ReverseOrder ? edge1.LowVertex : edge1.HighVertex,
+				edge1.Face, edge2.Face, edge1.AuxVertex);
 		}
 
 		#endregion
