@@ -474,8 +474,8 @@ namespace FenleLio.Geometry
         {
             // Neither cylinder has caps, and the inner one is flipped so that its surface faces
             // the bore.
-            var outer = MeshFactory.Cylinder(length, od, numberDivisions, false, false);
-            var inner = MeshFactory.Cylinder(length, id, numberDivisions, true, false);
+            var outer = MeshFactory.Cylinder(length, od / 2, numberDivisions, false, false);
+            var inner = MeshFactory.Cylinder(length, id / 2, numberDivisions, true, false);
             var result = MeshUtility.MergeMeshes(new[] { outer, inner });
 
             // This relies on MergeMeshes appending the second mesh's vertices after the first, so
