@@ -34,12 +34,13 @@ namespace FenleLio.Geometry
           combinedMesh.AddVertex(p3d);
         }
 
-        foreach (IList<int> faceList in meshes[i].FaceLists)
+        foreach (IList<int> sourceFaceList in meshes[i].FaceLists)
         {
+          IList<int> faceList = new List<int>(sourceFaceList);
           for (int j = 0; j < faceList.Count; ++j)
           {
-            // Shifts the input mesh's own face lists in place, so the meshes passed in keep the
-            // offset indices after the merge.
+            // Shifts a copy of each face list, so the meshes passed in keep their original
+            // indices after the merge.
             faceList[j] += offset;
           }
 
