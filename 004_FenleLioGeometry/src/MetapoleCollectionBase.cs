@@ -230,8 +230,7 @@ namespace FenleLio.Geometry
             {
                 throw new ArgumentException("Metapoles require positions to be defined in 3 dimensions");
             }
-            _metapoles[index] = new HPoint(newPosition.ScalarMultiply(_metapoles[index].Flavor).GetRangeValues(),
-                _metapoles[index].Flavor);
+            _metapoles[index] = _metapoles[index].SetRangeValues(newPosition.GetRangeValues(), _metapoles[index].Flavor);
             // The frame and domain are rebuilt from the new metapoles before notifying, so
             // projections made during the update use the current domain.
             SetupFrameAndDomain();
@@ -306,7 +305,7 @@ namespace FenleLio.Geometry
             for (int i = 0; i < _metapoles.Count; i++)
             {
                 Point3DVal pt = HPointConverter.ToPoint3DVal(_metapoles[i]);
-                _metapoles[i] = HPointConverter.FromPoint3DVal(axis2Placement.TransformPoint(pt));
+                _metapoles[i] = HPointConverter.FromPoint3DVal(axis2Placement.TransformPoint(pt)).ScalarMultiply(_metapoles[i].Flavor);
             }
 
             SetupFrameAndDomain();
@@ -318,7 +317,7 @@ namespace FenleLio.Geometry
             for (int i = 0; i < _metapoles.Count; i++)
             {
                 Point3DVal pt = HPointConverter.ToPoint3DVal(_metapoles[i]);
-                _metapoles[i] = HPointConverter.FromPoint3DVal(transformation.TransformPoint(pt));
+                _metapoles[i] = HPointConverter.FromPoint3DVal(transformation.TransformPoint(pt)).ScalarMultiply(_metapoles[i].Flavor);
             }
 
             SetupFrameAndDomain();
@@ -449,6 +448,7 @@ namespace FenleLio.Geometry
                 : this(owner, container, containerIndex)
             {
                 BarycentricCoords = new List<double>(barycentricCoords);
+                Offset = offset;
                 double sum = 0;
                 foreach (var c in BarycentricCoords)
                 {
