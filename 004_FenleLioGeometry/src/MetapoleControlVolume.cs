@@ -411,11 +411,11 @@ namespace FenleLio.Geometry
             _target = target;
             _isSolved = false;
 
-            // Each parameter is bounded to 0 to 1, even though the starting guess comes from the
-            // knot extents.
-            StateVariable uStateVariable = new StateVariable( new StateVariableDescriptor( "u", new Extent1d( 0.0, 1.0 ) ), uvw[0], true );
-            StateVariable vStateVariable = new StateVariable( new StateVariableDescriptor( "v", new Extent1d( 0.0, 1.0 ) ), uvw[1], true );
-            StateVariable wStateVariable = new StateVariable( new StateVariableDescriptor( "w", new Extent1d( 0.0, 1.0 ) ), uvw[2], true );
+            // Each parameter is bounded to its knot extent, the same range the starting guess
+            // comes from.
+            StateVariable uStateVariable = new StateVariable( new StateVariableDescriptor( "u", splineFunction.GetKnotVector( 0 ).Extent ), uvw[0], true );
+            StateVariable vStateVariable = new StateVariable( new StateVariableDescriptor( "v", splineFunction.GetKnotVector( 1 ).Extent ), uvw[1], true );
+            StateVariable wStateVariable = new StateVariable( new StateVariableDescriptor( "w", splineFunction.GetKnotVector( 2 ).Extent ), uvw[2], true );
             _state = new State();
             _state.AddStateVariable( uStateVariable );
             _state.AddStateVariable( vStateVariable );
