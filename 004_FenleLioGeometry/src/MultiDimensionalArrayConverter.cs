@@ -80,6 +80,8 @@ namespace FenleLio.Geometry
             // Let's build a list of array element descriptors.
             //
             PropertyDescriptorCollection props = new PropertyDescriptorCollection(null);
+            if (arr.Length == 0)
+                return props;
             // Odometer walk. The last dimension moves fastest. When a dimension reaches its upper
             // bound it rolls back to its lower bound and the next dimension to the left moves up
             // by one.
@@ -96,10 +98,10 @@ namespace FenleLio.Geometry
                 }
                 name += "]";
 
-                // The property type comes from the element's runtime type, so a null element would
-                // throw here.
+                // The property type comes from the array's declared element type, so a null element
+                // is also handled.
                 props.Add(new ArrayElementDescriptor(arr.GetType(), name,
-                    arr.GetValue(indices).GetType(), indices,
+                    arr.GetType().GetElementType(), indices,
                     context.PropertyDescriptor.IsReadOnly));
 
                 // Move to the next location in the array.
@@ -165,6 +167,9 @@ namespace FenleLio.Geometry
                     indices[r] = lowerBounds[r];
                 }
 
+                if (arr.Length == 0)
+                    return representation + new string('}', arr.Rank);
+
                 for (;;)
                 {
                     representation +=
@@ -174,7 +179,7 @@ namespace FenleLio.Geometry
                     // The separator is rebuilt for each element. Every dimension that closes adds
                     // "}" to the output and "{" to the separator, so the next group opens at the
                     // matching depth.
-                    string sep = culture.TextInfo.ListSeparator;
+                    string sep = (culture ?? CultureInfo.CurrentCulture).TextInfo.ListSeparator;
 
                     int activeIdx = arr.Rank - 1;
 
