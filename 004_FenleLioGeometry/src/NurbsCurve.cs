@@ -51,11 +51,15 @@ namespace FenleLio.Geometry
         }
 
         /// <summary>
-        /// Only the count of the list sizes the curve; the point values themselves are not copied
-        /// in, so the control points keep whatever the base sets up.
+        /// The count of the list sizes the curve, and each supplied point value is copied into
+        /// the matching control point.
         /// </summary>
         public NurbsCurve(int degree, IList<Point3DVal> controlPoints) : base(1, new int[]{degree}, new int[]{controlPoints.Count})
         {
+            for (int i = 0; i < GetControlPointCount(0); i++)
+            {
+                this[i].Value = controlPoints[i];
+            }
             _geomID = new GeomIDImpl(this);
         }
 
