@@ -113,8 +113,9 @@ namespace FenleLio.Geometry
 
                 if (Vector3DVal.AreParallel(normal, Vector3DVal.UnitZ))
                 {
-                    // Special case, normal is parallel to z-axis (identity transform basis vectors)
-                    _affineMatrix = new AffineMatrix3DVal(Vector3DVal.UnitX, Vector3DVal.UnitY, vpoint);
+                    // Special case, normal is parallel to z-axis; the sign of the normal flips the local Y axis
+                    double sign = System.Math.Sign(Vector3DVal.DotProduct(normal, Vector3DVal.UnitZ));
+                    _affineMatrix = new AffineMatrix3DVal(Vector3DVal.UnitX, new Vector3DVal(0, sign, 0), vpoint);
                 }
                 else
                 {
@@ -357,11 +358,11 @@ namespace FenleLio.Geometry
 
         public void ReverseOrder(int direction)
         {
-            // Turns the frame a quarter turn about its normal, then swaps the bound corners.
+            // Turns the frame a quarter turn about its normal, then remaps the bounds into the turned frame.
             _affineMatrix = AffineMatrix3DVal.RotateAboutAxisAtPoint(_affineMatrix, System.Math.PI / 2.0, _affineMatrix.Offset, _affineMatrix.ZAxis);
             Point2DVal tempPt = _bound.Min;
-            _bound.Min = _bound.Max;
-            _bound.Max = tempPt;
+            _bound.Min = new Point2DVal(tempPt.Y, -_bound.Max.X);
+            _bound.Max = new Point2DVal(_bound.Max.Y, -tempPt.X);
         }
 
         #endregion
@@ -646,9 +647,9 @@ namespace FenleLio.Geometry
 
             AffineMatrix3DVal newMatrix = _affineMatrix * axis2Placement.Value;
 
-            // A new plane built from point and normal gets freshly derived in-plane axes. Its (u,
-            // v) frame can differ from this one even though the bounds are copied.
-            Plane pln = new Plane(newMatrix.Offset, newMatrix.ZAxis);
+            // The new plane keeps the placed frame, so its (u, v) frame matches the copied bounds.
+            Plane pln = new Plane();
+            pln._affineMatrix = newMatrix;
             pln.SetBoundedExtent(this._bound);
             return pln;
         }
@@ -669,9 +670,11 @@ namespace FenleLio.Geometry
 
             AffineMatrix3DVal newMatrix = new AffineMatrix3DVal(xAxis, yAxis, offset);
 
-            // Unlike Transform, the copy built here keeps neither the in-plane axes nor the
-            // bounds.
-            return new Plane(newMatrix.Offset, newMatrix.ZAxis);
+            // Like Transform, the copy built here keeps the in-plane axes and the bounds.
+            Plane pln = new Plane();
+            pln._affineMatrix = newMatrix;
+            pln._bound = new Extent2d(_bound);
+            return pln;
         }
 
         /// <summary>
