@@ -143,7 +143,7 @@ namespace FenleLio.Geometry
     {
       UnitAttribute? unitAttrib = null;
       bool unitsIsReadOnly = false;
-      if (null != context)
+      if (null != context && null != context.PropertyDescriptor)
       {
         unitAttrib = context.PropertyDescriptor.Attributes[typeof(UnitAttribute)] as UnitAttribute;
         unitsIsReadOnly = context.PropertyDescriptor.IsReadOnly;

@@ -149,7 +149,7 @@ namespace FenleLio.Geometry
             // UnitAttribute are passed on only when the owning property has a UnitAttribute.
             FenleLio.Framework.UnitAttribute unitAttr = null;
             bool isReadOnly = false;
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
             {
                 unitAttr = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                 isReadOnly = context.PropertyDescriptor.IsReadOnly;

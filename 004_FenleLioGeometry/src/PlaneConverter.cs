@@ -50,11 +50,11 @@ namespace FenleLio.Geometry
 
 				try
 				{
-					// Normal components are parsed with the current thread culture and carry no
+					// Normal components are parsed with the invariant culture and carry no
 					// unit.
-					double xvalue = double.Parse(values[0]);
-					double yvalue = double.Parse(values[1]);
-					double zvalue = double.Parse(values[2]);
+					double xvalue = double.Parse(values[0], CultureInfo.InvariantCulture);
+					double yvalue = double.Parse(values[1], CultureInfo.InvariantCulture);
+					double zvalue = double.Parse(values[2], CultureInfo.InvariantCulture);
 					// Only the constant is dimensional. It is turned into an SI length using the
 					// unit text in the fourth part.
 					double dvalue = FenleLio.Framework.UnitScaleManager.Current.GetSIEquivalent(
@@ -92,10 +92,10 @@ namespace FenleLio.Geometry
                 FenleLio.Framework.UnitDefinition unitDef = FenleLio.Framework.UnitScaleManager.Current.SelectUnitDefinition(
                     "Length", -plane.PlaneConstant, out scaledValue);
 
-                // The output looks like "{0, 0, 1, 5 mm}". Normal components use the default
-                // ToString and get no unit.
+                // The output looks like "{0, 0, 1, 5 mm}". Normal components use the invariant
+                // culture and get no unit.
                 return string.Format("{{{0}, {1}, {2}, {3} {4}}}",
-                    plane.Normal.X.ToString(), plane.Normal.Y.ToString(), plane.Normal.Z.ToString(),
+                    plane.Normal.X.ToString(CultureInfo.InvariantCulture), plane.Normal.Y.ToString(CultureInfo.InvariantCulture), plane.Normal.Z.ToString(CultureInfo.InvariantCulture),
                     scaledValue.ToString(), unitDef.Symbol);
             }
 
@@ -112,9 +112,9 @@ namespace FenleLio.Geometry
 		public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
 		{
             FenleLio.Framework.UnitAttribute attr = null;
-            // Without a context no UnitAttribute can be found, and the constant gets only the
-            // converter.
-            if(context != null)
+            // Without a context or property descriptor no UnitAttribute can be found, and the
+            // constant gets only the converter.
+            if(context != null && context.PropertyDescriptor != null)
                 attr = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
 
 			TypeConverterAttribute typeConverter = new TypeConverterAttribute(typeof(FenleLio.Framework.UnitConverter));

@@ -181,7 +181,7 @@ namespace FenleLio.Geometry
             GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
             FenleLio.Framework.UnitAttribute attr = null;
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
                 attr = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
 
             TypeConverterAttribute typeConverter = new TypeConverterAttribute(typeof(FenleLio.Framework.UnitConverter));
