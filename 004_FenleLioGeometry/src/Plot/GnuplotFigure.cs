@@ -2,6 +2,7 @@ namespace FenleLio.Geometry.Plot
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Text;
 
@@ -384,9 +385,9 @@ namespace FenleLio.Geometry.Plot
             // Length is taken from y, so x must have at least as many entries.
             for (int i = 0; i < y.Length; i++)
             {
-                // Uses the current culture's ToString. The numbers must use a '.' decimal
+                // Uses the invariant culture's ToString. The numbers must use a '.' decimal
                 // separator for gnuplot to read them.
-                sb.Append(x[i].ToString() + " " + y[i].ToString() + "\n");
+                sb.Append(x[i].ToString(CultureInfo.InvariantCulture) + " " + y[i].ToString(CultureInfo.InvariantCulture) + "\n");
             }
 
             // " e " ends an inline '-' data block in gnuplot.
@@ -428,7 +429,7 @@ namespace FenleLio.Geometry.Plot
             {
                 for (int j = 0; j < cPlot.Y.Count; j++)
                 {
-                    data.Append(cPlot.X[i].ToString() + " " + cPlot.Y[j].ToString() + " " + cPlot[i, j].ToString() + "\n");
+                    data.Append(cPlot.X[i].ToString(CultureInfo.InvariantCulture) + " " + cPlot.Y[j].ToString(CultureInfo.InvariantCulture) + " " + cPlot[i, j].ToString(CultureInfo.InvariantCulture) + "\n");
                 }
 
                 // The blank line after each X row separates scan lines, which pm3d needs to build
@@ -443,7 +444,7 @@ namespace FenleLio.Geometry.Plot
             {
                 this._plotString.AppendLine("set size square");
                 // X is treated as the radius, so the axes span plus and minus the largest radius.
-                this._plotString.AppendLine("r = " + cPlot.X.Max.ToString());
+                this._plotString.AppendLine("r = " + cPlot.X.Max.ToString(CultureInfo.InvariantCulture));
                 this._plotString.AppendLine("dTheta = 60");
                 this._plotString.AppendLine("set xrange[-r:r]");
                 this._plotString.AppendLine("set yrange[-r:r]");
