@@ -446,7 +446,7 @@ namespace FenleLio.Geometry
         public bool Equals(IAxis2Placement other)
         {
             // An exact matrix comparison, with no tolerance; use AreEqual for a tolerant one.
-            return _affineMatrix.Equals(other.Value);
+            return other != null && _affineMatrix.Equals(other.Value);
         }
 
         #endregion

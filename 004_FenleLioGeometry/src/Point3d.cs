@@ -681,7 +681,7 @@ namespace FenleLio.Geometry
         /// <c>true</c> if the distance between the points is zero; otherwise, <c>false</c>.
         /// </returns>
         public bool Equals(IPoint3d? other)
-            => MathUtil.IsZero(Subtract(other!).Length);
+            => !(other is null) && MathUtil.IsZero(Subtract(other).Length);
 
         #endregion IEquatable<IPoint3d> Members
 
