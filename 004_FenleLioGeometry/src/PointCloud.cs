@@ -4,6 +4,7 @@ namespace FenleLio.Geometry
 
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
 
     using FenleLio.Framework;
@@ -240,9 +241,9 @@ namespace FenleLio.Geometry
                     // header, is skipped without an error.
                     if (splits.Length == 3)
                     {
-                        // double.Parse uses the current culture and throws FormatException on a
+                        // double.Parse uses the invariant culture and throws FormatException on a
                         // non-numeric field, which ends the import.
-                        newList.Add(new Point3DVal(double.Parse(splits[0]), double.Parse(splits[1]), double.Parse(splits[2])));
+                        newList.Add(new Point3DVal(double.Parse(splits[0], CultureInfo.InvariantCulture), double.Parse(splits[1], CultureInfo.InvariantCulture), double.Parse(splits[2], CultureInfo.InvariantCulture)));
                     }
                 }
             }
