@@ -357,7 +357,7 @@ public class Polygon2D
 
             // No intersection
 
-            if (xsgn1 == xsgn2 || xsgn1 == 0 || xsgn2 == 0)
+            if ((xsgn1 >= 0) == (xsgn2 >= 0))
             {
                 continue;
             }
