@@ -434,12 +434,16 @@ namespace FenleLio.Geometry
     /// </summary>
     public void AddVertex( Point3DVal vertex, double s )
     {
+      _vertexList.Add( vertex );
       if ( _parameterizationType == ParameterizationType.Specified )
       {
         _parameterList.Add( s );
+        SortVertices();
       }
-      _vertexList.Add( vertex );
-      SortVertices();
+      else
+      {
+        UpdateParameterList();
+      }
       OnGeometryChanged();
       RaiseNotifyPersistableStateChanged();
     }
@@ -762,6 +766,7 @@ namespace FenleLio.Geometry
       {
         _vertexList[i] = transformation.TransformPoint( _vertexList[i] );
       }
+      UpdateParameterList();
       OnGeometryChanged();
       RaiseNotifyPersistableStateChanged();
     }
@@ -1314,9 +1319,10 @@ namespace FenleLio.Geometry
 
     public void ReverseOrder()
     {
-      // The parameter list is not reordered. Specified values stay in their positions and stay
-      // increasing.
+      // A Specified parameter list is not reordered. Its values stay in their positions and stay
+      // increasing. Derived parameters are rebuilt from the reversed vertices.
       _vertexList = new List<Point3DVal>( Enumerable.Reverse( _vertexList ) );
+      UpdateParameterList();
       OnGeometryChanged();
       RaiseNotifyPersistableStateChanged();
     }
