@@ -391,14 +391,13 @@ namespace FenleLio.Geometry
 
         public static IQuaternion FromEuler(double pitch, double yaw, double roll)
         {
-            // Each sine and cosine uses the full angle, not half of it, so the output is generally
-            // not unit length.
-            double SP = Math.Sin(pitch);
-            double SY = Math.Sin(yaw);
-            double SR = Math.Sin(roll);
-            double CP = Math.Cos(pitch);
-            double CY = Math.Cos(yaw);
-            double CR = Math.Cos(roll);
+            // Each sine and cosine uses half the angle, so the output is unit length.
+            double SP = Math.Sin(pitch * 0.5);
+            double SY = Math.Sin(yaw * 0.5);
+            double SR = Math.Sin(roll * 0.5);
+            double CP = Math.Cos(pitch * 0.5);
+            double CY = Math.Cos(yaw * 0.5);
+            double CR = Math.Cos(roll * 0.5);
             double x = SR * CP * CY - CR * SP * SY;
             double y = CR * SP * CY + SR * CP * SY;
             double z = CR * CP * SY - SR * SP * CY;
