@@ -1094,14 +1094,18 @@ namespace FenleLio.Geometry.Topology
             }
             catch (Exception ex)
             {
-                // Any failure is printed and swallowed. Entities added before the failure stay in
+                // Any failure is printed and passed on to the caller. Entities added before the failure stay in
                 // this brep.
                 Console.WriteLine(ex.Message);
+                throw;
             }
-            // Notifications are switched back on and a single change event is raised, whether the
-            // copy finished or not.
-            _deferNotifications = false;
-            RaiseNotifyPersistableStateChanged();
+            finally
+            {
+                // Notifications are switched back on and a single change event is raised, whether the
+                // copy finished or not.
+                _deferNotifications = false;
+                RaiseNotifyPersistableStateChanged();
+            }
         }
 
         /// <summary>
