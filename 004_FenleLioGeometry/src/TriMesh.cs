@@ -207,9 +207,22 @@ namespace FenleLio.Geometry
     /// <returns>IEnumerable of integer face indices.</returns>
     public IEnumerable<int> AdjacentFaces(TriMeshVertex vertex)
     {
-      // The walk turns around the vertex from its outgoing edge through opposite and next links
-      // until it comes back to where it started.
+      // The first loop winds forward to a boundary outgoing edge if there is one; the second loop
+      // turns the other way through previous and opposite links until it reaches a boundary or
+      // comes back to where it started.
       int iEdge = vertex.OutgoingEdge;
+      if (vertex.IsUnused)
+        yield break;
+      do
+      {
+        TriMeshEdge edge = GetEdge(iEdge);
+        if (edge.IsBoundary)
+          break;
+        iEdge = GetEdge(edge.OppositeEdge).NextEdge;
+      }
+      while (iEdge != vertex.OutgoingEdge);
+
+      int iStart = iEdge;
       do
       {
         TriMeshEdge edge = GetEdge(iEdge);
@@ -218,9 +231,9 @@ namespace FenleLio.Geometry
         _ = GetFace(edge.Face);
 
         yield return edge.Face;
-        iEdge = GetEdge(edge.OppositeEdge).NextEdge;
+        iEdge = GetEdge(edge.PrevEdge).OppositeEdge;
       }
-      while (iEdge != vertex.OutgoingEdge);
+      while ((-1 != iEdge) && (iEdge != iStart));
     }
 
     /// <summary>
@@ -281,15 +294,18 @@ namespace FenleLio.Geometry
       }
       while (iEdge != vertex.OutgoingEdge);
 
-      // The second loop turns the other way and stops when it reaches a boundary (-1) or gets back
-      // to the outgoing edge.
+      // The second loop turns the other way and stops when it reaches a boundary (-1), where it
+      // also gives the last neighbour, or gets back to the edge it began from.
+      int iStart = iEdge;
       do
       {
         TriMeshEdge edge = GetEdge(iEdge);
         yield return edge.HeadVertex;
         iEdge = GetEdge(edge.PrevEdge).OppositeEdge;
+        if (-1 == iEdge)
+          yield return GetEdge(edge.PrevEdge).TailVertex;
       }
-      while ((-1 != iEdge) && (iEdge != vertex.OutgoingEdge));
+      while ((-1 != iEdge) && (iEdge != iStart));
     }
     /// <summary>
     /// Walk along the edges of a supplied face.
@@ -472,12 +488,13 @@ namespace FenleLio.Geometry
       // The slots are emptied, not deleted, so other indices stay valid until PackInternalLists
       // runs.
       TriMeshVertex vertex = GetVertex(iVertex);
+      List<int> tails = new List<int>();
 
       //Remove all faces adjacent to the vertex
-      foreach (var iFace in AdjacentFaces(vertex))
+      foreach (var iFace in AdjacentFaces(vertex).ToList())
       {
         TriMeshFace face = GetFace(iFace);
-        foreach (int iEdge in WalkBoundary(face.FirstEdge))
+        foreach (int iEdge in new[] { face.FirstEdge, GetEdge(face.FirstEdge).NextEdge, GetEdge(face.FirstEdge).PrevEdge })
         {
           TriMeshEdge edge = GetEdge(iEdge);
           if (!edge.IsBoundary)
@@ -492,9 +509,21 @@ namespace FenleLio.Geometry
           }
           //The edge is no longer needed.
           _edgeList[iEdge] = TriMeshEdge.Empty;
+          tails.Add(edge.TailVertex);
         }
         // An empty face has FirstEdge -1, and that marks it unused for packing.
         _faceList[iFace] = TriMeshFace.Empty;
+      }
+      // A vertex left pointing to an emptied edge takes another of its outgoing edges, or becomes
+      // unused if none is left.
+      foreach (int iTail in tails)
+      {
+        TriMeshVertex tail = _vertexList[iTail];
+        if (!tail.IsUnused && _edgeList[tail.OutgoingEdge].IsUnused)
+        {
+          int iOut = _edgeList.FindIndex(e => !e.IsUnused && e.TailVertex == iTail);
+          _vertexList[iTail] = iOut < 0 ? TriMeshVertex.Empty : TriMeshVertex.SetOutgoingEdge(tail, iOut);
+        }
       }
       // The empty vertex has OutgoingEdge -1, so packing drops it.
       _vertexList[iVertex] = TriMeshVertex.Empty;
@@ -827,9 +856,11 @@ namespace FenleLio.Geometry
       //Use the special positions if all valences are 5 or 6, otherwise revert to the standard points
       else
       {
-        // The eight-point stencil is used only when both ends have valence 5 or 6; any other
-        // valence falls back to the plain midpoint.
-        if (iHeadValence > 4 && iTailValence > 4 && iHeadValence < 7 && iTailValence < 7)
+        // The eight-point stencil is used only when both ends have valence 5 or 6 and both
+        // triangles have paired sides; otherwise it falls back to the plain midpoint.
+        if (iHeadValence > 4 && iTailValence > 4 && iHeadValence < 7 && iTailValence < 7
+          && !pNext.IsBoundary && !pPrevious.IsBoundary
+          && !GetEdge(pOpposite.NextEdge).IsBoundary && !GetEdge(pOpposite.PrevEdge).IsBoundary)
         {
           Points.Add(new PersistableTuple<Point3DVal, double>(pTail.Position, fMwideScale));
           Points.Add(new PersistableTuple<Point3DVal, double>(pHead.Position, fMwideScale));
