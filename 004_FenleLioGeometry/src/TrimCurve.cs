@@ -61,6 +61,11 @@ namespace FenleLio.Geometry
         public TrimCurve(int degree, IList<Point2DVal> controlPoints)
             : base(1, new int[] { degree }, new int[] { controlPoints.Count })
         {
+            for (int ii = 0; ii < GetControlPointCount(0); ii++)
+            {
+                this[ii].Value = controlPoints[ii];
+            }
+
             _geomID = new GeomIDImpl(this);
         }
 
