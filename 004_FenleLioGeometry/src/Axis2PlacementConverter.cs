@@ -141,9 +141,7 @@ namespace FenleLio.Geometry
         /// <returns>True is properties are supported, false otherwise.</returns>
         public override bool GetPropertiesSupported(ITypeDescriptorContext context)
         {
-            // context is dereferenced without a null check, so this override needs a context that
-            // has a PropertyDescriptor.
-            if (context.PropertyDescriptor.IsReadOnly)
+            if (context != null && context.PropertyDescriptor.IsReadOnly)
             {
                 return false;
             }

@@ -123,7 +123,7 @@ namespace FenleLio.Geometry
             // With no unit information, the "R" format keeps full round-trip precision and no unit
             // symbol is written.
             return string.Format("{{{0},{1}}}",
-                                 value.X.ToString("R"), value.Y.ToString("R"));
+                                 value.X.ToString("R", culture), value.Y.ToString("R", culture));
         }
         #endregion
     }
@@ -205,12 +205,11 @@ namespace FenleLio.Geometry
         }
 
         /// <summary>
-        /// The context is dereferenced without a null check. A read-only property is never
-        /// expandable.
+        /// A read-only property is never expandable.
         /// </summary>
         public override bool GetPropertiesSupported(ITypeDescriptorContext context)
         {
-            if (context.PropertyDescriptor.IsReadOnly)
+            if (context != null && context.PropertyDescriptor.IsReadOnly)
                 return false;
 
             return base.GetPropertiesSupported(context);

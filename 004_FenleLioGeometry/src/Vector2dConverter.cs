@@ -127,7 +127,7 @@ namespace FenleLio.Geometry
             // With no unit information, the "R" format keeps full round-trip precision and no unit
             // is shown.
             return string.Format("{{{0},{1}}}",
-                                 value.X.ToString("R"), value.Y.ToString("R"));
+                                 value.X.ToString("R", culture), value.Y.ToString("R", culture));
         }
         #endregion
     }
@@ -197,9 +197,8 @@ namespace FenleLio.Geometry
         /// </summary>
         public override bool GetPropertiesSupported(ITypeDescriptorContext context)
         {
-            // The context is dereferenced without a null check. Read-only properties are not
-            // expanded.
-            if (context.PropertyDescriptor.IsReadOnly)
+            // Read-only properties are not expanded.
+            if (context != null && context.PropertyDescriptor.IsReadOnly)
                 return false;
 
             return base.GetPropertiesSupported(context);
