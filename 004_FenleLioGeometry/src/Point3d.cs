@@ -145,9 +145,8 @@ namespace FenleLio.Geometry
                 throw new ArgumentNullException(nameof(axis2Placement));
             }
 
-            // This replaces the stored value directly through _value, so neither OnGeometryChanged
-            // nor the persistable-state event is raised from here.
-            _value = _value * axis2Placement.Value;
+            // Like Transform, this goes through the Value setter, so notifications are raised.
+            Value = _value * axis2Placement.Value;
         }
 
         /// <inheritdoc/>

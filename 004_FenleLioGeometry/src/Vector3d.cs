@@ -418,9 +418,8 @@ namespace FenleLio.Geometry
         /// </summary>
         public void Unitize()
         {
-            // Changes the value without raising the change or persistence notifications, so
-            // listeners are not told.
-            _value = Vector3DVal.Normalize(_value);
+            // Assigning through Value raises the change and persistence notifications.
+            Value = Vector3DVal.Normalize(_value);
         }
 
         /// <summary>
@@ -434,9 +433,8 @@ namespace FenleLio.Geometry
                 throw new ArgumentNullException("axis2Placement");
             }
 
-            // Changes the value in place without notifications, unlike Transform, which goes
-            // through the Value setter.
-            _value *= axis2Placement.Value;
+            // Like Transform, this goes through the Value setter, so notifications are raised.
+            Value = _value * axis2Placement.Value;
         }
 
         /// <summary>
