@@ -93,7 +93,7 @@ namespace FenleLio.Geometry
         // base converter.
         UnitScaleManager units = UnitScaleManager.Current;
 
-        if (null != context)
+        if (null != context && null != context.PropertyDescriptor)
         {
           UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(UnitAttribute)] as UnitAttribute;
           if (null != unitAttrib)

@@ -63,7 +63,7 @@ namespace FenleLio.Geometry
 
                 // The unit text is ignored when there is no context, no UnitAttribute, or no unit
                 // of that name for the dimension. The numbers are then taken as SI.
-                if (context != null)
+                if (context != null && context.PropertyDescriptor != null)
                 {
                     FenleLio.Framework.UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                     if (unitAttrib != null && unitString.Length > 0)
@@ -98,7 +98,7 @@ namespace FenleLio.Geometry
             }
             FenleLio.Framework.UnitScaleManager unitManager = FenleLio.Framework.UnitScaleManager.Current;
 
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
             {
                 FenleLio.Framework.UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                 if (unitAttrib != null)

@@ -65,7 +65,7 @@ namespace FenleLio.Geometry
                 // Conversion happens only with a context, a UnitAttribute, a non-empty unit and a
                 // unit definition found for that dimension. Otherwise the values are kept as
                 // parsed.
-                if (context != null)
+                if (context != null && context.PropertyDescriptor != null)
                 {
                     FenleLio.Framework.UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                     if (unitAttrib != null && unitString.Length > 0)
@@ -100,7 +100,7 @@ namespace FenleLio.Geometry
             }
             FenleLio.Framework.UnitScaleManager unitManager = FenleLio.Framework.UnitScaleManager.Current;
 
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
             {
                 FenleLio.Framework.UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                 if (unitAttrib != null)

@@ -48,7 +48,7 @@ namespace FenleLio.Geometry
                 else
                     vector.Z = Convert.ToDouble(strArray[2], culture);
 
-                if (null != context)
+                if (null != context && null != context.PropertyDescriptor)
                 {
                     UnitAttribute unitAttr = context.PropertyDescriptor.Attributes[typeof(UnitAttribute)] as UnitAttribute;
                     if (null != unitAttr)
@@ -80,7 +80,7 @@ namespace FenleLio.Geometry
 
             UnitScaleManager manager = FenleLio.Framework.UnitScaleManager.Current;
 
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
             {
                 UnitAttribute unitAttr = context.PropertyDescriptor.Attributes[typeof(UnitAttribute)] as UnitAttribute;
                 if (null != unitAttr)
@@ -106,9 +106,9 @@ namespace FenleLio.Geometry
             }
 
             return String.Format("{{{0},{1},{2}}}",
-                value.X.ToString("R"),
-                value.Y.ToString("R"),
-                value.Z.ToString("R"));
+                value.X.ToString("R", culture),
+                value.Y.ToString("R", culture),
+                value.Z.ToString("R", culture));
         }
     }
 }
