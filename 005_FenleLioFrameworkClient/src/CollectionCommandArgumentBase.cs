@@ -422,9 +422,12 @@ namespace FenleLio.Framework.Client
 
             string fixedValue = sValue.Trim();
             
-            // The maximum count is not checked here, so parsing can add more values than MaxCount
-            // allows.
-            _values.AddRange(Parse(fixedValue, formatProvider));
+            // Parsed values beyond MaxCount are not added.
+            foreach (T parsedValue in Parse(fixedValue, formatProvider))
+            {
+                if (_maxCount > 0 && _values.Count >= _maxCount) break;
+                _values.Add(parsedValue);
+            }
             _isComplete = (_values.Count >= _minCount);
 
             if (_isComplete)
