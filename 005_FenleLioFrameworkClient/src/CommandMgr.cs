@@ -252,6 +252,7 @@ namespace FenleLio.Framework.Client
 
       while( i < tokenArray.Length )
       {
+        int startIdx = i;
         bool tokenIsCommand = false;
         bool useForms = false;
         tokenArray[ i ] = tokenArray[ i ].Trim();
@@ -347,10 +348,10 @@ namespace FenleLio.Framework.Client
           RunCommand( cmd );
         } // if( cmd != null )
 
-        // The token after the last consumed argument is skipped too. For example, with tokens
-        // "cmdA a1 cmdB", cmdA takes a1 and then cmdB is skipped, because i moves past it before
-        // the next pass.
-        i++;
+        // Step past the current token only when nothing was consumed above, so the token after
+        // the last consumed argument is read on the next pass.
+        if ( i == startIdx )
+          i++;
       } // while( i < tokenArray.Length )
 
     } // ProcessCommandString( string s )
