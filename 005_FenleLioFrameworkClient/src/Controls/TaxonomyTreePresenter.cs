@@ -391,6 +391,11 @@ namespace FenleLio.Framework.Client.Controls
                 str.StructureChangedRemove -= OnStructureChangedRemove;
             }
 
+            if (obj is INotifyPropertyChanged propChange)
+            {
+                propChange.PropertyChanged -= PropChanged_PropertyChanged;
+            }
+
             //Special binding for IDecomposedParts
             if (obj is IDecomposedPart dp)
             {
@@ -889,7 +894,7 @@ namespace FenleLio.Framework.Client.Controls
         public void DisplayContextMenu(object treeNode, int x, int y)
         {
             // A context menu is shown only while something is selected.
-            if (_context.SelectionSet.IsEmpty == false)
+            if (null != _context && _context.SelectionSet.IsEmpty == false)
             {
                 this._view.DisplayContextMenu(_context, x, y);
             }   
