@@ -73,6 +73,25 @@ namespace FenleLio.Geometry.Tests
 		}
 
 		[Fact]
+		public void SectionsTurnedAntiClockwiseCombineToTheMomentsWorkedByHand()
+		{
+			// three 2 x 1 rectangles about the origin, the outer two turned 30 degrees anticlockwise
+			double c = System.Math.Cos(System.Math.PI / 6), s = System.Math.Sin(System.Math.PI / 6);
+			var places = new List<IAxis2Placement> {
+				new Axis2Placement(new Point3DVal(0, 0, 0), new Vector3DVal(1, 0, 0), new Vector3DVal(0, 1, 0)),
+				new Axis2Placement(new Point3DVal(3, 1, 0), new Vector3DVal(c, s, 0), new Vector3DVal(-s, c, 0)),
+				new Axis2Placement(new Point3DVal(-3, -1, 0), new Vector3DVal(c, s, 0), new Vector3DVal(-s, c, 0)) };
+			var rectangle = new Vector2DVal(1.0 / 6, 2.0 / 3);
+
+			Assert.True(CurveUtility.AggregateAreaProperties(new List<double> { 2, 2, 2 }, places,
+				new List<Vector2DVal> { rectangle, rectangle, rectangle }, out double area, out IAxis2Placement _, out Vector2DVal moments));
+			Assert.Equal(6, area, 9);
+			// about the centroid Ixx = 4.75, Iyy = 37.75 and Ixy = 12 + sin(60)/2
+			Assert.Equal(41.909860, System.Math.Max(moments.X, moments.Y), 5);
+			Assert.Equal(0.590140, System.Math.Min(moments.X, moments.Y), 5);
+		}
+
+		[Fact]
 		public void ABilinearPatchEvaluatesToTheProductOfItsParameters()
 		{
 			var knots = new KnotVector(1, new List<Knot> { new Knot(0, 2), new Knot(1, 2) });
@@ -96,6 +115,15 @@ namespace FenleLio.Geometry.Tests
 		}
 
 		[Fact]
+		public void APointStraightBelowATrianglesApexIsInsideIt()
+		{
+			var triangle = new Polygon2D(new[] { new Point2DVal(0, 0), new Point2DVal(2, 0), new Point2DVal(1, 2) });
+
+			Assert.True(triangle.InsidePolygon(new Point2DVal(1, 1), out bool onEdge));
+			Assert.False(onEdge);
+		}
+
+		[Fact]
 		public void ASurfacePlotTakesItsZRangeAndContoursFromItsData()
 		{
 			var data = new double[5, 3];
@@ -110,6 +138,22 @@ namespace FenleLio.Geometry.Tests
 			// seven equal bands from 0 to 24, levels at their centres
 			Assert.Equal(7, plot.ContourLevels.Length);
 			Assert.Equal(24.0 / 14, plot.ContourLevels[0], 12);
+		}
+
+		[Fact]
+		public void ANaca230MeanLineStartsOnTheChordAndPeaksAtFifteenPercent()
+		{
+			// with no thickness the points trace the mean line alone
+			var section = new FenleLio.Geometry.Generators.Naca5Digit { Naca5DigitSection = "23000" };
+			Assert.True(section.Generate(41, 0));
+
+			// the top side runs from the trailing edge to the nose, so point 40 is the nose
+			Assert.Equal(0, section.Points[40].X, 12);
+			Assert.Equal(0, section.Points[40].Y, 12);
+			// the 230 mean line peaks at 1.84 percent of the chord near 15 percent chord
+			var crest = section.Points.OrderByDescending(p => p.Y).First();
+			Assert.InRange(crest.X, 0.1, 0.2);
+			Assert.Equal(0.0184, crest.Y, 3);
 		}
 	}
 }

@@ -251,6 +251,16 @@ namespace FenleLio.Workbench.Tests
 		}
 
 		[Fact]
+		public void TwoCommandsTypedOnOneLineBothRun()
+		{
+			_workbench.Run(main =>
+			{
+				Assert.Equal(new[] { "Information: x=2\ny=10\nx^y=1024", "Information: x=3\ny=2\nx^y=9" }, Type(main, "_RaiseToPower 2 10 _RaiseToPower 3 2"));
+				Assert.Equal(9.0, Commands.Result);
+			});
+		}
+
+		[Fact]
 		public void AShortCommandAsksForTheRestAndCancelDropsIt()
 		{
 			int threads = FenleLio.HPC.Parallel.ThreadsCount;

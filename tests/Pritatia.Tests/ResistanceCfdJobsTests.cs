@@ -81,6 +81,62 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P3_PlaningAnalysisBalancesTheFrictionalDragMomentOfAHighCentreOfGravity()
+		{
+			PlugInFixture.NewDocument();
+			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
+			// The surface and speed of the test above, with G and the thrust line 1.5 m above the drag centre.
+			const double b = 3, beta = 15, mass = 5000, lcg = 3.5, V = 15, rho = 1025.9, nu = 1.18831e-6, g = 9.80665, a = 1.5;
+			double chine = b / 2 * Math.Tan(beta * Math.PI / 180);
+			var bottom = new OnNurbsSurface(3, false, 2, 2, 2, 2);
+			bottom.MakeClampedUniformKnotVector(0, 1.0);
+			bottom.MakeClampedUniformKnotVector(1, 1.0);
+			bottom.SetCV(0, 0, new On3dPoint(0, 0, 0)); bottom.SetCV(1, 0, new On3dPoint(10, 0, 0));
+			bottom.SetCV(0, 1, new On3dPoint(0, b / 2, chine)); bottom.SetCV(1, 1, new On3dPoint(10, b / 2, chine));
+			IRhinoObject surface = doc.AddSurfaceObject(bottom);
+			UnitsManager units = OrcaManager.Singleton.Units;
+			double kg = b / 4 * Math.Tan(beta * Math.PI / 180) + a, speed = units.ToDisplay("speed", V);
+			var library = new w();
+			Assert.True(library.a(surface), library.a());
+			bool outOfRange = false;
+			Assert.True(library.a(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.a());
+			t results = null;
+			Assert.True(library.a(ref results), library.a());
+			PlaningDragRow row = results.Rows.Single();
+			Assert.Null(row.Error);
+
+			// Savitsky's Eq. 17 with the thrust through G: W c cos(tau) + Df a = 0, where only the
+			// frictional drag Df acts at the lever a; lambda follows from the lift equation at each trim.
+			double cv = V / Math.Sqrt(g * b), clb = mass * g / (0.5 * rho * V * V * b * b), cl0 = clb, drag = 0;
+			for (int i = 0; i < 200; i++) cl0 = clb + 0.0065 * beta * Math.Pow(cl0, 0.6);
+			Func<double, double> moment = tau =>
+			{
+				double lo = 0.01, hi = 20, t = tau * Math.PI / 180, cf = 0.002;
+				for (int i = 0; i < 60; i++)
+				{
+					double mid = (lo + hi) / 2;
+					if (0.0055 * Math.Pow(mid, 2.5) / (cv * cv) + 0.012 * Math.Sqrt(mid) < cl0 / Math.Pow(tau, 1.1)) lo = mid; else hi = mid;
+				}
+				double c = lcg - (0.75 - 1 / (5.21 * cv * cv / (lo * lo) + 2.39)) * lo * b, cl0d = 0.012 * Math.Sqrt(lo) * Math.Pow(tau, 1.1);
+				double v1 = V * Math.Sqrt(1 - (cl0d - 0.0065 * beta * Math.Pow(cl0d, 0.6)) / (lo * Math.Cos(t) * Math.Cos(beta * Math.PI / 180)));
+				for (int i = 0; i < 200; i++) cf = Math.Pow(0.242 / Math.Log10(v1 * lo * b / nu * cf), 2);
+				double df = rho * v1 * v1 * lo * b * b * cf / (2 * Math.Cos(beta * Math.PI / 180));
+				drag = mass * g * Math.Tan(t) + df / Math.Cos(t);
+				return mass * g * c * Math.Cos(t) + df * a;
+			};
+			double tLo = 1, tHi = 10, mLo = moment(tLo);
+			for (int i = 0; i < 60; i++)
+			{
+				double mid = (tLo + tHi) / 2;
+				if (Math.Sign(moment(mid)) == Math.Sign(mLo)) tLo = mid; else tHi = mid;
+			}
+			moment(tLo);
+
+			Assert.InRange(row.Trim / tLo, 0.99, 1.01);
+			Assert.InRange(units.FromDisplay("weight", row.Drag) / drag, 0.985, 1.015);
+		}
+
+		[Fact]
 		public void P3_HoltropAnalysisFormPredictsTheExampleShipOfHoltropAndMennen()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
