@@ -63,6 +63,10 @@ namespace Norsavan.ProductModel {
 
       // First test the absolute files
       if (File.Exists (fileName)) {
+        // Values in the file are written with a point, so they are read in the invariant culture.
+        System.Globalization.CultureInfo previousCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        try {
         using (StreamReader f = File.OpenText (fileName)) {
           // File type header
           string substrdash = f.ReadLine ();
@@ -233,12 +237,17 @@ namespace Norsavan.ProductModel {
           // Build the enumeration for selecting datasets
           CreateEnumeration ();
         }
+        }
+        finally {
+          System.Threading.Thread.CurrentThread.CurrentCulture = previousCulture;
+        }
         return true;
       }
       throw new System.IO.FileNotFoundException ("Plot file not found.");
     }
 
     private void CreateEnumeration () {
+      _transferFunctionList.Clear ();
       foreach (RAOMotionDataSet rao in this) {
         _transferFunctionList.Add (rao);
       }
@@ -336,9 +345,9 @@ namespace Norsavan.ProductModel {
       double we = w - w * w * Math.Cos (_headings[headingI]) * _speeds[speedI] / Gravity;
       double mod = Complex.Modulus (v);
       double arg = Complex.Arg (v);
-      // The velocity multiplies the modulus by we and flips the sign of the real part only.
-      double Re = -mod * we * Math.Cos (arg);
-      double Im = mod * we * Math.Sin (arg);
+      // The velocity is i·we times the response, so the phase advances by a quarter turn.
+      double Re = -mod * we * Math.Sin (arg);
+      double Im = mod * we * Math.Cos (arg);
       return new Complex (Re, Im);
     }
 

@@ -63,7 +63,7 @@ namespace FenleLio.Geometry
 
                 // The unit text is ignored when there is no context, no UnitAttribute, or no unit
                 // of that name for the dimension. The numbers are then taken as SI.
-                if (context != null)
+                if (context != null && context.PropertyDescriptor != null)
                 {
                     FenleLio.Framework.UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                     if (unitAttrib != null && unitString.Length > 0)
@@ -98,7 +98,7 @@ namespace FenleLio.Geometry
             }
             FenleLio.Framework.UnitScaleManager unitManager = FenleLio.Framework.UnitScaleManager.Current;
 
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
             {
                 FenleLio.Framework.UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                 if (unitAttrib != null)
@@ -123,7 +123,7 @@ namespace FenleLio.Geometry
             // With no unit information, the "R" format keeps full round-trip precision and no unit
             // symbol is written.
             return string.Format("{{{0},{1}}}",
-                                 value.X.ToString("R"), value.Y.ToString("R"));
+                                 value.X.ToString("R", culture), value.Y.ToString("R", culture));
         }
         #endregion
     }
@@ -181,7 +181,7 @@ namespace FenleLio.Geometry
             GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
             FenleLio.Framework.UnitAttribute attr = null;
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
                 attr = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
 
             TypeConverterAttribute typeConverter = new TypeConverterAttribute(typeof(FenleLio.Framework.UnitConverter));
@@ -205,12 +205,11 @@ namespace FenleLio.Geometry
         }
 
         /// <summary>
-        /// The context is dereferenced without a null check. A read-only property is never
-        /// expandable.
+        /// A read-only property is never expandable.
         /// </summary>
         public override bool GetPropertiesSupported(ITypeDescriptorContext context)
         {
-            if (context.PropertyDescriptor.IsReadOnly)
+            if (context != null && context.PropertyDescriptor.IsReadOnly)
                 return false;
 
             return base.GetPropertiesSupported(context);

@@ -145,9 +145,8 @@ namespace FenleLio.Geometry
                 throw new ArgumentNullException(nameof(axis2Placement));
             }
 
-            // This replaces the stored value directly through _value, so neither OnGeometryChanged
-            // nor the persistable-state event is raised from here.
-            _value = _value * axis2Placement.Value;
+            // Like Transform, this goes through the Value setter, so notifications are raised.
+            Value = _value * axis2Placement.Value;
         }
 
         /// <inheritdoc/>
@@ -681,7 +680,7 @@ namespace FenleLio.Geometry
         /// <c>true</c> if the distance between the points is zero; otherwise, <c>false</c>.
         /// </returns>
         public bool Equals(IPoint3d? other)
-            => MathUtil.IsZero(Subtract(other!).Length);
+            => !(other is null) && MathUtil.IsZero(Subtract(other).Length);
 
         #endregion IEquatable<IPoint3d> Members
 

@@ -65,7 +65,7 @@ namespace FenleLio.Geometry
                 // Conversion happens only with a context, a UnitAttribute, a non-empty unit and a
                 // unit definition found for that dimension. Otherwise the values are kept as
                 // parsed.
-                if (context != null)
+                if (context != null && context.PropertyDescriptor != null)
                 {
                     FenleLio.Framework.UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                     if (unitAttrib != null && unitString.Length > 0)
@@ -100,7 +100,7 @@ namespace FenleLio.Geometry
             }
             FenleLio.Framework.UnitScaleManager unitManager = FenleLio.Framework.UnitScaleManager.Current;
 
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
             {
                 FenleLio.Framework.UnitAttribute unitAttrib = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
                 if (unitAttrib != null)
@@ -127,7 +127,7 @@ namespace FenleLio.Geometry
             // With no unit information, the "R" format keeps full round-trip precision and no unit
             // is shown.
             return string.Format("{{{0},{1}}}",
-                                 value.X.ToString("R"), value.Y.ToString("R"));
+                                 value.X.ToString("R", culture), value.Y.ToString("R", culture));
         }
         #endregion
     }
@@ -197,9 +197,8 @@ namespace FenleLio.Geometry
         /// </summary>
         public override bool GetPropertiesSupported(ITypeDescriptorContext context)
         {
-            // The context is dereferenced without a null check. Read-only properties are not
-            // expanded.
-            if (context.PropertyDescriptor.IsReadOnly)
+            // Read-only properties are not expanded.
+            if (context != null && context.PropertyDescriptor.IsReadOnly)
                 return false;
 
             return base.GetPropertiesSupported(context);
@@ -213,7 +212,7 @@ namespace FenleLio.Geometry
             GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
         {
             FenleLio.Framework.UnitAttribute attr = null;
-            if (context != null)
+            if (context != null && context.PropertyDescriptor != null)
                 attr = context.PropertyDescriptor.Attributes[typeof(FenleLio.Framework.UnitAttribute)] as FenleLio.Framework.UnitAttribute;
 
             TypeConverterAttribute typeConverter = new TypeConverterAttribute(typeof(FenleLio.Framework.UnitConverter));
