@@ -333,28 +333,7 @@ namespace Norsavan.ProductModel
                         {
                             line = reader.ReadLine();
                             words = line.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                            if (words.Length == 6)
-                            {
-                                _foilCentroid[f] = new Point3DVal(
-                                        double.Parse(words[0]) * _lengthScale + zTranslate,
-                                        double.Parse(words[1]) * _lengthScale,
-                                        double.Parse(words[2]) * _lengthScale + _draft);
-                                _foilHullConnect[f] = new Point3DVal(
-                                        double.Parse(words[3]) * _lengthScale + zTranslate,
-                                        double.Parse(words[4]) * _lengthScale,
-                                        double.Parse(words[5]) * _lengthScale + _draft);
-                            }
-                            else if (words.Length == 5)
-                            {
-                                string[] temp = reader.ReadLine().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                                _foilCentroid[f] = new Point3DVal(double.Parse(words[0]) * _lengthScale + zTranslate,
-                                                                  double.Parse(words[1]) * _lengthScale,
-                                                                  double.Parse(words[2]) * _lengthScale + _draft);
-                                _foilHullConnect[f] = new Point3DVal(double.Parse(words[3]) * _lengthScale + zTranslate,
-                                                                     double.Parse(words[4]) * _lengthScale,
-                                                                     double.Parse(temp[0]) * _lengthScale + _draft);
-                            }
-                            else
+                            if (!ReadFoilPoints(reader, words, f, zTranslate))
                             {
                                 // Invalid Veres file format.
                                 return false;
@@ -491,6 +470,30 @@ namespace Norsavan.ProductModel
             }
             return true;
         }
+        /// <summary>
+        /// Reads one foil's centroid and hull connection point from the words of its line. Five
+        /// words mean the z of the hull connection point is the first word of the next line, which
+        /// is consumed here, so the next read starts at the following foil or condition line.
+        /// Any other count of words gives false.
+        /// </summary>
+        private bool ReadFoilPoints(StreamReader reader, string[] words, int f, double zTranslate)
+        {
+            string hullConnectZ;
+            if (words.Length == 6)
+                hullConnectZ = words[5];
+            else if (words.Length == 5)
+                hullConnectZ = reader.ReadLine().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[0];
+            else
+                return false;
+            _foilCentroid[f] = new Point3DVal(double.Parse(words[0]) * _lengthScale + zTranslate,
+                                              double.Parse(words[1]) * _lengthScale,
+                                              double.Parse(words[2]) * _lengthScale + _draft);
+            _foilHullConnect[f] = new Point3DVal(double.Parse(words[3]) * _lengthScale + zTranslate,
+                                                 double.Parse(words[4]) * _lengthScale,
+                                                 double.Parse(hullConnectZ) * _lengthScale + _draft);
+            return true;
+        }
+
         /// <summary>
         /// Reads from the Veres pressure kernel data file, correct combination of Ship Heading, Speed, and Frequency
         /// and generate a PressureCondition.
@@ -691,30 +694,7 @@ namespace Norsavan.ProductModel
                             // is the first word of the next line.
                             _foilCentroid[f] = default(Point3DVal);
                             _foilHullConnect[f] = default(Point3DVal);
-                            if (words.Length == 6)
-                            {
-                                _foilCentroid[f] = new Point3DVal(
-                                        double.Parse(words[0]) * _lengthScale + zTranslate,
-                                        double.Parse(words[1]) * _lengthScale,
-                                        double.Parse(words[2]) * _lengthScale + _draft);
-                                _foilHullConnect[f] = new Point3DVal(
-                                        double.Parse(words[3]) * _lengthScale + zTranslate,
-                                        double.Parse(words[4]) * _lengthScale,
-                                        double.Parse(words[5]) * _lengthScale + _draft);
-                            }
-                            else if (words.Length == 5)
-                            {
-                                // The extra line is consumed here, so the next read starts at the
-                                // following foil or condition line.
-                                string[] temp = reader.ReadLine().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                                _foilCentroid[f] = new Point3DVal(double.Parse(words[0]) * _lengthScale + zTranslate,
-                                                                  double.Parse(words[1]) * _lengthScale,
-                                                                  double.Parse(words[2]) * _lengthScale + _draft);
-                                _foilHullConnect[f] = new Point3DVal(double.Parse(words[3]) * _lengthScale + zTranslate,
-                                                                     double.Parse(words[4]) * _lengthScale,
-                                                                     double.Parse(temp[0]) * _lengthScale + _draft);
-                            }
-                            else
+                            if (!ReadFoilPoints(reader, words, f, zTranslate))
                             {
                                 // Invalid Veres file format.
                                 return null;

@@ -201,18 +201,12 @@ namespace FenleLio.Geometry
     #region Graph Walker Methods
 
     /// <summary>
-    /// Enumerates all faces adjacent to a vertex.
+    /// Winds forward around the vertex to a boundary outgoing edge if there is one, so that a walk
+    /// turning the other way from it covers the whole fan, open or closed.
     /// </summary>
-    /// <param name="vertex">The vertex to enumerate adjacent faces.</param>
-    /// <returns>IEnumerable of integer face indices.</returns>
-    public IEnumerable<int> AdjacentFaces(TriMeshVertex vertex)
+    private int FanStartEdge(TriMeshVertex vertex)
     {
-      // The first loop winds forward to a boundary outgoing edge if there is one; the second loop
-      // turns the other way through previous and opposite links until it reaches a boundary or
-      // comes back to where it started.
       int iEdge = vertex.OutgoingEdge;
-      if (vertex.IsUnused)
-        yield break;
       do
       {
         TriMeshEdge edge = GetEdge(iEdge);
@@ -221,8 +215,22 @@ namespace FenleLio.Geometry
         iEdge = GetEdge(edge.OppositeEdge).NextEdge;
       }
       while (iEdge != vertex.OutgoingEdge);
+      return iEdge;
+    }
 
-      int iStart = iEdge;
+    /// <summary>
+    /// Enumerates all faces adjacent to a vertex.
+    /// </summary>
+    /// <param name="vertex">The vertex to enumerate adjacent faces.</param>
+    /// <returns>IEnumerable of integer face indices.</returns>
+    public IEnumerable<int> AdjacentFaces(TriMeshVertex vertex)
+    {
+      // The walk begins at one end of an open fan and turns through previous and opposite links
+      // until it reaches a boundary or comes back to where it started.
+      if (vertex.IsUnused)
+        yield break;
+      int iStart = FanStartEdge(vertex);
+      int iEdge = iStart;
       do
       {
         TriMeshEdge edge = GetEdge(iEdge);
@@ -281,22 +289,11 @@ namespace FenleLio.Geometry
     /// <returns>IEnumerable of integer vertex indices.</returns>
     public IEnumerable<int> NeighborVertices(TriMeshVertex vertex)
     {
-      // The first loop winds forward to a boundary outgoing edge if there is one, so the second
-      // loop begins at one end of an open fan and does not miss vertices.
-      int iEdge = vertex.OutgoingEdge;
-
-      do
-      {
-        TriMeshEdge edge = GetEdge(iEdge);
-        if (edge.IsBoundary)
-          break;
-        iEdge = GetEdge(edge.OppositeEdge).NextEdge;
-      }
-      while (iEdge != vertex.OutgoingEdge);
-
-      // The second loop turns the other way and stops when it reaches a boundary (-1), where it
-      // also gives the last neighbour, or gets back to the edge it began from.
-      int iStart = iEdge;
+      // The walk begins at one end of an open fan, so it does not miss vertices, and stops when it
+      // reaches a boundary (-1), where it also gives the last neighbour, or gets back to the edge
+      // it began from.
+      int iStart = FanStartEdge(vertex);
+      int iEdge = iStart;
       do
       {
         TriMeshEdge edge = GetEdge(iEdge);
