@@ -79,10 +79,10 @@ namespace FenleLio.Framework.Client
 					// execute new process
 					rslt = new Process();
 					rslt.StartInfo = pif;
-					rslt.Start();
+					bool started = rslt.Start();
 					// allow the process to initialize and throw a few exceptions
 					Thread.Sleep(100);
-					if (rslt.HasExited && rslt.ExitCode != 0)
+					if (started && rslt.HasExited && rslt.ExitCode != 0)
 					{
 						_context.DisplayErrorAlert(string.Format("Process exited immediately with exit code of {0}", rslt.ExitCode));
 					}
