@@ -71,7 +71,8 @@ namespace FenleLio.Framework.Client
 		public IMenu GetContextMenu(object selectedObject, object owningUIControl)
 		{
 			UIMenu rslt = new UIMenu("", null);
-			// Both types must have associations, otherwise the lookup throws KeyNotFoundException.
+			// A type without associations contributes no items.
+			if (_contextMenuMap.ContainsKey(selectedObject.GetType()))
 			foreach (string menuKey in _contextMenuMap[selectedObject.GetType()])
 			{
 				// A "--" item separates the item groups of different menus.
@@ -79,6 +80,7 @@ namespace FenleLio.Framework.Client
 					rslt.Add(new UIMenuItem("--", rslt, null));
 				rslt.AddRange(_menus[menuKey].MenuItems);
 			}
+			if (_contextMenuMap.ContainsKey(owningUIControl.GetType()))
 			foreach (string menuKey in _contextMenuMap[owningUIControl.GetType()])
 			{
 				if (rslt.Count > 0)
