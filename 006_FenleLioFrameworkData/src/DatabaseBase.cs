@@ -345,6 +345,7 @@ namespace FenleLio.Framework.Data
                 // We don't need to try and lock the PathName, FileName or the associated object.
                 //
                 _deleteList.Add(target);
+                _isDirty = true;
             }
         }
 
