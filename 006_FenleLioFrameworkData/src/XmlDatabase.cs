@@ -171,7 +171,7 @@ namespace FenleLio.Framework.Data
         {
             bool ret = base.PostSave();
             // Autosave if it's unambiguous
-            if (String.Empty != _filename)
+            if (!String.IsNullOrEmpty(_filename))
             {
                 _xmlDocument.Save(_filename);
             }
@@ -263,8 +263,12 @@ namespace FenleLio.Framework.Data
         {
             using (TraceLock.Lock(_lockObject))
             {
-                // Because _filename is set before the bind, an already-bound instance ignores the
-                // new name while FileName still reports it.
+                // An instance already bound to a different name drops its document, so the bind
+                // below loads the new file.
+                if (null != _xmlDocument && _filename != filename)
+                {
+                    _xmlDocument = null;
+                }
                 _filename = filename;
                 LazyBindToDatabase();
             }
