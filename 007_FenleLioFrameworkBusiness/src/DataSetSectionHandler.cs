@@ -22,9 +22,9 @@ public class DataSetSectionHandler : IConfigurationSectionHandler
 		}
 		else
 		{
-			// The parent is cloned so that merging never changes the parent level's cached result.
-			// Clone copies the schema only, not the rows.
-			dsParent = ((DataSet)parent).Clone();
+			// The parent is copied so that merging never changes the parent level's cached result.
+			// Copy takes both the schema and the rows.
+			dsParent = ((DataSet)parent).Copy();
 		}
 
 		var ds = new DataSet();
