@@ -60,7 +60,7 @@ namespace FenleLio.Framework.Business
 					System.Type[] genType = iface.GetGenericArguments() ;
 					// Only one-argument generic IEnumerable interfaces get here; the pair check
 					// then rejects element types that are not KeyValuePair<,>.
-					if( 1 == genType.Length && typeof( KeyValuePair<,> ) == genType[ 0 ].GetGenericTypeDefinition() )
+					if( 1 == genType.Length && genType[ 0 ].IsGenericType && typeof( KeyValuePair<,> ) == genType[ 0 ].GetGenericTypeDefinition() )
 					{
 						Type[] kvpTypes = genType[ 0 ].GetGenericArguments() ;
 						// Keys must be exactly string. For example, Dictionary<string, int> gives
