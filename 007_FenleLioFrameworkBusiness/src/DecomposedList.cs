@@ -190,6 +190,10 @@ namespace FenleLio.Framework.Business
 					// Add the new items not already in existence
 					for( int i = 0; i != e.NewItems.Count; ++ i )
 					{
+						if( _childParts.ContainsKey( e.NewItems[ i ] ) )
+						{
+							continue ;
+						}
 						IDecomposedPart idp = CreatePartForObject( e.NewItems[ i ] ) ;
 						added.Add( idp ) ;
 						_childParts.Add( e.NewItems[ i ], idp ) ;
@@ -229,9 +233,10 @@ namespace FenleLio.Framework.Business
 				{
 					foreach( object child in ( _part as IEnumerable ) )
 					{
-						// Add throws for duplicate or null elements, since the raw child is the
-						// key.
-						_childParts.Add( child, CreatePartForObject( child ) ) ;
+						// An element equal to one already present is shown once; a null
+						// element throws, since the raw child is the key.
+						if( ! _childParts.ContainsKey( child ) )
+							_childParts.Add( child, CreatePartForObject( child ) ) ;
 					}
 				}
 			}
