@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace FenleLio.Framework.Business
 {
@@ -107,7 +108,7 @@ namespace FenleLio.Framework.Business
 		/// UI display.  Otherwise, the displays synchronize editing events to each other by virtue
 		/// of belonging to the same data (well "part" -- erm display item, thingy whatever).
 		/// </summary>
-		static Dictionary<object, DecomposedList> _cachedLists = new Dictionary<object, DecomposedList>() ;
+		static ConditionalWeakTable<object, DecomposedList> _cachedLists = new ConditionalWeakTable<object, DecomposedList>() ;
 
 		#region IDecomposedPartAttribute Interface Requirement
 		/// <summary>
