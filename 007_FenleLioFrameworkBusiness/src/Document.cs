@@ -198,8 +198,8 @@ namespace FenleLio.Framework.Business
             {
                 using (TraceLock.Lock(_lockObject))
                 {
-                    _fileName = value;
-                    string filePath = Path.GetDirectoryName(_fileName);
+                    string filePath = Path.GetDirectoryName(value);
+                    _fileName = string.IsNullOrEmpty(filePath) ? value : Path.GetFullPath(value);
                     // The current directory is process-wide, so every relative path in the process
                     // now resolves against the document's folder.
                     if (!string.IsNullOrEmpty(filePath))
@@ -443,7 +443,7 @@ namespace FenleLio.Framework.Business
                     IDatabase db = null;
                     // A null result here is skipped by the loop below, which then returns an empty
                     // dictionary.
-                    _dbMgr.RetrieveDatabase(_defaultDatabase, out db);
+                    db = DefaultDatabase;
                     databases = new List<IDatabase>(new IDatabase[] { db });
                 }
                 else
