@@ -40,9 +40,13 @@ public abstract class EntityBase : ReferenceableBase, IAnnotatable
 	{
 		base.DeserializeCompoundTypeMembers(reader);
 		// Clearing first keeps deserialization from appending onto notes already held. Notes read
-		// here get no state-change subscription, unlike those added through AddNote.
+		// here get the same state-change subscription as those added through AddNote.
+		foreach (var note in _notes)
+			note.PersistableStateChanged -= OnNotesCollectionItemChanged;
 		_notes.Clear();
 		reader.ReadGenericCollection("Notes", _notes);
+		foreach (var note in _notes)
+			note.PersistableStateChanged += OnNotesCollectionItemChanged;
 	}
 
 	public override void SerializeCompoundTypeMembers(IFenleLioCompoundTypeWriter writer)
