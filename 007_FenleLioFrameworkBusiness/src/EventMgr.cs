@@ -35,8 +35,8 @@ public class EventMgr
 	}
 
 	/// <summary>
-	/// Observers are attached to a subject only in RegisterObserver. A subject registered after its
-	/// observers receives none of their handlers.
+	/// Registers a subject and attaches the handlers of observers already registered under the
+	/// event name.
 	/// </summary>
 	public void RegisterSubject(object subject, string eventName)
 	{
@@ -51,6 +51,7 @@ public class EventMgr
 			if (!subjects.Contains(subject))
 			{
 				subjects.Add(subject);
+				AttachHandlers(subject, eventName);
 			}
 		}
 		else
@@ -58,6 +59,23 @@ public class EventMgr
 			var subjects = new ArrayList();
 			subjects.Add(subject);
 			_events.Add(eventName, subjects);
+			AttachHandlers(subject, eventName);
+		}
+	}
+
+	private void AttachHandlers(object subject, string eventName)
+	{
+		EventInfo? evInfo = subject.GetType().GetEvent(eventName);
+		if (evInfo == null)
+		{
+			return;
+		}
+		foreach (object? handler in (ArrayList)_handlers[eventName]!)
+		{
+			if (handler is Delegate del)
+			{
+				evInfo.AddEventHandler(subject, del);
+			}
 		}
 	}
 
@@ -72,13 +90,9 @@ public class EventMgr
 			{
 				if (observer is Delegate dele)
 				{
-					// Only handlers whose target is the subject itself are detached here. Handlers
-					// of other observers stay attached to the subject.
-					if (dele.Target == subject)
-					{
-						EventInfo evInfo = subject.GetType().GetEvent(eventName)!;
-						evInfo?.RemoveEventHandler(subject, dele);
-					}
+					// Every registered handler of the event name is detached from the subject.
+					EventInfo evInfo = subject.GetType().GetEvent(eventName)!;
+					evInfo?.RemoveEventHandler(subject, dele);
 				}
 			}
 			subjects.Remove(subject);
@@ -132,12 +146,12 @@ public class EventMgr
 
     public void UnRegisterObserver(Delegate observer, string eventName)
     {
-        // The event name must have both observer and subject entries, or the casts below fail.
+        // The event name must have an observer entry, or the cast below fails.
         ArrayList observers = (ArrayList)_handlers[eventName]!;
 
         if (observers.Contains(observer))
         {
-            foreach (object subject in (ArrayList)_events[eventName]!)
+            foreach (object subject in (ArrayList?)_events[eventName] ?? new ArrayList())
             {
                 EventInfo evInfo = subject.GetType().GetEvent(eventName)!;
                 evInfo?.RemoveEventHandler(subject, observer);
@@ -190,10 +204,11 @@ public class EventMgr
 								EventInfo evInfo = subject.GetType().GetEvent(eventName)!;
 								evInfo?.RemoveEventHandler(subject, del);
 							}
-							// Removing from the list while the index loop runs shifts later
-							// handlers down, and the next handler is then skipped.
-							handlers.Remove(observer);
 						}
+						// The handler is removed once, and the index steps back so the next
+						// handler is not skipped.
+						handlers.Remove(observer);
+						index--;
 					}
 				}
 			}
