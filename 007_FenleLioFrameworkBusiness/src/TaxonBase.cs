@@ -97,6 +97,8 @@ namespace FenleLio.Framework.Business
 
                 ITaxon curParent = Parent;
                 path.Append(Name);
+                if (Root == null)
+                    return path.ToString();
 
                 // Walks up to the first IRootTaxon. Example: root R, taxonomy "A" and child "b"
                 // with separator '.' give "A.b" for the child.
@@ -194,6 +196,8 @@ namespace FenleLio.Framework.Business
                 {
                     depth++;
                     parent = parent.Parent;
+                    if (parent == null)
+                        return 0;  // broken root case
                 }
                 return depth;
             }
