@@ -87,7 +87,7 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 					}
 					// Image indices are only written when the axis changes. A preset sets
 					// top-level nodes and copies their state to the children.
-					if (tn.ImageIndex != (int)i) {
+					if (tn.ImageIndex != (int)i || tn.Nodes.Cast<TreeNode>().Any(c => c.ImageIndex != (int)i)) {
 						tn.ImageIndex = (int)i;
 						tn.SelectedImageIndex = (int)i;
 						foreach (TreeNode child in tn.Nodes) {
@@ -161,14 +161,14 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 			y2Max = y2Max3;
 		} else {
 			if (autoScaleXandYToolStripMenuItem.Checked || autoScaleXToolStripMenuItem.Checked) {
-				xMin = System.Math.Min(x2Min, _xAxisBound.Min);
-				xMax = System.Math.Max(x2Max, _xAxisBound.Max);
+				xMin = System.Math.Min(x2Min, xMin);
+				xMax = System.Math.Max(x2Max, xMax);
 			}
 			if (autoScaleXandYToolStripMenuItem.Checked || autoScaleYToolStripMenuItem.Checked) {
-				yMin = System.Math.Min(y2Min2, _yAxisBound.Min);
-				yMax = System.Math.Max(y2Max2, _yAxisBound.Max);
-				y2Min = System.Math.Min(y2Min3, _y2AxisBound.Min);
-				y2Max = System.Math.Max(y2Max3, _y2AxisBound.Max);
+				yMin = System.Math.Min(y2Min2, yMin);
+				yMax = System.Math.Max(y2Max2, yMax);
+				y2Min = System.Math.Min(y2Min3, y2Min);
+				y2Max = System.Math.Max(y2Max3, y2Max);
 			}
 		}
 		// A zero-width range at 0..0 is opened to 0..1 so the axis has a nonzero span.
@@ -231,7 +231,8 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 
 	#region Time controls
 	private void _historyTimeStep_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
-		var timeStep = System.Convert.ToDouble(_textTimeStep.Text, Globalization.CurrentCulture);
+		double timeStep;
+		if (!double.TryParse(_textTimeStep.Text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Globalization.CurrentCulture, out timeStep)) timeStep = -1.0;
 		if (timeStep == _presenter.TimeStep) return;
 		if (timeStep <= 0.0) {
 			MessageBox.Show("TimeStep must be a number greater than zero.");
@@ -242,7 +243,8 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 	}
 
 	private void _historyBeginTime_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
-		var beginTime = System.Convert.ToDouble(_textBeginTime.Text, Globalization.CurrentCulture);
+		double beginTime;
+		if (!double.TryParse(_textBeginTime.Text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Globalization.CurrentCulture, out beginTime)) beginTime = -1.0;
 		if (beginTime == _presenter.BeginTime) return;
 		if (beginTime < 0.0) {
 			MessageBox.Show("Begin Time must be a number greater than/equal to zero.");
@@ -256,7 +258,8 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 	}
 
 	private void _historyEndTime_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
-		var endTime = System.Convert.ToDouble(_textEndTime.Text, Globalization.CurrentCulture);
+		double endTime;
+		if (!double.TryParse(_textEndTime.Text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Globalization.CurrentCulture, out endTime)) endTime = -1.0;
 		if (endTime == _presenter.EndTime) return;
 		if (endTime < _presenter.BeginTime) {
 			MessageBox.Show("End Time must be a number greater than Begin Time.");
@@ -511,7 +514,7 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 		// Restores the previous X choice. If that item is gone, the combo box is left with no
 		// selection.
 		_xAxisChannel.SelectedItem = selectedX;
-		var found = new List<PersistableTuple<string, object, int>>();
+		var found = new List<PersistableTuple<string, object, int, bool>>();
 		// Child nodes are matched by the IHistory in their Tag, not by text. Entries that find no
 		// node stay in _lastSelectedChannels, so they can still be restored on a later rebuild.
 		foreach (var p in _lastSelectedChannels) {
