@@ -288,7 +288,7 @@ namespace FenleLio.ProductModel.Client.Winforms
                                     // The first body that qualifies supplies the name and ends
                                     // that simulation's body loop.
                                     IHistory hist = histories[histories.Count - 1];
-                                    if (null != hist && 0 != hist.RecordDescriptor.Name.Length)
+                                    if (null != hist && null != hist.RecordDescriptor && 0 != hist.RecordDescriptor.Name.Length)
                                     {
                                         result = hist.RecordDescriptor.Name + ", ";
                                         break;
@@ -576,10 +576,13 @@ namespace FenleLio.ProductModel.Client.Winforms
 
         void hist_ChannelDescriptorsChanged(object sender, EventArgs e)
         {
-          View.UpdateControls();
-          View.UpdateChannelControls();
-          View.UpdateChart();
-          View.UpdateChartData();
+          if (null != View)
+          {
+            View.UpdateControls();
+            View.UpdateChannelControls();
+            View.UpdateChart();
+            View.UpdateChartData();
+          }
         }
 
         private void RemoveHistory(IRigidBody rb)
