@@ -43,8 +43,19 @@ namespace FenleLio.ProductModel.Client.Winforms
         {
             // Worker threads call this, so the append is marshalled onto the UI thread with a
             // blocking Invoke; a direct append from a worker would cross threads.
+            if (_txtBox.IsDisposed)
+                return;
             if (_txtBox.InvokeRequired)
-                _txtBox.Invoke(new WriteLineDelegate(this.WriteLine), new object[] { text });
+            {
+                try
+                {
+                    _txtBox.Invoke(new WriteLineDelegate(this.WriteLine), new object[] { text });
+                }
+                catch (ObjectDisposedException)
+                { }
+                catch (InvalidOperationException)
+                { }
+            }
             else
             {
                 _txtBox.AppendText(text);
@@ -164,8 +175,8 @@ namespace FenleLio.ProductModel.Client.Winforms
             catch (Exception ex)
             {
                 WriteLine("RunAllCommand failed to run one or more simulations, see error below:" + ex.Message);
-                // Rethrown on the worker thread after the failure is logged.
-                throw new InvalidOperationException("One or more simulations failed to run.", ex);
+                // Published rather than rethrown, since this runs on a worker thread.
+                ExceptionManager.Singleton.Publish(new InvalidOperationException("One or more simulations failed to run.", ex));
             }
             finally
             {
