@@ -81,7 +81,7 @@ namespace FenleLio.ProductModel.Client.Winforms
         public void SetTaxonList(IList<ITaxonomy> taxons)
         {
             // The same list object is kept because the grid is bound to this instance. The grid is
-            // only refreshed, and its current selection is not restored from the shared set here.
+            // rebound once it has a data source, and its current selection is not restored from the shared set here.
             _taxonData.Clear();
             foreach (ITaxonomy t in taxons)
             {
@@ -102,7 +102,15 @@ namespace FenleLio.ProductModel.Client.Winforms
                     _taxonData.Add(d);
                 }
             }
+            bool ignoreGVUpdates = _ignoreGVUpdates;
+            _ignoreGVUpdates = true;
+            if (_taxons.DataSource != null)
+            {
+                _taxons.DataSource = null;
+                _taxons.DataSource = _taxonData;
+            }
             _taxons.Refresh();
+            _ignoreGVUpdates = ignoreGVUpdates;
         }
 
         private void _taxons_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e)
@@ -118,16 +126,16 @@ namespace FenleLio.ProductModel.Client.Winforms
                     foreach (DataGridViewRow sr in _taxons.SelectedRows)
                         selected.Add(sr.DataBoundItem);
 
-                    int order = 1;
+                    int order = -1;
                     if (SortOrder.Ascending == _taxons.Columns[i].HeaderCell.SortGlyphDirection)
                         _taxons.Columns[i].HeaderCell.SortGlyphDirection = SortOrder.Descending;
                     else
                     {
                         _taxons.Columns[i].HeaderCell.SortGlyphDirection = SortOrder.Ascending;
                         // The sign flips the comparison's result. When the glyph was Ascending,
-                        // order stays 1 and the glyph changes to Descending. Otherwise the glyph
-                        // becomes Ascending and order is -1.
-                        order = -1;
+                        // order stays -1 and the glyph changes to Descending. Otherwise the glyph
+                        // becomes Ascending and order is 1.
+                        order = 1;
                     }
 
                     // Only columns whose DataPropertyName matches a case are reordered. The hidden
