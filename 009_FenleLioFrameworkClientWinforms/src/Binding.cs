@@ -52,8 +52,8 @@ namespace FenleLio.Framework.Client.Winforms
             PropertyDescriptor pd = TypeDescriptor.GetProperties(DataSource)[BindingMemberInfo.BindingField];
             // The descriptor lookup returns null if the binding field is not a property of
             // DataSource, so pd must exist before Converter is read.
-            TypeConverter tc = pd.Converter;
-            if (tc != null)
+            TypeConverter tc = pd != null ? pd.Converter : null;
+            if (tc != null && tc.CanConvertTo(new TypeDescriptorContext(pd, DataSource), cevent.DesiredType))
             {
                 TypeDescriptorContext tdc = new TypeDescriptorContext(pd, DataSource);
                 // The culture is passed as null, so the converter applies its own default culture.
@@ -71,8 +71,8 @@ namespace FenleLio.Framework.Client.Winforms
             base.OnParse (cevent);
             // Use a custom type converter if there is one
             PropertyDescriptor pd = TypeDescriptor.GetProperties(DataSource)[BindingMemberInfo.BindingField];
-            TypeConverter tc = pd.Converter;
-            if (tc != null)
+            TypeConverter tc = pd != null ? pd.Converter : null;
+            if (tc != null && (cevent.Value == null || tc.CanConvertFrom(new TypeDescriptorContext(pd, DataSource), cevent.Value.GetType())))
             {
                 TypeDescriptorContext tdc = new TypeDescriptorContext(pd, DataSource);
                 // ConvertFrom receives no target type, so the converter must already know the
