@@ -87,9 +87,13 @@ public class GridViewControl : DataGridView
             colIdx = 0;
             foreach (DataGridViewCell c in r.Cells)
             {
-                // A null cell is skipped without advancing colIdx. Later values in that row move
-                // one column left, and the last array slot keeps its default of 0.
-                if (c.Value != null)
+                // A null cell leaves its array slot at the default of 0, and later values in that
+                // row stay in their own columns.
+                if (c.Value == null)
+                {
+                    colIdx++;
+                }
+                else
                 {
                     double cellValue = 0;
                     if (!double.TryParse(c.Value.ToString(), out cellValue))
@@ -361,7 +365,7 @@ public class GridViewControl : DataGridView
             // Each CRLF line break becomes ':' and the text is split on it, so each clipboard line
             // becomes one grid row. For example, "1\t2\r\n3\t4" gives the rows "1\t2" and "3\t4".
             string s = Clipboard.GetText().Replace("\r\n", ":");
-            string[] rows = s.Split(':');
+            string[] rows = s.Split(new[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string row in rows)
             {
                 // Leading tabs are dropped, and the remaining tab-separated fields become the
@@ -407,7 +411,7 @@ public class GridViewControl : DataGridView
     private void pasteToolStripMenuItem_Click(object sender, EventArgs e)
     {
         string s = Clipboard.GetText().Replace("\r\n", ":");
-        string[] rows = s.Split(':');
+        string[] rows = s.Split(new[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
         int rowCount = SelectedRows.Count;
         // This placeholder is read only when rows are selected, in which case it is replaced
         // below.
@@ -478,7 +482,10 @@ public class GridViewControl : DataGridView
         {
             foreach (DataGridViewRow r in SelectedRows)
             {
-                Rows.Remove(r);
+                if (!r.IsNewRow)
+                {
+                    Rows.Remove(r);
+                }
             }
         }
     }
