@@ -458,13 +458,19 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 					}
 					
 					RemoveMenuHandlers(MainMenuStrip.Items);
-					// The main menu is rebuilt from _baseMainMenu's items. The task's menu group
+					// The main menu is rebuilt from the current strip's base items. The task's menu group
 					// (OwnerItem, the "Tasks" menu) goes back at index 3, the same slot
 					// MainView_Load used. Index 3 assumes the base menu has at least three items.
+					MenuStrip oldMenuStrip = MainMenuStrip;
+					oldMenuStrip.Items.Remove(menuItem.OwnerItem);
 					MainMenuStrip = null;
 					MainMenuStrip = new MenuStrip();
-					MainMenuStrip.Items.AddRange(_baseMainMenu.Items);
+					MainMenuStrip.Items.AddRange(oldMenuStrip.Items);
+					AddMenuHandlers(MainMenuStrip.Items);
 					MainMenuStrip.Items.Insert(3, menuItem.OwnerItem);
+					Controls.Remove(oldMenuStrip);
+					Controls.Add(MainMenuStrip);
+					oldMenuStrip.Dispose();
 					
 					_taskMgr.Controls.Clear();
 					_taskMgr.UnLoad();
@@ -597,14 +603,14 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 		}
 		
 		/// <summary>
-		/// Only Click handlers are removed. Popup handlers attached through DropDownOpening stay
-		/// connected.
+		/// Click handlers and popup handlers attached through DropDownOpening are removed.
 		/// </summary>
 		private void RemoveMenuHandlers(ToolStripItemCollection items)
 		{
 			foreach (ToolStripItem o in items) {
 				if (o is CmdMenuItem) {
 					o.Click -= CmdMenuItemOnClickHandler;
+					((CmdMenuItem)o).DropDownOpening -= CmdMenuItemOnPopupHandler;
 				}
 				ToolStripMenuItem mi = o as ToolStripMenuItem;
 				if (mi != null && mi.DropDownItems.Count > 0) {
@@ -718,6 +724,7 @@ namespace FenleLio.Framework.Client.Winforms.Controls
 							// copy toolstrip (main menu) to an identical strip 
 							MainMenuStrip = new MenuStrip();
 							MainMenuStrip.Items.AddRange(_baseMainMenu.Items);
+							Controls.Add(MainMenuStrip);
 						}
 						ToolStrip ts = o as ToolStrip;
 						if (ts != null && cms == null) {
