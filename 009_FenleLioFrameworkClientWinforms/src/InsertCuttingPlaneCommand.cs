@@ -60,14 +60,13 @@ namespace FenleLio.Framework.Client.Winforms
                 {
                     if (_view.Presenter is Gfx3d.IClippingPlaneTarget)
                     {
-                        // The plane is built from the negated normal. The sign of the offset flips
-                        // whenever any component of that negated normal is negative. For example,
-                        // normal (1,0,0) with distance 5 gives the plane (-1,0,0,5), while normal
-                        // (-1,0,0) with distance 5 gives (1,0,0,-5).
+                        // The plane is built from the negated normal, with the distance as its offset.
+                        // For example, normal (1,0,0) with distance 5 gives the plane (-1,0,0,5), and
+                        // normal (-1,0,0) with distance 5 gives (1,0,0,5).
                         Geo.IVector3d reverse = _cuttingPlaneNormalArg.Value.ScalarMultiply(-1);
                         ((Gfx3d.IClippingPlaneTarget)_view.Presenter).AddClippingPlane(
                             new Geo.Plane(reverse.X,reverse.Y,reverse.Z,
-                            ((reverse.X < 0 || reverse.Y < 0 || reverse.Z < 0) ? 1 : -1) * _pointLocationArg.Value));
+                            _pointLocationArg.Value));
                     }
 
                 }
