@@ -202,11 +202,16 @@ namespace FenleLio.Framework.Client.Winforms
                             _rtb.SaveFile(_sfd.FileName);
                             _sfd.Dispose();
                         }
+                        else
+                        {
+                            _sfd.Dispose();
+                            e.Cancel = true;
+                        }
                         break;
                 }
             }
             // The control is disposed whenever the close goes ahead, whichever answer was given.
-            if (e.TabPage == _tp && _tp.Control != null)
+            if (e.TabPage == _tp && !e.Cancel && _tp.Control != null)
                 _tp.Control.Dispose();
         }
 
