@@ -63,13 +63,11 @@ public class ConsoleTextBox : TextBox
             string trimmedLine = line.TrimEnd();
             if (trimmedLine.StartsWith(_ps1))
             {
-                // Replace removes every occurrence of the prompt in the line, not only the leading
-                // one.
-                trimmedLine = trimmedLine.Replace(_ps1, "");
+                trimmedLine = trimmedLine.Substring(_ps1.Length);
             }
             if (trimmedLine.StartsWith(_ps2))
             {
-                trimmedLine = trimmedLine.Replace(_ps2, "");
+                trimmedLine = trimmedLine.Substring(_ps2.Length);
             }
 
             if (!string.IsNullOrEmpty(trimmedLine))

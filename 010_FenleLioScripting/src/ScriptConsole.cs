@@ -166,14 +166,14 @@ public class ScriptConsole : UserControl
         // written again when not in continuation.
         if (input.StartsWith(_ps1))
         {
-            input = input.Replace(_ps1, "");
+            input = input.Substring(_ps1.Length);
             // Each continuation line goes into history on its own, not the assembled block.
             this._history.Append(input);
             this.Execute(input);
         }
         else if (input.StartsWith(_ps2))
         {
-            input = input.Replace(_ps2, "");
+            input = input.Substring(_ps2.Length);
             this._history.Append(input);
             this.Execute(input);
         }
