@@ -136,7 +136,7 @@ namespace FenleLio.Graphics3d.Winforms
 	void main(void)
 	{
 		//not a proper transformation if modelview_matrix specifies scaling
-		vertex_normal = (model_matrix * vec4(in_normal, 1.0)).xyz;
+		vertex_normal = (model_matrix * vec4(in_normal, 0.0)).xyz;
 		vec4 vertPos = (model_matrix * vec4(in_position, 1.0));
 		vertex_position = vertPos.xyz;
 
@@ -1048,9 +1048,9 @@ namespace FenleLio.Graphics3d.Winforms
 					newBuffers = true;
 				}
 
-				// Only the draw target is bound here. The attach calls below use the Framebuffer
-				// target, which also sets the read binding to the same FBO.
-				GL.BindFramebuffer(FramebufferTarget.DrawFramebuffer, _FBO);
+				// Both the draw and read targets are bound here, so the attach calls below and
+				// later pixel reads use this FBO.
+				GL.BindFramebuffer(FramebufferTarget.Framebuffer, _FBO);
 
 				if (newBuffers)
 				{
