@@ -29,6 +29,8 @@ namespace FenleLio.Graphics3d.Winforms
 
         private int _geometryUpdatesDeferred;
 
+        private bool _eventsSubscribed;
+
 		public virtual OpenTK.GLControl GraphicControl
 		{
 			get
@@ -89,8 +91,9 @@ namespace FenleLio.Graphics3d.Winforms
         // Tasks to be performed after the Glcontrol is created..
         private void SubscribeEvents()
         {
-            if (GraphicControl != null)
+            if (GraphicControl != null && !_eventsSubscribed)
             {
+                _eventsSubscribed = true;
                 GraphicControl.Paint += glControl_Paint;
                 GraphicControl.KeyDown += glControl_KeyDown;
 				GraphicControl.KeyUp += glControl_KeyUp;
