@@ -70,9 +70,8 @@ namespace FenleLio.Graphics3d.Winforms
             SetPrimitiveType(_ra?.Primitive, _primitiveType);
             SetPrimitiveType(_ra?.PerVertexColor, _perVertexColor);
 
-            // The "Set All Colors" button is loaded with DefaultColor, while the "Default Color"
-            // button next to it is never loaded here.
-            SetColorButton(_ra?.DefaultColor, _editAllColors);
+            // The "Default Color" button is loaded with DefaultColor.
+            SetColorButton(_ra?.DefaultColor, _editDefColor);
             SetColorButton(_ra?.TriangleEdgeColor, _editTriangleEdgeColor);
             SetColorButton(_ra?.EdgeColor, _editEdgeColor);
             SetColorButton(_ra?.BoundingEdgeColor, _editBoundingEdgeColor);
@@ -250,6 +249,7 @@ namespace FenleLio.Graphics3d.Winforms
             this._editTriangleEdgeColor.Size = new Size(64, 24);
             this._editTriangleEdgeColor.TabIndex = 8;
             this._editTriangleEdgeColor.UseVisualStyleBackColor = true;
+            this._editTriangleEdgeColor.Click += new EventHandler(this._editDefColor_Click);
             // 
             // label3
             // 
@@ -267,6 +267,7 @@ namespace FenleLio.Graphics3d.Winforms
             this._editEdgeColor.Size = new Size(64, 24);
             this._editEdgeColor.TabIndex = 10;
             this._editEdgeColor.UseVisualStyleBackColor = true;
+            this._editEdgeColor.Click += new EventHandler(this._editDefColor_Click);
             // 
             // label4
             // 
@@ -284,6 +285,7 @@ namespace FenleLio.Graphics3d.Winforms
             this._editBoundingEdgeColor.Size = new Size(64, 24);
             this._editBoundingEdgeColor.TabIndex = 12;
             this._editBoundingEdgeColor.UseVisualStyleBackColor = true;
+            this._editBoundingEdgeColor.Click += new EventHandler(this._editDefColor_Click);
             // 
             // label5
             // 
@@ -301,6 +303,7 @@ namespace FenleLio.Graphics3d.Winforms
             this._editFeatureColor.Size = new Size(64, 24);
             this._editFeatureColor.TabIndex = 14;
             this._editFeatureColor.UseVisualStyleBackColor = true;
+            this._editFeatureColor.Click += new EventHandler(this._editDefColor_Click);
             // 
             // label6
             // 
@@ -318,6 +321,7 @@ namespace FenleLio.Graphics3d.Winforms
             this._editHighlightColor.Size = new Size(64, 24);
             this._editHighlightColor.TabIndex = 16;
             this._editHighlightColor.UseVisualStyleBackColor = true;
+            this._editHighlightColor.Click += new EventHandler(this._editDefColor_Click);
             // 
             // label7
             // 
@@ -335,6 +339,7 @@ namespace FenleLio.Graphics3d.Winforms
             this._editNormalColor.Size = new Size(64, 24);
             this._editNormalColor.TabIndex = 18;
             this._editNormalColor.UseVisualStyleBackColor = true;
+            this._editNormalColor.Click += new EventHandler(this._editDefColor_Click);
             // 
             // label8
             // 
@@ -352,6 +357,7 @@ namespace FenleLio.Graphics3d.Winforms
             this._editPointColor.Size = new Size(64, 24);
             this._editPointColor.TabIndex = 20;
             this._editPointColor.UseVisualStyleBackColor = true;
+            this._editPointColor.Click += new EventHandler(this._editDefColor_Click);
             // 
             // label9
             // 
