@@ -26,7 +26,7 @@ namespace FenleLio.Graphics3d.Winforms
             { 
                 _rootNode = value; 
                 _renderGraph.Nodes.Clear();
-                RecursiveShowRenderGraph("",_renderGraph.Nodes, _rootNode!);
+                if (_rootNode is not null) RecursiveShowRenderGraph("",_renderGraph.Nodes, _rootNode);
                 foreach (TreeNode n in _renderGraph.Nodes) n.Expand();
             }
         }
