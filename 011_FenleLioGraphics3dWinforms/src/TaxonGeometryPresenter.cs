@@ -47,7 +47,7 @@ namespace FenleLio.Graphics3d.Winforms
 				new Material(
 				System.Drawing.Color.Black,
 				System.Drawing.Color.Black, System.Drawing.Color.Black, System.Drawing.Color.LightGreen, 1.0f));
-			_raPOI.Primitive = new RenderAttribute<PrimitiveType>(PrimitiveType.LineLoop);
+			_raPOI.Primitive = new RenderAttribute<PrimitiveType>(PrimitiveType.Points);
 			_raPOI.PointSize = new RenderAttribute<float>(10);
 			_raPOI.PointColor = new RenderAttribute<System.Drawing.Color>(System.Drawing.Color.LightGreen);
 			_raPOI.Visible = new RenderAttribute<bool>(true);
@@ -569,8 +569,14 @@ namespace FenleLio.Graphics3d.Winforms
 			if(null != vnd)
 			{
 				LockSceneGraph();
-				RecursiveVisitNodes(RootNode, vnd);
-				UnlockSceneGraph();
+				try
+				{
+					RecursiveVisitNodes(RootNode, vnd);
+				}
+				finally
+				{
+					UnlockSceneGraph();
+				}
 			}
 		}
 
