@@ -77,6 +77,7 @@ namespace FenleLio.Graphics3d
             set
             {
                 _ca = value;
+                ClearVAO();
                 RaiseNotifyUpdateScene();
             }
         }
@@ -311,7 +312,7 @@ namespace FenleLio.Graphics3d
         {
             UpdateCache();
             boxMin = new Vector3(0, 0, 0);
-            boxMax = new Vector3((float)_cache.Width, (float)_cache.Height, 0);
+            boxMax = _cache != null ? new Vector3((float)_cache.Width, (float)_cache.Height, 0) : new Vector3(0, 0, 0);
         }
         public object Tag { get; set; }
         public Matrix4? Transformation
