@@ -22,8 +22,8 @@ namespace FenleLio.Graphics3d
         }
 
         /// <summary>
-        /// Null is rejected here, but the Brep setter accepts null. A null brep then fails in
-        /// UpdateMeshes when Faces is read.
+        /// Null is rejected here, but the Brep setter accepts null. A null brep then leaves the
+        /// composite with no children.
         /// </summary>
         public Brep3d(IBrep brep)
         {
@@ -87,6 +87,12 @@ namespace FenleLio.Graphics3d
             this._brepMeshes.Clear();
             this._compositeChildren.Clear();
 
+            if (this.Brep == null)
+            {
+                this.DeferUpdates = false;
+                return;
+            }
+
             foreach (IFace f in this.Brep.Faces)
             {
                 RenderAttributes ra = new RenderAttributes();
@@ -95,8 +101,11 @@ namespace FenleLio.Graphics3d
                 IMesh m = f.CreateMesh();
                 if (m == null)
                 {
-                    // Any face that cannot be meshed aborts the rebuild. The remaining children
-                    // are then not added, and DeferUpdates stays true.
+                    // Any face that cannot be meshed aborts the rebuild. The children are then
+                    // cleared and DeferUpdates is released before the exception is thrown.
+                    this._brepMeshes.Clear();
+                    this._compositeChildren.Clear();
+                    this.DeferUpdates = false;
                     throw new InvalidOperationException("Could not create a mesh for a brep face");
                 }
 
