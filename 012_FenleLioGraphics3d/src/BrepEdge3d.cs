@@ -65,8 +65,8 @@ namespace FenleLio.Graphics3d
         private List<IRenderGeometry> _curves;
 
         /// <summary>
-        /// Edge must be non-null here. The setter accepts null, and a null Edge throws when Curve
-        /// is read.
+        /// Edge may be null here. The setter accepts null, and a null Edge leaves the composite
+        /// empty.
         /// </summary>
         private void UpdateEdges()
         {
@@ -75,7 +75,7 @@ namespace FenleLio.Graphics3d
             this._curves.Clear();
             this._compositeChildren.Clear();
 
-            if (this.Edge.Curve is IPolyline)
+            if (this.Edge != null && this.Edge.Curve is IPolyline)
             {
                 Polyline3d child = new Polyline3d(this.Edge.Curve as IPolyline);
                 this._curves.Add(child);
