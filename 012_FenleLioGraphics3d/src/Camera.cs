@@ -244,7 +244,7 @@ namespace FenleLio.Graphics3d
             }
             else if (Projection.Parallel == _projection)
             {
-                viewH = (float)(0.5 * (_position - _target).Length * (_fieldOfView / (System.Math.PI / 2.0)));
+                viewH = (float)((_position - _target).Length * (_fieldOfView / (System.Math.PI / 2.0)) * (_viewportHeight / _viewportWidth));
             }
             else
             {
