@@ -142,7 +142,7 @@ namespace FenleLio.Graphics3d
                     double sinAngle = System.Math.Sin(angle) * _radius;
                     // This term tilts each side normal up by the cone's slope so it is
                     // perpendicular to the slanted surface, not merely radial.
-                    double lengthComp = System.Math.Sqrt(_radius * _radius / (1 + System.Math.Pow(_length / _radius, 2)));
+                    double lengthComp = _radius * _radius / _length;
                     vertices[(1 + i) * 3] = cosAngle;
                     vertices[(1 + i) * 3 + 1] = sinAngle;
                     double normFact = System.Math.Sqrt(cosAngle * cosAngle + sinAngle * sinAngle + lengthComp * lengthComp);
