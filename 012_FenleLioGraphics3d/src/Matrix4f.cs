@@ -78,13 +78,13 @@ namespace FenleLio.Graphics3d
             m.M[2, 0] = z;
             m.M[3, 0] = 1.0f;
 
-            // MatrixMultiply computes m * this, so the result is point-column-first, not this *
-            // point.
-            m.MatrixMultiply(m, this);
+            // A copy of this is multiplied by m, so column 0 of the result holds this * point.
+            Matrix4f t = new Matrix4f(this.Renamed);
+            t.MatrixMultiply(t, m);
 
-            x = m.M[0, 0];
-            y = m.M[1, 0];
-            z = m.M[2, 0];
+            x = t.M[0, 0];
+            y = t.M[1, 0];
+            z = t.M[2, 0];
         }
 
         /// <summary>
