@@ -38,12 +38,15 @@ namespace FenleLio.Graphics3d
             }
         }
 
+        bool _curveNeedsResample;
+
         /// <summary>
-        /// Edits to the spline rebuild the control polygon; the sampled curve is not marked dirty
-        /// here.
+        /// Edits to the spline rebuild the control polygon and mark the sampled curve for
+        /// resampling.
         /// </summary>
         private void _spline_PersistableStateChanged(object sender, EventArgs e)
         {
+            _curveNeedsResample = true;
             UpdateControlPolygon();
             RaiseUpdateScene();
         }
@@ -187,6 +190,11 @@ namespace FenleLio.Graphics3d
                 if (rc.PeekAttributes().CustomAttributes.TryGetValue(EvalsAttributeName, out val) && (val.Value is int))
                 {
                     _segments = (int)val.Value;
+                    _isDirty = true;
+                }
+                if (_container._curveNeedsResample)
+                {
+                    _container._curveNeedsResample = false;
                     _isDirty = true;
                 }
 
