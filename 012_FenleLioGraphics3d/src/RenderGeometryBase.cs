@@ -131,10 +131,14 @@ namespace FenleLio.Graphics3d {
       // is applied.
       if (!MathUtil.IsZero(defOrientation.Length)) {
         Vector3 cross = Vector3.Cross(defOrientation, direction);
+        // Opposite vectors give an empty cross product, so any axis perpendicular to defOrientation serves.
+        if (MathUtil.IsZero(cross.Length) && Vector3.Dot(defOrientation, direction) < 0) {
+          cross = Vector3.Cross(defOrientation, MathUtil.IsZero(Vector3.Cross(defOrientation, Vector3.UnitX).Length) ? Vector3.UnitY : Vector3.UnitX);
+        }
         // If defOrientation is parallel to direction, the answer is to do nothing.
         float angle = Vector3.CalculateAngle(defOrientation, direction);
-        // A zero angle or zero cross product, for parallel or antiparallel vectors, leaves the
-        // axis undefined, so no rotation is made; an opposite direction therefore gets no flip.
+        // A zero angle or zero cross product, for parallel vectors, leaves the axis undefined,
+        // so no rotation is made.
         if (!MathUtil.IsZero(angle) && !MathUtil.IsZero(cross.Length)) {
           Matrix4 projRotate = Matrix4.CreateFromAxisAngle(cross, angle);
           // OpenTK uses row vectors, so the rotation acts first and the translation second,
