@@ -130,7 +130,7 @@ namespace FenleLio.Graphics3d
             StartChildLevel( m4Cur, m4Prev, attrCur, attrTopAndPush, renderBase );
 
             // Drawing happens only when the merged attributes say visible and name a primitive.
-            if ( db != null && attrTopAndPush.Visible != null && attrTopAndPush.Visible.Value &&
+            if ( db != null && attrTopAndPush != null && attrTopAndPush.Visible != null && attrTopAndPush.Visible.Value &&
                  attrTopAndPush.Primitive != null )
             {
                 ProcessGeometry( db );
