@@ -219,10 +219,11 @@ namespace FenleLio.Math
 
         public void Initialize(IList<double> initialStateVector, IList<double> initialRateVector)
         {
-            // InitArrays evaluates the stored state vector, so that vector must be set before this
-            // overload is called.
-            InitArrays();
+            // InitArrays evaluates the stored state vector, so that vector is taken from the
+            // initial state first.
             SetInitialState(initialStateVector);
+            _stateVector = _ode.StateVector;
+            InitArrays();
             RaiseStepSizeChanged(_stepSize);
         }
     }
