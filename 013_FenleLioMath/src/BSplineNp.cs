@@ -399,7 +399,7 @@ namespace FenleLio.Math
 			T[] derivatives;
 			Evaluate( u, out derivatives );
 
-			// The Jacobian has one row per parametric dimension and one column per range value.
+			// The Jacobian has one row per range value and one column per parametric dimension.
 			int rangeCount = derivatives[0].GetRangeValues().Count;
 
 			if (derivatives[0] is Blossoming.IControlPoint<T>)
@@ -407,16 +407,15 @@ namespace FenleLio.Math
 				isControlPoint = true;
 			}
 
-			var result = new Matrix( _dimensions, rangeCount ); 
+			var result = new Matrix( rangeCount, _dimensions ); 
 			
 			int[] derivIndices = new int[_dimensions];
-			for( int iRange = 0; iRange < rangeCount; iRange++ )
+			for( int iParam = 0; iParam < _dimensions; iParam++ )
 			{
-				for (int iParam = 0; iParam < _dimensions; iParam++)
+				for (int iDim = 0; iDim < _dimensions; iDim++)
 				{
-					// Selects the first derivative along parameter iRange only, so iRange is also
-					// used as a parameter index here.
-					derivIndices[iParam] = (iParam == iRange) ? 1 : 0;
+					// Selects the first derivative along parameter iParam only.
+					derivIndices[iDim] = (iDim == iParam) ? 1 : 0;
 				}
 
 				T derivative = derivatives[ComputePackedDerivativesIndex( derivIndices )];
@@ -447,9 +446,9 @@ namespace FenleLio.Math
 					values = derivative.GetRangeValues();
 				}
 
-				for (int iParam = 0; iParam < _dimensions; iParam++)
+				for (int iRange = 0; iRange < rangeCount; iRange++)
 				{
-					result[iParam, iRange] = values[iParam];
+					result[iRange, iParam] = values[iRange];
 				}
 			}
 
