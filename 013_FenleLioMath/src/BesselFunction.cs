@@ -31,10 +31,10 @@ namespace FenleLio.Math
                 prev = cur;
                 long tempInt = Factorial.FactL(m);
                 long tempInt2 = Factorial.GammaL(m + order + 1);
-                // Gamma of m+order+1 equals (m+order)!, so the divisor is m!(m+order)!; a wrapped
-                // long product becomes negative and is reported.
+                // Gamma of m+order+1 equals (m+order)!, so the divisor is m!(m+order)!. The product
+                // is taken in double arithmetic; a factorial past 20! wraps in long and is reported.
                 double divisor = (double)tempInt * tempInt2;
-                if (divisor < 0)
+                if (m + order > 20)
                 {
                     throw new ArithmeticException(
                         "Integer overrun, either tolerance set too high, or you should use the approximation");
@@ -72,10 +72,10 @@ namespace FenleLio.Math
                 prev = cur;
                 long tempInt = Factorial.FactL(m);
                 long tempInt2 = Factorial.GammaL(m + order + 1);
-                // The product is taken in long arithmetic, so an overflow that wraps negative is
-                // caught; one that wraps positive is not.
-                long divisor = tempInt * tempInt2;
-                if (divisor < 0)
+                // The product is taken in double arithmetic, so it does not wrap; a factorial past
+                // 20! wraps in long and is reported.
+                double divisor = (double)tempInt * tempInt2;
+                if (m + order > 20)
                 {
                     throw new ArithmeticException(
                         "Integer overrun, either tolerance set too high, or you should use the approximation");
