@@ -67,7 +67,7 @@ namespace FenleLio.Math
 			}
 			else
 			{
-				while( cdf > probability)
+				while( cdf > probability && k > 0)
 				{
 					oldcdf = cdf;
 					cdf -= Evaluate( k--);
