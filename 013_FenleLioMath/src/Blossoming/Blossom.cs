@@ -41,7 +41,7 @@ namespace FenleLio.Math.Blossoming
         }
 
         public Blossom(IDomain<TDomainPt> domain, int degree, KnotNet<TDomainPt> knotNet, IList<TRangePt> coefficients)
-            : this(domain, degree, knotNet, new TriArray<TRangePt>(domain.Dimension, knotNet.Degree, coefficients))
+            : this(domain, degree, knotNet, new TriArray<TRangePt>(domain.Dimension, degree, coefficients))
         {
         }
 
@@ -87,12 +87,12 @@ namespace FenleLio.Math.Blossoming
             double[] rangeValues = new double[prototype.Dimension];
             rangeValues.Initialize();
 
-            // The loop runs to Dimension inclusive, one step past the end of rangeValues, so it
-            // reaches index Dimension.
-            for (int i = 0; i<= prototype.Dimension; ++i)
+            // The origin goes first; the loop then fills the unit point for each axis.
+            basis[0] = prototype.SetRangeValues(rangeValues);
+            for (int i = 0; i < prototype.Dimension; ++i)
             {
                 rangeValues[i] = 1.0;
-                basis[i] = prototype.SetRangeValues(rangeValues);
+                basis[i+1] = prototype.SetRangeValues(rangeValues);
                 rangeValues[i] = 0.0;
             }
             return basis;
@@ -198,8 +198,8 @@ namespace FenleLio.Math.Blossoming
         {
             TriArray<double> coordinates = new TriArray<double>(_dimension, 0);
             coordinates[0] = 1.0;
-            // Starts at 1, so this applies knotNet.Degree-1 weightings, not knotNet.Degree.
-            for (int i = 1; i < _knotNet.Degree; ++i)
+            // Applies knotNet.Degree weightings.
+            for (int i = 1; i <= _knotNet.Degree; ++i)
             {
                 coordinates = WeightCoordinates(knotValue, coordinates);
             }
