@@ -64,9 +64,9 @@ namespace FenleLio.Math.Blossoming
             {
                 throw new ArgumentException("The list had zero or more than one value", "rangeValues");
             }
-            // Keeps the current flavor and stores the given number as the raw value, not
-            // multiplied by the flavor.
-            return new DoubleControlPoint(rangeValues[0], _flavor);
+            // Keeps the current flavor and stores the given number multiplied by the flavor
+            // as the raw value.
+            return new DoubleControlPoint(rangeValues[0] * _flavor, _flavor);
         }
 
         public DoubleControlPoint SetRangeValues(IList<double> rangeValues, double flavor)
@@ -75,7 +75,7 @@ namespace FenleLio.Math.Blossoming
             {
                 throw new ArgumentException("The list had zero or more than one value", "rangeValues");
             }
-            return new DoubleControlPoint(rangeValues[0], flavor);
+            return new DoubleControlPoint(rangeValues[0] * flavor, flavor);
         }
 
         public double Flavor { get { return _flavor; } }
