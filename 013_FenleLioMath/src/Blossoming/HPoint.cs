@@ -342,13 +342,14 @@ namespace FenleLio.Math.Blossoming
             {
                 // Two-dimensional input is lifted to a 3D vector with only a z component, which is
                 // the signed area term.
-                return New3D(0, 0, p1[0] * p2[1] - p2[0] * p1[1]);
+                return New3D(0, 0, p1[0] * p2[1] - p2[0] * p1[1], 0.0);
             }
             else
             {
                 return New3D(p1[1] * p2[2] - p2[1] * p1[2],
                                            -p1[0] * p2[2] + p2[0] * p1[2],
-                                           p1[0] * p2[1] - p2[0] * p1[1]);
+                                           p1[0] * p2[1] - p2[0] * p1[1],
+                                           0.0);
             }
         }
 
