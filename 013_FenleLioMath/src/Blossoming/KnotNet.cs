@@ -315,11 +315,10 @@ namespace FenleLio.Math.Blossoming
             // The array is rebuilt with the dimension and degree read back, so every knot is
             // default until the knotNetArray values fill it.
             AllocateArray();
-            // The first element decides the persistence path, which requires degree >= 1 and a
-            // non-null T at [0,0]. After AllocateArray, a reference type T is null there and
-            // GetType throws.
-            CheckItemForPersistence(_knotNetArray[0, 0], "_knotNetArray");
-            if (RoundTrip.CanRoundTrip(_knotNetArray[0, 0].GetType()))
+            // The prototype decides the persistence path, since the freshly allocated array
+            // holds only default entries at this point.
+            CheckItemForPersistence(_prototype, "_knotNetArray");
+            if (RoundTrip.CanRoundTrip(_prototype.GetType()))
             {
                 // The array is stored flattened in row-major order, row by row across degree. This
                 // order must match SerializeSimpleTypeMembers.
