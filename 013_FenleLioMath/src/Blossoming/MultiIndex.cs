@@ -127,7 +127,7 @@ namespace FenleLio.Math.Blossoming
             sliceIndex._indices[0] = 0;
             // For p equal to dimension this yields [0, ..., degree - q, q], e.g. dimension 2,
             // degree 3, p 2, q 1 gives [0, 2, 1].
-            sliceIndex._indices[p == dimension ? p-1 : p] = degree - q;
+            sliceIndex._indices[p == dimension ? p-1 : dimension] = degree - q;
             sliceIndex._indices[p] = q;
             return sliceIndex;
         }
@@ -181,7 +181,7 @@ namespace FenleLio.Math.Blossoming
                 // Ascending order starts at [degree, 0, ..., 0] and ends with [0, ..., 0, degree].
                 // The loop test keeps NextIndex from being called on the last index.
                 MultiIndex index = FirstIndex(dimension, degree);
-                yield return index;
+                yield return new MultiIndex(index);
                 while (!index.IsLastIndex)
                 {
                     index.NextIndex();
@@ -193,7 +193,7 @@ namespace FenleLio.Math.Blossoming
                 // Descending order stops once [degree, 0, ..., 0] is reached, so PreviousIndex is
                 // never called on the first index.
                 MultiIndex index = LastIndex(dimension, degree);
-                yield return index;
+                yield return new MultiIndex(index);
                 while (!index.IsFirstIndex)
                 {
                     index.PreviousIndex();
@@ -476,17 +476,17 @@ namespace FenleLio.Math.Blossoming
         {
             // This is the reverse of NextSliceIndex
             int index2Start = p == 0 ? 1 : 0;
-            int index2 = p == 1 ? 2 : 1;
+            int index2 = p <= 1 ? 2 : 1;
 
             while (_indices[index2] == 0 || index2 == p)
             {
                 index2++;
-                if (index2 >= _dimension)
-                    return; // hit the last index in the p-slice using dimension-order
+                if (index2 > _dimension)
+                    return; // hit the first index in the p-slice using dimension-order
             }
             _indices[index2 - 1 == p ? index2 - 2 : index2 - 1] = _indices[index2Start] + 1;
             _indices[index2]--;
-            if (index2 != (p == 1 ? 2 : 1))
+            if (index2 != (p <= 1 ? 2 : 1))
                 _indices[index2Start] = 0;
         }
 
