@@ -544,19 +544,19 @@ namespace FenleLio.Math
         {
             get
             {
-                // Compares |a_rr| with the magnitude of the complex sum of the row's other
+                // Compares |a_rr| with the sum of the magnitudes of the row's other
                 // entries.
                 for (int r = 0; r < Rows; r++)
                 {
-                    ComplexVal sum = ComplexVal.Zero;
+                    double sum = 0.0;
                     for (int c = 0; c < Columns; c++)
                     {
                         if (c != r)
                         {
-                            sum = sum + this[r, c];
+                            sum = sum + ComplexVal.Abs(this[r, c]);
                         }
                     }
-                    if (ComplexVal.Abs(this[r, r]) < ComplexVal.Abs(sum))
+                    if (ComplexVal.Abs(this[r, r]) <= sum)
                     {
                         return false;
                     }
