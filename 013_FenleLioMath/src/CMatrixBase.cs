@@ -135,10 +135,10 @@ namespace FenleLio.Math
         public void AssignMul(TDerived other)
         {
             // The local Rows holds this.Columns and the local Cols holds this.Rows, so the check
-            // accepts only an other shaped Columns x Rows.
+            // accepts only an other shaped Columns x Columns.
             int Rows = this.Columns;
             int Cols = this.Rows;
-            if (other.Rows != Rows || other.Columns != Cols)
+            if (other.Rows != Rows || other.Columns != Rows)
             {
                 throw new ArgumentException("Matrix dimensions will change the size of this matrix.  Operation not valid.");
             }
@@ -163,9 +163,9 @@ namespace FenleLio.Math
             {
                 for (int j = 0; j < Rows; ++j)
                 {
-                    // The sum runs k over Cols, which is this.Rows, so it covers the whole row
-                    // only when the matrix is square.
-                    for (int k = 0; k < Cols; ++k)
+                    // The sum runs k over Rows, which is this.Columns, so it covers the whole
+                    // row.
+                    for (int k = 0; k < Rows; ++k)
                     {
                         this[i, j] += new ComplexVal(Real[i, k], Imag[i, k]) *
                             other[k, j];
