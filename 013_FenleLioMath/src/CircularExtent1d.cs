@@ -171,10 +171,10 @@ namespace FenleLio.Math
 		{
 			// IEEERemainder returns a result in [-span/2, span/2], so negatives are shifted up by
 			// one span; with min 0 and span 2π, 7 maps to about 0.717. The result is an offset
-			// from Min, not a value in [Min, Max].
+			// from Min, which is then added back to Min to give a value in [Min, Max].
 			var x = System.Math.IEEERemainder( value - _min, _span );
 
-			return ( x >= 0 ) ? x : x + _span;
+			return _min + ( ( x >= 0 ) ? x : x + _span );
 		}
 
 		/// <summary>
@@ -197,7 +197,7 @@ namespace FenleLio.Math
 		public double Inversion( double value )
 		{
 			// Divides the wrapped offset by the span to give a fraction in [0, 1).
-			return ClampValue( value ) / _span;
+			return ( ClampValue( value ) - _min ) / _span;
 		}
 
 		/// <summary>
