@@ -399,9 +399,8 @@ namespace FenleLio.Math
         /// <returns>True, if equal.</returns>
         public bool Equals(Complex rhs, double tolerance)
         {
-            // The cast selects the Complex == Complex overload, which throws for a null rhs before
-            // this own throw is reached.
-            if ((Complex)null == rhs)
+            // The cast to object avoids the overloaded == on Complex, which throws on null.
+            if (null == (object)rhs)
             {
                 throw new System.ArgumentNullException("argument cannot be null.");
             }
@@ -1502,9 +1501,8 @@ namespace FenleLio.Math
         /// <returns>True, if successful.</returns>
         public bool TryParseSimpleRoundTripString(string toParse)
         {
-            // The current culture is used here, while the writer uses the invariant one, so the
-            // text may not parse back under other cultures.
-            _val = ComplexVal.ParseRoundTripString(PreProcessISimpleRoundTripData(toParse), Globalization.CurrentCulture);
+            // The invariant culture matches the writer, so the text parses back under any culture.
+            _val = ComplexVal.ParseRoundTripString(PreProcessISimpleRoundTripData(toParse), CultureInfo.InvariantCulture);
             // Failures surface as exceptions from the parser, so this method only ever returns
             // true.
             return true;
