@@ -661,11 +661,19 @@ namespace FenleLio.Math
             try
             {
                 var m = regex.Match(toParse);
-                // Only the a+bi form yields a value here. Group 16 holds the real part and group
-                // 17 the imaginary part with its trailing i.
+                // The a, bi and a+bi forms all yield a value here. Group 16 holds the real part and
+                // group 17 the imaginary part with its trailing i; a missing part counts as zero.
                 if (m.Groups.Count == 18)
-                    return new ComplexVal(double.Parse(m.Groups[16].Value, formatProvider),
-                        double.Parse(m.Groups[17].Value.Trim(new char[] { 'i' }), formatProvider));
+                {
+                    if (!m.Success)
+                        throw new FormatException();
+                    string re = m.Groups[16].Value.TrimEnd('r');
+                    string im = m.Groups[17].Value.TrimEnd('i');
+                    if (m.Groups[17].Success && (im.Length == 0 || im == nf.PositiveSign || im == nf.NegativeSign))
+                        im += "1";
+                    return new ComplexVal(re.Length == 0 ? 0.0 : double.Parse(re, formatProvider),
+                        im.Length == 0 ? 0.0 : double.Parse(im, formatProvider));
+                }
             }
             catch
             {
