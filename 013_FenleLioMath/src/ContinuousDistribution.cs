@@ -639,9 +639,9 @@ namespace FenleLio.Math
 			if (loExt == null || hiExt == null) { throw new ArgumentOutOfRangeException("Both limits must be in the defined range"); }
 			double integral = 0;
 			//at the lo value
-			double interval = loExt.Max - loValue;
+			double interval = (loExt.Min == hiExt.Min ? hiValue : loExt.Max) - loValue;
 			// The partial first interval is the step value at loValue times the distance to the
-			// end of its interval.
+			// end of its interval, or to hiValue when both limits lie in the same interval.
 			integral += this.Evaluate(loValue)*interval;
 
 			//at the hi value
@@ -1102,13 +1102,13 @@ namespace FenleLio.Math
         {
             base.PostDeserialize();
             // Moments are recomputed after loading. With fewer than two points they keep their
-            // zero values.
-            if (_data.Count > 1)
+            // zero values. Stepwise moments are left uncomputed.
+            if (_data.Count > 1 && _degreeFit != 0)
             {
                 CalculateMomentsBetweenValues(_lowerBound, _upperBound,
                     out _m0, out _m1, out _m2);
             }
-            _areMomentsComputed = true;
+            _areMomentsComputed = _data.Count <= 1 || _degreeFit != 0;
         }
 
 
