@@ -421,9 +421,9 @@ namespace FenleLio.Math
             // Only bins 0..N/2-1 are examined, so the Nyquist bin is never chosen.
             for (int i = 0; i < (int)(_data.Count * 0.5); ++i)
             {
-                // Scales by 2/N to an amplitude; the DC bin is also doubled here, unlike
+                // Scales by 2/N to an amplitude; the DC bin is taken once, as in
                 // SingleSidedSpectrum.
-                amplitudes.Add(Complex.Abs(_data[i]) / _data.Count * 2);
+                amplitudes.Add(Complex.Abs(_data[i]) / _data.Count * (i == 0 ? 1 : 2));
             }
 
             int index = -1;
