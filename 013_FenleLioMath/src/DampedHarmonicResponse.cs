@@ -125,7 +125,7 @@ namespace FenleLio.Math
         {
             get
             {
-                return System.Math.Sqrt(2)*NaturalFrequency;
+                return 2.0*NaturalFrequency;
             }
         }
 
@@ -153,9 +153,9 @@ namespace FenleLio.Math
             // Example: omegaN = 1, beta = 0.5, omegaF = 1 gives temp3 = 0.5 and a factor of 2.
             // With beta = 0 at omegaF = omegaN, temp3 is 0 and the result is infinity.
             double result = _omegaN * _omegaN / temp3;
-            // In the same example, Acos(0.5/0.5) = 0, so the phase is -pi/2. A zero temp3 makes
+            // In the same example, Acos(0/0.5) = pi/2, so the phase is pi/2. A zero temp3 makes
             // the Acos argument NaN.
-            phaseAngle = System.Math.Acos((_beta * omegaF) / temp3) - System.Math.PI / 2.0;
+            phaseAngle = System.Math.Acos(-temp / temp3);
             return result;
         }
 
