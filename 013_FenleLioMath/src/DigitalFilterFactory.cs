@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.IO;
+using System.Globalization;
 
 namespace FenleLio.Math
 {
@@ -53,8 +54,8 @@ namespace FenleLio.Math
                                     double[] a_fact = new double[3];
                                     for (int i = 0; i < 3; i++)
                                     {
-                                        b_fact[i] = double.Parse(matches[i].Value);
-                                        a_fact[i] = double.Parse(matches[i + 3].Value);
+                                        b_fact[i] = double.Parse(matches[i].Value, CultureInfo.InvariantCulture);
+                                        a_fact[i] = double.Parse(matches[i + 3].Value, CultureInfo.InvariantCulture);
                                     }
                                     b_factors.Add(b_fact);
                                     a_factors.Add(a_fact);
@@ -68,28 +69,28 @@ namespace FenleLio.Math
                         else
                         {
                             // by default, initialize all scale vals to 1 and we'll overwrite later if scaling data is found
-                            scale_vals = new double[b_factors.Count + 1];
-                            // This runs for every line that is not the SOS header. Any such line
-                            // resets the gains to ones sized from the sections read so far, so the
-                            // values parsed from the last "Scale Values:" block are kept only if
-                            // no other line follows it.
-                            for (int i = 0; i < scale_vals.Length; i++)
+                            // The gains are reset to ones only when the number of sections read so
+                            // far has changed, so parsed values survive any lines that follow them.
+                            if (scale_vals == null || scale_vals.Length != b_factors.Count + 1)
                             {
-                                scale_vals[i] = 1.0;
+                                scale_vals = new double[b_factors.Count + 1];
+                                for (int i = 0; i < scale_vals.Length; i++)
+                                {
+                                    scale_vals[i] = 1.0;
+                                }
                             }
 
                             if (Regex.IsMatch(str, "Scale Values:"))
                             {
-                                // This reads at most b_factors.Count lines. The final gain, at
-                                // index Count, is therefore never read and stays 1.0. Lines that
-                                // do not hold exactly one token are skipped, leaving that gain at
-                                // 1.
-                                for (int i = 0; i < b_factors.Count && !reader.EndOfStream; i++)
+                                // This reads at most b_factors.Count + 1 lines, one gain per section
+                                // plus the final output gain. Lines that do not hold exactly one
+                                // token are skipped, leaving that gain at 1.
+                                for (int i = 0; i < scale_vals.Length && !reader.EndOfStream; i++)
                                 {
                                     MatchCollection matches = Regex.Matches(reader.ReadLine(), @"(\S+)");
                                     if (matches.Count == 1)
                                     {
-                                        scale_vals[i] = double.Parse(matches[0].Value);
+                                        scale_vals[i] = double.Parse(matches[0].Value, CultureInfo.InvariantCulture);
                                     }
                                 }
                             }
