@@ -131,9 +131,9 @@ namespace FenleLio.Math
         /// <returns>An integer array of size 2.  [0] is the index with a value just lower than val and [1] is the index with a value just greater than val</returns>
         static int[] Bounds(List<double> data, int lower, int upper, double val)
         {
-            // Stops when the two indices are adjacent. The search keeps data[lower] < val <=
+            // Stops when the two indices are adjacent or equal. The search keeps data[lower] < val <=
             // data[upper] for values strictly inside the range.
-            if (upper == lower + 1)
+            if (upper <= lower + 1)
                 return new int[] { lower, upper };
 
             // Ties go to the lower half, so the upper index is the first element that is at least
