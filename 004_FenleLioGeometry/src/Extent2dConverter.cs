@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Text;
 using FenleLio.Framework;
 using FenleLio.Geometry;
-using FrameworkGlobalization = FenleLio.Framework.Globalization;
 
 namespace FenleLio.Geometry
 {
@@ -62,8 +61,8 @@ namespace FenleLio.Geometry
         if (unitPortion.Length == 2)
           postPend = " " + unitPortion[1];
 
-        Vector2d Min = Vector2dConverterImpl.ConvertFromString(context, culture, pluralHelper[0] + postPend);
-        Vector2d Max = Vector2dConverterImpl.ConvertFromString(context, culture, unitPortion[0] + postPend);
+        Vector2d Min = Vector2dConverterImpl.ConvertFromString(context, CultureInfo.InvariantCulture, pluralHelper[0] + postPend);
+        Vector2d Max = Vector2dConverterImpl.ConvertFromString(context, CultureInfo.InvariantCulture, unitPortion[0] + postPend);
         return new Extent2d(new Point2DVal(Min.X, Min.Y), new Point2DVal(Max.X, Max.Y));
       }
       return base.ConvertFrom(context, culture, value);
@@ -119,10 +118,10 @@ namespace FenleLio.Geometry
             double x2 = scale.ConvertFromSI(vector.Max.X);
             double y2 = scale.ConvertFromSI(vector.Max.Y);
 
-            return string.Format("{{{0},{1}}},{{{2},{3}}} {4}", x.ToString(formattingString, FrameworkGlobalization.CurrentCulture),
-              y.ToString(formattingString, FrameworkGlobalization.CurrentCulture),
-              x2.ToString(formattingString, FrameworkGlobalization.CurrentCulture),
-              y2.ToString(formattingString, FrameworkGlobalization.CurrentCulture),
+            return string.Format("{{{0},{1}}},{{{2},{3}}} {4}", x.ToString(formattingString, CultureInfo.InvariantCulture),
+              y.ToString(formattingString, CultureInfo.InvariantCulture),
+              x2.ToString(formattingString, CultureInfo.InvariantCulture),
+              y2.ToString(formattingString, CultureInfo.InvariantCulture),
               scale.Symbol);
           }
         }

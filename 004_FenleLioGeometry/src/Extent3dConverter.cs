@@ -58,8 +58,8 @@ namespace FenleLio.Geometry
                 if (pt2.Length == 2)
                     units = " " + pt2[1];
 
-                return new Extent3d(new Point3DVal(Vector3dConverterImpl.ConvertFromString(context, culture, strVals[0] + units).Value),
-                    new Point3DVal(Vector3dConverterImpl.ConvertFromString(context, culture, pt2[0] + units).Value));
+                return new Extent3d(new Point3DVal(Vector3dConverterImpl.ConvertFromString(context, CultureInfo.InvariantCulture, strVals[0] + units).Value),
+                    new Point3DVal(Vector3dConverterImpl.ConvertFromString(context, CultureInfo.InvariantCulture, pt2[0] + units).Value));
             }
             return base.ConvertFrom(context, culture, value);
         }
@@ -116,25 +116,25 @@ namespace FenleLio.Geometry
                             maxZ = conv1.ConvertFromSI(maxZ);
 
                             return string.Format("{{{0},{1},{2}}},{{{3},{4},{5}}} {6}",
-                                minX.ToString(defaultFormatString, FenleLio.Framework.Globalization.CurrentCulture),
-                                minY.ToString(defaultFormatString, FenleLio.Framework.Globalization.CurrentCulture),
-                                minZ.ToString(defaultFormatString, FenleLio.Framework.Globalization.CurrentCulture),
+                                minX.ToString(defaultFormatString, CultureInfo.InvariantCulture),
+                                minY.ToString(defaultFormatString, CultureInfo.InvariantCulture),
+                                minZ.ToString(defaultFormatString, CultureInfo.InvariantCulture),
 
-                                maxX.ToString(defaultFormatString, FenleLio.Framework.Globalization.CurrentCulture),
-                                maxY.ToString(defaultFormatString, FenleLio.Framework.Globalization.CurrentCulture),
-                                maxZ.ToString(defaultFormatString, FenleLio.Framework.Globalization.CurrentCulture),
+                                maxX.ToString(defaultFormatString, CultureInfo.InvariantCulture),
+                                maxY.ToString(defaultFormatString, CultureInfo.InvariantCulture),
+                                maxZ.ToString(defaultFormatString, CultureInfo.InvariantCulture),
                                 conv1.Symbol);
                         }
                     }
                     // The doubled braces in this format string produce an outer pair of braces
                     // that wraps both vectors.
                     return string.Format("{{{{{0},{1},{2}}},{{{3},{4},{5}}}}}",
-                        minX.ToString(FenleLio.Framework.Globalization.CurrentCulture),
-                        minY.ToString(FenleLio.Framework.Globalization.CurrentCulture),
-                        minZ.ToString(FenleLio.Framework.Globalization.CurrentCulture),
-                        maxX.ToString(FenleLio.Framework.Globalization.CurrentCulture),
-                        maxY.ToString(FenleLio.Framework.Globalization.CurrentCulture),
-                        maxZ.ToString(FenleLio.Framework.Globalization.CurrentCulture));
+                        minX.ToString(CultureInfo.InvariantCulture),
+                        minY.ToString(CultureInfo.InvariantCulture),
+                        minZ.ToString(CultureInfo.InvariantCulture),
+                        maxX.ToString(CultureInfo.InvariantCulture),
+                        maxY.ToString(CultureInfo.InvariantCulture),
+                        maxZ.ToString(CultureInfo.InvariantCulture));
                 }
             }
 

@@ -38,7 +38,7 @@ namespace FenleLio.Math
                 }
                 if (list.Length != 2)
                     throw new NotSupportedException("Expecting a list of 2 values.");
-                e.Min = Convert.ToDouble(list[0], culture);
+                e.Min = Convert.ToDouble(list[0], CultureInfo.InvariantCulture);
                 // Check for a unit string
                 int index = list[1].IndexOf(' ');
                 string unit = string.Empty;
@@ -46,12 +46,12 @@ namespace FenleLio.Math
                 // Max 5 and unit "m", while a leading space was already trimmed away.
                 if (index > 0)
                 {
-                    e.Max = Convert.ToDouble(list[1].Substring(0, index), culture);
+                    e.Max = Convert.ToDouble(list[1].Substring(0, index), CultureInfo.InvariantCulture);
                     unit = list[1].Substring(index + 1);
                 }
                 else
                 {
-                    e.Max = Convert.ToDouble(list[1], culture);
+                    e.Max = Convert.ToDouble(list[1], CultureInfo.InvariantCulture);
                 }
                 // If we have a context, use it to determine the unit
                 if (null != context)
@@ -108,12 +108,11 @@ namespace FenleLio.Math
                             largestValue, out scalevalue);
                         double min = unit.ConvertFromSI(e.Min);
                         double max = unit.ConvertFromSI(e.Max);
-                        // The number format uses Globalization.CurrentCulture instead of the
-                        // culture argument, so this text may not parse back under a different
-                        // culture.
+                        // The numbers use the invariant culture, so the comma only separates the
+                        // two bounds and the text parses back under any culture.
                         return string.Format("{{{0},{1}}} {2}",                             
-                            min.ToString(format, Globalization.CurrentCulture), 
-                            max.ToString(format, Globalization.CurrentCulture), 
+                            min.ToString(format, CultureInfo.InvariantCulture), 
+                            max.ToString(format, CultureInfo.InvariantCulture), 
                             unit.Symbol);
                     }
                 }
