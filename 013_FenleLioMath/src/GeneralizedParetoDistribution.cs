@@ -50,7 +50,9 @@ namespace FenleLio.Math
 		public double NextDouble()
 		{
 			double u = _rand.NextDouble();
-			// Inverse-transform sampling. For k = 0 this divides by zero.
+			// Inverse-transform sampling. Shape 0 is the exponential limit.
+			if ( _k == 0)
+				return _theta - _sigma * System.Math.Log( u);
 			return _theta + _sigma * ( System.Math.Pow( u, -_k) - 1) / _k;
 		}
 
@@ -116,7 +118,7 @@ namespace FenleLio.Math
 				if (useThreshold)
 					thetaHat = threshold;
 				else
-					thetaHat = ( stats.Mean - sigmaHat / ( sigmaHat - kHat));
+					thetaHat = ( stats.Mean - sigmaHat / ( 1 - kHat));
 
 				return new GeneralizedParetoDistribution( kHat, sigmaHat, thetaHat); 
 			}
