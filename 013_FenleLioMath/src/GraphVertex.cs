@@ -70,7 +70,7 @@ namespace FenleLio.Math
                 throw new ArgumentNullException("Other can not be null");
             // All three fields must match and the Guids must be the same, so two separately
             // constructed vertices are never equal.
-            if(_name.Equals(other.Name) && _data.Equals(other.Data) && _weight.Equals(other.Weight))
+            if(_name.Equals(other.Name) && object.Equals(_data, other.Data) && _weight.Equals(other.Weight))
             {
                 return _guid.Equals(other.Id);
             }
