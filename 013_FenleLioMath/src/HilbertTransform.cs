@@ -57,14 +57,14 @@ namespace FenleLio.Math {
         // even.
         double midPoint = nSamples/2.0;
 
-        // Keep DC and the midpoint, double the upper half and zero the rest...
+        // Keep DC and the midpoint, double the lower half and zero the rest...
         for (int i = 0; i < nSamples; i++) {
           double scale = 0;
           if (i == 0)
             scale = 1;
           else if (i == midPoint)
             scale = 1;
-          else if (i > midPoint)
+          else if (i < midPoint)
             scale = 2;
           modifiedFD.Add(fd[i]*scale);
         }
