@@ -114,7 +114,7 @@ namespace FenleLio.Math
           if (extrap == Extrap.Linear)
           {
             ix = 0;
-            jx = 1;
+            jx = x.Length > 1 ? 1 : -1;
           }
           else if (extrap == Extrap.Constant)
           {
