@@ -742,6 +742,8 @@ namespace FenleLio.Math
           RoundTrip.TryParseRoundTrip(values[i + 1], ref c);
           _knots.Add(new Knot(v, c));
         }
+        DetermineKnotVectorType();
+        DetermineNormalized();
         _knotList = CreateKnotList();
         _grevilleAbscissae = ComputeGrevilleAbscissae();
       }
