@@ -1514,12 +1514,12 @@ namespace FenleLio.Math
 		/// <summary>
 		/// Perform matrix multiply this = this * other, and assign the value to this.
 		/// </summary>
-		/// <param name="other">Matrix of rows the same as this's columns, and vice versa. Otherwise an argument exception is thrown.</param>
+		/// <param name="other">Square matrix of rows and columns the same as this's columns. Otherwise an argument exception is thrown.</param>
 		public void AssignMul(IMatrix other)
 		{
-			// The argument must be Columns by Rows. The check rejects any shape that would make
+			// The argument must be Columns by Columns. The check rejects any shape that would make
 			// the product differ in size from this matrix.
-			if ( other.Rows != Columns || other.Columns != Rows )
+			if ( other.Rows != Columns || other.Columns != Columns )
 			{
 				throw new ArgumentException("Matrix dimensions will change the size of this matrix.  Operation not valid.");
 			}
@@ -1538,7 +1538,7 @@ namespace FenleLio.Math
 				for ( int j = 0 ; j < _columns ; j++ )
 				{
 					_data[i][j] = 0;
-					for ( int k = 0 ; k < _rows ; k++ )
+					for ( int k = 0 ; k < _columns ; k++ )
 					{
 						_data[i][j] += tmpThis[i,k] * other[k,j];
 					}
