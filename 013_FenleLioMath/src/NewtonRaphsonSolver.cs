@@ -225,6 +225,10 @@ namespace FenleLio.Math
                         //make sure that upcrossings aren't altered so that they become downcrossings
 
                         var descriptor = _systemOfEquations.StateDescriptor;
+                        if (_statesExceededExtent == null)
+                        {
+                            _statesExceededExtent = new bool[_stateVector.Count];
+                        }
                         var iter = 0;
                         var stateSigns = new double[errorVector.Length];
                         for (var j = 0; j < errorVector.Length; j++)
