@@ -299,7 +299,7 @@ namespace FenleLio.Math
                     List<IFenleLioSerializable> listOItems = new List<IFenleLioSerializable>();
                     SerializationHelper.ReadGenericCollection(reader, name + "Values", listOItems);
                     foreach (IFenleLioSerializable item in listOItems)
-                        listType.InvokeMember("Add", System.Reflection.BindingFlags.Default, null, obj, new object[] { item });
+                        obj.GetType().InvokeMember("Add", System.Reflection.BindingFlags.InvokeMethod | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance, null, obj, new object[] { item });
                 }
                 else if (RoundTrip.CanRoundTrip(listType))
                 {
@@ -524,7 +524,7 @@ namespace FenleLio.Math
         public PersistableTuple() { Item5 = default; }
 
         public PersistableTuple(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5) :
-           base(item1, item2, item3, item4) { _item5 = item5; }
+           base(item1, item2, item3, item4) { Item5 = item5; }
 
         public PersistableTuple(PersistableTuple<T1, T2, T3, T4, T5> other) : base(other)
         {
@@ -784,12 +784,12 @@ namespace FenleLio.Math
             _item8 = default;
         }
         public PersistableTuple(T1 item1, T2 item2, T3 item3, T4 item4, T5 item5, T6 item6, T7 item7, T8 item8) :
-           base(item1, item2, item3, item4, item5, item6, item7) { _item8 = item8; }
+           base(item1, item2, item3, item4, item5, item6, item7) { Item8 = item8; }
 
         public PersistableTuple(PersistableTuple<T1, T2, T3, T4, T5, T6, T7, T8> other) : base(other)
         {
-            // Copies by field, so events of a persistable Item8 are not forwarded by the copy.
-            _item8 = other.Item8;
+            // Copies through the property, so events of a persistable Item8 are forwarded by the copy.
+            Item8 = other.Item8;
         }
         #endregion
 
