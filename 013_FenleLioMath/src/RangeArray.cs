@@ -68,10 +68,9 @@ public class RangeArray : PersistableBase, IControlPoint<RangeArray>
         // Copies values in order and stops at whichever ends first; extra input is ignored and
         // missing input leaves the remaining entries unchanged. No change notification is raised
         // here.
-        IEnumerator<double> enumerator = values.GetEnumerator();
+        using IEnumerator<double> enumerator = values.GetEnumerator();
         int i = 0;
 
-        enumerator.Reset();
         for (; i < _array.Count && enumerator.MoveNext(); ++i)
         {
             _array[i] = enumerator.Current;
