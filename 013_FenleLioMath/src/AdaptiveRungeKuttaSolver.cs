@@ -129,7 +129,6 @@ namespace FenleLio.Math
             get { return _stepSize; }
             set
             {
-                _stepSize = value;
                 RaiseStepSizeChanged(value);
             }
         }

@@ -123,7 +123,7 @@ namespace FenleLio.Math
         {
             get { return _stepSize; }
             // Raises the change event before storing the new value.
-            set { _stepSize = value; RaiseStepSizeChanged(value); }
+            set { RaiseStepSizeChanged(value); }
         }
 
         #endregion // Properties
