@@ -92,11 +92,8 @@ namespace FenleLio.Math
 			_inertiaXY = new double[ sizeOfY];
 			_inertiaXX = new double[ sizeOfY];
 
-			if (padInitialIntegral)
-			{
-				_xQueue.Add( _x0);
-				_yQueue.Add( System.Linq.Enumerable.ToArray( y0));
-			}
+			_xQueue.Add( _x0);
+			_yQueue.Add( System.Linq.Enumerable.ToArray( y0));
 		}		
 
 		Extent1d _rangeX;
