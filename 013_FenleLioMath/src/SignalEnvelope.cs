@@ -113,8 +113,8 @@ namespace FenleLio.Math
 
 			//By definition, the local peaks are the inner minimums and maximums bracketed by the zero crossings
 
-			double[] memin = new double[ peakcount-1];	//negative zero crossings
-			int[] nMemin = new int[ peakcount-1];
+			double[] memin = new double[ System.Math.Max( peakcount-1, 0)];	//negative zero crossings
+			int[] nMemin = new int[ System.Math.Max( peakcount-1, 0)];
 			int dim = 0;
 			for ( int i=1; i < peakcount; ++i)
 			{
