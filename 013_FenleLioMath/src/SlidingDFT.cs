@@ -131,7 +131,7 @@ namespace FenleLio.Math
       _N = _spectrum.Length * 2;
 
       // compute the frequencies associated with the bins of our DFT
-      _omegas = MathUtil.LinearSpace(0, 2 * System.Math.PI * _samplingF / 2, _spectrum.Length);
+      _omegas = MathUtil.LinearSpace(0, 2 * System.Math.PI * _samplingF * (_spectrum.Length - 1) / _N, _spectrum.Length);
 
       // clear out the cached complex exponentials and re-initialize them to the proper
       // values given current user inputs
@@ -139,9 +139,9 @@ namespace FenleLio.Math
 
       for (int i = 0; i < _spectrum.Length; i++)
       {
-        // e^{+i2πk/N}; the positive sign matches the Backward transform used when initializing, so
-        // the recurrence S_k ← (S_k + Δ)·e^{i2πk/N} stays consistent.
-        _cachede2pi[i] = Complex.Polar(1.0, (2.0 * System.Math.PI * i * (1.0/_N)));
+        // e^{-i2πk/N}; the negative sign matches the Backward transform used when initializing, so
+        // the recurrence S_k ← (S_k + Δ)·e^{-i2πk/N} stays consistent.
+        _cachede2pi[i] = Complex.Polar(1.0, -(2.0 * System.Math.PI * i * (1.0/_N)));
       }
     }
 
@@ -309,8 +309,8 @@ namespace FenleLio.Math
     /// Amplitude of the associated spectral bin
     public double SpectrumAmplitude(int i)
     {
-      // Doubled to account for the conjugate negative-frequency bin that is not stored.
-      return(2.0 * Complex.Abs(_spectrum[i]));
+      // Doubled to account for the conjugate negative-frequency bin that is not stored; bin zero has none.
+      return((i == 0 ? 1.0 : 2.0) * Complex.Abs(_spectrum[i]));
     }
     #endregion
 
@@ -407,7 +407,7 @@ namespace FenleLio.Math
         if (value != _samplingF)
         {
           _samplingF = value;
-          // Changing the rate zeroes the buffer but keeps _spectrum and _omegas as they were.
+          // Changing the rate zeroes the buffer and _spectrum and recomputes _omegas.
           OnSamplingFChanged();
         }
       }
@@ -518,7 +518,12 @@ namespace FenleLio.Math
     private void OnSamplingFChanged()
     { 
       // required because we have a sampling frequency change  
-      _buffer.Reset(0.0);
+      if (_buffer != null) { _buffer.Reset(0.0); }
+      if (_spectrum != null)
+      {
+        for (int i = 0; i < _spectrum.Length; i++) { _spectrum[i].SetCanonical(0.0, 0.0); }
+        SetNonPersisted();
+      }
     }
 
 
