@@ -16,8 +16,7 @@ namespace FenleLio.Math
     public class Spectrum : ISpectrum, ISequence<double, double>
     {
         /// <summary>
-        /// The series actually transformed; after detrending this holds the residual, not the
-        /// input.
+        /// The input series; after detrending the transform is run on its residual instead.
         /// </summary>
         private TimeSeries                _timeSeries;
         private IList<double>             _trendLine;
@@ -427,30 +426,32 @@ namespace FenleLio.Math
             _scaleType = scaleType;
             _fftType = fftType;
             _removeTrend = removeTrend;
+            _timeSeries = ts;
+            TimeSeries series;
 
             // Detrending happens before the FFT, so the transform sees only the residual.
             if (_removeTrend)
             {
-                _timeSeries = RemoveTrendFromTimeSeries(ts, out _trendLine);
+                series = RemoveTrendFromTimeSeries(ts, out _trendLine);
             }
             else
             {
-                _timeSeries = ts;
+                series = ts;
             }
 
             switch (_fftType)
             {
                 case SpectrumFFTType.PowerOfTwo:
-                    _complexSpectrum = powerOfTwoFFT(_timeSeries);
+                    _complexSpectrum = powerOfTwoFFT(series);
                     break;
                 case SpectrumFFTType.MixedRadix:
-                    _complexSpectrum = mixedRadixFFT(_timeSeries);
+                    _complexSpectrum = mixedRadixFFT(series);
                     break;
                 default:
                     // An unknown FFT type falls back to PowerOfTwo and records it, so FFTType
                     // reports what was actually used.
                     _fftType = SpectrumFFTType.PowerOfTwo;
-                    _complexSpectrum = powerOfTwoFFT(_timeSeries);
+                    _complexSpectrum = powerOfTwoFFT(series);
                     break;
             }
 
@@ -590,16 +591,15 @@ namespace FenleLio.Math
             int        index = spectrum.Count - 1;
             double[]    ret = new double[4];
 
-            // Only the first half of the one-sided spectrum is scanned, and the mean divides by
-            // that same half-count.
-            for (int i = 0; i < spectrum.Count / 2; i++)
+            // The whole one-sided spectrum is scanned, and the mean divides by its count.
+            for (int i = 0; i < spectrum.Count; i++)
             {
                 if (spectrum[i] > max) max = spectrum[i];
                 if (spectrum[i] < min) min = spectrum[i];
                 sum += spectrum[i];
             }
 
-            mean = sum / (double)(spectrum.Count / 2);
+            mean = sum / (double)(spectrum.Count);
 
             switch(scaleType)
             {
@@ -618,13 +618,15 @@ namespace FenleLio.Math
                     break;
             }
 
-            // Scans downward for the highest bin below tolerance*max whose lower neighbour is
+            double threshold = (scaleType == SpectrumScaleType.LogPower) ? max + tolerance : tolerance * max;
+
+            // Scans downward for the highest bin below the threshold whose lower neighbour is
             // above it, which marks the upper edge of the peak rooted at zero.
             for (int i = spectrum.Count / 2 - 1; i > 0; i--)
             {
-                if (System.Math.Abs(spectrum[i]) < 
-                        tolerance * max && 
-                        System.Math.Abs(spectrum[i-1]) > tolerance * max)
+                if (spectrum[i] < 
+                        threshold && 
+                        spectrum[i-1] > threshold)
                 {
                     index = i;
                     break;
