@@ -159,14 +159,16 @@ namespace FenleLio.Math
              _stateVariables.Add(stateVariable.Clone() as IStateVariable);
 
           _auxilaryVariables = new DescriptorKeyedCollection<IVariable>();
+          _auxilaryVariableCallbacks = new List<AuxilaryVariableCallback>();
           // Auxiliary variables are added without cloning, so this state and the source share the
           // same instances.
           foreach (IVariable variable in other.AuxilaryVariables)
-             _auxilaryVariables.Add(variable);
+             {_auxilaryVariables.Add(variable);
+              _auxilaryVariableCallbacks.Add(null);
+             }
 
-          // Callbacks are not copied, so the list starts empty while _auxilaryVariables may
-          // already hold entries; the two lists are out of step after this constructor.
-          _auxilaryVariableCallbacks = new List<AuxilaryVariableCallback>();
+          // Callbacks are not copied; each copied variable gets a null callback so the two lists
+          // stay aligned.
          }
 
       /// <summary>Provide a record descriptor built from the descriptors of the state variables contained in this state.</summary>
@@ -398,7 +400,7 @@ namespace FenleLio.Math
           // missing, the current contents are kept.
           if (SerializationHelper.ReadGenericCollection<IStateVariable>(reader, "StateVariables", stateVariables))
              {_stateVariables.Clear();
-              // The callback list is not restored, so after deserialization it no longer lines up
+              // The callback list is not restored; it is rebuilt with null entries to line up
               // with the auxiliary variables.
               _stateVariables.AddRange(stateVariables);
              }
@@ -409,6 +411,9 @@ namespace FenleLio.Math
           if (SerializationHelper.ReadGenericCollection<IVariable>(reader, "AuxilaryVariables", auxilaryVariables))
              {_auxilaryVariables.Clear();
               _auxilaryVariables.AddRange(auxilaryVariables);
+              _auxilaryVariableCallbacks = new List<AuxilaryVariableCallback>();
+              foreach (var variable in auxilaryVariables)
+                 _auxilaryVariableCallbacks.Add(null);
              }
          }
 
