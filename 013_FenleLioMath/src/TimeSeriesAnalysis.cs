@@ -195,9 +195,9 @@ namespace FenleLio.Math
             {
                 for (int j = 0; j < result.Length; j++)
                 {
-                    // Only terms with i < j are summed, and rs is indexed by |i - j|, so
-                    // result[last] is always 0.
-                    if (i < j)
+                    // Only terms with j <= i are summed, and rs is indexed by |i - j|, the
+                    // causal part of the convolution.
+                    if (j <= i)
                     {
                         result[i] += (j < ls.Length ? ls[j] : 0.0) * rs[(i - j) > 0 ? i - j : -(i - j)];
                     }
@@ -227,10 +227,10 @@ namespace FenleLio.Math
             IList<double> convolvedSignal = new List<double>();
             int signalSize1 = signal1.Count;
             int signalSize2 = signal2.Count;
-            // Offsets run from -(n1 - 1) to n2 - 1, so the output has n1 + n2 - 1 entries, the
+            // Offsets run from -(n2 - 1) to n1 - 1, so the output has n1 + n2 - 1 entries, the
             // full linear convolution.
-            int minOffset = -(signalSize1 - 1);
-            int maxOffset = signalSize2;
+            int minOffset = -(signalSize2 - 1);
+            int maxOffset = signalSize1;
 
             for (int offset = minOffset; offset < maxOffset; offset++)
             {
@@ -241,7 +241,7 @@ namespace FenleLio.Math
                 int maxTest = System.Math.Min(signalSize1, signalSize2 + offset);
                 for (int k = minTest; k < maxTest; k++)
                 {
-                    convolutionSigma += signal1[k] * signal2[k - offset];
+                    convolutionSigma += signal1[k] * signal2[signalSize2 - 1 - (k - offset)];
                 }
                 convolvedSignal.Add(convolutionSigma);
             }
@@ -379,7 +379,7 @@ namespace FenleLio.Math
                 slopes.Add(ts[i] - ts[i - 1]);
             }
             // A filter of 0 or 1 skips the moving average. For larger values the smoothed slope
-            // list has filter - 1 more entries than the raw one.
+            // list is trimmed to the raw length, centred on the raw slopes.
             if (filter > 1)
             {
                 IList<double> firCoefficients = new List<double>();
@@ -389,7 +389,7 @@ namespace FenleLio.Math
                 {
                     firCoefficients.Add(weight);
                 }
-                slopes = new List<double>(Convolve(firCoefficients, slopes));
+                slopes = new List<double>(Convolve(firCoefficients, slopes).Skip((filter - 1) / 2).Take(slopes.Count));
             }
             ((List<int>)iLocalMaxima).AddRange(indexDownCrossing(slopes, 0.0));
             foreach (int i in iLocalMaxima)
@@ -466,7 +466,7 @@ namespace FenleLio.Math
                 {
                     firCoefficients.Add(weight);
                 }
-                slopes = Convolve(firCoefficients, slopes);
+                slopes = Convolve(firCoefficients, slopes).Skip((filter - 1) / 2).Take(slopes.Count).ToList();
             }
             ((List<int>)iLocalMinima).AddRange(indexUpCrossing(slopes, 0.0));
             foreach (int i in iLocalMinima)
@@ -664,11 +664,11 @@ namespace FenleLio.Math
             // first crossing and after the last one is ignored.
             for (int i = 1; i < indexCrossings.Count; i++)
             {
-                // Max and min start at 0, not at the mean. A cycle with no sample above zero
-                // records 0 at index 0, and likewise for min below zero.
-                double max = 0.0;
+                // Max and min start at the extreme double values, so the first sample of the
+                // cycle replaces both.
+                double max = double.MinValue;
                 int iPosition = 0;
-                double min = 0.0;
+                double min = double.MaxValue;
                 int iNegative = 0;
                 for (int k = indexCrossings[i - 1]; k < indexCrossings[i]; k++)
                 {
