@@ -45,17 +45,16 @@ namespace FenleLio.Math
         bool IEqualityComparer<double>.Equals(double x, double y) { return Equals(x, y); }
 
         /// <summary>
-        /// The hashing function should still hash the doubles as defined (the digest
-        /// is still a double).  Anything else is going to cause confusion when we go to
-        /// use the map.
+        /// The hashing function returns a constant, because tolerance equality is not
+        /// transitive and no finer hash keeps every pair of equal values in the same bucket.
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
         int IEqualityComparer<double>.GetHashCode(double obj)
         {
-            // The hash ignores the tolerance, so values that Equals treats as equal can still hash
-            // apart and land in different buckets of a hashed collection.
-            return obj.GetHashCode();
+            // All values share one hash so that values Equals treats as equal always land
+            // in the same bucket of a hashed collection.
+            return 0;
         }
 
         public int Compare(double x, double y)
