@@ -236,9 +236,8 @@ namespace FenleLio.Math
         ///<inheritdoc/>
         public double Mean
         {
-            // The moments ignore the threshold, so with theta > 0 the mean is that of the
-            // unshifted distribution.
-            get { return M1; }
+            // The moments ignore the threshold, so the mean adds theta to the unshifted mean.
+            get { return M1 + _theta; }
         }
         ///<inheritdoc/>
         public double Variance
