@@ -123,10 +123,11 @@ namespace FenleLio.ProductModel
                 _brepNotifications = false;
                 if (geometry is IBrep)
                 {
-                    // The caller's Brep is taken as is, not copied, and the handler stays on the
-                    // previous Brep, so later edits to the new one raise no GeometryChanged
-                    // through BrepPersistableStateChanged.
+                    // The caller's Brep is taken as is, not copied; the handler moves from the
+                    // previous Brep to the new one.
+                    _brep.PersistableStateChanged -= BrepPersistableStateChanged;
                     _brep = geometry as IBrep;
+                    _brep.PersistableStateChanged += BrepPersistableStateChanged;
                 }
                 else if (geometry is ISurface)
                 {
@@ -148,7 +149,9 @@ namespace FenleLio.ProductModel
                     }
                     // Geometry of any other type is silently ignored, but the change events below
                     // are raised anyway.
+                    _brep.PersistableStateChanged -= BrepPersistableStateChanged;
                     _brep = brep;
+                    _brep.PersistableStateChanged += BrepPersistableStateChanged;
                 }
             }
             finally
