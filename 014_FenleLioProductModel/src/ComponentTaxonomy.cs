@@ -199,7 +199,7 @@ namespace FenleLio.ProductModel
             IAxis2Placement placement1 = ComputeComponentToRootPlacement(fromComponent);
             IAxis2Placement placement2 = ComputeComponentToRootPlacement(toComponent);
 
-            return placement1.TransformAxis2Placement(placement2.Inverse);
+            return placement2.Inverse.TransformAxis2Placement(placement1);
         }
 
         [Browsable(false)]
