@@ -287,8 +287,8 @@ namespace FenleLio.ProductModel
         {
             get
             {
-                // Dictionary.Add throws ArgumentException when two components expose the same
-                // control name, so control names must be unique across all leaf components.
+                // When two components expose the same control name, the first one found is kept
+                // and later ones with that name are skipped.
                 Dictionary<string, IControl> controlDictionary = new Dictionary<string, IControl>();
                 foreach (IComponentTaxon component in Components)
                 {
@@ -299,7 +299,8 @@ namespace FenleLio.ProductModel
                         if (null != leaf)
                         {
                             foreach (KeyValuePair<string, IControl> pair in leaf.Controls)
-                                controlDictionary.Add(pair.Key, pair.Value);
+                                if (!controlDictionary.ContainsKey(pair.Key))
+                                    controlDictionary.Add(pair.Key, pair.Value);
                         }
                     }
                 }
