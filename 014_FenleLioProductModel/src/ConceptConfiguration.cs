@@ -132,11 +132,13 @@ namespace FenleLio.ProductModel
 
     private void OnConceptPropertyChanged(object sender, PropertyChangedEventArgs e)
     {
+      _combinedMassMatrix = null;
       RaiseNotifyPersistablePropertyChanged(e.PropertyName);
     }
 
     private void OnConceptPersistableStateChanged(object sender, EventArgs e)
     {
+      _combinedMassMatrix = null;
       RaiseNotifyPersistableStateChanged(e);
     }
 
@@ -285,6 +287,7 @@ namespace FenleLio.ProductModel
           // total. Example: concept mass 10, user sets 12, offset becomes 2; if the concept then
           // reports 11, the stored offset is still 2.
           _differenceMassMatrix = GetCombinedMassMatrix().Subtract(_concept.Data) as MassMatrix;
+          RaiseNotifyPersistablePropertyChanged("Mass");
         }
       }
     }
@@ -307,8 +310,7 @@ namespace FenleLio.ProductModel
         {
           GetCombinedMassMatrix().CenterOfMass = value;
           _differenceMassMatrix = GetCombinedMassMatrix().Subtract(_concept.Data) as MassMatrix;
-          // Mass itself raises no property change here; only the other mass properties notify by
-          // name.
+          // Each mass property notifies by name.
           RaiseNotifyPersistablePropertyChanged("CenterOfMass");
         }
       }
