@@ -161,7 +161,8 @@ namespace FenleLio.ProductModel
             // DeserializeCompoundTypeMembers has replaced the array.
             foreach (IODEFunction fn in _functions)
             {
-                fn.PersistableStateChanged += new EventHandler(CustomODEFunction_PersistableStateChanged);
+                if (fn != null)
+                    fn.PersistableStateChanged += new EventHandler(CustomODEFunction_PersistableStateChanged);
             }
         }
         #endregion serialization
