@@ -85,8 +85,8 @@ namespace FenleLio.ProductModel
       int firstAux = history.RecordDescriptor.FindIndex(new VariableDescriptorPredicate("r").MatchByName) + 1;
       int lastAux = history.RecordDescriptor.FindIndex(new VariableDescriptorPredicate("d/dt of t").MatchByName) - 1;
       int rateBegin = lastAux - firstAux + 1;
-      // When there is exactly one auxiliary column, firstAux equals lastAux, so it is skipped.
-      if (firstAux != lastAux)
+      // When there is no auxiliary column, lastAux is below firstAux, so it is skipped.
+      if (firstAux <= lastAux)
       {
         for (int i = firstAux; i <= lastAux; i++)
         {
