@@ -118,9 +118,10 @@ namespace FenleLio.ProductModel
                 _stateVariables.Add(new StateVariable(descriptor, 0.0, true));
             }
 
-            // Assigned directly rather than through the CenterOfMass setter, so no placement is
-            // computed and no change event is raised during construction.
+            // Assigned directly rather than through the CenterOfMass setter, so no property
+            // change event is raised during construction; the placements are computed here.
             _centerOfMass = centerOfMass;
+            ComputeBodyToWorldPlacement();
 
             SubscribeEvents();
         }
