@@ -61,7 +61,8 @@ namespace FenleLio.ProductModel
       // A missing "x0" entry keeps the value set by the constructor rather than resetting it to
       // zero.
       if (reader.ReadValue("x0", out val)) { _x0 = val; }
-      reader.ReadValue("dimensionName", out _dimensionName);
+      string dimName;
+      if (reader.ReadValue("dimensionName", out dimName) && dimName != null) { _dimensionName = dimName; }
     }
     public override PropertyDescriptorCollection GetProperties(Attribute[] attributes)
     {
