@@ -187,6 +187,10 @@ namespace FenleLio.ProductModel
 			// The commanded value is clamped to the valid extent first, so the actuator never
 			// drives toward a value outside the minimum and maximum.
 			double delta = _validExtent.ClampValue(controlVariable.CommandedValue) - controlVariable.Value;
+			if (delta == 0.0)
+			{
+				return 0.0;
+			}
 			// The rate points toward the clamped commanded value and is the smaller of the fixed
 			// rate and the distance divided by the time constant, so motion slows as the target
 			// nears. Example: fixed rate 2, time constant 0.5, distance 0.4 gives 0.8; distance 3
