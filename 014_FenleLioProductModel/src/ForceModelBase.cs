@@ -258,6 +258,7 @@ namespace FenleLio.ProductModel
 			InternalEvaluate(worldToEvaluate, state, out force, out moment, out outMatrix);
 			// Results are cached so the element accessors can return the latest evaluation without
 			// the caller keeping the out values.
+			_worldToEvaluate = worldToEvaluate;
 			_force = force;
 			_moment = moment;
 			_outMatrix = outMatrix;
