@@ -219,6 +219,7 @@ namespace FenleLio.ProductModel
             if (_forceModels.ContainsKey(displayName))
             {
                 _forceModels.Remove(displayName);
+                _forceModelsPropertyBag = new SyntheticPropertyBag();
                 return true;
             }
             return false;
@@ -529,6 +530,8 @@ namespace FenleLio.ProductModel
             if (SPB != null)
             {
                 var FMName = SPB["ForceModelName"].ToString();
+                if (!_forceModels.ContainsKey(FMName))
+                    return;
                 if (e.PropertyName == "IsEnabled")
                     _forceModels[FMName].IsEnabled = bool.Parse(SPB[e.PropertyName].ToString());
                 else
