@@ -86,6 +86,12 @@ namespace FenleLio.ProductModel
         public void UnregisterDataService(string serviceName)
         {
             _services.Remove(serviceName);
+            List<string> staleElements = new List<string>();
+            foreach (var pair in _elementServiceMap)
+                if (pair.Value == serviceName)
+                    staleElements.Add(pair.Key);
+            foreach (var e in staleElements)
+                _elementServiceMap.Remove(e);
         }
 
         /// <summary>
