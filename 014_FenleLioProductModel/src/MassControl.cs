@@ -82,7 +82,7 @@ namespace FenleLio.ProductModel
 			{
 				// Setting the mass stores only the difference from the body's mass. Example: body
 				// 100 and a set value of 120 give DeltaMass 20.
-				if (value != _mass.Data.Mass)
+				if (value != Mass)
 				{
 					DeltaMass = value - _mass.Data.Mass;
 				}
