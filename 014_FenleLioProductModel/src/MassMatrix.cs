@@ -209,6 +209,10 @@ namespace FenleLio.ProductModel
       // This is the standard principal-axis angle, theta = 0.5*atan(2*Ixy/(Ixx-Iyy)). For Ixy = 1,
       // Ixx = 3 and Iyy = 1 it gives 0.5*atan(1), about 0.393 rad. Equal moments divide by zero,
       // and atan of the resulting infinity gives plus or minus pi/4.
+      if (Ixy == 0d && Ixx - Iyy == 0d)
+      {
+        return 0d;
+      }
       return 0.5 * System.Math.Atan(2 * Ixy / (Ixx - Iyy));
     }
 
@@ -361,6 +365,7 @@ namespace FenleLio.ProductModel
           newMassMatrix[i, j] = newInertiaTensor[i, j];
         }
       }
+      newMassMatrix.UpdateHasNonZeroCrossMoments();
 
       return newMassMatrix;
     }
@@ -621,6 +626,7 @@ namespace FenleLio.ProductModel
           m[i,j] = addedMatrix[i,j];
         }
       }
+      m.UpdateHasNonZeroCrossMoments();
       m.Mass = left.Mass + right.Mass;
       // Exact-zero comparison: masses that cancel to nearly zero still divide inside WeightedSum.
       if (m.Mass != 0d)
@@ -655,6 +661,7 @@ namespace FenleLio.ProductModel
           m[i,j] = subtractedMatrix[i,j];
         }
       }
+      m.UpdateHasNonZeroCrossMoments();
       m.Mass = left.Mass - right.Mass;
       if (m.Mass != 0d)
       {
