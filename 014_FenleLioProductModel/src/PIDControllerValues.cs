@@ -85,6 +85,7 @@ namespace FenleLio.ProductModel
         /// <summary>
         /// The derivative gain of the PID controller.
         /// </summary>
+        [TypeConverter(typeof(UnitConverter))]
         [RefreshProperties(RefreshProperties.All)]
         [PropertyOrder(2)]
         public virtual double DerivativeGain
