@@ -258,9 +258,10 @@ namespace FenleLio.ProductModel
 			_forceAndServiceNameReplaceRegex = string.Empty;
 			_elementSeparator = " - ";
 			_historyOptions = ProductModel.HistoryOptions.All;
-			// The mass matrix is built directly here, so GetMassMatrix will not subscribe to
-			// concept changes for bodies built with this constructor.
+			// The mass matrix is built directly here, so this constructor subscribes to
+			// concept changes itself instead of GetMassMatrix.
 			_massMatrix						= new MassMatrix(concept);
+			concept.PropertyChanged += concept_PropertyChanged;
 			_forceModelTaxonomy = AppendChildTaxonomy("Force Models", new TypeRestriction(typeof(IForceModel)), true);
 			_recordingCoordinateFrame = CoordinateFrame.CenterOfMass;
 			SetHistoryCollection(new MonikerCollection<IHistory>());
@@ -510,8 +511,9 @@ namespace FenleLio.ProductModel
 		{
 			get
 			{
-				foreach (IDynamicForceModel dfm in ForceModels)
+				foreach (IForceModel fm in ForceModels)
 				{
+					IDynamicForceModel dfm = fm as IDynamicForceModel;
 					if (dfm != null && dfm.HasAddedMass)
 						return true;
 				}
