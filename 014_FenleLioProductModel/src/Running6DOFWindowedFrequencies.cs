@@ -225,7 +225,10 @@ namespace FenleLio.ProductModel
                 for (int i = 0; i < _spectrums.Length; i++)
                 {
                     //the maximum absolute value is assumed to be the representative initial amp
-                    _initialFFTAmplitudes[i] = MathUtil.MaxAbs(_spectrums[i].EnumeratedBuffer());
+                    if (_spectrums[i] != null)
+                    {
+                        _initialFFTAmplitudes[i] = MathUtil.MaxAbs(_spectrums[i].EnumeratedBuffer());
+                    }
                 }
             }
         }
