@@ -33,9 +33,9 @@ namespace FenleLio.ProductModel
         ///<param name="applyAsDeltaState"><c>true</c> if the initial conditions are applied an incremental amounts to the initial conditions of the simulation, <c>false</c> if the initial y are to replace the initial conditlions entirely.</param>
         public ScenarioInitialConditionDecorator(IScenario<TConcept> innerScenario, IDynamicState dynamicState = null, bool applyAsDeltaState = false) : base(innerScenario)
         {
-            // A null state falls back to an empty Euler state so the loop below always has a state
-            // vector to read.
-            _initialState = dynamicState ?? new EulerDynamicState();
+            // A null state is kept as null, and the bodies then keep their own initial
+            // conditions.
+            _initialState = dynamicState;
             _applyAsDeltaState = applyAsDeltaState;
         }
 
@@ -55,6 +55,8 @@ namespace FenleLio.ProductModel
             {
                 foreach (IDynamicRigidBody body in sim.Value.Bodies)
                 {
+                    // Without a stored state the bodies keep their own initial conditions.
+                    if (_initialState == null) break;
                     IList<double> stateVector;
                     if (_applyAsDeltaState)
                     {
