@@ -36,10 +36,10 @@ namespace FenleLio.ProductModel
         public ScenarioMotionConstraintDecorator(IScenario<TConcept> innerScenario, MotionConstraintType motionConstraintType = MotionConstraintType.None, IEnumerable<PersistableTuple<ConstraintType, IConstraint>> motionConstraints = null) : base(innerScenario)
         {
             _motionConstraintType = motionConstraintType;
-            // Exactly six constraints are required, one per slot applied to each body; index i of
+            // When given, exactly six constraints are required, one per slot applied to each body; index i of
             // this list goes to slot i of the body's motion constraint.
-            _motionConstraints = new List<PersistableTuple<ConstraintType, IConstraint>>(motionConstraints);
-            if (_motionConstraints.Count != 6)
+            _motionConstraints = motionConstraints == null ? null : new List<PersistableTuple<ConstraintType, IConstraint>>(motionConstraints);
+            if (_motionConstraints != null && _motionConstraints.Count != 6)
             {
                 throw new ArgumentException(ExceptionStringHelper.FormatExceptionString(this, "Enumeration of motion constraints must have six members."));
             }
@@ -64,9 +64,9 @@ namespace FenleLio.ProductModel
                         // The constraint type is set before the six slots are filled, and every
                         // body in every simulation gets the same type and constraints.
                         body.MotionConstraintType = _motionConstraintType;
-                        for (var index = 0; index < 6; ++index)
+                        for (var index = 0; _motionConstraints != null && index < 6; ++index)
                         {
-                            // All six slots are written on every body, so the list must hold at
+                            // When a list is present, all six slots are written on every body, so it must hold at
                             // least six entries, including one loaded from storage.
                             body.MotionConstraint.SetConstraint(index, _motionConstraints[index].Item1, _motionConstraints[index].Item2, false);
                         }
