@@ -46,7 +46,7 @@ namespace FenleLio.ProductModel
         ///<param name="simulationView"></param>
         ///<param name="environments"></param>
         ///<param name="rigidBodyType"></param>
-        public override IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(IContext context, ISimulationView<TConcept> simulationView, IEnumerable<KeyValuePair<string, IEnvironment>> environments, System.Type rigidBodyType = null)
+        public override IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(IContext context, ISimulationView simulationView, IEnumerable<KeyValuePair<string, IEnvironment>> environments, System.Type rigidBodyType = null)
         {
             // Bodies are changed as each simulation is enumerated, after the inner scenario builds
             // it and before the caller receives it; nothing is applied until the sequence is

@@ -52,7 +52,7 @@ namespace FenleLio.ProductModel
         ///<param name="simulationView"></param>
         ///<param name="environments"></param>
         ///<param name="rigidBodyType"></param>
-        public override IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(IContext context, ISimulationView<TConcept> simulationView, IEnumerable<KeyValuePair<string, IEnvironment>> environments, System.Type rigidBodyType = null)
+        public override IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(IContext context, ISimulationView simulationView, IEnumerable<KeyValuePair<string, IEnvironment>> environments, System.Type rigidBodyType = null)
         {
             foreach (var sim in base.CreateSimulations(context, simulationView, environments, rigidBodyType))
             {

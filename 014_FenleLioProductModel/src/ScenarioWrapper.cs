@@ -77,7 +77,9 @@ namespace FenleLio.ProductModel
 		///<param name="rigidBodyType"><see cref="IScenario.CreateSimulations" /></param>
 		public virtual IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(using_type context, ISimulationView<TConcept> simulationView, IEnumerable<KeyValuePair<string, IEnvironment>> environments, Type rigidBodyType = null)
 		{
-			return _innerScenario.CreateSimulations(context, simulationView, environments, rigidBodyType);
+			// A typed view goes through the untyped overload, which the decorators override, so
+			// they apply whichever overload is called.
+			return CreateSimulations(context, (ISimulationView)simulationView, environments, rigidBodyType);
 		}
 
 		/// <summary>
