@@ -58,7 +58,7 @@ namespace FenleLio.ProductModel
         public override void DeserializeCompoundTypeMembers(IFenleLioCompoundTypeReader reader)
         {
             if (this.Data != null)
-                ((ISimulation)_data).SimulationCompleted -= new SimulationCompletedEventHandler(OnSimulationCompleted);
+                ((ISimulation)_data.Data).SimulationCompleted -= new SimulationCompletedEventHandler(OnSimulationCompleted);
             base.DeserializeCompoundTypeMembers(reader);
         }
 
