@@ -38,7 +38,7 @@ namespace FenleLio.ProductModel
         {
             LeafTaxon leaf = (LeafTaxon)base.CreateLeafTaxon(name, data, makeImmutable);
 
-            ISimulationTaxon simulation = (leaf.Data as ISimulationTaxon);
+            ISimulation simulation = (leaf.Data as ISimulation);
             if (simulation != null) simulation.SimulationCompleted += new SimulationCompletedEventHandler(OnSimulationCompleted);
             return leaf;
         }
