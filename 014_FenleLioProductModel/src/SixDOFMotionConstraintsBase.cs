@@ -270,9 +270,11 @@ namespace FenleLio.ProductModel
         {
           for(int i = 0; i < 6; i++)
           {
-            // Loaded tuples replace the constructed ones without the change handler attached, so
-            // later edits to their functions are not forwarded.
+            // Loaded tuples replace the constructed ones, and the change handler moves to the loaded
+            // tuple so later edits to their functions are forwarded.
+            _constraints[i].PersistableStateChanged -= constraintTuple_PersistableStateChanged;
             _constraints[i] = constraintList[i];
+            _constraints[i].PersistableStateChanged += constraintTuple_PersistableStateChanged;
           }
         }
       }
