@@ -378,6 +378,10 @@ namespace FenleLio.ProductModel
                 // The existing list instance is kept and refilled, so references already handed
                 // out by the getter stay valid; passing null throws after the list has been
                 // cleared.
+                if (ReferenceEquals(value, _forceModels))
+                {
+                    return;
+                }
                 _forceModels.Clear();
                 _forceModels.AddRange(value);
             }

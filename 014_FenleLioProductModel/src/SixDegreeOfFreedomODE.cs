@@ -389,6 +389,8 @@ namespace FenleLio.ProductModel
             // Copies the given models into the existing list rather than taking the caller's list.
             set
             {
+                if (ReferenceEquals(value, this._forceModels))
+                    return;
                 this._forceModels.Clear();
                 this._forceModels.AddRange(value);
             }

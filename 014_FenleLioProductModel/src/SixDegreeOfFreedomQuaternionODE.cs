@@ -334,6 +334,8 @@ namespace FenleLio.ProductModel
 
             set
             {
+                if (ReferenceEquals(value, _forceModels))
+                    return;
                 _forceModels.Clear();
                 // The setter copies the items into the existing list, so later changes to the
                 // caller's list are not seen.
