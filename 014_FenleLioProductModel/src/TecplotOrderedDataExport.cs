@@ -163,7 +163,7 @@ namespace FenleLio.ProductModel
 			foreach (double[] channel in data)
 			{
 				for (int j = 0; j < channel.Length; j++)
-					bodyHeader.AppendFormat(@"{0} ", channel[j].ToString());
+					bodyHeader.AppendFormat(@"{0} ", channel[j].ToString(System.Globalization.CultureInfo.InvariantCulture));
 				bodyHeader.Append("\n");
 			}
 
@@ -233,7 +233,7 @@ namespace FenleLio.ProductModel
 			for (int j = 0; j < dataCountShouldMatchHeaders; j++)
 			{
 				foreach (double[] d in data)
-					body += d[j].ToString() + " ";
+					body += d[j].ToString(System.Globalization.CultureInfo.InvariantCulture) + " ";
 				body += "\n";
 			}
 			sr.Write(body);
@@ -261,13 +261,13 @@ namespace FenleLio.ProductModel
 
 			string body = "";
 			for (int j = 0; j < x.Length; j++)
-				body += x[j].ToString() + " ";
+				body += x[j].ToString(System.Globalization.CultureInfo.InvariantCulture) + " ";
 			body += "\n";
 			for (int j = 0; j < y.Length; j++)
-				body += y[j].ToString() + " ";
+				body += y[j].ToString(System.Globalization.CultureInfo.InvariantCulture) + " ";
 			body += "\n";
 			for (int j = 0; j < z.Length; j++)
-				body += z[j].ToString() + " ";
+				body += z[j].ToString(System.Globalization.CultureInfo.InvariantCulture) + " ";
 			body += "\n";
 			sr.Write(body);
 
