@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace FenleLio.Framework
@@ -55,9 +56,9 @@ namespace FenleLio.Framework
                     // A row ends at the last header index; since every row was already checked
                     // against the header count, this is also the last value.
                     string terminator = (c == headers.Length-1) ? Environment.NewLine : ",";
-                    // Values use the current culture's ToString, so in a culture whose decimal
-                    // separator is a comma the numbers clash with the field delimiter.
-                    dataString += values[c].ToString() + terminator;
+                    // Values use the invariant culture's ToString, so the decimal separator
+                    // never clashes with the field delimiter.
+                    dataString += values[c].ToString(CultureInfo.InvariantCulture) + terminator;
                 }
             }
             strm_w.Write(dataString);
