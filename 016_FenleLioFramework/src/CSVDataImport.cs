@@ -103,9 +103,9 @@ namespace FenleLio.Framework
 
                 while (!sr.EndOfStream)
                 {
-                    // RemoveEmptyEntries drops empty fields, so "1,,3" gives two fields and every
-                    // later column shifts left.
-                    string[] line = sr.ReadLine().Split(new char[] { delimiter }, StringSplitOptions.RemoveEmptyEntries);
+                    // Empty fields are kept, so "1,,3" gives three fields and every later column
+                    // stays in place.
+                    string[] line = sr.ReadLine().Split(new char[] { delimiter }, StringSplitOptions.None);
                     if (lineLength == -1)
                     {
                         lineLength = line.Length;
