@@ -61,8 +61,8 @@ namespace FenleLio.Framework
             get
             {
                 // Uses the runtime type of the element cached at construction or the last
-                // SetValue; a null element throws here.
-                return (_item.GetType());
+                // SetValue; a null element falls back to the indexer's declared type.
+                return (_item != null ? _item.GetType() : _itemProperty.PropertyType);
             }
         }
 
