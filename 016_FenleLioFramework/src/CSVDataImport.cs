@@ -33,7 +33,7 @@ namespace FenleLio.Framework
                 {
                     // A data row shorter than the header row throws ArgumentOutOfRangeException,
                     // and duplicate header names throw ArgumentException.
-                    element.Add(s, double.Parse(data[e][c++]));
+                    element.Add(s, double.Parse(data[e][c++], System.Globalization.CultureInfo.InvariantCulture));
                 }
                 elements.Add(element);
             }
@@ -59,7 +59,7 @@ namespace FenleLio.Framework
                 keyValuePairs.Add(row[0], new List<double>());
                 for (int i = 1; i < row.Count; i++)
                 {
-                    keyValuePairs[row[0]].Add(double.Parse(row[i]));
+                    keyValuePairs[row[0]].Add(double.Parse(row[i], System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
 

@@ -59,9 +59,9 @@ namespace FenleLio.Framework
                     List<double> list = new List<double>();
                     foreach (string s in line)
                     {
-                        // double.Parse uses the current culture and throws FormatException on a
+                        // double.Parse uses the invariant culture and throws FormatException on a
                         // non-numeric field.
-                        list.Add(double.Parse(s));
+                        list.Add(double.Parse(s, System.Globalization.CultureInfo.InvariantCulture));
                     }
                     tmpData.Add(list);
                 }
