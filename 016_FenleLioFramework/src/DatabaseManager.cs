@@ -38,7 +38,7 @@ namespace FenleLio.Framework
         {
             // Membership is by GUID key, so a second database with the same GUID is rejected and
             // false is returned.
-            if (!_databases.Contains(database))
+            if (!_databases.Contains(database.Guid))
             {
                 _databases.Add(database);
                 return true;
