@@ -96,7 +96,10 @@ namespace FenleLio.Framework
 
     public FenleLioMoniker(IFenleLioMoniker moniker)
     {
-      _instanceGuid = moniker.InstanceGuid;
+      FenleLioMoniker fenleLioMoniker = moniker as FenleLioMoniker;
+      if (fenleLioMoniker != null)
+        fenleLioMoniker.LazyParseMonikerString();
+      _instanceGuid = fenleLioMoniker != null ? fenleLioMoniker._instanceGuid : moniker.InstanceGuid;
       _dbGuid = moniker.DatabaseGuid;
       _type = moniker.InstanceType;
       var extendedBindingInformation = moniker.ExtendedBindingInformation;
@@ -178,9 +181,8 @@ namespace FenleLio.Framework
       instance = null;
       object baseInstance = null;
       IDatabase db;
-      // DocumentMgr.ActiveDoc is dereferenced here with no null check, unlike in IsBound and
-      // IsBindable.
-      if (DocumentMgr.ActiveDoc.DatabaseManager.RetrieveDatabase(_dbGuid, out db))
+      // DocumentMgr.ActiveDoc is checked for null here, as in IsBound and IsBindable.
+      if (DocumentMgr.ActiveDoc != null && DocumentMgr.ActiveDoc.DatabaseManager.RetrieveDatabase(_dbGuid, out db))
       {
         baseInstance = db.RetrieveInstanceData(RootObject);
       }
@@ -279,8 +281,10 @@ namespace FenleLio.Framework
         return false;
 
       // The moniker text is a list of XML attributes, so it is wrapped in a dummy element to be
-      // read. Text that is not well-formed attributes makes the reader throw rather than return
-      // false.
+      // read. Text that is not well-formed attributes makes the reader throw, and the method then
+      // returns false.
+      try
+      {
       XmlReader rdr = XmlReader.Create(new System.IO.StringReader(@"<XmlMoniker " + monikerAsString + @"/>"));
 
       if (rdr != null)
@@ -323,6 +327,11 @@ namespace FenleLio.Framework
         return !(string.IsNullOrEmpty(assemblyName) || string.IsNullOrEmpty(className) ||
           dbGuid == Guid.Empty || guid == Guid.Empty);
       }
+      }
+      catch (XmlException) { return false; }
+      catch (FormatException) { return false; }
+      catch (OverflowException) { return false; }
+      catch (ArgumentNullException) { return false; }
 
       return false;
     }
