@@ -257,7 +257,7 @@ namespace FenleLio.Framework
                 object? o = null;
                 IFenleLioMoniker? thMoniker = null;
 
-                if (ReadValue(thMonikerPropType, out thMoniker))
+                if (ReadValue(thMonikerPropType, out thMoniker) && thMoniker != null)
                 {
                     object? o2 = null;
                     bool retVal = thMoniker.BindToObject(out o2);
