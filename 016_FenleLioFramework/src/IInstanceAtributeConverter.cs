@@ -12,13 +12,16 @@ namespace FenleLio.Framework
       {
         var v = value as IInstanceAttribute;
         // When Data is set, its own converter supplies the text. Otherwise the converter
-        // registered for the attribute object is used.
+        // registered for the attribute object is used, unless that is this converter.
         if (null != v.Data)
         {
           return TypeDescriptor.GetConverter(v.Data).ConvertTo(context, culture, v.Data, destinationType);
         }
         var itemDescriptor = TypeDescriptor.GetConverter(v);
-        return itemDescriptor.ConvertTo(context, culture, v, destinationType);
+        if (!(itemDescriptor is IInstanceAtributeConverter))
+        {
+          return itemDescriptor.ConvertTo(context, culture, v, destinationType);
+        }
       }
       return base.ConvertTo(context, culture, value, destinationType);
     }
