@@ -203,10 +203,14 @@ namespace FenleLio.Framework
         {
             base.DeserializeCompoundTypeMembers(reader);
 
-            // Notes read from storage are not subscribed to, so edits inside them raise no state
-            // change until they are re-added.
+            // Notes read from storage are subscribed to, so edits inside them mark this attribute
+            // as changed.
             _notes.Clear();
             SerializationHelper.ReadGenericCollection<INote>(reader, "Notes", _notes);
+            foreach (INote note in _notes)
+            {
+                note.PersistableStateChanged += new EventHandler(OnNotesCollectionItemChanged);
+            }
         }
 
         public override void PostDeserialize()
@@ -389,16 +393,21 @@ namespace FenleLio.Framework
 
         public override void DeserializeCompoundTypeMembers(IFenleLioCompoundTypeReader reader)
         {
-            // A fresh wrapper replaces the one subscribed in the constructor, so the loaded data
-            // raises no state change to this attribute.
+            // A fresh wrapper replaces the one subscribed in the constructor, and is subscribed
+            // once the data has been read.
             _data = new LateBoundObject<T>();
 
             base.DeserializeCompoundTypeMembers(reader);
 
             reader.ReadSerializableInstance("Data", _data);
+            _data.PersistableStateChanged += new EventHandler(_data_PersistableStateChanged);
 
             _notes.Clear();
             SerializationHelper.ReadGenericCollection<INote>(reader, "Notes", _notes);
+            foreach (INote note in _notes)
+            {
+                note.PersistableStateChanged += new EventHandler(OnNotesCollectionItemChanged);
+            }
         }
 
         #endregion
