@@ -37,7 +37,7 @@ namespace FenleLio.Framework
     public override Type PropertyType
     {
       // The type follows the current element's runtime type, so it can change as values change.
-      get { return _propertyInfo.GetValue(_owner, new object[] { _itemIndex }).GetType(); }
+      get { object value = _propertyInfo.GetValue(_owner, new object[] { _itemIndex }); return null == value ? _propertyInfo.PropertyType : value.GetType(); }
     }
 
     public override bool CanResetValue(object component)
