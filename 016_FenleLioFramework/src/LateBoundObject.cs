@@ -148,7 +148,8 @@ namespace FenleLio.Framework
                     object o;
                     _theMoniker.BindToObject(out o);
                     // The cast throws InvalidCastException when the bound object is not a T.
-                    InternalSetObject((T)o);
+                    if (o != null)
+                        InternalSetObject((T)o);
                 }
                 return _theObject;
             }
