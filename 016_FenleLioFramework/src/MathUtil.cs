@@ -201,10 +201,12 @@ namespace FenleLio.Framework
             if (scale < 0.0)
                 throw new ArgumentOutOfRangeException("The max must be less than the min.");
             // A value equal to both bounds, which only happens when min and max are effectively
-            // equal, is returned before the loops. Otherwise, with a zero scale, a value outside
-            // the range would loop forever.
+            // equal, is returned before the loops. Otherwise, with a zero scale, the single point
+            // min is returned.
             if (IsZero(max - value) && IsZero(min - value))
                 return value;
+            if (scale == 0.0)
+                return min;
 
             // The interval is closed at both ends, so min and max are each left unchanged.
             // Correcting a far-away value takes one step per period.
@@ -586,13 +588,15 @@ namespace FenleLio.Framework
 
             // Calculate the numerator by multiplying until reaching largeDelta
             ulong numerator = 1;
-            // The numerator can exceed the range of ulong for large setSize without any error. The
-            // cast to int also truncates results above int.MaxValue.
+            // Each step divides by the count of factors so far, which is exact and keeps the
+            // running value at a binomial coefficient. Very large setSize can still exceed the
+            // range of ulong without any error. The cast to int also truncates results above
+            // int.MaxValue.
             for (int i = setSize; i > largeDelta; i--)
             {
-                numerator *= ((uint)i);
+                numerator = numerator * ((uint)i) / ((uint)(setSize - i + 1));
             }
-            return ((int)(numerator / denominator));
+            return ((int)numerator);
         }// public static int Combinations
 
         /// <summary>
