@@ -22,7 +22,7 @@ namespace FenleLio.Framework
 			if (destinationType != typeof(string)) return base.ConvertTo(context, culture, value, destinationType);
 
 			//Look for the FormatString attribute to apply in the attributes of the component
-			FormatStringAttribute attribute = context.PropertyDescriptor.Attributes[typeof(FormatStringAttribute)] as FormatStringAttribute;
+			FormatStringAttribute attribute = (context != null && context.PropertyDescriptor != null) ? context.PropertyDescriptor.Attributes[typeof(FormatStringAttribute)] as FormatStringAttribute : null;
 			if (attribute != null)
 			{
 				s = attribute.FormatString;
