@@ -281,7 +281,11 @@ namespace FenleLio.Framework
 				sourceIndex < sourceArray.GetLowerBound (0) ||
 				sourceIndex + length - 1> sourceArray.GetUpperBound (0))
 			{
-				return;
+				if (length == 0)
+				{
+					return;
+				}
+				throw new ArgumentException ("Index and length must refer to a location within the arrays.");
 			}
 
 			// The old values are taken before the copy so the event can report both states.
