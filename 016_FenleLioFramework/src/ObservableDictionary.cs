@@ -200,15 +200,15 @@ namespace FenleLio.Framework
         }
 
         /// <summary>
-        /// Clears the dictionary and adds the range of values. This operations only triggers one FireCollectionChangedEvent and one TriggerDataDependency event
+        /// Clears the dictionary and adds the range of values. This operation triggers one Remove event when the dictionary was not empty and one Add event when the collection is not empty
         /// </summary>
         /// <param name="collection">The collection to add</param>
         public void ClearAndAddRange(IEnumerable<KeyValuePair<TKey, TValue>> collection)
         {
-            // The clear raises no Remove event. Only the Add from AddRange follows, and when the
-            // collection is empty no event is raised at all even though the contents were cleared.
+            // The clear raises a Remove event for the old pairs, then AddRange raises the Add event
+            // for the new ones.
             CheckReentrancy();
-            _dict.Clear();
+            this.Clear();
             this.AddRange(collection);
         }
 
