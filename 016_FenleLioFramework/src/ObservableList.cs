@@ -282,7 +282,7 @@ namespace FenleLio.Framework
     public void ClearAndAddRange(IEnumerable<T> collection)
     {
       CheckReentrancy();
-      _list.Clear();
+      Clear();
       AddRange(collection);
     }
     public void AddRange(IEnumerable<T> collection)
@@ -295,7 +295,7 @@ namespace FenleLio.Framework
       // An empty input changes nothing and raises no events.
       if (list.Count > 0)
       {
-        _list.AddRange(collection);
+        _list.AddRange((IEnumerable<T>)list);
         FireCollectionChangedEvent(this, new ObservableCollectionChangedEventArgs(ObservableCollectionChangedAction.Add, list, index));
         FirePropertyChangedEvent(this, new PropertyChangedEventArgs("Count"));
         FirePropertyChangedEvent(this, new PropertyChangedEventArgs("Item[]"));
@@ -304,8 +304,8 @@ namespace FenleLio.Framework
     public void InsertRange(int index, IEnumerable<T> collection)
     {
       CheckReentrancy();
-      _list.InsertRange(index, collection);
       var list = collection as IList ?? new List<T>(collection);
+      _list.InsertRange(index, (IEnumerable<T>)list);
       // An empty input raises no events.
       if (list.Count > 0)
       {
