@@ -59,7 +59,10 @@ namespace FenleLio.Framework
             }
             // The last segment of relativeTo is appended without a trailing separator. For
             // example, "C:\a\b" to "C:\a\c\f.txt" gives "..\c\f.txt".
-            relativePath.Append(relativeDirectories[relativeDirectories.Length - 1]);
+            if (lastCommonRoot < relativeDirectories.Length - 1)
+            {
+                relativePath.Append(relativeDirectories[relativeDirectories.Length - 1]);
+            }
 
             return relativePath.ToString();
         }
