@@ -697,7 +697,7 @@ namespace FenleLio.Framework
 		[RefreshProperties( RefreshProperties.All )]
 		public bool HasAttributes
 		{
-			get { return ( ( _attributeCollection != null ) && ( _attributeCollection.Count != 0 ) ); }
+			get { return ( AttributeCount != 0 ); }
 		}
 
 		/// <summary>
