@@ -165,7 +165,11 @@ namespace FenleLio.Framework
                         pi.SetValue(obj, items, null);
                     }
                 }
-                else if (tc != null && tc.CanConvertFrom(propValue.GetType()))
+                else if (propValue == null && !isList)
+                {
+                    pi.SetValue(obj, null, null);
+                }
+                else if (tc != null && propValue != null && tc.CanConvertFrom(propValue.GetType()))
                 {
                     pi.SetValue(obj, tc.ConvertFrom(propValue), null);
                 }
