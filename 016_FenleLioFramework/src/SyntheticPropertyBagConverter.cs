@@ -22,7 +22,7 @@ namespace FenleLio.Framework
         // follows, so A, B and C give "{A=1,B=2,C=3,...}" while A and B alone give "{A=1,B=2}".
         foreach (PropertyDescriptor pd in base.GetProperties(value))
         {
-          if (pd.PropertyType.IsValueType && pd.IsBrowsable)
+          if (pd.PropertyType != null && pd.PropertyType.IsValueType && pd.IsBrowsable)
           {
             if (ix > 0)
               sb.Append(",");
