@@ -104,15 +104,14 @@ namespace FenleLio.Framework
                 UnitAttribute unitAttribute = null;
                 AttributeCollection attributes = null;
                 // Collections are represented as a list of long strings.
-                if (context.Instance is IList<string>)
+                if (context.Instance is IList<string> && context.Instance is object[])
                 {
                     // Display options require information that is not passed in the context.Instance, so we must get the
                     // attributes through a different route. This is expensive, but there really isn't any better way.
                     // It's only done when displaying entries in a collection browser.
                     string propertyName = context.PropertyDescriptor.Name;
-                    // This assumes the instance is an object array and reads the attributes from
-                    // its first element; an IList<string> that is not object[] makes this null and
-                    // throws NullReferenceException.
+                    // This reads the attributes from the first element of the object array; an
+                    // IList<string> that is not object[] uses the property descriptor instead.
                     attributes = TypeDescriptor.GetProperties((context.Instance as object[])[0], null, true)[propertyName].Attributes;
                 }
                 else
