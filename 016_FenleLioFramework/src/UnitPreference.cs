@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.Schema;
 using System.ComponentModel;
+using System.Globalization;
 
 namespace FenleLio.Framework
 {
@@ -39,7 +40,10 @@ namespace FenleLio.Framework
             {
                 // A value that fails to parse sets the threshold to 0 rather than keeping an
                 // error.
-                double.TryParse(elUnitPreference.GetAttribute("threshold"), out _threshold);
+                if (!double.TryParse(elUnitPreference.GetAttribute("threshold"), NumberStyles.Float, CultureInfo.InvariantCulture, out _threshold))
+                {
+                    double.TryParse(elUnitPreference.GetAttribute("threshold"), out _threshold);
+                }
             }
         }
         /// <summary>
@@ -125,9 +129,9 @@ namespace FenleLio.Framework
             // default 0 is used, so a negative threshold becomes 0 after a round trip.
             if (_threshold > 0)
             {
-                // The threshold is written with the current culture, and the constructor also
-                // parses with the current culture, so files do not move between cultures.
-                elUnitPreference.SetAttribute("threshold", _threshold.ToString());
+                // The threshold is written with the invariant culture, and the constructor
+                // parses it with the invariant culture first, so files move between cultures.
+                elUnitPreference.SetAttribute("threshold", _threshold.ToString("R", CultureInfo.InvariantCulture));
             }
             elSection.AppendChild(elUnitPreference);
         }
