@@ -174,8 +174,7 @@ namespace FenleLio.Framework
             // Rewind so the loader reads the merged XML that was just written.
             outStream.Position = 0;
 
-            // Both maps must be emptied before reloading; the loader calls Add for fallbacks, and
-            // a second Add with the same system key would throw.
+            // Both maps are emptied before reloading, so only the merged definitions remain.
             _unitSystemFallbacks.Clear();
             _unitDimensionCollections.Clear();
 
@@ -193,8 +192,7 @@ namespace FenleLio.Framework
         public void LoadStandardUnitDefinitions(Stream inStream)
         {
             // Only the system-name list is reset here. Fallbacks and dimension collections
-            // accumulate across calls, so loading a second stream without clearing can throw on a
-            // duplicate fallback.
+            // accumulate across calls, and a fallback declared again replaces the earlier one.
             _allUnitSystemNames.Clear();
             XmlDocument doc = new XmlDocument();
             doc.Load(inStream);
@@ -204,7 +202,7 @@ namespace FenleLio.Framework
             {
                 // Each Fallback maps a system name (its "system" attribute) to the name of the
                 // system to try next, taken from the element text.
-                _unitSystemFallbacks.Add(cnsNode.Attributes["system"].Value, cnsNode.InnerText);
+                _unitSystemFallbacks[cnsNode.Attributes["system"].Value] = cnsNode.InnerText;
             }
 
             // Get them all
@@ -770,6 +768,7 @@ namespace FenleLio.Framework
                     actualKey = symbol;
                     int pos = symbol.IndexOf('.');
                     systemName = symbol.Substring(0, pos);
+                    symbol = symbol.Substring(pos + 1);
                 }
                 else
                 {
@@ -783,9 +782,8 @@ namespace FenleLio.Framework
                 else if (_unitSystemFallbacks.Keys.Contains(systemName))
                 {
                     // The lookup is retried in the fallback system. Fallback chains that form a
-                    // cycle would recurse without end. A qualified symbol keeps its original
-                    // prefix, so it resolves to the same system again and keeps recursing as long
-                    // as the key is missing and that system has a fallback.
+                    // cycle would recurse without end. A qualified symbol is retried without its
+                    // original prefix, so it resolves in the fallback system.
                     return GetSIEquivalent(dimensionName, _unitSystemFallbacks[systemName], symbol, value);
                 }
             }
@@ -847,17 +845,17 @@ namespace FenleLio.Framework
             if (space > 0)
             {
                 // The number is parsed with the current culture, unlike the XML values, which use
-                // the invariant culture. A parse failure sets value to 0, not NaN.
-                double.TryParse(val.Substring(0, space), out value);
+                // the invariant culture. A parse failure sets value to NaN.
+                if (!double.TryParse(val.Substring(0, space), out value)) value = double.NaN;
                 symbol = val.Substring(space + 1);
             }
             else
             {
-                double.TryParse(displayedValue, out value);
+                if (!double.TryParse(displayedValue, out value)) value = double.NaN;
                 symbol = "";
             }
-            // NaN never equals itself, so this branch is never taken.
-            if (double.NaN == value)
+            // An unparsable number is returned as NaN.
+            if (double.IsNaN(value))
             {
                 return value;
             }
