@@ -294,10 +294,9 @@ namespace FenleLio.Framework.Utilities
             _systemIgnores.TryGetValue(FormatIgnoreName(typeLHS.GetGenericTypeDefinition()), out genericsIgnores);
           }
 
-          // Only fields declared on or visible from the runtime type are read. Private fields of
-          // base classes are not returned by GetFields, so they are skipped.
-          foreach (FieldInfo fi in typeLHS.GetFields(BindingFlags.NonPublic |
-                                      BindingFlags.Public | BindingFlags.Instance))
+          // Fields declared on the runtime type and on each of its base classes are read,
+          // including private fields of base classes.
+          foreach (FieldInfo fi in GetAllInstanceFields(typeLHS))
           {
             //events and delegates are excluded for via two mechanisms.  One mechanism
             //is to just let everyone know that eventhandler is evil and generics
@@ -312,7 +311,8 @@ namespace FenleLio.Framework.Utilities
             object[] customIgnoreAttrs = fi.GetCustomAttributes(typeof(IgnoreAttribute), false);
             bool ignoreCustomField = (customIgnoreAttrs != null && customIgnoreAttrs.Length > 0);
             bool ignoreSchemaField = (schemaIgnores != null && schemaIgnores.Contains(fi.Name));
-            bool ignoreGenericField = (genericsIgnores != null && genericsIgnores.Contains(fi.Name));
+            bool ignoreGenericField = (genericsIgnores != null && genericsIgnores.Contains(fi.Name)) ||
+              (fi.DeclaringType != typeLHS && IsIgnoredForType(fi.DeclaringType, fi.Name));
 
 
             if (!ignoreEventHandlers && !ignoreCustomField && !ignoreSchemaField && !ignoreGenericField)
@@ -351,6 +351,27 @@ namespace FenleLio.Framework.Utilities
           }
         }
       }
+    }
+
+    private IEnumerable<FieldInfo> GetAllInstanceFields(Type type)
+    {
+      BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Public |
+                           BindingFlags.Instance | BindingFlags.DeclaredOnly;
+      for (Type t = type; t != null; t = t.BaseType)
+      {
+        foreach (FieldInfo fi in t.GetFields(flags))
+          yield return fi;
+      }
+    }
+
+    private bool IsIgnoredForType(Type type, string fieldName)
+    {
+      List<string> names = null;
+      if (_systemIgnores.TryGetValue(FormatIgnoreName(type), out names) && names.Contains(fieldName))
+        return true;
+      return type.IsGenericType &&
+        _systemIgnores.TryGetValue(FormatIgnoreName(type.GetGenericTypeDefinition()), out names) &&
+        names.Contains(fieldName);
     }
 
     private string FormatIndices(int[] indices)
