@@ -33,6 +33,11 @@ namespace FenleLio.ProductModel.Client
 		/// </summary>
 		private bool _isInitialized = false;
 
+		/// <summary>
+		/// The concept whose values were last loaded into the other arguments.
+		/// </summary>
+		private IConcept _loadedConcept = null;
+
 		public EditConceptCommand()
 		{
 			_conceptArg = new LeafTaxonCommandArgument<IConcept>("Concept Taxonomy", "Select the concept object to edit");
@@ -78,9 +83,9 @@ namespace FenleLio.ProductModel.Client
 		{
 			ArgumentValidationResultCollection retVal = base.ValidateArguments();
 
-			// Runs only the first time the concept validates; selecting a different concept
-			// afterwards does not reload the fields.
-			if (retVal[_conceptArg.Name].IsValid && !_isInitialized)
+			// Runs the first time the concept validates, and again whenever a different concept
+			// is selected, so the fields always reflect the selected concept.
+			if (retVal[_conceptArg.Name].IsValid && (!_isInitialized || !Object.ReferenceEquals(_loadedConcept, _conceptArg.BoundData)))
 			{
 				// Load all of the argument value with the current value of the concept
 				// Load Title
@@ -119,6 +124,7 @@ namespace FenleLio.ProductModel.Client
 				retVal[this._conceptIyzArg.Name].SetCanonical(false, "Not initialized");
 
 				// Signal to the caller that we have initialized all of the arguments
+				_loadedConcept = _conceptArg.BoundData;
 				_isInitialized = true;
 			}
 
