@@ -92,7 +92,7 @@ namespace Pritatia.Commands
                         points.Append(new RMA.OpenNURBS.On3dPoint(double_4 + borderWidth + column * (4.0 * inchScale), double_0 + borderWidth, 0.0));
                         doc.AddCurveObject(new RMA.OpenNURBS.OnPolyline(points), attributes);
                     }
-                    if ((column - 0.5) * 4.0 * double_5 < 0.99 * (double_7 - double_3 - double_4 - 2.0 * borderWidth))
+                    if ((column - 0.5) * 4.0 * inchScale < 0.99 * (double_7 - double_3 - double_4 - 2.0 * borderWidth))
                     {
                         plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(double_4 + borderWidth + (column - 0.5) * (4.0 * inchScale), double_6 - double_2 - borderWidth + 0.15 * borderWidth, 0.0));
                         // Column labels are letters: column + 64 maps 1 to 'A', 2 to 'B' and so
