@@ -272,6 +272,11 @@ namespace Pritatia.Commands
 			textEntity.PlainText = text;
 			textEntity.Justification = TextJustification.Left | TextJustification.Bottom;
 			ObjectAttributes attributes = RhinoDoc.ActiveDoc.CreateDefaultAttributes();
+			if (objectAttributes != null)
+			{
+				attributes.LayerIndex = objectAttributes.m_layer_index;
+				attributes.Name = objectAttributes.m_name;
+			}
 			RhinoDoc.ActiveDoc.Objects.AddText(textEntity, attributes);
 		}
 	}
