@@ -224,15 +224,17 @@ namespace Pritatia.Commands
             RMA.OpenNURBS.On3dPointArray controlPoints =
                 new RMA.OpenNURBS.On3dPointArray();
 
-            // Rows set both x and y, and columns set only z. The plate spans the diagonal between
-            // the corners in plan and rises with the column index. With 4 rows and x from 0 to 6,
+            // Rows set x, and columns set z. Corners at the same height give a flat plate with y
+            // set by the columns; otherwise y is set by the rows and the plate spans the diagonal
+            // between the corners in plan and rises with the column index. With 4 rows and x from 0 to 6,
             // the rows sit at x = 0, 2, 4, 6.
+            bool flat = zMax - zMin < 1e-12;
             for (int row = 0; row < numRows.Value; row++)
             {
                 for (int column = 0; column < numColumns.Value; column++)
                 {
                     controlPoints.Append(new RMA.OpenNURBS.On3dPoint(row * (xMax - xMin) / (numRows.Value - 1) + xMin,
-                        row * (yMax - yMin) / (numRows.Value - 1) + yMin,
+                        flat ? column * (yMax - yMin) / (numColumns.Value - 1) + yMin : row * (yMax - yMin) / (numRows.Value - 1) + yMin,
                         column * (zMax - zMin) / (numColumns.Value - 1) + zMin));
                 }
             }
