@@ -378,7 +378,7 @@ namespace Pritatia.Commands
                     return Rhino.Commands.Result.Success;
 
                 // Outline of the strake on the hull surface
-                Curve[] outlineCurves = Curve.JoinCurves(new Curve[] { endCurve, strakeCurve, edgeCurve });
+                Curve[] outlineCurves = endCurve == null ? new Curve[0] : Curve.JoinCurves(new Curve[] { endCurve, strakeCurve, edgeCurve });
                 Curve positionCurve = null;
                 if (outlineCurves.Length == 1)
                 {
