@@ -71,8 +71,8 @@ namespace Pritatia.Commands
         /// <summary>
         /// Collects geometry and inputs either from the dialog (interactive) or command-line
         /// options (scripted), builds concept, scenario and simulation, then shows reports and/or
-        /// writes CSV. Returns success even when the simulation throws; errors surface only as
-        /// message boxes in interactive mode.
+        /// writes CSV. Returns failure when the simulation throws; errors surface as message
+        /// boxes in interactive mode and on the command line otherwise.
         /// </summary>
         public override IRhinoCommand.result RunCommand(IRhinoCommandContext context)
         {
@@ -569,6 +569,9 @@ namespace Pritatia.Commands
             {
                 if (context.IsInteractive())
                     MessageBox.Show(ex.Message, "Stability simulation Error");
+                else
+                    RMA.Rhino.RhUtil.RhinoApp().Print(ex.Message + "\n");
+                return IRhinoCommand.result.failure;
             }
             #endregion
 
@@ -769,10 +772,8 @@ namespace Pritatia.Commands
                 // order conditions were written in the hydrostatic table.
                 foreach (string key in conditionNames.Values)
                 {
-                    // Indexing zBuffer directly throws KeyNotFoundException when a condition has
-                    // no righting-arm results; the outer catch then makes WriteToCSV return false
-                    // after the preceding sections are already written.
-                    List<IHydrostatics> conditionResults = zBuffer[key];
+                    // A condition with no righting-arm results is written with zero heel angles.
+                    List<IHydrostatics> conditionResults = zBuffer.ContainsKey(key) ? zBuffer[key] : new List<IHydrostatics>();
                     streamWriter.WriteLine(string.Format(cultureInfo, "Condition Name, {0}", key));
                     streamWriter.WriteLine(string.Format(cultureInfo, "Number of Heel Angles, {0}", conditionResults.Count));
 
@@ -835,6 +836,8 @@ namespace Pritatia.Commands
                 streamWriter.WriteLine(string.Format(cultureInfo, "Cross Curve Data"));
                 foreach (string key in conditionNames.Values)
                 {
+                    if (!zBuffer.ContainsKey(key))
+                        continue;
                     foreach (IHydrostatics result in zBuffer[key])
                     {
                         if (!crossCurveData.ContainsKey(result.List))
