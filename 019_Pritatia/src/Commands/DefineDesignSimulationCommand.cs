@@ -605,6 +605,7 @@ namespace Pritatia.Commands
         foreach (IRhinoObject rhinoObject in unselectableObjects)
         {
           designHydrostaticsForm.AddGeometry(rhinoObject.Attributes().m_uuid);
+          objects.Add(rhinoObject);
         }
 
         DialogResult result = designHydrostaticsForm.ShowDialog();
@@ -638,6 +639,7 @@ namespace Pritatia.Commands
               foreach (IRhinoObject rhinoObject in unselectableObjects)
               {
                 designHydrostaticsForm.AddGeometry(rhinoObject.Attributes().m_uuid);
+                objects.Add(rhinoObject);
               }
             }
           }
