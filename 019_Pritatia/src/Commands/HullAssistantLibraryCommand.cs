@@ -127,6 +127,7 @@ namespace Pritatia.Commands
 			{
 				if (this.showLibrary)
 				{
+					iHullAssistantForm = null;
 					// The library's own list is extended below. A missing list is replaced by an
 					// empty one so the built-in assistants still appear.
 					IList<IHullAssistant> assistants = Pritatia.Utilities.OrcaManager.Instance.GetLibrary(null).HullAssistants;
@@ -272,7 +273,7 @@ namespace Pritatia.Commands
 					}
 
 					// An unknown type keeps showLibrary true, so the library is shown again.
-					// iHullAssistantForm may still hold the form from an earlier pass.
+					// iHullAssistantForm was cleared at the start of this pass.
 					if (iHullAssistantForm == null)
 					{
 						continue;
