@@ -959,9 +959,9 @@ namespace Pritatia.Commands
                             var sheet = new StabilityResultForm();
 
                             sheet.AnalysisDescription = _description;
-                            // The report flags are read from the dialog's check boxes even here,
-                            // so they reflect whatever state the dialog is in.
-                            sheet.ReportRightingArms = hydrostaticsForm._chkRightingArm.Checked;
+                            // The righting arm flag follows the script option. The details flag is
+                            // still read from the dialog's check box.
+                            sheet.ReportRightingArms = computeRightingArms.Value;
                             sheet.ReportRightingArmDetails = hydrostaticsForm._chkFullOutput.Checked;
 
                             sheet.ReportSections = false;
