@@ -302,7 +302,7 @@ namespace Pritatia.Commands {
 			if (materialID != Guid.Empty) {
 				IOrcaStockMaterial existingMaterial = OrcaStockMaterialLibraryDocument.Singleton.StockMaterial(materialID);
 				if (existingMaterial == null) {
-					if (materialsToAdd.ContainsKey(material.Guid))
+					if (materialsToAdd.ContainsKey(materialID))
 						return;
 					materialsToAdd.Add(materialID, material);
 					return;
