@@ -419,7 +419,7 @@ namespace Pritatia.Commands
             scriptFile.AppendLine("WaterProperties.WaterDefinitionIndex Custom");
             // A custom fluid writes its density explicitly. The value is converted only when a
             // density unit name exists.
-            scriptFile.AppendLine(string.Format(CultureInfo.InvariantCulture, "WaterProperties.Density {0} kg/m3", string.IsNullOrEmpty(densityUnit) ? OrcaManager.b().s() : OrcaManager.b().aq().b(DerivedDimension.Density, OrcaManager.b().s())));
+            scriptFile.AppendLine(string.Format(CultureInfo.InvariantCulture, "WaterProperties.Density {0} {1}", string.IsNullOrEmpty(densityUnit) ? OrcaManager.b().s() : OrcaManager.b().aq().b(DerivedDimension.Density, OrcaManager.b().s()), string.IsNullOrEmpty(densityUnit) ? "kg/m3" : densityUnit));
             scriptFile.AppendLine("WaterProperties.Viscosity 0 m2/s");
             break;
         }
@@ -429,10 +429,10 @@ namespace Pritatia.Commands
         scriptFile.AppendLine();
         // The first STL replaces any hull in the NavCad project and later ones are appended. The
         // list order follows the first time each face attribute was met.
-        scriptFile.AppendLine($"HullImport.Import {lengthUnit} Overwrite \"{fileNameList[0]}.stl\"");
+        scriptFile.AppendLine($"HullImport.Import {lengthUnitToUse} Overwrite \"{fileNameList[0]}.stl\"");
         for (int i = 1; i < fileNameList.Count; i++)
         {
-          scriptFile.AppendLine($"HullImport.Import {lengthUnit} Append \"{fileNameList[i]}.stl\"");
+          scriptFile.AppendLine($"HullImport.Import {lengthUnitToUse} Append \"{fileNameList[i]}.stl\"");
         }
 
         double longitudinalCgFromTransom = 0;
@@ -445,7 +445,7 @@ namespace Pritatia.Commands
         scriptFile.AppendLine("HullImport.Scope " + scope);
         scriptFile.AppendLine($"HullImport.HullConfigType {simParams.aq()}");
         scriptFile.AppendLine($"HullImport.SetWaterlineTrimAndDraft 0 0 {(lengthUnitForInput ? "m" : lengthUnit)}");
-        scriptFile.AppendLine($"HullImport.Stations {"Standard"} {0.5} {0.5} {"%"}");
+        scriptFile.AppendLine($"HullImport.Stations {"Standard"} 0.5 0.5 {"%"}");
         scriptFile.AppendLine("HullImport.Build");
         scriptFile.AppendLine();
         scriptFile.AppendLine("' Set speed range for resistance prediction");
@@ -460,7 +460,7 @@ namespace Pritatia.Commands
         {
           // Speeds are written in the display unit when one is named, otherwise as raw values. The
           // unit label is appended once at the end of the line.
-          scriptFile.Append($"{(string.IsNullOrEmpty(speedUnit) ? speeds[i] : OrcaManager.b().aq().b(DerivedDimension.Speed, speeds[i]))} ");
+          scriptFile.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", string.IsNullOrEmpty(speedUnit) ? speeds[i] : OrcaManager.b().aq().b(DerivedDimension.Speed, speeds[i])));
           if (simParams.j() == speeds[i])
             designSpeedIndex = i;
         }
@@ -710,8 +710,11 @@ namespace Pritatia.Commands
         Application.UseWaitCursor = false;
       }
 
-      if (!simulation.Succeeded)
+      if (!simulation.Succeeded || simulation.Results.Count <= 0)
+      {
         MessageBox.Show("Selected hydrostatics computations failed.\nCheck your design condition and selected hull surfaces.", "Hydrostatics Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        return;
+      }
       if (simulation.Results.Count > 1)
         MessageBox.Show("More than one Stability Result found,\nusing the first one.", "Hydrostatics Warning", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
       if (simulation.Results[0].Results.Count > 1)
