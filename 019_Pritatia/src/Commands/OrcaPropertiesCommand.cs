@@ -393,7 +393,7 @@ namespace Pritatia.Commands
                         int axesOpt = localGo.AddCommandOptionToggle("Axes", "Hide", "Show", axes);
                         int worldAxesOpt = localGo.AddCommandOptionToggle("WorldAxes", "Hide", "Show", worldAxes);                        
                         int controlPolygonsOpt = localGo.AddCommandOptionToggle("ControlPolygonCulling", "Off", "On", controlPolygons);
-                        int bowDirectionOpt = localGo.AddCommandOptionToggle("BowDirection", "Left", "Right", bowLeft);
+                        int bowDirectionOpt = localGo.AddCommandOptionToggle("BowDirection", "Right", "Left", bowLeft);
                         localGo.AddCommandOptionColor("FrontColor", hullAssistantFrontColor, "Hull Assistant Front Color");
                         localGo.AddCommandOptionColor("BackColor", hullAssistantBackColor, "Hull Assistant Back Color");
                         localGo.AddCommandOptionColor("UColor", uColor, "Control Polygon U Color");
@@ -1032,15 +1032,15 @@ namespace Pritatia.Commands
                         onMeshParameters.m_grid_min_count = (int)(go.Option().m_number_option_value);
                         continue;
                     case 8:
-                        // The toggle result arrives in m_bIntegerNumberValue, not in
-                        // m_toggle_option_value as it does elsewhere in this file.
-                        onMeshParameters.m_bRefine = go.Option().m_bIntegerNumberValue;
+                        // The toggle result arrives in m_toggle_option_value, as it does
+                        // elsewhere in this file.
+                        onMeshParameters.m_bRefine = go.Option().m_toggle_option_value != 0;
                         continue;
                     case 9:
-                        onMeshParameters.m_bJaggedSeams = go.Option().m_bIntegerNumberValue;
+                        onMeshParameters.m_bJaggedSeams = go.Option().m_toggle_option_value != 0;
                         continue;
                     case 10:
-                        onMeshParameters.m_bSimplePlanes = go.Option().m_bIntegerNumberValue;
+                        onMeshParameters.m_bSimplePlanes = go.Option().m_toggle_option_value != 0;
                         continue;
                     default:
                         throw new KeyNotFoundException("Unexpected MRhinoGetOption error encountered in OrcaProperties.");
