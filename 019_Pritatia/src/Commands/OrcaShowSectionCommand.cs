@@ -102,9 +102,10 @@ namespace Pritatia.Commands
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
 
 			bool bValue = data.IsVisible(PritatiaPlugInData.Visible.Section);
-			// The result is discarded, so visibility is set from bValue even when the prompt is
-			// cancelled.
-			AddOption( ref bValue );
+			// Visibility is set from bValue only when the prompt ends successfully.
+			IRhinoCommand.result rc = AddOption( ref bValue );
+			if( rc != IRhinoCommand.result.success )
+				return rc;
 
 			if( bValue )
 				data.AddVisibility(PritatiaPlugInData.Visible.Section );
