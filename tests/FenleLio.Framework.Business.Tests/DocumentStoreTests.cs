@@ -37,5 +37,30 @@ namespace FenleLio.Framework.Business.Tests
 			Assert.False(((ITaxonomy)back.Find("Notes")).IsAcceptable(new TypeRestriction()));
 			loaded.Dispose();
 		}
+
+		[Fact]
+		public void AnInstanceDeletedByItsMonikerAfterALoadIsGoneOnceSaved()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			Directory.CreateDirectory(folder);
+			DatabaseManager.DefaultDatabaseDirectory = folder;
+			var root = new RootTaxon<CompositeTaxon, LeafTaxon>();
+			var doc = new Document(Path.Combine(folder, "model"), typeof(XmlDatabase));
+			doc.AddInstance(root);
+			doc.AddEntryPoint("ProductModel", root);
+			doc.Save();
+			doc.Dispose();
+
+			var loaded = (Document)Document.Load(doc.FileName);
+			IDatabase db = loaded.DatabaseManager.Databases.Single();
+			IFenleLioMoniker moniker = db.GetEntryPointMoniker("ProductModel");
+			db.DeleteInstanceData(moniker);
+			loaded.Save();
+			loaded.Dispose();
+
+			var again = (Document)Document.Load(doc.FileName);
+			Assert.False(again.DatabaseManager.Databases.Single().Contains(moniker));
+			again.Dispose();
+		}
 	}
 }
