@@ -62,5 +62,18 @@ namespace FenleLio.Framework.Business.Tests
 			Assert.False(again.DatabaseManager.Databases.Single().Contains(moniker));
 			again.Dispose();
 		}
+
+		[Fact]
+		public void ADocumentNamedByARelativePathIsSavedInThatFolder()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			Directory.CreateDirectory(Path.Combine(folder, "sub"));
+			DatabaseManager.DefaultDatabaseDirectory = folder;
+			Environment.CurrentDirectory = folder;
+			var doc = new Document(Path.Combine("sub", "model"), typeof(XmlDatabase));
+			doc.Save();
+			doc.Dispose();
+			Assert.True(File.Exists(Path.Combine(folder, "sub", "model")));
+		}
 	}
 }
