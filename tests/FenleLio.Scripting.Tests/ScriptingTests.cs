@@ -66,6 +66,17 @@ namespace FenleLio.Scripting.Tests
 			Assert.EndsWith(">>> b + 1", box.Text);
 		}
 
+		[Fact]
+		public void ATypedLineRunsWithThePromptTextInsideItsCode()
+		{
+			var console = new ScriptConsole(Host);
+			var box = console.Controls.OfType<ConsoleTextBox>().Single();
+			Type("p = 'a >>> b'", box);
+			Type("p", box);
+
+			Assert.EndsWith("\n'a >>> b'\n>>> ", box.Text.Replace("\r\n", "\n"));
+		}
+
 		private static void Type(string line, ConsoleTextBox box)
 		{
 			box.AppendText(line);
