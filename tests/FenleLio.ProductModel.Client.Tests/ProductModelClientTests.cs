@@ -409,6 +409,18 @@ namespace FenleLio.ProductModel.Client.Tests
 		}
 
 		[Fact]
+		public void ACuttingPlaneAlongANegativeNormalLiesAtTheTypedDistance()
+		{
+			using var b = new Bench();
+			var view = new FenleLio.Graphics3d.Winforms.TaxonGeometryView();
+			b.Main.TabbedGroups.ActiveLeaf.TabPages.Add(new TabPage("Cut", view));
+			b.Run("InsertCuttingPlane {-1,0,0} 5");
+
+			var plane = Assert.Single(Bench.Field<List<Plane>>(view.Presenter, "_clippingPlanes"));
+			Assert.Equal(0, plane.DistanceTo(new Point3DVal(-5, 0, 0)), 9);
+		}
+
+		[Fact]
 		public void TestGeometryArgumentsPrintsEachTypedGeometryArgument()
 		{
 			using var b = new Bench();
