@@ -105,6 +105,25 @@ namespace FenleLio.Math.Tests
 			Assert.Equal(2.58, blossom.Evaluate(new[] { new DoubleControlPoint(0.7), new DoubleControlPoint(0.2) }).Value, 12);
 		}
 
+		[Fact]
+		public void AComplexValueReadsBackUnderACommaDecimalCulture()
+		{
+			var culture = FenleLio.Framework.Globalization.CurrentCulture;
+			try
+			{
+				FenleLio.Framework.Globalization.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				var read = new Complex();
+
+				Assert.True(read.TryParseSimpleRoundTripString(new Complex(1.5, -2.25).ToSimpleRoundTripString()));
+				Assert.Equal(1.5, read.Real);
+				Assert.Equal(-2.25, read.Imaginary);
+			}
+			finally
+			{
+				FenleLio.Framework.Globalization.CurrentCulture = culture;
+			}
+		}
+
 		private class Decay : DifferentialEquation<DifferentialState>
 		{
 			public Decay()
