@@ -82,6 +82,15 @@ namespace FenleLio.Math.Tests
 		}
 
 		[Fact]
+		public void AMomentFitOfParetoDataKeepsTheSampleMean()
+		{
+			var data = Enumerable.Range(0, 200).Select(i => -2 * System.Math.Log(1 - (i + 0.5) / 200)).ToList();
+			var fit = GeneralizedParetoDistribution.FitDataByMOM(data);
+
+			Assert.Equal(data.Average(), fit.Mean, 9);
+		}
+
+		[Fact]
 		public void ALineIsFittedThroughItsPoints()
 		{
 			var data = new[] { (0.0, 1.0), (1.0, 3.0), (2.0, 5.0) }.Select(p => new PersistableTuple<double, double>(p.Item1, p.Item2)).ToList();
