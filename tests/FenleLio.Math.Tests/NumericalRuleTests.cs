@@ -91,6 +91,16 @@ namespace FenleLio.Math.Tests
 		}
 
 		[Fact]
+		public void PeaksAboutAMeanFarFromZeroAreTheSeriesOwnExtremes()
+		{
+			var ts = Enumerable.Range(0, 40).Select(n => 100 + 5 * System.Math.Sin(2 * System.Math.PI * (n + 0.25) / 10)).ToList();
+			var peaks = TimeSeriesAnalysis.MeanCrossingPeaks(ts);
+
+			Assert.Equal(ts.Max(), peaks[0], 9);
+			Assert.Equal(ts.Min(), peaks[1], 9);
+		}
+
+		[Fact]
 		public void ALineIsFittedThroughItsPoints()
 		{
 			var data = new[] { (0.0, 1.0), (1.0, 3.0), (2.0, 5.0) }.Select(p => new PersistableTuple<double, double>(p.Item1, p.Item2)).ToList();
