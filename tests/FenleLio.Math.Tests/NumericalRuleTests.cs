@@ -101,6 +101,27 @@ namespace FenleLio.Math.Tests
 		}
 
 		[Fact]
+		public void ASlidingSpectrumStaysTheSpectrumOfItsWindow()
+		{
+			double X(int n) => 0.2 + 0.01 * n + System.Math.Cos(2 * System.Math.PI * 4.3 * n / 32) + 0.5 * System.Math.Sin(2 * System.Math.PI * 3 * n / 32);
+			var ts = new Sequence<double, double>(0.1);
+			for (int n = 0; n < 32; n++)
+				ts.Add(X(n));
+			var dft = new SlidingDFT();
+			dft.InitializeSpectrum(ts);
+			for (int n = 32; n < 42; n++)
+				dft.Update(X(n));
+
+			var sliding = dft.Spectrum.Select(c => new Complex(c)).ToArray();
+			dft.Recalc();
+			for (int k = 0; k < sliding.Length; k++)
+			{
+				Assert.Equal(dft.Spectrum[k].Real, sliding[k].Real, 9);
+				Assert.Equal(dft.Spectrum[k].Imaginary, sliding[k].Imaginary, 9);
+			}
+		}
+
+		[Fact]
 		public void ALineIsFittedThroughItsPoints()
 		{
 			var data = new[] { (0.0, 1.0), (1.0, 3.0), (2.0, 5.0) }.Select(p => new PersistableTuple<double, double>(p.Item1, p.Item2)).ToList();
