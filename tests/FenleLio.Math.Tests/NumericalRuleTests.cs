@@ -122,6 +122,13 @@ namespace FenleLio.Math.Tests
 		}
 
 		[Fact]
+		public void AWeibullDistributionWithAThresholdHasItsMeanShiftedByTheThreshold()
+		{
+			// shape 2, scale 3, threshold 5: 5 + 3 Gamma(1.5)
+			Assert.Equal(7.658680776358274, new WeibullDistribution(2, 3, 5).Mean, 9);
+		}
+
+		[Fact]
 		public void ALineIsFittedThroughItsPoints()
 		{
 			var data = new[] { (0.0, 1.0), (1.0, 3.0), (2.0, 5.0) }.Select(p => new PersistableTuple<double, double>(p.Item1, p.Item2)).ToList();
