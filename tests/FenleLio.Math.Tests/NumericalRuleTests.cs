@@ -129,6 +129,13 @@ namespace FenleLio.Math.Tests
 		}
 
 		[Fact]
+		public void ATDistributionWithManyDegreesOfFreedomHasAFiniteDensity()
+		{
+			// Gamma(500.5) / (sqrt(1000 pi) Gamma(500)), just under the normal density 0.39894
+			Assert.Equal(0.3988425573138883, new tDistribution(1000).Evaluate(0), 9);
+		}
+
+		[Fact]
 		public void ALineIsFittedThroughItsPoints()
 		{
 			var data = new[] { (0.0, 1.0), (1.0, 3.0), (2.0, 5.0) }.Select(p => new PersistableTuple<double, double>(p.Item1, p.Item2)).ToList();
