@@ -98,6 +98,19 @@ namespace FenleLio.ProductModel.Tests
 		}
 
 		[Fact]
+		public void EditingTheBrepGivenToAComponentChangesTheComponentsGeometry()
+		{
+			var hull = new Hull();
+			var brep = new FenleLio.Geometry.Topology.Brep();
+			hull.SetGeometry(brep);
+			int changes = 0;
+			hull.GeometryChanged += (s, e) => changes++;
+
+			brep.AddSurface(MeshFactory.RectangularSolid(new Point3DVal(0, 0, 0), new Point3DVal(2, 3, 4)));
+			Assert.NotEqual(0, changes);
+		}
+
+		[Fact]
 		public void ACatalogTakesOnlyItemsThatCanBeFrozenAndThenFixesThem()
 		{
 			var doc = NewDocument();
