@@ -124,7 +124,7 @@ namespace FenleLio.ProductModel
                 // Write the title if one was set
                 if (_title != null && _title != string.Empty)
                 {
-                    sw.WriteLine("TITLE = {0}", _title);
+                    sw.WriteLine("TITLE = \"{0}\"", _title);
                 }
 
                 sw.WriteLine(variables);
