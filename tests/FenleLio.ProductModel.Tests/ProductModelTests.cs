@@ -43,7 +43,7 @@ namespace FenleLio.ProductModel.Tests
 		}
 
 		/// <summary>A 2 kg body (Izz 3) under a constant load, run 10 steps of 0.1 s.</summary>
-		private static IRigidBody Simulate(double fx, double fz, double mz, double z0, double u0, Type bodyType = null)
+		private static IRigidBody Simulate(double fx, double fz, double mz, double z0, double u0, Type bodyType = null, Action<Concept> editBeforeRun = null)
 		{
 			var doc = NewDocument();
 			var concept = new Concept();
@@ -61,6 +61,7 @@ namespace FenleLio.ProductModel.Tests
 			scenario.StateTaxonomy.AppendChildTaxon("Start", new EulerDynamicState { Z = z0, U = u0 });
 			var sim = (DynamicSimulation)scenario.CreateSimulations(null, view, new KeyValuePair<string, IEnvironment>[0], bodyType).Single().Value;
 			doc.AddInstance(sim);
+			editBeforeRun?.Invoke(concept);
 			sim.BeginTime = 0; sim.EndTime = 1; sim.TimeStep = 0.1;
 			sim.Record(true);
 			return sim.Bodies.Single();
@@ -142,6 +143,15 @@ namespace FenleLio.ProductModel.Tests
 
 			Assert.Equal(1, s.Time, 9);
 			Assert.Equal(new[] { x, z, u, w, r, psi }, new[] { s.X, s.Z, s.U, s.W, s.R, s.Psi }.Select(v => System.Math.Round(v, digits)));
+		}
+
+		[Fact]
+		public void AConceptMassChangedAfterTheSimulationIsBuiltIsTheMassTheRunUses()
+		{
+			// Fx = 4 on the body made 4 kg before the run, from U0 = 1: U = 1 + 1
+			var s = (IDynamicState)Simulate(4, 0, 0, 0, 1, editBeforeRun: c => c.Mass = 4).SystemOfEquations.CopyState();
+
+			Assert.Equal(2, s.U, 9);
 		}
 
 		[Fact]
