@@ -104,6 +104,12 @@ namespace FenleLio.Framework.Tests
 		}
 
 		[Fact]
+		public void TextThatIsNoMonikerReadsBackAsNoMoniker()
+		{
+			Assert.Null(XmlMonikerFactory.CreateMonikerFromString("Hull 1"));
+		}
+
+		[Fact]
 		public void LateBoundObjectHoldsItsDataThroughACopy()
 		{
 			var holder = new LateBoundObject<Hull>(new Hull { Length = 4 });
