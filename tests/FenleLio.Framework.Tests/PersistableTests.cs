@@ -41,6 +41,12 @@ namespace FenleLio.Framework.Tests
 		public DraftAttribute(double draft) : base(draft) { }
 	}
 
+	public class TenderAttribute : InstanceAttributeBase<Hull>
+	{
+		public TenderAttribute() { }
+		public TenderAttribute(Hull tender) : base(tender) { }
+	}
+
 	public class PersistableTests
 	{
 		[Fact]
@@ -119,6 +125,17 @@ namespace FenleLio.Framework.Tests
 			var copy = (LateBoundObject<Hull>)holder.Clone();
 			Assert.Equal(4, copy.Data.Length);
 			Assert.NotSame(holder.Data, copy.Data);
+		}
+
+		[Fact]
+		public void AnEditOfTheDataOfACopiedAttributeIsReportedByTheAttribute()
+		{
+			var copy = (TenderAttribute)new TenderAttribute(new Hull { Length = 3 }).Clone();
+			int changes = 0;
+			copy.PersistableStateChanged += (s, e) => changes++;
+
+			copy.Data.AddAttribute(new DraftAttribute(0.5));
+			Assert.Equal(1, changes);
 		}
 	}
 }
