@@ -137,5 +137,15 @@ namespace FenleLio.Framework.Tests
 			copy.Data.AddAttribute(new DraftAttribute(0.5));
 			Assert.Equal(1, changes);
 		}
+
+		[Fact]
+		public void ALateBoundObjectKeepsItsMonikerWhileTheTargetCannotBeBound()
+		{
+			var moniker = new FenleLioMoniker(System.Guid.NewGuid(), System.Guid.NewGuid(), typeof(Hull));
+			var holder = new LateBoundObject<Hull>(moniker);
+
+			Assert.Null(holder.Data);
+			Assert.Same(moniker, holder.DataMoniker);
+		}
 	}
 }
