@@ -71,6 +71,20 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_CrossCurvesWithTheHeelAnglesClearedWriteTheWholeCsv()
+		{
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			string csv = Path.Combine(Path.GetTempPath(), "box-no-heel-" + Guid.NewGuid().ToString("N") + ".csv");
+			Assert.True(PlugInFixture.Run("OrcaCrossCurves " + box + " Enter SinkageOptions=SpecifySinkage 1 HeelAngles Enter WriteToCSV=Yes \"" + csv + "\" Enter"));
+			string[] lines = File.ReadAllLines(csv);
+			File.Delete(csv);
+			// The condition has no righting arms: its block says so and the cross curve section follows.
+			Assert.Contains("Number of Heel Angles, 0", lines);
+			Assert.Equal("Cross Curve Data", lines.Last());
+		}
+
+		[Fact]
 		public void P5_AStationButtockAndWaterlineOfTheBoxAreDrawnAsItsClosedSections()
 		{
 			// What OrcaSections does past its own licence check: the picked hull, the per-type settings,
