@@ -187,6 +187,21 @@ namespace FenleLio.ProductModel.Client.Tests
 		}
 
 		[Fact]
+		public void EditConceptLoadsTheFieldsAgainWhenAnotherConceptIsSelected()
+		{
+			using var b = new Bench();
+			b.Run("_CreateConcept Studies/S/Concepts Skiff Tender Me Small 80 {0,0,0.5} 10 20 30 0 0 0");
+			var edit = new EditConceptCommand();
+			edit.Initialize(CommandMgr.Singleton.Context);
+			edit["Concept Taxonomy"].SetCanonical(b.Study.Find("Boat"), true);
+			edit.ValidateArguments();
+			// the user picks the other concept before executing: its own values are offered
+			edit["Concept Taxonomy"].SetCanonical(b.Study.Find("Skiff"), true);
+			edit.ValidateArguments();
+			Assert.Equal(new object[] { "Tender", 80.0 }, new[] { edit["Title"].Value, edit["Mass"].Value });
+		}
+
+		[Fact]
 		public void ATerrainInANewTaxonomyIsCopiedAndItsTaxonomyMovedIntoACatalogAsAFrozenClone()
 		{
 			using var b = new Bench();
