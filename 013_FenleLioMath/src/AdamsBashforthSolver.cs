@@ -123,7 +123,6 @@ namespace FenleLio.Math
             get { return _stepSize; }
             set
             {
-                _stepSize = value;
                 RaiseStepSizeChanged(value);
             }
         }
@@ -219,10 +218,11 @@ namespace FenleLio.Math
 
         public void Initialize(IList<double> initialStateVector, IList<double> initialRateVector)
         {
-            // InitArrays evaluates the stored state vector, so that vector must be set before this
-            // overload is called.
-            InitArrays();
+            // InitArrays evaluates the stored state vector, so that vector is taken from the
+            // initial state first.
             SetInitialState(initialStateVector);
+            _stateVector = _ode.StateVector;
+            InitArrays();
             RaiseStepSizeChanged(_stepSize);
         }
     }

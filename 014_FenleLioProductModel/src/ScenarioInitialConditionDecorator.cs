@@ -33,9 +33,9 @@ namespace FenleLio.ProductModel
         ///<param name="applyAsDeltaState"><c>true</c> if the initial conditions are applied an incremental amounts to the initial conditions of the simulation, <c>false</c> if the initial y are to replace the initial conditlions entirely.</param>
         public ScenarioInitialConditionDecorator(IScenario<TConcept> innerScenario, IDynamicState dynamicState = null, bool applyAsDeltaState = false) : base(innerScenario)
         {
-            // A null state falls back to an empty Euler state so the loop below always has a state
-            // vector to read.
-            _initialState = dynamicState ?? new EulerDynamicState();
+            // A null state is kept as null, and the bodies then keep their own initial
+            // conditions.
+            _initialState = dynamicState;
             _applyAsDeltaState = applyAsDeltaState;
         }
 
@@ -46,7 +46,7 @@ namespace FenleLio.ProductModel
         ///<param name="simulationView"></param>
         ///<param name="environments"></param>
         ///<param name="rigidBodyType"></param>
-        public override IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(IContext context, ISimulationView<TConcept> simulationView, IEnumerable<KeyValuePair<string, IEnvironment>> environments, System.Type rigidBodyType = null)
+        public override IEnumerable<KeyValuePair<string, ISimulation>> CreateSimulations(IContext context, ISimulationView simulationView, IEnumerable<KeyValuePair<string, IEnvironment>> environments, System.Type rigidBodyType = null)
         {
             // Bodies are changed as each simulation is enumerated, after the inner scenario builds
             // it and before the caller receives it; nothing is applied until the sequence is
@@ -55,6 +55,8 @@ namespace FenleLio.ProductModel
             {
                 foreach (IDynamicRigidBody body in sim.Value.Bodies)
                 {
+                    // Without a stored state the bodies keep their own initial conditions.
+                    if (_initialState == null) break;
                     IList<double> stateVector;
                     if (_applyAsDeltaState)
                     {

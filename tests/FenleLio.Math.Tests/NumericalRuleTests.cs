@@ -82,6 +82,60 @@ namespace FenleLio.Math.Tests
 		}
 
 		[Fact]
+		public void AMomentFitOfParetoDataKeepsTheSampleMean()
+		{
+			var data = Enumerable.Range(0, 200).Select(i => -2 * System.Math.Log(1 - (i + 0.5) / 200)).ToList();
+			var fit = GeneralizedParetoDistribution.FitDataByMOM(data);
+
+			Assert.Equal(data.Average(), fit.Mean, 9);
+		}
+
+		[Fact]
+		public void PeaksAboutAMeanFarFromZeroAreTheSeriesOwnExtremes()
+		{
+			var ts = Enumerable.Range(0, 40).Select(n => 100 + 5 * System.Math.Sin(2 * System.Math.PI * (n + 0.25) / 10)).ToList();
+			var peaks = TimeSeriesAnalysis.MeanCrossingPeaks(ts);
+
+			Assert.Equal(ts.Max(), peaks[0], 9);
+			Assert.Equal(ts.Min(), peaks[1], 9);
+		}
+
+		[Fact]
+		public void ASlidingSpectrumStaysTheSpectrumOfItsWindow()
+		{
+			double X(int n) => 0.2 + 0.01 * n + System.Math.Cos(2 * System.Math.PI * 4.3 * n / 32) + 0.5 * System.Math.Sin(2 * System.Math.PI * 3 * n / 32);
+			var ts = new Sequence<double, double>(0.1);
+			for (int n = 0; n < 32; n++)
+				ts.Add(X(n));
+			var dft = new SlidingDFT();
+			dft.InitializeSpectrum(ts);
+			for (int n = 32; n < 42; n++)
+				dft.Update(X(n));
+
+			var sliding = dft.Spectrum.Select(c => new Complex(c)).ToArray();
+			dft.Recalc();
+			for (int k = 0; k < sliding.Length; k++)
+			{
+				Assert.Equal(dft.Spectrum[k].Real, sliding[k].Real, 9);
+				Assert.Equal(dft.Spectrum[k].Imaginary, sliding[k].Imaginary, 9);
+			}
+		}
+
+		[Fact]
+		public void AWeibullDistributionWithAThresholdHasItsMeanShiftedByTheThreshold()
+		{
+			// shape 2, scale 3, threshold 5: 5 + 3 Gamma(1.5)
+			Assert.Equal(7.658680776358274, new WeibullDistribution(2, 3, 5).Mean, 9);
+		}
+
+		[Fact]
+		public void ATDistributionWithManyDegreesOfFreedomHasAFiniteDensity()
+		{
+			// Gamma(500.5) / (sqrt(1000 pi) Gamma(500)), just under the normal density 0.39894
+			Assert.Equal(0.3988425573138883, new tDistribution(1000).Evaluate(0), 9);
+		}
+
+		[Fact]
 		public void ALineIsFittedThroughItsPoints()
 		{
 			var data = new[] { (0.0, 1.0), (1.0, 3.0), (2.0, 5.0) }.Select(p => new PersistableTuple<double, double>(p.Item1, p.Item2)).ToList();
@@ -103,6 +157,25 @@ namespace FenleLio.Math.Tests
 			Assert.Equal(3.38, blossom.DiagonalEvaluate(new DoubleControlPoint(0.3)).Value, 12);
 			Assert.Equal(2.58, blossom.Evaluate(new[] { new DoubleControlPoint(0.2), new DoubleControlPoint(0.7) }).Value, 12);
 			Assert.Equal(2.58, blossom.Evaluate(new[] { new DoubleControlPoint(0.7), new DoubleControlPoint(0.2) }).Value, 12);
+		}
+
+		[Fact]
+		public void AComplexValueReadsBackUnderACommaDecimalCulture()
+		{
+			var culture = FenleLio.Framework.Globalization.CurrentCulture;
+			try
+			{
+				FenleLio.Framework.Globalization.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				var read = new Complex();
+
+				Assert.True(read.TryParseSimpleRoundTripString(new Complex(1.5, -2.25).ToSimpleRoundTripString()));
+				Assert.Equal(1.5, read.Real);
+				Assert.Equal(-2.25, read.Imaginary);
+			}
+			finally
+			{
+				FenleLio.Framework.Globalization.CurrentCulture = culture;
+			}
 		}
 
 		private class Decay : DifferentialEquation<DifferentialState>

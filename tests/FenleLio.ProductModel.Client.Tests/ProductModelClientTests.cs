@@ -187,6 +187,21 @@ namespace FenleLio.ProductModel.Client.Tests
 		}
 
 		[Fact]
+		public void EditConceptLoadsTheFieldsAgainWhenAnotherConceptIsSelected()
+		{
+			using var b = new Bench();
+			b.Run("_CreateConcept Studies/S/Concepts Skiff Tender Me Small 80 {0,0,0.5} 10 20 30 0 0 0");
+			var edit = new EditConceptCommand();
+			edit.Initialize(CommandMgr.Singleton.Context);
+			edit["Concept Taxonomy"].SetCanonical(b.Study.Find("Boat"), true);
+			edit.ValidateArguments();
+			// the user picks the other concept before executing: its own values are offered
+			edit["Concept Taxonomy"].SetCanonical(b.Study.Find("Skiff"), true);
+			edit.ValidateArguments();
+			Assert.Equal(new object[] { "Tender", 80.0 }, new[] { edit["Title"].Value, edit["Mass"].Value });
+		}
+
+		[Fact]
 		public void ATerrainInANewTaxonomyIsCopiedAndItsTaxonomyMovedIntoACatalogAsAFrozenClone()
 		{
 			using var b = new Bench();
@@ -406,6 +421,18 @@ namespace FenleLio.ProductModel.Client.Tests
 			string[] ply = System.IO.File.ReadAllLines(b.File("box.ply"));
 			Assert.Equal(new[] { "element vertex 8", "element face 6" }, new[] { ply[3], ply[7] });
 			Assert.Equal(new[] { "2 3 4", "0 0 0" }, new[] { ply[10], ply[16] });
+		}
+
+		[Fact]
+		public void ACuttingPlaneAlongANegativeNormalLiesAtTheTypedDistance()
+		{
+			using var b = new Bench();
+			var view = new FenleLio.Graphics3d.Winforms.TaxonGeometryView();
+			b.Main.TabbedGroups.ActiveLeaf.TabPages.Add(new TabPage("Cut", view));
+			b.Run("InsertCuttingPlane {-1,0,0} 5");
+
+			var plane = Assert.Single(Bench.Field<List<Plane>>(view.Presenter, "_clippingPlanes"));
+			Assert.Equal(0, plane.DistanceTo(new Point3DVal(-5, 0, 0)), 9);
 		}
 
 		[Fact]
