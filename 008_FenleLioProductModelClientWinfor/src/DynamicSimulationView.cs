@@ -230,9 +230,14 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 	#endregion
 
 	#region Time controls
+	// Text that is no number reads as -1, which each time check below refuses.
+	private static double ParseTime(string text) {
+		double value;
+		return double.TryParse(text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Globalization.CurrentCulture, out value) ? value : -1.0;
+	}
+
 	private void _historyTimeStep_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
-		double timeStep;
-		if (!double.TryParse(_textTimeStep.Text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Globalization.CurrentCulture, out timeStep)) timeStep = -1.0;
+		var timeStep = ParseTime(_textTimeStep.Text);
 		if (timeStep == _presenter.TimeStep) return;
 		if (timeStep <= 0.0) {
 			MessageBox.Show("TimeStep must be a number greater than zero.");
@@ -243,8 +248,7 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 	}
 
 	private void _historyBeginTime_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
-		double beginTime;
-		if (!double.TryParse(_textBeginTime.Text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Globalization.CurrentCulture, out beginTime)) beginTime = -1.0;
+		var beginTime = ParseTime(_textBeginTime.Text);
 		if (beginTime == _presenter.BeginTime) return;
 		if (beginTime < 0.0) {
 			MessageBox.Show("Begin Time must be a number greater than/equal to zero.");
@@ -258,8 +262,7 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 	}
 
 	private void _historyEndTime_Validating(object sender, System.ComponentModel.CancelEventArgs e) {
-		double endTime;
-		if (!double.TryParse(_textEndTime.Text, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Globalization.CurrentCulture, out endTime)) endTime = -1.0;
+		var endTime = ParseTime(_textEndTime.Text);
 		if (endTime == _presenter.EndTime) return;
 		if (endTime < _presenter.BeginTime) {
 			MessageBox.Show("End Time must be a number greater than Begin Time.");

@@ -32,24 +32,12 @@ namespace FenleLio.Math
       private void RecomputeOuter()
          {
           // Gamma grows very fast, so for large nu these terms can overflow to infinity; the
-          // ratio is then built up by recurrence instead.
+          // term is then taken from the beta function, 1/(sqrt(nu) B(nu/2, 1/2)).
           _sqrtpinuGammanuby2 = System.Math.Sqrt(_nu*System.Math.PI)*SpecialFunctions.Gamma(_nu*0.5);
           _Gammanu1by2 = SpecialFunctions.Gamma((_nu+1)*0.5);
           _pdfOuterTerm = _Gammanu1by2/_sqrtpinuGammanuby2;
           if (double.IsNaN(_pdfOuterTerm) || double.IsInfinity(_pdfOuterTerm))
-             _pdfOuterTerm = GammaRatio(_nu)/System.Math.Sqrt(_nu*System.Math.PI);
-         }
-
-
-      // Gamma((nu+1)/2)/Gamma(nu/2), using r(n+2) = r(n)*(n+1)/n.
-      private static double GammaRatio(int nu)
-         {double r;
-          int n;
-          if (nu % 2 == 1) {r = 1.0/System.Math.Sqrt(System.Math.PI); n = 1;}
-          else {r = System.Math.Sqrt(System.Math.PI)/2.0; n = 2;}
-          for (; n < nu; n += 2)
-             r *= (n+1.0)/n;
-          return r;
+             _pdfOuterTerm = 1.0/(System.Math.Sqrt(_nu)*SpecialFunctions.Beta(_nu*0.5, 0.5));
          }
 
 

@@ -284,16 +284,6 @@ namespace FenleLio.Framework.Utilities
         else
         {//non-array is the default case 
 
-          //Check the ignore list first
-          List<string> schemaIgnores = null;
-          // Ignore lists are checked for both the exact type and its open generic definition.
-          _systemIgnores.TryGetValue(FormatIgnoreName(typeLHS), out schemaIgnores);
-          List<string> genericsIgnores = null;
-          if (typeLHS.IsGenericType)
-          {
-            _systemIgnores.TryGetValue(FormatIgnoreName(typeLHS.GetGenericTypeDefinition()), out genericsIgnores);
-          }
-
           // Fields declared on the runtime type and on each of its base classes are read,
           // including private fields of base classes.
           foreach (FieldInfo fi in GetAllInstanceFields(typeLHS))
@@ -310,12 +300,12 @@ namespace FenleLio.Framework.Utilities
              typeof(Delegate).IsAssignableFrom(fi.FieldType);
             object[] customIgnoreAttrs = fi.GetCustomAttributes(typeof(IgnoreAttribute), false);
             bool ignoreCustomField = (customIgnoreAttrs != null && customIgnoreAttrs.Length > 0);
-            bool ignoreSchemaField = (schemaIgnores != null && schemaIgnores.Contains(fi.Name));
-            bool ignoreGenericField = (genericsIgnores != null && genericsIgnores.Contains(fi.Name)) ||
+            // The ignore lists of the runtime type and of the class declaring the field apply.
+            bool ignoreListedField = IsIgnoredForType(typeLHS, fi.Name) ||
               (fi.DeclaringType != typeLHS && IsIgnoredForType(fi.DeclaringType, fi.Name));
 
 
-            if (!ignoreEventHandlers && !ignoreCustomField && !ignoreSchemaField && !ignoreGenericField)
+            if (!ignoreEventHandlers && !ignoreCustomField && !ignoreListedField)
             {
               path.Push(fi.Name);
               InternalCompareObjects(fi.GetValue(objLHS),
@@ -364,6 +354,7 @@ namespace FenleLio.Framework.Utilities
       }
     }
 
+    // Ignore lists are checked for both the exact type and its open generic definition.
     private bool IsIgnoredForType(Type type, string fieldName)
     {
       List<string> names = null;
