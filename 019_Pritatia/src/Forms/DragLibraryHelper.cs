@@ -98,9 +98,11 @@ namespace Pritatia.Forms
             // waterline is the section's immersed area summed over the waterline heights.
             double front = Math.Max(manager.a(new On3dPoint(wetExtent.Min.X, wetExtent.Min.Y, wetExtent.Min.Z)),
                 manager.a(new On3dPoint(wetExtent.Max.X, wetExtent.Max.Y, wetExtent.Max.Z)));
-            bulb = front > bow + end ? HydrostaticsCalculator.ImmersedSectionArea(meshes, bow - end, floating, out girth) : 0.0;
+            // The bow section is cut once; each height only clips its loops anew.
+            List<OnPolyline> bulbLoops = front > bow + end ? HydrostaticsCalculator.SectionLoops(meshes, bow - end) : new List<OnPolyline>();
+            bulb = HydrostaticsCalculator.ImmersedSectionArea(bulbLoops, floating, out girth);
             for (int i = 0; bulb > 0.0 && i < 50; i++)
-                moment += HydrostaticsCalculator.ImmersedSectionArea(meshes, bow - end,
+                moment += HydrostaticsCalculator.ImmersedSectionArea(bulbLoops,
                     HydrostaticsCalculator.PlacementFor(waterline - hullDraft * (i + 0.5) / 50.0, 0.0, 0.0), out girth) * hullDraft / 50.0;
             bulbCenterHeight = bulb > 0.0 ? hullDraft - moment / bulb : 0.0;
             sternCoeff = 0.0;

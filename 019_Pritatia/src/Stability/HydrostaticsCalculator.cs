@@ -199,14 +199,30 @@ namespace Pritatia.Stability
         /// </summary>
         public static double ImmersedSectionArea(IEnumerable<IOnMesh> meshes, double x, IAxis2Placement placement, out double girth)
         {
-            double area = 0.0;
-            girth = 0.0;
+            return ImmersedSectionArea(SectionLoops(meshes, x), placement, out girth);
+        }
+
+        /// <summary>
+        /// The cuts of the meshes by the transverse plane at x (body frame).
+        /// </summary>
+        public static List<OnPolyline> SectionLoops(IEnumerable<IOnMesh> meshes, double x)
+        {
             // The faces' meshes are cut together so that a closed hull gives closed sections.
             List<OnMesh> onMeshes = new List<OnMesh>();
             foreach (IOnMesh mesh in meshes)
                 if (mesh is OnMesh)
                     onMeshes.Add((OnMesh)mesh);
-            foreach (OnPolyline loop in Pritatia.Geometry.MeshSection.Cut(onMeshes, new On3dVector(1.0, 0.0, 0.0), x, 1e-9))
+            return Pritatia.Geometry.MeshSection.Cut(onMeshes, new On3dVector(1.0, 0.0, 0.0), x, 1e-9);
+        }
+
+        /// <summary>
+        /// Immersed area and girth of a section's cuts (see SectionLoops) for a body placement.
+        /// </summary>
+        public static double ImmersedSectionArea(IEnumerable<OnPolyline> loops, IAxis2Placement placement, out double girth)
+        {
+            double area = 0.0;
+            girth = 0.0;
+            foreach (OnPolyline loop in loops)
             {
                 List<On3dPoint> points = new List<On3dPoint>();
                 for (int i = 0; i < loop.Count(); i++)
