@@ -290,12 +290,12 @@ namespace Norsavan.ProductModel
     /// <returns>0.5 * sqrt(g / k * Tanh(k * h)) * (1 + k * h * (1 - Tanh(k * h))) / Tanh(k * h))</returns>
     public static double GroupVelocity(double k, double g, double h)
     {
-      double k2 = Math.Sqrt(g / k);
+      double c = PhaseVelocity(k, g, h);
       if (Double.IsPositiveInfinity(h))
-        return 0.5 * k2;
+        return 0.5 * c;
       double k3 = Math.Tanh(k * h);
       // cg = 0.5 c (1 + k h (1 - tanh²)/tanh); with a large kh this tends to half the phase speed.
-      return 0.5 * Math.Sqrt(g / k * k3) * (1 + k * h * (1 - k3 * k3) / k3);
+      return 0.5 * c * (1 + k * h * (1 - k3 * k3) / k3);
     }
     #endregion
 

@@ -270,7 +270,7 @@ namespace Norsavan.ProductModel
                 // the enum defines. A value such as 2.5 or an undefined 7 yields Unknown, while
                 // the numeric coefficient is still used in the formulas.
                 return Math.Abs(_sternShapeCoef % 1) < double.Epsilon && Enum.IsDefined(typeof(AfterbodyFormType), (AfterbodyFormType)(int)_sternShapeCoef) 
-                    ? (AfterbodyFormType)Enum.Parse(typeof(AfterbodyFormType), string.Format("{0}", (int)_sternShapeCoef)) 
+                    ? (AfterbodyFormType)(int)_sternShapeCoef 
                     : AfterbodyFormType.Unknown;
             }
             // Setting the enum stores its integer value, so SternShapeCoeff and SternShape always

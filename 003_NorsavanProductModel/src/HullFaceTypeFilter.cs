@@ -119,6 +119,26 @@ namespace Norsavan.ProductModel
         #region methods
 
         /// <summary>
+        /// Counts the single-bit enum values present in both the mask and the key.
+        /// </summary>
+        private int CountSharedFlags(HullFaceType key)
+        {
+            int count = 0;
+            foreach (var value in (HullFaceType[])Enum.GetValues(typeof(HullFaceType)))
+            {
+                // Keeps only values whose base-2 log is whole, that is the powers
+                // of two: 4 passes, 6 does not.
+                if (Math.Log((int)value, 2) % 1.0 <= 1.0e-6 &&
+                    (value & _hft) != HullFaceType.None &&
+                    (value & key) != HullFaceType.None)
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        /// <summary>
         /// And matches only the exact key equal to the mask; the other rules test each dictionary
         /// key against the mask.
         /// </summary>
@@ -136,8 +156,6 @@ namespace Norsavan.ProductModel
             {
                 foreach (KeyValuePair<HullFaceType, T> item in target)
                 {
-                    int count;
-                    HullFaceType[] values;
                     switch (_logical)
                     {
                         case Logical.Or:
@@ -147,24 +165,10 @@ namespace Norsavan.ProductModel
                             }
                             break;
                         case Logical.Xor:
-                            count = 0;
-                            // Counts single-bit enum values present in both the mask and the key;
-                            // the item passes when exactly one bit is shared. For example mask
+                            // The item passes when exactly one bit is shared. For example mask
                             // Deck|Shell and key Shell|Transom share one bit and pass, while key
                             // Deck|Shell shares two and fails.
-                            values = (HullFaceType[])Enum.GetValues(typeof(HullFaceType));
-                            foreach (var value in values)
-                            {
-                                // Keeps only values whose base-2 log is whole, that is the powers
-                                // of two: 4 passes, 6 does not.
-                                if (Math.Log((int)value, 2) % 1.0 <= 1.0e-6 &&
-                                    (value & _hft) != HullFaceType.None &&
-                                    (value & item.Key) != HullFaceType.None)
-                                {
-                                    count++;
-                                }
-                            }
-                            if (count == 1)
+                            if (CountSharedFlags(item.Key) == 1)
                             {
                                 result.Add(item);
                             }
@@ -236,17 +240,7 @@ namespace Norsavan.ProductModel
                     case Logical.Xor:
                         // Xor passes when exactly one single-bit value is shared by the face type
                         // and the mask, the same rule used in Filter.
-                        int count = 0;
-                        foreach (HullFaceType value in (HullFaceType[])Enum.GetValues(typeof(HullFaceType)))
-                        {
-                            if (Math.Log((int)value, 2) % 1.0 <= 1.0e-6 &&
-                                (value & _hft) != HullFaceType.None &&
-                                (value & hft) != HullFaceType.None)
-                            {
-                                count++;
-                            }
-                        }
-                        if (count == 1)
+                        if (CountSharedFlags(hft) == 1)
                         {
                             return true;
                         }

@@ -184,24 +184,10 @@ namespace Norsavan.ProductModel
         {
             // Checks that each DLP's cut locations are all in the other's list, so two empty
             // lists count as equal.
-            bool cutLocsEquals = true;
-            foreach (var locs in _cutLocations)
-            {
-                if (other._cutLocations.Contains(locs))
-                {
-                    cutLocsEquals = true;
-                }
-                else
-                {
-                    cutLocsEquals = false;
-                    break;
-                }
-            }
-
             // Cut type and the descriptor are part of this comparison.
             return _loadType == other._loadType && _loadAxis == other._loadAxis && _descriptor == other._descriptor
                 && _cutType == other._cutType
-                && cutLocsEquals && other._cutLocations.All(l => _cutLocations.Contains(l));
+                && _cutLocations.All(l => other._cutLocations.Contains(l)) && other._cutLocations.All(l => _cutLocations.Contains(l));
         }
 
 

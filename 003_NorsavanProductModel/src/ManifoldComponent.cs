@@ -201,6 +201,14 @@ namespace Norsavan.ProductModel
                 }
             }
 
+            AttachCompartmentHandlers(compartment);
+            // The compartment is added last, after all checks pass and all handlers are attached.
+            _compartments.Add(compartment);
+            return true;
+        }
+
+        private void AttachCompartmentHandlers(ICompartment compartment)
+        {
             (compartment as IPersistableEvents).PersistableStateChanged += CompartmentPersistableStateChanged;
             // Property change forwarding is optional and depends on the compartment implementing
             // INotifyPropertyChanged.
@@ -208,9 +216,6 @@ namespace Norsavan.ProductModel
             {
                 (compartment as System.ComponentModel.INotifyPropertyChanged).PropertyChanged += OnCompartmentPropertyChanged;
             }
-            // The compartment is added last, after all checks pass and all handlers are attached.
-            _compartments.Add(compartment);
-            return true;
         }
 
         /// <summary>Add a compartment</summary>
@@ -296,11 +301,7 @@ namespace Norsavan.ProductModel
                 newCompt.AddSpaces(new List<ISpace>() { space });
                 // New compartments skip InternalAddCompartment, so neither name nor space checks
                 // run; the state and property handlers are attached here.
-                (newCompt as IPersistableEvents).PersistableStateChanged += CompartmentPersistableStateChanged;
-                if (newCompt is System.ComponentModel.INotifyPropertyChanged)
-                {
-                    (newCompt as System.ComponentModel.INotifyPropertyChanged).PropertyChanged += OnCompartmentPropertyChanged;
-                }
+                AttachCompartmentHandlers(newCompt);
                 _compartments.Add(newCompt);
             }
             _compartments.Remove(compt);
@@ -618,11 +619,7 @@ namespace Norsavan.ProductModel
             foreach (var cmpt in _compartments)
             {
                 cmpt.SetOwningComponent(this);
-                cmpt.PersistableStateChanged += CompartmentPersistableStateChanged;
-                if (cmpt is System.ComponentModel.INotifyPropertyChanged)
-                {
-                    (cmpt as System.ComponentModel.INotifyPropertyChanged).PropertyChanged += OnCompartmentPropertyChanged;
-                }
+                AttachCompartmentHandlers(cmpt);
             }
 
             // Base events are attached again here because a deserialized instance may be created

@@ -31,28 +31,8 @@ namespace Norsavan.ProductModel
         /// <summary>
         /// Copy
         /// </summary>
-        public Record(Record<T> record)
+        public Record(Record<T> record) : this((IEnumerable<T>)record)
         {
-            _channels = new List<T>();
-            foreach (T channel in record)
-            {
-                // special case for complex type, which is not a value type but is cloneable.
-                if (channel.GetType().IsValueType == false && channel.GetType().Equals(typeof(Complex)))
-                {
-                    T copiedQuantity = (T)Convert.ChangeType(new Complex(channel as Complex), typeof(T));
-                    _channels.Add(copiedQuantity);
-                }
-                else if (channel.GetType().IsValueType == true)
-                {
-                    _channels.Add(channel); // shallow copy the valuetype
-                }
-                else
-                {
-                    // other reference types are cloned when cloneable, otherwise shared
-                    ICloneable cloneable = channel as ICloneable;
-                    _channels.Add(cloneable != null ? cloneable.Clone() as T : channel);
-                }
-            }
         }
 
         /// <summary>

@@ -282,6 +282,7 @@ namespace Norsavan.ProductModel
             foreach (DegreeOfFreedom jDof in Enum.GetValues(typeof(DegreeOfFreedom)))
             {
                 double[][,] moments = Moments(_db.Motions, (int)jDof, sea, spread);
+                double conv = (int)jDof > 2 ? 180.0 / Math.PI : 1.0;
                 foreach (int ii in localDofIndices)
                 {
                     double[,] rmsVals = new double[_db.Speeds.Count, _db.Headings.Count];
@@ -291,7 +292,7 @@ namespace Norsavan.ProductModel
                         {
                             // As in ComputeShipMotionResponse, rotational values are converted from
                             // radians to degrees to match the rotational unit labels.
-                            rmsVals[i, j] = Math.Sqrt(moments[ii][i, j]) * ((int)jDof > 2 ? 180.0 / Math.PI : 1.0);
+                            rmsVals[i, j] = Math.Sqrt(moments[ii][i, j]) * conv;
                         }
                     }
                     int modeRow = ii / 2;

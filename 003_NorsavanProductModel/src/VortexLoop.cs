@@ -217,11 +217,8 @@ namespace Norsavan.ProductModel
         /// </summary>
         public Vector3DVal EvaluateCirculationForce( double rho, Vector3DVal inflow, out Vector3DVal moment )
         {
-            double scale = 1.0;
             Vector3DVal total = new Vector3DVal();
-            Vector3DVal arm = new Vector3DVal();
             Vector3DVal moment1 = new Vector3DVal();
-            Point3DVal cp = _controlPoint;
             moment = new Vector3DVal();
 
             foreach (var v in _segments)
@@ -243,7 +240,6 @@ namespace Norsavan.ProductModel
             {
                 if (_lattice.HasXYPlaneSymmetry)
                 {
-                    arm = new Vector3DVal(cp.X, cp.Y, -cp.Z);
                     // Each mirror adds the reflected force and the reflected moment about the origin
                     // (a moment reflects as a pseudovector).
                     moment += Reflect(moment, -1.0, -1.0, 1.0);
@@ -251,13 +247,11 @@ namespace Norsavan.ProductModel
                 }
                 if (_lattice.HasXZPlaneSymmetry)
                 {
-                    arm = new Vector3DVal(cp.X, -cp.Y, cp.Z);
                     moment += Reflect(moment, -1.0, 1.0, -1.0);
                     total += Reflect(total, 1.0, -1.0, 1.0);
                 }
                 if (_lattice.HasYZPlaneSymmetry)
                 {
-                    arm = new Vector3DVal(-cp.X, cp.Y, cp.Z);
                     moment += Reflect(moment, 1.0, -1.0, -1.0);
                     total += Reflect(total, -1.0, 1.0, 1.0);
                 }
@@ -265,7 +259,7 @@ namespace Norsavan.ProductModel
 
             // Mirror images are added for each active plane, but only when IncludeSymmetryForces is set.
             // The returned moment includes the same mirror images.
-            return scale * total;
+            return total;
         }
 
         private static Vector3DVal Reflect( Vector3DVal u, double sx, double sy, double sz )

@@ -129,8 +129,7 @@ namespace FenleLio.Geometry
 
         public void IncludeExtent(IExtent3d ext)
         {
-            Point3DVal extMin = ext.Min, extMax = ext.Max;
-            if (!((extMin.X <= extMax.X) && (extMin.Y <= extMax.Y) && (extMin.Z <= extMax.Z)))
+            if (!ext.IsValid)
                 return;
             IncludePoint(ext.Min);
             IncludePoint(ext.Max);
