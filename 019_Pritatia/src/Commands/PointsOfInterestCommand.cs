@@ -177,7 +177,8 @@ namespace Pritatia.Commands
                             if (cgPoint.GetResult() == IRhinoGet.result.nothing)
                                 break;
                         }
-                        basePoint = cgPoint.Point();
+                        if (cgPoint.GetResult() == IRhinoGet.result.point)
+                            basePoint = cgPoint.Point();
                     }
                     else if (editPoi.Option().m_option_index == optionCalculateScript)
                     {
