@@ -755,6 +755,8 @@ namespace RMA.OpenNURBS
 		public bool GetCV(int i, int j, ref On3dPoint p) { p = new On3dPoint(cvs[i, j]); return true; }
 		public On3dPoint CV(int i, int j) { return cvs[i, j]; }
 		public bool SetCV(int i, int j, IOn3dPoint p) { cvs[i, j] = new On3dPoint(p); return true; }
+		public bool GetCV(int i, int j, ref On4dPoint p) { double w = weights[i, j]; p = new On4dPoint(cvs[i, j].x * w, cvs[i, j].y * w, cvs[i, j].z * w, w); return true; }
+		public bool SetCV(int i, int j, On4dPoint p) { cvs[i, j] = new On3dPoint(p.x / p.w, p.y / p.w, p.z / p.w); weights[i, j] = p.w; return true; }
 		public double Weight(int i, int j) { return weights[i, j]; }
 		public bool SetWeight(int i, int j, double w) { weights[i, j] = w; if (w != 1) m_is_rat = true; return true; }
 		public bool ZeroCVs() { for (int i = 0; i < m_cv_count[0]; i++) for (int j = 0; j < m_cv_count[1]; j++) { cvs[i, j] = new On3dPoint(); weights[i, j] = 1; } return true; }

@@ -171,6 +171,7 @@ namespace Pritatia.Commands
 					int[] cvcount = new int[2] {srf.get_m_cv_count(0), srf.get_m_cv_count(1)};
 
 					BSplineNp<Vector3d> net = new BSplineNp<Vector3d>(2, dim, cvcount);
+					BSplineNp<Vector3d> wnet = new BSplineNp<Vector3d>(2, dim, cvcount);
 
 					int i, j, k;
 					
@@ -191,6 +192,7 @@ namespace Pritatia.Commands
 
 						KnotVector kv = new KnotVector(srf.Degree(k), lst);
 						net.SetKnotVector(k, kv);
+						wnet.SetKnotVector(k, new KnotVector(srf.Degree(k), new List<double>(lst)));
 					}
 					
 					for (i = 0; i < srf.get_m_cv_count(0); i++)
@@ -198,10 +200,11 @@ namespace Pritatia.Commands
 						for (j = 0; j < srf.get_m_cv_count(1); j++)
 						{
 							int index = net.ComputePackedIndex(new int[2] {i, j});
-							ON.On3dPoint p = new ON.On3dPoint();
+							ON.On4dPoint p = new ON.On4dPoint();
 							
 							srf.GetCV(i, j, ref p);
 							net[index].SetCanonical(p.x, p.y, p.z);
+							wnet[index].SetCanonical(p.w, 0.0, 0.0);
 						}
 					}
 
@@ -210,6 +213,7 @@ namespace Pritatia.Commands
 					bool flip = brep.m_F[0].m_bRev;
 
 					net.RemoveNet(_direction, net_index);
+					wnet.RemoveNet(_direction, net_index);
 					ON.OnNurbsSurface srf_split = new ON.OnNurbsSurface(3, srf.IsRational(), srf.Order(0), srf.Order(1), net.GetControlPointCount(0), net.GetControlPointCount(1));
 					srf_split.ZeroCVs();
 
@@ -228,7 +232,7 @@ namespace Pritatia.Commands
 						for (j = 0; j < net.GetControlPointCount(1); j++)
 						{
 							int index = net.ComputePackedIndex(new int[2] {i, j});
-							srf_split.SetCV(i, j, new ON.On3dPoint(net[index].X, net[index].Y, net[index].Z));
+							srf_split.SetCV(i, j, new ON.On4dPoint(net[index].X, net[index].Y, net[index].Z, wnet[index].X));
 						}
 					}
 
