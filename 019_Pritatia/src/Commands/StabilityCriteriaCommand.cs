@@ -180,7 +180,14 @@ namespace Pritatia.Commands
                                     // brep form to get the edge curve.
                                     edgeCurve = OnCurve.ConstCast(rhinoObject.Geometry().BrepForm().BrepComponent((IOnCOMPONENT_INDEX)onCOMPONENT_INDEX));
                                     deckEdgeCurves.Append(edgeCurve.DuplicateCurve());
+                                    if (designSimulation.MirrorGeometry)
+                                    {
+                                        OnCurve mirroredEdge = edgeCurve.DuplicateCurve();
+                                        ((OnGeometry)mirroredEdge).Transform(mirrorTransform);
+                                        deckEdgeCurves.Append(mirroredEdge);
+                                    }
                                 }
+                                continue;
                             }
                             else
                             {
