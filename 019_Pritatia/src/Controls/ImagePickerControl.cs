@@ -305,12 +305,14 @@ namespace Pritatia.Controls
                     pickedItem = null;
                 }
                 DrawPickItem(g, item, true);
+                g.Dispose();
                 pickedItem = item;
             }
             else if (pickedItem != null )
             {
                 Graphics g = Graphics.FromHwnd(this.Handle);
                 DrawPickItem(g, pickedItem, false);
+                g.Dispose();
                 pickedItem = null;
             }
 
