@@ -258,6 +258,11 @@ namespace Pritatia.Controls
     		
             // Showing reads m_hydrostatics directly, so it must not run while no hydrostatics
             // object has been set.
+            if (null == m_hydrostatics)
+            {
+                return;
+            }
+
             PointPairList listLCB = new PointPairList();
             PointPairList listLCF = new PointPairList();
 
