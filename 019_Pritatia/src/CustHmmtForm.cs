@@ -41,8 +41,8 @@ namespace Pritatia
 
         private void CustHmmtForm_Load(object sender, System.EventArgs e)
         {
-            dataGridView1.Columns[0].Name = "Angle (" + OrcaManager.b().aq().ct("plane angle") + ")";
-            dataGridView1.Columns[1].Name = "Value (" + RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().UnitSystem().ToString() + ")";
+            dataGridView1.Columns[0].HeaderText = "Angle (" + OrcaManager.b().aq().ct("plane angle") + ")";
+            dataGridView1.Columns[1].HeaderText = "Value (" + RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().UnitSystem().ToString() + ")";
             // A caller may have replaced the public field with null.
             if (_scatter == null)
                 _scatter = new Dictionary<double, double>();
