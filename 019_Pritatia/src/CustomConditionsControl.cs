@@ -48,6 +48,8 @@ public class CustomConditionsControl : Grid {
 	
 	protected bool bNeedNewRow;
 	
+	private object _handlersSelection;
+	
 	public CustomConditionsControl()
 	{
 		InitializeComponent();
@@ -105,6 +107,9 @@ public class CustomConditionsControl : Grid {
 		Columns.StretchToFit();
 		Selection.EnableMultiSelection = false;
 		
+		if (!object.ReferenceEquals(_handlersSelection, Selection)) {
+		_handlersSelection = Selection;
+		
 		// When focus leaves a row, that row is validated and checked for name clashes. On error
 		// the message is shown, but the move is not cancelled.
 		Selection.FocusRowLeaving += delegate(object sender, RowCancelEventArgs e)
@@ -144,6 +149,9 @@ public class CustomConditionsControl : Grid {
 			}
 		};
 		
+		}
+		
+		SortedRangeRows -= CustomConditionsControl_SortedRangeRows;
 		SortedRangeRows += CustomConditionsControl_SortedRangeRows;
 	}
 	
