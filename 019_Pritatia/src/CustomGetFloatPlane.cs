@@ -456,9 +456,9 @@ namespace Pritatia {
             double dy = pointD.Y - pointC.Y;
             double dr = circle2.Radius - circle1.Radius;
             double distance = Math.Sqrt(dx * dx + dy * dy);
-            // When dr exceeds the centre distance one circle lies inside the other, so no outer
+            // When |dr| exceeds the centre distance one circle lies inside the other, so no outer
             // tangent exists and the square root would be negative.
-            if (dr / distance > 1.0) return false;
+            if (Math.Abs(dr / distance) > 1.0) return false;
 
             double ratio = dr / distance;
             double root = Math.Sqrt(1.0 - ratio * ratio);
