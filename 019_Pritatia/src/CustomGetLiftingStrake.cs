@@ -165,9 +165,13 @@ namespace Pritatia
                 if (this.guideCurve.ClosestPoint(e.CurrentPoint, out startParm))
                 {
                     // Keep any end already chosen; until then the strake runs to the guide curve's
-                    // end. The trim result is used without a null check.
-                    this.StrakeCurve = this.guideCurve.Trim(startParm, this.EndParm ?? this.guideCurve.Domain.Max);
-                    this.StartParm = startParm;
+                    // end. A failed trim keeps the previous strake and start.
+                    Rhino.Geometry.Curve trimmed = this.guideCurve.Trim(startParm, this.EndParm ?? this.guideCurve.Domain.Max);
+                    if (trimmed != null)
+                    {
+                        this.StrakeCurve = trimmed;
+                        this.StartParm = startParm;
+                    }
                 }
             }
             else if (this.Mode == Pritatia.CustomGetLiftingStrake.SelectMode.EndPt)
@@ -178,8 +182,12 @@ namespace Pritatia
                 {
                     // Keep any start already chosen; until then the strake starts at the guide
                     // curve's start.
-                    this.StrakeCurve = this.guideCurve.Trim(this.StartParm ?? this.guideCurve.Domain.Min, endParm);
-                    this.EndParm = endParm;
+                    Rhino.Geometry.Curve trimmed = this.guideCurve.Trim(this.StartParm ?? this.guideCurve.Domain.Min, endParm);
+                    if (trimmed != null)
+                    {
+                        this.StrakeCurve = trimmed;
+                        this.EndParm = endParm;
+                    }
                 }
             }
 
@@ -267,6 +275,10 @@ namespace Pritatia
             if (curveArray1 != null && curveArray1.Length > 0)
             {
                 this.OffsetCurve = curveArray1[0];
+            }
+            else
+            {
+                this.OffsetCurve = null;
             }
 
             if (this.StrakeCurve != null)
