@@ -307,25 +307,25 @@ namespace Pritatia
                         if (value.TryGetValue("TopApex", out o))
                         {
                             _topApex = (Point3d)o;
-                            _txt_topX.Text = Math.Round(_topApex.X, 2).ToString(CultureInfo.InvariantCulture);
-                            _txt_topY.Text = Math.Round(_topApex.Y, 2).ToString(CultureInfo.InvariantCulture);
-                            _txt_topZ.Text = Math.Round(_topApex.Z, 2).ToString(CultureInfo.InvariantCulture);
+                            _txt_topX.Text = Math.Round(_topApex.X, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+                            _txt_topY.Text = Math.Round(_topApex.Y, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+                            _txt_topZ.Text = Math.Round(_topApex.Z, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                         }
 
                         if (value.TryGetValue("MidApex", out o))
                         {
                             _midApex = (Point3d)o;
-                            _txt_midX.Text = Math.Round(_midApex.X, 2).ToString(CultureInfo.InvariantCulture);
-                            _txt_midY.Text = Math.Round(_midApex.Y, 2).ToString(CultureInfo.InvariantCulture);
-                            _txt_midZ.Text = Math.Round(_midApex.Z, 2).ToString(CultureInfo.InvariantCulture);
+                            _txt_midX.Text = Math.Round(_midApex.X, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+                            _txt_midY.Text = Math.Round(_midApex.Y, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+                            _txt_midZ.Text = Math.Round(_midApex.Z, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                         }
 
                         if (value.TryGetValue("BottomApex", out o))
                         {
                             _botApex = (Point3d)o;
-                            _txt_botX.Text = Math.Round(_botApex.X, 2).ToString(CultureInfo.InvariantCulture);
-                            _txt_botY.Text = Math.Round(_botApex.Y, 2).ToString(CultureInfo.InvariantCulture);
-                            _txt_botZ.Text = Math.Round(_botApex.Z, 2).ToString(CultureInfo.InvariantCulture);
+                            _txt_botX.Text = Math.Round(_botApex.X, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+                            _txt_botY.Text = Math.Round(_botApex.Y, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+                            _txt_botZ.Text = Math.Round(_botApex.Z, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                         }
 
                         // The dictionary is rebuilt on every assignment. A key missing from value
@@ -334,7 +334,7 @@ namespace Pritatia
 
                         if (value.TryGetValue("DeckHeight", out o))
                         {
-                            _txtDeckHt.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtDeckHt.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             // Each value entry is {base, step}. The step is |value|/25 rounded to
                             // 3 places, for example 2.5 → 0.1. SetTextChange reads and updates
                             // both slots.
@@ -342,37 +342,37 @@ namespace Pritatia
                         }
                         if (value.TryGetValue("DeckTrim", out o))
                         {
-                            _txtDeckTrim.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtDeckTrim.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackDeckTrim, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
                         if (value.TryGetValue("DeckHeel", out o))
                         {
-                            _txtDeckHeel.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtDeckHeel.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackDeckHeel, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
                         if (value.TryGetValue("UpperChineHeight", out o))
                         {
-                            _txtUpHt.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtUpHt.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackUpHt, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
                         if (value.TryGetValue("UpperChineTrim", out o))
                         {
-                            _txtUpTrim.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtUpTrim.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackUpTrim, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
                         if (value.TryGetValue("UpperChineHeel", out o))
                         {
-                            _txtUpHeel.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtUpHeel.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackUpHeel, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
                         if (value.TryGetValue("TransomLocation", out o))
                         {
-                            _txtTransomX.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtTransomX.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackTransomX, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
                         if (value.TryGetValue("TransomRake", out o))
                         {
-                            _txtTransomRake.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtTransomRake.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackTransomRake, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
 
@@ -402,12 +402,12 @@ namespace Pritatia
                             _chkAdvShear.Checked = (Boolean)o;
                         if (value.TryGetValue("FwdExtensionLength", out o))
                         {
-                            _txtFExtLen.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtFExtLen.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackFExtLen, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
                         if (value.TryGetValue("AftExtensionLength", out o))
                         {
-                            _txtAExtLen.Text = Math.Round((double)o, 2).ToString(CultureInfo.InvariantCulture);
+                            _txtAExtLen.Text = Math.Round((double)o, 2).ToString(FenleLio.Framework.Globalization.CurrentCulture);
                             _slopeDict.Add(_trackAExtLen, new[] { (double)o, Math.Round(Math.Abs((double)o) / 25.0, 3) });
                         }
                         
@@ -672,6 +672,7 @@ namespace Pritatia
                     myGrid[UpperRow, selCol].Value = 0.0;
                 } else {
                     //Check if current cell value is out of bounds and correct if necessary
+                    if (myGrid[selRow, selCol].Value == null) myGrid[selRow, selCol].Value = sObj.BreakPts[selRow - 2];
                     var currCellValue = (double)myGrid[selRow, selCol].Value;
 
                     //Get last and next neighboring location
@@ -696,6 +697,7 @@ namespace Pritatia
                 sObj.Shapes[selRow - 1] = (PanelShape)myGrid[selRow, selCol].Value;
             } else if (selCol == 3) //Changed apex height, update
             {
+                if (myGrid[selRow, selCol].Value == null) myGrid[selRow, selCol].Value = sObj.ApexHts[selRow - 1];
                 double myval = double.Parse(myGrid[selRow, selCol].Value.ToString());
                 sObj.ApexHts[selRow - 1] = myval;
             }
@@ -837,40 +839,40 @@ namespace Pritatia
 
         /// <summary>
         /// Rereads all nine apex boxes whenever any one of them loses focus. A box that does not
-        /// parse keeps its previous coordinate. Parsing uses the thread's current culture.
+        /// parse keeps its previous coordinate. Parsing uses the framework's current culture.
         /// </summary>
         private void _txt_topX_Leave(object sender, EventArgs e)
         {
             double my_new;
 
             // change Top Apex Value when a table value changes
-            if (double.TryParse(_txt_topX.Text, out my_new))
+            if (double.TryParse(_txt_topX.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _topApex.X = my_new;
 
-            if (double.TryParse(_txt_topY.Text, out my_new))
+            if (double.TryParse(_txt_topY.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _topApex.Y = my_new;
 
-            if (double.TryParse(_txt_topZ.Text, out my_new))
+            if (double.TryParse(_txt_topZ.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _topApex.Z = my_new;
 
             // change Mid Apex value when a table value changes
-            if (double.TryParse(_txt_midX.Text, out my_new))
+            if (double.TryParse(_txt_midX.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _midApex.X = my_new;
 
-            if (double.TryParse(_txt_midY.Text, out my_new))
+            if (double.TryParse(_txt_midY.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _midApex.Y = my_new;
 
-            if (double.TryParse(_txt_midZ.Text, out my_new))
+            if (double.TryParse(_txt_midZ.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _midApex.Z = my_new;
 
             //change Bottom Apex value when a table value changes
-            if (double.TryParse(_txt_botX.Text, out my_new))
+            if (double.TryParse(_txt_botX.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _botApex.X = my_new; // X location value
 
-            if (double.TryParse(_txt_botY.Text, out my_new))
+            if (double.TryParse(_txt_botY.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _botApex.Y = my_new; // Y location value
 
-            if (double.TryParse(_txt_botZ.Text, out my_new))
+            if (double.TryParse(_txt_botZ.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out my_new))
                 _botApex.Z = my_new; // Z location value
 
             CheckedChanged(sender, e);
@@ -886,9 +888,11 @@ namespace Pritatia
         {
             // This must be set before Visible goes false. OnVisibleChanged then leaves the
             // feedback conduit enabled, so the hull stays drawn during the pick.
+            var p = Parameters;
+            if (p == null) return;
             _displayFlag = true;
             this.Visible = false;
-            var d = new Dictionary<string, object>(Parameters);
+            var d = new Dictionary<string, object>(p);
             Point3d pt;
             switch (which) {
                 case 0:
@@ -929,11 +933,13 @@ namespace Pritatia
         /// </summary>
         private void EditMasterCurveOrShearCurve(int which)
         {
+            var p = Parameters;
+            if (p == null) return;
             _displayFlag = true;
             this.Visible = false;
             // This is a snapshot for cancel. It is taken again after every accepted point, so a
             // cancel undoes only the point in progress and keeps the earlier edits.
-            var d = new Dictionary<string, object>(Parameters);
+            var d = new Dictionary<string, object>(p);
             //show only the curve being edited when construction geometry is hidden
             if (!_chkShowGeo.Checked)
                 this.ToggleConstructionGeometry(false, false, false, which == 0, which == 1, which == 2);
