@@ -43,6 +43,7 @@ namespace Pritatia.Display
 			// Created before the null check so the draw overrides and GetMeshes see an empty list
 			// rather than null.
 			_objectMeshes = new List<Tuple<System.Guid, Mesh, List<int>>>();
+			_selectedObjects = new List<RhinoObject>();
 			_meshParameters = MeshingParameters.Default;
 			if (objects == null)
 				return;
