@@ -97,8 +97,9 @@ namespace Pritatia.Forms
             }
             else
             {
-                // Any other case clears a path that may be left from before.
-                ReportViewer.LocalReport.ReportPath = string.Empty;
+                // Any other case goes back to the embedded layout, which clears a path that may be
+                // left from before.
+                ReportViewer.LocalReport.ReportEmbeddedResource = "Pritatia.HoltropAnalysisReport.rdlc";
             }
 
             ReportViewer.RefreshReport();
