@@ -63,15 +63,18 @@ namespace Pritatia.Forms
 			displacementRecheck = false;
 		}
 
-		private void HydrostaticsPreflightForm_Load(object sender, EventArgs e) => InitializeControlDeafults();
-
-		private void InitializeControlDeafults()
+		private void HydrostaticsPreflightForm_Load(object sender, EventArgs e)
 		{
 			_chkDisplacement.Checked = true;
 			_chkLCG.Checked = true;
 			_chkTCG.Checked = true;
 			_chkVCG.Checked = true;
 			_chkSections.Checked = true;
+			InitializeControlDeafults();
+		}
+
+		private void InitializeControlDeafults()
+		{
 			_lblDisplacementStatus.Text = string.Empty;
 			_lblLCGStatus.Text = string.Empty;
 			_lblTCGStatus.Text = string.Empty;
