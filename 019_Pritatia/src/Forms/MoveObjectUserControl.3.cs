@@ -85,7 +85,7 @@ namespace Pritatia.Forms
                 return;
             }
             // Keeps the timer running so a final non-preview apply follows the drag.
-            if (!this.timer_0.Enabled)
+            if (preview && !this.timer_0.Enabled)
             {
                 this.timer_0.Enabled = true;
             }
