@@ -109,7 +109,7 @@ namespace Pritatia.Forms
 								continue;
 							}
 							OnBrep sourceBrep = new OnBrep(sourceObject.Brep());
-							OnBrep targetBrep = targetObject.Brep() as OnBrep;
+							OnBrep targetBrep = targetObject.Brep() == null ? null : new OnBrep(targetObject.Brep());
 							if (sourceBrep == null || targetBrep == null)
 							{
 								continue;
