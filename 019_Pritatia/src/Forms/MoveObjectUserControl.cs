@@ -518,6 +518,7 @@ namespace Pritatia.Forms
                     anchorPoint.z = point.z;
                 }
                 pointConduit.SetAnchorEnabled(true);
+                pointConduit.SetAnchorPoint(anchorPoint);
                 // If the conduit has no anchor point yet, the marker is turned back off, so it is
                 // never enabled without something to draw.
                 if (pointConduit.GetAnchorPoint() == null)
