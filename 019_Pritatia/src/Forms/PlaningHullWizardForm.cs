@@ -377,6 +377,7 @@ namespace Pritatia.Forms
                     // deadrise keys were missing.
                     double transomDeadrise = double.Parse(_txtTransomDeadrise.Text, NumberStyles.Float, Globalization.CurrentCulture);
                     double midDeadrise = double.Parse(_txtMidDeadrise.Text, NumberStyles.Float, Globalization.CurrentCulture);
+                    int altChine = _altChine;
 
                     // Different deadrise values only make sense with the mid-deadrise option
                     // enabled. Setting Checked raises its CheckedChanged handler, which refreshes
@@ -389,10 +390,10 @@ namespace Pritatia.Forms
                     else if (_chkMidDeadrise.Checked)
                     {
                         // Equal values in transverse mode do not need a separate mid deadrise.
-                        if (_altChine == 1)
+                        if (altChine == 1)
                             _chkMidDeadrise.Checked = false;
                     }
-                    else if (_altChine == 2)
+                    else if (altChine == 2)
                     {
                         // Vertical mode keeps the mid-deadrise option on even when both angles
                         // match.
@@ -401,7 +402,7 @@ namespace Pritatia.Forms
 
                     // Selecting a radio button unchecks its partner in the same panel and raises
                     // the shared handler.
-                    if (_altChine == 2)
+                    if (altChine == 2)
                         _btnChineLkVert.Checked = true;
                     else
                         _btnChineLkTrans.Checked = true;
