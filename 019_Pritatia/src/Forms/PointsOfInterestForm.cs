@@ -72,7 +72,7 @@ namespace Pritatia.Forms
             {
                 Calculate = poi.Calculate;
                 Name = poi.Name;
-                BodyLocation = poi.BodyLocation;
+                BodyLocation = new Point3d(poi.BodyLocation.X, poi.BodyLocation.Y, poi.BodyLocation.Z);
                 IsDownflood = poi.IsDownflood;
             }
 
@@ -121,7 +121,7 @@ namespace Pritatia.Forms
             this._gridPOI.RowsCount = 1;
             this._gridPOI.FixedRows = 1;
             this._gridPOI.FixedColumns = 0;
-            this._gridPOI.SelectionMode = GridSelectionMode.Column;
+            this._gridPOI.SelectionMode = GridSelectionMode.Row;
             this._gridPOI.AutoStretchColumnsToFitWidth = true;
             this._gridPOI.Columns[0].AutoSizeMode = SourceGrid.AutoSizeMode.EnableAutoSize | SourceGrid.AutoSizeMode.EnableStretch;
             this.nameEditor = SourceGrid.Cells.Editors.Factory.Create(typeof(string));
