@@ -125,8 +125,8 @@ namespace Pritatia.Forms
 			// The header is row 0, so data row numbers equal their item numbers.
 			_gridDistributions.FixedRows = 1;		//Header
 			_gridDistributions.FixedColumns = 0;
-			// This runs after InitializeComponent, so it replaces the Row mode set there.
-			_gridDistributions.SelectionMode = GridSelectionMode.Column;
+			// This runs after InitializeComponent, so it keeps the Row mode set there.
+			_gridDistributions.SelectionMode = GridSelectionMode.Row;
 			_gridDistributions.AutoStretchRowsToFitHeight = false;
 			_gridDistributions.AutoStretchColumnsToFitWidth = true;
 			_gridDistributions.Columns[0].AutoSizeMode = SourceGrid.AutoSizeMode.EnableAutoSize | SourceGrid.AutoSizeMode.EnableStretch;
