@@ -49,10 +49,11 @@ namespace Pritatia.Forms
 					_txtPropLocation.Text =
 						string.Format(
 							CurrentCulture,
-							"{0:F3},{1:F3},{2:F3}",
+							"{0:F3}{3}{1:F3}{3}{2:F3}",
 							OrcaManager.Instance.UnitsOfMeasureInfo.m_MapBaseDimensionToEnumUnits(BaseDimension.Length, propeller.Placement.Origin.X),
 							OrcaManager.Instance.UnitsOfMeasureInfo.m_MapBaseDimensionToEnumUnits(BaseDimension.Length, propeller.Placement.Origin.Y),
-							OrcaManager.Instance.UnitsOfMeasureInfo.m_MapBaseDimensionToEnumUnits(BaseDimension.Length, propeller.Placement.Origin.Z)
+							OrcaManager.Instance.UnitsOfMeasureInfo.m_MapBaseDimensionToEnumUnits(BaseDimension.Length, propeller.Placement.Origin.Z),
+							CurrentCulture.TextInfo.ListSeparator
 							);
 					_txtPropThickness.Text = string.Format(CurrentCulture, "{0:F3}", OrcaManager.Instance.UnitsOfMeasureInfo.m_MapBaseDimensionToEnumUnits(BaseDimension.Length, propeller.HubThickness));
 
@@ -259,18 +260,17 @@ namespace Pritatia.Forms
 				if (double.TryParse(_txtPropAngleBaseline.Text, NumberStyles.Float, CurrentCulture, out dAngleBaseline) && double.TryParse(_txtPropAngleCL.Text, NumberStyles.Float, CurrentCulture, out dAngleCL))
 				{
 					// Rebuilds the shaft axis from the two angles in degrees; e.g. baseline 0 and
-					// centerline 0 give (1, 0, 0), and baseline 90 with centerline 0 gives (0, 0,
-					// 1) before the sign change below.
+					// centerline 0 give (1, 0, 0), and baseline 90 with centerline 0 gives (0, 1,
+					// 0).
 					IVector3d vAxis = new Vector3d(System.Math.Cos(Utility.DegreesToRadians(dAngleCL)) * System.Math.Cos(Utility.DegreesToRadians(dAngleBaseline)),
-						System.Math.Sin(Utility.DegreesToRadians(dAngleCL)),
-						System.Math.Sin(Utility.DegreesToRadians(dAngleBaseline)) * System.Math.
-						Cos(Utility.DegreesToRadians(dAngleCL))
+						System.Math.Cos(Utility.DegreesToRadians(dAngleCL)) * System.Math.Sin(Utility.DegreesToRadians(dAngleBaseline)),
+						System.Math.Sin(Utility.DegreesToRadians(dAngleCL))
 						);
 					vAxis.Unitize();
-					// X and Y are negated while Z is kept, so the stored axis does not equal the
-					// vector built above; any change to the formula must keep these sign
+					// The components are stored as built, so the stored axis equals the vector
+					// built above; any change to the formula must keep these sign
 					// conventions in step with the read-back in UpdatePropulsorPanel.
-					RMA.OpenNURBS.On3dVector onVector = OrcaManager.Instance.On3dVectorFromComponents(-vAxis.X, -vAxis.Y, vAxis.Z);
+					RMA.OpenNURBS.On3dVector onVector = OrcaManager.Instance.On3dVectorFromComponents(vAxis.X, vAxis.Y, vAxis.Z);
 					propeller.Placement.XAxis = new Vector3d(onVector.x, onVector.y, onVector.z);
 				}
 
