@@ -74,6 +74,8 @@ namespace Microsoft.Reporting.WinForms
 	/// <summary>The data sources of a report.</summary>
 	public class ReportDataSourceCollection : Collection<ReportDataSource>
 	{
+		/// <summary>The data source of that name, or null.</summary>
+		public ReportDataSource this[string name] => this.FirstOrDefault(d => d.Name == name);
 	}
 
 	/// <summary>A report: a name, its parameters and its data.</summary>

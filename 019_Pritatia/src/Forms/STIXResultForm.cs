@@ -69,15 +69,15 @@ namespace Pritatia.Forms
             reportParameter[7] = new ReportParameter("TrimThreshold", OrcaManager.b().u().ToString());
             reportParameter[8] = new ReportParameter("UpDirection", OrcaManager.b().n().ToString());
             reportParameter[9] = new ReportParameter("FwdDirection", OrcaManager.b().m().ToString());
-            _rptViewer.LocalReport.SetParameters(reportParameter);
 
             String sReportFile = OrcaManager.b().b(MihStabilityEnum.STIX);
             // if the user defined report exists use it, otherwise use the standard report
             if (OrcaManager.b().a(MihStabilityEnum.STIX) && !string.IsNullOrEmpty(sReportFile) && System.IO.File.Exists(sReportFile))
                 this._rptViewer.LocalReport.ReportPath = sReportFile;
             else
-                this._rptViewer.LocalReport.ReportPath = String.Empty;
+                this._rptViewer.LocalReport.ReportEmbeddedResource = "Pritatia.STIXReport.rdlc";
 
+            _rptViewer.LocalReport.SetParameters(reportParameter);
             this._rptViewer.RefreshReport();
         }
 

@@ -180,9 +180,6 @@ namespace Pritatia.Forms
 				{
 					this._stabilityCritsBindingSource.DataSource = new List<StabilityCrit>();
 				}
-				// Parameters are set before the report path is chosen; all sixteen must be filled,
-				// since an unset array entry would pass null to SetParameters.
-				this._rptViewer.LocalReport.SetParameters(array);
 				string text2 = Pritatia.Utilities.OrcaManager.GetSettings().GetReportPath(OrcaReportType.IntactHydrostatics);
 				// A custom report file is used only when the settings flag it and the file exists;
 				// otherwise clearing ReportPath makes the viewer fall back to the embedded report
@@ -195,6 +192,9 @@ namespace Pritatia.Forms
 				{
 					this._rptViewer.LocalReport.ReportPath = string.Empty;
 				}
+				// Parameters are set after the report path is chosen; all sixteen must be filled,
+				// since an unset array entry would pass null to SetParameters.
+				this._rptViewer.LocalReport.SetParameters(array);
 				this._rptViewer.RefreshReport();
 			}
 			catch (Exception ex)
@@ -442,14 +442,14 @@ namespace Pritatia.Forms
 			try
 			{
 				LocalReport localReport = e.Report as LocalReport;
-				// Drillthrough data is only supplied while the main report has exactly one data
-				// source; with more sources registered this handler adds nothing.
-				if (localReport != null && this._rptViewer.LocalReport.DataSources.Count == 1)
+				// Drillthrough data is only supplied while the main report has a hydrostatics data
+				// source; without it this handler adds nothing.
+				if (localReport != null && this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"] != null)
 				{
 					ReportParameterInfo reportParameterInfo = localReport.GetParameters()["RowNumber"];
 					if (reportParameterInfo != null && reportParameterInfo.Values.Count == 1)
 					{
-						BindingSource bindingSource = this._rptViewer.LocalReport.DataSources[0].Value as BindingSource;
+						BindingSource bindingSource = this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"].Value as BindingSource;
 						// RowNumber is one-based: with RowNumber 3 and a binding source of 2
 						// items, 2 > 2 is false and no data is added; with 3 items, item index 2
 						// is used.
