@@ -182,15 +182,14 @@ namespace Pritatia.Forms
 				}
 				string text2 = Pritatia.Utilities.OrcaManager.GetSettings().GetReportPath(OrcaReportType.IntactHydrostatics);
 				// A custom report file is used only when the settings flag it and the file exists;
-				// otherwise clearing ReportPath makes the viewer fall back to the embedded report
-				// definition.
+				// otherwise the embedded report definition is used.
 				if (Pritatia.Utilities.OrcaManager.GetSettings().HasCustomReport(OrcaReportType.IntactHydrostatics) && !string.IsNullOrEmpty(text2) && System.IO.File.Exists(text2))
 				{
 					this._rptViewer.LocalReport.ReportPath = text2;
 				}
 				else
 				{
-					this._rptViewer.LocalReport.ReportPath = string.Empty;
+					this._rptViewer.LocalReport.ReportEmbeddedResource = "Pritatia.IntactHydrostaticsReport.rdlc";
 				}
 				// Parameters are set after the report path is chosen; all sixteen must be filled,
 				// since an unset array entry would pass null to SetParameters.

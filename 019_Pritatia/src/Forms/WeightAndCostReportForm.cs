@@ -109,17 +109,17 @@ namespace Pritatia.Forms
                 // Passed as the text "True" or "False", so the layout has to compare strings
                 // rather than a Boolean.
                 parameters[6] = new ReportParameter("Group", _groupItems ? "True" : "False");
-                ((Report)this._rptViewer.LocalReport).SetParameters((IEnumerable<ReportParameter>)parameters);
 
                 string reportPath = OrcaManager.b().b(b1.b);
                 // A custom layout is used only when the flag is on, the path is non-empty and the
-                // file exists; otherwise ReportPath is cleared so the embedded
-                // Pritatia.WeightAndCostReport.rdlc set in InitializeComponent stays in effect.
+                // file exists; otherwise the embedded
+                // Pritatia.WeightAndCostReport.rdlc is used.
                 if(OrcaManager.b().a(b1.b) && !string.IsNullOrEmpty(reportPath) && File.Exists(reportPath))
                     this._rptViewer.LocalReport.ReportPath = reportPath;
                 else
-                    this._rptViewer.LocalReport.ReportPath = string.Empty;
+                    this._rptViewer.LocalReport.ReportEmbeddedResource = "Pritatia.WeightAndCostReport.rdlc";
 
+                ((Report)this._rptViewer.LocalReport).SetParameters((IEnumerable<ReportParameter>)parameters);
                 this._rptViewer.RefreshReport();
             }
             catch (Exception ex)
