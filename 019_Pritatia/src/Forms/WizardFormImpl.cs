@@ -1078,9 +1078,8 @@ namespace Pritatia.Forms
 
         /// <summary>
         /// Makes 21 stations spread over the hull length plus one waterline at 0. The ends are
-        /// pulled in by twice the tolerance so no cut lands exactly on the hull's end. Because the
-        /// loop divides by 21 and stops at 20, the last station is at 20/21 of the span, short of
-        /// the far end.
+        /// pulled in by twice the tolerance so no cut lands exactly on the hull's end. The first
+        /// and last stations sit at the two pulled-in ends of the span.
         /// </summary>
         private IList<Section> CalcSectionsByCoordinate(IList<IOnGeometry> geometry)
         {
@@ -1092,7 +1091,7 @@ namespace Pritatia.Forms
             const int numberOfSample = 21;
             for (int ctr = 0; ctr < numberOfSample; ctr++)
             {
-                On3dPoint op = boundingBoxMin + (boundingBoxMax - boundingBoxMin) * ctr / numberOfSample;
+                On3dPoint op = boundingBoxMin + (boundingBoxMax - boundingBoxMin) * ctr / (numberOfSample - 1);
                 listOfSections.Add(new Section(SectionType.Station, OrcaManager.Instance.LengthConverter.ToBaseUnits(BaseDimension.Length, OrcaManager.Instance.LongitudinalCoordinate(op))));
             }
 
