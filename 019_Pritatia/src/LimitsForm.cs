@@ -117,7 +117,7 @@ namespace Pritatia
             m_limitlist.Clear();
             foreach (Limit limit in m_criterion.Limits)
             {
-                m_limitlist.Add(limit);
+                m_limitlist.Add(new Limit(limit));
             }
 
             _lbl_req.Text = "";
@@ -257,6 +257,14 @@ namespace Pritatia
         {
             ValidateCriterion();
             if (!ValidateLimit()) return;
+
+            // The second angle may only be empty when the modifier is At.
+            if (m_limit.LmtAngle1 == "" || (m_limit.LmtAngle2 == "" && m_limit.LmtModifier != LimitMod.At) ||
+                m_limit.LmtOperator == "" || m_limit.LmtRequirement == "")
+            {
+                errorProvider.SetError(_btnAddLimit, "Limit Definition Incomplete");
+                return;
+            }
 
             // Duplicates are allowed once the user confirms; the loop stops at the first match so
             // the question is asked only once.
@@ -486,6 +494,7 @@ namespace Pritatia
                 return;
             }
 
+            m_lbLimitsEdit = true;
             double temp = 0;
             foreach (Limit item in m_limitlist)
             {
@@ -511,7 +520,7 @@ namespace Pritatia
                     try
                     {
                         // Angles given as LimitAngle names are symbolic and are not converted.
-                        if (!EnumHelper.IsDefined(typeof(LimitAngle), _cmbAngle1.Text, true))
+                        if (!EnumHelper.IsDefined(typeof(LimitAngle), item.LmtAngle1, true))
                         {
                             // A numeric angle is parsed and rewritten in the current culture, so
                             // ValidateLimit, which parses with the same culture, will accept it.
@@ -529,8 +538,8 @@ namespace Pritatia
 
                     try
                     {
-                        if (!EnumHelper.IsDefined(typeof(LimitAngle), _cmbAngle2.Text, true) &&
-                            _cmbAngle2.Text != string.Empty && item.LmtAngle2 != null)
+                        if (!string.IsNullOrEmpty(item.LmtAngle2) &&
+                            !EnumHelper.IsDefined(typeof(LimitAngle), item.LmtAngle2, true))
                         {
                             UnitBasis.Convert(srcU, destU, double.Parse(item.LmtAngle2), ref temp);
                             item.LmtAngle2 = temp.ToString(Globalization.CurrentCulture);
@@ -542,6 +551,7 @@ namespace Pritatia
                         errors += "\nSecond angle: " + item.LmtAngle2;
                     }
                 }
+                string angleErrors = errors;
 
                 // Convert requirement
                 if (item.LmtPattern != pattern)
@@ -625,6 +635,12 @@ namespace Pritatia
                     }
                 }
 
+                // A part that converted is stamped with the current units, so it is not converted again.
+                if (angleErrors == string.Empty)
+                    item.LmtAngleUnit = modeldeg;
+                if (errors == angleErrors)
+                    item.LmtPattern = pattern;
+
                 // One warning per limit lists every field that could not be converted.
                 if (errors != string.Empty)
                     MessageBox.Show("Could not convert all tokens in:\n" + item + ":" + errors, "Warning",
@@ -672,8 +688,8 @@ namespace Pritatia
             // splits tokens, a minus sign never reaches the number check.
             char[] separators = new[] { ' ', '*', '/', '+', '-', '(', ')', '^' };
 
-            // Empty text gives no tokens and passes here. An empty angle is caught when the Edit
-            // "Done" step checks the stored fields.
+            // Empty text gives no tokens and passes here. An empty angle is caught when the Add
+            // and Edit "Done" steps check the stored fields.
             foreach (string token in _cmbAngle1.Text.Split(separators, StringSplitOptions.RemoveEmptyEntries))
             {
                 if (EnumHelper.IsDefined(typeof(LimitAngle), token, true))
