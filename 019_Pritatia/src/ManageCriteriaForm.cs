@@ -54,9 +54,8 @@ namespace Pritatia
             _tree.BeginUpdate();
 
             _tree.Nodes.Clear();
-            // Child nodes are attached by looking up the parent through its Name key, so sets and
-            // criteria act as keys here; with duplicate names, children go under the first node
-            // with that name.
+            // Child nodes are attached directly to their parent node, so duplicate names still
+            // keep each child under its own parent.
             foreach( CriteriaSet critSet in _critSetList)
             {
                 TreeNode critSetNode = new TreeNode(critSet.Name);
@@ -71,7 +70,7 @@ namespace Pritatia
                     critNode.Tag = crit;
                     critNode.Name = crit.Description;
 
-                    _tree.Nodes[critSetNode.Name].Nodes.Add(critNode);
+                    critSetNode.Nodes.Add(critNode);
 
                     foreach (Limit limit in crit.Limits)
                     {
@@ -79,7 +78,7 @@ namespace Pritatia
                         limitNode.Tag = limit;
                         limitNode.Name = limit.ToString();
 
-                        _tree.Nodes[critSetNode.Name].Nodes[critNode.Name].Nodes.Add(limitNode);
+                        critNode.Nodes.Add(limitNode);
                     }
                 }
 
