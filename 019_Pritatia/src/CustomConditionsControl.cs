@@ -647,7 +647,7 @@ public class CustomConditionsControl : Grid {
 		for (int col=0; col<this.ColumnsCount; col++)
 			cells.Add(this[index, col]);
     	
-		bool runState = (bool)cells[_colRun].Value;
+		bool runState = cells[_colRun].Value != null && (bool)cells[_colRun].Value;
 		
 		var runStateColor = new SourceGrid.Cells.Views.Cell { BackColor = Color.Gray };
 		var normalColor = new SourceGrid.Cells.Views.Cell { BackColor = Color.White };

@@ -27,7 +27,7 @@ namespace MisaDex
                 cells.Add(base[index, i]);
             }
 
-            bool bFreeFloat = (bool)cells[0].Value;
+            bool bFreeFloat = cells[0].Value != null && (bool)cells[0].Value;
 
             SourceGrid.Cells.Views.Cell gray = new SourceGrid.Cells.Views.Cell();
             gray.BackColor = Color.Gray;
