@@ -346,12 +346,14 @@ namespace Pritatia
 			{
 				custom_mode custom = this.heelingArm as custom_mode;
 				this.customValues = custom.Defined;
-				this._rb_custom.Checked = true;
 				this._txt_customDefined.Text = "(Defined)";
+				this._rb_custom.Checked = true;
 			}
 			else
 			{
 				this._rb_form.Checked = true;
+				if (this.heelingArm.Constant == 0.0)
+					this._rb_const.Checked = true;
 				if (this.heelingArm is Pritatia.wind)
 				{
 					Pritatia.wind windArm = this.heelingArm as Pritatia.wind;
