@@ -661,7 +661,7 @@ namespace Pritatia.PlugIn
         {
             try
             {
-                foreach (Guid current in objectIds)
+                foreach (Guid current in new List<Guid>(objectIds))
                 {
                     // Curves are rebuilt when a changed object is part of the section list.
                     // Several matches in one command rebuild the curves several times.
