@@ -177,7 +177,7 @@ namespace Pritatia.PlugIn
                     ObjectEnumeratorSettings curveSettings = new ObjectEnumeratorSettings();
                     curveSettings.ActiveObjects = true;
                     curveSettings.ObjectTypeFilter = ObjectType.Curve;
-                    foreach (RhinoObject rhinoObject in doc.Objects.GetObjectList(curveSettings))
+                    foreach (RhinoObject rhinoObject in new List<RhinoObject>(doc.Objects.GetObjectList(curveSettings)))
                     {
                         CurveObject curveObject = rhinoObject as CurveObject;
                         if (curveObject == null)
