@@ -224,14 +224,18 @@ namespace Pritatia.PlugIn
 
                 if (stabilitySimulation.IsLinkedToWeightCostStudy)
                 {
-                    // The error is shown but the run continues, so the load condition is then
-                    // built from whatever totals and centre of gravity came back.
-                    if (WeightCostStudy.GetWeightTotalCenterG(true, ref totalWeight, ref centerOfGravity,
+                    // When there is no weight-cost study or the totals fail, the error is shown;
+                    // the run ends with false when no centre of gravity came back.
+                    Pritatia.WeightAndCost.IWeightCostStudy weightCostStudy = WeightCostStudy;
+                    if (weightCostStudy == null ||
+                        weightCostStudy.GetWeightTotalCenterG(true, ref totalWeight, ref centerOfGravity,
                             ref longitudinalCenterOfBuoyancy, ref transverseCenterOfBuoyancy) == null)
                     {
                         System.Windows.Forms.MessageBox.Show(
                             "Failed to compute weight totals needed for the stability calculations.", "MisaDex Error",
                             System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                        if (centerOfGravity == null)
+                            return false;
                     }
 
                     UnitConverter unitConverter = Pritatia.Utilities.OrcaManager.GetInstance().GetUnitConverter();
