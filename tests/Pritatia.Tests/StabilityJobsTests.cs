@@ -70,6 +70,32 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_CustomConditionsFilledAgainWarnOnceForARowLeftWithoutAName()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			// The dialog: sinkages 1 and 1.5, Custom ticked, the grid filled again (as Yes to Repopulate
+			// does), the first condition's name cleared, then the next row clicked.
+			var form = new HydrostaticsForm();
+			form.Initialize(PritatiaPlugInData.Singleton.WeightCostStudy, false, null);
+			form.AddGeometry(box);
+			Drive(form, f =>
+			{
+				f._txtPlaneHeight.Text = "1, 1.5";
+				f._chkCustom.Checked = true;
+				var grid = (CustomConditionsControl)Find(f, "_gridConditions");
+				grid.RepopulateConditionList(false, "1, 1.5", false, "0", false, "0", "1");
+				grid[1, 1].Value = null;
+				grid.Selection.Focus(new SourceGrid.Position(1, 1), true);
+				lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
+				grid.Selection.Focus(new SourceGrid.Position(2, 1), true);
+				f.Close();
+			});
+			lock (PlugInFixture.Messages)
+				Assert.Single(PlugInFixture.Messages.Cast<string>(), m => m.StartsWith("Custom Condition Definition Error"));
+		}
+
+		[Fact]
 		public void P2_StabilityCriteriaOnTheBoxGzCurveGiveTheWallSidedGzAndGm()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
