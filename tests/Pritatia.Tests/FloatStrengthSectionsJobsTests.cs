@@ -169,6 +169,22 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_SectionAreaBarTakesShowCentersTwiceBeforeAnyResult()
+		{
+			PlugInFixture.NewDocument();
+			// The bar before a result reached it: Show Centers from its context menu (off), then again (on).
+			var sac = new RealTimeSacControl();
+			var zed = Field<ZedGraph.ZedGraphControl>(sac, "zedGraphControl1");
+			for (int i = 0; i < 2; i++)
+			{
+				var menu = new ContextMenuStrip();
+				Call(sac, "zedGraphControl1_ContextMenuBuilder", zed, menu, System.Drawing.Point.Empty, ZedGraph.ZedGraphControl.ContextMenuObjectState.Background);
+				menu.Items["_tstripShowCenters"].PerformClick();
+			}
+			Assert.DoesNotContain(zed.GraphPane.CurveList, c => c.Tag is int t && (t == 3 || t == 4));
+		}
+
+		[Fact]
 		public void P2_LongitudinalStrengthOfABoxLoadedAmidshipsGivesTheHandShearAndBending()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
