@@ -225,6 +225,22 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P4_LiftingStrakeAftPointPastTheGuideEndKeepsTheLastStrake()
+		{
+			// OrcaCreateStrake's AftPoint with the pointer beyond the guide's end: nothing is left to
+			// trim there, so the preview keeps the whole guide as the strake.
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			double tan = Math.Tan(20 * Math.PI / 180);
+			Brep bottom = Brep.CreateEdgeSurface(new Curve[] { new LineCurve(new Point3d(0, 0, 0), new Point3d(10, 0, 0)), new LineCurve(new Point3d(0, 3, 3 * tan), new Point3d(10, 3, 3 * tan)) });
+			BrepFace face = new ObjRef(doc.Objects.AddBrep(bottom)).Face();
+			CustomGetLiftingStrake getter = new CustomGetLiftingStrake(face, new LineCurve(new Point3d(1, 1, tan), new Point3d(9, 1, tan))) { Mode = CustomGetLiftingStrake.SelectMode.StartPt };
+			Type("0,1,0");
+			Assert.Equal(Rhino.Input.GetResult.Point, getter.Get());
+			Assert.Equal(8, getter.StrakeCurve.GetLength(), 6);
+			Assert.NotNull(getter.OffsetCurve);
+		}
+
+		[Fact]
 		public void P4_PlateFormBuildsTheRectangleOfItsCornersNamedAsTyped()
 		{
 			// As OrcaCreatePlate: the modeless form's corners and name, OK, then its plate flipped
