@@ -241,6 +241,27 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P4_DevHullApexTypedOnACommaLocaleIsReadAsTheBoxesShowIt()
+		{
+			// The hull assistant's apex boxes show and read numbers in the plug-in's (invariant)
+			// culture; a user whose Windows locale uses a decimal comma types 2.5 and leaves the box.
+			System.Globalization.CultureInfo saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+			using (DevHullWizardForm form = new DevHullWizardForm(PritatiaPlugInData.Singleton) { Wizard = new DevHullAssistant() })
+				try
+				{
+					System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+					Field<TextBox>(form, "_txt_topX").Text = "2.5";
+					Call(form, "_txt_topX_Leave", null, EventArgs.Empty);
+					Assert.Equal(new Point3d(2.5, -4, 8), (Point3d)form.Parameters["TopApex"]);
+					Assert.Equal(new Point3d(5, 6, 0.5), (Point3d)form.Parameters["MidApex"]);
+				}
+				finally
+				{
+					System.Threading.Thread.CurrentThread.CurrentCulture = saved;
+				}
+		}
+
+		[Fact]
 		public void P4_PlateFormBuildsTheRectangleOfItsCornersNamedAsTyped()
 		{
 			// As OrcaCreatePlate: the modeless form's corners and name, OK, then its plate flipped
