@@ -349,10 +349,11 @@ namespace Pritatia.Tests
 			data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", form.DeleteEmptyLayers, false);
 			data.SectionList.AddToDocument(mdoc, true);
 
-			// 21 stations from the transom to 20/21 of the 120 m length, one waterline at 0.
+			// 21 stations from the transom to the bow of the 120 m length, one waterline at 0.
 			IList<Pritatia.Geometry.Section> stations = data.SectionList.Sections(Pritatia.Geometry.SectionType.Station);
 			Assert.Equal(21, stations.Count);
-			Assert.Equal(120.0 * 10 / 21, stations[10].Coordinate, 2);
+			Assert.Equal(60.0, stations[10].Coordinate, 2);
+			Assert.Equal(120.0, stations[20].Coordinate, 2);
 			Assert.Single(data.SectionList.Sections(Pritatia.Geometry.SectionType.Waterline));
 			Assert.NotEmpty(stations[10].GeometryReferences());
 			Assert.True(doc.Objects.Count() > added.Count + 21);
