@@ -207,6 +207,53 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_ACriterionDefinedInRadiansIsConvertedOnlyWhenSavedAndThenOnlyOnce()
+		{
+			PlugInFixture.NewDocument();
+			var manager = CriteriaSetManager.Instance();
+			string saved = manager.ToXml();
+			try
+			{
+				// A user's set whose limit was defined while angles were in radians: GZ At 0.5 rad >= 0.2 m.
+				var set = new CriteriaSet("Radian Rules", false);
+				set.CreateCriteria(new AcquiredStability { Description = "GZ at half a radian", Limits = new List<Limit> { new Limit
+					{ LmtAngle1 = "0.5", LmtAngleUnit = "rad", LmtOperator = ">=", LmtRequirement = "0.2", LmtPattern = Limit.GetPattern(LimitType.GZ) } } });
+				manager.GetCriticsManager().Add(set);
+				Func<Limit> stored = () => set.CriteriaList.Single().Limits.Single();
+				string[] cancelled = null;
+				int prompts = -1;
+				// Edit... on the criterion three times: the offered conversion taken, then Cancel; again, OK; again, Cancel.
+				Drive(new ManageCriteriaForm(PritatiaPlugInData.Singleton), f =>
+				{
+					TreeView tree = (TreeView)Find(f, "_tree");
+					Action<Action<LimitsForm>> edit = user =>
+					{
+						tree.SelectedNode = tree.Nodes["Radian Rules"].Nodes[0];
+						WhenShown(user);
+						Click(f, "_btn_EditCrit");
+					};
+					edit(l => ClickWhenConverted(l, "_btn_Cancel"));
+					cancelled = new[] { stored().LmtAngle1, stored().LmtAngleUnit };
+					edit(l => ClickWhenConverted(l, "_btn_OK"));
+					lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
+					edit(l => Click(l, "_btn_Cancel"));
+					lock (PlugInFixture.Messages) prompts = PlugInFixture.Messages.Cast<string>().Count(m => m.StartsWith("Units Mismatch"));
+					Click(f, "button1");
+				});
+				Assert.Equal(new[] { "0.5", "rad" }, cancelled);
+				Assert.Equal(0.5 * 180 / Math.PI, double.Parse(stored().LmtAngle1, System.Globalization.CultureInfo.InvariantCulture), 6);
+				Assert.Equal("deg", stored().LmtAngleUnit);
+				Assert.Equal(0, prompts);
+			}
+			finally
+			{
+				manager.SetCriticsManager(manager.GetCriticsManager().Where(c => c.Default).ToList());
+				manager.Read(saved, true);
+				manager.PersistCriteriaSet(string.Empty);
+			}
+		}
+
+		[Fact]
 		public void P2_ManageHeelingArmsAddsABeamWindArmThatHeelsTheBoxByTheWindFormula()
 		{
 			PlugInFixture.NewDocument();
@@ -300,6 +347,20 @@ namespace Pritatia.Tests
 			report.Show();
 			try { Assert.Contains(report.Controls.OfType<ReportViewer>().Single().LocalReport.DataSources, s => s.Value is BindingSource b && b.Cast<object>().Contains(stix)); }
 			finally { report.Close(); }
+		}
+
+		/// <summary>Clicks the limits dialog's button once the dialog shows the first angle converted to the current units.</summary>
+		private static void ClickWhenConverted(LimitsForm form, string button)
+		{
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				if (Find(form, "_cmbAngle1").Text == "") return;
+				timer.Stop();
+				timer.Dispose();
+				Click(form, button);
+			};
+			timer.Start();
 		}
 
 		/// <summary>As the criteria commands do: each body without force models gets its self-weight and buoyancy.</summary>
