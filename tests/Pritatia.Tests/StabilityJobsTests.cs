@@ -254,6 +254,35 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_ManageStabilityCriteriaShowsEachLimitUnderItsOwnCriterionWhenTwoShareADescription()
+		{
+			PlugInFixture.NewDocument();
+			var manager = CriteriaSetManager.Instance();
+			string saved = manager.ToXml();
+			try
+			{
+				// A user's set with two criteria both described "GZ", one limit each.
+				var set = new CriteriaSet("Twin Rules", false);
+				foreach (string angle in new[] { "20", "30" })
+					set.CreateCriteria(new AcquiredStability { Description = "GZ", Limits = new List<Limit> { new Limit { LmtAngle1 = angle, LmtOperator = ">=", LmtRequirement = "0.2" } } });
+				manager.GetCriticsManager().Add(set);
+				int[] limitsShown = null;
+				Drive(new ManageCriteriaForm(PritatiaPlugInData.Singleton), f =>
+				{
+					limitsShown = ((TreeView)Find(f, "_tree")).Nodes["Twin Rules"].Nodes.Cast<TreeNode>().Select(n => n.Nodes.Count).ToArray();
+					Click(f, "button1");
+				});
+				Assert.Equal(new[] { 1, 1 }, limitsShown);
+			}
+			finally
+			{
+				manager.SetCriticsManager(manager.GetCriticsManager().Where(c => c.Default).ToList());
+				manager.Read(saved, true);
+				manager.PersistCriteriaSet(string.Empty);
+			}
+		}
+
+		[Fact]
 		public void P2_ManageHeelingArmsAddsABeamWindArmThatHeelsTheBoxByTheWindFormula()
 		{
 			PlugInFixture.NewDocument();
