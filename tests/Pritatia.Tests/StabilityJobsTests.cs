@@ -283,6 +283,29 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_OpeningTheSecondRowOfTheHydrostaticsReportShowsThatRow()
+		{
+			PlugInFixture.NewDocument();
+			var result = new StabilityResult("Design");
+			var heeled = new Hydrostatics();
+			result.Results.Add(new Hydrostatics());
+			result.Results.Add(heeled);
+			var sheet = new StabilityResultForm();
+			sheet.SetDataSource(result);
+			sheet.Show();
+			try
+			{
+				// The user double-clicks the second row of the hydrostatics table.
+				TabControl pages = sheet.Controls.OfType<ReportViewer>().Single().Controls.OfType<TabControl>().Single();
+				Func<string, DataGridView> table = title => pages.TabPages.Cast<TabPage>().Single(p => p.Text == title).Controls.OfType<DataGridView>().Single();
+				pages.SelectedTab = (TabPage)table("Pritatia_Stability_Hydrostatics").Parent;
+				Call(table("Pritatia_Stability_Hydrostatics"), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 1));
+				Assert.Same(heeled, ((System.Collections.IList)table("Pritatia_Stability_Hydrostatics #2").DataSource)[0]);
+			}
+			finally { sheet.Close(); }
+		}
+
+		[Fact]
 		public void P2_ManageHeelingArmsAddsABeamWindArmThatHeelsTheBoxByTheWindFormula()
 		{
 			PlugInFixture.NewDocument();
