@@ -348,6 +348,37 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_ManageHeelingArmsEditOfAConstantLiftingArmKeepsItConstant()
+		{
+			PlugInFixture.NewDocument();
+			var manager = CriteriaSetManager.Instance();
+			string saved = manager.ToXml();
+			try
+			{
+				// A held lifting arm (10 kN at 3 m reach, boom head 5 m up), constant over heel: Edit..., OK; then OK.
+				manager.HeelingArms.Clear();
+				manager.HeelingArms.Add(new heavy_lifting { Name = "Crane", Ht = HaType.lifting, Height = 5, Offset = 3, Weight = 10000, LongLoc = 0, Constant = 0 });
+				var form = new Pritatia.PlugIn.Ship.HeelingArmsForm();
+				WhenShown<Pritatia.PlugIn.Ship.HeelingArmsForm>(f =>
+				{
+					WhenShown<NewHeelingArmForm>(n => Click(n, "_btn_OK"));
+					((ListBox)Find(f, "_lbArms")).SelectedIndex = 0;
+					Click(f, "_btnEdit");
+					Click(f, "_btnOK");
+				});
+				Assert.Equal(DialogResult.OK, form.ShowDialog());
+				var arm = Assert.IsType<heavy_lifting>(manager.HeelingArms.Single());
+				Assert.Equal(0, arm.Constant);
+			}
+			finally
+			{
+				manager.HeelingArms.Clear();
+				manager.Read(saved, true);
+				manager.PersistCriteriaSet(string.Empty);
+			}
+		}
+
+		[Fact]
 		public void P2_StixCriteriaOfTheHalfImmersedBoxGiveItsRightingArmValuesInTheReport()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
