@@ -96,6 +96,31 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_HydrostaticsPreflightOfTheBoxRunsOnlyTheChecksLeftTicked()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			// Pre-Float from the hydrostatics dialog on the picked box: Sections unticked, Run, Close.
+			var form = new HydrostaticsForm();
+			form.Initialize(PritatiaPlugInData.Singleton.WeightCostStudy, false, null);
+			form.AddGeometry(box);
+			var objects = new List<IRhinoObject> { RhUtil.RhinoApp().ActiveDoc().LookupObject(box) };
+			var preflight = new HydrostaticsPreflightForm(PritatiaPlugInData.Singleton, form, objects);
+			string displacement = null, sections = null;
+			WhenShown<HydrostaticsPreflightForm>(f =>
+			{
+				Field<CheckBox>(f, "_chkSections").Checked = false;
+				Click(f, "_btnRun");
+				displacement = Field<Label>(f, "_lblDisplacementStatus").Text;
+				sections = Field<Label>(f, "_lblSectionStatus").Text;
+				Click(f, "_btnClose");
+			});
+			Assert.Equal(DialogResult.OK, preflight.ShowDialog());
+			Assert.Equal("Passed", displacement);
+			Assert.Equal(string.Empty, sections);
+		}
+
+		[Fact]
 		public void P2_StabilityCriteriaOnTheBoxGzCurveGiveTheWallSidedGzAndGm()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
