@@ -257,6 +257,37 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P1_PointsOfInterestFormCancelKeepsTheStoredCoordinates()
+		{
+			// OrcaPointsOfInterest interactively: X of a stored point is edited in the grid, then
+			// Cancel; the command keeps the stored list, which must still hold the point as it was.
+			PlugInFixture.NewDocument();
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			var saved = data.PointsOfInterest.ToList();
+			try
+			{
+				data.PointsOfInterest.Clear();
+				data.PointsOfInterest.Add(new PointOfInterest("Bow", new FenleLio.Geometry.Point3d(1, 2, 3), true, false));
+				PointsOfInterestForm form = new PointsOfInterestForm(data.PointsOfInterest);
+				Assert.Equal(DialogResult.Cancel, Drive(form, f =>
+				{
+					var grid = (SourceGrid.Grid)Find(f, "_gridPOI");
+					grid.Selection.Focus(new SourceGrid.Position(1, 3), true);
+					Field<SourceGrid.Cells.Editors.EditorBase>(f, "doubleEditor").Control.Text = "7";
+					grid.Selection.Focus(new SourceGrid.Position(1, 1), true);
+					Click(f, "_btnCancel");
+				}));
+				Assert.Equal(7.0, form.PointsOfInterest.Single().BodyLocation.X);
+				Assert.Equal(1.0, data.PointsOfInterest.Single().BodyLocation.X);
+			}
+			finally
+			{
+				data.PointsOfInterest.Clear();
+				foreach (var poi in saved) data.PointsOfInterest.Add(poi);
+			}
+		}
+
+		[Fact]
 		public void P1_ScriptingObjectGivesTheShipAxes()
 		{
 			OrcaScriptData script = (OrcaScriptData)PlugInFixture.Start().GetPlugInObject();
