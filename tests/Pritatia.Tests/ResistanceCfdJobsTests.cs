@@ -474,6 +474,52 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P3_SimericsPropulsorPanelTakesItsLocationAndGivesBackItsAngles()
+		{
+			// OrcaSimericsAnalysis past its check, in a culture with a comma decimal, for a nominal
+			// analysis: a propulsor is added, the first value of its shown location and its shaft
+			// angles are typed over, and Geometry stores the panel; the location is taken and, shown
+			// again, the panel gives back the angles typed.
+			PlugInFixture.NewDocument();
+			CultureInfo culture = FenleLio.Framework.Globalization.CurrentCulture;
+			try
+			{
+				FenleLio.Framework.Globalization.CurrentCulture = new CultureInfo("de-DE");
+				var form = new SimericsAnalysisForm();
+				var propulsors = new List<ISimericsPropulsorModel>();
+				form.Initialize(new Rhino.Geometry.BoundingBox(0, -2, 0, 10, 2, 3), null,
+					new SimericsParameters { AnalyzeType = SimericsParameters.AnalysisType.Nominal }, propulsors);
+				string baseline = null, centreline = null;
+				Assert.Equal(DialogResult.Retry, Drive(form, f =>
+				{
+					((TabControl)Field<object>(f, "_tbSimericsAnalysis")).SelectedTab = Field<TabPage>(f, "_tabPropulsors");
+					Field<ToolStripButton>(f, "_tsbtnAddPropulsor").PerformClick();
+					TextBox location = Field<TextBox>(f, "_txtPropLocation");
+					location.Text = "1,5" + location.Text.Substring("0,000".Length);
+					Field<TextBox>(f, "_txtPropAngleBaseline").Text = "5";
+					Field<TextBox>(f, "_txtPropAngleCL").Text = "2";
+					Field<Button>(f, "_btnGeometry").PerformClick();
+				}));
+				Drive(form, f =>
+				{
+					ListViewItem item = Field<ListView>(f, "_lvPropulsors").Items[0];
+					item.Selected = false;
+					item.Selected = true;
+					baseline = Field<TextBox>(f, "_txtPropAngleBaseline").Text;
+					centreline = Field<TextBox>(f, "_txtPropAngleCL").Text;
+					f.Close();
+				});
+				Assert.Equal(1.5, propulsors.Single().Placement.Origin.X, 9);
+				Assert.Equal("5,000", baseline);
+				Assert.Equal("2,000", centreline);
+			}
+			finally
+			{
+				FenleLio.Framework.Globalization.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
 		public void P3_PreviewMeshFlagsTheFacesPastTheCutoffTheFormSets()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
