@@ -97,6 +97,35 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P4_PlaningFormKeepsTheVerticalChineOfTheAssistantItOpens()
+		{
+			// OrcaHullAssistant keeps its planing form: a first edit turns on the hull preview,
+			// picks the transverse chine and turns mid deadrise off; the built-in planing
+			// assistant (vertical chine) opened next still shows and builds with the vertical chine.
+			PlugInFixture.NewDocument();
+			var form = new PlaningHullWizardForm(PritatiaPlugInData.Singleton);
+			Action<Action<PlaningHullWizardForm>> edit = user =>
+			{
+				WhenShown<PlaningHullWizardForm>(f => { user(f); f.Hide(); });
+				form.Show(RhUtil.RhinoApp().MainWnd());
+				WhileVisible(form);
+			};
+			form.Wizard = new PlaningHullAssistant();
+			edit(f =>
+			{
+				Field<CheckBox>(f, "_chkPreviewHull").Checked = true;
+				Field<RadioButton>(f, "_btnChineLkTrans").Checked = true;
+				Field<CheckBox>(f, "_chkMidDeadrise").Checked = false;
+			});
+			form.Wizard = new PlaningHullAssistant();
+			bool vertical = false;
+			edit(f => vertical = Field<RadioButton>(f, "_btnChineLkVert").Checked);
+			form.Dispose();
+			Assert.True(vertical);
+			Assert.Equal(2, form.Wizard.Parameters["AltChine"]);
+		}
+
+		[Fact]
 		public void P4_SailboatPromptValuesReachTheAssistantIncludingItsNetSize()
 		{
 			// As -OrcaCreateSailboat: the fields start from the assistant's defaults, the prompt sets
