@@ -97,6 +97,35 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P4_PlaningFormKeepsTheVerticalChineOfTheAssistantItOpens()
+		{
+			// OrcaHullAssistant keeps its planing form: a first edit turns on the hull preview,
+			// picks the transverse chine and turns mid deadrise off; the built-in planing
+			// assistant (vertical chine) opened next still shows and builds with the vertical chine.
+			PlugInFixture.NewDocument();
+			var form = new PlaningHullWizardForm(PritatiaPlugInData.Singleton);
+			Action<Action<PlaningHullWizardForm>> edit = user =>
+			{
+				WhenShown<PlaningHullWizardForm>(f => { user(f); f.Hide(); });
+				form.Show(RhUtil.RhinoApp().MainWnd());
+				WhileVisible(form);
+			};
+			form.Wizard = new PlaningHullAssistant();
+			edit(f =>
+			{
+				Field<CheckBox>(f, "_chkPreviewHull").Checked = true;
+				Field<RadioButton>(f, "_btnChineLkTrans").Checked = true;
+				Field<CheckBox>(f, "_chkMidDeadrise").Checked = false;
+			});
+			form.Wizard = new PlaningHullAssistant();
+			bool vertical = false;
+			edit(f => vertical = Field<RadioButton>(f, "_btnChineLkVert").Checked);
+			form.Dispose();
+			Assert.True(vertical);
+			Assert.Equal(2, form.Wizard.Parameters["AltChine"]);
+		}
+
+		[Fact]
 		public void P4_SailboatPromptValuesReachTheAssistantIncludingItsNetSize()
 		{
 			// As -OrcaCreateSailboat: the fields start from the assistant's defaults, the prompt sets
@@ -225,6 +254,43 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P4_LiftingStrakeAftPointPastTheGuideEndKeepsTheLastStrake()
+		{
+			// OrcaCreateStrake's AftPoint with the pointer beyond the guide's end: nothing is left to
+			// trim there, so the preview keeps the whole guide as the strake.
+			RhinoDoc doc = PlugInFixture.NewDocument();
+			double tan = Math.Tan(20 * Math.PI / 180);
+			Brep bottom = Brep.CreateEdgeSurface(new Curve[] { new LineCurve(new Point3d(0, 0, 0), new Point3d(10, 0, 0)), new LineCurve(new Point3d(0, 3, 3 * tan), new Point3d(10, 3, 3 * tan)) });
+			BrepFace face = new ObjRef(doc.Objects.AddBrep(bottom)).Face();
+			CustomGetLiftingStrake getter = new CustomGetLiftingStrake(face, new LineCurve(new Point3d(1, 1, tan), new Point3d(9, 1, tan))) { Mode = CustomGetLiftingStrake.SelectMode.StartPt };
+			Type("0,1,0");
+			Assert.Equal(Rhino.Input.GetResult.Point, getter.Get());
+			Assert.Equal(8, getter.StrakeCurve.GetLength(), 6);
+			Assert.NotNull(getter.OffsetCurve);
+		}
+
+		[Fact]
+		public void P4_DevHullApexTypedOnACommaLocaleIsReadAsTheBoxesShowIt()
+		{
+			// The hull assistant's apex boxes show and read numbers in the plug-in's (invariant)
+			// culture; a user whose Windows locale uses a decimal comma types 2.5 and leaves the box.
+			System.Globalization.CultureInfo saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+			using (DevHullWizardForm form = new DevHullWizardForm(PritatiaPlugInData.Singleton) { Wizard = new DevHullAssistant() })
+				try
+				{
+					System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+					Field<TextBox>(form, "_txt_topX").Text = "2.5";
+					Call(form, "_txt_topX_Leave", null, EventArgs.Empty);
+					Assert.Equal(new Point3d(2.5, -4, 8), (Point3d)form.Parameters["TopApex"]);
+					Assert.Equal(new Point3d(5, 6, 0.5), (Point3d)form.Parameters["MidApex"]);
+				}
+				finally
+				{
+					System.Threading.Thread.CurrentThread.CurrentCulture = saved;
+				}
+		}
+
+		[Fact]
 		public void P4_PlateFormBuildsTheRectangleOfItsCornersNamedAsTyped()
 		{
 			// As OrcaCreatePlate: the modeless form's corners and name, OK, then its plate flipped
@@ -312,10 +378,11 @@ namespace Pritatia.Tests
 			data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", form.DeleteEmptyLayers, false);
 			data.SectionList.AddToDocument(mdoc, true);
 
-			// 21 stations from the transom to 20/21 of the 120 m length, one waterline at 0.
+			// 21 stations from the transom to the bow of the 120 m length, one waterline at 0.
 			IList<Pritatia.Geometry.Section> stations = data.SectionList.Sections(Pritatia.Geometry.SectionType.Station);
 			Assert.Equal(21, stations.Count);
-			Assert.Equal(120.0 * 10 / 21, stations[10].Coordinate, 2);
+			Assert.Equal(60.0, stations[10].Coordinate, 2);
+			Assert.Equal(120.0, stations[20].Coordinate, 2);
 			Assert.Single(data.SectionList.Sections(Pritatia.Geometry.SectionType.Waterline));
 			Assert.NotEmpty(stations[10].GeometryReferences());
 			Assert.True(doc.Objects.Count() > added.Count + 21);

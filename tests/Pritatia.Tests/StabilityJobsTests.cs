@@ -70,6 +70,57 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_CustomConditionsFilledAgainWarnOnceForARowLeftWithoutAName()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			// The dialog: sinkages 1 and 1.5, Custom ticked, the grid filled again (as Yes to Repopulate
+			// does), the first condition's name cleared, then the next row clicked.
+			var form = new HydrostaticsForm();
+			form.Initialize(PritatiaPlugInData.Singleton.WeightCostStudy, false, null);
+			form.AddGeometry(box);
+			Drive(form, f =>
+			{
+				f._txtPlaneHeight.Text = "1, 1.5";
+				f._chkCustom.Checked = true;
+				var grid = (CustomConditionsControl)Find(f, "_gridConditions");
+				grid.RepopulateConditionList(false, "1, 1.5", false, "0", false, "0", "1");
+				grid[1, 1].Value = null;
+				grid.Selection.Focus(new SourceGrid.Position(1, 1), true);
+				lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
+				grid.Selection.Focus(new SourceGrid.Position(2, 1), true);
+				f.Close();
+			});
+			lock (PlugInFixture.Messages)
+				Assert.Single(PlugInFixture.Messages.Cast<string>(), m => m.StartsWith("Custom Condition Definition Error"));
+		}
+
+		[Fact]
+		public void P2_HydrostaticsPreflightOfTheBoxRunsOnlyTheChecksLeftTicked()
+		{
+			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+			// Pre-Float from the hydrostatics dialog on the picked box: Sections unticked, Run, Close.
+			var form = new HydrostaticsForm();
+			form.Initialize(PritatiaPlugInData.Singleton.WeightCostStudy, false, null);
+			form.AddGeometry(box);
+			var objects = new List<IRhinoObject> { RhUtil.RhinoApp().ActiveDoc().LookupObject(box) };
+			var preflight = new HydrostaticsPreflightForm(PritatiaPlugInData.Singleton, form, objects);
+			string displacement = null, sections = null;
+			WhenShown<HydrostaticsPreflightForm>(f =>
+			{
+				Field<CheckBox>(f, "_chkSections").Checked = false;
+				Click(f, "_btnRun");
+				displacement = Field<Label>(f, "_lblDisplacementStatus").Text;
+				sections = Field<Label>(f, "_lblSectionStatus").Text;
+				Click(f, "_btnClose");
+			});
+			Assert.Equal(DialogResult.OK, preflight.ShowDialog());
+			Assert.Equal("Passed", displacement);
+			Assert.Equal(string.Empty, sections);
+		}
+
+		[Fact]
 		public void P2_StabilityCriteriaOnTheBoxGzCurveGiveTheWallSidedGzAndGm()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
@@ -181,6 +232,105 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void P2_ACriterionDefinedInRadiansIsConvertedOnlyWhenSavedAndThenOnlyOnce()
+		{
+			PlugInFixture.NewDocument();
+			var manager = CriteriaSetManager.Instance();
+			string saved = manager.ToXml();
+			try
+			{
+				// A user's set whose limit was defined while angles were in radians: GZ At 0.5 rad >= 0.2 m.
+				var set = new CriteriaSet("Radian Rules", false);
+				set.CreateCriteria(new AcquiredStability { Description = "GZ at half a radian", Limits = new List<Limit> { new Limit
+					{ LmtAngle1 = "0.5", LmtAngleUnit = "rad", LmtOperator = ">=", LmtRequirement = "0.2", LmtPattern = Limit.GetPattern(LimitType.GZ) } } });
+				manager.GetCriticsManager().Add(set);
+				Func<Limit> stored = () => set.CriteriaList.Single().Limits.Single();
+				string[] cancelled = null;
+				int prompts = -1;
+				// Edit... on the criterion three times: the offered conversion taken, then Cancel; again, OK; again, Cancel.
+				Drive(new ManageCriteriaForm(PritatiaPlugInData.Singleton), f =>
+				{
+					TreeView tree = (TreeView)Find(f, "_tree");
+					Action<Action<LimitsForm>> edit = user =>
+					{
+						tree.SelectedNode = tree.Nodes["Radian Rules"].Nodes[0];
+						WhenShown(user);
+						Click(f, "_btn_EditCrit");
+					};
+					edit(l => ClickWhenConverted(l, "_btn_Cancel"));
+					cancelled = new[] { stored().LmtAngle1, stored().LmtAngleUnit };
+					edit(l => ClickWhenConverted(l, "_btn_OK"));
+					lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
+					edit(l => Click(l, "_btn_Cancel"));
+					lock (PlugInFixture.Messages) prompts = PlugInFixture.Messages.Cast<string>().Count(m => m.StartsWith("Units Mismatch"));
+					Click(f, "button1");
+				});
+				Assert.Equal(new[] { "0.5", "rad" }, cancelled);
+				Assert.Equal(0.5 * 180 / Math.PI, double.Parse(stored().LmtAngle1, System.Globalization.CultureInfo.InvariantCulture), 6);
+				Assert.Equal("deg", stored().LmtAngleUnit);
+				Assert.Equal(0, prompts);
+			}
+			finally
+			{
+				manager.SetCriticsManager(manager.GetCriticsManager().Where(c => c.Default).ToList());
+				manager.Read(saved, true);
+				manager.PersistCriteriaSet(string.Empty);
+			}
+		}
+
+		[Fact]
+		public void P2_ManageStabilityCriteriaShowsEachLimitUnderItsOwnCriterionWhenTwoShareADescription()
+		{
+			PlugInFixture.NewDocument();
+			var manager = CriteriaSetManager.Instance();
+			string saved = manager.ToXml();
+			try
+			{
+				// A user's set with two criteria both described "GZ", one limit each.
+				var set = new CriteriaSet("Twin Rules", false);
+				foreach (string angle in new[] { "20", "30" })
+					set.CreateCriteria(new AcquiredStability { Description = "GZ", Limits = new List<Limit> { new Limit { LmtAngle1 = angle, LmtOperator = ">=", LmtRequirement = "0.2" } } });
+				manager.GetCriticsManager().Add(set);
+				int[] limitsShown = null;
+				Drive(new ManageCriteriaForm(PritatiaPlugInData.Singleton), f =>
+				{
+					limitsShown = ((TreeView)Find(f, "_tree")).Nodes["Twin Rules"].Nodes.Cast<TreeNode>().Select(n => n.Nodes.Count).ToArray();
+					Click(f, "button1");
+				});
+				Assert.Equal(new[] { 1, 1 }, limitsShown);
+			}
+			finally
+			{
+				manager.SetCriticsManager(manager.GetCriticsManager().Where(c => c.Default).ToList());
+				manager.Read(saved, true);
+				manager.PersistCriteriaSet(string.Empty);
+			}
+		}
+
+		[Fact]
+		public void P2_OpeningTheSecondRowOfTheHydrostaticsReportShowsThatRow()
+		{
+			PlugInFixture.NewDocument();
+			var result = new StabilityResult("Design");
+			var heeled = new Hydrostatics();
+			result.Results.Add(new Hydrostatics());
+			result.Results.Add(heeled);
+			var sheet = new StabilityResultForm();
+			sheet.SetDataSource(result);
+			sheet.Show();
+			try
+			{
+				// The user double-clicks the second row of the hydrostatics table.
+				TabControl pages = sheet.Controls.OfType<ReportViewer>().Single().Controls.OfType<TabControl>().Single();
+				Func<string, DataGridView> table = title => pages.TabPages.Cast<TabPage>().Single(p => p.Text == title).Controls.OfType<DataGridView>().Single();
+				pages.SelectedTab = (TabPage)table("Pritatia_Stability_Hydrostatics").Parent;
+				Call(table("Pritatia_Stability_Hydrostatics"), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 1));
+				Assert.Same(heeled, ((System.Collections.IList)table("Pritatia_Stability_Hydrostatics #2").DataSource)[0]);
+			}
+			finally { sheet.Close(); }
+		}
+
+		[Fact]
 		public void P2_ManageHeelingArmsAddsABeamWindArmThatHeelsTheBoxByTheWindFormula()
 		{
 			PlugInFixture.NewDocument();
@@ -213,6 +363,37 @@ namespace Pritatia.Tests
 				double upright = 0.7238 * Math.Pow(25 * 1852.0 / 3600, 2) * 40 * 2 / 1e6;
 				Assert.Equal(upright, arm.Arm(0, 1e6), 9);
 				Assert.Equal(upright / 4, arm.Arm(60, 1e6), 9);
+			}
+			finally
+			{
+				manager.HeelingArms.Clear();
+				manager.Read(saved, true);
+				manager.PersistCriteriaSet(string.Empty);
+			}
+		}
+
+		[Fact]
+		public void P2_ManageHeelingArmsEditOfAConstantLiftingArmKeepsItConstant()
+		{
+			PlugInFixture.NewDocument();
+			var manager = CriteriaSetManager.Instance();
+			string saved = manager.ToXml();
+			try
+			{
+				// A held lifting arm (10 kN at 3 m reach, boom head 5 m up), constant over heel: Edit..., OK; then OK.
+				manager.HeelingArms.Clear();
+				manager.HeelingArms.Add(new heavy_lifting { Name = "Crane", Ht = HaType.lifting, Height = 5, Offset = 3, Weight = 10000, LongLoc = 0, Constant = 0 });
+				var form = new Pritatia.PlugIn.Ship.HeelingArmsForm();
+				WhenShown<Pritatia.PlugIn.Ship.HeelingArmsForm>(f =>
+				{
+					WhenShown<NewHeelingArmForm>(n => Click(n, "_btn_OK"));
+					((ListBox)Find(f, "_lbArms")).SelectedIndex = 0;
+					Click(f, "_btnEdit");
+					Click(f, "_btnOK");
+				});
+				Assert.Equal(DialogResult.OK, form.ShowDialog());
+				var arm = Assert.IsType<heavy_lifting>(manager.HeelingArms.Single());
+				Assert.Equal(0, arm.Constant);
 			}
 			finally
 			{
@@ -274,6 +455,20 @@ namespace Pritatia.Tests
 			report.Show();
 			try { Assert.Contains(report.Controls.OfType<ReportViewer>().Single().LocalReport.DataSources, s => s.Value is BindingSource b && b.Cast<object>().Contains(stix)); }
 			finally { report.Close(); }
+		}
+
+		/// <summary>Clicks the limits dialog's button once the dialog shows the first angle converted to the current units.</summary>
+		private static void ClickWhenConverted(LimitsForm form, string button)
+		{
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				if (Find(form, "_cmbAngle1").Text == "") return;
+				timer.Stop();
+				timer.Dispose();
+				Click(form, button);
+			};
+			timer.Start();
 		}
 
 		/// <summary>As the criteria commands do: each body without force models gets its self-weight and buoyancy.</summary>

@@ -180,21 +180,20 @@ namespace Pritatia.Forms
 				{
 					this._stabilityCritsBindingSource.DataSource = new List<StabilityCrit>();
 				}
-				// Parameters are set before the report path is chosen; all sixteen must be filled,
-				// since an unset array entry would pass null to SetParameters.
-				this._rptViewer.LocalReport.SetParameters(array);
 				string text2 = Pritatia.Utilities.OrcaManager.GetSettings().GetReportPath(OrcaReportType.IntactHydrostatics);
 				// A custom report file is used only when the settings flag it and the file exists;
-				// otherwise clearing ReportPath makes the viewer fall back to the embedded report
-				// definition.
+				// otherwise the embedded report definition is used.
 				if (Pritatia.Utilities.OrcaManager.GetSettings().HasCustomReport(OrcaReportType.IntactHydrostatics) && !string.IsNullOrEmpty(text2) && System.IO.File.Exists(text2))
 				{
 					this._rptViewer.LocalReport.ReportPath = text2;
 				}
 				else
 				{
-					this._rptViewer.LocalReport.ReportPath = string.Empty;
+					this._rptViewer.LocalReport.ReportEmbeddedResource = "Pritatia.IntactHydrostaticsReport.rdlc";
 				}
+				// Parameters are set after the report path is chosen; all sixteen must be filled,
+				// since an unset array entry would pass null to SetParameters.
+				this._rptViewer.LocalReport.SetParameters(array);
 				this._rptViewer.RefreshReport();
 			}
 			catch (Exception ex)
@@ -442,14 +441,14 @@ namespace Pritatia.Forms
 			try
 			{
 				LocalReport localReport = e.Report as LocalReport;
-				// Drillthrough data is only supplied while the main report has exactly one data
-				// source; with more sources registered this handler adds nothing.
-				if (localReport != null && this._rptViewer.LocalReport.DataSources.Count == 1)
+				// Drillthrough data is only supplied while the main report has a hydrostatics data
+				// source; without it this handler adds nothing.
+				if (localReport != null && this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"] != null)
 				{
 					ReportParameterInfo reportParameterInfo = localReport.GetParameters()["RowNumber"];
 					if (reportParameterInfo != null && reportParameterInfo.Values.Count == 1)
 					{
-						BindingSource bindingSource = this._rptViewer.LocalReport.DataSources[0].Value as BindingSource;
+						BindingSource bindingSource = this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"].Value as BindingSource;
 						// RowNumber is one-based: with RowNumber 3 and a binding source of 2
 						// items, 2 > 2 is false and no data is added; with 3 items, item index 2
 						// is used.
