@@ -143,6 +143,7 @@ namespace Pritatia.Tests
 				if (form == null) return;
 				timer.Stop();
 				timer.Dispose();
+				KeepFromFinalizer(form);
 				user(form);
 			};
 			timer.Start();
@@ -238,10 +239,23 @@ namespace Pritatia.Tests
 					FieldInfo body = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
 					if (body != null) text += "\n" + body.GetValue(form);
 					lock (Messages) Messages.Add(text);
+					KeepFromFinalizer(form);
 					form.Close();
 				}
 			};
 			answerTimer.Start();
+		}
+
+		/// <summary>
+		/// Leaves a dialog shown over another form, and that form, out of finalization: the program does
+		/// not dispose such dialogs, and Mono's finalizer would lay the owner out after its fonts are
+		/// gone, which ends the run with an error after every test has passed.
+		/// </summary>
+		private static void KeepFromFinalizer(Form form)
+		{
+			if (form.Owner == null) return;
+			GC.SuppressFinalize(form);
+			GC.SuppressFinalize(form.Owner);
 		}
 	}
 
