@@ -258,9 +258,7 @@ namespace Pritatia
             ValidateCriterion();
             if (!ValidateLimit()) return;
 
-            // The second angle may only be empty when the modifier is At.
-            if (m_limit.LmtAngle1 == "" || (m_limit.LmtAngle2 == "" && m_limit.LmtModifier != LimitMod.At) ||
-                m_limit.LmtOperator == "" || m_limit.LmtRequirement == "")
+            if (!IsLimitComplete())
             {
                 errorProvider.SetError(_btnAddLimit, "Limit Definition Incomplete");
                 return;
@@ -330,9 +328,7 @@ namespace Pritatia
                 if (!ValidateLimit())
                     return;
 
-                // The second angle may only be empty when the modifier is At.
-                if (m_limit.LmtAngle1 == "" || (m_limit.LmtAngle2 == "" && m_limit.LmtModifier != LimitMod.At) ||
-                    m_limit.LmtOperator == "" || m_limit.LmtRequirement == "")
+                if (!IsLimitComplete())
                 {
                     errorProvider.SetError(_btnEditLimit, "Limit Definition Incomplete");
                     return;
@@ -650,6 +646,16 @@ namespace Pritatia
         #endregion
 
         #region Complementary Methods
+        /// <summary>
+        /// Whether every part of m_limit is filled; the second angle may only be empty when the
+        /// modifier is At.
+        /// </summary>
+        private bool IsLimitComplete()
+        {
+            return m_limit.LmtAngle1 != "" && (m_limit.LmtAngle2 != "" || m_limit.LmtModifier == LimitMod.At) &&
+                m_limit.LmtOperator != "" && m_limit.LmtRequirement != "";
+        }
+
         /// <summary>
         /// Checks the limit controls and, if all pass, copies them into m_limit. Angles and
         /// requirement may be expressions; each token between the separators must be a number in

@@ -443,12 +443,13 @@ namespace Pritatia.Forms
 				LocalReport localReport = e.Report as LocalReport;
 				// Drillthrough data is only supplied while the main report has a hydrostatics data
 				// source; without it this handler adds nothing.
-				if (localReport != null && this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"] != null)
+				ReportDataSource hydrostatics = this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"];
+				if (localReport != null && hydrostatics != null)
 				{
 					ReportParameterInfo reportParameterInfo = localReport.GetParameters()["RowNumber"];
 					if (reportParameterInfo != null && reportParameterInfo.Values.Count == 1)
 					{
-						BindingSource bindingSource = this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"].Value as BindingSource;
+						BindingSource bindingSource = hydrostatics.Value as BindingSource;
 						// RowNumber is one-based: with RowNumber 3 and a binding source of 2
 						// items, 2 > 2 is false and no data is added; with 3 items, item index 2
 						// is used.
