@@ -14,14 +14,14 @@ using Xunit;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P3, P4, P6, P7 and P8. Each of these commands checks its own licence module first, and that check
+	/// Each of these commands checks its own licence module first, and that check
 	/// refuses here; the other tests run what the command does once its check has passed, through the
 	/// same 019 code it calls, on the set-up of <see cref="PlugInFixture"/>.
 	/// </summary>
 	public class AnalysisDesignCostExportTests
 	{
 		[Fact]
-		public void P4_WigleyHullFollowsTheWigleyFormulaWithinItsExtents()
+		public void WigleyHullFollowsTheWigleyFormulaWithinItsExtents()
 		{
 			// OrcaCreateWigley past its check: the form's defaults L 64, B 16, T 8, D 16, 20 divisions.
 			const double L = 64, B = 16, T = 8, D = 16;
@@ -52,7 +52,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P6_InsertNetAddsARowAndKeepsTheSurfaceShape()
+		public void InsertNetAddsARowAndKeepsTheSurfaceShape()
 		{
 			// OrcaInsertNet past its check: a bicubic 4 x 5 net, a row inserted at u = 0.37.
 			var surface = new OnNurbsSurface(3, false, 4, 4, 4, 5);
@@ -70,7 +70,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P7_StockMaterialOnACurveWeighsDensityTimesLengthWithAWeightPointAndItsAssignmentUndoes()
+		public void StockMaterialOnACurveWeighsDensityTimesLengthWithAWeightPointAndItsAssignmentUndoes()
 		{
 			PlugInFixture.NewDocument();
 			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
@@ -126,7 +126,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P7_ExportedStockMaterialLibraryMergesByIdAndIsSaved()
+		public void ExportedStockMaterialLibraryMergesByIdAndIsSaved()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "p7-" + Guid.NewGuid().ToString("N"));
 			OrcaStockMaterialManager user = OrcaStockMaterialManager.Singleton;
@@ -170,7 +170,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P8_ExportCurvesWritesEachCurveAsAPolylineInMillimetres()
+		public void ExportCurvesWritesEachCurveAsAPolylineInMillimetres()
 		{
 			PlugInFixture.NewDocument();
 			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
@@ -198,7 +198,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P8_ExportMeshesWritesQuadPanelsAndRefusesTriangles()
+		public void ExportMeshesWritesQuadPanelsAndRefusesTriangles()
 		{
 			// OrcaExportMeshes past its check: two meshes picked by their typed ids and Enter, converted
 			// and written as GEO panels.
@@ -238,7 +238,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_HoltropAnalysisOfAHullWithinTheMethodsRange()
+		public void HoltropAnalysisOfAHullWithinTheMethodsRange()
 		{
 			PlugInFixture.Start();
 			// OrcaHoltropAnalysis past its check, scripted: L 100, B 16, T 6 m, volume 6000 m3, Ax 0.98 B T.

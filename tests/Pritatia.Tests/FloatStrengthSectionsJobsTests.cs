@@ -21,7 +21,7 @@ using static Pritatia.Tests.PlugInFixture;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P2 float plane, stability simulation, longitudinal strength and real-time bars; P5 sections
+	/// Float plane, stability simulation, longitudinal strength and real-time bars; sections
 	/// recompute, show section and lines drawing. Each command checks its licence module first and
 	/// that check refuses here, so these run what the command does past it, on a 10 x 4 x 3 box.
 	/// </summary>
@@ -68,7 +68,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_FloatPlaneFromTwoFreeboardsIsTangentToBothAndTrimmedByTheirDifference()
+		public void FloatPlaneFromTwoFreeboardsIsTangentToBothAndTrimmedByTheirDifference()
 		{
 			// OrcaCreateFloatPlane past its check: the getter on the model extents and tolerance,
 			// freeboards of 1 at the stern and 2 at the bow measured from the deck, then the brep added.
@@ -89,7 +89,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_PlayingTheDesignSimulationGivesTheBoxHydrostatics()
+		public void PlayingTheDesignSimulationGivesTheBoxHydrostatics()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -125,7 +125,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_RealTimeBarsShowTheDesignHydrostaticsAndSectionAreasOfAChangedHull()
+		public void RealTimeBarsShowTheDesignHydrostaticsAndSectionAreasOfAChangedHull()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -169,7 +169,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_SectionAreaBarTakesShowCentersTwiceBeforeAnyResult()
+		public void SectionAreaBarTakesShowCentersTwiceBeforeAnyResult()
 		{
 			PlugInFixture.NewDocument();
 			// The bar before a result reached it: Show Centers from its context menu (off), then again (on).
@@ -185,7 +185,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_LongitudinalStrengthOfABoxLoadedAmidshipsGivesTheHandShearAndBending()
+		public void LongitudinalStrengthOfABoxLoadedAmidshipsGivesTheHandShearAndBending()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 12, 5, 4);
@@ -275,7 +275,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P5_LinesDrawingDrawsEachStationInThePlanProfileAndBodyViews()
+		public void LinesDrawingDrawsEachStationInThePlanProfileAndBodyViews()
 		{
 			OnDrawnStations((doc, box, data, mdoc) =>
 			{
@@ -374,7 +374,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P5_SectionsRecomputeRedrawsTheStationOfAWidenedHull()
+		public void SectionsRecomputeRedrawsTheStationOfAWidenedHull()
 		{
 			OnDrawnStations((doc, box, data, mdoc) =>
 			{
@@ -400,7 +400,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P5_ShowSectionTogglesOnEnterAndTakesTheTypedChoice()
+		public void ShowSectionTogglesOnEnterAndTakesTheTypedChoice()
 		{
 			PlugInFixture.NewDocument();
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;

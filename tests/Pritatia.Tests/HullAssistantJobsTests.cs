@@ -18,7 +18,7 @@ using static Pritatia.Tests.PlugInFixture;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P4 hull design past each command's own licence check: the prompt values or the driven
+	/// Hull design past each command's own licence check: the prompt values or the driven
 	/// form, then the assistant, then the objects added to the document as the command adds them.
 	/// </summary>
 	public class HullAssistantJobsTests
@@ -58,7 +58,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_HullAssistantLibraryEditsTheSailboatAndItsStarboardHalfLandsInTheDocument()
+		public void HullAssistantLibraryEditsTheSailboatAndItsStarboardHalfLandsInTheDocument()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			// As OrcaHullAssistant: the library lists the built-in assistants marked "* "; Edit opens
@@ -97,7 +97,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_PlaningFormKeepsTheVerticalChineOfTheAssistantItOpens()
+		public void PlaningFormKeepsTheVerticalChineOfTheAssistantItOpens()
 		{
 			// OrcaHullAssistant keeps its planing form: a first edit turns on the hull preview,
 			// picks the transverse chine and turns mid deadrise off; the built-in planing
@@ -126,7 +126,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_SailboatPromptValuesReachTheAssistantIncludingItsNetSize()
+		public void SailboatPromptValuesReachTheAssistantIncludingItsNetSize()
 		{
 			// As -OrcaCreateSailboat: the fields start from the assistant's defaults, the prompt sets
 			// them, then they go back to the assistant through the command's Parameters.
@@ -155,7 +155,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_ShipHullFillsItsPrincipalDimensionsWithSymmetricHalvesAndBulb()
+		public void ShipHullFillsItsPrincipalDimensionsWithSymmetricHalvesAndBulb()
 		{
 			// As -OrcaCreateShipHull: the prompt's values through the command's Parameters, then All.
 			RhinoDoc doc = PlugInFixture.NewDocument();
@@ -187,7 +187,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_LiftingStrakeUnderAVBottomHasItsWidthAndMeetsTheHull()
+		public void LiftingStrakeUnderAVBottomHasItsWidthAndMeetsTheHull()
 		{
 			// As OrcaCreateStrake: a guide line on a 20 deg deadrise bottom, the strake getter's
 			// preview (drawn by the host as the pointer moves), then the command's surfaces, joined
@@ -254,7 +254,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_LiftingStrakeAftPointPastTheGuideEndKeepsTheLastStrake()
+		public void LiftingStrakeAftPointPastTheGuideEndKeepsTheLastStrake()
 		{
 			// OrcaCreateStrake's AftPoint with the pointer beyond the guide's end: nothing is left to
 			// trim there, so the preview keeps the whole guide as the strake.
@@ -270,7 +270,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_DevHullApexTypedOnACommaLocaleIsReadAsTheBoxesShowIt()
+		public void DevHullApexTypedOnACommaLocaleIsReadAsTheBoxesShowIt()
 		{
 			// The hull assistant's apex boxes show and read numbers in the plug-in's (invariant)
 			// culture; a user whose Windows locale uses a decimal comma types 2.5 and leaves the box.
@@ -291,7 +291,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_PlateFormBuildsTheRectangleOfItsCornersNamedAsTyped()
+		public void PlateFormBuildsTheRectangleOfItsCornersNamedAsTyped()
 		{
 			// As OrcaCreatePlate: the modeless form's corners and name, OK, then its plate flipped
 			// and added under that name.
@@ -326,7 +326,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_InsertChineCreasesTheHullAlongItsLengthWithoutChangingItsShape()
+		public void InsertChineCreasesTheHullAlongItsLengthWithoutChangingItsShape()
 		{
 			// As -OrcaInsertChine on the sailboat's hull: Direction=V at 0.5, a knot of full
 			// multiplicity inserted, the object replaced by the creased surface.
@@ -356,7 +356,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_BoatGeometrySectionsOfTheNewShipAreItsStationsAndWaterline()
+		public void BoatGeometrySectionsOfTheNewShipAreItsStationsAndWaterline()
 		{
 			// What OrcaHullAssistant does when the form asks for sections: the form's section list of
 			// the created hull, its objects, then the cuts drawn into the document.

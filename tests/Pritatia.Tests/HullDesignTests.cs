@@ -7,7 +7,7 @@ using Xunit;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P4 hull design: the typed commands refuse behind their own licence check, so these run what
+	/// Hull design: the typed commands refuse behind their own licence check, so these run what
 	/// each command does after it (assistant.Parameters = the prompt values, then CalcGeometry).
 	/// </summary>
 	public class HullDesignTests
@@ -27,7 +27,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_PlaningHullFillsTheBoxOfItsPrincipalDimensions()
+		public void PlaningHullFillsTheBoxOfItsPrincipalDimensions()
 		{
 			// As OrcaCreatePlaningHull: defaults, the prompt's values, then CurvesAndSurfaces.
 			PlaningHullAssistant assistant = new PlaningHullAssistant();
@@ -48,7 +48,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_RIBTubeRestsOnTheSheerAndStandsOutByItsRadius()
+		public void RIBTubeRestsOnTheSheerAndStandsOutByItsRadius()
 		{
 			// As OrcaCreateRIB: the assistant gets the prompt's values, then GeometryOutputType.All.
 			RIBAssistant assistant = new RIBAssistant();
@@ -75,7 +75,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P4_FoilSpansDownFromItsRootWithSweptTipAndRefusesAZeroSpan()
+		public void FoilSpansDownFromItsRootWithSweptTipAndRefusesAZeroSpan()
 		{
 			// As OrcaCreateFoil on OK: the form's values, then CalcGeometry along the x axis.
 			FoilAssistant foil = new FoilAssistant();

@@ -16,13 +16,13 @@ namespace Pritatia.Tests
 	public class ModelPersistenceTests
 	{
 		[Fact]
-		public void P3_DesignSimulationPlaysAfterTheModelIsSavedAndReadBack()
+		public void DesignSimulationPlaysAfterTheModelIsSavedAndReadBack()
 		{
 			Guid id = PlugInFixture.AddBox(PlugInFixture.NewDocument(), 10, 4, 3);
 			IRhinoObject box = RhUtil.RhinoApp().ActiveDoc().LookupObject(id);
 			OrcaManager m = OrcaManager.Singleton;
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
-			// OrcaDefineDesignSimulation past its check (as the P3 test does), then a save and a file open.
+			// OrcaDefineDesignSimulation past its check (as the design simulation test does), then a save and a file open.
 			IStabilitySimulation before = PlugInFixture.DefineDesignByWeight(box, 60, 4, 3);
 			before.PlaySynchronously();
 			System.IO.MemoryStream file = new System.IO.MemoryStream();

@@ -20,14 +20,14 @@ using static Pritatia.Tests.PlugInFixture;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P3 resistance and CFD jobs. Each command checks the "Resistance and Powering" (or "Intact
+	/// Resistance and CFD commands. Each command checks the "Resistance and Powering" (or "Intact
 	/// Stability") module first and that check refuses here, so each test runs what the command does
 	/// once its check has passed, through the same 019 classes (the CFD rendered view has no check).
 	/// </summary>
 	public class ResistanceCfdJobsTests
 	{
 		[Fact]
-		public void P3_PlaningAnalysisFollowsSavitskysEquationsAtOneSpeed()
+		public void PlaningAnalysisFollowsSavitskysEquationsAtOneSpeed()
 		{
 			PlugInFixture.NewDocument();
 			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
@@ -81,7 +81,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_PlaningAnalysisBalancesTheFrictionalDragMomentOfAHighCentreOfGravity()
+		public void PlaningAnalysisBalancesTheFrictionalDragMomentOfAHighCentreOfGravity()
 		{
 			PlugInFixture.NewDocument();
 			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
@@ -137,7 +137,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_HoltropAnalysisFormPredictsTheExampleShipOfHoltropAndMennen()
+		public void HoltropAnalysisFormPredictsTheExampleShipOfHoltropAndMennen()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			IRhinoObject hull = RhUtil.RhinoApp().ActiveDoc().LookupObject(PlugInFixture.AddBox(doc, 10, 4, 3));
@@ -178,7 +178,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_DefineDesignSimulationMakesTheDesignConditionOfTheSelectedHull()
+		public void DefineDesignSimulationMakesTheDesignConditionOfTheSelectedHull()
 		{
 			Guid id = PlugInFixture.AddBox(PlugInFixture.NewDocument(), 10, 4, 3);
 			IRhinoObject box = RhUtil.RhinoApp().ActiveDoc().LookupObject(id);
@@ -200,7 +200,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_DesignConditionOfTheWigleyMeshFloatsItAtItsDraft()
+		public void DesignConditionOfTheWigleyMeshFloatsItAtItsDraft()
 		{
 			// OrcaCreateWigley past its check: L 100, B 10, T 6.25, D 10 with 24 divisions, the
 			// mesh added as the command adds it.
@@ -258,7 +258,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_HoltropAnalysisDerivesTheTransomAndSquareBowOfABox()
+		public void HoltropAnalysisDerivesTheTransomAndSquareBowOfABox()
 		{
 			// OrcaHoltropAnalysis past its check on a 12 x 5 box floating level at 1.4 m (84 m3, G over
 			// B): its midship section and its transom are both 5 x 1.4 m, its bow meets the water square on.
@@ -278,7 +278,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_CfdReportAveragesTheLastRowsOfEachResultTable()
+		public void CfdReportAveragesTheLastRowsOfEachResultTable()
 		{
 			PlugInFixture.Start();
 			string folder = Path.Combine(Path.GetTempPath(), "p3-cfd-" + Guid.NewGuid().ToString("N"));
@@ -311,7 +311,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_NavCadAnalysisFloatsTheBoxByItsWeightAndWritesTheHullAndScript()
+		public void NavCadAnalysisFloatsTheBoxByItsWeightAndWritesTheHullAndScript()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 10, 4, 3)) };
@@ -372,7 +372,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_SimericsAnalysisFormWritesTheCfdProjectOfTheBox()
+		public void SimericsAnalysisFormWritesTheCfdProjectOfTheBox()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			var bodies = new List<Rhino.DocObjects.RhinoObject> { doc.Objects.Find(PlugInFixture.AddBox(doc, 12, 5, 4)) };
@@ -474,7 +474,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_SimericsPropulsorPanelTakesItsLocationAndGivesBackItsAngles()
+		public void SimericsPropulsorPanelTakesItsLocationAndGivesBackItsAngles()
 		{
 			// OrcaSimericsAnalysis past its check, in a culture with a comma decimal, for a nominal
 			// analysis: a propulsor is added, the first value of its shown location and its shaft
@@ -520,7 +520,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_PreviewMeshFlagsTheFacesPastTheCutoffTheFormSets()
+		public void PreviewMeshFlagsTheFacesPastTheCutoffTheFormSets()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			var body = doc.Objects.Find(PlugInFixture.AddBox(doc, 10, 4, 3));
@@ -556,7 +556,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P3_CfdRenderedViewAddsTheWaterOnceAndSinksAndTrimsTheHullByTheProject()
+		public void CfdRenderedViewAddsTheWaterOnceAndSinksAndTrimsTheHullByTheProject()
 		{
 			string water = InstallWaterMaterial(), project = Path.Combine(Path.GetTempPath(), "p3-" + Guid.NewGuid().ToString("N") + ".spro");
 			File.WriteAllText(project, "<CfdProject><UpDirection x=\"0\" y=\"0\" z=\"1\" /><ForwardDirection x=\"1\" y=\"0\" z=\"0\" />" +

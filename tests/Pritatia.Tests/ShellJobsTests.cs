@@ -16,13 +16,13 @@ using static Pritatia.Tests.PlugInFixture;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P1 load and shell: the licence and about commands run as typed; the others past their own
+	/// Load and shell: the licence and about commands run as typed; the others past their own
 	/// licence check, doing what each command does after it (forms driven as a user would).
 	/// </summary>
 	public class ShellJobsTests
 	{
 		[Fact]
-		public void P1_LicenseDialogShowsTheRefusalAndAScriptedForceUpdateFails()
+		public void LicenseDialogShowsTheRefusalAndAScriptedForceUpdateFails()
 		{
 			PlugInFixture.NewDocument();
 			Assert.True(PlugInFixture.Run("OrcaLicense Enter"));
@@ -35,7 +35,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_AboutShowsNameVersionAndNoLicence()
+		public void AboutShowsNameVersionAndNoLicence()
 		{
 			PlugInFixture.NewDocument();
 			string title = null, status = null;
@@ -46,7 +46,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_PropertiesFormAppliesTitleOwnFluidDensityAndGravity()
+		public void PropertiesFormAppliesTitleOwnFluidDensityAndGravity()
 		{
 			// What OrcaProperties does interactively past its check: the settings form, then on OK
 			// the document is regenerated and marked modified.
@@ -81,7 +81,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_UnitsPreferencesChooseFeetForTheCustomSystem()
+		public void UnitsPreferencesChooseFeetForTheCustomSystem()
 		{
 			// Units... on the settings form opens the units preferences; the custom system with feet
 			// for length is chosen and both forms are closed with OK.
@@ -114,7 +114,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_ShowTreeShowsTheDockBarWithTheLayersAndTheirObjects()
+		public void ShowTreeShowsTheDockBarWithTheLayersAndTheirObjects()
 		{
 			// What OrcaShowTree does past its check when asked to show the tree.
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
@@ -136,7 +136,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_LayoutCachesTheModelViewsAndRestoresThem()
+		public void LayoutCachesTheModelViewsAndRestoresThem()
 		{
 			// OrcaLayout past its check: Cache copies the model viewports; once the views have changed,
 			// Restore closes them and puts the cached ones back.
@@ -158,7 +158,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_ViewportsNameTheFourViewsByRoleWithTheShipsPlanes()
+		public void ViewportsNameTheFourViewsByRoleWithTheShipsPlanes()
 		{
 			// OrcaViewports past its check: the four-view layout, then each model view takes its role
 			// from its projection and plane, with the role's name, projection and plane of the ship's
@@ -183,7 +183,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_ResetProductModelIdKeepsTheModelAndItsStudies()
+		public void ResetProductModelIdKeepsTheModelAndItsStudies()
 		{
 			// A scripted OrcaResetProductModelId past its check resets at once: the model's database
 			// (and so every moniker) gets a new Guid, the studies and their concepts stay, and the
@@ -223,7 +223,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_PointsOfInterestFormAddsAPickedPoint()
+		public void PointsOfInterestFormAddsAPickedPoint()
 		{
 			// What OrcaPointsOfInterest does interactively past its check: Place closes the form with
 			// Retry, the picked point is added, the form shows again and OK replaces the stored list.
@@ -257,7 +257,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_PointsOfInterestFormCancelKeepsTheStoredCoordinates()
+		public void PointsOfInterestFormCancelKeepsTheStoredCoordinates()
 		{
 			// OrcaPointsOfInterest interactively: X of a stored point is edited in the grid, then
 			// Cancel; the command keeps the stored list, which must still hold the point as it was.
@@ -288,7 +288,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_ScriptingObjectGivesTheShipAxes()
+		public void ScriptingObjectGivesTheShipAxes()
 		{
 			OrcaScriptData script = (OrcaScriptData)PlugInFixture.Start().GetPlugInObject();
 			// Bow along +x, up +z: starboard is -y.

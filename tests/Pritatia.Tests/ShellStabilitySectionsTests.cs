@@ -15,7 +15,7 @@ namespace Pritatia.Tests
 	public class ShellStabilitySectionsTests
 	{
 		[Fact]
-		public void P1_LoadIsRefusedThenBehindTheCheckTheModelAndCommandsAreSetUp()
+		public void LoadIsRefusedThenBehindTheCheckTheModelAndCommandsAreSetUp()
 		{
 			Assert.Equal(LoadReturnCode.ErrorShowDialog, PlugInFixture.LoadResult);
 			Assert.Contains(PlugInFixture.LoadMessages, m => m.StartsWith("No MisaDex license found.") && m.Contains("not currently authorized to load"));
@@ -29,7 +29,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_AGatedCommandKeepsItsOwnLicenceCheckAndLeavesTheDocumentAlone()
+		public void AGatedCommandKeepsItsOwnLicenceCheckAndLeavesTheDocumentAlone()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -40,7 +40,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P1_HelpContentsWithoutTheHelpFileSaysSo()
+		public void HelpContentsWithoutTheHelpFileSaysSo()
 		{
 			PlugInFixture.NewDocument();
 			lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
@@ -49,7 +49,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_CrossCurvesOfABoxAtOneMetreDraftGiveItsHydrostaticsAndRightingArm()
+		public void CrossCurvesOfABoxAtOneMetreDraftGiveItsHydrostaticsAndRightingArm()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -71,7 +71,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_CrossCurvesWithTheHeelAnglesClearedWriteTheWholeCsv()
+		public void CrossCurvesWithTheHeelAnglesClearedWriteTheWholeCsv()
 		{
 			RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -85,7 +85,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P5_AStationButtockAndWaterlineOfTheBoxAreDrawnAsItsClosedSections()
+		public void AStationButtockAndWaterlineOfTheBoxAreDrawnAsItsClosedSections()
 		{
 			// What OrcaSections does past its own licence check: the picked hull, the per-type settings,
 			// the typed station at x = 5, buttock at y = 1 and waterline at z = 1 into the section list,
@@ -128,7 +128,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P5_EditPlaneSetsTheStationAndWaterplaneConstructionPlanes()
+		public void EditPlaneSetsTheStationAndWaterplaneConstructionPlanes()
 		{
 			PlugInFixture.NewDocument();
 			Assert.True(PlugInFixture.Run("OrcaEditPlane Station"));

@@ -16,14 +16,14 @@ using static Pritatia.Tests.PlugInFixture;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P2 hydrostatics and stability. Each command checks its own licence module first, and that
+	/// Hydrostatics and stability. Each command checks its own licence module first, and that
 	/// check refuses here; the tests run what the command does once its check has passed, through
 	/// the same 019 classes in the same order, driving the forms it opens as a user would.
 	/// </summary>
 	public class StabilityJobsTests
 	{
 		[Fact]
-		public void P2_HydrostaticsOfABoxAtOneAndAHalfMetresSinkageGiveItsHandValuesInTheReport()
+		public void HydrostaticsOfABoxAtOneAndAHalfMetresSinkageGiveItsHandValuesInTheReport()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -70,7 +70,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_CustomConditionsFilledAgainWarnOnceForARowLeftWithoutAName()
+		public void CustomConditionsFilledAgainWarnOnceForARowLeftWithoutAName()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -96,7 +96,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_HydrostaticsPreflightOfTheBoxRunsOnlyTheChecksLeftTicked()
+		public void HydrostaticsPreflightOfTheBoxRunsOnlyTheChecksLeftTicked()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -121,7 +121,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_StabilityCriteriaOnTheBoxGzCurveGiveTheWallSidedGzAndGm()
+		public void StabilityCriteriaOnTheBoxGzCurveGiveTheWallSidedGzAndGm()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
@@ -182,7 +182,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_ManageStabilityCriteriaAddsASetWithAGzLimitThatIsSavedAndReadBack()
+		public void ManageStabilityCriteriaAddsASetWithAGzLimitThatIsSavedAndReadBack()
 		{
 			PlugInFixture.NewDocument();
 			var manager = CriteriaSetManager.Instance();
@@ -232,7 +232,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_ACriterionDefinedInRadiansIsConvertedOnlyWhenSavedAndThenOnlyOnce()
+		public void ACriterionDefinedInRadiansIsConvertedOnlyWhenSavedAndThenOnlyOnce()
 		{
 			PlugInFixture.NewDocument();
 			var manager = CriteriaSetManager.Instance();
@@ -279,7 +279,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_ManageStabilityCriteriaShowsEachLimitUnderItsOwnCriterionWhenTwoShareADescription()
+		public void ManageStabilityCriteriaShowsEachLimitUnderItsOwnCriterionWhenTwoShareADescription()
 		{
 			PlugInFixture.NewDocument();
 			var manager = CriteriaSetManager.Instance();
@@ -308,7 +308,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_OpeningTheSecondRowOfTheHydrostaticsReportShowsThatRow()
+		public void OpeningTheSecondRowOfTheHydrostaticsReportShowsThatRow()
 		{
 			PlugInFixture.NewDocument();
 			var result = new StabilityResult("Design");
@@ -331,7 +331,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_ManageHeelingArmsAddsABeamWindArmThatHeelsTheBoxByTheWindFormula()
+		public void ManageHeelingArmsAddsABeamWindArmThatHeelsTheBoxByTheWindFormula()
 		{
 			PlugInFixture.NewDocument();
 			var manager = CriteriaSetManager.Instance();
@@ -373,7 +373,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_ManageHeelingArmsEditOfAConstantLiftingArmKeepsItConstant()
+		public void ManageHeelingArmsEditOfAConstantLiftingArmKeepsItConstant()
 		{
 			PlugInFixture.NewDocument();
 			var manager = CriteriaSetManager.Instance();
@@ -404,7 +404,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P2_StixCriteriaOfTheHalfImmersedBoxGiveItsRightingArmValuesInTheReport()
+		public void StixCriteriaOfTheHalfImmersedBoxGiveItsRightingArmValuesInTheReport()
 		{
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
 			Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);

@@ -16,7 +16,7 @@ using static Pritatia.Tests.PlugInFixture;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P6 surface editing. Each command checks its Hull Form Modeling licence first, and that check
+	/// Surface editing. Each command checks its Hull Form Modeling licence first, and that check
 	/// refuses here; the tests run what the command does once its check has passed, with the same 019
 	/// classes in the same order, on a document holding a NURBS surface and on the typed answers the
 	/// command's prompts take.
@@ -46,7 +46,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P6_RemoveNetDropsThePickedRowKeepsTheEdgesAndStaysNearTheSurface()
+		public void RemoveNetDropsThePickedRowKeepsTheEdgesAndStaysNearTheSurface()
 		{
 			// OrcaRemoveNet past its check: on a 4 x 6 net the user picks the surface at v = 1, on the
 			// Greville line of control point row v = 2, and RunCommand removes that row (direction V).
@@ -123,7 +123,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P6_PointsOnTurnsOnASurfacesControlPointsAndRefusesAPolysurface()
+		public void PointsOnTurnsOnASurfacesControlPointsAndRefusesAPolysurface()
 		{
 			// OrcaPointsOn past its check, on a surface and a box (a polysurface) picked together.
 			MRhinoObject surface = AddSurface(4, 5, (i, j) => new On3dPoint(i, j, 0.1 * i * j));
@@ -156,7 +156,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P6_StraightenPointsPutsTheAutoSelectedControlPointsOnTheReferenceLine()
+		public void StraightenPointsPutsTheAutoSelectedControlPointsOnTheReferenceLine()
 		{
 			// OrcaStraightenPoints past its check: grips (0, 1) and (4, 1) of a 5 x 4 net as the reference
 			// line, AutoSelect for the grips between them, closest-point projection (a number typed).
@@ -198,7 +198,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P6_WrapCornerMovesTheDiagonalControlPointIntoTheCornerPlane()
+		public void WrapCornerMovesTheDiagonalControlPointIntoTheCornerPlane()
 		{
 			// OrcaWrapCorner past its check: the surface picked by its id, then a point near its corner CV (3, 4).
 			MRhinoObject ro = AddSurface(4, 5, (i, j) => new On3dPoint(i * 2.0, j * 1.5, 0.2 * i * i + 0.1 * j * j + 0.3 * i * j));
@@ -222,7 +222,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P6_MoveShowsTheMoveBarAndMovesTheSelectedSurfaceByTheTypedOffset()
+		public void MoveShowsTheMoveBarAndMovesTheSelectedSurfaceByTheTypedOffset()
 		{
 			// OrcaMove past its check: Enter at its Visibility prompt toggles the hidden bar on.
 			MRhinoObject ro = AddSurface(4, 4, (i, j) => new On3dPoint(i, j, 0.5 * i));

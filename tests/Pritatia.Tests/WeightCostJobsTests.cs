@@ -16,7 +16,7 @@ using static Pritatia.Tests.PlugInFixture;
 namespace Pritatia.Tests
 {
 	/// <summary>
-	/// P7 weight and cost commands. Each checks the "Weight and Cost" licence module first, and that
+	/// Weight and cost commands. Each checks the "Weight and Cost" licence module first, and that
 	/// check refuses here; these tests run what the command does once its check has passed, through
 	/// the same 019 classes and the forms it opens (driven as a user would), on the set-up of
 	/// <see cref="PlugInFixture"/>. Weights are shown in the SI display unit t (1000 kg force).
@@ -24,7 +24,7 @@ namespace Pritatia.Tests
 	public class WeightCostJobsTests
 	{
 		[Fact]
-		public void P7_CreateWeightCostPointFromItsDialogPlacesAndWeighsTheItem()
+		public void CreateWeightCostPointFromItsDialogPlacesAndWeighsTheItem()
 		{
 			PlugInFixture.NewDocument();
 			var dialog = new PointComponentForm();
@@ -53,7 +53,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P7_ManageWeightCostShowsTotalsAndDisablingAnItemTakesItOut()
+		public void ManageWeightCostShowsTotalsAndDisablingAnItemTakesItOut()
 		{
 			PlugInFixture.NewDocument();
 			OrcaWeightCostComponent engine = AddPoint("Engine", 12, 0.5, 1.5, 2, 1500, 300);
@@ -81,7 +81,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P7_SelWeightCostSelectsTheObjectsOfTheChosenItems()
+		public void SelWeightCostSelectsTheObjectsOfTheChosenItems()
 		{
 			PlugInFixture.NewDocument();
 			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
@@ -112,7 +112,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P7_ReportWeightAndCostTotalsOfTwoWeightPoints()
+		public void ReportWeightAndCostTotalsOfTwoWeightPoints()
 		{
 			PlugInFixture.NewDocument();
 			AddPoint("Engine", 12, 0.5, 1.5, 2, 1500, 300);
@@ -152,7 +152,7 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
-		public void P7_ManageStockMaterialsAddsEditsAndDeletesThenSavesTheLibrary()
+		public void ManageStockMaterialsAddsEditsAndDeletesThenSavesTheLibrary()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "p7-stock-" + Guid.NewGuid().ToString("N") + ".xml");
 			OrcaStockMaterialManager user = OrcaStockMaterialManager.Singleton;
