@@ -114,9 +114,9 @@ namespace FenleLio.Graphics3d
         public void MatrixMultiply(Matrix4f m1, Matrix4f m2) 
         {
             float[] fd = new float[16];
-            float num = 0.0f;
+            float sum = 0.0f;
 
-            int num3 = 0;
+            int index = 0;
 
             for (int i = 0; i <= 3; i++) 
             {
@@ -124,23 +124,23 @@ namespace FenleLio.Graphics3d
                 {
                     for (int k = 0; k <= 3; k++) 
                     {
-                        num = num + m1.M[i, k] * m2.M[k, j];
+                        sum = sum + m1.M[i, k] * m2.M[k, j];
                     }
 
-                    fd[num3] = num;
-                    num = 0.0f;
-                    num3++;
+                    fd[index] = sum;
+                    sum = 0.0f;
+                    index++;
                 }
             }
 
-            num3 = 0;
+            index = 0;
 
             for (int n = 0; n <= 3; n++) 
             {
-                for (int num5 = 0; num5 <= 3; num5++) 
+                for (int j = 0; j <= 3; j++) 
                 {
-                    m1.M[n, num5] = fd[num3];
-                    num3++;
+                    m1.M[n, j] = fd[index];
+                    index++;
                 }
             }
         }
