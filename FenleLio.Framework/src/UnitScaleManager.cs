@@ -628,9 +628,9 @@ namespace FenleLio.Framework
         /// </summary>
         /// <param name="dimensionName"></param>
         /// <param name="siValue"></param>
-        /// <param name="num"></param>
+        /// <param name="value"></param>
         /// <returns></returns>
-        public UnitDefinition SelectUnitDefinition(string dimensionName, double siValue, out double num)
+        public UnitDefinition SelectUnitDefinition(string dimensionName, double siValue, out double value)
         {
             UnitDimensionCollection collection = _unitDimensionCollections[dimensionName];
             UnitDefinition definition = collection.GetPreferredDimension(_defaultSystemName);
@@ -698,7 +698,7 @@ namespace FenleLio.Framework
             }
             // The returned number is always expressed in the unit that is returned, so the two
             // stay consistent.
-            num = definition.ConvertFromSI(siValue);
+            value = definition.ConvertFromSI(siValue);
 
             return definition;
         }//public UnitDefinition SelectUnitDefinition
@@ -723,8 +723,8 @@ namespace FenleLio.Framework
         /// <returns></returns>
         public double GetPreferredScale(string dimensionName, double siValue, out double offset)
         {
-            double num;
-            UnitDefinition definition = SelectUnitDefinition(dimensionName, siValue, out num);
+            double value;
+            UnitDefinition definition = SelectUnitDefinition(dimensionName, siValue, out value);
             offset = definition.Offset;
             // The scale and offset returned here describe the unit that would be chosen for
             // display.
