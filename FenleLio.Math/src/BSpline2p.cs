@@ -170,7 +170,7 @@ namespace FenleLio.Math
 		}
 		#endregion Methods
 
-		#region BSpetal2p constructors
+		#region BSpline2p constructors
 		// Listing 2044
         /// <summary>
 		/// Creates a surface through the grid of points <paramref name="Q"/> at the given parameters.
@@ -238,7 +238,7 @@ namespace FenleLio.Math
                 }
             }
         }
-		#endregion BSpetal2p constructors
+		#endregion BSpline2p constructors
 
 		#region ICollection2p members
 		/// <summary>
