@@ -27,12 +27,12 @@ namespace FenleLio.Math
             
             // Builds lambda^k / k! as a running product to avoid computing k! directly, which
             // would overflow for large k; k = 0 gives 1 and so e^-lambda.
-            double num = k;
+            double factor = k;
             double product = 1.0;
             for (int i = 0; i < k; ++i)
             {
-                product *= _lambda / (double)num;
-                --num;
+                product *= _lambda / factor;
+                --factor;
             }
 
             return product * System.Math.Exp(-_lambda);
