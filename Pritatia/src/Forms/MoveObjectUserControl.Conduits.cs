@@ -42,9 +42,9 @@ namespace Pritatia.Forms
 
 			public override bool ExecConduit(ref MRhinoDisplayPipeline pipeline, uint current_channel, ref bool termination_flag)
 			{
-				// The marker length comes from b6.a for this pipeline, so axis lines keep a size
+				// The marker length comes from ViewportScale.PixelsToWorld for this pipeline, so axis lines keep a size
 				// set by that call rather than a fixed model-space length.
-				double num = b6.a(pipeline, MoveObjectUserControl.int_1);
+				double num = ViewportScale.PixelsToWorld(pipeline, MoveObjectUserControl.int_1);
 				if (this.ion3dPoint_0 != null)
 				{
 					pipeline.DrawDot(this.ion3dPoint_0, "", this.onColor_0);

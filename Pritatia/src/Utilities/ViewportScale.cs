@@ -6,13 +6,13 @@ namespace Pritatia
     /// <summary>
     /// Screen-size helpers of the move conduits.
     /// </summary>
-    public static class b6
+    public static class ViewportScale
     {
         /// <summary>
         /// The model length that shows as <paramref name="pixels"/> pixels in the pipeline's
         /// viewport (measured at the construction plane origin).
         /// </summary>
-        public static double a(MRhinoDisplayPipeline pipeline, int pixels)
+        public static double PixelsToWorld(MRhinoDisplayPipeline pipeline, int pixels)
         {
             MRhinoViewport viewport = pipeline == null ? null : pipeline.GetRhinoVP();
             double pixelsPerUnit = 0.0;
