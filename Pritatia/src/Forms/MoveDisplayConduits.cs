@@ -6,18 +6,18 @@ using RMA.Rhino;
 namespace Pritatia.Forms
 {
     /// <summary>Draws section segments (start point to end point), one dictionary per section.</summary>
-    public class bc : MRhinoDisplayConduit
+    public class SectionSegmentConduit : MRhinoDisplayConduit
     {
         /// <summary>The segments drawn; null draws none.</summary>
-        public IList<IDictionary<IPoint3d, IPoint3d>> a;
+        public IList<IDictionary<IPoint3d, IPoint3d>> Segments;
 
-        public bc() : base(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY))
+        public SectionSegmentConduit() : base(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY))
         {
         }
 
         public override bool ExecConduit(ref MRhinoDisplayPipeline pipeline, uint current_channel, ref bool termination_flag)
         {
-            IList<IDictionary<IPoint3d, IPoint3d>> segments = a;
+            IList<IDictionary<IPoint3d, IPoint3d>> segments = Segments;
             if (segments == null)
                 return true;
             foreach (IDictionary<IPoint3d, IPoint3d> section in segments)

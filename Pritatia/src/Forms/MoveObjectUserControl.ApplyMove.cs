@@ -95,7 +95,7 @@ namespace Pritatia.Forms {
 
             // With sections hidden, the preview segments are cleared even when force is true.
             if (!this.pritatiaPlugInData_0.IsVisible(PritatiaPlugInData.Visible.Section)) {
-                this.class11_0.a = null;
+                this.class11_0.Segments = null;
             } else if (force) {
                 var list = new List<IOnMesh>();
                 RMA.OpenNURBS.OnMesh[] array = null;
@@ -110,7 +110,7 @@ namespace Pritatia.Forms {
                 // second and first items are handed to the slicer in that order.
                 var pair = cc.a(list);
                 var allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(pair.Second, pair.First, this.ilist_0);
-                this.class11_0.a = allSectionSegment;
+                this.class11_0.Segments = allSectionSegment;
             }
 
         }

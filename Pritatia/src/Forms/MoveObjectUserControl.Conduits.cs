@@ -113,7 +113,7 @@ namespace Pritatia.Forms
 			}
 		}
 
-		private class Class11 : bc
+		private class Class11 : SectionSegmentConduit
 		{
 			public MRhinoObject mrhinoObject_0;
 

@@ -263,11 +263,11 @@ namespace Pritatia.Forms
                 }
                 Pair<IPoint3d[], List<IList<int>>> mesh_MeshPoints_MeshFaceLoops_ = SurfaceGeometry.GetMesh_MeshPoints_MeshFaceLoops_((IList<IOnMesh>)meshes);
                 IList<IDictionary<IPoint3d, IPoint3d>> allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(mesh_MeshPoints_MeshFaceLoops_.Second, mesh_MeshPoints_MeshFaceLoops_.First, this.ilist_0);
-                this.class11_0.a = allSectionSegment;
+                this.class11_0.Segments = allSectionSegment;
                 return;
             }
             // With sections hidden, the preview segments are cleared so none are drawn.
-            this.class11_0.a = null;
+            this.class11_0.Segments = null;
         }
 
         private IList<IPlane> GetSectionPlanes()

@@ -28,7 +28,7 @@ namespace Pritatia.Forms
         private readonly Class10 class10_0 = new Class10();
         private readonly Class11 class11_0 = new Class11();
         private Class14 class14;
-        private readonly bc bc_0 = new bc();
+        private readonly SectionSegmentConduit bc_0 = new SectionSegmentConduit();
         private List<Class13> list_1;
         private List<Class12> list_2;
 

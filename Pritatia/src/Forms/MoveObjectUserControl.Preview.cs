@@ -172,7 +172,7 @@ namespace Pritatia.Forms
             }
             // Section lines are cleared on every full preview, so hiding sections or having no
             // owners leaves none drawn.
-            bc_0.a = null;
+            bc_0.Segments = null;
             if (!pritatiaPlugInData_0.IsVisible(PritatiaPlugInData.Visible.Section))
             {
                 return;
@@ -211,10 +211,10 @@ namespace Pritatia.Forms
                 IList<IDictionary<IPoint3d, IPoint3d>> segments = new SliceQuadTriMesh().GetAllSectionSegment(meshData.Second, meshData.First, ilist_0);
                 // A List result is extended in place; any other collection is filled one item at a
                 // time.
-                List<IDictionary<IPoint3d, IPoint3d>> existing = bc_0.a as List<IDictionary<IPoint3d, IPoint3d>>;
-                if (bc_0.a == null)
+                List<IDictionary<IPoint3d, IPoint3d>> existing = bc_0.Segments as List<IDictionary<IPoint3d, IPoint3d>>;
+                if (bc_0.Segments == null)
                 {
-                    bc_0.a = segments;
+                    bc_0.Segments = segments;
                 }
                 else if (existing != null)
                 {
@@ -224,7 +224,7 @@ namespace Pritatia.Forms
                 {
                     foreach (IDictionary<IPoint3d, IPoint3d> segment in segments)
                     {
-                        bc_0.a.Add(segment);
+                        bc_0.Segments.Add(segment);
                     }
                 }
             }
