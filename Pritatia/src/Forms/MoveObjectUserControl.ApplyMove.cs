@@ -51,11 +51,11 @@ namespace Pritatia.Forms {
                 }
 
                 if (this.list_2 != null) {
-                    foreach (Class12 item in this.list_2) {
-                        if (item.mrhinoObject_0.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.b(item.mrhinoObject_0.ModelObjectId())) {
+                    foreach (MovedGripOwner item in this.list_2) {
+                        if (item.Owner.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.b(item.Owner.ModelObjectId())) {
                             flag = true;
                         }
-                        if (item.mrhinoObject_1 != null) {
+                        if (item.MovedCopy != null) {
                             // Crease splitting is turned off before the replace, so the edited
                             // surface goes back as a single object and is not split at creases.
                             RMA.Rhino.IRhinoAppGeneralSettings iGeneralSettings = new RMA.Rhino.MRhinoAppGeneralSettings(RMA.Rhino.RhUtil.RhinoApp().AppSettings().GeneralSettings());
@@ -64,8 +64,8 @@ namespace Pritatia.Forms {
                                 mrhinoAppGeneralSettings.m_bSplitCreasedSurfaces = false;
                                 RMA.Rhino.RhUtil.RhinoApp().AppSettings().SetGeneralSettings(mrhinoAppGeneralSettings);
                             }
-                            RMA.Rhino.MRhinoObjRef id = new RMA.Rhino.MRhinoObjRef(item.mrhinoObject_0);
-                            mrhinoDoc.ReplaceObject(id, item.mrhinoObject_1);
+                            RMA.Rhino.MRhinoObjRef id = new RMA.Rhino.MRhinoObjRef(item.Owner);
+                            mrhinoDoc.ReplaceObject(id, item.MovedCopy);
                             // Put the user's crease-splitting setting back only if it was changed
                             // above, so it lasts just for this one replacement.
                             if (RMA.Rhino.RhUtil.RhinoApp().AppSettings().GeneralSettings().m_bSplitCreasedSurfaces != iGeneralSettings.m_bSplitCreasedSurfaces) {

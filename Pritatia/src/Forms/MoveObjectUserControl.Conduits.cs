@@ -9,34 +9,34 @@ namespace Pritatia.Forms
 {
 	public partial class MoveObjectUserControl : UserControl
 	{
-		private partial class Class10 : MRhinoDisplayConduit
+		private partial class HandleMarkerConduit : MRhinoDisplayConduit
 		{
-			public void method_3(IOn3dPoint point)
+			public void SetReferencePoint(IOn3dPoint point)
 			{
 				// Null clears the reference marker; otherwise the point is copied so later changes
 				// to the caller's point do not move the marker.
 				if (point == null)
 				{
-					this.ion3dPoint_0 = null;
+					this.referencePoint = null;
 				}
 				else
 				{
-					this.ion3dPoint_0 = new On3dPoint(point);
+					this.referencePoint = new On3dPoint(point);
 				}
 			}
 
 			/// <summary>
-			/// Same rule as method_3, for the target point.
+			/// Same rule as SetReferencePoint, for the target point.
 			/// </summary>
-			public void method_4(IOn3dPoint point)
+			public void SetTargetPoint(IOn3dPoint point)
 			{
 				if (point == null)
 				{
-					this.ion3dPoint_1 = null;
+					this.targetPoint = null;
 				}
 				else
 				{
-					this.ion3dPoint_1 = new On3dPoint(point);
+					this.targetPoint = new On3dPoint(point);
 				}
 			}
 
@@ -45,29 +45,29 @@ namespace Pritatia.Forms
 				// The marker length comes from ViewportScale.PixelsToWorld for this pipeline, so axis lines keep a size
 				// set by that call rather than a fixed model-space length.
 				double num = ViewportScale.PixelsToWorld(pipeline, MoveObjectUserControl.int_1);
-				if (this.ion3dPoint_0 != null)
+				if (this.referencePoint != null)
 				{
-					pipeline.DrawDot(this.ion3dPoint_0, "", this.onColor_0);
-					pipeline.DrawLine(this.ion3dPoint_0, new On3dPoint(this.ion3dPoint_0.x + num, this.ion3dPoint_0.y, this.ion3dPoint_0.z), this.onColor_0, 2);
-					pipeline.DrawLine(this.ion3dPoint_0, new On3dPoint(this.ion3dPoint_0.x, this.ion3dPoint_0.y + num, this.ion3dPoint_0.z), this.onColor_1, 2);
-					pipeline.DrawLine(this.ion3dPoint_0, new On3dPoint(this.ion3dPoint_0.x, this.ion3dPoint_0.y, this.ion3dPoint_0.z + num), this.onColor_2, 2);
+					pipeline.DrawDot(this.referencePoint, "", this.xAxisColor);
+					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x + num, this.referencePoint.y, this.referencePoint.z), this.xAxisColor, 2);
+					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x, this.referencePoint.y + num, this.referencePoint.z), this.yAxisColor, 2);
+					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x, this.referencePoint.y, this.referencePoint.z + num), this.zAxisColor, 2);
 				}
-				// The target marker appears only while bool_0 is set; a stored point alone is not
+				// The target marker appears only while targetShown is set; a stored point alone is not
 				// enough.
-				if (this.ion3dPoint_1 != null && this.bool_0)
+				if (this.targetPoint != null && this.targetShown)
 				{
 					// The target marker is drawn at half the reference size with thinner lines so
 					// the two points stay distinguishable when they overlap.
 					num /= 2.0;
-					pipeline.DrawDot(this.ion3dPoint_1, "", this.onColor_0);
-					pipeline.DrawLine(this.ion3dPoint_1, new On3dPoint(this.ion3dPoint_1.x + num, this.ion3dPoint_1.y, this.ion3dPoint_1.z), this.onColor_0, 1);
-					pipeline.DrawLine(this.ion3dPoint_1, new On3dPoint(this.ion3dPoint_1.x, this.ion3dPoint_1.y + num, this.ion3dPoint_1.z), this.onColor_1, 1);
-					pipeline.DrawLine(this.ion3dPoint_1, new On3dPoint(this.ion3dPoint_1.x, this.ion3dPoint_1.y, this.ion3dPoint_1.z + num), this.onColor_2, 1);
-					// CreateAxisCone yields a brep only for const_0 to const_2, so these three
+					pipeline.DrawDot(this.targetPoint, "", this.xAxisColor);
+					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x + num, this.targetPoint.y, this.targetPoint.z), this.xAxisColor, 1);
+					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x, this.targetPoint.y + num, this.targetPoint.z), this.yAxisColor, 1);
+					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x, this.targetPoint.y, this.targetPoint.z + num), this.zAxisColor, 1);
+					// CreateAxisCone yields a brep only for X, Y and Z, so these three
 					// calls always get a shape.
-					pipeline.DrawBrep(this.CreateAxisCone(this.ion3dPoint_1, num, MoveObjectUserControl.Enum0.const_0), this.onColor_0);
-					pipeline.DrawBrep(this.CreateAxisCone(this.ion3dPoint_1, num, MoveObjectUserControl.Enum0.const_1), this.onColor_1);
-					pipeline.DrawBrep(this.CreateAxisCone(this.ion3dPoint_1, num, MoveObjectUserControl.Enum0.const_2), this.onColor_2);
+					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, num, MoveObjectUserControl.Axis.X), this.xAxisColor);
+					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, num, MoveObjectUserControl.Axis.Y), this.yAxisColor);
+					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, num, MoveObjectUserControl.Axis.Z), this.zAxisColor);
 				}
 				return true;
 			}
@@ -75,17 +75,17 @@ namespace Pritatia.Forms
 			/// <summary>
 			/// Builds an arrowhead cone placed at the tip of one axis line, pointing back toward
 			/// the origin. Returns null for an axis value other than the first three, such as
-			/// const_3.
+			/// All.
 			/// </summary>
-			private OnBrep CreateAxisCone(IOn3dPoint origin, double size, MoveObjectUserControl.Enum0 axis)
+			private OnBrep CreateAxisCone(IOn3dPoint origin, double size, MoveObjectUserControl.Axis axis)
 			{
 				On3dPoint on3dPoint = new On3dPoint(origin);
 				OnPlane onPlane = null;
-				if (axis != MoveObjectUserControl.Enum0.const_0)
+				if (axis != MoveObjectUserControl.Axis.X)
 				{
-					if (axis != MoveObjectUserControl.Enum0.const_1)
+					if (axis != MoveObjectUserControl.Axis.Y)
 					{
-						if (axis == MoveObjectUserControl.Enum0.const_2)
+						if (axis == MoveObjectUserControl.Axis.Z)
 						{
 							on3dPoint.z += size;
 							onPlane = new OnPlane(on3dPoint, new On3dVector(0.0, 0.0, -1.0));
@@ -113,29 +113,29 @@ namespace Pritatia.Forms
 			}
 		}
 
-		private class Class11 : SectionSegmentConduit
+		private class GripPreviewConduit : SectionSegmentConduit
 		{
-			public MRhinoObject mrhinoObject_0;
+			public MRhinoObject PreviewObject;
 
-			public IDictionary<IOn3dPoint, IList<IOn3dPoint>> idictionary_0;
+			public IDictionary<IOn3dPoint, IList<IOn3dPoint>> GripNet;
 
-			private OnColor onColor_0 = OnColor.FromColor(Color.White);
+			private OnColor previewColor = OnColor.FromColor(Color.White);
 
-			public Class11()
+			public GripPreviewConduit()
 			{
 			}
 
 			public override bool ExecConduit(ref MRhinoDisplayPipeline pipeline, uint current_channel, ref bool termination_flag)
 			{
-				if (this.mrhinoObject_0 != null)
+				if (this.PreviewObject != null)
 				{
 					// Draw color is set before drawing so the moved object and its connector lines
 					// all render white.
-					this.m_pVP.SetDrawColor(this.onColor_0);
-					this.mrhinoObject_0.Draw(pipeline);
-					if (this.idictionary_0 != null)
+					this.m_pVP.SetDrawColor(this.previewColor);
+					this.PreviewObject.Draw(pipeline);
+					if (this.GripNet != null)
 					{
-						foreach (KeyValuePair<IOn3dPoint, IList<IOn3dPoint>> current in this.idictionary_0)
+						foreach (KeyValuePair<IOn3dPoint, IList<IOn3dPoint>> current in this.GripNet)
 						{
 							IOn3dPoint key = current.Key;
 							foreach (IOn3dPoint current2 in current.Value)
@@ -157,78 +157,78 @@ namespace Pritatia.Forms
 			}
 		}
 
-		private class Class12
+		private class MovedGripOwner
 		{
-			public MRhinoObject mrhinoObject_0;
+			public MRhinoObject Owner;
 
-			public Guid guid_0;
+			public Guid OwnerId;
 
-			public MRhinoObject mrhinoObject_1;
+			public MRhinoObject MovedCopy;
 
-			public Class12(MRhinoObject rhinoObject, Guid id)
+			public MovedGripOwner(MRhinoObject rhinoObject, Guid id)
 			{
-				this.mrhinoObject_0 = rhinoObject;
-				this.guid_0 = id;
+				this.Owner = rhinoObject;
+				this.OwnerId = id;
 			}
 		}
 
-		private class Class13
+		private class MovedGrip
 		{
-			public MRhinoGripObject mrhinoGripObject_0;
+			public MRhinoGripObject Grip;
 
-			public MRhinoObject mrhinoObject_0;
+			public MRhinoObject Owner;
 
-			public int int_0;
+			public int OwnerIndex;
 
-			public List<On3dPoint> list_0;
+			public List<On3dPoint> NeighborPoints;
 
-			public On3dPoint on3dPoint_0;
+			public On3dPoint Location;
 
-			public On3dPoint on3dPoint_1;
+			public On3dPoint BasePoint;
 
-			public Class13(MRhinoGripObject gripObject, MRhinoObject rhinoObject, int index)
+			public MovedGrip(MRhinoGripObject gripObject, MRhinoObject rhinoObject, int index)
 			{
-				this.mrhinoGripObject_0 = gripObject;
-				this.mrhinoObject_0 = rhinoObject;
-				this.int_0 = index;
+				this.Grip = gripObject;
+				this.Owner = rhinoObject;
+				this.OwnerIndex = index;
 				// Capacity 6 is only an initial size; the list can grow past it.
-				this.list_0 = new List<On3dPoint>(6);
+				this.NeighborPoints = new List<On3dPoint>(6);
 			}
 		}
 
-		private class Class14 : MRhinoDisplayConduit
+		private class MovePreviewConduit : MRhinoDisplayConduit
 		{
-			private MoveObjectUserControl moveObjectUserControl_0;
+			private MoveObjectUserControl owner;
 
-			public Class14() : base(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY))
+			public MovePreviewConduit() : base(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY))
 			{
 			}
 
-			public Class14(MoveObjectUserControl owner) : base(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY))
+			public MovePreviewConduit(MoveObjectUserControl owner) : base(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY))
 			{
-				this.moveObjectUserControl_0 = owner;
+				this.owner = owner;
 			}
 
-			public void method_0(MoveObjectUserControl owner)
+			public void SetOwner(MoveObjectUserControl owner)
 			{
-				this.moveObjectUserControl_0 = owner;
+				this.owner = owner;
 			}
 
 			public override bool ExecConduit(ref MRhinoDisplayPipeline pipeline, uint channel, ref bool terminate)
 			{
 				// All overlay drawing is handed to the owner, so an instance built without an
-				// owner must get one through method_0 before it draws.
-				this.moveObjectUserControl_0.method_27(pipeline);
+				// owner must get one through SetOwner before it draws.
+				this.owner.method_27(pipeline);
 				return true;
 			}
 		}
 
-		private enum Enum0
+		private enum Axis
 		{
-			const_0 = 0,
-			const_1 = 1,
-			const_2 = 2,
-			const_3 = 3
+			X = 0,
+			Y = 1,
+			Z = 2,
+			All = 3
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace Pritatia.Forms
                     on3dPoint_0 = new On3dPoint();
             }
 
-            method_5(Enum0.const_3);
+            method_5(Axis.All);
 
             // The view is redrawn only in floating mode.
             if (!_radioButtonFloat.Checked)
@@ -88,7 +88,7 @@ namespace Pritatia.Forms
                 }
 
                 SetHandlePointAbsolute(on3dPoint1);
-                class11_0.idictionary_0 = null;
+                class11_0.GripNet = null;
 
                 // Planes are rebuilt only when grips were picked; otherwise ilist_0 keeps its
                 // previous planes.

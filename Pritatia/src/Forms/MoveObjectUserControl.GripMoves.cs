@@ -72,7 +72,7 @@ namespace Pritatia.Forms
                 // throw.
                 gripNet.Add(ms.Point().point, gripPoints);
             }
-            this.class11_0.idictionary_0 = gripNet;
+            this.class11_0.GripNet = gripNet;
         }
 
         private void ApplyGripMoves(bool preview)
@@ -167,7 +167,7 @@ namespace Pritatia.Forms
                         // left unchanged.
                         if (preview)
                         {
-                            this.class11_0.mrhinoObject_0 = newObject;
+                            this.class11_0.PreviewObject = newObject;
                         }
                         else
                         {
@@ -295,7 +295,7 @@ namespace Pritatia.Forms
 
         private void _rbPolarXY_CheckedChanged(object sender, EventArgs e)
         {
-            method_5(Enum0.const_3);
+            method_5(Axis.All);
         }
 
         /// <summary>

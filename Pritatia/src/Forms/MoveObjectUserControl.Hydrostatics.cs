@@ -92,18 +92,18 @@ namespace Pritatia.Forms
 						{
 							continue;
 						}
-						foreach (MoveObjectUserControl.Class12 movedObject in list_2)
+						foreach (MoveObjectUserControl.MovedGripOwner movedObject in list_2)
 						{
-							if (movedObject.mrhinoObject_0 == null || movedObject.guid_0 != orcaComponent.ad() || movedObject.mrhinoObject_1 == null)
+							if (movedObject.Owner == null || movedObject.OwnerId != orcaComponent.ad() || movedObject.MovedCopy == null)
 							{
 								continue;
 							}
-							MRhinoBrepObject sourceObject = MRhinoBrepObject.Cast(movedObject.mrhinoObject_0);
+							MRhinoBrepObject sourceObject = MRhinoBrepObject.Cast(movedObject.Owner);
 							if (sourceObject == null)
 							{
 								continue;
 							}
-							MRhinoBrepObject targetObject = MRhinoBrepObject.Cast(movedObject.mrhinoObject_1);
+							MRhinoBrepObject targetObject = MRhinoBrepObject.Cast(movedObject.MovedCopy);
 							if (targetObject == null)
 							{
 								continue;

@@ -60,7 +60,7 @@ namespace Pritatia.Forms
             }
          }
 
-         class10_0.method_0(!isAbsolute);
+         class10_0.ShowTarget(!isAbsolute);
       }
 
       private void method_11(bool isCartesian)
@@ -84,7 +84,7 @@ namespace Pritatia.Forms
       private void _radioButtonCartesian_CheckedChanged(object sender, EventArgs e)
       {
          method_11(_radioButtonCartesian.Checked);
-         method_5(Enum0.const_3);
+         method_5(Axis.All);
          RhUtil.RhinoApp().ActiveDoc().Redraw();
       }
 
@@ -315,7 +315,7 @@ namespace Pritatia.Forms
             // its own delta only.
             this.ion3dPoint_0 = ion3dPoint_;
             this.ion3dPoint_1 = ion3dPoint_;
-            this.class10_0.method_3(ion3dPoint_);
+            this.class10_0.SetReferencePoint(ion3dPoint_);
          }
          catch (Exception ex)
          {
@@ -364,8 +364,8 @@ namespace Pritatia.Forms
          on3dPoint_0.y = (double)(double)_numericUpDownAnchorY.Value;
          on3dPoint_0.z = (double)(double)_numericUpDownAnchorZ.Value;
 
-         method_5(Enum0.const_3);
-         class10_0.method_0(true);
+         method_5(Axis.All);
+         class10_0.ShowTarget(true);
          RhUtil.RhinoApp().ActiveDoc().Redraw();
       }
 
@@ -390,7 +390,7 @@ namespace Pritatia.Forms
          // Point() returns.
          on3dPoint_0 = new On3dPoint(getPoint.Point());
          getPoint.Dispose();
-         method_5(Enum0.const_3);
+         method_5(Axis.All);
          method_0(true);
          RhUtil.RhinoApp().ActiveDoc().Redraw();
       }
@@ -508,7 +508,7 @@ namespace Pritatia.Forms
             }
             SetHandlePointAbsolute(on3dPoint);
             // Clearing the cached dictionary makes class11_0 rebuild it from the new selection.
-            class11_0.idictionary_0 = null;
+            class11_0.GripNet = null;
 
             // Planes are sorted and the rubber band drawn only when grips were actually selected.
             if (list_0.Count > 0)

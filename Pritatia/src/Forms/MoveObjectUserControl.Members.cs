@@ -25,12 +25,12 @@ namespace Pritatia.Forms
         /// <summary>The nudge step last applied to the spinners.</summary>
         private double double_0;
 
-        private readonly Class10 class10_0 = new Class10();
-        private readonly Class11 class11_0 = new Class11();
-        private Class14 class14;
+        private readonly HandleMarkerConduit class10_0 = new HandleMarkerConduit();
+        private readonly GripPreviewConduit class11_0 = new GripPreviewConduit();
+        private MovePreviewConduit class14;
         private readonly SectionSegmentConduit bc_0 = new SectionSegmentConduit();
-        private List<Class13> list_1;
-        private List<Class12> list_2;
+        private List<MovedGrip> list_1;
+        private List<MovedGripOwner> list_2;
 
         private PritatiaPlugInData pritatiaPlugInData_0 { get { return plugInData; } set { plugInData = value; } }
         private IList<IList<IPlane>> ilist_0 { get { return planeLists; } set { planeLists = value; } }
@@ -47,7 +47,7 @@ namespace Pritatia.Forms
         private IContainer icontainer_0 { get { return components; } }
         private bool bool_1 { get { return updatingControls; } set { updatingControls = value; } }
         private double double_1 { get { return nudgeAngle; } }
-        private Class14 class14_0 { get { return class14 ?? (class14 = new Class14(this)); } }
+        private MovePreviewConduit class14_0 { get { return class14 ?? (class14 = new MovePreviewConduit(this)); } }
 
         private void UpdateAbsoluteMode(bool isAbsolute) { method_10(isAbsolute); }
         private void UpdateCoordinateMode(bool isCartesian) { method_11(isCartesian); }
@@ -65,36 +65,36 @@ namespace Pritatia.Forms
         private void method_29() { ApplyMove(); }
         private void timer1_Tick(object sender, System.EventArgs e) { timer_0_Tick(sender, e); }
 
-        /// <summary>Refreshes the controls for one axis (const_0..2) or all (const_3).</summary>
-        private void method_5(Enum0 axis)
+        /// <summary>Refreshes the controls for one axis (X, Y or Z) or all (All).</summary>
+        private void method_5(Axis axis)
         {
             switch (axis)
             {
-                case Enum0.const_0: RefreshControls(Coordinate.X); break;
-                case Enum0.const_1: RefreshControls(Coordinate.Y); break;
-                case Enum0.const_2: RefreshControls(Coordinate.Z); break;
+                case Axis.X: RefreshControls(Coordinate.X); break;
+                case Axis.Y: RefreshControls(Coordinate.Y); break;
+                case Axis.Z: RefreshControls(Coordinate.Z); break;
                 default: RefreshControls(Coordinate.All); break;
             }
         }
 
         /// <summary>The handle (reference) and moved-handle (target) markers with their axis lines.</summary>
-        private partial class Class10
+        private partial class HandleMarkerConduit
         {
-            private IOn3dPoint ion3dPoint_0;
-            private IOn3dPoint ion3dPoint_1;
-            private bool bool_0;
-            private readonly OnColor onColor_0 = new OnColor(255, 0, 0);
-            private readonly OnColor onColor_1 = new OnColor(0, 160, 0);
-            private readonly OnColor onColor_2 = new OnColor(0, 0, 255);
+            private IOn3dPoint referencePoint;
+            private IOn3dPoint targetPoint;
+            private bool targetShown;
+            private readonly OnColor xAxisColor = new OnColor(255, 0, 0);
+            private readonly OnColor yAxisColor = new OnColor(0, 160, 0);
+            private readonly OnColor zAxisColor = new OnColor(0, 0, 255);
 
-            public Class10() : base(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY))
+            public HandleMarkerConduit() : base(new MSupportChannels(MSupportChannels.SC_DRAWOVERLAY))
             {
             }
 
             /// <summary>Shows or hides the target marker; showing turns the conduit on.</summary>
-            public void method_0(bool showTarget)
+            public void ShowTarget(bool showTarget)
             {
-                bool_0 = showTarget;
+                targetShown = showTarget;
                 if (showTarget && !IsEnabled())
                     Enable();
             }

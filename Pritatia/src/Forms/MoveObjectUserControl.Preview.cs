@@ -45,8 +45,8 @@ namespace Pritatia.Forms
             if (i != null)
             {
                 List<Guid> UUIDs = new List<Guid>(i.Count);
-                list_1 = new List<Class13>(i.Count);
-                list_2 = new List<Class12>(i.Count);
+                list_1 = new List<MovedGrip>(i.Count);
+                list_2 = new List<MovedGripOwner>(i.Count);
                 foreach (MRhinoObject obj in i)
                 {
                     MRhinoGripObject grip = MRhinoGripObject.Cast(obj);
@@ -68,12 +68,12 @@ namespace Pritatia.Forms
                     int index = UUIDs.IndexOf(item);
                     if (index < 0)
                     {
-                        Class12 item2 = new Class12(owner, item);
+                        MovedGripOwner item2 = new MovedGripOwner(owner, item);
                         UUIDs.Add(item);
                         list_2.Add(item2);
                         index = UUIDs.Count - 1;
                     }
-                    Class13 item3 = new Class13(grip, owner, index);
+                    MovedGrip item3 = new MovedGrip(grip, owner, index);
                     list_1.Add(item3);
                     // The grip is moved by the preview transform in place; the same grips are
                     // moved back by the inverse further down, so both lists must cover exactly the
@@ -81,15 +81,15 @@ namespace Pritatia.Forms
                     grip.MoveGrip(onXform_0);
                     if (updatePreview)
                     {
-                        item3.on3dPoint_0 = new On3dPoint(grip.GripLocation());
-                        item3.on3dPoint_1 = new On3dPoint(grip.GripBasePoint());
+                        item3.Location = new On3dPoint(grip.GripLocation());
+                        item3.BasePoint = new On3dPoint(grip.GripBasePoint());
                     }
                 }
             }
 
             if (updatePreview && list_1 != null)
             {
-                foreach (Class13 class3 in list_1)
+                foreach (MovedGrip class3 in list_1)
                 {
                     // Directions 0 to 5 step -1 and +1 along s, t and u in turn; a missing
                     // neighbour, as at an edge of the control net, adds no line.
@@ -119,10 +119,10 @@ namespace Pritatia.Forms
                                 u = 1;
                                 break;
                         }
-                        MRhinoGripObject neighbor = class3.mrhinoGripObject_0.NeighborGrip(s, t, u);
+                        MRhinoGripObject neighbor = class3.Grip.NeighborGrip(s, t, u);
                         if ((object)neighbor != null)
                         {
-                            class3.list_0.Add(new On3dPoint(neighbor.GripLocation()));
+                            class3.NeighborPoints.Add(new On3dPoint(neighbor.GripLocation()));
                         }
                     }
                 }
@@ -130,7 +130,7 @@ namespace Pritatia.Forms
 
             if (list_2 != null)
             {
-                foreach (Class12 class2 in list_2)
+                foreach (MovedGripOwner class2 in list_2)
                 {
                     try
                     {
@@ -141,7 +141,7 @@ namespace Pritatia.Forms
                         // The copy is taken while the grips still sit at their moved positions, so
                         // it carries the moved shape; any exception leaves mrhinoObject_1 unset
                         // for this owner.
-                        class2.mrhinoObject_1 = class2.mrhinoObject_0.m_grips.NewObject();
+                        class2.MovedCopy = class2.Owner.m_grips.NewObject();
                     }
                     catch
                     {
@@ -165,9 +165,9 @@ namespace Pritatia.Forms
                 // grips end where they started, and only the copies in list_2 keep the moved
                 // shape.
                 IOnXform x = onXform_0.Inverse();
-                foreach (Class13 c in list_1)
+                foreach (MovedGrip c in list_1)
                 {
-                    c.mrhinoGripObject_0.MoveGrip(x);
+                    c.Grip.MoveGrip(x);
                 }
             }
             // Section lines are cleared on every full preview, so hiding sections or having no
@@ -188,15 +188,15 @@ namespace Pritatia.Forms
             {
                 return;
             }
-            foreach (Class12 d in list_2)
+            foreach (MovedGripOwner d in list_2)
             {
                 // Only owners listed among the section objects are cut.
-                if (!pritatiaPlugInData_0.SectionList.b(d.mrhinoObject_0.ModelObjectId()))
+                if (!pritatiaPlugInData_0.SectionList.b(d.Owner.ModelObjectId()))
                 {
                     continue;
                 }
                 List<IOnMesh> meshes = new List<IOnMesh>();
-                IOnBrep brep = new MRhinoObjRef(d.mrhinoObject_1).Brep();
+                IOnBrep brep = new MRhinoObjRef(d.MovedCopy).Brep();
                 if (brep == null)
                 {
                     continue;
@@ -249,23 +249,23 @@ namespace Pritatia.Forms
             pipeline.PushObjectColor((uint)RhUtil.RhinoApp().AppSettings().AppearanceSettings().SelectedObjectColor());
             if (list_1 != null)
             {
-                foreach (Class13 class3 in list_1)
+                foreach (MovedGrip class3 in list_1)
                 {
-                    pipeline.DrawPoint(class3.on3dPoint_0);
-                    foreach (On3dPoint on3dPoint in class3.list_0)
+                    pipeline.DrawPoint(class3.Location);
+                    foreach (On3dPoint on3dPoint in class3.NeighborPoints)
                     {
-                        pipeline.DrawLine(class3.on3dPoint_0, on3dPoint);
+                        pipeline.DrawLine(class3.Location, on3dPoint);
                     }
                 }
             }
             if (list_2 != null)
             {
-                foreach (Class12 class2 in list_2)
+                foreach (MovedGripOwner class2 in list_2)
                 {
                     // A copy is drawn only while its owner still shows grips.
-                    if (class2.mrhinoObject_0.GripsOn() != 0)
+                    if (class2.Owner.GripsOn() != 0)
                     {
-                        pipeline.DrawObject(class2.mrhinoObject_1);
+                        pipeline.DrawObject(class2.MovedCopy);
                     }
                 }
             }
@@ -293,7 +293,7 @@ namespace Pritatia.Forms
                 }
                 this.timer_0.Interval = this.int_0;
                 IOn3dPoint point = this.method_16();
-                this.class10_0.method_3(point);
+                this.class10_0.SetReferencePoint(point);
                 this.UpdateHydros();
                 this.timer_0.Start();
             }
