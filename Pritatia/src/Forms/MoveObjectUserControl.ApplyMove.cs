@@ -13,21 +13,21 @@ namespace Pritatia.Forms {
         /// objects, and rebuild section curves only if a sectioned solid moved.
         /// </summary>
         private void ApplyMove() {
-            this.timer_0.Stop();
-            this.class14_0.Disable();
-            this.bc_0.Disable();
-            this.method_26(true);
+            this.timer.Stop();
+            this.PreviewConduit.Disable();
+            this.sectionConduit.Disable();
+            this.UpdateMovePreview(true);
             RMA.Rhino.MRhinoDoc mrhinoDoc = RMA.Rhino.RhUtil.RhinoApp().ActiveDoc();
             RMA.Rhino.MRhinoObjectIterator mrhinoObjectIterator = new RMA.Rhino.MRhinoObjectIterator(mrhinoDoc, RMA.Rhino.IRhinoObjectIterator.object_state.normal_objects, RMA.Rhino.IRhinoObjectIterator.object_category.active_objects);
             mrhinoObjectIterator.EnableSelectedFilter(true);
             // Preview point callbacks stay off while objects change; the finally block turns them
             // back on even if a step throws.
-            this.pritatiaPlugInData_0.PointsOnPreviewCallbacksDisabled = true;
+            this.plugInData.PointsOnPreviewCallbacksDisabled = true;
             mrhinoDoc.BeginUndoRecord(string.Empty);
             bool flag = false;
             try {
-                if (this.icollection_0 != null) {
-                    IEnumerator<RMA.Rhino.MRhinoObject> enumerator = this.icollection_0.GetEnumerator();
+                if (this.moveObjects != null) {
+                    IEnumerator<RMA.Rhino.MRhinoObject> enumerator = this.moveObjects.GetEnumerator();
                     try {
                         while (enumerator.MoveNext()) {
                             RMA.Rhino.MRhinoObject mrhinoObject = enumerator.Current;
@@ -36,7 +36,7 @@ namespace Pritatia.Forms {
                             if (cf.a(mrhinoObject)) {
                                 continue;
                             }
-                            if (mrhinoObject.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.b(mrhinoObject.ModelObjectId())) {
+                            if (mrhinoObject.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.plugInData.SectionList.b(mrhinoObject.ModelObjectId())) {
                                 flag = true;
                             }
                         }
@@ -47,12 +47,12 @@ namespace Pritatia.Forms {
                     }
                     // The iterator has the selected-only filter, so only selected normal, active
                     // objects get the move transform.
-                    mrhinoDoc.TransformObjects(ref mrhinoObjectIterator, this.onXform_0);
+                    mrhinoDoc.TransformObjects(ref mrhinoObjectIterator, this.transform);
                 }
 
-                if (this.list_2 != null) {
-                    foreach (MovedGripOwner item in this.list_2) {
-                        if (item.Owner.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.b(item.Owner.ModelObjectId())) {
+                if (this.movedGripOwners != null) {
+                    foreach (MovedGripOwner item in this.movedGripOwners) {
+                        if (item.Owner.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.plugInData.SectionList.b(item.Owner.ModelObjectId())) {
                             flag = true;
                         }
                         if (item.MovedCopy != null) {
@@ -73,18 +73,18 @@ namespace Pritatia.Forms {
                             }
                         }
                     }
-                    this.ion3dPoint_0 = this.ion3dPoint_1;
+                    this.handlePoint = this.movedHandlePoint;
                 }
 
                 // Old section curves are deleted before the section list is rebuilt, and the
                 // rebuild follows the current section visibility.
                 if (flag) {
-                    this.pritatiaPlugInData_0.DeleteSectionCurves(mrhinoDoc, false, true);
-                    this.pritatiaPlugInData_0.SectionList.a(mrhinoDoc, this.pritatiaPlugInData_0.IsVisible(PritatiaPlugInData.Visible.Section));
+                    this.plugInData.DeleteSectionCurves(mrhinoDoc, false, true);
+                    this.plugInData.SectionList.a(mrhinoDoc, this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
                 }
             } catch {
             } finally {
-                this.pritatiaPlugInData_0.PointsOnPreviewCallbacksDisabled = false;
+                this.plugInData.PointsOnPreviewCallbacksDisabled = false;
             }
             // The undo record is closed after the catch, so it also ends when a step above fails.
             mrhinoDoc.EndUndoRecord();
@@ -94,8 +94,8 @@ namespace Pritatia.Forms {
         private void UpdateSectionPreview(IOnBrep brep, bool force) {
 
             // With sections hidden, the preview segments are cleared even when force is true.
-            if (!this.pritatiaPlugInData_0.IsVisible(PritatiaPlugInData.Visible.Section)) {
-                this.class11_0.Segments = null;
+            if (!this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section)) {
+                this.gripPreview.Segments = null;
             } else if (force) {
                 var list = new List<IOnMesh>();
                 RMA.OpenNURBS.OnMesh[] array = null;
@@ -109,8 +109,8 @@ namespace Pritatia.Forms {
                 // The meshes from the solid are merged into one pair before slicing; the pair's
                 // second and first items are handed to the slicer in that order.
                 var pair = cc.a(list);
-                var allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(pair.Second, pair.First, this.ilist_0);
-                this.class11_0.Segments = allSectionSegment;
+                var allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(pair.Second, pair.First, this.planeLists);
+                this.gripPreview.Segments = allSectionSegment;
             }
 
         }

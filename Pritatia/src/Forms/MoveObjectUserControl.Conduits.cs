@@ -44,7 +44,7 @@ namespace Pritatia.Forms
 			{
 				// The marker length comes from ViewportScale.PixelsToWorld for this pipeline, so axis lines keep a size
 				// set by that call rather than a fixed model-space length.
-				double num = ViewportScale.PixelsToWorld(pipeline, MoveObjectUserControl.int_1);
+				double num = ViewportScale.PixelsToWorld(pipeline, MoveObjectUserControl.handleMarkerPixels);
 				if (this.referencePoint != null)
 				{
 					pipeline.DrawDot(this.referencePoint, "", this.xAxisColor);
@@ -218,7 +218,7 @@ namespace Pritatia.Forms
 			{
 				// All overlay drawing is handed to the owner, so an instance built without an
 				// owner must get one through SetOwner before it draws.
-				this.owner.method_27(pipeline);
+				this.owner.DrawMovePreview(pipeline);
 				return true;
 			}
 		}

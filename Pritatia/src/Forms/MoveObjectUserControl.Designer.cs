@@ -48,7 +48,7 @@ namespace Pritatia.Forms
             this._lbAnchorX = new System.Windows.Forms.Label();
             this._numericUpDownAnchorX = new Pritatia.Controls.NumericUpDownNoMouseWheel();
             this._errorProvider1 = new System.Windows.Forms.ErrorProvider(this.components);
-            this.timer1 = new System.Windows.Forms.Timer(this.components);
+            this.timer = new System.Windows.Forms.Timer(this.components);
             ((System.ComponentModel.ISupportInitialize)(this._numericUpDownHandleX)).BeginInit();
             this.groupBox3.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this._numericUpDownHandleRadius)).BeginInit();
@@ -498,9 +498,9 @@ namespace Pritatia.Forms
             this._errorProvider1.BlinkStyle = System.Windows.Forms.ErrorBlinkStyle.NeverBlink;
             this._errorProvider1.ContainerControl = this;
             // 
-            // timer1
+            // timer
             // 
-            this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timer.Tick += new System.EventHandler(this.timer_Tick);
             // 
             // MoveObjectUserControl
             // 

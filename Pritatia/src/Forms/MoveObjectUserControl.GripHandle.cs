@@ -12,18 +12,18 @@ namespace Pritatia.Forms
     {
         private void _radioButtonFloat_CheckedChanged(object sender, EventArgs e)
         {
-            method_10(_radioButtonAbsolute.Checked);
+            UpdateAbsoluteMode(_radioButtonAbsolute.Checked);
 
             if (_radioButtonFloat.Checked)
             {
-                // Builds a new point from ion3dPoint_0, or the origin when there is none.
-                if ((object)ion3dPoint_0 != null)
-                    on3dPoint_0 = new On3dPoint(ion3dPoint_0);
+                // Builds a new point from handlePoint, or the origin when there is none.
+                if ((object)handlePoint != null)
+                    anchorPoint = new On3dPoint(handlePoint);
                 else
-                    on3dPoint_0 = new On3dPoint();
+                    anchorPoint = new On3dPoint();
             }
 
-            method_5(Axis.All);
+            RefreshAxisControls(Axis.All);
 
             // The view is redrawn only in floating mode.
             if (!_radioButtonFloat.Checked)
@@ -34,9 +34,9 @@ namespace Pritatia.Forms
 
         public void SelectHandlePointPritatiaGrip(ReadOnlyCollection<MRhinoGripObject> grips, MRhinoGripObject grip)
         {
-            // When bool_0 is set, only the single grip is used, and earlier picks, the rubber band
+            // When livePreview is set, only the single grip is used, and earlier picks, the rubber band
             // and the handle reset are left as they were.
-            if (bool_0)
+            if (livePreview)
             {
                 SelectHandlePointGrip(grip);
                 return;
@@ -44,27 +44,27 @@ namespace Pritatia.Forms
 
             try
             {
-                list_0.Clear();
-                ilist_1.Clear();
+                gripRefs.Clear();
+                gripPoints.Clear();
 
-                if (class11_0.IsEnabled())
+                if (gripPreview.IsEnabled())
                 {
-                    class11_0.Disable();
+                    gripPreview.Disable();
                 }
 
                 if (_radioButtonAbsolute.Checked || _radioButtonFloat.Checked)
                 {
-                    if ((object)on3dPoint_0 == null)
+                    if ((object)anchorPoint == null)
                     {
-                        on3dPoint_0 = new On3dPoint();
+                        anchorPoint = new On3dPoint();
                     }
                     else
                     {
                         // Zeroing in place keeps the same point object, so any other holder of
-                        // on3dPoint_0 also sees the origin.
-                        on3dPoint_0.x = 0;
-                        on3dPoint_0.y = 0;
-                        on3dPoint_0.z = 0;
+                        // anchorPoint also sees the origin.
+                        anchorPoint.x = 0;
+                        anchorPoint.y = 0;
+                        anchorPoint.z = 0;
                     }
                 }
 
@@ -73,7 +73,7 @@ namespace Pritatia.Forms
                 foreach (MRhinoGripObject mrhinoGripObject in grips)
                 {
                     MRhinoObjRef mRhinoObjRef = new MRhinoObjRef(mrhinoGripObject);
-                    this.list_0.Add(mRhinoObjRef);
+                    this.gripRefs.Add(mRhinoObjRef);
                     // After the loop this holds the last grip's point only; with an empty
                     // collection it stays null when handed to SetHandlePointAbsolute.
                     on3dPoint = new On3dPoint(((MRhinoPointObject)mrhinoGripObject).Point().point);
@@ -84,18 +84,18 @@ namespace Pritatia.Forms
                 {
                     // This shares one instance with the point passed below, so later changes to
                     // either affect both.
-                    on3dPoint_0 = on3dPoint1;
+                    anchorPoint = on3dPoint1;
                 }
 
                 SetHandlePointAbsolute(on3dPoint1);
-                class11_0.GripNet = null;
+                gripPreview.GripNet = null;
 
-                // Planes are rebuilt only when grips were picked; otherwise ilist_0 keeps its
+                // Planes are rebuilt only when grips were picked; otherwise planeLists keeps its
                 // previous planes.
-                if (list_0.Count > 0)
+                if (gripRefs.Count > 0)
                 {
                     SliceQuadTriMesh foilSurfaceProject = new SliceQuadTriMesh();
-                    ilist_0 = foilSurfaceProject.GetSortedPlanes(method_22());
+                    planeLists = foilSurfaceProject.GetSortedPlanes(GetSectionPlanes());
                     UpdateGripNetRubberBand();
                 }
 
@@ -117,7 +117,7 @@ namespace Pritatia.Forms
 
             if (this._radioButtonRelative.Checked && this._radioButtonFloat.Checked)
             {
-                this.on3dPoint_0 = on3dPoint;
+                this.anchorPoint = on3dPoint;
             }
 
             this.SetHandlePointAbsolute(on3dPoint);

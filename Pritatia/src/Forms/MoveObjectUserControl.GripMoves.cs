@@ -23,7 +23,7 @@ namespace Pritatia.Forms
         public void UpdateGripNetRubberBand()
         {
             IDictionary<IOn3dPoint, IList<IOn3dPoint>> gripNet = new Dictionary<IOn3dPoint, IList<IOn3dPoint>>();
-            foreach (MRhinoObjRef ms in this.list_0)
+            foreach (MRhinoObjRef ms in this.gripRefs)
             {
                 OnObject ms_Copy = ((IOnObject)ms.Object()).DuplicateOnObject();
                 if (ms_Copy == null)
@@ -31,7 +31,7 @@ namespace Pritatia.Forms
                     continue;
                 }
                 MRhinoGripObject copy_grip = MRhinoGripObject.Cast(ms_Copy);
-                IList<IOn3dPoint> gripPoints = new List<IOn3dPoint>();
+                IList<IOn3dPoint> neighborPoints = new List<IOn3dPoint>();
                 // Each pass sets exactly one of f, g, h to -1 or 1; for example i = 3 asks for the
                 // neighbour at (0, 1, 0).
                 for (int i = 0; i < 6; i++)
@@ -66,51 +66,51 @@ namespace Pritatia.Forms
                     {
                         continue;
                     }
-                    gripPoints.Add((IOn3dPoint)new On3dPoint(((MRhinoPointObject)SameGripPointGripOwner).Point().point));
+                    neighborPoints.Add((IOn3dPoint)new On3dPoint(((MRhinoPointObject)SameGripPointGripOwner).Point().point));
                 }
                 // Keyed by grip position, so two selected grips at the same point would make Add
                 // throw.
-                gripNet.Add(ms.Point().point, gripPoints);
+                gripNet.Add(ms.Point().point, neighborPoints);
             }
-            this.class11_0.GripNet = gripNet;
+            this.gripPreview.GripNet = gripNet;
         }
 
         private void ApplyGripMoves(bool preview)
         {
-            int count = this.list_0.Count;
-            // Positions in ilist_1 pair one-to-one with grips in list_0; when the counts differ
+            int count = this.gripRefs.Count;
+            // Positions in gripPoints pair one-to-one with grips in gripRefs; when the counts differ
             // nothing is applied.
-            if (count == 0 || this.ilist_1.Count != count)
+            if (count == 0 || this.gripPoints.Count != count)
             {
                 return;
             }
             // Keeps the timer running so a final non-preview apply follows the drag.
-            if (preview && !this.timer_0.Enabled)
+            if (preview && !this.timer.Enabled)
             {
-                this.timer_0.Enabled = true;
+                this.timer.Enabled = true;
             }
             // The rubber-band display is shown only while previewing and is turned off before a
             // real commit.
             if (preview)
             {
-                if (!this.class11_0.IsEnabled())
+                if (!this.gripPreview.IsEnabled())
                 {
-                    this.class11_0.Enable();
+                    this.gripPreview.Enable();
                 }
             }
-            else if (this.class11_0.IsEnabled())
+            else if (this.gripPreview.IsEnabled())
             {
-                this.class11_0.Disable();
+                this.gripPreview.Disable();
             }
 
             MRhinoXformObjectList xformObjectList = new MRhinoXformObjectList();
-            MRhinoObjRef[] gripRefs = this.list_0.ToArray();
+            MRhinoObjRef[] gripRefArray = this.gripRefs.ToArray();
             IList<int> gripIndices = new List<int>();
             try
             {
                 for (int index = 0; index < count; index++)
                 {
-                    MRhinoObjRef gripRef = gripRefs[index];
+                    MRhinoObjRef gripRef = gripRefArray[index];
                     IRhinoObject gripObject = gripRef.Object();
                     if (gripObject == null || gripRef == null)
                     {
@@ -133,7 +133,7 @@ namespace Pritatia.Forms
             {
                 for (int index = 0; index < count; index++)
                 {
-                    IOn3dPoint target = this.ilist_1[index];
+                    IOn3dPoint target = this.gripPoints[index];
                     // Targets line up with grips by position, so a missing target or a shorter
                     // grip array skips that index rather than throwing.
                     if (target == null || xformObjectList.m_grips.Length <= index)
@@ -167,7 +167,7 @@ namespace Pritatia.Forms
                         // left unchanged.
                         if (preview)
                         {
-                            this.class11_0.PreviewObject = newObject;
+                            this.gripPreview.PreviewObject = newObject;
                         }
                         else
                         {
@@ -196,7 +196,7 @@ namespace Pritatia.Forms
                             mrhinoDoc.Redraw();
                             // The old grip references belong to the replaced object and are
                             // rebuilt from the new grips.
-                            this.list_0.Clear();
+                            this.gripRefs.Clear();
                             // Grip indices captured before the move are mapped onto the grips of
                             // the replacement object, so the same control points stay selected for
                             // the next drag; indices beyond the new grip count are dropped.
@@ -208,7 +208,7 @@ namespace Pritatia.Forms
                                     if (newGrip != null)
                                     {
                                         MRhinoObjRef item = new MRhinoObjRef(newGrip);
-                                        this.list_0.Add(item);
+                                        this.gripRefs.Add(item);
                                     }
                                 }
                             }
@@ -216,7 +216,7 @@ namespace Pritatia.Forms
                         }
                         // Section curves are recomputed only when section planes exist and the new
                         // object yields a brep.
-                        if (this.ilist_0 != null && this.ilist_0.Count > 0)
+                        if (this.planeLists != null && this.planeLists.Count > 0)
                         {
                             IOnBrep newBrep = new MRhinoObjRef(newObject).Brep();
                             if (newBrep != null)
@@ -237,17 +237,17 @@ namespace Pritatia.Forms
 
         private void UpdateSectionCurves(MRhinoObject rhinoObject, IOnBrep brep, bool preview)
         {
-            if (this.pritatiaPlugInData_0.IsVisible(PritatiaPlugInData.Visible.Section))
+            if (this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section))
             {
                 // A commit replaces the stored section curves in the document, including the new
                 // brep in the geometry to cut.
                 if (!preview)
                 {
                     MRhinoDoc mrhinoDoc = rhinoObject.Document();
-                    this.pritatiaPlugInData_0.DeleteSectionCurves(mrhinoDoc, false, false);
-                    IList<IOnGeometry> sectionGeometry = this.pritatiaPlugInData_0.SectionList.GetRhinoGeometryList(rhinoObject, mrhinoDoc, this.pritatiaPlugInData_0.SectionList);
+                    this.plugInData.DeleteSectionCurves(mrhinoDoc, false, false);
+                    IList<IOnGeometry> sectionGeometry = this.plugInData.SectionList.GetRhinoGeometryList(rhinoObject, mrhinoDoc, this.plugInData.SectionList);
                     sectionGeometry.Add(brep);
-                    this.pritatiaPlugInData_0.SectionList.AddToDocument(mrhinoDoc, sectionGeometry, this.pritatiaPlugInData_0.IsVisible(PritatiaPlugInData.Visible.Section));
+                    this.plugInData.SectionList.AddToDocument(mrhinoDoc, sectionGeometry, this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
                     return;
                 }
                 // A preview slices a mesh of the brep instead, which is cheaper than cutting the
@@ -262,19 +262,19 @@ namespace Pritatia.Forms
                     meshes.Add(item);
                 }
                 Pair<IPoint3d[], List<IList<int>>> mesh_MeshPoints_MeshFaceLoops_ = SurfaceGeometry.GetMesh_MeshPoints_MeshFaceLoops_((IList<IOnMesh>)meshes);
-                IList<IDictionary<IPoint3d, IPoint3d>> allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(mesh_MeshPoints_MeshFaceLoops_.Second, mesh_MeshPoints_MeshFaceLoops_.First, this.ilist_0);
-                this.class11_0.Segments = allSectionSegment;
+                IList<IDictionary<IPoint3d, IPoint3d>> allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(mesh_MeshPoints_MeshFaceLoops_.Second, mesh_MeshPoints_MeshFaceLoops_.First, this.planeLists);
+                this.gripPreview.Segments = allSectionSegment;
                 return;
             }
             // With sections hidden, the preview segments are cleared so none are drawn.
-            this.class11_0.Segments = null;
+            this.gripPreview.Segments = null;
         }
 
         private IList<IPlane> GetSectionPlanes()
         {
             List<IPlane> planes = new List<IPlane>();
             double length = OrcaManager.Instance.LengthSetting().Length("length", 1.0);
-            List<Section>.Enumerator enumerator = this.pritatiaPlugInData_0.SectionList.GetSections().GetEnumerator();
+            List<Section>.Enumerator enumerator = this.plugInData.SectionList.GetSections().GetEnumerator();
             while (enumerator.MoveNext())
             {
                 Section current = enumerator.Current;
@@ -295,19 +295,19 @@ namespace Pritatia.Forms
 
         private void _rbPolarXY_CheckedChanged(object sender, EventArgs e)
         {
-            method_5(Axis.All);
+            RefreshAxisControls(Axis.All);
         }
 
         /// <summary>
-        /// Stops first so each tick runs once; the pending action is method_29 when bool_0 is set,
+        /// Stops first so each tick runs once; the pending action is ApplyMove when livePreview is set,
         /// else a grip commit.
         /// </summary>
-        private void timer_0_Tick(object sender, EventArgs e)
+        private void timer_Tick(object sender, EventArgs e)
         {
-            this.timer_0.Stop();
-            if (this.bool_0)
+            this.timer.Stop();
+            if (this.livePreview)
             {
-                this.method_29();
+                this.ApplyMove();
                 return;
             }
             this.ApplyGripMoves(false);

@@ -28,11 +28,11 @@ namespace Pritatia.Forms
 			IStabilityConcept stabilityConcept = null;
 			// Hides a bar whose display option is switched off, even when both options are off and
 			// the method returns straight after.
-			if (!OrcaManager.b().k() && pritatiaPlugInData_0.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
+			if (!OrcaManager.b().k() && plugInData.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
 			{
 				MRhinoDockBarManager.ShowDockBar(Class1.smethod_0(), false, false);
 			}
-			if (!OrcaManager.b().l() && pritatiaPlugInData_0.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
+			if (!OrcaManager.b().l() && plugInData.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
 			{
 				MRhinoDockBarManager.ShowDockBar(Class2.smethod_0(), false, false);
 			}
@@ -45,9 +45,9 @@ namespace Pritatia.Forms
 			try
 			{
 				IStabilitySimulation designSimulation = null;
-				if (pritatiaPlugInData_0 != null && pritatiaPlugInData_0.StabilityStudy != null)
+				if (plugInData != null && plugInData.StabilityStudy != null)
 				{
-					foreach (IStabilitySimulation simulation in pritatiaPlugInData_0.StabilityStudy.Simulations)
+					foreach (IStabilitySimulation simulation in plugInData.StabilityStudy.Simulations)
 					{
 						if (simulation.IsDesign)
 						{
@@ -72,12 +72,12 @@ namespace Pritatia.Forms
 						IHydrostatics initialHydrostatics = designSimulation.Results[0].Results[0];
 						if (OrcaManager.b().k())
 						{
-							if (pritatiaPlugInData_0.RtHydroBar == null)
+							if (plugInData.RtHydroBar == null)
 							{
-								pritatiaPlugInData_0.RtHydroBar = new Class1(Class1.smethod_0(), "Real-time Hydrostatics");
-								MRhinoDockBarManager.CreateRhinoDockBar(pritatiaPlugInData_0.OrcaPlugIn, pritatiaPlugInData_0.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
+								plugInData.RtHydroBar = new Class1(Class1.smethod_0(), "Real-time Hydrostatics");
+								MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
 							}
-							pritatiaPlugInData_0.RtHydroBar.method_1(initialHydrostatics);
+							plugInData.RtHydroBar.method_1(initialHydrostatics);
 							hydroBarUpdated = true;
 						}
 					}
@@ -92,7 +92,7 @@ namespace Pritatia.Forms
 						{
 							continue;
 						}
-						foreach (MoveObjectUserControl.MovedGripOwner movedObject in list_2)
+						foreach (MoveObjectUserControl.MovedGripOwner movedObject in movedGripOwners)
 						{
 							if (movedObject.Owner == null || movedObject.OwnerId != orcaComponent.ad() || movedObject.MovedCopy == null)
 							{
@@ -147,15 +147,15 @@ namespace Pritatia.Forms
 				IHydrostatics hydrostatics = designSimulation.Results[0].Results[0];
 				if (OrcaManager.b().k())
 				{
-					if (pritatiaPlugInData_0.RtHydroBar == null)
+					if (plugInData.RtHydroBar == null)
 					{
-						pritatiaPlugInData_0.RtHydroBar = new Class1(Class1.smethod_0(), "Real-time Hydrostatics");
-						MRhinoDockBarManager.CreateRhinoDockBar(pritatiaPlugInData_0.OrcaPlugIn, pritatiaPlugInData_0.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
-						pritatiaPlugInData_0.RtHydroBar.method_1(hydrostatics);
+						plugInData.RtHydroBar = new Class1(Class1.smethod_0(), "Real-time Hydrostatics");
+						MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
+						plugInData.RtHydroBar.method_1(hydrostatics);
 					}
 					else
 					{
-						pritatiaPlugInData_0.RtHydroBar.method_0(hydrostatics);
+						plugInData.RtHydroBar.method_0(hydrostatics);
 					}
 					if (!MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
 					{
@@ -163,24 +163,24 @@ namespace Pritatia.Forms
 						// bar.
 						if (!hydroBarUpdated)
 						{
-							pritatiaPlugInData_0.RtHydroBar.method_1(hydrostatics);
+							plugInData.RtHydroBar.method_1(hydrostatics);
 						}
 						MRhinoDockBarManager.ShowDockBar(Class1.smethod_0(), true, false);
 					}
 				}
 				if (OrcaManager.b().l())
 				{
-					if (pritatiaPlugInData_0.RtSacBar == null)
+					if (plugInData.RtSacBar == null)
 					{
-						pritatiaPlugInData_0.RtSacBar = new Class2(Class2.smethod_0(), "Real-time Section Area Curve");
-						MRhinoDockBarManager.CreateRhinoDockBar(pritatiaPlugInData_0.OrcaPlugIn, pritatiaPlugInData_0.RtSacBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
+						plugInData.RtSacBar = new Class2(Class2.smethod_0(), "Real-time Section Area Curve");
+						MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtSacBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
 						// The final true argument is passed only when the bar has just been
 						// created. An existing bar receives false.
-						pritatiaPlugInData_0.RtSacBar.method_0(hydrostatics, designSimulation.TargetSac, true);
+						plugInData.RtSacBar.method_0(hydrostatics, designSimulation.TargetSac, true);
 					}
 					else
 					{
-						pritatiaPlugInData_0.RtSacBar.method_0(hydrostatics, designSimulation.TargetSac, false);
+						plugInData.RtSacBar.method_0(hydrostatics, designSimulation.TargetSac, false);
 					}
 					if (!MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
 					{
@@ -218,9 +218,9 @@ namespace Pritatia.Forms
 
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && icontainer_0 != null)
+			if (disposing && components != null)
 			{
-				icontainer_0.Dispose();
+				components.Dispose();
 			}
 			base.Dispose(disposing);
 		}

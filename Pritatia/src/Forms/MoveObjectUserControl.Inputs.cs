@@ -19,7 +19,7 @@ namespace Pritatia.Forms
    public partial class MoveObjectUserControl : UserControl
    {        
       #region Form Code
-      private void method_10(bool isAbsolute)
+      private void UpdateAbsoluteMode(bool isAbsolute)
       {
          // Anchor Button
          _lbAnchorX.Enabled = !isAbsolute;
@@ -60,10 +60,10 @@ namespace Pritatia.Forms
             }
          }
 
-         class10_0.ShowTarget(!isAbsolute);
+         handleMarker.ShowTarget(!isAbsolute);
       }
 
-      private void method_11(bool isCartesian)
+      private void UpdateCoordinateMode(bool isCartesian)
       {
          _lbX.Enabled = isCartesian;
          _lbY.Enabled = isCartesian;
@@ -83,21 +83,21 @@ namespace Pritatia.Forms
 
       private void _radioButtonCartesian_CheckedChanged(object sender, EventArgs e)
       {
-         method_11(_radioButtonCartesian.Checked);
-         method_5(Axis.All);
+         UpdateCoordinateMode(_radioButtonCartesian.Checked);
+         RefreshAxisControls(Axis.All);
          RhUtil.RhinoApp().ActiveDoc().Redraw();
       }
 
-      private void method_12(System.Windows.Forms.NumericUpDown numericUpDown, double minimum, double maximum, double increment)
+      private void SetupNumericUpDown(System.Windows.Forms.NumericUpDown numericUpDown, double minimum, double maximum, double increment)
       {
          // Maximum is set before Minimum; assigning a minimum above the current maximum would make
          // the spinner adjust its range.
          numericUpDown.Maximum = (decimal) maximum;
          numericUpDown.Minimum = (decimal) minimum;
-         method_13(numericUpDown, increment);
+         SetSpinnerStep(numericUpDown, increment);
       }
 
-      private void method_13(System.Windows.Forms.NumericUpDown numericUpDown, double step)
+      private void SetSpinnerStep(System.Windows.Forms.NumericUpDown numericUpDown, double step)
       {
 
          // A zero step would make the spinner arrows do nothing, so it falls back to one unit.
@@ -122,35 +122,35 @@ namespace Pritatia.Forms
          numericUpDown.DecimalPlaces = num + 3;
       }
 
-      private void method_14()
+      private void InitializeNudgeValues()
       {
          double num = RhUtil.RhinoApp().AppSettings().ModelAidSettings().m_nudge_key_step;
          // The step is re-applied only when the document nudge step differs from the one last
-         // applied through method_15.
-         if (num != double_0)
+         // applied through ApplyNudgeStep.
+         if (num != appliedNudgeStep)
          {
-            method_15(num);
+            ApplyNudgeStep(num);
          }
 
          if (_txtNudgeAngle.Text.Length > 0)
          {
             // This parse is not guarded, so text that is not a number throws out of this method.
             double angleStep = double.Parse(_txtNudgeAngle.Text, FenleLio.Framework.Globalization.CurrentCulture);
-            method_13(_numericUpDownHandleAngle, angleStep);
+            SetSpinnerStep(_numericUpDownHandleAngle, angleStep);
          }
       }
 
-      private void method_15(double step)
+      private void ApplyNudgeStep(double step)
       {
-         // Remembers the applied step so method_14 can skip re-applying an unchanged nudge step.
-         double_0 = step;
-         method_13(_numericUpDownHandleX, step);
-         method_13(_numericUpDownHandleY, step);
-         method_13(_numericUpDownHandleZ, step);
-         method_13(_numericUpDownAnchorX, step);
-         method_13(_numericUpDownAnchorY, step);
-         method_13(_numericUpDownAnchorZ, step);
-         method_13(_numericUpDownHandleRadius, step);
+         // Remembers the applied step so InitializeNudgeValues can skip re-applying an unchanged nudge step.
+         appliedNudgeStep = step;
+         SetSpinnerStep(_numericUpDownHandleX, step);
+         SetSpinnerStep(_numericUpDownHandleY, step);
+         SetSpinnerStep(_numericUpDownHandleZ, step);
+         SetSpinnerStep(_numericUpDownAnchorX, step);
+         SetSpinnerStep(_numericUpDownAnchorY, step);
+         SetSpinnerStep(_numericUpDownAnchorZ, step);
+         SetSpinnerStep(_numericUpDownHandleRadius, step);
       }
 
       private void _txtNudgeLen_TextChanged(object sender, EventArgs e)
@@ -164,7 +164,7 @@ namespace Pritatia.Forms
                // unparsable text is only logged.
                if (num > 0.0)
                {
-                  method_15(num);
+                  ApplyNudgeStep(num);
                }
             }
             catch (Exception ex)
@@ -179,7 +179,7 @@ namespace Pritatia.Forms
          // Clearing first means an earlier "Not a number." mark disappears as soon as the text
          // parses or is emptied.
          _errorProvider1.Clear();
-         double num = double_1;
+         double num = nudgeAngle;
          if (_txtNudgeAngle.Text.Length > 0)
          {
             try
@@ -187,7 +187,7 @@ namespace Pritatia.Forms
                num = double.Parse(_txtNudgeAngle.Text, FenleLio.Framework.Globalization.CurrentCulture);
                if (num > 0.0)
                {
-                  method_13(_numericUpDownHandleAngle, num);
+                  SetSpinnerStep(_numericUpDownHandleAngle, num);
                }
             }
             catch (Exception ex)
@@ -200,7 +200,7 @@ namespace Pritatia.Forms
       }
 
       // relative points
-      private IOn3dPoint method_16()
+      private IOn3dPoint GetTypedHandlePoint()
       {
          double x = 0.0, y = 0.0, z = 0.0;
          double c0 = 0.0, c1 = 0.0, c2 = 0.0;
@@ -250,9 +250,9 @@ namespace Pritatia.Forms
 
       private void _numericUpDownHandleY_ValueChanged(object sender, EventArgs e)
       {
-         // bool_1 suppresses moves while the spinners are being filled from code rather than by
+         // updatingControls suppresses moves while the spinners are being filled from code rather than by
          // the user.
-         if (bool_1)
+         if (updatingControls)
             return;
 
 
@@ -262,60 +262,60 @@ namespace Pritatia.Forms
             return;
          }
 
-         method_17();
+         MoveToTypedHandle();
          ((Control)sender).Focus();
       }
 
       private void _numericUpDownHandleAngle_ValueChanged(object sender, EventArgs e)
       {
-         if (bool_1)
+         if (updatingControls)
             return;
 
-         method_17();
+         MoveToTypedHandle();
       }
 
       /** doCmd */
-      private void method_17()
+      private void MoveToTypedHandle()
       {
-         // When bool_0 is set the change is routed to method_28 and no move is computed here.
-         if (bool_0)
+         // When livePreview is set the change is routed to ChangeOrMove and no move is computed here.
+         if (livePreview)
          {
-            this.method_28();
+            this.ChangeOrMove();
             return;
          }
 
          try
          {
-            ICollection<MRhinoObject> objects = this.method_3();
+            ICollection<MRhinoObject> objects = this.GetSelectedObjects();
 
             // Calculate new position
-            IOn3dPoint ion3dPoint_ = this.method_16();
+            IOn3dPoint typedPoint = this.GetTypedHandlePoint();
 
-            // Grip targets are worked out from the previous position before ion3dPoint_0 is
+            // Grip targets are worked out from the previous position before handlePoint is
             // overwritten below; reversing this order would give a zero offset.
-            if (this.list_0.Count > 0)
+            if (this.gripRefs.Count > 0)
             {
-               this.method_18(this.ion3dPoint_0, ion3dPoint_);
-               this.timer_0.Interval = this.int_0;
-               this.method_20(true);
+               this.OffsetGripTargets(this.handlePoint, typedPoint);
+               this.timer.Interval = this.timerInterval;
+               this.ApplyGripMoves(true);
             }
 
             // Objects move by the difference between the new and previous handle positions, so
             // nothing moves until a previous position exists.
-            if (objects.Count > 0 && this.ion3dPoint_0 != null)
+            if (objects.Count > 0 && this.handlePoint != null)
             {
                // moving by distance with CartesianCoordinate relative
-               double num = ion3dPoint_.x - this.ion3dPoint_0.x;
-               double num2 = ion3dPoint_.y - this.ion3dPoint_0.y;
-               double num3 = ion3dPoint_.z - this.ion3dPoint_0.z;
-               this.method_23(objects, num, num2, num3);
+               double num = typedPoint.x - this.handlePoint.x;
+               double num2 = typedPoint.y - this.handlePoint.y;
+               double num3 = typedPoint.z - this.handlePoint.z;
+               this.TranslateObjects(objects, num, num2, num3);
             }
 
             // The new position becomes the base for the next step, so each spinner change moves by
             // its own delta only.
-            this.ion3dPoint_0 = ion3dPoint_;
-            this.ion3dPoint_1 = ion3dPoint_;
-            this.class10_0.SetReferencePoint(ion3dPoint_);
+            this.handlePoint = typedPoint;
+            this.movedHandlePoint = typedPoint;
+            this.handleMarker.SetReferencePoint(typedPoint);
          }
          catch (Exception ex)
          {
@@ -323,15 +323,15 @@ namespace Pritatia.Forms
          }
       }
 
-      private void method_18(RMA.OpenNURBS.IOn3dPoint fromPoint, RMA.OpenNURBS.IOn3dPoint toPoint)
+      private void OffsetGripTargets(RMA.OpenNURBS.IOn3dPoint fromPoint, RMA.OpenNURBS.IOn3dPoint toPoint)
       {
          double num = toPoint.x - fromPoint.x;
          double num2 = toPoint.y - fromPoint.y;
          double num3 = toPoint.z - fromPoint.z;
          // The target list is rebuilt on every call and holds only the references that resolve to
-         // a point, so it can be shorter than list_0.
-         this.ilist_1.Clear();
-         using (List<MRhinoObjRef>.Enumerator enumerator = this.list_0.GetEnumerator())
+         // a point, so it can be shorter than gripRefs.
+         this.gripPoints.Clear();
+         using (List<MRhinoObjRef>.Enumerator enumerator = this.gripRefs.GetEnumerator())
          {
             while (enumerator.MoveNext())
             {
@@ -343,7 +343,7 @@ namespace Pritatia.Forms
                   on3dPoint.x += num;
                   on3dPoint.y += num2;
                   on3dPoint.z += num3;
-                  this.ilist_1.Add(on3dPoint);
+                  this.gripPoints.Add(on3dPoint);
                }
             }
          }
@@ -353,19 +353,19 @@ namespace Pritatia.Forms
 
       private void _numericUpDownAnchorX_ValueChanged(object sender, EventArgs e)
       {
-         if (bool_1)
+         if (updatingControls)
             return;
 
          // Anchor spinners have no effect in absolute mode.
          if (_radioButtonAbsolute.Checked)
             return;
 
-         on3dPoint_0.x = (double)(double)_numericUpDownAnchorX.Value;
-         on3dPoint_0.y = (double)(double)_numericUpDownAnchorY.Value;
-         on3dPoint_0.z = (double)(double)_numericUpDownAnchorZ.Value;
+         anchorPoint.x = (double)(double)_numericUpDownAnchorX.Value;
+         anchorPoint.y = (double)(double)_numericUpDownAnchorY.Value;
+         anchorPoint.z = (double)(double)_numericUpDownAnchorZ.Value;
 
-         method_5(Axis.All);
-         class10_0.ShowTarget(true);
+         RefreshAxisControls(Axis.All);
+         handleMarker.ShowTarget(true);
          RhUtil.RhinoApp().ActiveDoc().Redraw();
       }
 
@@ -374,9 +374,9 @@ namespace Pritatia.Forms
       {
          // The other interaction is turned off before the point pick so the two do not compete for
          // input.
-         if (class11_0.IsEnabled())
+         if (gripPreview.IsEnabled())
          {
-            class11_0.Disable();
+            gripPreview.Disable();
          }
 
          // Select Anchor Point
@@ -388,10 +388,10 @@ namespace Pritatia.Forms
          getPoint.ClearCommandOptions();
          // The point is read even when the user picks nothing, so the anchor then takes whatever
          // Point() returns.
-         on3dPoint_0 = new On3dPoint(getPoint.Point());
+         anchorPoint = new On3dPoint(getPoint.Point());
          getPoint.Dispose();
-         method_5(Axis.All);
-         method_0(true);
+         RefreshAxisControls(Axis.All);
+         ShowPointConduit(true);
          RhUtil.RhinoApp().ActiveDoc().Redraw();
       }
 
@@ -409,7 +409,7 @@ namespace Pritatia.Forms
 
          // Rel/Float initial handle point is anchor
          if (_radioButtonRelative.Checked && _radioButtonFloat.Checked)
-            on3dPoint_0 = newHandlePoint;
+            anchorPoint = newHandlePoint;
 
          SetHandlePointAbsolute(newHandlePoint);
          getPoint.Dispose();
@@ -420,28 +420,28 @@ namespace Pritatia.Forms
 
       // Local origins
       // Select all handles
-      private void method_19()
+      private void PickGripHandle()
       {
          try
          {
-            list_0.Clear();
-            ilist_1.Clear();
-            if (class11_0.IsEnabled())
+            gripRefs.Clear();
+            gripPoints.Clear();
+            if (gripPreview.IsEnabled())
             {
-               class11_0.Disable();
+               gripPreview.Disable();
             }
 
             // Absolute and float modes reset the anchor to the origin; freeze mode keeps the
             // anchor the user set.
             if (_radioButtonAbsolute.Checked || _radioButtonFloat.Checked)
             {
-               if (on3dPoint_0 == null)
+               if (anchorPoint == null)
                {
-                  on3dPoint_0 = new On3dPoint();
+                  anchorPoint = new On3dPoint();
                }
                else
                {
-                  on3dPoint_0.x = (on3dPoint_0.y = (on3dPoint_0.z = 0.0));
+                  anchorPoint.x = (anchorPoint.y = (anchorPoint.z = 0.0));
                }
             }
 
@@ -461,7 +461,7 @@ namespace Pritatia.Forms
                   int num2 = 0;
                   while (num2 < getObject.ObjectCount())
                   {
-                     list_0.Add(getObject.Object(num2));
+                     gripRefs.Add(getObject.Object(num2));
                      num2++;
                   }
                }
@@ -490,7 +490,7 @@ namespace Pritatia.Forms
                   for (int i = 0; i < getObject.ObjectCount(); i++)
                   {
                      MRhinoObjRef mRhinoObjRef = getObject.Object(i);
-                     list_0.Add(mRhinoObjRef);
+                     gripRefs.Add(mRhinoObjRef);
                      IOnPoint onPoint = mRhinoObjRef.Point();
                      if (onPoint != null)
                      {
@@ -504,17 +504,17 @@ namespace Pritatia.Forms
             // point was found.
             if (_radioButtonRelative.Checked && _radioButtonFloat.Checked)
             {
-               on3dPoint_0 = on3dPoint;
+               anchorPoint = on3dPoint;
             }
             SetHandlePointAbsolute(on3dPoint);
-            // Clearing the cached dictionary makes class11_0 rebuild it from the new selection.
-            class11_0.GripNet = null;
+            // Clearing the cached dictionary makes gripPreview rebuild it from the new selection.
+            gripPreview.GripNet = null;
 
             // Planes are sorted and the rubber band drawn only when grips were actually selected.
-            if (list_0.Count > 0)
+            if (gripRefs.Count > 0)
             {
                SliceQuadTriMesh sliceQuadTriMesh = new SliceQuadTriMesh();
-               ilist_0 = sliceQuadTriMesh.GetSortedPlanes(method_22());
+               planeLists = sliceQuadTriMesh.GetSortedPlanes(GetSectionPlanes());
                UpdateGripNetRubberBand();
             }
 

@@ -15,38 +15,38 @@ namespace Pritatia.Forms
     {
         private void UpdateMovePreview(bool updatePreview)
         {
-            if (ion3dPoint_0 == null)
+            if (handlePoint == null)
             {
                 return;
             }
-            // The translation runs from ion3dPoint_0 to the current point, e.g. (1,2,0) to (4,2,1)
+            // The translation runs from handlePoint to the current point, e.g. (1,2,0) to (4,2,1)
             // gives dx=3, dy=0, dz=1.
-            IOn3dPoint current = this.method_16();
-            ion3dPoint_1 = current;
-            double dx = current.x - ion3dPoint_0.x;
-            double dy = current.y - ion3dPoint_0.y;
-            double dz = current.z - ion3dPoint_0.z;
-            onXform_0.Identity();
-            onXform_0.Translation(dx, dy, dz);
-            icollection_0 = this.method_3();
+            IOn3dPoint current = this.GetTypedHandlePoint();
+            movedHandlePoint = current;
+            double dx = current.x - handlePoint.x;
+            double dy = current.y - handlePoint.y;
+            double dz = current.z - handlePoint.z;
+            transform.Identity();
+            transform.Translation(dx, dy, dz);
+            moveObjects = this.GetSelectedObjects();
             List<Guid> movedIds = null;
-            if (icollection_0 != null)
+            if (moveObjects != null)
             {
-                movedIds = new List<Guid>(icollection_0.Count);
-                foreach (MRhinoObject movedObject in icollection_0)
+                movedIds = new List<Guid>(moveObjects.Count);
+                foreach (MRhinoObject movedObject in moveObjects)
                 {
                     movedIds.Add(((IOn3dmObjectAttributes)movedObject.Attributes()).m_uuid);
                 }
             }
 
-            ICollection<MRhinoObject> i = this.method_4();
-            list_1 = null;
-            list_2 = null;
+            ICollection<MRhinoObject> i = this.GetSelectedGrips();
+            movedGrips = null;
+            movedGripOwners = null;
             if (i != null)
             {
                 List<Guid> UUIDs = new List<Guid>(i.Count);
-                list_1 = new List<MovedGrip>(i.Count);
-                list_2 = new List<MovedGripOwner>(i.Count);
+                movedGrips = new List<MovedGrip>(i.Count);
+                movedGripOwners = new List<MovedGripOwner>(i.Count);
                 foreach (MRhinoObject obj in i)
                 {
                     MRhinoGripObject grip = MRhinoGripObject.Cast(obj);
@@ -63,22 +63,22 @@ namespace Pritatia.Forms
                     {
                         continue;
                     }
-                    // UUIDs and list_2 grow together, so this index points at the owner's entry in
-                    // list_2; several grips of one owner share a single entry.
+                    // UUIDs and movedGripOwners grow together, so this index points at the owner's entry in
+                    // movedGripOwners; several grips of one owner share a single entry.
                     int index = UUIDs.IndexOf(item);
                     if (index < 0)
                     {
                         MovedGripOwner item2 = new MovedGripOwner(owner, item);
                         UUIDs.Add(item);
-                        list_2.Add(item2);
+                        movedGripOwners.Add(item2);
                         index = UUIDs.Count - 1;
                     }
                     MovedGrip item3 = new MovedGrip(grip, owner, index);
-                    list_1.Add(item3);
+                    movedGrips.Add(item3);
                     // The grip is moved by the preview transform in place; the same grips are
                     // moved back by the inverse further down, so both lists must cover exactly the
                     // same grips.
-                    grip.MoveGrip(onXform_0);
+                    grip.MoveGrip(transform);
                     if (updatePreview)
                     {
                         item3.Location = new On3dPoint(grip.GripLocation());
@@ -87,9 +87,9 @@ namespace Pritatia.Forms
                 }
             }
 
-            if (updatePreview && list_1 != null)
+            if (updatePreview && movedGrips != null)
             {
-                foreach (MovedGrip class3 in list_1)
+                foreach (MovedGrip class3 in movedGrips)
                 {
                     // Directions 0 to 5 step -1 and +1 along s, t and u in turn; a missing
                     // neighbour, as at an edge of the control net, adds no line.
@@ -128,16 +128,16 @@ namespace Pritatia.Forms
                 }
             }
 
-            if (list_2 != null)
+            if (movedGripOwners != null)
             {
-                foreach (MovedGripOwner class2 in list_2)
+                foreach (MovedGripOwner class2 in movedGripOwners)
                 {
                     try
                     {
                         // Raised only around the NewObject call so the callbacks it may fire are
                         // ignored, and cleared in finally so a failed copy never leaves them
                         // switched off.
-                        pritatiaPlugInData_0.PointsOnPreviewCallbacksDisabled = true;
+                        plugInData.PointsOnPreviewCallbacksDisabled = true;
                         // The copy is taken while the grips still sit at their moved positions, so
                         // it carries the moved shape; any exception leaves mrhinoObject_1 unset
                         // for this owner.
@@ -148,7 +148,7 @@ namespace Pritatia.Forms
                     }
                     finally
                     {
-                        pritatiaPlugInData_0.PointsOnPreviewCallbacksDisabled = false;
+                        plugInData.PointsOnPreviewCallbacksDisabled = false;
                     }
                 }
             }
@@ -159,39 +159,39 @@ namespace Pritatia.Forms
             {
                 return;
             }
-            if (list_1 != null)
+            if (movedGrips != null)
             {
                 // Undoes the earlier MoveGrip on every recorded grip; with a full preview the real
-                // grips end where they started, and only the copies in list_2 keep the moved
+                // grips end where they started, and only the copies in movedGripOwners keep the moved
                 // shape.
-                IOnXform x = onXform_0.Inverse();
-                foreach (MovedGrip c in list_1)
+                IOnXform x = transform.Inverse();
+                foreach (MovedGrip c in movedGrips)
                 {
                     c.Grip.MoveGrip(x);
                 }
             }
             // Section lines are cleared on every full preview, so hiding sections or having no
             // owners leaves none drawn.
-            bc_0.Segments = null;
-            if (!pritatiaPlugInData_0.IsVisible(PritatiaPlugInData.Visible.Section))
+            sectionConduit.Segments = null;
+            if (!plugInData.IsVisible(PritatiaPlugInData.Visible.Section))
             {
                 return;
             }
-            if (ilist_0 == null)
+            if (planeLists == null)
             {
                 SliceQuadTriMesh slicer = new SliceQuadTriMesh();
                 // The sorted planes are cached and built only the first time; later calls reuse
                 // them.
-                ilist_0 = slicer.GetSortedPlanes(this.method_22());
+                planeLists = slicer.GetSortedPlanes(this.GetSectionPlanes());
             }
-            if (list_2 == null)
+            if (movedGripOwners == null)
             {
                 return;
             }
-            foreach (MovedGripOwner d in list_2)
+            foreach (MovedGripOwner d in movedGripOwners)
             {
                 // Only owners listed among the section objects are cut.
-                if (!pritatiaPlugInData_0.SectionList.b(d.Owner.ModelObjectId()))
+                if (!plugInData.SectionList.b(d.Owner.ModelObjectId()))
                 {
                     continue;
                 }
@@ -208,13 +208,13 @@ namespace Pritatia.Forms
                     meshes.Add(mesh);
                 }
                 Pair<IPoint3d[], List<IList<int>>> meshData = cc.a(meshes);
-                IList<IDictionary<IPoint3d, IPoint3d>> segments = new SliceQuadTriMesh().GetAllSectionSegment(meshData.Second, meshData.First, ilist_0);
+                IList<IDictionary<IPoint3d, IPoint3d>> segments = new SliceQuadTriMesh().GetAllSectionSegment(meshData.Second, meshData.First, planeLists);
                 // A List result is extended in place; any other collection is filled one item at a
                 // time.
-                List<IDictionary<IPoint3d, IPoint3d>> existing = bc_0.Segments as List<IDictionary<IPoint3d, IPoint3d>>;
-                if (bc_0.Segments == null)
+                List<IDictionary<IPoint3d, IPoint3d>> existing = sectionConduit.Segments as List<IDictionary<IPoint3d, IPoint3d>>;
+                if (sectionConduit.Segments == null)
                 {
-                    bc_0.Segments = segments;
+                    sectionConduit.Segments = segments;
                 }
                 else if (existing != null)
                 {
@@ -224,7 +224,7 @@ namespace Pritatia.Forms
                 {
                     foreach (IDictionary<IPoint3d, IPoint3d> segment in segments)
                     {
-                        bc_0.Segments.Add(segment);
+                        sectionConduit.Segments.Add(segment);
                     }
                 }
             }
@@ -233,23 +233,23 @@ namespace Pritatia.Forms
         private void DrawMovePreview(MRhinoDisplayPipeline pipeline)
         {
             // With an invalid or identity transform nothing is drawn, since nothing has moved.
-            if (!onXform_0.IsValid() || onXform_0.IsIdentity())
+            if (!transform.IsValid() || transform.IsIdentity())
             {
                 return;
             }
-            if (icollection_0 != null)
+            if (moveObjects != null)
             {
-                foreach (MRhinoObject i in icollection_0)
+                foreach (MRhinoObject i in moveObjects)
                 {
                     pipeline.PushObjectColor((uint)i.Attributes().DrawColor());
-                    pipeline.DrawObject(i, onXform_0);
+                    pipeline.DrawObject(i, transform);
                     pipeline.PopObjectColor();
                 }
             }
             pipeline.PushObjectColor((uint)RhUtil.RhinoApp().AppSettings().AppearanceSettings().SelectedObjectColor());
-            if (list_1 != null)
+            if (movedGrips != null)
             {
-                foreach (MovedGrip class3 in list_1)
+                foreach (MovedGrip class3 in movedGrips)
                 {
                     pipeline.DrawPoint(class3.Location);
                     foreach (On3dPoint on3dPoint in class3.NeighborPoints)
@@ -258,9 +258,9 @@ namespace Pritatia.Forms
                     }
                 }
             }
-            if (list_2 != null)
+            if (movedGripOwners != null)
             {
-                foreach (MovedGripOwner class2 in list_2)
+                foreach (MovedGripOwner class2 in movedGripOwners)
                 {
                     // A copy is drawn only while its owner still shows grips.
                     if (class2.Owner.GripsOn() != 0)
@@ -276,35 +276,35 @@ namespace Pritatia.Forms
         {
             // The timer is stopped during the update so a tick cannot run a second update partway
             // through this one; it is restarted only on success.
-            this.timer_0.Stop();
+            this.timer.Stop();
             try
             {
                 this.UpdateMovePreview(true);
-                if (!this.class14_0.IsEnabled())
+                if (!this.PreviewConduit.IsEnabled())
                 {
-                    this.class14_0.Enable();
+                    this.PreviewConduit.Enable();
                 }
-                if (this.pritatiaPlugInData_0.IsVisible(PritatiaPlugInData.Visible.Section))
+                if (this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section))
                 {
-                    if (!((MRhinoDisplayConduit)this.bc_0).IsEnabled())
+                    if (!((MRhinoDisplayConduit)this.sectionConduit).IsEnabled())
                     {
-                        ((MRhinoDisplayConduit)this.bc_0).Enable();
+                        ((MRhinoDisplayConduit)this.sectionConduit).Enable();
                     }
                 }
-                this.timer_0.Interval = this.int_0;
-                IOn3dPoint point = this.method_16();
-                this.class10_0.SetReferencePoint(point);
+                this.timer.Interval = this.timerInterval;
+                IOn3dPoint point = this.GetTypedHandlePoint();
+                this.handleMarker.SetReferencePoint(point);
                 this.UpdateHydros();
-                this.timer_0.Start();
+                this.timer.Start();
             }
             catch (Exception exception)
             {
                 Console.WriteLine("ChangeOrMove Error: {0}", exception.ToString());
                 // On any failure the timer and both conduits stay off, so a broken preview is not
                 // redrawn again and again.
-                this.timer_0.Stop();
-                this.class14_0.Disable();
-                ((MRhinoDisplayConduit)this.bc_0).Disable();
+                this.timer.Stop();
+                this.PreviewConduit.Disable();
+                ((MRhinoDisplayConduit)this.sectionConduit).Disable();
             }
         }
     }
