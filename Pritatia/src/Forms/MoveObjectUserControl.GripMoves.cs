@@ -66,7 +66,7 @@ namespace Pritatia.Forms
                     {
                         continue;
                     }
-                    neighborPoints.Add((IOn3dPoint)new On3dPoint(((MRhinoPointObject)SameGripPointGripOwner).Point().point));
+                    neighborPoints.Add(new On3dPoint(((MRhinoPointObject)SameGripPointGripOwner).Point().point));
                 }
                 // Keyed by grip position, so two selected grips at the same point would make Add
                 // throw.
@@ -261,7 +261,7 @@ namespace Pritatia.Forms
                     OnMesh item = meshArray[i];
                     meshes.Add(item);
                 }
-                Pair<IPoint3d[], List<IList<int>>> mesh_MeshPoints_MeshFaceLoops_ = SurfaceGeometry.GetMesh_MeshPoints_MeshFaceLoops_((IList<IOnMesh>)meshes);
+                Pair<IPoint3d[], List<IList<int>>> mesh_MeshPoints_MeshFaceLoops_ = SurfaceGeometry.GetMesh_MeshPoints_MeshFaceLoops_(meshes);
                 IList<IDictionary<IPoint3d, IPoint3d>> allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(mesh_MeshPoints_MeshFaceLoops_.Second, mesh_MeshPoints_MeshFaceLoops_.First, this.planeLists);
                 this.gripPreview.Segments = allSectionSegment;
                 return;
@@ -326,7 +326,7 @@ namespace Pritatia.Forms
                 OnXform onXform = new OnXform();
                 onXform.Translation(dx, dy, dz);
                 // One translation is built once and applied to every non-null object.
-                MRhinoDoc mrhinoDoc = RhUtil.RhinoApp().ActiveDoc() as MRhinoDoc;
+                MRhinoDoc mrhinoDoc = RhUtil.RhinoApp().ActiveDoc();
                 foreach (MRhinoObject mrhinoObject in objects)
                 {
                     if (mrhinoObject != null)
@@ -354,7 +354,7 @@ namespace Pritatia.Forms
             {
                 MRhinoObjectIterator mrhinoObjectIterator = new MRhinoObjectIterator(IRhinoObjectIterator.object_state.undeleted_objects, IRhinoObjectIterator.object_category.active_and_reference_objects);
                 MRhinoObject mrhinoObject;
-                for (mrhinoObject = mrhinoObjectIterator.First() as MRhinoObject; mrhinoObject != null; mrhinoObject = (mrhinoObjectIterator.Next() as MRhinoObject))
+                for (mrhinoObject = mrhinoObjectIterator.First(); mrhinoObject != null; mrhinoObject = mrhinoObjectIterator.Next())
                 {
                     if (mrhinoObject.GripsSelected())
                     {

@@ -114,7 +114,7 @@ namespace Pritatia.Forms
          int num = 0;
          if (array.Length >= 2)
          {
-            num = (int) array[1].Length;
+            num = array[1].Length;
          }
 
          // Precision follows the step's decimals plus three spare digits; a step of 0.25 gives 2 +
@@ -319,7 +319,7 @@ namespace Pritatia.Forms
          }
          catch (Exception ex)
          {
-            Console.WriteLine("ChangeOrMove Error: {0}", (object)ex.ToString());
+            Console.WriteLine("ChangeOrMove Error: {0}", ex.ToString());
          }
       }
 
@@ -360,9 +360,9 @@ namespace Pritatia.Forms
          if (_radioButtonAbsolute.Checked)
             return;
 
-         anchorPoint.x = (double)(double)_numericUpDownAnchorX.Value;
-         anchorPoint.y = (double)(double)_numericUpDownAnchorY.Value;
-         anchorPoint.z = (double)(double)_numericUpDownAnchorZ.Value;
+         anchorPoint.x = (double)_numericUpDownAnchorX.Value;
+         anchorPoint.y = (double)_numericUpDownAnchorY.Value;
+         anchorPoint.z = (double)_numericUpDownAnchorZ.Value;
 
          RefreshAxisControls(Axis.All);
          handleMarker.ShowTarget(true);
@@ -522,7 +522,7 @@ namespace Pritatia.Forms
          }
          catch (Exception ex)
          {
-            Console.WriteLine("Pick Grip Point Error: {0}", (object)ex.ToString());
+            Console.WriteLine("Pick Grip Point Error: {0}", ex.ToString());
          }
       }
       #endregion

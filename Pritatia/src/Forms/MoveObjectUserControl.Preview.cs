@@ -286,9 +286,9 @@ namespace Pritatia.Forms
                 }
                 if (this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section))
                 {
-                    if (!((MRhinoDisplayConduit)this.sectionConduit).IsEnabled())
+                    if (!this.sectionConduit.IsEnabled())
                     {
-                        ((MRhinoDisplayConduit)this.sectionConduit).Enable();
+                        this.sectionConduit.Enable();
                     }
                 }
                 this.timer.Interval = this.timerInterval;
@@ -304,7 +304,7 @@ namespace Pritatia.Forms
                 // redrawn again and again.
                 this.timer.Stop();
                 this.PreviewConduit.Disable();
-                ((MRhinoDisplayConduit)this.sectionConduit).Disable();
+                this.sectionConduit.Disable();
             }
         }
     }

@@ -174,9 +174,9 @@ namespace Pritatia.Forms
             timer.Stop();
             ResetState();
             pointConduit.Disable();
-            ((MRhinoDisplayConduit)gripConduit).Disable();
-            ((MRhinoDisplayConduit)gripConduit).UnbindAll();
-            ((MRhinoDisplayConduit)gripConduit).Dispose();
+            gripConduit.Disable();
+            gripConduit.UnbindAll();
+            gripConduit.Dispose();
             // A disposed conduit is replaced at once, because later calls such as
             // SetHandlePointAbsolute and ShowPointConduit use these fields without a null check.
             gripConduit = new GripDisplayConduit();
@@ -291,9 +291,9 @@ namespace Pritatia.Forms
         /// </summary>
         public void SetHandlePointAbsolute(On3dPoint point)
         {
-            if (gripRefs.Count > 0 && !((MRhinoDisplayConduit)gripConduit).IsEnabled() && !gripsHidden)
+            if (gripRefs.Count > 0 && !gripConduit.IsEnabled() && !gripsHidden)
             {
-                ((MRhinoDisplayConduit)gripConduit).Enable();
+                gripConduit.Enable();
             }
             pointConduit.SetHandlePoint(point);
             handlePoint = point;
