@@ -100,10 +100,8 @@ namespace Pritatia.Forms {
                 var list = new List<IOnMesh>();
                 RMA.OpenNURBS.OnMesh[] array = null;
                 brep.CreateMesh(OrcaManager.b().ao(), ref array);
-                RMA.OpenNURBS.OnMesh[] array2 = array;
-                for (var i = 0; i < array2.Length; i++) {
-                    var item = array2[i];
-                    list.Add(item);
+                for (var i = 0; i < array.Length; i++) {
+                    list.Add(array[i]);
                 }
 
                 // The meshes from the solid are merged into one pair before slicing; the pair's

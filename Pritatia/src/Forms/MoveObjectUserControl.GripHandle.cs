@@ -68,34 +68,31 @@ namespace Pritatia.Forms
                     }
                 }
 
-                On3dPoint on3dPoint;
-                On3dPoint on3dPoint1 = null;
+                On3dPoint lastGripPoint = null;
                 foreach (MRhinoGripObject mrhinoGripObject in grips)
                 {
                     MRhinoObjRef mRhinoObjRef = new MRhinoObjRef(mrhinoGripObject);
                     this.gripRefs.Add(mRhinoObjRef);
                     // After the loop this holds the last grip's point only; with an empty
                     // collection it stays null when handed to SetHandlePointAbsolute.
-                    on3dPoint = new On3dPoint(((MRhinoPointObject)mrhinoGripObject).Point().point);
-                    on3dPoint1 = on3dPoint;
+                    lastGripPoint = new On3dPoint(((MRhinoPointObject)mrhinoGripObject).Point().point);
                 }
 
                 if (_radioButtonRelative.Checked && _radioButtonFloat.Checked)
                 {
                     // This shares one instance with the point passed below, so later changes to
                     // either affect both.
-                    anchorPoint = on3dPoint1;
+                    anchorPoint = lastGripPoint;
                 }
 
-                SetHandlePointAbsolute(on3dPoint1);
+                SetHandlePointAbsolute(lastGripPoint);
                 gripPreview.GripNet = null;
 
                 // Planes are rebuilt only when grips were picked; otherwise planeLists keeps its
                 // previous planes.
                 if (gripRefs.Count > 0)
                 {
-                    SliceQuadTriMesh foilSurfaceProject = new SliceQuadTriMesh();
-                    planeLists = foilSurfaceProject.GetSortedPlanes(GetSectionPlanes());
+                    planeLists = new SliceQuadTriMesh().GetSortedPlanes(GetSectionPlanes());
                     UpdateGripNetRubberBand();
                 }
 

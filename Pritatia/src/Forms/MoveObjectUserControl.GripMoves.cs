@@ -255,11 +255,9 @@ namespace Pritatia.Forms
                 List<IOnMesh> meshes = new List<IOnMesh>();
                 OnMesh[] pMesh = null;
                 brep.CreateMesh(OrcaManager.Instance.MeshingParameters(), ref pMesh);
-                OnMesh[] meshArray = pMesh;
-                for (int i = 0; i < meshArray.Length; i++)
+                for (int i = 0; i < pMesh.Length; i++)
                 {
-                    OnMesh item = meshArray[i];
-                    meshes.Add(item);
+                    meshes.Add(pMesh[i]);
                 }
                 Pair<IPoint3d[], List<IList<int>>> mesh_MeshPoints_MeshFaceLoops_ = SurfaceGeometry.GetMesh_MeshPoints_MeshFaceLoops_(meshes);
                 IList<IDictionary<IPoint3d, IPoint3d>> allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(mesh_MeshPoints_MeshFaceLoops_.Second, mesh_MeshPoints_MeshFaceLoops_.First, this.planeLists);
