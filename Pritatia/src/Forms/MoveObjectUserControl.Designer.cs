@@ -190,7 +190,7 @@ namespace Pritatia.Forms
             this._lbRadius.Location = new System.Drawing.Point(5, 70);
             this._lbRadius.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
             this._lbRadius.Name = "_lbRadius";
-            this._lbRadius.Size = new System.Drawing.Size(DYN_HANDLE_LEN, 13);
+            this._lbRadius.Size = new System.Drawing.Size(40, 13);
             this._lbRadius.TabIndex = 3;
             this._lbRadius.Text = "Radius";
             // 
