@@ -48,7 +48,7 @@ namespace Pritatia.Forms
             this._lbAnchorX = new System.Windows.Forms.Label();
             this._numericUpDownAnchorX = new Pritatia.Controls.NumericUpDownNoMouseWheel();
             this._errorProvider1 = new System.Windows.Forms.ErrorProvider(this.components);
-            this.timer1 = new System.Windows.Forms.Timer(this.components);
+            this.timer = new System.Windows.Forms.Timer(this.components);
             ((System.ComponentModel.ISupportInitialize)(this._numericUpDownHandleX)).BeginInit();
             this.groupBox3.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this._numericUpDownHandleRadius)).BeginInit();
@@ -190,7 +190,7 @@ namespace Pritatia.Forms
             this._lbRadius.Location = new System.Drawing.Point(5, 70);
             this._lbRadius.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
             this._lbRadius.Name = "_lbRadius";
-            this._lbRadius.Size = new System.Drawing.Size(DYN_HANDLE_LEN, 13);
+            this._lbRadius.Size = new System.Drawing.Size(40, 13);
             this._lbRadius.TabIndex = 3;
             this._lbRadius.Text = "Radius";
             // 
@@ -498,9 +498,9 @@ namespace Pritatia.Forms
             this._errorProvider1.BlinkStyle = System.Windows.Forms.ErrorBlinkStyle.NeverBlink;
             this._errorProvider1.ContainerControl = this;
             // 
-            // timer1
+            // timer
             // 
-            this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timer.Tick += new System.EventHandler(this.timer_Tick);
             // 
             // MoveObjectUserControl
             // 
