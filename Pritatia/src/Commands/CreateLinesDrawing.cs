@@ -443,7 +443,7 @@ namespace Pritatia.Commands
 			// The per-curve layer is named after the curve's own layer plus the drawing name, so
 			// every curve from one source layer shares one sublayer. A result of -1 means it is
 			// not there yet and is created below.
-			int_9 = b5.a(layerTable, ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName, true);
+			int_9 = LinesDrawingLayers.FindLayerIndex(layerTable, ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName, true);
 			if (int_9 != -1)
 			{
 				return;
@@ -454,7 +454,7 @@ namespace Pritatia.Commands
 			onLayer.SetVisible(true);
 			// The parent is looked up by the drawing name, so the layer added by setDrawingLayers
 			// for this same run must already exist.
-			onLayer.m_parent_layer_id = ((RMA.OpenNURBS.IOnLayer)layerTable[b5.a(layerTable, drawingName, true)]).m_layer_id;
+			onLayer.m_parent_layer_id = ((RMA.OpenNURBS.IOnLayer)layerTable[LinesDrawingLayers.FindLayerIndex(layerTable, drawingName, true)]).m_layer_id;
 			// int_9 holds the layer index that the custom-curve drawing in RunCommand uses for the
 			// curve just processed, so this must run before that curve is drawn.
 			int_9 = layerTable.AddLayer(onLayer);

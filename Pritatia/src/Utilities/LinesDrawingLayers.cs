@@ -5,12 +5,12 @@ namespace Pritatia
     /// <summary>
     /// Layer look-up of the lines drawing.
     /// </summary>
-    public static class b5
+    public static class LinesDrawingLayers
     {
         /// <summary>
         /// Index of the layer named <paramref name="name"/>, or -1 when there is none.
         /// </summary>
-        public static int a(MRhinoLayerTable layerTable, string name, bool ignoreDeletedLayers)
+        public static int FindLayerIndex(MRhinoLayerTable layerTable, string name, bool ignoreDeletedLayers)
         {
             if (layerTable == null || string.IsNullOrEmpty(name))
                 return -1;
