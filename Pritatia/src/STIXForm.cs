@@ -174,7 +174,7 @@ namespace Pritatia
 					// marks the field bad. The list message then replaces the sign message on the
 					// same field.
 					IList<double> displacements = null;
-					badDisplacement = !b9.a(this._txtDisplacement.Text, ref displacements);
+					badDisplacement = !NumberListInput.TryParse(this._txtDisplacement.Text, ref displacements);
 					foreach (double displacement in displacements)
 					{
 						// Zero passes; only values below zero are rejected.
@@ -204,7 +204,7 @@ namespace Pritatia
 				try
 				{
 					IList<double> heights = null;
-					badHeights = !b9.a(this._txtPlaneHeight.Text, ref heights);
+					badHeights = !NumberListInput.TryParse(this._txtPlaneHeight.Text, ref heights);
 				}
 				catch
 				{
@@ -222,7 +222,7 @@ namespace Pritatia
 				try
 				{
 					IList<double> lcgs = null;
-					badLCGs = !b9.a(this._txtLCG.Text, ref lcgs);
+					badLCGs = !NumberListInput.TryParse(this._txtLCG.Text, ref lcgs);
 				}
 				catch
 				{
@@ -240,7 +240,7 @@ namespace Pritatia
 				try
 				{
 					IList<double> trims = null;
-					badTrims = !b9.a(this._txtPlaneTrim.Text, ref trims);
+					badTrims = !NumberListInput.TryParse(this._txtPlaneTrim.Text, ref trims);
 				}
 				catch
 				{
@@ -258,7 +258,7 @@ namespace Pritatia
 				try
 				{
 					IList<double> tcgs = null;
-					badTCGs = !b9.a(this._txtTCG.Text, ref tcgs);
+					badTCGs = !NumberListInput.TryParse(this._txtTCG.Text, ref tcgs);
 				}
 				catch
 				{
@@ -276,7 +276,7 @@ namespace Pritatia
 				try
 				{
 					IList<double> heels = null;
-					badHeels = !b9.a(this._txtPlaneHeel.Text, ref heels);
+					badHeels = !NumberListInput.TryParse(this._txtPlaneHeel.Text, ref heels);
 				}
 				catch
 				{
@@ -294,7 +294,7 @@ namespace Pritatia
 				try
 				{
 					IList<double> vcgs = null;
-					badVCGs = !b9.a(this._txtVCG.Text, ref vcgs);
+					badVCGs = !NumberListInput.TryParse(this._txtVCG.Text, ref vcgs);
 				}
 				catch
 				{

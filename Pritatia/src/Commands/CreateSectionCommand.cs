@@ -368,9 +368,9 @@ namespace Pritatia.Commands
 			IList<double> locations = new List<double>();
 			while (true)
 			{
-				// The prompt repeats until the text parses into locations through b9.a; Enter with
+				// The prompt repeats until the text parses into locations through NumberListInput.TryParse; Enter with
 				// no input ends it.
-				if (getLocations.GetString() == IRhinoGet.result.@string && b9.a(getLocations.String(), ref locations))
+				if (getLocations.GetString() == IRhinoGet.result.@string && NumberListInput.TryParse(getLocations.String(), ref locations))
 				{
 					break;
 				}

@@ -420,7 +420,7 @@ namespace Pritatia.Forms
                 bool speedsSet = false;
                 try
                 {
-                    speedsSet = !b9.a(this._txtSpeedsList.Text, ref nominalShipSpeeds);
+                    speedsSet = !NumberListInput.TryParse(this._txtSpeedsList.Text, ref nominalShipSpeeds);
                 }
                 catch
                 {

@@ -243,7 +243,7 @@ namespace Pritatia.Forms
         {
           // A parse that reports success but yields no speeds is still rejected by the count check
           // below.
-          bBadSpeedList = !b9.a(_txtSpeedsList.Text, ref lstSpeeds);
+          bBadSpeedList = !NumberListInput.TryParse(_txtSpeedsList.Text, ref lstSpeeds);
         }
         catch
         {
