@@ -49,7 +49,7 @@ namespace Pritatia.Forms
             // selected, which requires at least one to pass.
             foreach (SimericsParameters.NumHullType type in Enum.GetValues(typeof(SimericsParameters.NumHullType)))
             { 
-                if (bg.b(type))
+                if (EnumDisplay.IsOffered(type))
                     this._cbTemplate.Items.Add(type);
             }
             this._cbTemplate.SelectedItem = this._cbTemplate.Items[0];

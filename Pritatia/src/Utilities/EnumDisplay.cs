@@ -7,7 +7,7 @@ namespace Pritatia
     /// <summary>
     /// Enum display helpers of the CFD and resistance forms.
     /// </summary>
-    public static class bg
+    public static class EnumDisplay
     {
         private static FieldInfo Field(Enum value)
         {
@@ -17,7 +17,7 @@ namespace Pritatia
         /// <summary>
         /// The text shown for an enum value: its description when it has one, else its name.
         /// </summary>
-        public static string a(Enum value)
+        public static string GetDisplayText(Enum value)
         {
             if (value == null)
                 return string.Empty;
@@ -35,7 +35,7 @@ namespace Pritatia
         /// True when an enum value is offered to the user: a defined member that is neither
         /// hidden (Browsable false) nor obsolete.
         /// </summary>
-        public static bool b(Enum value)
+        public static bool IsOffered(Enum value)
         {
             FieldInfo field = Field(value);
             if (field == null)
