@@ -207,7 +207,7 @@ namespace Pritatia.Forms
                 {
                     meshes.Add(mesh);
                 }
-                Pair<IPoint3d[], List<IList<int>>> meshData = cc.a(meshes);
+                Pair<IPoint3d[], List<IList<int>>> meshData = SlicerMeshData.JoinMeshes(meshes);
                 IList<IDictionary<IPoint3d, IPoint3d>> segments = new SliceQuadTriMesh().GetAllSectionSegment(meshData.Second, meshData.First, ilist_0);
                 // A List result is extended in place; any other collection is filled one item at a
                 // time.

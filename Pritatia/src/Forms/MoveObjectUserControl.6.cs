@@ -108,7 +108,7 @@ namespace Pritatia.Forms {
 
                 // The meshes from the solid are merged into one pair before slicing; the pair's
                 // second and first items are handed to the slicer in that order.
-                var pair = cc.a(list);
+                var pair = SlicerMeshData.JoinMeshes(list);
                 var allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(pair.Second, pair.First, this.ilist_0);
                 this.class11_0.a = allSectionSegment;
             }

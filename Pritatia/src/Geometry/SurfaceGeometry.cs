@@ -11,7 +11,7 @@ namespace Pritatia.Geometry
         /// <summary>The meshes' points and face vertex loops, merged into one set (as the slicer takes them).</summary>
         public static Pair<IPoint3d[], List<IList<int>>> GetMesh_MeshPoints_MeshFaceLoops_(IList<IOnMesh> meshes)
         {
-            return global::Pritatia.cc.a(meshes);
+            return global::Pritatia.SlicerMeshData.JoinMeshes(meshes);
         }
     }
 

@@ -17,7 +17,7 @@ namespace Pritatia.PlugIn
         /// </summary>
         public static Pair<Point3DVal[], IList<IList<int>>> Quad2Tri(IEnumerable<IOnMesh> meshes)
         {
-            Pair<IPoint3d[], List<IList<int>>> joined = cc.a(meshes);
+            Pair<IPoint3d[], List<IList<int>>> joined = SlicerMeshData.JoinMeshes(meshes);
             List<IList<int>> triangles = new List<IList<int>>();
             foreach (IList<int> face in joined.Second)
             {

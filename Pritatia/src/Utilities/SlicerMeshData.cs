@@ -8,13 +8,13 @@ namespace Pritatia
     /// <summary>
     /// Converts host meshes to the vertex and face lists the mesh slicer takes.
     /// </summary>
-    public static class cc
+    public static class SlicerMeshData
     {
         /// <summary>
         /// Joins the meshes into one vertex array and one face list (three indices for a
         /// triangle, four for a quad); face indices are shifted to the joined vertex array.
         /// </summary>
-        public static Pair<IPoint3d[], List<IList<int>>> a(IEnumerable<IOnMesh> meshes)
+        public static Pair<IPoint3d[], List<IList<int>>> JoinMeshes(IEnumerable<IOnMesh> meshes)
         {
             List<IPoint3d> vertices = new List<IPoint3d>();
             List<IList<int>> faces = new List<IList<int>>();
