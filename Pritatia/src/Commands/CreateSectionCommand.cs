@@ -19,7 +19,7 @@ namespace Pritatia.Commands
 	public class CreateSectionCommand : MRhinoCommand
 	{
 		/// <summary>
-		/// Object ids gathered by cd.a for the "section" search; cleared at the start of every run
+		/// Object ids gathered by SectionCommandObjects.CollectObjectIds for the "section" search; cleared at the start of every run
 		/// because the command instance is reused.
 		/// </summary>
 		private List<Guid> list_0 = new List<Guid>();
@@ -92,16 +92,16 @@ namespace Pritatia.Commands
 			}
 
 			PritatiaPlugInData plugInData = PritatiaPlugInData.Singleton;
-			// Must be emptied before cd.a adds to it, or ids from an earlier run would be kept.
+			// Must be emptied before SectionCommandObjects.CollectObjectIds adds to it, or ids from an earlier run would be kept.
 			list_0.Clear();
 			// With no matching objects there is nothing to cut, so the command fails without
 			// showing any UI.
-			if (cd.a(list_0, "section").Count == 0)
+			if (SectionCommandObjects.CollectObjectIds(list_0, "section").Count == 0)
 			{
 				return IRhinoCommand.result.failure;
 			}
 
-			OnBoundingBox boundingBox = cd.a(list_0, RhUtil.RhinoApp().ActiveDoc());
+			OnBoundingBox boundingBox = SectionCommandObjects.GetBoundingBox(list_0, RhUtil.RhinoApp().ActiveDoc());
 			IOnUnitSystem unitSystem = RhUtil.RhinoApp().ActiveDoc().ModelUnits();
 			double angleTolerance = RhUtil.RhinoApp().ActiveDoc().AngleToleranceDegrees();
 			double absoluteTolerance = RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance();

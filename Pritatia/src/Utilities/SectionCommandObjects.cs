@@ -9,7 +9,7 @@ namespace Pritatia
     /// <summary>
     /// Finds the document objects a section command works on.
     /// </summary>
-    public static class cd
+    public static class SectionCommandObjects
     {
         /// <summary>
         /// Adds to <paramref name="ids"/> the ids of the visible objects the command of the given
@@ -17,7 +17,7 @@ namespace Pritatia
         /// that sections cut (not the section curves themselves); for another kind, the
         /// polysurfaces tagged with a user string of that name.
         /// </summary>
-        public static List<Guid> a(List<Guid> ids, string kind)
+        public static List<Guid> CollectObjectIds(List<Guid> ids, string kind)
         {
             MRhinoObjectIterator it = new MRhinoObjectIterator(IRhinoObjectIterator.object_state.undeleted_objects, IRhinoObjectIterator.object_category.active_and_reference_objects);
             foreach (MRhinoObject rhinoObject in it)
@@ -48,7 +48,7 @@ namespace Pritatia
         /// <summary>
         /// The bounding box around the objects whose ids are listed (unset when none is found).
         /// </summary>
-        public static OnBoundingBox a(List<Guid> ids, MRhinoDoc doc)
+        public static OnBoundingBox GetBoundingBox(List<Guid> ids, MRhinoDoc doc)
         {
             OnBoundingBox box = new OnBoundingBox();
             if (ids == null || doc == null)
