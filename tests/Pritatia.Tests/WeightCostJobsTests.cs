@@ -120,7 +120,7 @@ namespace Pritatia.Tests
 
 			// OrcaReportWeightAndCost past its check (Report=EnabledItems, Group=None): one row per item
 			// as its collection makes them, shown in the report form.
-			var rows = new List<cm>();
+			var rows = new List<WeightCostItemRow>();
 			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.dz(false))
 			{
 				IOrcaWeightCostComponent c = pair.Key;
@@ -128,10 +128,10 @@ namespace Pritatia.Tests
 				double weight = 0, cost = 0, labor = 0, quantity = 0;
 				FenleLio.Geometry.IPoint3d cg = null;
 				c.df(ref weight, ref cg, ref cost, ref labor, ref quantity);
-				rows.Add(new cm(pair.Value.Attributes().m_name, "None", quantity, 0, weight, c.c3(), cg, c.c5(), cost, c.c7(), labor, c.c9(), "All Items"));
+				rows.Add(new WeightCostItemRow(pair.Value.Attributes().m_name, "None", quantity, 0, weight, c.c3(), cg, c.c5(), cost, c.c7(), labor, c.c9(), "All Items"));
 			}
 			var report = new WeightAndCostReportForm();
-			report.SetDataSource(rows, new Dictionary<Guid, cl>().Values);
+			report.SetDataSource(rows, new Dictionary<Guid, WeightCostMaterialRow>().Values);
 			report.GroupItems = true;
 			lock (PlugInFixture.Messages) PlugInFixture.Messages.Clear();
 			report.Show();

@@ -91,8 +91,8 @@ namespace Pritatia.Commands
                 if (interactiveMode)
                 {
                     // Interactive loop.  Keep going until done or cancelled.
-                    List<cm> weightCostComponents = null;
-                    Dictionary<System.Guid, cl> shipDictionary = null;
+                    List<WeightCostItemRow> weightCostComponents = null;
+                    Dictionary<System.Guid, WeightCostMaterialRow> shipDictionary = null;
                     ReportWeightCostForm form = new ReportWeightCostForm();
                     form.ReportOption = this.currentReportOption;
                     form.GroupOption = this.currentGroupOption;
@@ -155,8 +155,8 @@ namespace Pritatia.Commands
                 }
                 else
                 {
-                    List<cm> weightCostComponents = null;
-                    Dictionary<System.Guid, cl> shipDictionary = null;
+                    List<WeightCostItemRow> weightCostComponents = null;
+                    Dictionary<System.Guid, WeightCostMaterialRow> shipDictionary = null;
                     MRhinoGetOption go = new MRhinoGetOption();
                     go.SetCommandPrompt("Specify what Rhino objects to incorporate into weight/cost report");
                     go.AcceptNothing(true);
@@ -217,11 +217,11 @@ namespace Pritatia.Commands
             return IRhinoCommand.result.failure;
         }
 
-        private IRhinoCommand.result CollectWeightCostComponents(bool showProgress, MRhinoDoc doc, out List<cm> weightCostComponents, out Dictionary<Guid, cl> shipsDictionary)
+        private IRhinoCommand.result CollectWeightCostComponents(bool showProgress, MRhinoDoc doc, out List<WeightCostItemRow> weightCostComponents, out Dictionary<Guid, WeightCostMaterialRow> shipsDictionary)
         {
             FenleLio.ProductModel.Client.Winforms.ProgressForm progressForm = null;
-            weightCostComponents = new List<cm>();
-            shipsDictionary = new Dictionary<Guid, cl>();
+            weightCostComponents = new List<WeightCostItemRow>();
+            shipsDictionary = new Dictionary<Guid, WeightCostMaterialRow>();
             try
             {
                 // Block definitions already expanded, with their sequence number.
@@ -314,7 +314,7 @@ namespace Pritatia.Commands
                         // Only add in ship if not already added.
                         if (component.c0() != null && !shipsDictionary.ContainsKey(component.c0().Guid))
                         {
-                            shipsDictionary.Add(component.c0().Guid, new cl(component.c0()));
+                            shipsDictionary.Add(component.c0().Guid, new WeightCostMaterialRow(component.c0()));
                         }
                         // An expanded block contributes one row per child component, tagged with a
                         // block sequence number and the definition name. Each definition is
@@ -359,13 +359,13 @@ namespace Pritatia.Commands
                                             childUnits = child.c0().d().di();
                                         }
                                         weightCostComponents.Add
-                                            (new cm(childName, childShipName, childQuantity, childUnits,
+                                            (new WeightCostItemRow(childName, childShipName, childQuantity, childUnits,
                                             childWeight, child.c3(), childCenterOfGravity, child.c5(), childCost,
                                             child.c7(), childLaborHours, child.c9(), blockNumber,
                                             instanceObject.InstanceDefinition.Name));
                                         if (child.c0() != null && !shipsDictionary.ContainsKey(child.c0().Guid))
                                         {
-                                            shipsDictionary.Add(child.c0().Guid, new cl(child.c0()));
+                                            shipsDictionary.Add(child.c0().Guid, new WeightCostMaterialRow(child.c0()));
                                         }
                                     }
                                     // Sequence numbers start at 1 and rise only when a new
@@ -402,7 +402,7 @@ namespace Pritatia.Commands
                             }
                         }
                         weightCostComponents.Add
-                            (new cm(name, shipName, quantity, units,
+                            (new WeightCostItemRow(name, shipName, quantity, units,
                             weight, component.c3(), centerOfGravity, component.c5(), cost,
                             component.c7(), laborHours, component.c9(), group));
                     }

@@ -54,7 +54,7 @@ namespace Pritatia.Forms
         /// </summary>
         /// <param name="items">The items to report</param>
         /// <param name="materials">The material table data to report</param>
-        public void SetDataSource(ICollection<cm> items, ICollection<cl> materials)
+        public void SetDataSource(ICollection<WeightCostItemRow> items, ICollection<WeightCostMaterialRow> materials)
         {
             // The binding sources are already attached to the named report data sets, so replacing
             // their DataSource is enough; call this before the form loads so the first refresh has

@@ -7,10 +7,10 @@ namespace Pritatia.Utilities
     /// of gravity and costs, in the current display units, with the report group or block it
     /// belongs to.
     /// </summary>
-    public class cm
+    public class WeightCostItemRow
     {
         /// <summary>A row of an item in a report group.</summary>
-        public cm(string name, string material, double quantity, int units, double weight, bool weightComputed,
+        public WeightCostItemRow(string name, string material, double quantity, int units, double weight, bool weightComputed,
             IPoint3d centerOfGravity, bool centerComputed, double materialCost, bool materialCostComputed,
             double laborCost, bool laborCostComputed, string group)
         {
@@ -46,7 +46,7 @@ namespace Pritatia.Utilities
         }
 
         /// <summary>A row of an item of a block definition (listed under the block's number and name).</summary>
-        public cm(string name, string material, double quantity, int units, double weight, bool weightComputed,
+        public WeightCostItemRow(string name, string material, double quantity, int units, double weight, bool weightComputed,
             IPoint3d centerOfGravity, bool centerComputed, double materialCost, bool materialCostComputed,
             double laborCost, bool laborCostComputed, int blockNumber, string blockName)
             : this(name, material, quantity, units, weight, weightComputed, centerOfGravity, centerComputed,

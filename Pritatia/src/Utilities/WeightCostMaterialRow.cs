@@ -6,9 +6,9 @@ namespace Pritatia.Utilities
     /// One row of the material table of the weight and cost report: a stock material with its
     /// mass and costs per unit, in the current display units.
     /// </summary>
-    public class cl
+    public class WeightCostMaterialRow
     {
-        public cl(IOrcaStockMaterial material)
+        public WeightCostMaterialRow(IOrcaStockMaterial material)
         {
             UnitsManager unitsManager = OrcaManager.Singleton.Units;
             IOrcaStockMaterialState state = material.State;
