@@ -513,7 +513,7 @@ namespace Pritatia.Commands
 
       foreach (RhinoObject current in bodies)
       {
-        foreach (Mesh mesh in new List<Mesh>(x.a(current, OrcaManager.b().ap())))
+        foreach (Mesh mesh in new List<Mesh>(CfdFaceMeshes.MeshPerFace(current, OrcaManager.b().ap())))
         {
           string key = string.Empty;
           // Meshes are grouped by the face attribute stored on them. A missing or empty attribute

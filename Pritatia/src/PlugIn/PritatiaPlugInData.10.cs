@@ -205,12 +205,12 @@ namespace Pritatia.PlugIn
                 }
 
                 // Runs on every path that reaches here, including failed reads, so all
-                // surface-like objects pass through x.b.
+                // surface-like objects pass through CfdFaceMeshes.ClearEmptyFaceAttributes.
                 ObjectEnumeratorSettings solidSettings = new ObjectEnumeratorSettings();
                 solidSettings.ObjectTypeFilter = ObjectType.Surface | ObjectType.Brep | ObjectType.PolysrfFilter | ObjectType.Extrusion;
                 foreach (RhinoObject rhinoObject in doc.Objects.GetObjectList(solidSettings))
                 {
-                    x.b(rhinoObject);
+                    CfdFaceMeshes.ClearEmptyFaceAttributes(rhinoObject);
                 }
 
                 if (!ok)

@@ -11,11 +11,11 @@ namespace Pritatia
     public static class RhinoObjectMeshExtensions
     {
         /// <summary>
-        /// Meshes the object with the plug-in's mesh settings, one mesh per face (see <see cref="x.a"/>).
+        /// Meshes the object with the plug-in's mesh settings, one mesh per face (see <see cref="CfdFaceMeshes.MeshPerFace"/>).
         /// </summary>
         public static bool CreateMeshFromRhinoObject(this RhinoObject rhinoObject, out IList<Mesh> meshes)
         {
-            meshes = x.a(rhinoObject, OrcaManager.b().ap());
+            meshes = CfdFaceMeshes.MeshPerFace(rhinoObject, OrcaManager.b().ap());
             return meshes.Count > 0;
         }
     }

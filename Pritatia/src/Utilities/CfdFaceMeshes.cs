@@ -9,7 +9,7 @@ namespace Pritatia
     /// Meshes of document objects for the CFD export, one mesh per face, each carrying the face's
     /// CFD face attribute.
     /// </summary>
-    public static class x
+    public static class CfdFaceMeshes
     {
         private const string FaceAttributeKey = "SimericsFaceAttribute";
 
@@ -17,7 +17,7 @@ namespace Pritatia
         /// Meshes the object: one mesh per brep face, with the face's attribute copied onto it;
         /// a mesh object gives a copy of its mesh.
         /// </summary>
-        public static IList<Mesh> a(RhinoObject rhinoObject, OnMeshParameters meshParameters)
+        public static IList<Mesh> MeshPerFace(RhinoObject rhinoObject, OnMeshParameters meshParameters)
         {
             List<Mesh> meshes = new List<Mesh>();
             if (rhinoObject == null)
@@ -51,7 +51,7 @@ namespace Pritatia
         /// <summary>
         /// Clears empty face attributes of a read object, so its untagged faces are treated alike.
         /// </summary>
-        public static void b(RhinoObject rhinoObject)
+        public static void ClearEmptyFaceAttributes(RhinoObject rhinoObject)
         {
             GeometryBase geometry = rhinoObject == null ? null : rhinoObject.Geometry;
             Brep brep = geometry == null ? null : Brep.TryConvertBrep(geometry);
