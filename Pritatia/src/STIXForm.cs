@@ -1041,7 +1041,7 @@ namespace Pritatia
             this._txtDisplacement = new System.Windows.Forms.TextBox();
             this._radPlaneHeight = new System.Windows.Forms.RadioButton();
             this._chkCustom = new System.Windows.Forms.CheckBox();
-            this._gridConditions = new MisaDex.Control0();
+            this._gridConditions = new MisaDex.STIXConditionsControl();
             ((System.ComponentModel.ISupportInitialize)(this.errorProvider)).BeginInit();
             this.groupBox1.SuspendLayout();
             this._gbLoadCond.SuspendLayout();
@@ -2024,7 +2024,7 @@ namespace Pritatia
         private Label _stcUnitsSailArea;
         private Label label18;
         public TextBox _txtLOA;
-        private Control0 _gridConditions;
+        private STIXConditionsControl _gridConditions;
         private GroupBox _gbLoadCond;
         private Label _stcUnitsVCG;
         private Label _lblVCG;

@@ -12,7 +12,7 @@ using FenleLio.Framework;
 
 namespace MisaDex
 {
-    class Control0 : CustomConditionsControl
+    class STIXConditionsControl : CustomConditionsControl
     {
         /// <summary>
         /// Colours one row from its column 0 flag and its type in column 2. When the flag is false,
