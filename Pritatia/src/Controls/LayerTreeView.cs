@@ -22,7 +22,7 @@ namespace Pritatia.Controls
 		NodeVisibilityControl m_visibilityControl;
 		NodeCurrentLayerCheckbox m_currentLayerCheckBox;
 		NodeLockedStateControl m_lockedStateControl;
-		Control1 m_CheckBoxed;
+		NodeColorControl m_CheckBoxed;
 		Aga.Controls2.Tree.TreeColumn colName;
 		Aga.Controls2.Tree.TreeColumn colCheckBoxes;
 		Aga.Controls2.Tree.TreeColumn colUUID;
@@ -202,7 +202,7 @@ namespace Pritatia.Controls
 				ParentColumn = colCheckBoxes
 			};
 
-			m_CheckBoxed = new Control1 {
+			m_CheckBoxed = new NodeColorControl {
 				ParentColumn = colCheckBoxes
 			};
 

@@ -14,7 +14,7 @@ namespace Orca
 	/// Tree node control that draws a 13x13 color swatch beside each Rhino node and opens a color
 	/// menu when the swatch of a selected node is clicked.
 	/// </summary>
-	class Control1 : InteractiveControl
+	class NodeColorControl : InteractiveControl
 	{
         Bitmap imgByLayer;
         Bitmap imgByParent;
@@ -24,7 +24,7 @@ namespace Orca
         ColorPickerMenu colorPickerMenu;
         private RhinoTreeNode clickedNode;
 
-		public Control1()
+		public NodeColorControl()
 		{
             // White pixels in the three source-indicator bitmaps are made transparent so they
             // blend with the tree background.
