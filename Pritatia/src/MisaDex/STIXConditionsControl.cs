@@ -27,7 +27,7 @@ namespace MisaDex
                 cells.Add(base[index, i]);
             }
 
-            bool bFreeFloat = cells[0].Value != null && (bool)cells[0].Value;
+            bool bFreeFloat = cells[_colRun].Value != null && (bool)cells[_colRun].Value;
 
             SourceGrid.Cells.Views.Cell gray = new SourceGrid.Cells.Views.Cell();
             gray.BackColor = Color.Gray;
@@ -47,19 +47,19 @@ namespace MisaDex
                 cells[f].View = bFreeFloat ? white : gray;
             }
 
-            if (bFreeFloat && cells[2].Value != null)
+            if (bFreeFloat && cells[_colType].Value != null)
             {
                 // Free Float does not use sinkage.
-                if (cells[2].Value.ToString() == "Free Float")
+                if (cells[_colType].Value.ToString() == "Free Float")
                 {
-                    cells[7].View = gray;
+                    cells[_colSink].View = gray;
                 }
-                else if (cells[2].Value.ToString() == "Fixed Plane")
+                else if (cells[_colType].Value.ToString() == "Fixed Plane")
                 {
                     // Fixed Plane does not use displacement, lcg or tcg.
-                    cells[3].View = gray;
-                    cells[4].View = gray;
-                    cells[5].View = gray;
+                    cells[_colWeight].View = gray;
+                    cells[_colLcg].View = gray;
+                    cells[_colTcg].View = gray;
                 }
             }
 
@@ -88,67 +88,67 @@ namespace MisaDex
             ColorRow(index);
 
             // Rows whose column 0 flag is unset or false are not validated.
-            if (cells[0].Value == null) return string.Empty;
-            if (((bool)cells[0].Value) == false) return string.Empty;
+            if (cells[_colRun].Value == null) return string.Empty;
+            if (((bool)cells[_colRun].Value) == false) return string.Empty;
 
             string sName;
-            if (cells[1].Value != null)
-                sName = cells[1].Value.ToString();
+            if (cells[_colName].Value != null)
+                sName = cells[_colName].Value.ToString();
             else
                 sName = string.Empty;
 
             // We deal with nulls as doubles rather than strings (i.e., blank == double.NaN, not string.Empty)
 
             double dDisp = double.NaN;
-            if (cells[3].Value != null)
-                dDisp = Convert.ToDouble(cells[3].Value, Globalization.CurrentCulture);
+            if (cells[_colWeight].Value != null)
+                dDisp = Convert.ToDouble(cells[_colWeight].Value, Globalization.CurrentCulture);
 
             double dLcg = double.NaN;
-            if (cells[4].Value != null)
-                dLcg = Convert.ToDouble(cells[4].Value, Globalization.CurrentCulture);
+            if (cells[_colLcg].Value != null)
+                dLcg = Convert.ToDouble(cells[_colLcg].Value, Globalization.CurrentCulture);
 
             double dTcg = double.NaN;
-            if (cells[5].Value != null)
-                dTcg = Convert.ToDouble(cells[5].Value, Globalization.CurrentCulture);
+            if (cells[_colTcg].Value != null)
+                dTcg = Convert.ToDouble(cells[_colTcg].Value, Globalization.CurrentCulture);
 
             double dVcg = double.NaN;
-            if (cells[6].Value != null)
-                dVcg = Convert.ToDouble(cells[6].Value, Globalization.CurrentCulture);
+            if (cells[_colVcg].Value != null)
+                dVcg = Convert.ToDouble(cells[_colVcg].Value, Globalization.CurrentCulture);
 
             double dSink = double.NaN;
-            if (cells[7].Value != null)
-                dSink = Convert.ToDouble(cells[7].Value, Globalization.CurrentCulture);
+            if (cells[_colSink].Value != null)
+                dSink = Convert.ToDouble(cells[_colSink].Value, Globalization.CurrentCulture);
 
             double dTrim = double.NaN;
-            if (cells[8].Value != null)
-                dTrim = Convert.ToDouble(cells[8].Value, Globalization.CurrentCulture);
+            if (cells[_colTrim].Value != null)
+                dTrim = Convert.ToDouble(cells[_colTrim].Value, Globalization.CurrentCulture);
 
             double dHeel = double.NaN;
-            if (cells[9].Value != null)
-                dHeel = Convert.ToDouble(cells[9].Value, Globalization.CurrentCulture);
+            if (cells[_colHeel].Value != null)
+                dHeel = Convert.ToDouble(cells[_colHeel].Value, Globalization.CurrentCulture);
 
             SourceGrid.Cells.Views.Cell yellow = new SourceGrid.Cells.Views.Cell();
             yellow.BackColor = Color.Yellow;
 
             if (sName == string.Empty)
             {
-                cells[1].View = yellow;
+                cells[_colName].View = yellow;
                 sErrors += "  Enter a name.\n";
             }
 
-            if (cells[2].Value == null)
+            if (cells[_colType].Value == null)
             {
-                cells[2].View = yellow;
+                cells[_colType].View = yellow;
                 sErrors += "  Select a type.\n";
             }
-            else if (cells[2].Value.ToString() == "Free Float")
+            else if (cells[_colType].Value.ToString() == "Free Float")
             {
                 // Double.Equals treats NaN as equal to NaN, so this detects a blank cell; "dDisp
                 // == double.NaN" would always be false. The same test is used for every numeric
                 // cell below.
                 if (dDisp.Equals(double.NaN) || dDisp <= 0)
                 {
-                    cells[3].View = yellow;
+                    cells[_colWeight].View = yellow;
                     sErrors += "  Displacement must be a positive double.\n";
                 }
 
@@ -156,14 +156,14 @@ namespace MisaDex
                 // passes, while both blank or both filled marks both cells.
                 if (dLcg.Equals(double.NaN) && dTrim.Equals(double.NaN))
                 {
-                    cells[4].View = yellow;
-                    cells[8].View = yellow;
+                    cells[_colLcg].View = yellow;
+                    cells[_colTrim].View = yellow;
                     sErrors += "  Enter a valid double for lcg OR trim.\n";
                 }
                 else if (!dLcg.Equals(double.NaN) && !dTrim.Equals(double.NaN))
                 {
-                    cells[4].View = yellow;
-                    cells[8].View = yellow;
+                    cells[_colLcg].View = yellow;
+                    cells[_colTrim].View = yellow;
                     sErrors += "  Enter a valid double for ONLY lcg OR trim. (The other should be blank.)\n";
                 }
 
@@ -171,43 +171,43 @@ namespace MisaDex
                 // trim.
                 if (dTcg.Equals(double.NaN) && dHeel.Equals(double.NaN))
                 {
-                    cells[5].View = yellow;
-                    cells[9].View = yellow;
+                    cells[_colTcg].View = yellow;
+                    cells[_colHeel].View = yellow;
                     sErrors += "  Enter a valid double for tcg OR heel.\n";
                 }
                 else if (!dTcg.Equals(double.NaN) && !dHeel.Equals(double.NaN))
                 {
-                    cells[5].View = yellow;
-                    cells[9].View = yellow;
+                    cells[_colTcg].View = yellow;
+                    cells[_colHeel].View = yellow;
                     sErrors += "  Enter a valid double for ONLY tcg OR heel. (The other should be blank.)\n";
                 }
             }
-            else if (cells[2].Value.ToString() == "Fixed Plane")
+            else if (cells[_colType].Value.ToString() == "Fixed Plane")
             {
                 if (dSink.Equals(double.NaN))
                 {
-                    cells[7].View = yellow;
+                    cells[_colSink].View = yellow;
                     sErrors += "  Sinkage must be a double.\n";
                 }
 
                 if (dTrim.Equals(double.NaN))
                 {
-                    cells[8].View = yellow;
+                    cells[_colTrim].View = yellow;
                     sErrors += "  Trim angle must be a double.\n";
                 }
 
                 if (dHeel.Equals(double.NaN))
                 {
-                    cells[9].View = yellow;
+                    cells[_colHeel].View = yellow;
                     sErrors += "  Heel angle must be a double.\n";
                 }
             }
 
             // Vcg is required for every type once a type is chosen, so an unset type reports only
             // the missing type here.
-            if (cells[2].Value != null && dVcg.Equals(double.NaN))
+            if (cells[_colType].Value != null && dVcg.Equals(double.NaN))
             {
-                cells[6].View = yellow;
+                cells[_colVcg].View = yellow;
                 sErrors += "  Vcg must be a double.\n";
             }
 
