@@ -238,7 +238,7 @@ namespace Orca
             // Matches the tree font so menu text lines up with the node labels.
             colorPickerMenu.Font = Parent.Font;
 
-            colorPickerMenu.Show((System.Windows.Forms.Control)Parent, args.Location);
+            colorPickerMenu.Show(Parent, args.Location);
         }
 
         /// <summary>
