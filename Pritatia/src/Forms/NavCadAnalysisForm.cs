@@ -49,7 +49,7 @@ namespace Pritatia.Forms
             // selected, which requires at least one to pass.
             foreach (SimericsParameters.NumHullType type in Enum.GetValues(typeof(SimericsParameters.NumHullType)))
             { 
-                if (bg.b(type))
+                if (EnumDisplay.IsOffered(type))
                     this._cbTemplate.Items.Add(type);
             }
             this._cbTemplate.SelectedItem = this._cbTemplate.Items[0];
@@ -420,7 +420,7 @@ namespace Pritatia.Forms
                 bool speedsSet = false;
                 try
                 {
-                    speedsSet = !b9.a(this._txtSpeedsList.Text, ref nominalShipSpeeds);
+                    speedsSet = !NumberListInput.TryParse(this._txtSpeedsList.Text, ref nominalShipSpeeds);
                 }
                 catch
                 {
