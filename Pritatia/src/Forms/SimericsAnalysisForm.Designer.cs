@@ -51,7 +51,7 @@ namespace Pritatia.Forms
             this.label33 = new System.Windows.Forms.Label();
             this._lblDraftUnits = new System.Windows.Forms.Label();
             this._txtDraft = new System.Windows.Forms.TextBox();
-            this.errorProvider1 = new System.Windows.Forms.ErrorProvider(this.components);
+            this._errorProvider = new System.Windows.Forms.ErrorProvider(this.components);
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this._txtKyaw = new System.Windows.Forms.TextBox();
             this._txtKpitch = new System.Windows.Forms.TextBox();
@@ -90,7 +90,7 @@ namespace Pritatia.Forms
             this.label2 = new System.Windows.Forms.Label();
             this._cbTemplate = new System.Windows.Forms.ComboBox();
             this.label1 = new System.Windows.Forms.Label();
-            this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
+            this._toolTip = new System.Windows.Forms.ToolTip(this.components);
             this._linkLabelSpeeds = new System.Windows.Forms.LinkLabel();
             this._tbSimericsAnalysis = new System.Windows.Forms.TabControl();
             this.tbPageSimericsAnalysis = new System.Windows.Forms.TabPage();
@@ -175,13 +175,13 @@ namespace Pritatia.Forms
             this.columnHeader4 = new System.Windows.Forms.ColumnHeader();
             this._chkCreateFilesOnly = new System.Windows.Forms.CheckBox();
             this._btnOptions = new System.Windows.Forms.Button();
-            this.folderBrowserDialog1 = new System.Windows.Forms.FolderBrowserDialog();
+            this._folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
             this._linkLabelAsymmetry = new System.Windows.Forms.LinkLabel();
             this.groupBox6.SuspendLayout();
             this.panel3.SuspendLayout();
             this.panel2.SuspendLayout();
             this.panel1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.errorProvider1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this._errorProvider)).BeginInit();
             this.groupBox1.SuspendLayout();
             this.groupBox2.SuspendLayout();
             this._tbSimericsAnalysis.SuspendLayout();
@@ -513,8 +513,8 @@ namespace Pritatia.Forms
             this._txtDraft.Size = new System.Drawing.Size(83, 20);
             this._txtDraft.TabIndex = 4;
             this._txtDraft.TabStop = false;
-            this.errorProvider1.BlinkStyle = System.Windows.Forms.ErrorBlinkStyle.NeverBlink;
-            this.errorProvider1.ContainerControl = this;
+            this._errorProvider.BlinkStyle = System.Windows.Forms.ErrorBlinkStyle.NeverBlink;
+            this._errorProvider.ContainerControl = this;
             this.groupBox1.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
             this.groupBox1.Controls.Add(this._txtKyaw);
             this.groupBox1.Controls.Add(this._txtKpitch);
@@ -822,7 +822,7 @@ namespace Pritatia.Forms
             this._linkLabelSpeeds.TabIndex = 6;
             this._linkLabelSpeeds.TabStop = true;
             this._linkLabelSpeeds.Text = "What are nominal speeds?";
-            this.toolTip1.SetToolTip(this._linkLabelSpeeds, "Nominal speeds are estimated speeds for each input propulsor rpm, and are used to determine the simulation length and time step if you choose to override the defaults.");
+            this._toolTip.SetToolTip(this._linkLabelSpeeds, "Nominal speeds are estimated speeds for each input propulsor rpm, and are used to determine the simulation length and time step if you choose to override the defaults.");
             this._linkLabelSpeeds.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this._linkLabelSpeeds_LinkClicked);
             this._tbSimericsAnalysis.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
             this._tbSimericsAnalysis.Controls.Add(this.tbPageSimericsAnalysis);
@@ -1478,7 +1478,7 @@ namespace Pritatia.Forms
             this._btnOptions.Text = "Options ...";
             this._btnOptions.UseVisualStyleBackColor = true;
             this._btnOptions.Click += new System.EventHandler(this._btnOptions_Click);
-            this.folderBrowserDialog1.Description = "Select Simerics Project Path";
+            this._folderBrowserDialog.Description = "Select Simerics Project Path";
             this._linkLabelAsymmetry.AutoSize = true;
             this._linkLabelAsymmetry.Location = new System.Drawing.Point(220, 164);
             this._linkLabelAsymmetry.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
@@ -1487,7 +1487,7 @@ namespace Pritatia.Forms
             this._linkLabelAsymmetry.TabIndex = 62;
             this._linkLabelAsymmetry.TabStop = true;
             this._linkLabelAsymmetry.Text = "What is an asymmetric run?";
-            this.toolTip1.SetToolTip(this._linkLabelAsymmetry, "Click to learn more");
+            this._toolTip.SetToolTip(this._linkLabelAsymmetry, "Click to learn more");
             this._linkLabelAsymmetry.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this._linkLabelAsymmetry_LinkClicked);
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -1519,7 +1519,7 @@ namespace Pritatia.Forms
             this.panel2.PerformLayout();
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.errorProvider1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this._errorProvider)).EndInit();
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();
             this.groupBox2.ResumeLayout(false);

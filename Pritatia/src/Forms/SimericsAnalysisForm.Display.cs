@@ -30,7 +30,7 @@ namespace Pritatia.Forms
         #region Interface
 
         /// <summary>
-        /// Rebuilds every control from simericsParameters_0 and the display unit system, so it must
+        /// Rebuilds every control from _simParams and the display unit system, so it must
         /// run again after any change to the parameters, the sync flags or the unit system. Tabs
         /// are added and removed here, so a tab that is re-added goes to the end of the tab strip
         /// rather than back to its first position.
@@ -44,7 +44,7 @@ namespace Pritatia.Forms
 
             // The propulsor tab exists only for a Nominal analysis. The Contains checks keep a
             // repeated refresh from adding the page twice.
-            if (this.simericsParameters_0.AnalyzeType == SimericsParameters.AnalysisType.Nominal)
+            if (this._simParams.AnalyzeType == SimericsParameters.AnalysisType.Nominal)
             {
                 if (this._tbSimericsAnalysis.TabPages.Contains(_tabPropulsors) == false)
                     _tbSimericsAnalysis.TabPages.Add(_tabPropulsors);
@@ -54,7 +54,7 @@ namespace Pritatia.Forms
                 this._tbSimericsAnalysis.TabPages.Remove(_tabPropulsors);
             }
 
-            if (this.simericsParameters_0.UseRefinementZones)
+            if (this._simParams.UseRefinementZones)
             {
                 if (!_tbSimericsAnalysis.TabPages.Contains(_tabRefinementZones))
                 {
@@ -69,87 +69,87 @@ namespace Pritatia.Forms
             // A Submerged mass condition disables both attitude choices. In that case the weight
             // and centre of gravity fields below stay enabled and the plane fields stay disabled,
             // whichever choice is checked.
-            _radWeightCG.Checked = this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight;
-            _radWeightCG.Enabled = this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
-            _radPlane.Checked = this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic;
-            _radPlane.Enabled = this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+            _radWeightCG.Checked = this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight;
+            _radWeightCG.Enabled = this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+            _radPlane.Checked = this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic;
+            _radPlane.Enabled = this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
 
             // Weight, LCG and TCG are editable when the attitude is given by weight, or whenever
             // the body is submerged. Every label and unit caption that goes with them uses the
             // same test, so all three groups must change together.
-            _txtWeight.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
-            _txtLCG.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
-            _txtTCG.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
-            _lblWeight.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
-            _lblLCG.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
-            _lblTCG.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
-            _stcUnitsWeight.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
-            _stcUnitsLCG.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
-            _stcUnitsTCG.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
-                                  this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _txtWeight.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _txtLCG.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _txtTCG.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _lblWeight.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _lblLCG.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _lblTCG.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _stcUnitsWeight.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _stcUnitsLCG.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
+            _stcUnitsTCG.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Weight ||
+                                  this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged);
 
             // This is the inverse case: a characteristic plane attitude, and only when the body is
             // not submerged. Height, heel and trim fields, labels and units all share this one
             // rule.
-            _txtPlaneHeight.Enabled = this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                                      this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
-            _txtPlaneHeel.Enabled = this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                                    this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
-            _txtPlaneTrim.Enabled = this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                                    this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+            _txtPlaneHeight.Enabled = this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                                      this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+            _txtPlaneHeel.Enabled = this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                                    this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+            _txtPlaneTrim.Enabled = this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                                    this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
 
             _lblPlaneHeight.Enabled =
-                this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+                this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
 
             _lblPlaneHeel.Enabled =
-                this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+                this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
 
             _lblPlaneTrim.Enabled =
-                this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+                this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
 
             _stcUnitsHeight.Enabled =
-                this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+                this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
 
-            _stcUnitsHeel.Enabled = (this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                                  this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged);
+            _stcUnitsHeel.Enabled = (this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                                  this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged);
 
             _stcUnitsTrim.Enabled =
-                this.simericsParameters_0.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
-                this.simericsParameters_0.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
+                this._simParams.MassAttitude == SimericsParameters.AnalysisMassAttitude.Characteristic &&
+                this._simParams.MassCondition != SimericsParameters.MassCodeTemplates.Submerged;
 
             UnitsManager unitSystem = Pritatia.Utilities.OrcaManager.Orca.DisplayUnitSystem;
 
             //Units for Mass Properties
-            _txtPlaneHeight.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.PlaneHeight));
-            _txtPlaneTrim.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Angle, this.simericsParameters_0.PlaneTrim));
-            _txtPlaneHeel.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Angle, this.simericsParameters_0.PlaneHeel));
+            _txtPlaneHeight.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this._simParams.PlaneHeight));
+            _txtPlaneTrim.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Angle, this._simParams.PlaneTrim));
+            _txtPlaneHeel.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Angle, this._simParams.PlaneHeel));
             // Weight is held as a mass, so it is multiplied by the gravitational constant and
             // shown as a force. For example, 1000 with g = 9.81 gives 9810 in base force units
             // before conversion. The unit caption uses the Force abbreviation to match.
-            _txtWeight.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Force, this.simericsParameters_0.Weight * Pritatia.Utilities.OrcaManager.Orca.GravitationalConstant));
-            _txtLCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.LCG));
-            _txtTCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.TCG));
+            _txtWeight.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.Force, this._simParams.Weight * Pritatia.Utilities.OrcaManager.Orca.GravitationalConstant));
+            _txtLCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this._simParams.LCG));
+            _txtTCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this._simParams.TCG));
             // VCG is always editable and does not depend on attitude or mass condition.
             _txtVCG.Enabled = true;
             _lblVCG.Enabled = true;
             _stcUnitsVCG.Enabled = true;
-            _txtVCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this.simericsParameters_0.VCG));
+            _txtVCG.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, this._simParams.VCG));
             // The design-condition button needs a stability simulation to read from.
-            _btnOrcaDesignCond.Enabled = this.istabilitySimulation_0 != null;
+            _btnOrcaDesignCond.Enabled = this._designSimulation != null;
 
-            _btnFloatBody.Text = this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Submerged ? "Submerge" : "Float";
+            _btnFloatBody.Text = this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged ? "Submerge" : "Float";
             // bool_0 marks floated properties as matching the inputs, shown in green. Only this
             // branch writes the state label, so when the flag is false the label keeps whatever
             // text it last had.
@@ -167,33 +167,33 @@ namespace Pritatia.Forms
             _btnAttributeFaces.BackColor = bool_2 ? Color.FromArgb(192, 255, 192) : Color.Yellow;
             // Each lock box decides which value the user edits. When checked, the radius of
             // gyration is editable and the moment of inertia is not; when unchecked, the reverse.
-            _cbKroll.Checked = this.simericsParameters_0.LockKroll;
+            _cbKroll.Checked = this._simParams.LockKroll;
             _txtIxx.Enabled = !this._cbKroll.Checked;
             _txtKroll.Enabled = this._cbKroll.Checked;
-            _cbKpitch.Checked = this.simericsParameters_0.LockKpitch;
+            _cbKpitch.Checked = this._simParams.LockKpitch;
             _txtIyy.Enabled = !this._cbKpitch.Checked;
             _txtKpitch.Enabled = this._cbKpitch.Checked;
-            _cbKyaw.Checked = this.simericsParameters_0.LockKyaw;
+            _cbKyaw.Checked = this._simParams.LockKyaw;
             _txtIzz.Enabled = !this._cbKyaw.Checked;
             _txtKyaw.Enabled = this._cbKyaw.Checked;
             // The radii of gyration are shown without unit conversion, but the inertias below are
             // converted.
-            _txtKroll.Text = string.Format(CurrentCulture, "{0:F3}", simericsParameters_0.Kroll);
-            _txtKpitch.Text = string.Format(CurrentCulture, "{0:F3}", simericsParameters_0.Kpitch);
-            _txtKyaw.Text = string.Format(CurrentCulture, "{0:F3}", simericsParameters_0.Kyaw);
-            _txtIxx.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Ixx));
-            _txtIyy.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Iyy));
-            _txtIzz.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, simericsParameters_0.Izz));
-            _txtLoa.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Loa));
-            _txtBoa.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Boa));
-            _txtDepth.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Depth));
-            _txtLwl.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Lwl));
-            _txtBwl.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Bwl));
-            _txtDraft.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, simericsParameters_0.Draft));
+            _txtKroll.Text = string.Format(CurrentCulture, "{0:F3}", _simParams.Kroll);
+            _txtKpitch.Text = string.Format(CurrentCulture, "{0:F3}", _simParams.Kpitch);
+            _txtKyaw.Text = string.Format(CurrentCulture, "{0:F3}", _simParams.Kyaw);
+            _txtIxx.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, _simParams.Ixx));
+            _txtIyy.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, _simParams.Iyy));
+            _txtIzz.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(DerivedDimension.MassMomentOfInertia, _simParams.Izz));
+            _txtLoa.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, _simParams.Loa));
+            _txtBoa.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, _simParams.Boa));
+            _txtDepth.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, _simParams.Depth));
+            _txtLwl.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, _simParams.Lwl));
+            _txtBwl.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, _simParams.Bwl));
+            _txtDraft.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, _simParams.Draft));
             // Speeds are converted one at a time by dimension name and joined with commas. Each
             // uses the data culture's ToString with no fixed precision, unlike the F3 fields.
             var list1 = new List<string>();
-            foreach (var speed in simericsParameters_0.SpeedsList)
+            foreach (var speed in _simParams.SpeedsList)
             {
                 var simSpeed = unitSystem.Convert("speed", speed);
                 list1.Add(simSpeed.ToString(CurrentCulture));
@@ -203,7 +203,7 @@ namespace Pritatia.Forms
             _lblSpeedUnits.Enabled = true;
             _lblSpeedRange.Enabled = true;
 
-            if (simericsParameters_0.AnalyzeType == SimericsParameters.AnalysisType.Nominal)
+            if (_simParams.AnalyzeType == SimericsParameters.AnalysisType.Nominal)
             {
                 _lblSpeedRange.Text = "Nominal Speeds";
                 _linkLabelSpeeds.Show();
@@ -214,18 +214,18 @@ namespace Pritatia.Forms
                 _linkLabelSpeeds.Hide();
             }
 
-            _txtProjectName.Text = simericsParameters_0.AnalysisName;
-            _txtSproFile.Text = simericsParameters_0.OutputDirectory;
-            _chkSolveAsymmetric.Checked = !simericsParameters_0.SolveSymmetric;
+            _txtProjectName.Text = _simParams.AnalysisName;
+            _txtSproFile.Text = _simParams.OutputDirectory;
+            _chkSolveAsymmetric.Checked = !_simParams.SolveSymmetric;
 
             // Selectable has no entry in the template box, so the selection is cleared instead.
-            if (this.simericsParameters_0.MassCondition == SimericsParameters.MassCodeTemplates.Selectable)
+            if (this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Selectable)
                 _cbTemplate.SelectedIndex = -1;
             else
-                this._cbTemplate.SelectedItem = this.simericsParameters_0.MassCondition;
+                this._cbTemplate.SelectedItem = this._simParams.MassCondition;
             // The analysis type is matched by its enum name, so the combo box items must be those
             // same strings.
-            _cbAnalysisType.SelectedItem = this.simericsParameters_0.AnalyzeType.ToString();
+            _cbAnalysisType.SelectedItem = this._simParams.AnalyzeType.ToString();
 
             _btnCreateFiles.Text = _chkCreateFilesOnly.Checked ? "Create Files" : "Run Simulation";
 
@@ -255,9 +255,9 @@ namespace Pritatia.Forms
             _lvPropulsors.Clear();
             _lvPropulsors.SelectedIndices.Clear();
             // A null propulsor list leaves the view empty.
-            if (this.ilist_0 != null)
+            if (this._propulsors != null)
             {
-                foreach (ISimericsPropulsorModel propulsor in ilist_0)
+                foreach (ISimericsPropulsorModel propulsor in _propulsors)
                 {
                     var displayString = string.Format(CurrentCulture, "Propulsor: {0}", propulsor.Name);
                     var item = _lvPropulsors.Items.Add(new ListViewItem(displayString));
@@ -272,7 +272,7 @@ namespace Pritatia.Forms
             UpdatePropulsorButtons();
 
             _lstZones.Items.Clear();
-            foreach (SimericsRefinementZone simericsRefinementZone in simericsParameters_0.ModeledAreas)
+            foreach (SimericsRefinementZone simericsRefinementZone in _simParams.ModeledAreas)
             {
                 // Zone columns are name, leading value to five decimals, zone type and the zone's
                 // ToString text. The Tag holds the zone itself for SelectedRefinementZone.
@@ -314,20 +314,20 @@ namespace Pritatia.Forms
         {
             // The file name is built from the current analysis name with a .spro extension.
             // Path.Combine throws if either part is null.
-            get { return System.IO.Path.Combine(simericsParameters_0.OutputDirectory, simericsParameters_0.AnalysisName + ".spro"); }
+            get { return System.IO.Path.Combine(_simParams.OutputDirectory, _simParams.AnalysisName + ".spro"); }
         }
 
 
         public Commands.SimericsAnalysisCommand.SimericsAnalysisState AnalysisState
         {
-            get { return simericsAnalysisState_0; }
-            set { simericsAnalysisState_0 = value; }
+            get { return _state; }
+            set { _state = value; }
         }
 
         public Pritatia.Stability.IStabilitySimulation DesignCondition
         {
-            get { return istabilitySimulation_0; }
-            set { istabilitySimulation_0 = value; }
+            get { return _designSimulation; }
+            set { _designSimulation = value; }
         }
 
         /// <summary>

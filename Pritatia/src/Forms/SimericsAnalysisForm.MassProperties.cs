@@ -22,7 +22,7 @@ namespace Pritatia.Forms
             }
             // Without a chosen design condition there are no targets to copy, so the user is told
             // and nothing in the parameters is touched.
-            if (this.istabilitySimulation_0 == null)
+            if (this._designSimulation == null)
             {
                 MessageBox.Show("No Design Condition was found.", "MisaDex Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -32,11 +32,11 @@ namespace Pritatia.Forms
             {
                 // Position is the default, kept when the condition supplies neither a full mass
                 // set nor a full attitude set.
-                this.simericsParameters_0.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
+                this._simParams.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
                 // One flag per target, in the order Mass, LCG, TCG, VCG, Z, Theta, Phi, used below
                 // to pick the deciding load.
                 bool[] flagArray = new bool[7];
-                foreach (FenleLio.ProductModel.IOperationalObjective objective in this.istabilitySimulation_0.Scenario.OperationalObjectives)
+                foreach (FenleLio.ProductModel.IOperationalObjective objective in this._designSimulation.Scenario.OperationalObjectives)
                 {
                     foreach (FenleLio.Framework.Business.ObjectQualifier qualifier in objective.Controllers)
                     {
@@ -66,7 +66,7 @@ namespace Pritatia.Forms
                                 switch (str)
                                 {
                                     case "Mass":
-                                        this.simericsParameters_0.SetMass(setPoint);
+                                        this._simParams.SetMass(setPoint);
                                         flagArray[0] = true;
                                         break;
 
@@ -75,36 +75,36 @@ namespace Pritatia.Forms
                                         // strip X runs opposite to world X the sign is -1, so an
                                         // LCG of 5.0 is stored as 5.0, and as -5.0 when the two
                                         // agree.
-                                        this.simericsParameters_0.SetLCG(setPoint * -Math.Sign(manager.ConvertXWorldToStrip(manager.GlobalX())));
+                                        this._simParams.SetLCG(setPoint * -Math.Sign(manager.ConvertXWorldToStrip(manager.GlobalX())));
                                         flagArray[1] = true;
                                         break;
 
                                     case "TCG":
-                                        this.simericsParameters_0.SetTCG(setPoint * Math.Sign(manager.ConvertYWorldToStrip(manager.GlobalY())));
+                                        this._simParams.SetTCG(setPoint * Math.Sign(manager.ConvertYWorldToStrip(manager.GlobalY())));
                                         flagArray[2] = true;
                                         break;
 
                                     case "VCG":
-                                        this.simericsParameters_0.SetVCG(setPoint * Math.Sign(manager.ConvertZWorldToStrip(manager.GlobalZ())));
+                                        this._simParams.SetVCG(setPoint * Math.Sign(manager.ConvertZWorldToStrip(manager.GlobalZ())));
                                         flagArray[3] = true;
                                         break;
 
                                     case "Z":
                                         // Sinkage is always negated, whatever the axis
                                         // orientation.
-                                        this.simericsParameters_0.SetZ(setPoint * -1.0);
+                                        this._simParams.SetZ(setPoint * -1.0);
                                         flagArray[4] = true;
                                         break;
 
                                     case "Theta":
                                         // Theta follows the Y-axis sign like TCG, while Phi is
                                         // tied to the X axis.
-                                        this.simericsParameters_0.SetTheta(setPoint * Math.Sign(manager.ConvertYWorldToStrip(manager.GlobalY())));
+                                        this._simParams.SetTheta(setPoint * Math.Sign(manager.ConvertYWorldToStrip(manager.GlobalY())));
                                         flagArray[5] = true;
                                         break;
 
                                     case "Phi":
-                                        this.simericsParameters_0.SetPhi(setPoint * -Math.Sign(manager.ConvertXWorldToStrip(manager.GlobalX())));
+                                        this._simParams.SetPhi(setPoint * -Math.Sign(manager.ConvertXWorldToStrip(manager.GlobalX())));
                                         flagArray[6] = true;
                                         break;
                                 }
@@ -116,11 +116,11 @@ namespace Pritatia.Forms
                 // comes first and wins when all seven targets are present.
                 if (flagArray[0] && flagArray[1] && flagArray[2] && flagArray[3])
                 {
-                    this.simericsParameters_0.SetDecidingLoad(SimericsParameters.DecidingLoad.Mass);
+                    this._simParams.SetDecidingLoad(SimericsParameters.DecidingLoad.Mass);
                 }
                 else if (flagArray[3] && flagArray[4] && flagArray[5] && flagArray[6])
                 {
-                    this.simericsParameters_0.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
+                    this._simParams.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
                 }
                 // Reached only when every target was copied without an exception.
                 this.method_0();
@@ -141,7 +141,7 @@ namespace Pritatia.Forms
             }
             else
             {
-                this.simericsAnalysisState_0 = SimericsAnalysisCommand.SimericsAnalysisState.FloatBody;
+                this._state = SimericsAnalysisCommand.SimericsAnalysisState.FloatBody;
                 // Retry closes the dialog with the float-body state, and bool_0 marks that this
                 // request was made from the dialog.
                 base.DialogResult = DialogResult.Retry;

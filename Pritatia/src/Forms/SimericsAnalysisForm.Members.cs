@@ -21,36 +21,6 @@ namespace Pritatia.Forms
         /// <summary>True when faces have been given attributes.</summary>
         private bool bool_2;
 
-        private SimericsParameters simericsParameters_0 { get { return _simParams; } set { _simParams = value; } }
-
-        private SimericsParameters m_simericsParameters { get { return _simParams; } }
-
-        private Rhino.Geometry.BoundingBox boundingBox_0 { get { return _boundingBox; } }
-
-        private IStabilitySimulation istabilitySimulation_0 { get { return _designSimulation; } set { _designSimulation = value; } }
-
-        private IList<ISimericsPropulsorModel> ilist_0 { get { return _propulsors; } }
-
-        private IList<ISimericsPropulsorModel> m_Propulsors { get { return _propulsors; } }
-
-        private ErrorProvider errorProvider_0 { get { return _errorProvider; } }
-
-        private ErrorProvider errorProvider1 { get { return _errorProvider; } set { _errorProvider = value; } }
-
-        private ToolTip toolTip_0 { get { return _toolTip; } }
-
-        private ToolTip toolTip1 { get { return _toolTip; } set { _toolTip = value; } }
-
-        private FolderBrowserDialog folderBrowserDialog_0 { get { return _folderBrowserDialog; } }
-
-        private FolderBrowserDialog folderBrowserDialog1 { get { return _folderBrowserDialog; } set { _folderBrowserDialog = value; } }
-
-        private IContainer icontainer_0 { get { return components; } }
-
-        private Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState simericsAnalysisState_0 { get { return _state; } set { _state = value; } }
-
-        private Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState m_SimericsAnalysisState { get { return _state; } set { _state = value; } }
-
         /// <summary>True when the last validation found every entry good.</summary>
         private bool m_bValidateParamsInProgress { get { return bool_1; } }
 

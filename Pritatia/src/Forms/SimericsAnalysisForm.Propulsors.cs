@@ -334,7 +334,7 @@ namespace Pritatia.Forms
             // hands control to the command to pick propulsor geometry.
             ValidateNewPropulsor();
 
-            m_SimericsAnalysisState = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.GetPropulsorGeometry;
+            _state = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.GetPropulsorGeometry;
             this.DialogResult = System.Windows.Forms.DialogResult.Retry;
         }
 
@@ -368,14 +368,14 @@ namespace Pritatia.Forms
             // New ids are one above the highest existing id, so ids stay unique even after
             // deletions leave gaps; an empty list gives id 1.
             uint nMaxId = 0;
-            foreach (ISimericsPropulsorModel propulsor in m_Propulsors)
+            foreach (ISimericsPropulsorModel propulsor in _propulsors)
                 nMaxId = System.Math.Max(nMaxId, propulsor.Id);
 
             SimericsPropeller prop = new SimericsPropeller(nMaxId + 1);
 
             prop.Placement.XAxis = new Vector3d(OrcaManager.Instance.Origin.x, OrcaManager.Instance.Origin.y, OrcaManager.Instance.Origin.z);
             prop.Placement.YAxis = new Vector3d(-OrcaManager.Instance.Baseline.x, -OrcaManager.Instance.Baseline.y, -OrcaManager.Instance.Baseline.z);
-            m_Propulsors.Add(prop);
+            _propulsors.Add(prop);
 
             RefreshPropulsorsListView();
 
@@ -392,11 +392,11 @@ namespace Pritatia.Forms
                 return;
 
             uint nMaxId = 0;
-            foreach (ISimericsPropulsorModel prop in m_Propulsors)
+            foreach (ISimericsPropulsorModel prop in _propulsors)
                 nMaxId = System.Math.Max(nMaxId, prop.Id);
 
             SimericsPropeller newProp = propulsor.CopyAs(nMaxId + 1);
-            m_Propulsors.Add(newProp);
+            _propulsors.Add(newProp);
 
             RefreshPropulsorsListView();
 
@@ -411,7 +411,7 @@ namespace Pritatia.Forms
             ISimericsPropulsorModel propulsor = SelectedPropulsor;
             if (propulsor == null)
                 return;
-            m_Propulsors.Remove(propulsor);
+            _propulsors.Remove(propulsor);
 
             RefreshPropulsorsListView();
         }
@@ -438,7 +438,7 @@ namespace Pritatia.Forms
                 return;
             }
 
-            m_SimericsAnalysisState = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.DefineRefinementZones;
+            _state = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.DefineRefinementZones;
 
             this.DialogResult = System.Windows.Forms.DialogResult.Retry;
         }
@@ -455,7 +455,7 @@ namespace Pritatia.Forms
                 if (MessageBox.Show(string.Format(CultureInfo.InvariantCulture, "Are you sure you wish to delete the refinement zone {0}?", (_lstZones.SelectedItems[0].Tag as SimericsRefinementZone).name), "Delete Refinement Zone?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                     return;
 
-                if (m_simericsParameters.Delete(_lstZones.SelectedItems[0].Tag as SimericsRefinementZone))
+                if (_simParams.Delete(_lstZones.SelectedItems[0].Tag as SimericsRefinementZone))
                     RefreshPropulsorsListView();
                 else
                     MessageBox.Show("Selected refinement zone could not be removed.");
@@ -491,7 +491,7 @@ namespace Pritatia.Forms
             // set after validation.
             if (m_bValidateParamsInProgress)
             {
-                m_SimericsAnalysisState = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.SetCFDOptions;
+                _state = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.SetCFDOptions;
                 this.DialogResult = System.Windows.Forms.DialogResult.Retry;
             }
             else

@@ -41,8 +41,8 @@ namespace Pritatia.Forms
                 DialogResult = DialogResult.None;
                 return;
             }
-            simericsAnalysisState_0 = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.EditRefinementZones;
-            // Retry closes the dialog so the caller can act on simericsAnalysisState_0 and reopen
+            _state = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.EditRefinementZones;
+            // Retry closes the dialog so the caller can act on _state and reopen
             // the dialog afterwards.
             DialogResult = DialogResult.Retry;
         }
@@ -74,7 +74,7 @@ namespace Pritatia.Forms
             }
             // This follows the same close-and-reopen protocol as editing, with the state set to
             // preview.
-            simericsAnalysisState_0 = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.PreviewZones;
+            _state = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.PreviewZones;
             DialogResult = DialogResult.Retry;
         }
 
@@ -85,17 +85,17 @@ namespace Pritatia.Forms
             method_2(false);
             // Defaults are applied only for the template value c; other templates keep whatever
             // the user has already entered.
-            if (simericsParameters_0.ap() == Pritatia.Resistance.SimericsParameters.a.c)
+            if (_simParams.ap() == Pritatia.Resistance.SimericsParameters.a.c)
             {
                 // A valid bounding box gives a default of twice its diagonal length plus its top
                 // Z, converted by the length dimension; e.g. diagonal 10 and Max.Z 2 give 22
                 // before conversion. Without a valid box the value falls back to 0.
-                simericsParameters_0.f(boundingBox_0.IsValid
-                    ? Pritatia.Utilities.OrcaManager.b().aq().a(FenleLio.Framework.BaseDimension.LENGTH, 2.0 * boundingBox_0.Diagonal.Length + boundingBox_0.Max.Z)
+                _simParams.f(_boundingBox.IsValid
+                    ? Pritatia.Utilities.OrcaManager.b().aq().a(FenleLio.Framework.BaseDimension.LENGTH, 2.0 * _boundingBox.Diagonal.Length + _boundingBox.Max.Z)
                     : 0.0);
-                simericsParameters_0.h(0.0);
-                simericsParameters_0.g(0.0);
-                simericsParameters_0.a(Pritatia.Resistance.SimericsParameters.b.d);
+                _simParams.h(0.0);
+                _simParams.g(0.0);
+                _simParams.a(Pritatia.Resistance.SimericsParameters.b.d);
             }
             method_0();
         }
@@ -122,7 +122,7 @@ namespace Pritatia.Forms
         {
             // The explanation reuses the link's tooltip text, so both always show the same
             // wording.
-            MessageBox.Show(toolTip_0.GetToolTip(_linkLabelSpeeds), "What are nominal speeds?", MessageBoxButtons.OK, MessageBoxIcon.Question);
+            MessageBox.Show(_toolTip.GetToolTip(_linkLabelSpeeds), "What are nominal speeds?", MessageBoxButtons.OK, MessageBoxIcon.Question);
         }
 
         private void _linkLabelAsymmetry_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -144,9 +144,9 @@ namespace Pritatia.Forms
         {
             if( disposing )
             {
-                if (icontainer_0 != null)
+                if (components != null)
                 {
-                    icontainer_0.Dispose();
+                    components.Dispose();
                 }
             }
             base.Dispose( disposing );

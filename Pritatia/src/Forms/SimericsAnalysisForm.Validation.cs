@@ -14,8 +14,8 @@ namespace Pritatia.Forms
   public partial class SimericsAnalysisForm : System.Windows.Forms.Form
   {
     /// <summary>
-    /// Reads every field into simericsParameters_0 and sets bool_1 to false if any entry is bad,
-    /// marking that control in errorProvider_0. A field that parses is still written even when
+    /// Reads every field into _simParams and sets bool_1 to false if any entry is bad,
+    /// marking that control in _errorProvider. A field that parses is still written even when
     /// other fields fail, so the parameters can end up partly updated. callFromCreateFilesOnly only
     /// makes the template and a non-empty speed list mandatory.
     /// </summary>
@@ -28,187 +28,187 @@ namespace Pritatia.Forms
       bool bBadAnalysisType;
       SimericsParameters.AnalysisType analysisType;
 
-      errorProvider_0.Clear();
+      _errorProvider.Clear();
       bool_1 = true;
 
       // With no parameters object this returns with bool_1 still true, so callers treat the input
       // as valid.
-      if (simericsParameters_0 == null)
+      if (_simParams == null)
         return;
 
       // These two flags are set on every call, before any check can fail.
-      simericsParameters_0.e(true);
-      simericsParameters_0.f(!_chkCreateFilesOnly.Checked);
+      _simParams.e(true);
+      _simParams.f(!_chkCreateFilesOnly.Checked);
 
       // Plane mode reads sinkage, trim, heel and VCG. Weight mode reads displacement and the
       // centres below.
-      if (simericsParameters_0.k() == SimericsParameters.b.Plane)
+      if (_simParams.k() == SimericsParameters.b.Plane)
       {
         if (!Double.TryParse(_txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtPlaneHeight, "Sinkage must be a number.");
+          _errorProvider.SetError(_txtPlaneHeight, "Sinkage must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.f(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.f(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtPlaneTrim, "Trim must be a number.");
+          _errorProvider.SetError(_txtPlaneTrim, "Trim must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.g(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
+          _simParams.g(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtPlaneHeel, "Heel must be a number.");
+          _errorProvider.SetError(_txtPlaneHeel, "Heel must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.h(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
+          _simParams.h(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtVCG, "VCG must be a number.");
+          _errorProvider.SetError(_txtVCG, "VCG must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
       }
 
       // A sailboat always needs displacement and the centres, whatever the mode. In plane mode VCG
       // is then parsed a second time from the same box.
-      if (simericsParameters_0.k() == SimericsParameters.b.Weight || simericsParameters_0.ap() == SimericsParameters.a.Sailboat)
+      if (_simParams.k() == SimericsParameters.b.Weight || _simParams.ap() == SimericsParameters.a.Sailboat)
       {
         if (!Double.TryParse(_txtWeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtWeight, "Displacement must be a number.");
+          _errorProvider.SetError(_txtWeight, "Displacement must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.b(OrcaManager.b().aq().a(DerivedDimension.Weight, dTmp) / OrcaManager.b().j());
+          _simParams.b(OrcaManager.b().aq().a(DerivedDimension.Weight, dTmp) / OrcaManager.b().j());
 
         if (!Double.TryParse(_txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtLCG, "LCG must be a number.");
+          _errorProvider.SetError(_txtLCG, "LCG must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.c(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.c(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtTCG, "TCG must be a number.");
+          _errorProvider.SetError(_txtTCG, "TCG must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.d(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.d(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtVCG, "VCG must be a number.");
+          _errorProvider.SetError(_txtVCG, "VCG must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
       }
 
       // The checkbox states are stored first because the branches below read s(), t() and u() to
       // pick a gyration ratio or an inertia.
-      simericsParameters_0.a(_cbKroll.Checked);
-      simericsParameters_0.b(_cbKpitch.Checked);
-      simericsParameters_0.c(_cbKyaw.Checked);
+      _simParams.a(_cbKroll.Checked);
+      _simParams.b(_cbKpitch.Checked);
+      _simParams.c(_cbKyaw.Checked);
 
-      if (simericsParameters_0.s())
+      if (_simParams.s())
       {
         if (!Double.TryParse(_txtKroll.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtKroll, "Kroll/BOA must be a number.");
+          _errorProvider.SetError(_txtKroll, "Kroll/BOA must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.i(dTmp);
+          _simParams.i(dTmp);
       }
       else
       {
         if (!Double.TryParse(_txtIxx.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtIxx, "Iroll must be a number.");
+          _errorProvider.SetError(_txtIxx, "Iroll must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.l(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.l(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
       }
 
-      if (simericsParameters_0.t())
+      if (_simParams.t())
       {
         if (!Double.TryParse(_txtKpitch.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtKpitch, "Kpitch/LOA must be a number.");
+          _errorProvider.SetError(_txtKpitch, "Kpitch/LOA must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.j(dTmp);
+          _simParams.j(dTmp);
       }
       else
       {
         if (!Double.TryParse(_txtIyy.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtIyy, "Ipitch must be a number.");
+          _errorProvider.SetError(_txtIyy, "Ipitch must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.m(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.m(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
       }
 
-      if (simericsParameters_0.u())
+      if (_simParams.u())
       {
         if (!Double.TryParse(_txtKyaw.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtKyaw, "Kyaw/LOA must be a number.");
+          _errorProvider.SetError(_txtKyaw, "Kyaw/LOA must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.k(dTmp);
+          _simParams.k(dTmp);
       }
       else
       {
         if (!Double.TryParse(_txtIzz.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
-          errorProvider_0.SetError(_txtIzz, "Iyaw must be a number.");
+          _errorProvider.SetError(_txtIzz, "Iyaw must be a number.");
           bool_1 = false;
         }
         else
-          simericsParameters_0.n(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.n(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       // IsNullOrEmpty lets a name of only spaces pass.
       if (string.IsNullOrEmpty(_txtProjectName.Text))
       {
-        errorProvider_0.SetError(_txtProjectName, "A valid project name must be defined.");
+        _errorProvider.SetError(_txtProjectName, "A valid project name must be defined.");
         bool_1 = false;
       }
       else
       {
-        simericsParameters_0.a(_txtProjectName.Text);
+        _simParams.a(_txtProjectName.Text);
       }
 
       if (string.IsNullOrEmpty(_txtSproFile.Text))
       {
-        errorProvider_0.SetError(_txtSproFile, "A valid project file path must be defined.");
+        _errorProvider.SetError(_txtSproFile, "A valid project file path must be defined.");
         bool_1 = false;
       }
       else
       {
-        simericsParameters_0.b(_txtSproFile.Text);
+        _simParams.b(_txtSproFile.Text);
       }
 
       if (_cbTemplate.SelectedItem is SimericsParameters.a)
-        simericsParameters_0.a((SimericsParameters.a)_cbTemplate.SelectedItem);
+        _simParams.a((SimericsParameters.a)_cbTemplate.SelectedItem);
       else if (callFromCreateFilesOnly)
       {
-        errorProvider_0.SetError(_cbTemplate, "Expecting a valid Simerics Hull Type.");
+        _errorProvider.SetError(_cbTemplate, "Expecting a valid Simerics Hull Type.");
         bool_1 = false;
       }
 
@@ -221,7 +221,7 @@ namespace Pritatia.Forms
           bBadAnalysisType = !Enum.TryParse<SimericsParameters.AnalysisType>(_cbAnalysisType.SelectedItem.ToString(), out analysisType);
           // a() is called even when TryParse fails, with analysisType left at its default. The
           // error flag set below is what blocks the caller.
-          simericsParameters_0.a(analysisType);
+          _simParams.a(analysisType);
         }
         catch
         {
@@ -230,7 +230,7 @@ namespace Pritatia.Forms
 
         if (bBadAnalysisType)
         {
-          errorProvider_0.SetError(_cbAnalysisType, "Expecting a SimericsAnalysis Type.");
+          _errorProvider.SetError(_cbAnalysisType, "Expecting a SimericsAnalysis Type.");
           bool_1 = false;
         }
       }
@@ -255,7 +255,7 @@ namespace Pritatia.Forms
 
         if (bBadSpeedList)
         {
-          errorProvider_0.SetError(_txtSpeedsList, "Expecting a comma-separated list of speeds.");
+          _errorProvider.SetError(_txtSpeedsList, "Expecting a comma-separated list of speeds.");
           bool_1 = false;
         }
         else
@@ -265,18 +265,18 @@ namespace Pritatia.Forms
           for (iSpeedCounter = 0; iSpeedCounter < lstSpeeds.Count; iSpeedCounter++)
             lstSpeeds[iSpeedCounter] = OrcaManager.b().aq().a(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
 
-          simericsParameters_0.a((IEnumerable<double>)lstSpeeds);
+          _simParams.a((IEnumerable<double>)lstSpeeds);
         }
       }
       else if (callFromCreateFilesOnly)
       {
         // ar() gives the type stored above, so the wording follows the current selection.
-        errorProvider_0.SetError(_txtSpeedsList, (simericsParameters_0.ar() == SimericsParameters.AnalysisType.Resistance) ? "No ship speeds defined. At least one ship speed is required for a resistance analysis" : "No nominal ship speeds defined. Must have one nominal ship speed for each propulsor RPM.");
+        _errorProvider.SetError(_txtSpeedsList, (_simParams.ar() == SimericsParameters.AnalysisType.Resistance) ? "No ship speeds defined. At least one ship speed is required for a resistance analysis" : "No nominal ship speeds defined. Must have one nominal ship speed for each propulsor RPM.");
         bool_1 = false;
       }
 
       // The stored flag is the inverse of the asymmetric checkbox.
-      simericsParameters_0.d(!_chkSolveAsymmetric.Checked);
+      _simParams.d(!_chkSolveAsymmetric.Checked);
     }
 
     /// <summary>
@@ -298,7 +298,7 @@ namespace Pritatia.Forms
       if (radioButton == null || !radioButton.Checked)
         return;
 
-      simericsParameters_0.a(SimericsParameters.b.Weight);
+      _simParams.a(SimericsParameters.b.Weight);
       // Clearing bool_0 makes create files ask for confirmation that mass properties and
       // equilibrium are consistent.
       bool_0 = false;
@@ -311,7 +311,7 @@ namespace Pritatia.Forms
       if (radioButton == null || !radioButton.Checked)
         return;
 
-      simericsParameters_0.a(SimericsParameters.b.Plane);
+      _simParams.a(SimericsParameters.b.Plane);
       bool_0 = false;
       method_0();
     }
@@ -323,11 +323,11 @@ namespace Pritatia.Forms
       if (!bool_1)
         return;
 
-      folderBrowserDialog_0.SelectedPath = simericsParameters_0.e();
-      if (folderBrowserDialog_0.ShowDialog() != DialogResult.OK)
+      _folderBrowserDialog.SelectedPath = _simParams.e();
+      if (_folderBrowserDialog.ShowDialog() != DialogResult.OK)
         return;
 
-      simericsParameters_0.b(folderBrowserDialog_0.SelectedPath);
+      _simParams.b(_folderBrowserDialog.SelectedPath);
       method_0();
     }
 
@@ -352,20 +352,20 @@ namespace Pritatia.Forms
 
       // IsEnglish is applied to the project name and then to the path; either can stop the
       // process.
-      if (!IsEnglish(simericsParameters_0.b()) && MessageBox.Show("The project name may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+      if (!IsEnglish(_simParams.b()) && MessageBox.Show("The project name may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
       {
         DialogResult = DialogResult.None;
         return;
       }
 
-      if (!IsEnglish(simericsParameters_0.e()) && MessageBox.Show("The project path may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+      if (!IsEnglish(_simParams.e()) && MessageBox.Show("The project path may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
       {
         DialogResult = DialogResult.None;
         return;
       }
 
-      simericsAnalysisState_0 = _chkCreateFilesOnly.Checked ? SimericsAnalysisCommand.SimericsAnalysisState.CreateFiles : SimericsAnalysisCommand.SimericsAnalysisState.RunAnalysis;
-      // Retry closes the dialog; the caller reads simericsAnalysisState_0 to pick the action.
+      _state = _chkCreateFilesOnly.Checked ? SimericsAnalysisCommand.SimericsAnalysisState.CreateFiles : SimericsAnalysisCommand.SimericsAnalysisState.RunAnalysis;
+      // Retry closes the dialog; the caller reads _state to pick the action.
       DialogResult = DialogResult.Retry;
     }
 
@@ -375,7 +375,7 @@ namespace Pritatia.Forms
       if (bool_1)
       {
         // Preview validates without making the template and speeds mandatory.
-        simericsAnalysisState_0 = SimericsAnalysisCommand.SimericsAnalysisState.PreviewMesh;
+        _state = SimericsAnalysisCommand.SimericsAnalysisState.PreviewMesh;
         DialogResult = DialogResult.Retry;
         return;
       }
@@ -390,7 +390,7 @@ namespace Pritatia.Forms
         DialogResult = DialogResult.None;
         return;
       }
-      simericsAnalysisState_0 = SimericsAnalysisCommand.SimericsAnalysisState.AssignFaceAttributes;
+      _state = SimericsAnalysisCommand.SimericsAnalysisState.AssignFaceAttributes;
       // bool_2 is set only on this path.
       bool_2 = true;
       DialogResult = DialogResult.Retry;
