@@ -150,10 +150,10 @@ namespace Pritatia.Forms
             _btnOrcaDesignCond.Enabled = this._designSimulation != null;
 
             _btnFloatBody.Text = this._simParams.MassCondition == SimericsParameters.MassCodeTemplates.Submerged ? "Submerge" : "Float";
-            // bool_0 marks floated properties as matching the inputs, shown in green. Only this
+            // _isBodyFloated marks floated properties as matching the inputs, shown in green. Only this
             // branch writes the state label, so when the flag is false the label keeps whatever
             // text it last had.
-            if (bool_0)
+            if (_isBodyFloated)
             {
                 _btnFloatBody.BackColor = Color.FromArgb(192, 255, 192);
                 _lblMassPropertiesState.Text = "Floated ship properties match current input values.";
@@ -163,8 +163,8 @@ namespace Pritatia.Forms
                 _btnFloatBody.BackColor = Color.Yellow;
             }
 
-            // bool_2 is the face-attribution sync flag that IsAttributionInSync exposes.
-            _btnAttributeFaces.BackColor = bool_2 ? Color.FromArgb(192, 255, 192) : Color.Yellow;
+            // _isAttributionInSync is the face-attribution sync flag that IsAttributionInSync exposes.
+            _btnAttributeFaces.BackColor = _isAttributionInSync ? Color.FromArgb(192, 255, 192) : Color.Yellow;
             // Each lock box decides which value the user edits. When checked, the radius of
             // gyration is editable and the moment of inertia is not; when unchecked, the reverse.
             _cbKroll.Checked = this._simParams.LockKroll;
@@ -301,11 +301,11 @@ namespace Pritatia.Forms
         /// </summary>
         public bool IsAttributionInSync
         {
-            get { return bool_2; }
+            get { return _isAttributionInSync; }
             set
             {
-                if (bool_2 == value) return;
-                bool_2 = value;
+                if (_isAttributionInSync == value) return;
+                _isAttributionInSync = value;
                 UpdateControls();
             }
         }

@@ -13,10 +13,10 @@ namespace Pritatia.Forms
         // Methods
         private void _btnOrcaDesignCond_Click(object sender, EventArgs e)
         {
-            // Runs the shared check without forcing a refresh; bool_1 holds its verdict, and the
+            // Runs the shared check without forcing a refresh; _isInputValid holds its verdict, and the
             // handler stops quietly when it is false.
             this.method_2(false);
-            if (!this.bool_1)
+            if (!this._isInputValid)
             {
                 return;
             }
@@ -134,7 +134,7 @@ namespace Pritatia.Forms
         private void _btnFloatBody_Click(object sender, EventArgs e)
         {
             this.method_2(false);
-            if (!this.bool_1)
+            if (!this._isInputValid)
             {
                 // None keeps the dialog open so the user can correct the inputs.
                 base.DialogResult = DialogResult.None;
@@ -142,10 +142,10 @@ namespace Pritatia.Forms
             else
             {
                 this._state = SimericsAnalysisCommand.SimericsAnalysisState.FloatBody;
-                // Retry closes the dialog with the float-body state, and bool_0 marks that this
+                // Retry closes the dialog with the float-body state, and _isBodyFloated marks that this
                 // request was made from the dialog.
                 base.DialogResult = DialogResult.Retry;
-                this.bool_0 = true;
+                this._isBodyFloated = true;
             }
         }
 

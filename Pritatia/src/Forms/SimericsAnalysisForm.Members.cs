@@ -13,16 +13,13 @@ namespace Pritatia.Forms
     public partial class SimericsAnalysisForm
     {
         /// <summary>True when the body was floated with the current mass properties.</summary>
-        private bool bool_0;
+        private bool _isBodyFloated;
 
         /// <summary>True when the last validation found every entry good.</summary>
-        private bool bool_1 = true;
+        private bool _isInputValid = true;
 
         /// <summary>True when faces have been given attributes.</summary>
-        private bool bool_2;
-
-        /// <summary>True when the last validation found every entry good.</summary>
-        private bool m_bValidateParamsInProgress { get { return bool_1; } }
+        private bool _isAttributionInSync;
 
         /// <summary>Shows the parameters in the controls.</summary>
         private void method_0() { UpdateControls(); }

@@ -432,7 +432,7 @@ namespace Pritatia.Forms
             ValidateParams(false);
             // The refinement zone step only proceeds when ValidateParams leaves this flag set;
             // otherwise DialogResult None keeps the dialog open.
-            if (!m_bValidateParamsInProgress)
+            if (!_isInputValid)
             {
                 this.DialogResult = System.Windows.Forms.DialogResult.None;
                 return;
@@ -489,7 +489,7 @@ namespace Pritatia.Forms
 
             // Options, like refinement zones, close the dialog with Retry only when this flag is
             // set after validation.
-            if (m_bValidateParamsInProgress)
+            if (_isInputValid)
             {
                 _state = Pritatia.Commands.SimericsAnalysisCommand.SimericsAnalysisState.SetCFDOptions;
                 this.DialogResult = System.Windows.Forms.DialogResult.Retry;

@@ -33,10 +33,10 @@ namespace Pritatia.Forms
 
         private void _tsbtnEditRefinementZone_Click(object sender, System.EventArgs e)
         {
-            // method_2 sets bool_1; when it is false, DialogResult None keeps the dialog open so
+            // method_2 sets _isInputValid; when it is false, DialogResult None keeps the dialog open so
             // the user can correct the input.
             method_2(false);
-            if (!bool_1)
+            if (!_isInputValid)
             {
                 DialogResult = DialogResult.None;
                 return;
@@ -67,7 +67,7 @@ namespace Pritatia.Forms
         private void _tsBtnViewZones_Click(object sender, EventArgs e)
         {
             method_2(false);
-            if (!bool_1)
+            if (!_isInputValid)
             {
                 DialogResult = DialogResult.None;
                 return;

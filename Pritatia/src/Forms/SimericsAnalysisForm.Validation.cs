@@ -14,7 +14,7 @@ namespace Pritatia.Forms
   public partial class SimericsAnalysisForm : System.Windows.Forms.Form
   {
     /// <summary>
-    /// Reads every field into _simParams and sets bool_1 to false if any entry is bad,
+    /// Reads every field into _simParams and sets _isInputValid to false if any entry is bad,
     /// marking that control in _errorProvider. A field that parses is still written even when
     /// other fields fail, so the parameters can end up partly updated. callFromCreateFilesOnly only
     /// makes the template and a non-empty speed list mandatory.
@@ -29,9 +29,9 @@ namespace Pritatia.Forms
       SimericsParameters.AnalysisType analysisType;
 
       _errorProvider.Clear();
-      bool_1 = true;
+      _isInputValid = true;
 
-      // With no parameters object this returns with bool_1 still true, so callers treat the input
+      // With no parameters object this returns with _isInputValid still true, so callers treat the input
       // as valid.
       if (_simParams == null)
         return;
@@ -47,7 +47,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtPlaneHeight, "Sinkage must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.f(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
@@ -55,7 +55,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtPlaneTrim, "Trim must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.g(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
@@ -63,7 +63,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtPlaneHeel, "Heel must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.h(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
@@ -71,7 +71,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtVCG, "VCG must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
@@ -84,7 +84,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtWeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtWeight, "Displacement must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.b(OrcaManager.b().aq().a(DerivedDimension.Weight, dTmp) / OrcaManager.b().j());
@@ -92,7 +92,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtLCG, "LCG must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.c(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
@@ -100,7 +100,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtTCG, "TCG must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.d(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
@@ -108,7 +108,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtVCG, "VCG must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
@@ -125,7 +125,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtKroll.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtKroll, "Kroll/BOA must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.i(dTmp);
@@ -135,7 +135,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtIxx.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtIxx, "Iroll must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.l(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
@@ -146,7 +146,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtKpitch.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtKpitch, "Kpitch/LOA must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.j(dTmp);
@@ -156,7 +156,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtIyy.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtIyy, "Ipitch must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.m(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
@@ -167,7 +167,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtKyaw.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtKyaw, "Kyaw/LOA must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.k(dTmp);
@@ -177,7 +177,7 @@ namespace Pritatia.Forms
         if (!Double.TryParse(_txtIzz.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
           _errorProvider.SetError(_txtIzz, "Iyaw must be a number.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
           _simParams.n(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
@@ -187,7 +187,7 @@ namespace Pritatia.Forms
       if (string.IsNullOrEmpty(_txtProjectName.Text))
       {
         _errorProvider.SetError(_txtProjectName, "A valid project name must be defined.");
-        bool_1 = false;
+        _isInputValid = false;
       }
       else
       {
@@ -197,7 +197,7 @@ namespace Pritatia.Forms
       if (string.IsNullOrEmpty(_txtSproFile.Text))
       {
         _errorProvider.SetError(_txtSproFile, "A valid project file path must be defined.");
-        bool_1 = false;
+        _isInputValid = false;
       }
       else
       {
@@ -209,7 +209,7 @@ namespace Pritatia.Forms
       else if (callFromCreateFilesOnly)
       {
         _errorProvider.SetError(_cbTemplate, "Expecting a valid Simerics Hull Type.");
-        bool_1 = false;
+        _isInputValid = false;
       }
 
       // An empty selection is not an error here, and the analysis type already held is kept.
@@ -231,7 +231,7 @@ namespace Pritatia.Forms
         if (bBadAnalysisType)
         {
           _errorProvider.SetError(_cbAnalysisType, "Expecting a SimericsAnalysis Type.");
-          bool_1 = false;
+          _isInputValid = false;
         }
       }
 
@@ -256,7 +256,7 @@ namespace Pritatia.Forms
         if (bBadSpeedList)
         {
           _errorProvider.SetError(_txtSpeedsList, "Expecting a comma-separated list of speeds.");
-          bool_1 = false;
+          _isInputValid = false;
         }
         else
         {
@@ -272,7 +272,7 @@ namespace Pritatia.Forms
       {
         // ar() gives the type stored above, so the wording follows the current selection.
         _errorProvider.SetError(_txtSpeedsList, (_simParams.ar() == SimericsParameters.AnalysisType.Resistance) ? "No ship speeds defined. At least one ship speed is required for a resistance analysis" : "No nominal ship speeds defined. Must have one nominal ship speed for each propulsor RPM.");
-        bool_1 = false;
+        _isInputValid = false;
       }
 
       // The stored flag is the inverse of the asymmetric checkbox.
@@ -299,9 +299,9 @@ namespace Pritatia.Forms
         return;
 
       _simParams.a(SimericsParameters.b.Weight);
-      // Clearing bool_0 makes create files ask for confirmation that mass properties and
+      // Clearing _isBodyFloated makes create files ask for confirmation that mass properties and
       // equilibrium are consistent.
-      bool_0 = false;
+      _isBodyFloated = false;
       method_0();
     }
 
@@ -312,7 +312,7 @@ namespace Pritatia.Forms
         return;
 
       _simParams.a(SimericsParameters.b.Plane);
-      bool_0 = false;
+      _isBodyFloated = false;
       method_0();
     }
 
@@ -320,7 +320,7 @@ namespace Pritatia.Forms
     {
       ValidateInput(false);
       // The folder dialog only opens once all input is valid.
-      if (!bool_1)
+      if (!_isInputValid)
         return;
 
       _folderBrowserDialog.SelectedPath = _simParams.e();
@@ -336,15 +336,15 @@ namespace Pritatia.Forms
       // true makes the template and speed list mandatory for file creation.
       ValidateInput(true);
 
-      if (!bool_1)
+      if (!_isInputValid)
       {
         // None keeps the dialog open so the flagged fields can be corrected.
         DialogResult = DialogResult.None;
         return;
       }
 
-      // bool_0 false means consistency is unconfirmed; only an explicit Yes continues.
-      if (!bool_0 && MessageBox.Show("Ship mass properties, static equilibrium condition, and/or estimated inertias may not be consistent. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+      // _isBodyFloated false means consistency is unconfirmed; only an explicit Yes continues.
+      if (!_isBodyFloated && MessageBox.Show("Ship mass properties, static equilibrium condition, and/or estimated inertias may not be consistent. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
       {
         DialogResult = DialogResult.None;
         return;
@@ -372,7 +372,7 @@ namespace Pritatia.Forms
     private void _btnPreviewMesh_Click(object sender, EventArgs e)
     {
       ValidateInput(false);
-      if (bool_1)
+      if (_isInputValid)
       {
         // Preview validates without making the template and speeds mandatory.
         _state = SimericsAnalysisCommand.SimericsAnalysisState.PreviewMesh;
@@ -385,14 +385,14 @@ namespace Pritatia.Forms
     private void _btnAttributeFaces_Click(object sender, EventArgs e)
     {
       ValidateInput(false);
-      if (!bool_1)
+      if (!_isInputValid)
       {
         DialogResult = DialogResult.None;
         return;
       }
       _state = SimericsAnalysisCommand.SimericsAnalysisState.AssignFaceAttributes;
-      // bool_2 is set only on this path.
-      bool_2 = true;
+      // _isAttributionInSync is set only on this path.
+      _isAttributionInSync = true;
       DialogResult = DialogResult.Retry;
     }
 
@@ -423,8 +423,8 @@ namespace Pritatia.Forms
 
     private void _txtWeight_Validated(object sender, EventArgs e)
     {
-      // Editing the weight clears bool_0 without revalidating.
-      bool_0 = false;
+      // Editing the weight clears _isBodyFloated without revalidating.
+      _isBodyFloated = false;
       method_0();
     }
 
