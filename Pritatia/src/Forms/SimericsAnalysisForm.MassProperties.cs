@@ -15,7 +15,7 @@ namespace Pritatia.Forms
         {
             // Runs the shared check without forcing a refresh; _isInputValid holds its verdict, and the
             // handler stops quietly when it is false.
-            this.method_2(false);
+            this.ValidateInput(false);
             if (!this._isInputValid)
             {
                 return;
@@ -123,7 +123,7 @@ namespace Pritatia.Forms
                     this._simParams.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
                 }
                 // Reached only when every target was copied without an exception.
-                this.method_0();
+                this.UpdateControls();
             }
             catch
             {
@@ -133,7 +133,7 @@ namespace Pritatia.Forms
 
         private void _btnFloatBody_Click(object sender, EventArgs e)
         {
-            this.method_2(false);
+            this.ValidateInput(false);
             if (!this._isInputValid)
             {
                 // None keeps the dialog open so the user can correct the inputs.
@@ -149,14 +149,14 @@ namespace Pritatia.Forms
             }
         }
 
-        private void method_1(object sender, EventArgs e)
+        private void OnInputChanged(object sender, EventArgs e)
         {
-            this.method_2(false);
+            this.ValidateInput(false);
         }
 
         private void _txtWeight_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            this.method_2(false);
+            this.ValidateInput(false);
         }
     }
 }

@@ -1,14 +1,8 @@
-using System.Collections.Generic;
-using System.ComponentModel;
-using System.Windows.Forms;
-using Pritatia.Resistance;
-using IStabilitySimulation = Pritatia.Stability.IStabilitySimulation;
-
 namespace Pritatia.Forms
 {
     /// <summary>
-    /// The names the other parts of the CFD analysis form use for its state: each is the field of
-    /// the main part it names, and the short method names are the handlers they stand for.
+    /// The flags the parts of the CFD analysis form share, and the short helpers their handlers
+    /// call.
     /// </summary>
     public partial class SimericsAnalysisForm
     {
@@ -21,17 +15,7 @@ namespace Pritatia.Forms
         /// <summary>True when faces have been given attributes.</summary>
         private bool _isAttributionInSync;
 
-        /// <summary>Shows the parameters in the controls.</summary>
-        private void method_0() { UpdateControls(); }
-
-        /// <summary>Reads the controls into the parameters (see <see cref="ValidateInput"/>).</summary>
-        private void method_2(bool callFromCreateFilesOnly) { ValidateInput(callFromCreateFilesOnly); }
-
         private void ValidateParams(bool callFromCreateFilesOnly) { ValidateInput(callFromCreateFilesOnly); }
-
-        private void method_4() { UpdatePropulsorPanel(); }
-
-        private void method_5() { UpdatePropulsorButtons(); }
 
         /// <summary>Lists the propulsors again (with the rest of the form).</summary>
         private void RefreshPropulsorsListView() { UpdateControls(); }

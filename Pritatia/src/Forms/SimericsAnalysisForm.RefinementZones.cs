@@ -33,9 +33,9 @@ namespace Pritatia.Forms
 
         private void _tsbtnEditRefinementZone_Click(object sender, System.EventArgs e)
         {
-            // method_2 sets _isInputValid; when it is false, DialogResult None keeps the dialog open so
+            // ValidateInput sets _isInputValid; when it is false, DialogResult None keeps the dialog open so
             // the user can correct the input.
-            method_2(false);
+            ValidateInput(false);
             if (!_isInputValid)
             {
                 DialogResult = DialogResult.None;
@@ -66,7 +66,7 @@ namespace Pritatia.Forms
 
         private void _tsBtnViewZones_Click(object sender, EventArgs e)
         {
-            method_2(false);
+            ValidateInput(false);
             if (!_isInputValid)
             {
                 DialogResult = DialogResult.None;
@@ -80,9 +80,9 @@ namespace Pritatia.Forms
 
         private void _cbTemplate_SelectionChangeCommitted(object sender, EventArgs e)
         {
-            // Controls are read back into the parameters first, so method_0 redisplays the user's
+            // Controls are read back into the parameters first, so UpdateControls redisplays the user's
             // other edits instead of discarding them.
-            method_2(false);
+            ValidateInput(false);
             // Defaults are applied only for the template value c; other templates keep whatever
             // the user has already entered.
             if (_simParams.ap() == Pritatia.Resistance.SimericsParameters.a.c)
@@ -97,7 +97,7 @@ namespace Pritatia.Forms
                 _simParams.g(0.0);
                 _simParams.a(Pritatia.Resistance.SimericsParameters.b.d);
             }
-            method_0();
+            UpdateControls();
         }
 
         private void _cbTemplate_Format(object sender, ListControlConvertEventArgs e)

@@ -302,7 +302,7 @@ namespace Pritatia.Forms
       // Clearing _isBodyFloated makes create files ask for confirmation that mass properties and
       // equilibrium are consistent.
       _isBodyFloated = false;
-      method_0();
+      UpdateControls();
     }
 
     private void _radPlane_CheckedChanged(object sender, EventArgs e)
@@ -313,7 +313,7 @@ namespace Pritatia.Forms
 
       _simParams.a(SimericsParameters.b.Plane);
       _isBodyFloated = false;
-      method_0();
+      UpdateControls();
     }
 
     private void _btnBrowse_Click(object sender, EventArgs e)
@@ -328,7 +328,7 @@ namespace Pritatia.Forms
         return;
 
       _simParams.b(_folderBrowserDialog.SelectedPath);
-      method_0();
+      UpdateControls();
     }
 
     private void _btnCreateFiles_Click(object sender, EventArgs e)
@@ -399,45 +399,45 @@ namespace Pritatia.Forms
     private void _cbKroll_CheckedChanged(object sender, EventArgs e)
     {
       ValidateInput(false);
-      method_0();
+      UpdateControls();
     }
 
     private void _cbKpitch_CheckedChanged(object sender, EventArgs e)
     {
       ValidateInput(false);
-      method_0();
+      UpdateControls();
     }
 
     private void _cbKyaw_CheckedChanged(object sender, EventArgs e)
     {
       ValidateInput(false);
-      method_0();
+      UpdateControls();
     }
 
     private void _txtIxx_Validating(object sender, CancelEventArgs e)
     {
       // This handler never sets e.Cancel, so focus can leave the box even with errors.
       ValidateInput(false);
-      method_0();
+      UpdateControls();
     }
 
     private void _txtWeight_Validated(object sender, EventArgs e)
     {
       // Editing the weight clears _isBodyFloated without revalidating.
       _isBodyFloated = false;
-      method_0();
+      UpdateControls();
     }
 
     private void _cbAnalysisType_SelectionChangeCommitted(object sender, EventArgs e)
     {
       ValidateInput(false);
-      method_0();
+      UpdateControls();
     }
 
     private void _lvPropulsors_SelectedIndexChanged(object sender, EventArgs e)
     {
-      method_4();
-      method_5();
+      UpdatePropulsorPanel();
+      UpdatePropulsorButtons();
     }
   }
 }
