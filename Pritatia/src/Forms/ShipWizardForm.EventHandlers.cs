@@ -35,11 +35,11 @@ namespace Pritatia.Forms
 
 				// The text boxes and track bars are matched by index, so both arrays must have the
 				// same length and order. Either control in a pair resolves to the same index.
-				for (Int32 textidx = 0; textidx < this.textBox_0.Length; textidx++)
+				for (Int32 textidx = 0; textidx < this._lengthTextBoxes.Length; textidx++)
 				{
-					if (textBox_0[textidx].Name == name)
+					if (_lengthTextBoxes[textidx].Name == name)
 						trackidx = textidx;
-					else if (trackBar_0[textidx].Name == name)
+					else if (_lengthTrackBars[textidx].Name == name)
 						trackidx = textidx;
 				}
 				if (trackidx == -1)
@@ -47,30 +47,30 @@ namespace Pritatia.Forms
 
 				// This keeps the step at 0.02 or more, so a base of zero or a tiny step still lets
 				// the slider move the value.
-				if (0.02 > double_1[trackidx])
-					double_1[trackidx] = 0.02;
+				if (0.02 > _sliderLengths[trackidx])
+					_sliderLengths[trackidx] = 0.02;
 
 				if (doTrack)
 				{
 					// When the text is taken as the new base value, the slider goes back to centre
 					// so that the next scroll starts from the typed value.
-					trackBar_0[trackidx].Value = 5;                         // Move Track to Center
+					_lengthTrackBars[trackidx].Value = 5;                         // Move Track to Center
 					// The text is parsed with the framework's current culture. Unparsable text
 					// throws, and the catch below only logs it.
-					double_0[trackidx] = Double.Parse(textBox_0[trackidx].Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture);
+					_actualLengths[trackidx] = Double.Parse(_lengthTextBoxes[trackidx].Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture);
 				}
 				else
 				{
 					// The slider is centred at 5, so each notch away from centre adds or subtracts
 					// one step from the base value. Example: base 2.0, step 0.08, slider at 7
 					// gives 2.0 + 2 * 0.08 = 2.16.
-					textBox_0[trackidx].Text = Math.Round((double_0[trackidx] + (((double)trackBar_0[trackidx].Value - 5) * double_1[trackidx])), 8).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+					_lengthTextBoxes[trackidx].Text = Math.Round((_actualLengths[trackidx] + (((double)_lengthTrackBars[trackidx].Value - 5) * _sliderLengths[trackidx])), 8).ToString(FenleLio.Framework.Globalization.CurrentCulture);
 				}
 
 				if (genChange)
-					double_1[trackidx] = Math.Round(Math.Abs(double_0[trackidx]) / 25, 3);
+					_sliderLengths[trackidx] = Math.Round(Math.Abs(_actualLengths[trackidx]) / 25, 3);
 
-				this.ValidateInput(textBox_0[trackidx]);
+				this.ValidateInput(_lengthTextBoxes[trackidx]);
 			}
 			catch (Exception e)
 			{
@@ -213,9 +213,9 @@ namespace Pritatia.Forms
 		{
 			if (disposing)
 			{
-				if (this.icontainer_0 != null)
+				if (this.components != null)
 				{
-					this.icontainer_0.Dispose();
+					this.components.Dispose();
 				}
 			}
 			base.Dispose(disposing);

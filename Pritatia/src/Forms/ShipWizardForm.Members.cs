@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Windows.Forms;
 using Pritatia.PlugIn;
 
@@ -18,27 +17,19 @@ namespace Pritatia.Forms
         /// <summary>Step of each slot: one slider notch changes the value by this much.</summary>
         private readonly double[] _sliderLengths = new double[9];
 
-        private readonly TextBox[] textBox_0;
+        private readonly TextBox[] _lengthTextBoxes;
 
-        private readonly TrackBar[] trackBar_0;
+        private readonly TrackBar[] _lengthTrackBars;
 
         /// <summary>Set while the text boxes are being validated, so slider events do not echo back.</summary>
-        private bool bool_1;
+        private bool _validating;
 
         public ShipWizardForm(PritatiaPlugInData plugIn)
             : base(plugIn)
         {
             InitializeComponent();
-            textBox_0 = new TextBox[] { _txtLOD, _txtBOD, _txtDepthBow, _txtDepthTrns, _txtDraft, _txtHeightTransom, _txtBulbLength, _txtBulbWidth, _txtBulbHeight };
-            trackBar_0 = new TrackBar[] { _trackLOD, _trackBOD, _trackDepthBow, _trackDepthTrns, _trackDraft, _trackHeightTransom, _trackBulbLength, _trackBulbWidth, _trackBulbHeight };
+            _lengthTextBoxes = new TextBox[] { _txtLOD, _txtBOD, _txtDepthBow, _txtDepthTrns, _txtDraft, _txtHeightTransom, _txtBulbLength, _txtBulbWidth, _txtBulbHeight };
+            _lengthTrackBars = new TrackBar[] { _trackLOD, _trackBOD, _trackDepthBow, _trackDepthTrns, _trackDraft, _trackHeightTransom, _trackBulbLength, _trackBulbWidth, _trackBulbHeight };
         }
-
-        private double[] double_0 { get { return _actualLengths; } }
-
-        private double[] double_1 { get { return _sliderLengths; } }
-
-        private ErrorProvider errorProvider_0 { get { return _errorProvider; } }
-
-        private IContainer icontainer_0 { get { return components; } }
     }
 }

@@ -20,10 +20,10 @@ base.OnVisibleChanged(eventArgs_0);if(this.Visible){Preview(_chkPreviewHull.Chec
 }private void _trackBulbCutwaterHeight_ValueChanged(Object sender,EventArgs e){
 #line 2818
 // Shared ValueChanged handler for every hull slider; sender picks the one text box to update. When
-// bool_1 is set the event is ignored, so setting slider values from code does not echo back into
+// _validating is set the event is ignored, so setting slider values from code does not echo back into
 // the text boxes. EnableSynchTrackBar(false) returns the previous state, which is restored after
 // the try block, so the text-box update cannot drive the slider back while this runs.
-if(this.bool_1){return;}bool b=EnableSynchTrackBar(false);try{if(sender==this._trackDeadriseFwd){
+if(this._validating){return;}bool b=EnableSynchTrackBar(false);try{if(sender==this._trackDeadriseFwd){
 #line 2824
 // Most sliders map linearly to a fraction of their own Maximum: with Maximum 100, a Value of 35
 // shows as 0.35. A Maximum of zero would make this division give NaN or infinity rather than
