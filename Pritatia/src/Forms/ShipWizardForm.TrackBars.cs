@@ -11,11 +11,11 @@ namespace Pritatia.Forms{public partial class ShipWizardForm:WizardFormImpl<Ship
 base.UpdateUnitLabels();_stcUnits1.Text=OrcaManager.b().aq().ct("length");_stcUnits2.Text=OrcaManager.b().aq().ct("length");_stcUnits3.Text=OrcaManager.b().aq().ct("length");_stcUnits4.Text=OrcaManager.b().aq().ct("length");_stcUnits5.Text=OrcaManager.b().aq().ct("length");_stcUnits6.Text=OrcaManager.b().aq().ct("length");_lblUnits1.Text=OrcaManager.b().aq().ct("length");_lblUnits2.Text=OrcaManager.b().aq().ct("length");_lblUnits3.Text=OrcaManager.b().aq().ct("length");_btnSections.Enabled=_chkCustomSections.Checked;}
 #line hidden
 #line 1993
-public override String Description{get{return _txtDescription.Text;}set{_txtDescription.Text=value;}}protected override void OnVisibleChanged(EventArgs eventArgs_0){
+public override String Description{get{return _txtDescription.Text;}set{_txtDescription.Text=value;}}protected override void OnVisibleChanged(EventArgs e){
 #line 2428
 // Redraw the preview each time the page becomes visible, using the current check boxes, so it
 // matches any edits made while the page was hidden.
-base.OnVisibleChanged(eventArgs_0);if(this.Visible){Preview(_chkPreviewHull.Checked,_chkPreviewSections.Checked,_chkPreviewHydros.Checked,_chkPreviewNet.Checked,false);}
+base.OnVisibleChanged(e);if(this.Visible){Preview(_chkPreviewHull.Checked,_chkPreviewSections.Checked,_chkPreviewHydros.Checked,_chkPreviewNet.Checked,false);}
 #line hidden
 }private void _trackBulbCutwaterHeight_ValueChanged(Object sender,EventArgs e){
 #line 2818
@@ -23,7 +23,7 @@ base.OnVisibleChanged(eventArgs_0);if(this.Visible){Preview(_chkPreviewHull.Chec
 // _validating is set the event is ignored, so setting slider values from code does not echo back into
 // the text boxes. EnableSynchTrackBar(false) returns the previous state, which is restored after
 // the try block, so the text-box update cannot drive the slider back while this runs.
-if(this._validating){return;}bool b=EnableSynchTrackBar(false);try{if(sender==this._trackDeadriseFwd){
+if(this._validating){return;}bool synchWasEnabled=EnableSynchTrackBar(false);try{if(sender==this._trackDeadriseFwd){
 #line 2824
 // Most sliders map linearly to a fraction of their own Maximum: with Maximum 100, a Value of 35
 // shows as 0.35. A Maximum of zero would make this division give NaN or infinity rather than
@@ -240,7 +240,7 @@ this.ValidateInput(this._txtBulbBottomProfile);
 #line 2892
 }}Preview(_chkPreviewHull.Checked,_chkPreviewSections.Checked,_chkPreviewHydros.Checked,_chkPreviewNet.Checked,false,false);
 #line hidden
-}catch{}EnableSynchTrackBar(b);
+}catch{}EnableSynchTrackBar(synchWasEnabled);
 #line hidden
 }
 }
