@@ -192,13 +192,13 @@ namespace Pritatia.Forms
             _txtDraft.Text = string.Format(CurrentCulture, "{0:F3}", unitSystem.Convert(BaseDimension.Length, _simParams.Draft));
             // Speeds are converted one at a time by dimension name and joined with commas. Each
             // uses the data culture's ToString with no fixed precision, unlike the F3 fields.
-            var list1 = new List<string>();
+            var speedTexts = new List<string>();
             foreach (var speed in _simParams.SpeedsList)
             {
                 var simSpeed = unitSystem.Convert("speed", speed);
-                list1.Add(simSpeed.ToString(CurrentCulture));
+                speedTexts.Add(simSpeed.ToString(CurrentCulture));
             }
-            _txtSpeedsList.Text = string.Join(",", list1);
+            _txtSpeedsList.Text = string.Join(",", speedTexts);
             _txtSpeedsList.Enabled = true;
             _lblSpeedUnits.Enabled = true;
             _lblSpeedRange.Enabled = true;
@@ -276,7 +276,7 @@ namespace Pritatia.Forms
             {
                 // Zone columns are name, leading value to five decimals, zone type and the zone's
                 // ToString text. The Tag holds the zone itself for SelectedRefinementZone.
-                ListViewItem listViewItem = _lstZones.Items.Add(new ListViewItem(new string[] { simericsRefinementZone.Name, string.Format((IFormatProvider) CurrentCulture, "{0:F5}", new object[] { simericsRefinementZone.Leading }), simericsRefinementZone.ZoneType.ToString(), simericsRefinementZone.ToString() }));
+                ListViewItem listViewItem = _lstZones.Items.Add(new ListViewItem(new string[] { simericsRefinementZone.Name, string.Format(CurrentCulture, "{0:F5}", new object[] { simericsRefinementZone.Leading }), simericsRefinementZone.ZoneType.ToString(), simericsRefinementZone.ToString() }));
                 if (listViewItem == null)
                     continue;
                 listViewItem.Checked = simericsRefinementZone.IsIncluded;

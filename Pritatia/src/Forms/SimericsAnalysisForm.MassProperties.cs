@@ -62,8 +62,7 @@ namespace Pritatia.Forms
                             if ((qualifierValue.GetType() == typeof(double)) && (variable.GetType() == typeof(string)))
                             {
                                 double setPoint = (double) qualifierValue;
-                                string str = (string) variable;
-                                switch (str)
+                                switch ((string) variable)
                                 {
                                     case "Mass":
                                         this._simParams.SetMass(setPoint);

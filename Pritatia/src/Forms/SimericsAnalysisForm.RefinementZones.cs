@@ -112,7 +112,7 @@ namespace Pritatia.Forms
             {
                 if (e.ListItem is Pritatia.Resistance.SimericsParameters.a)
                 {
-                    e.Value = bg.a((Enum)(Pritatia.Resistance.SimericsParameters.a)e.ListItem);
+                    e.Value = bg.a((Enum)e.ListItem);
                     return;
                 }
             }
