@@ -265,21 +265,21 @@ namespace Pritatia.Forms
                     this.simericsParameters.f(OrcaManager.b().aq().a(BaseDimension.const_0, result));
                 else
                 {
-                    this.errorProvider.SetError((Control)this._txtPlaneHeight, "Sinkage must be a number.");
+                    this.errorProvider.SetError(this._txtPlaneHeight, "Sinkage must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
                     this.simericsParameters.g(OrcaManager.b().aq().a(DerivedDimension.const_9, result));
                 else
                 {
-                    this.errorProvider.SetError((Control)this._txtPlaneTrim, "Trim must be a number.");
+                    this.errorProvider.SetError(this._txtPlaneTrim, "Trim must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
                     this.simericsParameters.h(OrcaManager.b().aq().a(DerivedDimension.const_9, result));
                 else
                 {
-                    this.errorProvider.SetError((Control)this._txtPlaneHeel, "Heel must be a number.");
+                    this.errorProvider.SetError(this._txtPlaneHeel, "Heel must be a number.");
                     this.inputsValid = false;
                 }
             }
@@ -289,21 +289,21 @@ namespace Pritatia.Forms
                     this.simericsParameters.b(OrcaManager.b().aq().a(DerivedDimension.const_15, result) / OrcaManager.b().j());
                 else
                 {
-                    this.errorProvider.SetError((Control)this._txtWeight, "Displacement must be a number.");
+                    this.errorProvider.SetError(this._txtWeight, "Displacement must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
                     this.simericsParameters.c(OrcaManager.b().aq().a(BaseDimension.const_0, result));
                 else
                 {
-                    this.errorProvider.SetError((Control)this._txtLCG, "LCG must be a number.");
+                    this.errorProvider.SetError(this._txtLCG, "LCG must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
                     this.simericsParameters.d(OrcaManager.b().aq().a(BaseDimension.const_0, result));
                 else
                 {
-                    this.errorProvider.SetError((Control)this._txtTCG, "TCG must be a number.");
+                    this.errorProvider.SetError(this._txtTCG, "TCG must be a number.");
                     this.inputsValid = false;
                 }
             }
@@ -311,7 +311,7 @@ namespace Pritatia.Forms
             // VCG is stored only when it parses; a failure leaves the previous value.
             if (!double.TryParse(this._txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
             {
-                this.errorProvider.SetError((Control)this._txtVCG, "VCG must be a number.");
+                this.errorProvider.SetError(this._txtVCG, "VCG must be a number.");
                 this.inputsValid = false;
                 return;
             }
@@ -352,7 +352,7 @@ namespace Pritatia.Forms
             }
             else
             {
-                this.errorProvider.SetError((Control)this._txtProjectName, "A valid project name must be defined.");
+                this.errorProvider.SetError(this._txtProjectName, "A valid project name must be defined.");
                 this.inputsValid = false;
             }
 
@@ -363,7 +363,7 @@ namespace Pritatia.Forms
             }
             else
             {
-                this.errorProvider.SetError((Control)this._txtScriptFile, "A valid project file path must be defined.");
+                this.errorProvider.SetError(this._txtScriptFile, "A valid project file path must be defined.");
                 this.inputsValid = false;
             }
 
@@ -381,7 +381,7 @@ namespace Pritatia.Forms
                 }
                 if (hullTypeFailed)
                 {
-                    this.errorProvider.SetError((Control)this._cbTemplate, "Expecting a NavCad Hull Type.");
+                    this.errorProvider.SetError(this._cbTemplate, "Expecting a NavCad Hull Type.");
                     this.inputsValid = false;
                 }
             }
@@ -406,7 +406,7 @@ namespace Pritatia.Forms
                 }
                 if (analysisSet)
                 {
-                    this.errorProvider.SetError((Control)this._cbAnalysisType, "Expecting a NavCad Analysis Type.");
+                    this.errorProvider.SetError(this._cbAnalysisType, "Expecting a NavCad Analysis Type.");
                     this.inputsValid = false;
                 }
             }
@@ -433,7 +433,7 @@ namespace Pritatia.Forms
 
                 if (speedsSet)
                 {
-                    this.errorProvider.SetError((Control)this._txtSpeedsList, "Expecting a comma-separated list of speeds.");
+                    this.errorProvider.SetError(this._txtSpeedsList, "Expecting a comma-separated list of speeds.");
                     this.inputsValid = false;
                 }
                 else
@@ -452,7 +452,7 @@ namespace Pritatia.Forms
                 string str = this.simericsParameters.ar() != SimericsParameters.AnalysisType.const_0
                     ? "No nominal ship speeds defined. Must have one nominal ship speed for each propulsor RPM."
                     : "No ship speeds defined. At least one ship speed is required for NavCad export";
-                this.errorProvider.SetError((Control)this._txtSpeedsList, str);
+                this.errorProvider.SetError(this._txtSpeedsList, str);
                 this.inputsValid = false;
             }
 
@@ -460,7 +460,7 @@ namespace Pritatia.Forms
             if (string.IsNullOrEmpty(this._txtDesignSpeed.Text))
             {
                 string str2 = "No design speed defined. A design speed must be specified.";
-                this.errorProvider.SetError((Control)this._txtDesignSpeed, str2);
+                this.errorProvider.SetError(this._txtDesignSpeed, str2);
                 this.inputsValid = false;
                 return;
             }
@@ -487,7 +487,7 @@ namespace Pritatia.Forms
             // identically can still fail to match.
             if (designSpeedSet || !nominalShipSpeeds.Contains(designSpeed))
             {
-                this.errorProvider.SetError((Control)this._txtDesignSpeed, "The design speed must be one of the speeds specified above.");
+                this.errorProvider.SetError(this._txtDesignSpeed, "The design speed must be one of the speeds specified above.");
                 this.inputsValid = false;
                 return;
             }
@@ -801,17 +801,17 @@ namespace Pritatia.Forms
             this._btnClose.UseVisualStyleBackColor = true;
             this._btnClose.Click += new EventHandler(this._btnClose_Click);
             this.groupBox6.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.groupBox6.Controls.Add((Control)this._lblMassPropertiesState);
-            this.groupBox6.Controls.Add((Control)this._lblVCG);
-            this.groupBox6.Controls.Add((Control)this._radPlane);
-            this.groupBox6.Controls.Add((Control)this._radWeightCG);
-            this.groupBox6.Controls.Add((Control)this._btnFloatBody);
-            this.groupBox6.Controls.Add((Control)this._btnOrcaDesignCond);
-            this.groupBox6.Controls.Add((Control)this._stcUnitsVCG);
-            this.groupBox6.Controls.Add((Control)this.panel3);
-            this.groupBox6.Controls.Add((Control)this.panel2);
-            this.groupBox6.Controls.Add((Control)this._txtVCG);
-            this.groupBox6.Controls.Add((Control)this.panel1);
+            this.groupBox6.Controls.Add(this._lblMassPropertiesState);
+            this.groupBox6.Controls.Add(this._lblVCG);
+            this.groupBox6.Controls.Add(this._radPlane);
+            this.groupBox6.Controls.Add(this._radWeightCG);
+            this.groupBox6.Controls.Add(this._btnFloatBody);
+            this.groupBox6.Controls.Add(this._btnOrcaDesignCond);
+            this.groupBox6.Controls.Add(this._stcUnitsVCG);
+            this.groupBox6.Controls.Add(this.panel3);
+            this.groupBox6.Controls.Add(this.panel2);
+            this.groupBox6.Controls.Add(this._txtVCG);
+            this.groupBox6.Controls.Add(this.panel1);
             this.groupBox6.Location = new Point(20, 12);
             this.groupBox6.Name = "groupBox6";
             this.groupBox6.Size = new Size(573, 197);
@@ -878,12 +878,12 @@ namespace Pritatia.Forms
             this._stcUnitsVCG.Size = new Size(29, 13);
             this._stcUnitsVCG.TabIndex = 42;
             this._stcUnitsVCG.Text = "units";
-            this.panel3.Controls.Add((Control)this._lblPlaneHeel);
-            this.panel3.Controls.Add((Control)this._stcUnitsTCG);
-            this.panel3.Controls.Add((Control)this._lblTCG);
-            this.panel3.Controls.Add((Control)this._stcUnitsHeel);
-            this.panel3.Controls.Add((Control)this._txtTCG);
-            this.panel3.Controls.Add((Control)this._txtPlaneHeel);
+            this.panel3.Controls.Add(this._lblPlaneHeel);
+            this.panel3.Controls.Add(this._stcUnitsTCG);
+            this.panel3.Controls.Add(this._lblTCG);
+            this.panel3.Controls.Add(this._stcUnitsHeel);
+            this.panel3.Controls.Add(this._txtTCG);
+            this.panel3.Controls.Add(this._txtPlaneHeel);
             this.panel3.Location = new Point(14, 101);
             this.panel3.Margin = new Padding(2);
             this.panel3.Name = "panel3";
@@ -933,12 +933,12 @@ namespace Pritatia.Forms
             this._txtPlaneHeel.Text = "0";
             this._txtPlaneHeel.Validating += new CancelEventHandler(_txtDesignSpeed_Validating);
             this._txtPlaneHeel.Validated += new EventHandler(this._txtWeight_Validated);
-            this.panel2.Controls.Add((Control)this._stcUnitsLCG);
-            this.panel2.Controls.Add((Control)this._lblPlaneTrim);
-            this.panel2.Controls.Add((Control)this._stcUnitsTrim);
-            this.panel2.Controls.Add((Control)this._lblLCG);
-            this.panel2.Controls.Add((Control)this._txtLCG);
-            this.panel2.Controls.Add((Control)this._txtPlaneTrim);
+            this.panel2.Controls.Add(this._stcUnitsLCG);
+            this.panel2.Controls.Add(this._lblPlaneTrim);
+            this.panel2.Controls.Add(this._stcUnitsTrim);
+            this.panel2.Controls.Add(this._lblLCG);
+            this.panel2.Controls.Add(this._txtLCG);
+            this.panel2.Controls.Add(this._txtPlaneTrim);
             this.panel2.Location = new Point(14, 73);
             this.panel2.Margin = new Padding(2);
             this.panel2.Name = "panel2";
@@ -996,12 +996,12 @@ namespace Pritatia.Forms
             this._txtVCG.Text = "0";
             this._txtVCG.Validating += new CancelEventHandler(_txtDesignSpeed_Validating);
             this._txtVCG.Validated += new EventHandler(this._txtWeight_Validated);
-            this.panel1.Controls.Add((Control)this._lblPlaneHeight);
-            this.panel1.Controls.Add((Control)this._lblWeight);
-            this.panel1.Controls.Add((Control)this._stcUnitsWeight);
-            this.panel1.Controls.Add((Control)this._stcUnitsHeight);
-            this.panel1.Controls.Add((Control)this._txtPlaneHeight);
-            this.panel1.Controls.Add((Control)this._txtWeight);
+            this.panel1.Controls.Add(this._lblPlaneHeight);
+            this.panel1.Controls.Add(this._lblWeight);
+            this.panel1.Controls.Add(this._stcUnitsWeight);
+            this.panel1.Controls.Add(this._stcUnitsHeight);
+            this.panel1.Controls.Add(this._txtPlaneHeight);
+            this.panel1.Controls.Add(this._txtWeight);
             this.panel1.Location = new Point(14, 45);
             this.panel1.Margin = new Padding(2);
             this.panel1.Name = "panel1";
@@ -1110,25 +1110,25 @@ namespace Pritatia.Forms
             this._txtDraft.TabIndex = 4;
             this._txtDraft.TabStop = false;
             this.errorProvider.BlinkStyle = ErrorBlinkStyle.NeverBlink;
-            this.errorProvider.ContainerControl = (ContainerControl)this;
-            this.groupBox2.Controls.Add((Control)this._txtDepth);
-            this.groupBox2.Controls.Add((Control)this._lblDepth);
-            this.groupBox2.Controls.Add((Control)this._lblDepthUnits);
-            this.groupBox2.Controls.Add((Control)this._txtBoa);
-            this.groupBox2.Controls.Add((Control)this._lblBoa);
-            this.groupBox2.Controls.Add((Control)this._lblBoaUnits);
-            this.groupBox2.Controls.Add((Control)this._txtLoa);
-            this.groupBox2.Controls.Add((Control)this._lblLoa);
-            this.groupBox2.Controls.Add((Control)this._lblLoaUnits);
-            this.groupBox2.Controls.Add((Control)this._txtLwl);
-            this.groupBox2.Controls.Add((Control)this._txtDraft);
-            this.groupBox2.Controls.Add((Control)this._lblDraftUnits);
-            this.groupBox2.Controls.Add((Control)this.label33);
-            this.groupBox2.Controls.Add((Control)this._lblBwlUnits);
-            this.groupBox2.Controls.Add((Control)this._txtBwl);
-            this.groupBox2.Controls.Add((Control)this.label31);
-            this.groupBox2.Controls.Add((Control)this.label29);
-            this.groupBox2.Controls.Add((Control)this._lblLwlUnits);
+            this.errorProvider.ContainerControl = this;
+            this.groupBox2.Controls.Add(this._txtDepth);
+            this.groupBox2.Controls.Add(this._lblDepth);
+            this.groupBox2.Controls.Add(this._lblDepthUnits);
+            this.groupBox2.Controls.Add(this._txtBoa);
+            this.groupBox2.Controls.Add(this._lblBoa);
+            this.groupBox2.Controls.Add(this._lblBoaUnits);
+            this.groupBox2.Controls.Add(this._txtLoa);
+            this.groupBox2.Controls.Add(this._lblLoa);
+            this.groupBox2.Controls.Add(this._lblLoaUnits);
+            this.groupBox2.Controls.Add(this._txtLwl);
+            this.groupBox2.Controls.Add(this._txtDraft);
+            this.groupBox2.Controls.Add(this._lblDraftUnits);
+            this.groupBox2.Controls.Add(this.label33);
+            this.groupBox2.Controls.Add(this._lblBwlUnits);
+            this.groupBox2.Controls.Add(this._txtBwl);
+            this.groupBox2.Controls.Add(this.label31);
+            this.groupBox2.Controls.Add(this.label29);
+            this.groupBox2.Controls.Add(this._lblLwlUnits);
             this.groupBox2.Location = new Point(20, 215);
             this.groupBox2.Name = "groupBox2";
             this.groupBox2.Size = new Size(228, 181);
@@ -1303,21 +1303,21 @@ namespace Pritatia.Forms
             this._chkCreateFilesOnly.Text = "Create Run Files Only";
             this._chkCreateFilesOnly.UseVisualStyleBackColor = true;
             this._chkCreateFilesOnly.CheckedChanged += new EventHandler(this._chkCreateFilesOnly_CheckedChanged);
-            this.groupBox1.Controls.Add((Control)this._lblDesignSpeedUnits);
-            this.groupBox1.Controls.Add((Control)this._txtDesignSpeed);
-            this.groupBox1.Controls.Add((Control)this.label4);
-            this.groupBox1.Controls.Add((Control)this.label3);
-            this.groupBox1.Controls.Add((Control)this._txtProjectName);
-            this.groupBox1.Controls.Add((Control)this._txtSpeedsList);
-            this.groupBox1.Controls.Add((Control)this._lblSpeedRange);
-            this.groupBox1.Controls.Add((Control)this.label1);
-            this.groupBox1.Controls.Add((Control)this._lblSpeedUnits);
-            this.groupBox1.Controls.Add((Control)this._cbTemplate);
-            this.groupBox1.Controls.Add((Control)this._txtScriptFile);
-            this.groupBox1.Controls.Add((Control)this.label2);
-            this.groupBox1.Controls.Add((Control)this._lblProjectFile);
-            this.groupBox1.Controls.Add((Control)this._cbAnalysisType);
-            this.groupBox1.Controls.Add((Control)this._btnBrowse);
+            this.groupBox1.Controls.Add(this._lblDesignSpeedUnits);
+            this.groupBox1.Controls.Add(this._txtDesignSpeed);
+            this.groupBox1.Controls.Add(this.label4);
+            this.groupBox1.Controls.Add(this.label3);
+            this.groupBox1.Controls.Add(this._txtProjectName);
+            this.groupBox1.Controls.Add(this._txtSpeedsList);
+            this.groupBox1.Controls.Add(this._lblSpeedRange);
+            this.groupBox1.Controls.Add(this.label1);
+            this.groupBox1.Controls.Add(this._lblSpeedUnits);
+            this.groupBox1.Controls.Add(this._cbTemplate);
+            this.groupBox1.Controls.Add(this._txtScriptFile);
+            this.groupBox1.Controls.Add(this.label2);
+            this.groupBox1.Controls.Add(this._lblProjectFile);
+            this.groupBox1.Controls.Add(this._cbAnalysisType);
+            this.groupBox1.Controls.Add(this._btnBrowse);
             this.groupBox1.Location = new Point(254, 215);
             this.groupBox1.Name = "groupBox1";
             this.groupBox1.Size = new Size(339, 181);
@@ -1346,14 +1346,14 @@ namespace Pritatia.Forms
             this.label4.TextAlign = ContentAlignment.MiddleRight;
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.CancelButton = (IButtonControl)this._btnClose;
+            this.CancelButton = this._btnClose;
             this.ClientSize = new Size(615, 443);
-            this.Controls.Add((Control)this.groupBox1);
-            this.Controls.Add((Control)this._chkCreateFilesOnly);
-            this.Controls.Add((Control)this.groupBox2);
-            this.Controls.Add((Control)this.groupBox6);
-            this.Controls.Add((Control)this._btnClose);
-            this.Controls.Add((Control)this._btnCreateFiles);
+            this.Controls.Add(this.groupBox1);
+            this.Controls.Add(this._chkCreateFilesOnly);
+            this.Controls.Add(this.groupBox2);
+            this.Controls.Add(this.groupBox6);
+            this.Controls.Add(this._btnClose);
+            this.Controls.Add(this._btnCreateFiles);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.HelpButton = true;
             this.MaximizeBox = false;
