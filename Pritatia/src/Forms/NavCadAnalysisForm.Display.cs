@@ -15,7 +15,7 @@ namespace Pritatia.Forms
         /// Shows the parameters in the controls (in the units the entries are read in), enables
         /// the entries of the chosen float method and shows whether the body has been floated.
         /// </summary>
-        private void method_0()
+        private void UpdateControls()
         {
             if (this.simericsParameters == null)
                 return;

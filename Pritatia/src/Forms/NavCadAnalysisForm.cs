@@ -62,7 +62,7 @@ namespace Pritatia.Forms
 
             this._btnCreateFiles.Text = this._chkCreateFilesOnly.Checked ? "Create Files" : "Run NavCad";
 
-            this.method_0();
+            this.UpdateControls();
         }
 
         public string ScriptFile
@@ -205,7 +205,7 @@ namespace Pritatia.Forms
                 else if (propertyCheck[3] && propertyCheck[4] && propertyCheck[5] && propertyCheck[6])
                     this.simericsParameters.a(SimericsParameters.b.const_1);
 
-                this.method_0();
+                this.UpdateControls();
             }
             catch
             {
@@ -508,7 +508,7 @@ namespace Pritatia.Forms
                 // the floated result.
                 this.simericsParameters.a(SimericsParameters.b.const_0);
                 this.massPropertiesFloated = false;
-                this.method_0();
+                this.UpdateControls();
             }
         }
 
@@ -521,7 +521,7 @@ namespace Pritatia.Forms
             {
                 this.simericsParameters.a(SimericsParameters.b.const_1);
                 this.massPropertiesFloated = false;
-                this.method_0();
+                this.UpdateControls();
             }
         }
 
@@ -536,7 +536,7 @@ namespace Pritatia.Forms
             if (this.folderBrowserDialog.ShowDialog() != DialogResult.OK)
                 return;
             this.simericsParameters.b(this.folderBrowserDialog.SelectedPath);
-            this.method_0();
+            this.UpdateControls();
         }
 
         /// <summary>
@@ -585,20 +585,20 @@ namespace Pritatia.Forms
         private void _txtWeight_Validated(object sender, EventArgs e)
         {
             this.massPropertiesFloated = false;
-            this.method_0();
+            this.UpdateControls();
         }
 
         private void _cbAnalysisType_SelectionChangeCommitted(object sender, EventArgs e)
         {
             this.ValidateInputs();
-            this.method_0();
+            this.UpdateControls();
         }
 
         private void _chkCreateFilesOnly_CheckedChanged(object sender, EventArgs e)
         {
             this.ValidateInputs();
             this._btnCreateFiles.Text = this._chkCreateFilesOnly.Checked ? "Create Files" : "Run NavCad";
-            this.method_0();
+            this.UpdateControls();
         }
 
         /// <summary>
