@@ -157,9 +157,9 @@ namespace Pritatia.Forms
                             continue;
 
                         double value = (double)setPoint;
-                        string exportTranslation = (string)prop;
+                        string quantity = (string)prop;
 
-                        switch (exportTranslation)
+                        switch (quantity)
                         {
                             case "Mass":
                                 this.simericsParameters.b(value);
@@ -389,22 +389,22 @@ namespace Pritatia.Forms
             // Analysis Type
             if (this._cbAnalysisType.SelectedItem != null && !string.IsNullOrEmpty(this._cbAnalysisType.SelectedItem.ToString()))
             {
-                // Despite its name, this flag is true on failure: a failed TryParse or a throwing
-                // setter both mark the combo box in error.
-                bool analysisSet = false;
+                // This flag is true on failure: a failed TryParse or a throwing setter both mark
+                // the combo box in error.
+                bool analysisTypeFailed = false;
                 try
                 {
                     Pritatia.Resistance.SimericsParameters.AnalysisType type;
-                    analysisSet = !Enum.TryParse<Pritatia.Resistance.SimericsParameters.AnalysisType>(this._cbAnalysisType.SelectedItem.ToString(), out type);
+                    analysisTypeFailed = !Enum.TryParse<Pritatia.Resistance.SimericsParameters.AnalysisType>(this._cbAnalysisType.SelectedItem.ToString(), out type);
                     // On a failed TryParse the out value is still passed on, as the enum's
                     // default; the flag above still reports the error.
                     this.simericsParameters.a(type);
                 }
                 catch
                 {
-                    analysisSet = true;
+                    analysisTypeFailed = true;
                 }
-                if (analysisSet)
+                if (analysisTypeFailed)
                 {
                     this.errorProvider.SetError(this._cbAnalysisType, "Expecting a NavCad Analysis Type.");
                     this.inputsValid = false;
@@ -417,21 +417,21 @@ namespace Pritatia.Forms
             {
                 // True means failure here, whether the parser reports false, throws, or yields an
                 // empty list.
-                bool speedsSet = false;
+                bool speedsFailed = false;
                 try
                 {
-                    speedsSet = !b9.a(this._txtSpeedsList.Text, ref nominalShipSpeeds);
+                    speedsFailed = !b9.a(this._txtSpeedsList.Text, ref nominalShipSpeeds);
                 }
                 catch
                 {
-                    speedsSet = true;
+                    speedsFailed = true;
                 }
                 // A parse that succeeds but produces no speeds is still rejected, because a design
                 // speed must be chosen from this list.
                 if (nominalShipSpeeds.Count == 0)
-                    speedsSet = true;
+                    speedsFailed = true;
 
-                if (speedsSet)
+                if (speedsFailed)
                 {
                     this.errorProvider.SetError(this._txtSpeedsList, "Expecting a comma-separated list of speeds.");
                     this.inputsValid = false;
@@ -449,43 +449,42 @@ namespace Pritatia.Forms
             {
                 // The message depends on the analysis type already stored, not on the combo box,
                 // which is only applied further down this method.
-                string str = this.simericsParameters.ar() != SimericsParameters.AnalysisType.const_0
+                string message = this.simericsParameters.ar() != SimericsParameters.AnalysisType.const_0
                     ? "No nominal ship speeds defined. Must have one nominal ship speed for each propulsor RPM."
                     : "No ship speeds defined. At least one ship speed is required for NavCad export";
-                this.errorProvider.SetError(this._txtSpeedsList, str);
+                this.errorProvider.SetError(this._txtSpeedsList, message);
                 this.inputsValid = false;
             }
 
             // Design Speed
             if (string.IsNullOrEmpty(this._txtDesignSpeed.Text))
             {
-                string str2 = "No design speed defined. A design speed must be specified.";
-                this.errorProvider.SetError(this._txtDesignSpeed, str2);
+                this.errorProvider.SetError(this._txtDesignSpeed, "No design speed defined. A design speed must be specified.");
                 this.inputsValid = false;
                 return;
             }
 
-            // Despite its name, this flag is true when parsing or conversion failed; it drives the
-            // error branch below.
-            bool designSpeedSet = false;
+            // This flag is true when parsing or conversion failed; it drives the error branch
+            // below.
+            bool designSpeedFailed = false;
             double designSpeed = 0.0;
             try
             {
-                designSpeedSet = !double.TryParse(this._txtDesignSpeed.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out designSpeed);
+                designSpeedFailed = !double.TryParse(this._txtDesignSpeed.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out designSpeed);
                 // Converted with the same dimension as each entry in the speed list so that the
                 // Contains check below compares like with like.
-                if (!designSpeedSet)
+                if (!designSpeedFailed)
                     designSpeed = OrcaManager.b().aq().a(DerivedDimension.const_12, designSpeed);
             }
             catch
             {
-                designSpeedSet = true;
+                designSpeedFailed = true;
             }
 
             // The design speed is compared by exact double equality with the converted speed list,
             // so it must pass through the same conversion as the listed speeds, or a value typed
             // identically can still fail to match.
-            if (designSpeedSet || !nominalShipSpeeds.Contains(designSpeed))
+            if (designSpeedFailed || !nominalShipSpeeds.Contains(designSpeed))
             {
                 this.errorProvider.SetError(this._txtDesignSpeed, "The design speed must be one of the speeds specified above.");
                 this.inputsValid = false;
