@@ -325,8 +325,8 @@ namespace Pritatia.Forms
         public bool IsEnglish(string inputstring)
         {
             string pattern = @"[A-Za-z0-9 .,-=+_(){}\[\]\\]";
-            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(pattern);
-            if (r.Matches(inputstring).Count >= inputstring.Length) return true;
+            System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(pattern);
+            if (regex.Matches(inputstring).Count >= inputstring.Length) return true;
             return false;
         }
 

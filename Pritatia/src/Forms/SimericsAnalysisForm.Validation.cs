@@ -285,8 +285,8 @@ namespace Pritatia.Forms
     /// </summary>
     public bool IsEnglish(string inputstring)
     {
-      var re = new Regex("[A-Za-z0-9 .,-=+_(){}\\[\\]\\\\]");
-      if (re.Matches(inputstring).Count.Equals(inputstring.Length))
+      var regex = new Regex("[A-Za-z0-9 .,-=+_(){}\\[\\]\\\\]");
+      if (regex.Matches(inputstring).Count.Equals(inputstring.Length))
         return true;
       else return false;
     }
