@@ -13,16 +13,16 @@ namespace Pritatia.Forms
         // Methods
         private void _btnOrcaDesignCond_Click(object sender, EventArgs e)
         {
-            // Runs the shared check without forcing a refresh; bool_1 holds its verdict, and the
+            // Runs the shared check without forcing a refresh; _isInputValid holds its verdict, and the
             // handler stops quietly when it is false.
-            this.method_2(false);
-            if (!this.bool_1)
+            this.ValidateInput(false);
+            if (!this._isInputValid)
             {
                 return;
             }
             // Without a chosen design condition there are no targets to copy, so the user is told
             // and nothing in the parameters is touched.
-            if (this.istabilitySimulation_0 == null)
+            if (this._designSimulation == null)
             {
                 MessageBox.Show("No Design Condition was found.", "MisaDex Message", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -32,11 +32,11 @@ namespace Pritatia.Forms
             {
                 // Position is the default, kept when the condition supplies neither a full mass
                 // set nor a full attitude set.
-                this.simericsParameters_0.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
+                this._simParams.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
                 // One flag per target, in the order Mass, LCG, TCG, VCG, Z, Theta, Phi, used below
                 // to pick the deciding load.
                 bool[] flagArray = new bool[7];
-                foreach (FenleLio.ProductModel.IOperationalObjective objective in this.istabilitySimulation_0.Scenario.OperationalObjectives)
+                foreach (FenleLio.ProductModel.IOperationalObjective objective in this._designSimulation.Scenario.OperationalObjectives)
                 {
                     foreach (FenleLio.Framework.Business.ObjectQualifier qualifier in objective.Controllers)
                     {
@@ -62,11 +62,10 @@ namespace Pritatia.Forms
                             if ((qualifierValue.GetType() == typeof(double)) && (variable.GetType() == typeof(string)))
                             {
                                 double setPoint = (double) qualifierValue;
-                                string str = (string) variable;
-                                switch (str)
+                                switch ((string) variable)
                                 {
                                     case "Mass":
-                                        this.simericsParameters_0.SetMass(setPoint);
+                                        this._simParams.SetMass(setPoint);
                                         flagArray[0] = true;
                                         break;
 
@@ -75,36 +74,36 @@ namespace Pritatia.Forms
                                         // strip X runs opposite to world X the sign is -1, so an
                                         // LCG of 5.0 is stored as 5.0, and as -5.0 when the two
                                         // agree.
-                                        this.simericsParameters_0.SetLCG(setPoint * -Math.Sign(manager.ConvertXWorldToStrip(manager.GlobalX())));
+                                        this._simParams.SetLCG(setPoint * -Math.Sign(manager.ConvertXWorldToStrip(manager.GlobalX())));
                                         flagArray[1] = true;
                                         break;
 
                                     case "TCG":
-                                        this.simericsParameters_0.SetTCG(setPoint * Math.Sign(manager.ConvertYWorldToStrip(manager.GlobalY())));
+                                        this._simParams.SetTCG(setPoint * Math.Sign(manager.ConvertYWorldToStrip(manager.GlobalY())));
                                         flagArray[2] = true;
                                         break;
 
                                     case "VCG":
-                                        this.simericsParameters_0.SetVCG(setPoint * Math.Sign(manager.ConvertZWorldToStrip(manager.GlobalZ())));
+                                        this._simParams.SetVCG(setPoint * Math.Sign(manager.ConvertZWorldToStrip(manager.GlobalZ())));
                                         flagArray[3] = true;
                                         break;
 
                                     case "Z":
                                         // Sinkage is always negated, whatever the axis
                                         // orientation.
-                                        this.simericsParameters_0.SetZ(setPoint * -1.0);
+                                        this._simParams.SetZ(setPoint * -1.0);
                                         flagArray[4] = true;
                                         break;
 
                                     case "Theta":
                                         // Theta follows the Y-axis sign like TCG, while Phi is
                                         // tied to the X axis.
-                                        this.simericsParameters_0.SetTheta(setPoint * Math.Sign(manager.ConvertYWorldToStrip(manager.GlobalY())));
+                                        this._simParams.SetTheta(setPoint * Math.Sign(manager.ConvertYWorldToStrip(manager.GlobalY())));
                                         flagArray[5] = true;
                                         break;
 
                                     case "Phi":
-                                        this.simericsParameters_0.SetPhi(setPoint * -Math.Sign(manager.ConvertXWorldToStrip(manager.GlobalX())));
+                                        this._simParams.SetPhi(setPoint * -Math.Sign(manager.ConvertXWorldToStrip(manager.GlobalX())));
                                         flagArray[6] = true;
                                         break;
                                 }
@@ -116,14 +115,14 @@ namespace Pritatia.Forms
                 // comes first and wins when all seven targets are present.
                 if (flagArray[0] && flagArray[1] && flagArray[2] && flagArray[3])
                 {
-                    this.simericsParameters_0.SetDecidingLoad(SimericsParameters.DecidingLoad.Mass);
+                    this._simParams.SetDecidingLoad(SimericsParameters.DecidingLoad.Mass);
                 }
                 else if (flagArray[3] && flagArray[4] && flagArray[5] && flagArray[6])
                 {
-                    this.simericsParameters_0.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
+                    this._simParams.SetDecidingLoad(SimericsParameters.DecidingLoad.Position);
                 }
                 // Reached only when every target was copied without an exception.
-                this.method_0();
+                this.UpdateControls();
             }
             catch
             {
@@ -133,30 +132,30 @@ namespace Pritatia.Forms
 
         private void _btnFloatBody_Click(object sender, EventArgs e)
         {
-            this.method_2(false);
-            if (!this.bool_1)
+            this.ValidateInput(false);
+            if (!this._isInputValid)
             {
                 // None keeps the dialog open so the user can correct the inputs.
                 base.DialogResult = DialogResult.None;
             }
             else
             {
-                this.simericsAnalysisState_0 = SimericsAnalysisCommand.SimericsAnalysisState.FloatBody;
-                // Retry closes the dialog with the float-body state, and bool_0 marks that this
+                this._state = SimericsAnalysisCommand.SimericsAnalysisState.FloatBody;
+                // Retry closes the dialog with the float-body state, and _isBodyFloated marks that this
                 // request was made from the dialog.
                 base.DialogResult = DialogResult.Retry;
-                this.bool_0 = true;
+                this._isBodyFloated = true;
             }
         }
 
-        private void method_1(object sender, EventArgs e)
+        private void OnInputChanged(object sender, EventArgs e)
         {
-            this.method_2(false);
+            this.ValidateInput(false);
         }
 
         private void _txtWeight_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            this.method_2(false);
+            this.ValidateInput(false);
         }
     }
 }
