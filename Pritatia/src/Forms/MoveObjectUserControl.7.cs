@@ -28,9 +28,9 @@ namespace Pritatia.Forms
 			IStabilityConcept stabilityConcept = null;
 			// Hides a bar whose display option is switched off, even when both options are off and
 			// the method returns straight after.
-			if (!OrcaManager.b().k() && pritatiaPlugInData_0.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
+			if (!OrcaManager.b().k() && pritatiaPlugInData_0.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 			{
-				MRhinoDockBarManager.ShowDockBar(Class1.smethod_0(), false, false);
+				MRhinoDockBarManager.ShowDockBar(RealTimeHydrostaticsBar.BarId(), false, false);
 			}
 			if (!OrcaManager.b().l() && pritatiaPlugInData_0.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
 			{
@@ -62,9 +62,9 @@ namespace Pritatia.Forms
 					return;
 				}
 				// While the hydrostatics bar is hidden, the unmoved geometry is run once first so
-				// the bar can be initialised with method_1 before it is shown. hydroBarUpdated
+				// the bar can be initialised with SetFirstResult before it is shown. hydroBarUpdated
 				// records that this happened.
-				if (!MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
+				if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 				{
 					designSimulation.PlaySynchronously();
 					if (designSimulation.Succeeded && designSimulation.Results.Count > 0 && designSimulation.Results[0].Results.Count > 0)
@@ -74,10 +74,10 @@ namespace Pritatia.Forms
 						{
 							if (pritatiaPlugInData_0.RtHydroBar == null)
 							{
-								pritatiaPlugInData_0.RtHydroBar = new Class1(Class1.smethod_0(), "Real-time Hydrostatics");
+								pritatiaPlugInData_0.RtHydroBar = new RealTimeHydrostaticsBar(RealTimeHydrostaticsBar.BarId(), "Real-time Hydrostatics");
 								MRhinoDockBarManager.CreateRhinoDockBar(pritatiaPlugInData_0.OrcaPlugIn, pritatiaPlugInData_0.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
 							}
-							pritatiaPlugInData_0.RtHydroBar.method_1(initialHydrostatics);
+							pritatiaPlugInData_0.RtHydroBar.SetFirstResult(initialHydrostatics);
 							hydroBarUpdated = true;
 						}
 					}
@@ -149,23 +149,23 @@ namespace Pritatia.Forms
 				{
 					if (pritatiaPlugInData_0.RtHydroBar == null)
 					{
-						pritatiaPlugInData_0.RtHydroBar = new Class1(Class1.smethod_0(), "Real-time Hydrostatics");
+						pritatiaPlugInData_0.RtHydroBar = new RealTimeHydrostaticsBar(RealTimeHydrostaticsBar.BarId(), "Real-time Hydrostatics");
 						MRhinoDockBarManager.CreateRhinoDockBar(pritatiaPlugInData_0.OrcaPlugIn, pritatiaPlugInData_0.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
-						pritatiaPlugInData_0.RtHydroBar.method_1(hydrostatics);
+						pritatiaPlugInData_0.RtHydroBar.SetFirstResult(hydrostatics);
 					}
 					else
 					{
-						pritatiaPlugInData_0.RtHydroBar.method_0(hydrostatics);
+						pritatiaPlugInData_0.RtHydroBar.UpdateResult(hydrostatics);
 					}
-					if (!MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
+					if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 					{
-						// method_1 runs here only if the first pass did not already initialise the
+						// SetFirstResult runs here only if the first pass did not already initialise the
 						// bar.
 						if (!hydroBarUpdated)
 						{
-							pritatiaPlugInData_0.RtHydroBar.method_1(hydrostatics);
+							pritatiaPlugInData_0.RtHydroBar.SetFirstResult(hydrostatics);
 						}
-						MRhinoDockBarManager.ShowDockBar(Class1.smethod_0(), true, false);
+						MRhinoDockBarManager.ShowDockBar(RealTimeHydrostaticsBar.BarId(), true, false);
 					}
 				}
 				if (OrcaManager.b().l())

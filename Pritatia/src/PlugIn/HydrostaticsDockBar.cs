@@ -5,7 +5,7 @@ namespace Pritatia.PlugIn
     /// <summary>
     /// The real-time hydrostatics dock bar, and its id.
     /// </summary>
-    internal class HydrostaticsDockBar : Class1
+    internal class HydrostaticsDockBar : RealTimeHydrostaticsBar
     {
         public HydrostaticsDockBar(Guid id, string name)
             : base(id, name)
@@ -14,12 +14,12 @@ namespace Pritatia.PlugIn
 
         public static Guid HydroBarGuid
         {
-            get { return Class1.smethod_0(); }
+            get { return RealTimeHydrostaticsBar.BarId(); }
         }
 
         public static Guid DockBarId()
         {
-            return Class1.smethod_0();
+            return RealTimeHydrostaticsBar.BarId();
         }
     }
 }

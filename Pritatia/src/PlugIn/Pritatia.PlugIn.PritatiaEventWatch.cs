@@ -627,7 +627,7 @@ namespace Pritatia.PlugIn
                 var dockBarGuids = new Guid[]
                 {
                     Class0.smethod_0(),
-                    Class1.smethod_0(),
+                    RealTimeHydrostaticsBar.BarId(),
                     Class2.smethod_0()
                 };
                 for (int i = 0; i < dockBarGuids.Length; i++)

@@ -26,7 +26,7 @@ namespace Pritatia.PlugIn
         private int auxSetting;
 
         // Keeps track of the currently active hydrostatic list bar on the rhino toolbars
-        private Class1 rtHydroBar;
+        private RealTimeHydrostaticsBar rtHydroBar;
 
         private Class2 rtSacBar;
 
@@ -414,7 +414,7 @@ namespace Pritatia.PlugIn
             cf.a((cf.b)null);
         }
 
-        internal Class1 RtHydroBar
+        internal RealTimeHydrostaticsBar RtHydroBar
         {
             get { return rtHydroBar; }
             set
@@ -424,7 +424,7 @@ namespace Pritatia.PlugIn
                 // properties pushed back to it.
                 if (rtHydroBar == null)
                     return;
-                SetRealtimeHydroProperties(rtHydroBar.method_3());
+                SetRealtimeHydroProperties(rtHydroBar.GetListedProperties());
             }
         }
 
@@ -455,13 +455,13 @@ namespace Pritatia.PlugIn
                 selectedProps[3] = properties.Find("LCF_Lwl", true);
             }
 
-            rtHydroBar.method_2(selectedProps);
+            rtHydroBar.SetListedProperties(selectedProps);
         }
 
         public System.ComponentModel.PropertyDescriptor[] GetRealtimeHydroProperties()
         {
             if (rtHydroBar != null)
-                return rtHydroBar.method_3();
+                return rtHydroBar.GetListedProperties();
             // Null means that no hydro bar is present, not an empty selection.
             return null;
         }
