@@ -32,9 +32,9 @@ namespace Pritatia.Forms
 			{
 				MRhinoDockBarManager.ShowDockBar(RealTimeHydrostaticsBar.BarId(), false, false);
 			}
-			if (!OrcaManager.b().l() && pritatiaPlugInData_0.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
+			if (!OrcaManager.b().l() && pritatiaPlugInData_0.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(RealTimeSectionAreaCurveBar.BarId()))
 			{
-				MRhinoDockBarManager.ShowDockBar(Class2.smethod_0(), false, false);
+				MRhinoDockBarManager.ShowDockBar(RealTimeSectionAreaCurveBar.BarId(), false, false);
 			}
 			if (!OrcaManager.b().l() && !OrcaManager.b().k())
 			{
@@ -172,19 +172,19 @@ namespace Pritatia.Forms
 				{
 					if (pritatiaPlugInData_0.RtSacBar == null)
 					{
-						pritatiaPlugInData_0.RtSacBar = new Class2(Class2.smethod_0(), "Real-time Section Area Curve");
+						pritatiaPlugInData_0.RtSacBar = new RealTimeSectionAreaCurveBar(RealTimeSectionAreaCurveBar.BarId(), "Real-time Section Area Curve");
 						MRhinoDockBarManager.CreateRhinoDockBar(pritatiaPlugInData_0.OrcaPlugIn, pritatiaPlugInData_0.RtSacBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
 						// The final true argument is passed only when the bar has just been
 						// created. An existing bar receives false.
-						pritatiaPlugInData_0.RtSacBar.method_0(hydrostatics, designSimulation.TargetSac, true);
+						pritatiaPlugInData_0.RtSacBar.ShowSectionAreas(hydrostatics, designSimulation.TargetSac, true);
 					}
 					else
 					{
-						pritatiaPlugInData_0.RtSacBar.method_0(hydrostatics, designSimulation.TargetSac, false);
+						pritatiaPlugInData_0.RtSacBar.ShowSectionAreas(hydrostatics, designSimulation.TargetSac, false);
 					}
-					if (!MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
+					if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeSectionAreaCurveBar.BarId()))
 					{
-						MRhinoDockBarManager.ShowDockBar(Class2.smethod_0(), true, false);
+						MRhinoDockBarManager.ShowDockBar(RealTimeSectionAreaCurveBar.BarId(), true, false);
 					}
 				}
 			}

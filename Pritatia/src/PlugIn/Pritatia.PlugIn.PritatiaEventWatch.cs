@@ -628,7 +628,7 @@ namespace Pritatia.PlugIn
                 {
                     Class0.smethod_0(),
                     RealTimeHydrostaticsBar.BarId(),
-                    Class2.smethod_0()
+                    RealTimeSectionAreaCurveBar.BarId()
                 };
                 for (int i = 0; i < dockBarGuids.Length; i++)
                 {

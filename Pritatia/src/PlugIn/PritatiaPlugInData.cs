@@ -28,7 +28,7 @@ namespace Pritatia.PlugIn
         // Keeps track of the currently active hydrostatic list bar on the rhino toolbars
         private RealTimeHydrostaticsBar rtHydroBar;
 
-        private Class2 rtSacBar;
+        private RealTimeSectionAreaCurveBar rtSacBar;
 
         private RMA.UI.MRhinoUiDockBar moveDockBar;
 
@@ -428,7 +428,7 @@ namespace Pritatia.PlugIn
             }
         }
 
-        internal Class2 RtSacBar
+        internal RealTimeSectionAreaCurveBar RtSacBar
         {
             get { return rtSacBar; }
             set { rtSacBar = value; }

@@ -5,7 +5,7 @@ namespace Pritatia.PlugIn
     /// <summary>
     /// The real-time section area curve dock bar, and its id.
     /// </summary>
-    internal class SectionAreaCurveDockBar : Class2
+    internal class SectionAreaCurveDockBar : RealTimeSectionAreaCurveBar
     {
         public SectionAreaCurveDockBar(Guid id, string name)
             : base(id, name)
@@ -14,7 +14,7 @@ namespace Pritatia.PlugIn
 
         public static Guid DockBarId()
         {
-            return Class2.smethod_0();
+            return RealTimeSectionAreaCurveBar.BarId();
         }
     }
 }

@@ -8,21 +8,21 @@ namespace Pritatia.PlugIn
     /// <summary>
     /// The real-time section area curve dock bar.
     /// </summary>
-    internal class Class2 : RealTimeSacDockBar
+    internal class RealTimeSectionAreaCurveBar : RealTimeSacDockBar
     {
-        public Class2(Guid id, string name)
+        public RealTimeSectionAreaCurveBar(Guid id, string name)
             : base(id, name)
         {
         }
 
         /// <summary>Id of the bar.</summary>
-        public static Guid smethod_0()
+        public static Guid BarId()
         {
             return RealTimeSacDockBar.DockBarId();
         }
 
         /// <summary>Shows the sectional areas of the result against the target curve.</summary>
-        public void method_0(IHydrostatics hydrostatics, IDictionary<double, double> targetSac, bool show)
+        public void ShowSectionAreas(IHydrostatics hydrostatics, IDictionary<double, double> targetSac, bool show)
         {
             ShowResults(hydrostatics, targetSac, show);
         }
@@ -31,7 +31,7 @@ namespace Pritatia.PlugIn
         {
             SetObject(hydrostatics, targetSac, false);
             if (show)
-                MRhinoDockBarManager.ShowDockBar(smethod_0(), true, false);
+                MRhinoDockBarManager.ShowDockBar(BarId(), true, false);
         }
     }
 }
