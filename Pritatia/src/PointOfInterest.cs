@@ -50,7 +50,7 @@ namespace Pritatia
         /// <summary>
         /// Reads the point back as <see cref="PointOfInterestArchive.a4"/> wrote it.
         /// </summary>
-        public bool a6(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, Pritatia.PlugIn.b0 readMode)
+        public bool a6(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, Pritatia.PlugIn.DocumentReadMode readMode)
         {
             archive.Read3dmChunkVersion(out int major, out int minor);
             if (major != 1)
@@ -68,7 +68,7 @@ namespace Pritatia
         /// <summary>
         /// Reads the point through the host's older SDK, as <see cref="PointOfInterestArchive.a5"/> wrote it.
         /// </summary>
-        public bool Read(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, Pritatia.PlugIn.b0 readMode)
+        public bool Read(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, Pritatia.PlugIn.DocumentReadMode readMode)
         {
             int major = 0, minor = 0;
             string name = string.Empty;

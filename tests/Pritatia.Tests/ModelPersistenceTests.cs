@@ -27,7 +27,7 @@ namespace Pritatia.Tests
 			before.PlaySynchronously();
 			System.IO.MemoryStream file = new System.IO.MemoryStream();
 			Assert.True(m.a((MRhinoDoc)null, new OnBinaryArchive(file, true), null));
-			Assert.True(m.Read(null, new OnBinaryArchive(new System.IO.MemoryStream(file.ToArray()), false), null, b0.Open));
+			Assert.True(m.Read(null, new OnBinaryArchive(new System.IO.MemoryStream(file.ToArray()), false), null, DocumentReadMode.Open));
 			Assert.True(data.InitializeOrcaProductModel());
 
 			IStabilitySimulation simulation = ((FenleLio.ProductModel.IStudy)data.StabilityStudy).Simulations.Cast<IStabilitySimulation>().Single(s => s.IsDesign);

@@ -216,7 +216,7 @@ namespace Pritatia.Tests
 			Assert.True(point.Attributes().GetUserString("OrcaComponent", ref link) && link.Contains(after.ToString("D")) && !link.Contains(before.ToString("D")), link);
 			System.IO.MemoryStream file = new System.IO.MemoryStream();
 			Assert.True(m.a((MRhinoDoc)null, new OnBinaryArchive(file, true), null));
-			Assert.True(m.Read(null, new OnBinaryArchive(new System.IO.MemoryStream(file.ToArray()), false), null, b0.Open));
+			Assert.True(m.Read(null, new OnBinaryArchive(new System.IO.MemoryStream(file.ToArray()), false), null, DocumentReadMode.Open));
 			Assert.True(data.InitializeOrcaProductModel());
 			Assert.Equal(after, db(m.GetEntryPoint("ProductModel")));
 			Assert.Equal(kept, model());

@@ -19,7 +19,7 @@ namespace Pritatia.PlugIn
         /// Reads the block; an import adds the sets read to those held, an open replaces them.
         /// False when the block cannot be read or parsed.
         /// </summary>
-        public bool Read(OnBinaryArchive archive, b0 readMode)
+        public bool Read(OnBinaryArchive archive, DocumentReadMode readMode)
         {
             string xml = string.Empty;
             if (archive == null || !archive.ReadString(ref xml))

@@ -54,7 +54,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Reads the document chunk with the host's current SDK, adding the points read to items.
         /// </summary>
-        private bool method_10<T>(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, b0 readMode, f documentData, IList<T> items)
+        private bool method_10<T>(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, f documentData, IList<T> items)
             where T : class, IPointOfInterest
         {
             var read = new List<a0>();
@@ -67,7 +67,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Reads the document chunk with the host's older SDK.
         /// </summary>
-        private bool method_9(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, b0 readMode, f documentData, IList<a0> items)
+        private bool method_9(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, DocumentReadMode readMode, f documentData, IList<a0> items)
         {
             return ReadOnDocument(doc, archive, options, readMode, documentData, items);
         }

@@ -78,13 +78,13 @@ namespace Pritatia.PlugIn
         /// false, after telling the user, when the data is newer than this build, damaged or throws
         /// while reading. It never rethrows.
         /// </summary>
-        private bool ReadDocumentData(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, b0 readMode, f documentData, IList<a0> items)
+        private bool ReadDocumentData(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, f documentData, IList<a0> items)
         {
             try
             {
                 // Only a full open resets the shared manager and product model. An import merges
                 // into what is already loaded.
-                if (readMode == b0.Open)
+                if (readMode == DocumentReadMode.Open)
                 {
                     OrcaManager.b().d();
                     InitializeOrcaProductModel();
@@ -128,18 +128,18 @@ namespace Pritatia.PlugIn
                     ok = OrcaManager.b().a(doc, archive, options, readMode);
                     if (ok)
                     {
-                        if (readMode == b0.Import)
+                        if (readMode == DocumentReadMode.Import)
                             method_8(OrcaManager.b().Databases);
                         method_7();
                     }
-                    else if (readMode == b0.Open)
+                    else if (readMode == DocumentReadMode.Open)
                     {
                         InitializeOrcaProductModel();
                     }
 
                     // Colours are applied only on open, and even after a failed read, so the
                     // display matches the manager's current values.
-                    if (readMode == b0.Open)
+                    if (readMode == DocumentReadMode.Open)
                         cf.a((OnColor)OrcaManager.b().ae(), (OnColor)OrcaManager.b().af(), (OnColor)OrcaManager.b().ag(), OrcaManager.b().ah());
                 }
 

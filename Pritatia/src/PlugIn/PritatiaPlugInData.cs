@@ -495,7 +495,7 @@ namespace Pritatia.PlugIn
         {
             // The active document is used, with default read options, and the a0 output list is
             // discarded.
-            return method_9(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), b0.No, sectionList, new System.Collections.Generic.List<a0>());
+            return method_9(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), DocumentReadMode.No, sectionList, new System.Collections.Generic.List<a0>());
         }
 
         /// <summary>

@@ -1,8 +1,8 @@
 // Types the callers name two ways; each name below is the same type as the one it stands for.
 global using a0 = Pritatia.PointOfInterest;
 global using ax = Pritatia.PointOfInterest;
-global using FileReadModes = Pritatia.PlugIn.b0;
-global using ReadOrImport = Pritatia.PlugIn.b0;
+global using FileReadModes = Pritatia.PlugIn.DocumentReadMode;
+global using ReadOrImport = Pritatia.PlugIn.DocumentReadMode;
 global using f = Pritatia.HullAssistant.Wizard.Commands.SectionList;
 global using PritatiaDocument = Pritatia.HullAssistant.Wizard.Commands.SectionList;
 global using DesignCalcBase = Pritatia.PointOfInterest;

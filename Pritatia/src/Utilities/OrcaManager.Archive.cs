@@ -345,20 +345,20 @@ namespace Pritatia.Utilities
         }
 
         /// <summary>Reads the manager's settings and product model from the model file.</summary>
-        public bool a(Rhino.RhinoDoc doc, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options, b0 readMode)
+        public bool a(Rhino.RhinoDoc doc, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options, DocumentReadMode readMode)
         {
-            return archive != null && ReadArchive(archive.ReadInt, archive.ReadString, readMode == b0.Import);
+            return archive != null && ReadArchive(archive.ReadInt, archive.ReadString, readMode == DocumentReadMode.Import);
         }
 
         /// <summary>Reads the manager's settings and product model from the model file.</summary>
-        public bool Read(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, b0 readMode)
+        public bool Read(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, DocumentReadMode readMode)
         {
             if (archive == null)
                 return false;
             return ReadArchive(
                 () => { int i = 0; if (!archive.ReadInt(ref i)) throw new EndOfStreamException(); return i; },
                 () => { string s = string.Empty; if (!archive.ReadString(ref s)) throw new EndOfStreamException(); return s; },
-                readMode == b0.Import);
+                readMode == DocumentReadMode.Import);
         }
 
         #endregion

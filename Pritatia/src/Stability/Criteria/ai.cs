@@ -45,7 +45,7 @@ namespace Pritatia
         }
 
         /// <summary>Reads the sets and heeling arms a document carries and adds them to those held.</summary>
-        public bool a(BinaryArchiveReader archive, b0 readMode)
+        public bool a(BinaryArchiveReader archive, DocumentReadMode readMode)
         {
             return ReadSets(archive.ReadString(), readMode);
         }
@@ -54,13 +54,13 @@ namespace Pritatia
         /// Adds the sets and heeling arms of the block's XML to those held (an import) or puts them
         /// in their place (an open); false when the XML cannot be parsed.
         /// </summary>
-        internal static bool ReadSets(string xml, b0 readMode)
+        internal static bool ReadSets(string xml, DocumentReadMode readMode)
         {
             if (string.IsNullOrEmpty(xml))
                 return true;
             try
             {
-                CriteriaSetManager.Instance().Read(xml, readMode != b0.Import);
+                CriteriaSetManager.Instance().Read(xml, readMode != DocumentReadMode.Import);
                 return true;
             }
             catch (System.Xml.XmlException)

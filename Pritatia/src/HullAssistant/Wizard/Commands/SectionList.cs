@@ -358,12 +358,12 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         /// Reads the list as <see cref="a(RhinoDoc, BinaryArchiveWriter, FileWriteOptions)"/> wrote
         /// it; an import adds to the list, an open replaces it.
         /// </summary>
-        public bool a(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, Pritatia.PlugIn.b0 readMode)
+        public bool a(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, Pritatia.PlugIn.DocumentReadMode readMode)
         {
             archive.Read3dmChunkVersion(out int major, out int minor);
             if (major != MajorVersion)
                 return false;
-            if (readMode != Pritatia.PlugIn.b0.Import)
+            if (readMode != Pritatia.PlugIn.DocumentReadMode.Import)
                 Clear();
             layersBy = (LayersBy)archive.ReadInt();
             int count = archive.ReadInt();
@@ -425,12 +425,12 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         /// <summary>
         /// Reads the list with the host's older SDK.
         /// </summary>
-        public bool Read(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, Pritatia.PlugIn.b0 readMode)
+        public bool Read(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, Pritatia.PlugIn.DocumentReadMode readMode)
         {
             int major = 0, minor = 0, value = 0, count = 0;
             if (!archive.Read3dmChunkVersion(ref major, ref minor) || major != MajorVersion)
                 return false;
-            if (readMode != Pritatia.PlugIn.b0.Import)
+            if (readMode != Pritatia.PlugIn.DocumentReadMode.Import)
                 Clear();
             if (!archive.ReadInt(ref value))
                 return false;

@@ -3,7 +3,7 @@ namespace Pritatia.PlugIn
     /// <summary>
     /// How document data is being read: into a newly opened document or imported into the open one.
     /// </summary>
-    public enum b0
+    public enum DocumentReadMode
     {
         No,
         Open,
