@@ -343,7 +343,7 @@ namespace Pritatia.Controls
 				bool selected = modifiedNode.IsSelected;
 				// The guids returned here are the nodes whose selection state follows this object,
 				// and each gets the same state as the clicked node.
-				Guid[] guids = cf.a(rhinoObject, selected).Array();
+				Guid[] guids = HostGlue.SelectWithGroupMembers(rhinoObject, selected).Array();
 
 				// Apply the new state to every related node
 				if (guids != null)
@@ -686,7 +686,7 @@ namespace Pritatia.Controls
 			{
 				case 0:
 					// Nothing selected on or below this layer: hide it
-					if (cf.c() > 4 ? !layer.IsVisible() : !layer.m_sublayer_bVisible)
+					if (HostGlue.HostMajorVersion() > 4 ? !layer.IsVisible() : !layer.m_sublayer_bVisible)
 						return;
 
 					OnLayer hiddenLayer = new OnLayer(layer);
@@ -697,7 +697,7 @@ namespace Pritatia.Controls
 				case 1:
 				case 2:
 					// Show the layer and only the selected objects on it
-					if (cf.c() > 4 ? !layer.IsVisible() : !layer.m_sublayer_bVisible)
+					if (HostGlue.HostMajorVersion() > 4 ? !layer.IsVisible() : !layer.m_sublayer_bVisible)
 					{
 						OnLayer shownLayer = new OnLayer(layer);
 						shownLayer.SetVisible(true);
@@ -773,7 +773,7 @@ namespace Pritatia.Controls
 		{
 			IRhinoLayer layer = layerTable[layerIndex];
 
-			if (cf.c() > 4 ? !layer.IsVisible() : !layer.m_sublayer_bVisible)
+			if (HostGlue.HostMajorVersion() > 4 ? !layer.IsVisible() : !layer.m_sublayer_bVisible)
 			{
 				OnLayer shownLayer = new OnLayer(layer);
 				shownLayer.SetVisible(true);

@@ -12,7 +12,7 @@ namespace Pritatia.Controls
         /// <summary>Major version of the host.</summary>
         public static int GetRhinoVersion()
         {
-            return cf.c();
+            return HostGlue.HostMajorVersion();
         }
 
         /// <summary>

@@ -31,9 +31,9 @@ namespace Pritatia.Forms {
                     try {
                         while (enumerator.MoveNext()) {
                             RMA.Rhino.MRhinoObject mrhinoObject = enumerator.Current;
-                            // Objects that cf.a accepts are skipped and never set the section
+                            // Objects that HostGlue.IsSectionCurve accepts are skipped and never set the section
                             // rebuild flag.
-                            if (cf.a(mrhinoObject)) {
+                            if (HostGlue.IsSectionCurve(mrhinoObject)) {
                                 continue;
                             }
                             if (mrhinoObject.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.b(mrhinoObject.ModelObjectId())) {

@@ -13,7 +13,7 @@ namespace Pritatia.Forms
                 return true;
             if (rhinoObject is MRhinoGripObject)
                 return true;
-            if (Pritatia.PlugIn.cf.a(rhinoObject))
+            if (Pritatia.PlugIn.HostGlue.IsSectionCurve(rhinoObject))
                 return true;
             return rhinoObject.IsLocked() || !rhinoObject.IsVisible();
         }

@@ -11,7 +11,7 @@ namespace Pritatia.PlugIn
     /// </summary>
     public static class HullObjectNative
     {
-        private static readonly Dictionary<IntPtr, cf.a> brepEditCallbacks = new Dictionary<IntPtr, cf.a>();
+        private static readonly Dictionary<IntPtr, HostGlue.BrepEditHandler> brepEditCallbacks = new Dictionary<IntPtr, HostGlue.BrepEditHandler>();
 
         /// <summary>Turns the object's control points on: 1 when they are on, 0 for a polysurface or no object.</summary>
         public static int IsPointsOn(IntPtr rhinoObject)
@@ -24,7 +24,7 @@ namespace Pritatia.PlugIn
         }
 
         /// <summary>As <see cref="IsPointsOn(IntPtr)"/>, and registers the callback told of brep edits.</summary>
-        public static int IsPointsOn(IntPtr rhinoObject, cf.a brepEditCallback)
+        public static int IsPointsOn(IntPtr rhinoObject, HostGlue.BrepEditHandler brepEditCallback)
         {
             if (brepEditCallback != null && rhinoObject != IntPtr.Zero)
             {
@@ -35,11 +35,11 @@ namespace Pritatia.PlugIn
         }
 
         /// <summary>The brep-edit callback registered for the object, or null.</summary>
-        public static cf.a BrepEditCallback(IntPtr rhinoObject)
+        public static HostGlue.BrepEditHandler BrepEditCallback(IntPtr rhinoObject)
         {
             lock (brepEditCallbacks)
             {
-                cf.a callback;
+                HostGlue.BrepEditHandler callback;
                 return brepEditCallbacks.TryGetValue(rhinoObject, out callback) ? callback : null;
             }
         }

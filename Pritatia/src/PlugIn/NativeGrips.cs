@@ -11,7 +11,7 @@ namespace Pritatia.PlugIn
         /// Turns the object's control points on and registers the brep-edit callback. Returns 0
         /// (nothing done) for polysurfaces and unknown objects, 1 otherwise.
         /// </summary>
-        public static int EnableGrips(IntPtr rhinoObject, cf.a brepEditCallback)
+        public static int EnableGrips(IntPtr rhinoObject, HostGlue.BrepEditHandler brepEditCallback)
         {
             MRhinoObject o = MRhinoObject.WrapNativePointer(rhinoObject, false, false);
             if (o == null)

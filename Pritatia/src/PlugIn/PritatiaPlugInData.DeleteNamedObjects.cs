@@ -93,7 +93,7 @@ namespace Pritatia.PlugIn
           for (int j = 0; j < objects.Length; j++)
           {
             RMA.Rhino.MRhinoObject layerObject = objects[j];
-            if (layerObject != null && cf.a((RMA.Rhino.IRhinoObject)layerObject))
+            if (layerObject != null && HostGlue.IsSectionCurve((RMA.Rhino.IRhinoObject)layerObject))
             {
               set.Add(i);
               found = true;

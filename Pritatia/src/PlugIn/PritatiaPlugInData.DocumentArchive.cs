@@ -28,7 +28,7 @@ namespace Pritatia.PlugIn
             // models is collected too.
             var it = new RMA.Rhino.MRhinoObjectIterator(RMA.Rhino.IRhinoObjectIterator.object_state.undeleted_objects, RMA.Rhino.IRhinoObjectIterator.object_category.active_and_reference_objects);
 
-            // Section curves are chosen by cf.a, while bulkheads and frames are chosen by a user
+            // Section curves are chosen by HostGlue.IsSectionCurve, while bulkheads and frames are chosen by a user
             // string whose key is the requested name. Any other name returns an empty list.
             if (name == "section")
             {
@@ -36,7 +36,7 @@ namespace Pritatia.PlugIn
                 var curve = it.First();
                 while (curve != null)
                 {
-                    if (cf.a(curve))
+                    if (HostGlue.IsSectionCurve(curve))
                         result.Add(curve);
                     curve = it.Next();
                 }

@@ -140,7 +140,7 @@ namespace Pritatia.PlugIn
                     // Colours are applied only on open, and even after a failed read, so the
                     // display matches the manager's current values.
                     if (readMode == DocumentReadMode.Open)
-                        cf.a((OnColor)OrcaManager.b().ae(), (OnColor)OrcaManager.b().af(), (OnColor)OrcaManager.b().ag(), OrcaManager.b().ah());
+                        HostGlue.SetSectionColors((OnColor)OrcaManager.b().ae(), (OnColor)OrcaManager.b().af(), (OnColor)OrcaManager.b().ag(), OrcaManager.b().ah());
                 }
 
                 if (ok)
@@ -188,7 +188,7 @@ namespace Pritatia.PlugIn
                             if (section.h().Contains(curveObject.Attributes.ObjectId))
                             {
                                 MRhinoDoc rhinoDoc = MRhinoDoc.WrapNativePointer(Interop.NativeRhinoDocPointer(doc), false, true);
-                                MRhinoCurveObject replacement = cf.b();
+                                MRhinoCurveObject replacement = HostGlue.CreateSectionCurveObject();
                                 OnCurve curve = Interop.ToOnCurve(curveObject.CurveGeometry.DuplicateCurve()) as OnCurve;
                                 if (curve != null)
                                 {

@@ -227,8 +227,8 @@ namespace Pritatia.PlugIn
             if (realTimeSectionHandler == null)
                 realTimeSectionHandler = new RealTimeSectionHandler(this);
 
-            // Callbacks from OrcaManager are handed to cf before the refresh handler is attached.
-            cf.a(Pritatia.Utilities.OrcaManager.b().ae(), Pritatia.Utilities.OrcaManager.b().af(),
+            // Callbacks from OrcaManager are handed to HostGlue before the refresh handler is attached.
+            HostGlue.SetSectionColors(Pritatia.Utilities.OrcaManager.b().ae(), Pritatia.Utilities.OrcaManager.b().af(),
                 Pritatia.Utilities.OrcaManager.b().ag(), Pritatia.Utilities.OrcaManager.b().ah());
             Pritatia.Utilities.OrcaManager.b().a(new System.EventHandler(Refresh));
             // Returning 1 reports a successful load to the caller.
@@ -349,7 +349,7 @@ namespace Pritatia.PlugIn
         }
 
 
-        public cf.a BrepEditCallback
+        public HostGlue.BrepEditHandler BrepEditCallback
         {
             get
             {
@@ -357,22 +357,22 @@ namespace Pritatia.PlugIn
                 // native code stays alive. A delegate that only native code references could be
                 // collected.
                 if (brepEditCallback == null)
-                    brepEditCallback = new cf.a(this.RealTimeSectionHandler.UnmanagedCallback);
+                    brepEditCallback = new HostGlue.BrepEditHandler(this.RealTimeSectionHandler.UnmanagedCallback);
                 return brepEditCallback;
             }
         }
 
-        private cf.a brepEditCallback = null;
+        private HostGlue.BrepEditHandler brepEditCallback = null;
 
-        private cf.b gripSelectionCallback = null;
+        private HostGlue.GripSelectionHandler gripSelectionCallback = null;
 
-        public cf.b GripSelectionCallback
+        public HostGlue.GripSelectionHandler GripSelectionCallback
         {
             get
             {
                 // The delegate is cached for the same reason: native code holds on to it.
                 if (gripSelectionCallback == null)
-                    gripSelectionCallback = new cf.b(OnGripSelectionChanged);
+                    gripSelectionCallback = new HostGlue.GripSelectionHandler(OnGripSelectionChanged);
                 return gripSelectionCallback;
             }
         }
@@ -381,7 +381,7 @@ namespace Pritatia.PlugIn
         {
 
             // Converts the native array into objectCount pointers.
-            IntPtr[] grips = cf.a(selectedGripsPtr, objectCount);
+            IntPtr[] grips = HostGlue.CopyPointers(selectedGripsPtr, objectCount);
             System.Collections.Generic.List<MRhinoGripObject> grippers = new System.Collections.Generic.List<MRhinoGripObject>(objectCount);
             for (int i = 0; i < grips.Length; ++i)
             {
@@ -406,12 +406,12 @@ namespace Pritatia.PlugIn
         /// </summary>
         public void PritatiaGripsSubscribe(System.Collections.Generic.List<IRhinoObject> objList)
         {
-            cf.a(GripSelectionCallback);
+            HostGlue.SetGripSelectionCallback(GripSelectionCallback);
         }
         public void PritatiaGripsUnSubscribe()
         {
-            // Passing null unregisters the grip callback. The cast picks the cf.b overload.
-            cf.a((cf.b)null);
+            // Passing null unregisters the grip callback.
+            HostGlue.SetGripSelectionCallback(null);
         }
 
         internal RealTimeHydrostaticsBar RtHydroBar
@@ -572,8 +572,8 @@ namespace Pritatia.PlugIn
             // Update the section visibility of all Pritatia objects.
             foreach (MRhinoObject current in mrhinoObjectIterator)
             {
-                // Only objects that cf recognises are updated.
-                if (!cf.a(current))
+                // Only the plug-in's section curves are updated.
+                if (!HostGlue.IsSectionCurve(current))
                     continue;
                 count += this.method_3(doc, current, Visible.Section);
             }

@@ -12,7 +12,7 @@ namespace Pritatia.PlugIn
         /// </summary>
         public static void ViewManagerUpdateUnits(IOnColor first, IOnColor second, IOnColor third, int polylineType)
         {
-            cf.a(first, second, third, polylineType);
+            HostGlue.SetSectionColors(first, second, third, polylineType);
         }
     }
 }

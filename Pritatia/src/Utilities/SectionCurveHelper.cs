@@ -11,7 +11,7 @@ namespace Pritatia.Utilities
         /// <summary>True when the object is one of the plug-in's section curves.</summary>
         public static bool IsSectionCurve(IRhinoObject rhinoObject)
         {
-            return rhinoObject != null && cf.a(rhinoObject);
+            return rhinoObject != null && HostGlue.IsSectionCurve(rhinoObject);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Pritatia
                 IOn.object_type type = rhinoObject.ObjectType();
                 if (kind == "section")
                 {
-                    if (cf.a(rhinoObject))
+                    if (HostGlue.IsSectionCurve(rhinoObject))
                         continue;
                     if (type != IOn.object_type.brep_object && type != IOn.object_type.surface_object
                         && type != IOn.object_type.mesh_object)

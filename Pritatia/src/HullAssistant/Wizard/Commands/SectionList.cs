@@ -309,7 +309,7 @@ namespace Pritatia.HullAssistant.Wizard.Commands
                 attributes.SetColorSource(IOn.object_color_source.color_from_object);
             }
             // Drawn as the plug-in's section-curve objects, so they are found as sections.
-            MRhinoCurveObject curveObject = Pritatia.PlugIn.cf.b();
+            MRhinoCurveObject curveObject = Pritatia.PlugIn.HostGlue.CreateSectionCurveObject();
             curveObject.SetCurve(curve);
             curveObject.ModifyAttributes(attributes);
             return doc.AddObject(curveObject) ? curveObject : null;

@@ -7,36 +7,36 @@ using RMA.Rhino;
 namespace Pritatia.PlugIn
 {
     /// <summary>
-    /// The callback types of <see cref="cf"/> (callers name them cf.a and cf.b; cf's methods share
-    /// those names, so the types are declared here).
+    /// The callback types of <see cref="HostGlue"/> (callers name them HostGlue.BrepEditHandler and
+    /// HostGlue.GripSelectionHandler).
     /// </summary>
     public abstract class CallbackTypes
     {
         /// <summary>Called when a brep being edited changes (object, edited brep, finalize flag).</summary>
-        public delegate void a(IntPtr unmanaged_o, IntPtr unmanaged_brepForm, byte finalize);
+        public delegate void BrepEditHandler(IntPtr unmanaged_o, IntPtr unmanaged_brepForm, byte finalize);
 
         /// <summary>Called when the selected grips change (grip array, grip count, hovered grip).</summary>
-        public delegate void b(IntPtr selectedGripsPtr, int objectCount, IntPtr gripPtr);
+        public delegate void GripSelectionHandler(IntPtr selectedGripsPtr, int objectCount, IntPtr gripPtr);
     }
 
     /// <summary>
     /// The plug-in's glue to the host document: the section-curve object kind, the section display
     /// colours, the grip-selection and brep-edit callbacks and a few host queries.
     /// </summary>
-    public sealed class cf : CallbackTypes
+    public sealed class HostGlue : CallbackTypes
     {
-        private cf()
+        private HostGlue()
         {
         }
 
-        private static b gripSelectionChanged;
+        private static GripSelectionHandler gripSelectionChanged;
         private static IOnColor firstSectionColor;
         private static IOnColor secondSectionColor;
         private static IOnColor thirdSectionColor;
         private static int sectionPolylineType;
 
         /// <summary>The callback registered for grip selection changes, or null.</summary>
-        internal static b GripSelectionChanged
+        internal static GripSelectionHandler GripSelectionChanged
         {
             get { return gripSelectionChanged; }
         }
@@ -55,7 +55,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Sets the colours the section curves are drawn with and the polyline type.
         /// </summary>
-        public static void a(IOnColor first, IOnColor second, IOnColor third, int polylineType)
+        public static void SetSectionColors(IOnColor first, IOnColor second, IOnColor third, int polylineType)
         {
             firstSectionColor = first == null ? null : new OnColor(first);
             secondSectionColor = second == null ? null : new OnColor(second);
@@ -66,7 +66,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// True when the object is one of the plug-in's section curves.
         /// </summary>
-        public static bool a(IRhinoObject rhinoObject)
+        public static bool IsSectionCurve(IRhinoObject rhinoObject)
         {
             return rhinoObject is SectionCurveObject;
         }
@@ -74,7 +74,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// A new, empty section-curve object; the caller sets its curve and adds it to the document.
         /// </summary>
-        public static MRhinoCurveObject b()
+        public static MRhinoCurveObject CreateSectionCurveObject()
         {
             return new SectionCurveObject();
         }
@@ -82,7 +82,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Registers the grip-selection callback; null unregisters it.
         /// </summary>
-        public static void a(b callback)
+        public static void SetGripSelectionCallback(GripSelectionHandler callback)
         {
             gripSelectionChanged = callback;
         }
@@ -90,7 +90,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Copies a native array of <paramref name="count"/> pointers.
         /// </summary>
-        public static IntPtr[] a(IntPtr array, int count)
+        public static IntPtr[] CopyPointers(IntPtr array, int count)
         {
             if (array == IntPtr.Zero || count <= 0)
                 return new IntPtr[0];
@@ -103,7 +103,7 @@ namespace Pritatia.PlugIn
         /// Selects or unselects the object together with the objects grouped with it, and returns
         /// the ids of all of them (their tree nodes follow the same state).
         /// </summary>
-        public static OnArray<Guid> a(MRhinoObject rhinoObject, bool select)
+        public static OnArray<Guid> SelectWithGroupMembers(MRhinoObject rhinoObject, bool select)
         {
             OnArray<Guid> ids = new OnArray<Guid>();
             if (rhinoObject == null)
@@ -145,7 +145,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Major version of the host.
         /// </summary>
-        public static int c()
+        public static int HostMajorVersion()
         {
             return typeof(MRhinoApp).Assembly.GetName().Version.Major;
         }
