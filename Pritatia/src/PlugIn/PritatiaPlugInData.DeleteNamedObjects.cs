@@ -64,7 +64,7 @@ namespace Pritatia.PlugIn
       {
         // Each section's flag is cleared first, then set if any of its curves is in
         // curvature-graph analysis mode; a curve no longer in the document is skipped.
-        foreach (Section section in this.f_0.e())
+        foreach (Section section in this.DocumentSections.e())
         {
           section.a(false);
           foreach (Guid current in ((PlanarGeometry)section).h())

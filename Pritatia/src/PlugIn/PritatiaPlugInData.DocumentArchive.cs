@@ -68,12 +68,12 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Gets the currently displayed orca tree.  Not thread safe.
         /// </summary>
-        public OrcaTreeTabPages TreeTabPagesControl => orcaTreeTabPages_0;
+        public OrcaTreeTabPages TreeTabPagesControl => ShownTreeTabPages;
 
         /// <summary>
         /// Gets the currently displayed orca tree.  Not thread safe.
         /// </summary>
-        public OrcaTreeDockBar TreeDockbar => orcaTreeDockBar_0;
+        public OrcaTreeDockBar TreeDockbar => ShownTreeDockBar;
 
         #endregion
 
@@ -84,12 +84,12 @@ namespace Pritatia.PlugIn
         public bool ReadDocument(Rhino.RhinoDoc rhinoDoc_0, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options)
         {
             // Import, reference import and insert read into a fresh f and an empty list, so the
-            // open document's data in f_0 and ilist_0 is left untouched.
+            // open document's data in DocumentSections and pointsOfInterest is left untouched.
             if (options.ImportMode || options.ImportReferenceMode || options.InsertMode)
             {
-                return method_10(rhinoDoc_0, archive, options, FileReadModes.Import, new f(), new List<a0>());
+                return ReadDocumentChunk(rhinoDoc_0, archive, options, FileReadModes.Import, new f(), new List<a0>());
             }
-            return method_10(rhinoDoc_0, archive, options, FileReadModes.Open, f_0, ilist_0);
+            return ReadDocumentChunk(rhinoDoc_0, archive, options, FileReadModes.Open, DocumentSections, pointsOfInterest);
         }
 
         #region WRITE_DOCUMENT
@@ -110,31 +110,31 @@ namespace Pritatia.PlugIn
                 }
                 bool bSuccess = true;
                 // The chunk version is written before the anonymous chunk starts. The sections
-                // inside must keep this order, OrcaManager data, then f_0, then the ilist_0 count
+                // inside must keep this order, OrcaManager data, then DocumentSections, then the pointsOfInterest count
                 // and items, then the licence, because the reader takes them back in the same
                 // sequence.
-                archive.Write3dmChunkVersion(int_0, int_1);
+                archive.Write3dmChunkVersion(CurrentChunkMajorVersion, CurrentChunkMinorVersion);
                 bSuccess = archive.BeginWrite3dmChunk(RMA.OpenNURBS.TypeCodes.TC_ANONYMOUS_CHUNK, 0L);
                 if (bSuccess == true)
                 {
-                    // method_7 runs just before OrcaManager writes, so its work is done before any
+                    // RefreshFromManager runs just before OrcaManager writes, so its work is done before any
                     // section data goes into the archive.
-                    method_7();
+                    RefreshFromManager();
                     bSuccess = OrcaManager.b().a(rhinoDoc_0, archive, options);
                 }
                 if (bSuccess == true)
                 {
-                    bSuccess = f_0.a(rhinoDoc_0, archive, options);
+                    bSuccess = DocumentSections.a(rhinoDoc_0, archive, options);
                 }
                 if (bSuccess == true)
                 {
                     // The count is written before the items so the reader knows how many to read.
                     // The loop stops at the first failed item, so a failed write can leave fewer
                     // items than the count says.
-                    archive.WriteInt(ilist_0.Count);
-                    for (int i = 0; i < ilist_0.Count && bSuccess == true; i++)
+                    archive.WriteInt(pointsOfInterest.Count);
+                    for (int i = 0; i < pointsOfInterest.Count && bSuccess == true; i++)
                     {
-                        bSuccess = ilist_0[i].a4(rhinoDoc_0, archive, options);
+                        bSuccess = pointsOfInterest[i].a4(rhinoDoc_0, archive, options);
                     }
                 }
                 // Licence information is written only when a stability study exists, so the reader
@@ -188,25 +188,25 @@ namespace Pritatia.PlugIn
                 }
                 // Here the chunk is begun only if the version write succeeded, and the end is
                 // called only inside that branch.
-                bool bSuccess = archive.Write3dmChunkVersion(int_0, int_1);
+                bool bSuccess = archive.Write3dmChunkVersion(CurrentChunkMajorVersion, CurrentChunkMinorVersion);
                 if (bSuccess == true)
                 {
                     bSuccess = archive.BeginWrite3dmChunk(RMA.OpenNURBS.TypeCodes.TC_ANONYMOUS_CHUNK, 0);
                     if (bSuccess == true)
                     {
-                        method_7();
+                        RefreshFromManager();
                         bSuccess = OrcaManager.b().a(mrhinoDoc_0, archive, options);
                     }
                     if (bSuccess == true)
                     {
-                        bSuccess = f_0.a(mrhinoDoc_0, archive, options);
+                        bSuccess = DocumentSections.a(mrhinoDoc_0, archive, options);
                     }
                     if (bSuccess == true)
                     {
-                        bSuccess = archive.WriteInt(ilist_0.Count);
-                        for (int i = 0; i < ilist_0.Count && bSuccess == true; i++)
+                        bSuccess = archive.WriteInt(pointsOfInterest.Count);
+                        for (int i = 0; i < pointsOfInterest.Count && bSuccess == true; i++)
                         {
-                            bSuccess = ilist_0[i].a5(mrhinoDoc_0, archive, options);
+                            bSuccess = pointsOfInterest[i].a5(mrhinoDoc_0, archive, options);
                         }
                     }
                     if (StabilityStudy != null && bSuccess == true)
@@ -235,7 +235,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Registers the weight and cost components of the studies held in the referenced databases.
         /// </summary>
-        private void method_8(IList<FenleLio.Framework.IDatabase> databases)
+        private void RegisterReferencedWeightCostComponents(IList<FenleLio.Framework.IDatabase> databases)
         {
             if (databases == null)
                 return;

@@ -15,38 +15,38 @@ namespace Pritatia.PlugIn
     public partial class PritatiaPlugInData
     {
         /// <summary>Major version of the document chunk this build writes and can read.</summary>
-        private const int int_0 = 1;
+        private const int CurrentChunkMajorVersion = 1;
 
         /// <summary>Minor version of the document chunk this build writes and can read.</summary>
-        private const int int_1 = 1;
+        private const int CurrentChunkMinorVersion = 1;
 
-        private readonly IList<IPointOfInterest> ilist_0 = new List<IPointOfInterest>();
+        private readonly IList<IPointOfInterest> pointsOfInterest = new List<IPointOfInterest>();
 
         /// <summary>The section list written with the document.</summary>
-        private f f_0
+        private f DocumentSections
         {
             get { return sections; }
         }
 
         /// <summary>The simulation running now, stopped when the progress form is cancelled.</summary>
-        private Pritatia.Stability.IStabilitySimulation istabilitySimulation_0
+        private Pritatia.Stability.IStabilitySimulation RunningSimulation
         {
             get { return stabilitySimulation; }
             set { stabilitySimulation = value; }
         }
 
-        private FenleLio.ProductModel.Client.Winforms.ProgressForm progressForm_0
+        private FenleLio.ProductModel.Client.Winforms.ProgressForm SimulationProgressForm
         {
             get { return progressForm; }
             set { progressForm = value; }
         }
 
-        private OrcaTreeDockBar orcaTreeDockBar_0
+        private OrcaTreeDockBar ShownTreeDockBar
         {
             get { return treeDockBar; }
         }
 
-        private OrcaTreeTabPages orcaTreeTabPages_0
+        private OrcaTreeTabPages ShownTreeTabPages
         {
             get { return treeTabPages; }
         }
@@ -54,7 +54,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Reads the document chunk with the host's current SDK, adding the points read to items.
         /// </summary>
-        private bool method_10<T>(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, f documentData, IList<T> items)
+        private bool ReadDocumentChunk<T>(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, f documentData, IList<T> items)
             where T : class, IPointOfInterest
         {
             var read = new List<a0>();
@@ -67,7 +67,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Reads the document chunk with the host's older SDK.
         /// </summary>
-        private bool method_9(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, DocumentReadMode readMode, f documentData, IList<a0> items)
+        private bool ReadOnDocumentChunk(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, DocumentReadMode readMode, f documentData, IList<a0> items)
         {
             return ReadOnDocument(doc, archive, options, readMode, documentData, items);
         }
@@ -76,7 +76,7 @@ namespace Pritatia.PlugIn
         /// Brings the plug-in's state in line with the manager just read: the product model root,
         /// the real-time bars and the section visibility.
         /// </summary>
-        private void method_7()
+        private void RefreshFromManager()
         {
             UpdateFromManager();
         }
@@ -93,18 +93,18 @@ namespace Pritatia.PlugIn
         }
 
         /// <summary>
-        /// Registers the weight and cost components of the referenced databases (see method_8).
+        /// Registers the weight and cost components of the referenced databases.
         /// </summary>
         private void MergeImportedProperties(IList<FenleLio.Framework.IDatabase> databases)
         {
-            method_8(databases);
+            RegisterReferencedWeightCostComponents(databases);
         }
 
         /// <summary>
         /// Shows or hides the section curves of one object as the plug-in's visibility says;
         /// returns 1 when the object changed, else 0.
         /// </summary>
-        private int method_3(MRhinoDoc doc, MRhinoObject rhinoObject, Visible what)
+        private int ApplyVisibilityMode(MRhinoDoc doc, MRhinoObject rhinoObject, Visible what)
         {
             IOn.object_mode mode = IsVisible(what) ? IOn.object_mode.normal_object : IOn.object_mode.hidden_object;
             MRhinoObjectAttributes attributes = new MRhinoObjectAttributes(rhinoObject.Attributes());

@@ -103,7 +103,7 @@ namespace Pritatia.PlugIn
 
                 // Data written by a newer format, for example 3.0 read by a reader at 2.5, is
                 // flagged, and the main chunk is then not opened.
-                if (majorVersion > int_0 || (majorVersion == int_0 && minorVersion > int_1))
+                if (majorVersion > CurrentChunkMajorVersion || (majorVersion == CurrentChunkMajorVersion && minorVersion > CurrentChunkMinorVersion))
                 {
                     MessageBox.Show("The MisaDex data in the file being opened\nwas saved with a newer version of MisaDex.\nDefault values will be used for all MisaDex data.", "Error Reading MisaDex Data", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     ok = false;
@@ -129,8 +129,8 @@ namespace Pritatia.PlugIn
                     if (ok)
                     {
                         if (readMode == DocumentReadMode.Import)
-                            method_8(OrcaManager.b().Databases);
-                        method_7();
+                            RegisterReferencedWeightCostComponents(OrcaManager.b().Databases);
+                        RefreshFromManager();
                     }
                     else if (readMode == DocumentReadMode.Open)
                     {
@@ -172,7 +172,7 @@ namespace Pritatia.PlugIn
                 // Only for the primary data holder, and only when it reports a positive count.
                 // Each live curve referenced by a section is swapped for a fresh object carrying a
                 // copy of its geometry, keeping the same id.
-                if (documentData == f_0 && f_0.a() > 0)
+                if (documentData == DocumentSections && DocumentSections.a() > 0)
                 {
                     ObjectEnumeratorSettings curveSettings = new ObjectEnumeratorSettings();
                     curveSettings.ActiveObjects = true;
@@ -183,7 +183,7 @@ namespace Pritatia.PlugIn
                         if (curveObject == null)
                             continue;
 
-                        foreach (Section section in f_0.e())
+                        foreach (Section section in DocumentSections.e())
                         {
                             if (section.h().Contains(curveObject.Attributes.ObjectId))
                             {

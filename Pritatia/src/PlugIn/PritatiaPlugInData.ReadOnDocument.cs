@@ -49,10 +49,10 @@ namespace Pritatia.PlugIn
 
                 if (success)
                 {
-                    // A chunk version above int_0.int_1 cannot be parsed; the user is warned and
+                    // A chunk version above the current one cannot be parsed; the user is warned and
                     // success goes false so no further reads happen.
-                    if (chunkMajorVersion > int_0 ||
-                        (chunkMajorVersion == int_0 && chunkMinorVersion > int_1))
+                    if (chunkMajorVersion > CurrentChunkMajorVersion ||
+                        (chunkMajorVersion == CurrentChunkMajorVersion && chunkMinorVersion > CurrentChunkMinorVersion))
                     {
                         MessageBox.Show("The MisaDex data in the file being opened\n" +
                             "was saved with a newer version of MisaDex.\n" +
@@ -154,9 +154,9 @@ namespace Pritatia.PlugIn
                     }
                 }
 
-                // Only when doc is f_0 and has sections: each undeleted active curve referenced by
+                // Only when doc is DocumentSections and has sections: each undeleted active curve referenced by
                 // a section is replaced with a fresh curve object holding a copy of its geometry.
-                if (ReferenceEquals(doc, f_0) && f_0.SectionCount() > 0)
+                if (ReferenceEquals(doc, DocumentSections) && DocumentSections.SectionCount() > 0)
                 {
                     MRhinoObjectIterator objectIterator = new MRhinoObjectIterator(
                         IRhinoObjectIterator.object_state.undeleted_objects,
@@ -174,7 +174,7 @@ namespace Pritatia.PlugIn
 
                             if (curveObject != null)
                             {
-                                foreach (Section section in f_0.Sections())
+                                foreach (Section section in DocumentSections.Sections())
                                 {
                                     if (section.GeometryReferences().Contains(curveObject.Attributes().m_uuid))
                                     {

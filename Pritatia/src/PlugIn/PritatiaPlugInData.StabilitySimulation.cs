@@ -8,7 +8,7 @@ namespace Pritatia.PlugIn
 
         public System.Collections.Generic.IList<IPointOfInterest> PointsOfInterest
         {
-            get => ilist_0;
+            get => pointsOfInterest;
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace Pritatia.PlugIn
         )
         {
             // Kept so the progress form's cancel handler can stop the simulation that is running.
-            istabilitySimulation_0 = stabilitySimulation;
+            RunningSimulation = stabilitySimulation;
 
             if (stabilitySimulation != null && stabilitySimulation.Analysis != null)
             {
@@ -261,12 +261,12 @@ namespace Pritatia.PlugIn
                     {
                         System.Windows.Forms.Application.UseWaitCursor = true;
 
-                        progressForm_0 = new FenleLio.ProductModel.Client.Winforms.ProgressForm();
-                        progressForm_0.Text = "Progress";
+                        SimulationProgressForm = new FenleLio.ProductModel.Client.Winforms.ProgressForm();
+                        SimulationProgressForm.Text = "Progress";
 
-                        progressForm_0.CancelClicked += new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);
-                        progressForm_0.Show(RMA.Rhino.RhUtil.RhinoApp().MainWnd());
-                        progressForm_0.Update();
+                        SimulationProgressForm.CancelClicked += new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);
+                        SimulationProgressForm.Show(RMA.Rhino.RhUtil.RhinoApp().MainWnd());
+                        SimulationProgressForm.Update();
                     }
 
                     // Blocks until the simulation ends or Stop is called through the cancel
@@ -291,14 +291,14 @@ namespace Pritatia.PlugIn
                     stabilitySimulation.ProgressChanged -=
                         new System.ComponentModel.ProgressChangedEventHandler(simulation_ProgressChanged);
 
-                    // The form is closed only if still visible; progressForm_0 is not cleared, so
+                    // The form is closed only if still visible; SimulationProgressForm is not cleared, so
                     // a later non-interactive run still sees the old instance here.
-                    if (progressForm_0 != null)
+                    if (SimulationProgressForm != null)
                     {
-                        if (progressForm_0.Visible)
+                        if (SimulationProgressForm.Visible)
                         {
-                            progressForm_0.CancelClicked -= new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);
-                            progressForm_0.Close();
+                            SimulationProgressForm.CancelClicked -= new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);
+                            SimulationProgressForm.Close();
                         }
                     }
                 }
@@ -309,8 +309,8 @@ namespace Pritatia.PlugIn
 
         private void progressForm_CancelClicked(object sender, System.EventArgs e)
         {
-            if (istabilitySimulation_0 != null)
-                istabilitySimulation_0.Stop();
+            if (RunningSimulation != null)
+                RunningSimulation.Stop();
         }
 
         /// <summary>
@@ -319,10 +319,10 @@ namespace Pritatia.PlugIn
         /// </summary>
         private void simulation_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
         {
-            if (progressForm_0 != null)
-                if (progressForm_0.Visible)
+            if (SimulationProgressForm != null)
+                if (SimulationProgressForm.Visible)
                 {
-                    progressForm_0.ProgressPercentage = e.ProgressPercentage;
+                    SimulationProgressForm.ProgressPercentage = e.ProgressPercentage;
                 }
         }
 

@@ -495,7 +495,7 @@ namespace Pritatia.PlugIn
         {
             // The active document is used, with default read options, and the a0 output list is
             // discarded.
-            return method_9(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), DocumentReadMode.No, sectionList, new System.Collections.Generic.List<a0>());
+            return ReadOnDocumentChunk(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), DocumentReadMode.No, sectionList, new System.Collections.Generic.List<a0>());
         }
 
         /// <summary>
@@ -575,7 +575,7 @@ namespace Pritatia.PlugIn
                 // Only the plug-in's section curves are updated.
                 if (!HostGlue.IsSectionCurve(current))
                     continue;
-                count += this.method_3(doc, current, Visible.Section);
+                count += this.ApplyVisibilityMode(doc, current, Visible.Section);
             }
 
             // Redraws only when at least one object reported a change.
