@@ -38,9 +38,9 @@ namespace Pritatia.Commands
 		/// Help opens the Misadex.chm in the Help folder beside the plug-in assembly, so this always
 		/// returns true.
 		/// </summary>
-		public override bool ContextHelpURL(ref string string_0)
+		public override bool ContextHelpURL(ref string url)
 		{
-			string_0 = string.Format(
+			url = string.Format(
 				CultureInfo.InvariantCulture,
 				"mk:@MSITStore:{0}/Help/Misadex.chm::/orca_welcome.htm",
 				Path.GetDirectoryName(PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location)

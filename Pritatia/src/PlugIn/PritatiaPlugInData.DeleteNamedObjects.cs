@@ -67,9 +67,9 @@ namespace Pritatia.PlugIn
         foreach (Section section in this.DocumentSections.e())
         {
           section.a(false);
-          foreach (Guid current in ((PlanarGeometry)section).h())
+          foreach (Guid curveId in ((PlanarGeometry)section).h())
           {
-            RMA.Rhino.MRhinoObject mrhinoObject = rhinoDoc.LookupObject(current);
+            RMA.Rhino.MRhinoObject mrhinoObject = rhinoDoc.LookupObject(curveId);
             if (mrhinoObject != null && mrhinoObject.InAnalysisMode(RMA.Rhino.MRhinoVisualAnalysisMode.RhinoCurvatureGraphAnalysisModeID))
               section.a(true);
           }
@@ -78,14 +78,14 @@ namespace Pritatia.PlugIn
 
       // Candidate layers are collected before any deletion, since a layer is only known to have
       // held tagged objects while those objects still exist.
-      RMA.Rhino.MRhinoLayerTable mrhinoLayerTable_ = rhinoDoc.m_layer_table;
-      Wintellect.PowerCollections.Set<int> set = new Wintellect.PowerCollections.Set<int>();
-      int layerCnt = mrhinoLayerTable_.LayerCount();
+      RMA.Rhino.MRhinoLayerTable layerTable = rhinoDoc.m_layer_table;
+      Wintellect.PowerCollections.Set<int> candidateLayers = new Wintellect.PowerCollections.Set<int>();
+      int layerCnt = layerTable.LayerCount();
       for (int i = 0; i < layerCnt; i++)
       {
-        RMA.Rhino.IRhinoLayer rhinoLayer = mrhinoLayerTable_[i];
+        RMA.Rhino.IRhinoLayer rhinoLayer = layerTable[i];
         RMA.Rhino.MRhinoObject[] objects = null;
-        rhinoDocLookup(rhinoDoc, rhinoLayer, ref objects);
+        LookupLayerObjects(rhinoDoc, rhinoLayer, ref objects);
 
         if (pluginObj == "section")
         {
@@ -95,7 +95,7 @@ namespace Pritatia.PlugIn
             RMA.Rhino.MRhinoObject layerObject = objects[j];
             if (layerObject != null && HostGlue.IsSectionCurve((RMA.Rhino.IRhinoObject)layerObject))
             {
-              set.Add(i);
+              candidateLayers.Add(i);
               found = true;
               break;
             }
@@ -107,19 +107,19 @@ namespace Pritatia.PlugIn
           {
             RMA.Rhino.IRhinoLayer parentLayer = rhinoLayer.ParentLayer(false);
             if (parentLayer != null && ((RMA.OpenNURBS.IOnLayer)parentLayer).m_name == "MisaDex Sections")
-              set.Add(i);
+              candidateLayers.Add(i);
           }
         }
         else
         {
-          // Only the presence of the key is tested; the value read into b is discarded.
-          string b = "";
+          // Only the presence of the key is tested; the value read into userValue is discarded.
+          string userValue = "";
           for (int j = 0; j < objects.Length; j++)
           {
             RMA.Rhino.MRhinoObject layerObject = objects[j];
-            if (layerObject != null && ((RMA.OpenNURBS.IOnObject)layerObject.Attributes()).GetUserString(pluginObj, ref b))
+            if (layerObject != null && ((RMA.OpenNURBS.IOnObject)layerObject.Attributes()).GetUserString(pluginObj, ref userValue))
             {
-              set.Add(i);
+              candidateLayers.Add(i);
               break;
             }
           }
@@ -128,107 +128,107 @@ namespace Pritatia.PlugIn
 
       int lockedFlag = 1;
       int hiddenFlag = 2;
-      List<RMA.Rhino.MRhinoObject> list = GetObjectWithUserString(pluginObj);
-      IDictionary<RMA.Rhino.IRhinoLayer, int> dictionary = new Dictionary<RMA.Rhino.IRhinoLayer, int>();
-      int num = 0;
-      int num2 = 0;
+      List<RMA.Rhino.MRhinoObject> taggedObjects = GetObjectWithUserString(pluginObj);
+      IDictionary<RMA.Rhino.IRhinoLayer, int> blockedLayers = new Dictionary<RMA.Rhino.IRhinoLayer, int>();
+      int lockedObjectCount = 0;
+      int hiddenObjectCount = 0;
 
-      foreach (RMA.Rhino.MRhinoObject current in list)
+      foreach (RMA.Rhino.MRhinoObject taggedObject in taggedObjects)
       {
-        RMA.Rhino.IRhinoLayer rhinoLayer = current.ObjectLayer();
+        RMA.Rhino.IRhinoLayer rhinoLayer = taggedObject.ObjectLayer();
         // Walks up through every ancestor layer, since a locked or hidden parent also blocks
         // deleting the objects beneath it.
         while (rhinoLayer != null)
         {
-          int num3 = 0;
+          int layerFlags = 0;
           if (((RMA.OpenNURBS.IOnLayer)rhinoLayer).IsLocked())
           {
-            num3 |= lockedFlag;
+            layerFlags |= lockedFlag;
           }
           if (!((RMA.OpenNURBS.IOnLayer)rhinoLayer).IsVisible())
           {
-            num3 |= hiddenFlag;
+            layerFlags |= hiddenFlag;
           }
-          if (num3 > 0)
+          if (layerFlags > 0)
           {
-            int current2;
-            if (dictionary.TryGetValue(rhinoLayer, out current2))
+            int storedFlags;
+            if (blockedLayers.TryGetValue(rhinoLayer, out storedFlags))
             {
               // The flags are merged only when none of the new bits are already set; if the stored
-              // value shares a bit with num3, the new bits are not added.
-              if ((current2 & num3) == 0)
+              // value shares a bit with layerFlags, the new bits are not added.
+              if ((storedFlags & layerFlags) == 0)
               {
-                dictionary.Remove(rhinoLayer);
-                dictionary.Add(rhinoLayer, current2 | num3);
+                blockedLayers.Remove(rhinoLayer);
+                blockedLayers.Add(rhinoLayer, storedFlags | layerFlags);
               }
             }
             else
             {
-              dictionary.Add(rhinoLayer, num3);
+              blockedLayers.Add(rhinoLayer, layerFlags);
             }
           }
           rhinoLayer = rhinoLayer.ParentLayer(false);
         }
-        if (((RMA.OpenNURBS.IOn3dmObjectAttributes)current.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.locked_object)
+        if (((RMA.OpenNURBS.IOn3dmObjectAttributes)taggedObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.locked_object)
         {
-          num++;
+          lockedObjectCount++;
         }
-        if (((RMA.OpenNURBS.IOn3dmObjectAttributes)current.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
+        if (((RMA.OpenNURBS.IOn3dmObjectAttributes)taggedObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
         {
-          num2++;
+          hiddenObjectCount++;
         }
       }
 
       // The prompt appears only when something is locked or hidden; otherwise the plain deletion
       // below runs without asking.
-      bool hasLockedOrHidden = dictionary.Count > 0 || num > 0 || num2 > 0;
+      bool hasLockedOrHidden = blockedLayers.Count > 0 || lockedObjectCount > 0 || hiddenObjectCount > 0;
       if (hasLockedOrHidden && (bSilent || System.Windows.Forms.MessageBox.Show("Would you like to delete locked and hidden sections?", "Locked/Hidden Deletion", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes))
       {
         // unlock and show the layers holding the objects
-        foreach (KeyValuePair<RMA.Rhino.IRhinoLayer, int> pair in dictionary)
+        foreach (KeyValuePair<RMA.Rhino.IRhinoLayer, int> pair in blockedLayers)
         {
           RMA.Rhino.IRhinoLayer rhinoLayer = pair.Key;
-          RMA.OpenNURBS.OnLayer onLayer_ = new RMA.OpenNURBS.OnLayer((RMA.OpenNURBS.IOnLayer)rhinoLayer);
+          RMA.OpenNURBS.OnLayer layerCopy = new RMA.OpenNURBS.OnLayer((RMA.OpenNURBS.IOnLayer)rhinoLayer);
           if ((pair.Value & lockedFlag) != 0)
-            onLayer_.SetLocked(false);
+            layerCopy.SetLocked(false);
           if ((pair.Value & hiddenFlag) != 0)
-            onLayer_.SetVisible(true);
+            layerCopy.SetVisible(true);
           // The layer is modified through a copy written back by index, and the original state is
           // kept in the dictionary value for the restore pass.
-          mrhinoLayerTable_.ModifyLayer((RMA.OpenNURBS.IOnLayer)onLayer_, ((RMA.OpenNURBS.IOnLayer)rhinoLayer).m_layer_index, true);
+          layerTable.ModifyLayer((RMA.OpenNURBS.IOnLayer)layerCopy, ((RMA.OpenNURBS.IOnLayer)rhinoLayer).m_layer_index, true);
         }
 
-        foreach (RMA.Rhino.MRhinoObject mrhinoObject_ in list)
+        foreach (RMA.Rhino.MRhinoObject taggedObject in taggedObjects)
         {
-          RMA.Rhino.MRhinoObjRef mrhinoObjRef = new RMA.Rhino.MRhinoObjRef((RMA.Rhino.IRhinoObject)mrhinoObject_);
+          RMA.Rhino.MRhinoObjRef mrhinoObjRef = new RMA.Rhino.MRhinoObjRef((RMA.Rhino.IRhinoObject)taggedObject);
           // An object is unlocked or shown before DeleteObject so the deletion is not blocked by
           // its locked or hidden mode.
-          if (((RMA.OpenNURBS.IOn3dmObjectAttributes)mrhinoObject_.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.locked_object)
+          if (((RMA.OpenNURBS.IOn3dmObjectAttributes)taggedObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.locked_object)
             rhinoDoc.UnlockObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef);
-          if (((RMA.OpenNURBS.IOn3dmObjectAttributes)mrhinoObject_.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
+          if (((RMA.OpenNURBS.IOn3dmObjectAttributes)taggedObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
             rhinoDoc.ShowObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef);
           rhinoDoc.DeleteObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef);
         }
 
         // restore the original layer states
-        foreach (KeyValuePair<RMA.Rhino.IRhinoLayer, int> pair in dictionary)
+        foreach (KeyValuePair<RMA.Rhino.IRhinoLayer, int> pair in blockedLayers)
         {
           RMA.Rhino.IRhinoLayer rhinoLayer = pair.Key;
-          RMA.OpenNURBS.OnLayer onLayer_ = new RMA.OpenNURBS.OnLayer((RMA.OpenNURBS.IOnLayer)rhinoLayer);
+          RMA.OpenNURBS.OnLayer layerCopy = new RMA.OpenNURBS.OnLayer((RMA.OpenNURBS.IOnLayer)rhinoLayer);
           if ((pair.Value & lockedFlag) != 0)
-            onLayer_.SetLocked(true);
+            layerCopy.SetLocked(true);
           if ((pair.Value & hiddenFlag) != 0)
-            onLayer_.SetVisible(false);
-          mrhinoLayerTable_.ModifyLayer((RMA.OpenNURBS.IOnLayer)onLayer_, ((RMA.OpenNURBS.IOnLayer)rhinoLayer).m_layer_index, true);
+            layerCopy.SetVisible(false);
+          layerTable.ModifyLayer((RMA.OpenNURBS.IOnLayer)layerCopy, ((RMA.OpenNURBS.IOnLayer)rhinoLayer).m_layer_index, true);
         }
       }
       else
       {
         // Reached when nothing is locked or hidden, or when the user answers No; locked or hidden
         // objects then go through DeleteObject without being revealed.
-        foreach (RMA.Rhino.MRhinoObject current in list)
+        foreach (RMA.Rhino.MRhinoObject taggedObject in taggedObjects)
         {
-          RMA.Rhino.MRhinoObjRef mrhinoObjRef2 = new RMA.Rhino.MRhinoObjRef((RMA.Rhino.IRhinoObject)current);
+          RMA.Rhino.MRhinoObjRef mrhinoObjRef2 = new RMA.Rhino.MRhinoObjRef((RMA.Rhino.IRhinoObject)taggedObject);
           rhinoDoc.DeleteObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef2);
         }
       }
@@ -236,24 +236,24 @@ namespace Pritatia.PlugIn
       // Candidate layers are deleted only if the lookup now finds no objects on them.
       if (bDeleteEmptyLayer)
       {
-        foreach (int current6 in set)
+        foreach (int layerIndex in candidateLayers)
         {
-          RMA.Rhino.IRhinoLayer rhinoLayer = mrhinoLayerTable_[current6];
+          RMA.Rhino.IRhinoLayer rhinoLayer = layerTable[layerIndex];
           RMA.Rhino.MRhinoObject[] objects = null;
           if (rhinoDoc.LookupObject(rhinoLayer, ref objects) == 0)
           {
-            mrhinoLayerTable_.DeleteLayer(current6, true);
+            layerTable.DeleteLayer(layerIndex, true);
           }
         }
       }
 
       // Redraws only when at least one tagged object was found.
-      if (list.Count <= 0)
+      if (taggedObjects.Count <= 0)
         return;
       rhinoDoc.Redraw();
     }
 
-    private static int rhinoDocLookup(RMA.Rhino.MRhinoDoc rhinoDoc, RMA.Rhino.IRhinoLayer rhinoLayer, ref RMA.Rhino.MRhinoObject[] objects)
+    private static int LookupLayerObjects(RMA.Rhino.MRhinoDoc rhinoDoc, RMA.Rhino.IRhinoLayer rhinoLayer, ref RMA.Rhino.MRhinoObject[] objects)
     {
       return rhinoDoc.LookupObject(rhinoLayer, ref objects);
     }

@@ -81,15 +81,15 @@ namespace Pritatia.PlugIn
         /// This function reads the misadex chunk
         /// </summary>
         /// <returns></returns>
-        public bool ReadDocument(Rhino.RhinoDoc rhinoDoc_0, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options)
+        public bool ReadDocument(Rhino.RhinoDoc rhinoDoc, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options)
         {
             // Import, reference import and insert read into a fresh f and an empty list, so the
             // open document's data in DocumentSections and pointsOfInterest is left untouched.
             if (options.ImportMode || options.ImportReferenceMode || options.InsertMode)
             {
-                return ReadDocumentChunk(rhinoDoc_0, archive, options, FileReadModes.Import, new f(), new List<a0>());
+                return ReadDocumentChunk(rhinoDoc, archive, options, FileReadModes.Import, new f(), new List<a0>());
             }
-            return ReadDocumentChunk(rhinoDoc_0, archive, options, FileReadModes.Open, DocumentSections, pointsOfInterest);
+            return ReadDocumentChunk(rhinoDoc, archive, options, FileReadModes.Open, DocumentSections, pointsOfInterest);
         }
 
         #region WRITE_DOCUMENT
@@ -97,7 +97,7 @@ namespace Pritatia.PlugIn
         /// This function writes the misadex chunk
         /// </summary>
         /// <returns></returns>
-        public bool WriteDocument(Rhino.RhinoDoc rhinoDoc_0, Rhino.FileIO.BinaryArchiveWriter archive, Rhino.FileIO.FileWriteOptions options)
+        public bool WriteDocument(Rhino.RhinoDoc rhinoDoc, Rhino.FileIO.BinaryArchiveWriter archive, Rhino.FileIO.FileWriteOptions options)
         {
             bool result;
             try
@@ -120,11 +120,11 @@ namespace Pritatia.PlugIn
                     // RefreshFromManager runs just before OrcaManager writes, so its work is done before any
                     // section data goes into the archive.
                     RefreshFromManager();
-                    bSuccess = OrcaManager.b().a(rhinoDoc_0, archive, options);
+                    bSuccess = OrcaManager.b().a(rhinoDoc, archive, options);
                 }
                 if (bSuccess == true)
                 {
-                    bSuccess = DocumentSections.a(rhinoDoc_0, archive, options);
+                    bSuccess = DocumentSections.a(rhinoDoc, archive, options);
                 }
                 if (bSuccess == true)
                 {
@@ -134,7 +134,7 @@ namespace Pritatia.PlugIn
                     archive.WriteInt(pointsOfInterest.Count);
                     for (int i = 0; i < pointsOfInterest.Count && bSuccess == true; i++)
                     {
-                        bSuccess = pointsOfInterest[i].a4(rhinoDoc_0, archive, options);
+                        bSuccess = pointsOfInterest[i].a4(rhinoDoc, archive, options);
                     }
                 }
                 // Licence information is written only when a stability study exists, so the reader
@@ -167,7 +167,7 @@ namespace Pritatia.PlugIn
         /// This function writes the misadex chunk
         /// </summary>
         /// <returns></returns>
-        public bool WriteDocument(RMA.Rhino.MRhinoDoc mrhinoDoc_0, RMA.OpenNURBS.OnBinaryArchive archive, RMA.Rhino.IRhinoFileWriteOptions options)
+        public bool WriteDocument(RMA.Rhino.MRhinoDoc rhinoDoc, RMA.OpenNURBS.OnBinaryArchive archive, RMA.Rhino.IRhinoFileWriteOptions options)
         {
             bool result;
             try
@@ -195,18 +195,18 @@ namespace Pritatia.PlugIn
                     if (bSuccess == true)
                     {
                         RefreshFromManager();
-                        bSuccess = OrcaManager.b().a(mrhinoDoc_0, archive, options);
+                        bSuccess = OrcaManager.b().a(rhinoDoc, archive, options);
                     }
                     if (bSuccess == true)
                     {
-                        bSuccess = DocumentSections.a(mrhinoDoc_0, archive, options);
+                        bSuccess = DocumentSections.a(rhinoDoc, archive, options);
                     }
                     if (bSuccess == true)
                     {
                         bSuccess = archive.WriteInt(pointsOfInterest.Count);
                         for (int i = 0; i < pointsOfInterest.Count && bSuccess == true; i++)
                         {
-                            bSuccess = pointsOfInterest[i].a5(mrhinoDoc_0, archive, options);
+                            bSuccess = pointsOfInterest[i].a5(rhinoDoc, archive, options);
                         }
                     }
                     if (StabilityStudy != null && bSuccess == true)

@@ -544,9 +544,9 @@ namespace Pritatia.PlugIn
         /// Adds (uses OR) field of setting. Immediately redraws all objects
         /// being adjusted.
         /// </summary>
-        public void AddVisibility(Visible visible_1)
+        public void AddVisibility(Visible visible)
         {
-            visibility = visibility | visible_1;
+            visibility = visibility | visible;
             // Redraws even when the bits were already set.
             this.RedrawVisibility(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc());
         }
@@ -555,13 +555,13 @@ namespace Pritatia.PlugIn
         /// Removes given field from Visibility field. Immediately redraws all objects
         /// being adjusted.
         /// </summary>
-        public void RemoveVisibility(Visible visible_1)
+        public void RemoveVisibility(Visible visible)
         {
             // Removal is skipped unless at least one bit is already set. XOR then toggles every
-            // bit in visible_1, so a value only partly set turns its unset bits on.
-            if ((visibility & visible_1) == 0)
+            // bit in visible, so a value only partly set turns its unset bits on.
+            if ((visibility & visible) == 0)
                 return;
-            visibility = visibility ^ visible_1;
+            visibility = visibility ^ visible;
             this.RedrawVisibility(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc());
         }
 
