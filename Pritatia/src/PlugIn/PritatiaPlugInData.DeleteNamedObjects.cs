@@ -22,13 +22,13 @@ namespace Pritatia.PlugIn
       int result;
       if (this.IsVisible(visible))
       {
-        if (((RMA.OpenNURBS.IOn3dmObjectAttributes)rhinoObject.Attributes()).Mode() != RMA.OpenNURBS.IOn.object_mode.hidden_object)
+        if (rhinoObject.Attributes().Mode() != RMA.OpenNURBS.IOn.object_mode.hidden_object)
         {
           result = 0;
           return result;
         }
-        RMA.Rhino.MRhinoObjRef mrhinoObjRef = new RMA.Rhino.MRhinoObjRef((RMA.Rhino.IRhinoObject)rhinoObject);
-        if (!rhinoDoc.ShowObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef))
+        RMA.Rhino.MRhinoObjRef mrhinoObjRef = new RMA.Rhino.MRhinoObjRef(rhinoObject);
+        if (!rhinoDoc.ShowObject(mrhinoObjRef))
         {
           result = 0;
           return result;
@@ -37,13 +37,13 @@ namespace Pritatia.PlugIn
       }
       else
       {
-        if (((RMA.OpenNURBS.IOn3dmObjectAttributes)rhinoObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
+        if (rhinoObject.Attributes().Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
         {
           result = 0;
           return result;
         }
-        RMA.Rhino.MRhinoObjRef mrhinoObjRef2 = new RMA.Rhino.MRhinoObjRef((RMA.Rhino.IRhinoObject)rhinoObject);
-        if (!rhinoDoc.HideObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef2))
+        RMA.Rhino.MRhinoObjRef mrhinoObjRef2 = new RMA.Rhino.MRhinoObjRef(rhinoObject);
+        if (!rhinoDoc.HideObject(mrhinoObjRef2))
         {
           result = 0;
           return result;
@@ -67,7 +67,7 @@ namespace Pritatia.PlugIn
         foreach (Section section in this.DocumentSections.e())
         {
           section.a(false);
-          foreach (Guid curveId in ((PlanarGeometry)section).h())
+          foreach (Guid curveId in section.h())
           {
             RMA.Rhino.MRhinoObject mrhinoObject = rhinoDoc.LookupObject(curveId);
             if (mrhinoObject != null && mrhinoObject.InAnalysisMode(RMA.Rhino.MRhinoVisualAnalysisMode.RhinoCurvatureGraphAnalysisModeID))
@@ -93,7 +93,7 @@ namespace Pritatia.PlugIn
           for (int j = 0; j < objects.Length; j++)
           {
             RMA.Rhino.MRhinoObject layerObject = objects[j];
-            if (layerObject != null && HostGlue.IsSectionCurve((RMA.Rhino.IRhinoObject)layerObject))
+            if (layerObject != null && HostGlue.IsSectionCurve(layerObject))
             {
               candidateLayers.Add(i);
               found = true;
@@ -106,7 +106,7 @@ namespace Pritatia.PlugIn
           if (!found && bDeleteEmptyLayer)
           {
             RMA.Rhino.IRhinoLayer parentLayer = rhinoLayer.ParentLayer(false);
-            if (parentLayer != null && ((RMA.OpenNURBS.IOnLayer)parentLayer).m_name == "MisaDex Sections")
+            if (parentLayer != null && parentLayer.m_name == "MisaDex Sections")
               candidateLayers.Add(i);
           }
         }
@@ -141,11 +141,11 @@ namespace Pritatia.PlugIn
         while (rhinoLayer != null)
         {
           int layerFlags = 0;
-          if (((RMA.OpenNURBS.IOnLayer)rhinoLayer).IsLocked())
+          if (rhinoLayer.IsLocked())
           {
             layerFlags |= lockedFlag;
           }
-          if (!((RMA.OpenNURBS.IOnLayer)rhinoLayer).IsVisible())
+          if (!rhinoLayer.IsVisible())
           {
             layerFlags |= hiddenFlag;
           }
@@ -169,11 +169,11 @@ namespace Pritatia.PlugIn
           }
           rhinoLayer = rhinoLayer.ParentLayer(false);
         }
-        if (((RMA.OpenNURBS.IOn3dmObjectAttributes)taggedObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.locked_object)
+        if (taggedObject.Attributes().Mode() == RMA.OpenNURBS.IOn.object_mode.locked_object)
         {
           lockedObjectCount++;
         }
-        if (((RMA.OpenNURBS.IOn3dmObjectAttributes)taggedObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
+        if (taggedObject.Attributes().Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
         {
           hiddenObjectCount++;
         }
@@ -188,38 +188,38 @@ namespace Pritatia.PlugIn
         foreach (KeyValuePair<RMA.Rhino.IRhinoLayer, int> pair in blockedLayers)
         {
           RMA.Rhino.IRhinoLayer rhinoLayer = pair.Key;
-          RMA.OpenNURBS.OnLayer layerCopy = new RMA.OpenNURBS.OnLayer((RMA.OpenNURBS.IOnLayer)rhinoLayer);
+          RMA.OpenNURBS.OnLayer layerCopy = new RMA.OpenNURBS.OnLayer(rhinoLayer);
           if ((pair.Value & lockedFlag) != 0)
             layerCopy.SetLocked(false);
           if ((pair.Value & hiddenFlag) != 0)
             layerCopy.SetVisible(true);
           // The layer is modified through a copy written back by index, and the original state is
           // kept in the dictionary value for the restore pass.
-          layerTable.ModifyLayer((RMA.OpenNURBS.IOnLayer)layerCopy, ((RMA.OpenNURBS.IOnLayer)rhinoLayer).m_layer_index, true);
+          layerTable.ModifyLayer(layerCopy, rhinoLayer.m_layer_index, true);
         }
 
         foreach (RMA.Rhino.MRhinoObject taggedObject in taggedObjects)
         {
-          RMA.Rhino.MRhinoObjRef mrhinoObjRef = new RMA.Rhino.MRhinoObjRef((RMA.Rhino.IRhinoObject)taggedObject);
+          RMA.Rhino.MRhinoObjRef mrhinoObjRef = new RMA.Rhino.MRhinoObjRef(taggedObject);
           // An object is unlocked or shown before DeleteObject so the deletion is not blocked by
           // its locked or hidden mode.
-          if (((RMA.OpenNURBS.IOn3dmObjectAttributes)taggedObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.locked_object)
-            rhinoDoc.UnlockObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef);
-          if (((RMA.OpenNURBS.IOn3dmObjectAttributes)taggedObject.Attributes()).Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
-            rhinoDoc.ShowObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef);
-          rhinoDoc.DeleteObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef);
+          if (taggedObject.Attributes().Mode() == RMA.OpenNURBS.IOn.object_mode.locked_object)
+            rhinoDoc.UnlockObject(mrhinoObjRef);
+          if (taggedObject.Attributes().Mode() == RMA.OpenNURBS.IOn.object_mode.hidden_object)
+            rhinoDoc.ShowObject(mrhinoObjRef);
+          rhinoDoc.DeleteObject(mrhinoObjRef);
         }
 
         // restore the original layer states
         foreach (KeyValuePair<RMA.Rhino.IRhinoLayer, int> pair in blockedLayers)
         {
           RMA.Rhino.IRhinoLayer rhinoLayer = pair.Key;
-          RMA.OpenNURBS.OnLayer layerCopy = new RMA.OpenNURBS.OnLayer((RMA.OpenNURBS.IOnLayer)rhinoLayer);
+          RMA.OpenNURBS.OnLayer layerCopy = new RMA.OpenNURBS.OnLayer(rhinoLayer);
           if ((pair.Value & lockedFlag) != 0)
             layerCopy.SetLocked(true);
           if ((pair.Value & hiddenFlag) != 0)
             layerCopy.SetVisible(false);
-          layerTable.ModifyLayer((RMA.OpenNURBS.IOnLayer)layerCopy, ((RMA.OpenNURBS.IOnLayer)rhinoLayer).m_layer_index, true);
+          layerTable.ModifyLayer(layerCopy, rhinoLayer.m_layer_index, true);
         }
       }
       else
@@ -228,8 +228,8 @@ namespace Pritatia.PlugIn
         // objects then go through DeleteObject without being revealed.
         foreach (RMA.Rhino.MRhinoObject taggedObject in taggedObjects)
         {
-          RMA.Rhino.MRhinoObjRef mrhinoObjRef2 = new RMA.Rhino.MRhinoObjRef((RMA.Rhino.IRhinoObject)taggedObject);
-          rhinoDoc.DeleteObject((RMA.Rhino.IRhinoObjRef)mrhinoObjRef2);
+          RMA.Rhino.MRhinoObjRef mrhinoObjRef2 = new RMA.Rhino.MRhinoObjRef(taggedObject);
+          rhinoDoc.DeleteObject(mrhinoObjRef2);
         }
       }
 
