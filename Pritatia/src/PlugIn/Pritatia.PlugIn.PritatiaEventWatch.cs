@@ -440,10 +440,9 @@ namespace Pritatia.PlugIn
                 // made while it is hidden are not added later.
                 if (MRhinoDockBarManager.IsDockBarVisible(Class0.smethod_0()))
                 {
-                    IRhinoObject[] array = objects;
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < objects.Length; i++)
                     {
-                        IRhinoObject rhinoObject = array[i];
+                        IRhinoObject rhinoObject = objects[i];
                         this.plugInData.MoveObjectControl.AddMoveObject(rhinoObject);
                     }
                 }
@@ -515,10 +514,9 @@ namespace Pritatia.PlugIn
             {
                 if (MRhinoDockBarManager.IsDockBarVisible(Class0.smethod_0()))
                 {
-                    IRhinoObject[] array = objects;
-                    for (int i = 0; i < array.Length; i++)
+                    for (int i = 0; i < objects.Length; i++)
                     {
-                        IRhinoObject rhinoObject = array[i];
+                        IRhinoObject rhinoObject = objects[i];
                         this.plugInData.MoveObjectControl.RemoveMoveObject(rhinoObject);
                     }
                 }
