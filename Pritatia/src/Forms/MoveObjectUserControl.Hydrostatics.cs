@@ -28,13 +28,13 @@ namespace Pritatia.Forms
 			IStabilityConcept stabilityConcept = null;
 			// Hides a bar whose display option is switched off, even when both options are off and
 			// the method returns straight after.
-			if (!OrcaManager.b().k() && plugInData.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
+			if (!OrcaManager.b().k() && plugInData.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 			{
-				MRhinoDockBarManager.ShowDockBar(Class1.smethod_0(), false, false);
+				MRhinoDockBarManager.ShowDockBar(RealTimeHydrostaticsBar.BarId(), false, false);
 			}
-			if (!OrcaManager.b().l() && plugInData.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
+			if (!OrcaManager.b().l() && plugInData.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(RealTimeSectionAreaCurveBar.BarId()))
 			{
-				MRhinoDockBarManager.ShowDockBar(Class2.smethod_0(), false, false);
+				MRhinoDockBarManager.ShowDockBar(RealTimeSectionAreaCurveBar.BarId(), false, false);
 			}
 			if (!OrcaManager.b().l() && !OrcaManager.b().k())
 			{
@@ -62,9 +62,9 @@ namespace Pritatia.Forms
 					return;
 				}
 				// While the hydrostatics bar is hidden, the unmoved geometry is run once first so
-				// the bar can be initialised with method_1 before it is shown. hydroBarUpdated
+				// the bar can be initialised with SetFirstResult before it is shown. hydroBarUpdated
 				// records that this happened.
-				if (!MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
+				if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 				{
 					designSimulation.PlaySynchronously();
 					if (designSimulation.Succeeded && designSimulation.Results.Count > 0 && designSimulation.Results[0].Results.Count > 0)
@@ -74,10 +74,10 @@ namespace Pritatia.Forms
 						{
 							if (plugInData.RtHydroBar == null)
 							{
-								plugInData.RtHydroBar = new Class1(Class1.smethod_0(), "Real-time Hydrostatics");
+								plugInData.RtHydroBar = new RealTimeHydrostaticsBar(RealTimeHydrostaticsBar.BarId(), "Real-time Hydrostatics");
 								MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
 							}
-							plugInData.RtHydroBar.method_1(initialHydrostatics);
+							plugInData.RtHydroBar.SetFirstResult(initialHydrostatics);
 							hydroBarUpdated = true;
 						}
 					}
@@ -149,42 +149,42 @@ namespace Pritatia.Forms
 				{
 					if (plugInData.RtHydroBar == null)
 					{
-						plugInData.RtHydroBar = new Class1(Class1.smethod_0(), "Real-time Hydrostatics");
+						plugInData.RtHydroBar = new RealTimeHydrostaticsBar(RealTimeHydrostaticsBar.BarId(), "Real-time Hydrostatics");
 						MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
-						plugInData.RtHydroBar.method_1(hydrostatics);
+						plugInData.RtHydroBar.SetFirstResult(hydrostatics);
 					}
 					else
 					{
-						plugInData.RtHydroBar.method_0(hydrostatics);
+						plugInData.RtHydroBar.UpdateResult(hydrostatics);
 					}
-					if (!MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
+					if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 					{
-						// method_1 runs here only if the first pass did not already initialise the
+						// SetFirstResult runs here only if the first pass did not already initialise the
 						// bar.
 						if (!hydroBarUpdated)
 						{
-							plugInData.RtHydroBar.method_1(hydrostatics);
+							plugInData.RtHydroBar.SetFirstResult(hydrostatics);
 						}
-						MRhinoDockBarManager.ShowDockBar(Class1.smethod_0(), true, false);
+						MRhinoDockBarManager.ShowDockBar(RealTimeHydrostaticsBar.BarId(), true, false);
 					}
 				}
 				if (OrcaManager.b().l())
 				{
 					if (plugInData.RtSacBar == null)
 					{
-						plugInData.RtSacBar = new Class2(Class2.smethod_0(), "Real-time Section Area Curve");
+						plugInData.RtSacBar = new RealTimeSectionAreaCurveBar(RealTimeSectionAreaCurveBar.BarId(), "Real-time Section Area Curve");
 						MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtSacBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
 						// The final true argument is passed only when the bar has just been
 						// created. An existing bar receives false.
-						plugInData.RtSacBar.method_0(hydrostatics, designSimulation.TargetSac, true);
+						plugInData.RtSacBar.ShowSectionAreas(hydrostatics, designSimulation.TargetSac, true);
 					}
 					else
 					{
-						plugInData.RtSacBar.method_0(hydrostatics, designSimulation.TargetSac, false);
+						plugInData.RtSacBar.ShowSectionAreas(hydrostatics, designSimulation.TargetSac, false);
 					}
-					if (!MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
+					if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeSectionAreaCurveBar.BarId()))
 					{
-						MRhinoDockBarManager.ShowDockBar(Class2.smethod_0(), true, false);
+						MRhinoDockBarManager.ShowDockBar(RealTimeSectionAreaCurveBar.BarId(), true, false);
 					}
 				}
 			}

@@ -26,9 +26,9 @@ namespace Pritatia.PlugIn
         private int auxSetting;
 
         // Keeps track of the currently active hydrostatic list bar on the rhino toolbars
-        private Class1 rtHydroBar;
+        private RealTimeHydrostaticsBar rtHydroBar;
 
-        private Class2 rtSacBar;
+        private RealTimeSectionAreaCurveBar rtSacBar;
 
         private RMA.UI.MRhinoUiDockBar moveDockBar;
 
@@ -227,8 +227,8 @@ namespace Pritatia.PlugIn
             if (realTimeSectionHandler == null)
                 realTimeSectionHandler = new RealTimeSectionHandler(this);
 
-            // Callbacks from OrcaManager are handed to cf before the refresh handler is attached.
-            cf.a(Pritatia.Utilities.OrcaManager.b().ae(), Pritatia.Utilities.OrcaManager.b().af(),
+            // Callbacks from OrcaManager are handed to HostGlue before the refresh handler is attached.
+            HostGlue.SetSectionColors(Pritatia.Utilities.OrcaManager.b().ae(), Pritatia.Utilities.OrcaManager.b().af(),
                 Pritatia.Utilities.OrcaManager.b().ag(), Pritatia.Utilities.OrcaManager.b().ah());
             Pritatia.Utilities.OrcaManager.b().a(new System.EventHandler(Refresh));
             // Returning 1 reports a successful load to the caller.
@@ -349,7 +349,7 @@ namespace Pritatia.PlugIn
         }
 
 
-        public cf.a BrepEditCallback
+        public HostGlue.BrepEditHandler BrepEditCallback
         {
             get
             {
@@ -357,22 +357,22 @@ namespace Pritatia.PlugIn
                 // native code stays alive. A delegate that only native code references could be
                 // collected.
                 if (brepEditCallback == null)
-                    brepEditCallback = new cf.a(this.RealTimeSectionHandler.UnmanagedCallback);
+                    brepEditCallback = new HostGlue.BrepEditHandler(this.RealTimeSectionHandler.UnmanagedCallback);
                 return brepEditCallback;
             }
         }
 
-        private cf.a brepEditCallback = null;
+        private HostGlue.BrepEditHandler brepEditCallback = null;
 
-        private cf.b gripSelectionCallback = null;
+        private HostGlue.GripSelectionHandler gripSelectionCallback = null;
 
-        public cf.b GripSelectionCallback
+        public HostGlue.GripSelectionHandler GripSelectionCallback
         {
             get
             {
                 // The delegate is cached for the same reason: native code holds on to it.
                 if (gripSelectionCallback == null)
-                    gripSelectionCallback = new cf.b(OnGripSelectionChanged);
+                    gripSelectionCallback = new HostGlue.GripSelectionHandler(OnGripSelectionChanged);
                 return gripSelectionCallback;
             }
         }
@@ -381,7 +381,7 @@ namespace Pritatia.PlugIn
         {
 
             // Converts the native array into objectCount pointers.
-            IntPtr[] grips = cf.a(selectedGripsPtr, objectCount);
+            IntPtr[] grips = HostGlue.CopyPointers(selectedGripsPtr, objectCount);
             System.Collections.Generic.List<MRhinoGripObject> grippers = new System.Collections.Generic.List<MRhinoGripObject>(objectCount);
             for (int i = 0; i < grips.Length; ++i)
             {
@@ -406,15 +406,15 @@ namespace Pritatia.PlugIn
         /// </summary>
         public void PritatiaGripsSubscribe(System.Collections.Generic.List<IRhinoObject> objList)
         {
-            cf.a(GripSelectionCallback);
+            HostGlue.SetGripSelectionCallback(GripSelectionCallback);
         }
         public void PritatiaGripsUnSubscribe()
         {
-            // Passing null unregisters the grip callback. The cast picks the cf.b overload.
-            cf.a((cf.b)null);
+            // Passing null unregisters the grip callback.
+            HostGlue.SetGripSelectionCallback(null);
         }
 
-        internal Class1 RtHydroBar
+        internal RealTimeHydrostaticsBar RtHydroBar
         {
             get { return rtHydroBar; }
             set
@@ -424,11 +424,11 @@ namespace Pritatia.PlugIn
                 // properties pushed back to it.
                 if (rtHydroBar == null)
                     return;
-                SetRealtimeHydroProperties(rtHydroBar.method_3());
+                SetRealtimeHydroProperties(rtHydroBar.GetListedProperties());
             }
         }
 
-        internal Class2 RtSacBar
+        internal RealTimeSectionAreaCurveBar RtSacBar
         {
             get { return rtSacBar; }
             set { rtSacBar = value; }
@@ -455,13 +455,13 @@ namespace Pritatia.PlugIn
                 selectedProps[3] = properties.Find("LCF_Lwl", true);
             }
 
-            rtHydroBar.method_2(selectedProps);
+            rtHydroBar.SetListedProperties(selectedProps);
         }
 
         public System.ComponentModel.PropertyDescriptor[] GetRealtimeHydroProperties()
         {
             if (rtHydroBar != null)
-                return rtHydroBar.method_3();
+                return rtHydroBar.GetListedProperties();
             // Null means that no hydro bar is present, not an empty selection.
             return null;
         }
@@ -495,7 +495,7 @@ namespace Pritatia.PlugIn
         {
             // The active document is used, with default read options, and the a0 output list is
             // discarded.
-            return method_9(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), b0.No, sectionList, new System.Collections.Generic.List<a0>());
+            return ReadOnDocumentChunk(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), DocumentReadMode.No, sectionList, new System.Collections.Generic.List<a0>());
         }
 
         /// <summary>
@@ -544,9 +544,9 @@ namespace Pritatia.PlugIn
         /// Adds (uses OR) field of setting. Immediately redraws all objects
         /// being adjusted.
         /// </summary>
-        public void AddVisibility(Visible visible_1)
+        public void AddVisibility(Visible visible)
         {
-            visibility = visibility | visible_1;
+            visibility = visibility | visible;
             // Redraws even when the bits were already set.
             this.RedrawVisibility(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc());
         }
@@ -555,13 +555,13 @@ namespace Pritatia.PlugIn
         /// Removes given field from Visibility field. Immediately redraws all objects
         /// being adjusted.
         /// </summary>
-        public void RemoveVisibility(Visible visible_1)
+        public void RemoveVisibility(Visible visible)
         {
             // Removal is skipped unless at least one bit is already set. XOR then toggles every
-            // bit in visible_1, so a value only partly set turns its unset bits on.
-            if ((visibility & visible_1) == 0)
+            // bit in visible, so a value only partly set turns its unset bits on.
+            if ((visibility & visible) == 0)
                 return;
-            visibility = visibility ^ visible_1;
+            visibility = visibility ^ visible;
             this.RedrawVisibility(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc());
         }
 
@@ -572,10 +572,10 @@ namespace Pritatia.PlugIn
             // Update the section visibility of all Pritatia objects.
             foreach (MRhinoObject current in mrhinoObjectIterator)
             {
-                // Only objects that cf recognises are updated.
-                if (!cf.a(current))
+                // Only the plug-in's section curves are updated.
+                if (!HostGlue.IsSectionCurve(current))
                     continue;
-                count += this.method_3(doc, current, Visible.Section);
+                count += this.ApplyVisibilityMode(doc, current, Visible.Section);
             }
 
             // Redraws only when at least one object reported a change.

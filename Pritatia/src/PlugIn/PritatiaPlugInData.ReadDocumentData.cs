@@ -78,13 +78,13 @@ namespace Pritatia.PlugIn
         /// false, after telling the user, when the data is newer than this build, damaged or throws
         /// while reading. It never rethrows.
         /// </summary>
-        private bool ReadDocumentData(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, b0 readMode, f documentData, IList<a0> items)
+        private bool ReadDocumentData(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, f documentData, IList<a0> items)
         {
             try
             {
                 // Only a full open resets the shared manager and product model. An import merges
                 // into what is already loaded.
-                if (readMode == b0.Open)
+                if (readMode == DocumentReadMode.Open)
                 {
                     OrcaManager.b().d();
                     InitializeOrcaProductModel();
@@ -103,7 +103,7 @@ namespace Pritatia.PlugIn
 
                 // Data written by a newer format, for example 3.0 read by a reader at 2.5, is
                 // flagged, and the main chunk is then not opened.
-                if (majorVersion > int_0 || (majorVersion == int_0 && minorVersion > int_1))
+                if (majorVersion > CurrentChunkMajorVersion || (majorVersion == CurrentChunkMajorVersion && minorVersion > CurrentChunkMinorVersion))
                 {
                     MessageBox.Show("The MisaDex data in the file being opened\nwas saved with a newer version of MisaDex.\nDefault values will be used for all MisaDex data.", "Error Reading MisaDex Data", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     ok = false;
@@ -128,19 +128,19 @@ namespace Pritatia.PlugIn
                     ok = OrcaManager.b().a(doc, archive, options, readMode);
                     if (ok)
                     {
-                        if (readMode == b0.Import)
-                            method_8(OrcaManager.b().Databases);
-                        method_7();
+                        if (readMode == DocumentReadMode.Import)
+                            RegisterReferencedWeightCostComponents(OrcaManager.b().Databases);
+                        RefreshFromManager();
                     }
-                    else if (readMode == b0.Open)
+                    else if (readMode == DocumentReadMode.Open)
                     {
                         InitializeOrcaProductModel();
                     }
 
                     // Colours are applied only on open, and even after a failed read, so the
                     // display matches the manager's current values.
-                    if (readMode == b0.Open)
-                        cf.a((OnColor)OrcaManager.b().ae(), (OnColor)OrcaManager.b().af(), (OnColor)OrcaManager.b().ag(), OrcaManager.b().ah());
+                    if (readMode == DocumentReadMode.Open)
+                        HostGlue.SetSectionColors((OnColor)OrcaManager.b().ae(), (OnColor)OrcaManager.b().af(), (OnColor)OrcaManager.b().ag(), OrcaManager.b().ah());
                 }
 
                 if (ok)
@@ -172,7 +172,7 @@ namespace Pritatia.PlugIn
                 // Only for the primary data holder, and only when it reports a positive count.
                 // Each live curve referenced by a section is swapped for a fresh object carrying a
                 // copy of its geometry, keeping the same id.
-                if (documentData == f_0 && f_0.a() > 0)
+                if (documentData == DocumentSections && DocumentSections.a() > 0)
                 {
                     ObjectEnumeratorSettings curveSettings = new ObjectEnumeratorSettings();
                     curveSettings.ActiveObjects = true;
@@ -183,12 +183,12 @@ namespace Pritatia.PlugIn
                         if (curveObject == null)
                             continue;
 
-                        foreach (Section section in f_0.e())
+                        foreach (Section section in DocumentSections.e())
                         {
                             if (section.h().Contains(curveObject.Attributes.ObjectId))
                             {
                                 MRhinoDoc rhinoDoc = MRhinoDoc.WrapNativePointer(Interop.NativeRhinoDocPointer(doc), false, true);
-                                MRhinoCurveObject replacement = cf.b();
+                                MRhinoCurveObject replacement = HostGlue.CreateSectionCurveObject();
                                 OnCurve curve = Interop.ToOnCurve(curveObject.CurveGeometry.DuplicateCurve()) as OnCurve;
                                 if (curve != null)
                                 {
