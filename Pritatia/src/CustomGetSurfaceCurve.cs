@@ -151,13 +151,13 @@ namespace Pritatia
                 switch (SectionType)
                 {
                     case Pritatia.Geometry.SectionType.HardChine:
-                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().q().x, Pritatia.Utilities.OrcaManager.b().q().y, Pritatia.Utilities.OrcaManager.b().q().z);
+                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().PortVector().x, Pritatia.Utilities.OrcaManager.b().PortVector().y, Pritatia.Utilities.OrcaManager.b().PortVector().z);
                         break;
                     case Pritatia.Geometry.SectionType.Round:
-                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().p().x, Pritatia.Utilities.OrcaManager.b().p().y, Pritatia.Utilities.OrcaManager.b().p().z);
+                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().UpVector().x, Pritatia.Utilities.OrcaManager.b().UpVector().y, Pritatia.Utilities.OrcaManager.b().UpVector().z);
                         break;
                     default:
-                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().o().x, Pritatia.Utilities.OrcaManager.b().o().y, Pritatia.Utilities.OrcaManager.b().o().z);
+                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().ForwardVector().x, Pritatia.Utilities.OrcaManager.b().ForwardVector().y, Pritatia.Utilities.OrcaManager.b().ForwardVector().z);
                         break;
                 }
 

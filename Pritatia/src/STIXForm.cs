@@ -92,20 +92,20 @@ namespace Pritatia
 		/// </summary>
 		private void _radPlaneHeight_CheckedChanged(object sender, EventArgs e)
 		{
-			_stcUnitsDisplacement.Text = OrcaManager.b().aq().ct("weight");
-			_stcUnitsLCG.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsTCG.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsVCG.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsHeight.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsHeel.Text = OrcaManager.b().aq().ct("plane angle");
-			_stcUnitsTrim.Text = OrcaManager.b().aq().ct("plane angle");
-			_stcUnitsCE.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsCLR.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsSailArea.Text = OrcaManager.b().aq().ct("area");
-			_stcUnitsLOA.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsLWL.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsBeam.Text = OrcaManager.b().aq().ct("length");
-			_stcUnitsBWL.Text = OrcaManager.b().aq().ct("length");
+			_stcUnitsDisplacement.Text = OrcaManager.b().GetUnitsManager().ct("weight");
+			_stcUnitsLCG.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsTCG.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsVCG.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsHeight.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsHeel.Text = OrcaManager.b().GetUnitsManager().ct("plane angle");
+			_stcUnitsTrim.Text = OrcaManager.b().GetUnitsManager().ct("plane angle");
+			_stcUnitsCE.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsCLR.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsSailArea.Text = OrcaManager.b().GetUnitsManager().ct("area");
+			_stcUnitsLOA.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsLWL.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsBeam.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsBWL.Text = OrcaManager.b().GetUnitsManager().ct("length");
 
 			// In custom mode the grid holds the conditions, so these single-condition controls
 			// stay disabled by _chkCustom_CheckedChanged.
@@ -614,14 +614,14 @@ namespace Pritatia
 
 			// Prompt only when the manager requires Pre-Float and it has not been requested in
 			// this session.
-			if (OrcaManager.b().ak() && !this.preflightDone)
+			if (OrcaManager.b().GetRequirePreFloat() && !this.preflightDone)
 			{ // Pre-Float has not been run, prompt user
                 PrefloatCheckForm prefloatCheckForm = new PrefloatCheckForm();
 				DialogResult result = prefloatCheckForm.ShowDialog();
                 // The opt-out is applied whatever button closed the prompt.
                 if (prefloatCheckForm.DisableRequiredPreflight)
 				{
-					OrcaManager.b().j(false);
+					OrcaManager.b().SetRequirePreFloat(false);
 				}
                 if (result == DialogResult.Yes)
 				{
@@ -726,10 +726,10 @@ namespace Pritatia
                     }
                     if (fillValues)
                     {
-                        _txtDisplacement.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().aq().cs("weight", objectWeight));
-                        _txtLCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().aq().cs("length", totalCentroid.X));
-                        _txtTCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().aq().cs("length", totalCentroid.Y));
-                        _txtVCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().aq().cs("length", totalCentroid.Z));
+                        _txtDisplacement.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().GetUnitsManager().cs("weight", objectWeight));
+                        _txtLCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().GetUnitsManager().cs("length", totalCentroid.X));
+                        _txtTCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().GetUnitsManager().cs("length", totalCentroid.Y));
+                        _txtVCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().GetUnitsManager().cs("length", totalCentroid.Z));
                     }
                 }
                 // Refreshes enable states and revalidates the newly written text.
@@ -899,15 +899,15 @@ namespace Pritatia
 
             On3dPoint extent = (On3dPoint)(maxPoint - minPoint);
 
-            double num1 = System.Math.Round(orcaManager.a(extent), 3);
+            double num1 = System.Math.Round(orcaManager.Longitudinal(extent), 3);
             this._txtLOA.Text = num1.ToString(FenleLio.Framework.Globalization.CurrentCulture);
             double num2;
             // With mirroring, the beam is twice the value taken from the max corner alone. For
             // example, 1.25 becomes 2.5 rather than a value taken from the full extent.
             if (_chkMirror.Checked)
-                num2 = 2 * orcaManager.b(maxPoint);
+                num2 = 2 * orcaManager.Transverse(maxPoint);
             else
-                num2 = orcaManager.b(extent);
+                num2 = orcaManager.Transverse(extent);
             
             double num3 = System.Math.Round(num2, 3);
             this._txtBeam.Text = num3.ToString(FenleLio.Framework.Globalization.CurrentCulture);

@@ -26,7 +26,7 @@ namespace Pritatia.Tests
 			IStabilitySimulation before = PlugInFixture.DefineDesignByWeight(box, 60, 4, 3);
 			before.PlaySynchronously();
 			System.IO.MemoryStream file = new System.IO.MemoryStream();
-			Assert.True(m.a((MRhinoDoc)null, new OnBinaryArchive(file, true), null));
+			Assert.True(m.Write((MRhinoDoc)null, new OnBinaryArchive(file, true), null));
 			Assert.True(m.Read(null, new OnBinaryArchive(new System.IO.MemoryStream(file.ToArray()), false), null, b0.Open));
 			Assert.True(data.InitializeOrcaProductModel());
 

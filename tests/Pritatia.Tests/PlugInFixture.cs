@@ -214,8 +214,8 @@ namespace Pritatia.Tests
 			Set(data, "realTimeSectionHandler", new RealTimeSectionHandler(data));
 
 			var m = Pritatia.Utilities.OrcaManager.b();
-			cf.a(m.ae(), m.af(), m.ag(), m.ah());
-			m.a((EventHandler)Delegate.CreateDelegate(typeof(EventHandler), data, "Refresh"));
+			cf.a(m.GetUColor(), m.GetVColor(), m.GetChineColor(), m.GetOrcaDynamicAnalysisPolylineType());
+			m.AddSettingsChangedHandler((EventHandler)Delegate.CreateDelegate(typeof(EventHandler), data, "Refresh"));
 
 			// The host then creates the plug-in's commands and offers them on the command line.
 			Call(p, "CreateCommands");

@@ -86,7 +86,7 @@ namespace Pritatia.Tests
 			// Units... on the settings form opens the units preferences; the custom system with feet
 			// for length is chosen and both forms are closed with OK.
 			PlugInFixture.NewDocument();
-			UnitsManager units = OrcaManager.b().aq();
+			UnitsManager units = OrcaManager.b().GetUnitsManager();
 			try
 			{
 				WhenShown<OrcaSettingsForm>(f =>
@@ -148,7 +148,7 @@ namespace Pritatia.Tests
 			string[] before = layout();
 			Type("Cache");
 			Assert.Equal(IRhinoCommand.result.success, Call(command, "CacheOrRestore", new InteractiveContext()));
-			Assert.Equal(before.Length, OrcaManager.b().ad().Count);
+			Assert.Equal(before.Length, OrcaManager.b().CachedViewports().Count);
 			doc.CloseRhinoView(views[0]);
 			views[1].MainViewport().SetName("Changed");
 			Assert.NotEqual(before, layout());
@@ -190,7 +190,7 @@ namespace Pritatia.Tests
 			// new id is what the model file saves and reads back (the load's initialisation included).
 			// It starts from a new model, as after a new file.
 			PlugInFixture.Start();
-			OrcaManager.Singleton.d();
+			OrcaManager.Singleton.ResetWithNewDocument();
 			OrcaManager m = OrcaManager.Singleton;
 			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
 			Assert.True(data.InitializeOrcaProductModel());
@@ -215,7 +215,7 @@ namespace Pritatia.Tests
 			string link = null;
 			Assert.True(point.Attributes().GetUserString("OrcaComponent", ref link) && link.Contains(after.ToString("D")) && !link.Contains(before.ToString("D")), link);
 			System.IO.MemoryStream file = new System.IO.MemoryStream();
-			Assert.True(m.a((MRhinoDoc)null, new OnBinaryArchive(file, true), null));
+			Assert.True(m.Write((MRhinoDoc)null, new OnBinaryArchive(file, true), null));
 			Assert.True(m.Read(null, new OnBinaryArchive(new System.IO.MemoryStream(file.ToArray()), false), null, b0.Open));
 			Assert.True(data.InitializeOrcaProductModel());
 			Assert.Equal(after, db(m.GetEntryPoint("ProductModel")));

@@ -206,7 +206,7 @@ namespace Pritatia.Commands
                 planeSurface.SetExtents(0, domain);
                 planeSurface.SetExtents(1, domain);
 
-                OnLine projectionLine = new OnLine(new On3dPoint(this.orcaManager_0.p() * extent), new On3dPoint(this.orcaManager_0.p() * (-1.0 * extent)));
+                OnLine projectionLine = new OnLine(new On3dPoint(this.orcaManager_0.UpVector() * extent), new On3dPoint(this.orcaManager_0.UpVector() * (-1.0 * extent)));
                 ArrayOnX_EVENT events = new ArrayOnX_EVENT();
                 On3dPoint rotationCenter = new On3dPoint();
 

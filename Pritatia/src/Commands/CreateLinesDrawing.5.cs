@@ -89,94 +89,94 @@ namespace Pritatia.Commands
             // Equals compares against exact unit vectors. If o(), p() or q() is tilted, even
             // slightly, none of its branches match and its letters stay empty, so no label appears
             // on that arm.
-            if (orcaManager_0.o().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager_0.ForwardVector().Equals(new On3dVector(1, 0, 0)))
             {
                 oPlus = "x";
                 oMinus = "";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(-1, 0, 0)))
             {
                 oPlus = "";
                 oMinus = "x";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(0, 1, 0)))
             {
                 oPlus = "y";
                 oMinus = "";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(0, -1, 0)))
             {
                 oPlus = "";
                 oMinus = "y";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(0, 0, 1)))
             {
                 oPlus = "z";
                 oMinus = "";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(0, 0, -1)))
             {
                 oPlus = "";
                 oMinus = "z";
             }
 
-            if (orcaManager_0.q().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager_0.PortVector().Equals(new On3dVector(1, 0, 0)))
             {
                 qPlus = "x";
                 qMinus = "";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager_0.PortVector().Equals(new On3dVector(-1, 0, 0)))
             {
                 qPlus = "";
                 qMinus = "x";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager_0.PortVector().Equals(new On3dVector(0, 1, 0)))
             {
                 qPlus = "y";
                 qMinus = "";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager_0.PortVector().Equals(new On3dVector(0, -1, 0)))
             {
                 qPlus = "";
                 qMinus = "y";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager_0.PortVector().Equals(new On3dVector(0, 0, 1)))
             {
                 qPlus = "z";
                 qMinus = "";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager_0.PortVector().Equals(new On3dVector(0, 0, -1)))
             {
                 qPlus = "";
                 qMinus = "z";
             }
 
-            if (orcaManager_0.p().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager_0.UpVector().Equals(new On3dVector(1, 0, 0)))
             {
                 pPlus = "x";
                 pMinus = "";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager_0.UpVector().Equals(new On3dVector(-1, 0, 0)))
             {
                 pPlus = "";
                 pMinus = "x";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager_0.UpVector().Equals(new On3dVector(0, 1, 0)))
             {
                 pPlus = "y";
                 pMinus = "";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager_0.UpVector().Equals(new On3dVector(0, -1, 0)))
             {
                 pPlus = "";
                 pMinus = "y";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager_0.UpVector().Equals(new On3dVector(0, 0, 1)))
             {
                 pPlus = "z";
                 pMinus = "";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager_0.UpVector().Equals(new On3dVector(0, 0, -1)))
             {
                 pPlus = "";
                 pMinus = "z";
@@ -187,14 +187,14 @@ namespace Pritatia.Commands
             {
                 case 0:
                     // When y() is false, the letters for o() swap to the opposite horizontal arm.
-                    xPositive = orcaManager_0.y() ? oPlus : oMinus;
-                    xNegative = orcaManager_0.y() ? oMinus : oPlus;
+                    xPositive = orcaManager_0.BowPointsPositive() ? oPlus : oMinus;
+                    xNegative = orcaManager_0.BowPointsPositive() ? oMinus : oPlus;
                     yPositive = qPlus;
                     yNegative = qMinus;
                     break;
                 case 1:
-                    xPositive = orcaManager_0.y() ? oPlus : oMinus;
-                    xNegative = orcaManager_0.y() ? oMinus : oPlus;
+                    xPositive = orcaManager_0.BowPointsPositive() ? oPlus : oMinus;
+                    xNegative = orcaManager_0.BowPointsPositive() ? oMinus : oPlus;
                     yPositive = pPlus;
                     yNegative = pMinus;
                     break;
@@ -232,19 +232,19 @@ namespace Pritatia.Commands
 
         void Plot3DTitle(MRhinoObject rhinoObject, OnPlane plane)
         {
-            string unitLabel = orcaManager_0.aq().a(BaseDimension.Length);
+            string unitLabel = orcaManager_0.GetUnitsManager().a(BaseDimension.Length);
             double tolerance = RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance();
 
             // These are section-plane tests. The plane normal must be within tolerance of the a()
             // direction for a station, b() for a buttock, or c() for a waterline. The first match
             // wins, so a station is checked before a buttock.
-            if (1 - System.Math.Abs(orcaManager_0.a(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.b(plane.Normal())) <= tolerance
-                && orcaManager_0.c(plane.Normal()) <= tolerance)
+            if (1 - System.Math.Abs(orcaManager_0.Longitudinal(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager_0.Transverse(plane.Normal())) <= tolerance
+                && orcaManager_0.Vertical(plane.Normal()) <= tolerance)
             {
                 bool_5 = true;
-                double location = orcaManager_0.a(rhinoObject.BoundingBox().Center());
-                int direction = System.Math.Sign(orcaManager_0.a(orcaManager_0.o()));
+                double location = orcaManager_0.Longitudinal(rhinoObject.BoundingBox().Center());
+                int direction = System.Math.Sign(orcaManager_0.Longitudinal(orcaManager_0.ForwardVector()));
                 // bool_0 is set when the curve lies on the opposite side of MidshipLocation from
                 // the direction of a(o()). When the curve sits exactly at midship, Sign gives 0
                 // and the flag is set.
@@ -267,47 +267,47 @@ namespace Pritatia.Commands
                 }
             }
 
-            else if (1 - System.Math.Abs(orcaManager_0.b(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.a(plane.Normal())) <= tolerance
-                && orcaManager_0.c(plane.Normal()) <= tolerance)
+            else if (1 - System.Math.Abs(orcaManager_0.Transverse(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager_0.Longitudinal(plane.Normal())) <= tolerance
+                && orcaManager_0.Vertical(plane.Normal()) <= tolerance)
             {
                 bool_1 = true;
                 // Buttock and waterline labels keep their sign and show the bounding-box centre
                 // coordinate directly.
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.b(rhinoObject.BoundingBox().Center()), linesDrawingForm_0.LeaderPrecision));
+                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.Transverse(rhinoObject.BoundingBox().Center()), linesDrawingForm_0.LeaderPrecision));
                 string_0 = string.Format("{0} {1} Btk", string_0, unitLabel);
             }
 
-            else if (1 - System.Math.Abs(orcaManager_0.c(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.b(plane.Normal())) <= tolerance
-                && orcaManager_0.a(plane.Normal()) <= tolerance)
+            else if (1 - System.Math.Abs(orcaManager_0.Vertical(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager_0.Transverse(plane.Normal())) <= tolerance
+                && orcaManager_0.Longitudinal(plane.Normal()) <= tolerance)
             {
                 bool_6 = true;
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.c(rhinoObject.BoundingBox().Center()), linesDrawingForm_0.LeaderPrecision));
+                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.Vertical(rhinoObject.BoundingBox().Center()), linesDrawingForm_0.LeaderPrecision));
                 string_0 = string.Format("{0} {1} WL", string_0, unitLabel);
             }
 
-            else if (System.Math.Abs(orcaManager_0.a(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager_0.Longitudinal(plane.Normal())) < tolerance)
             {
                 bool_3 = true;
                 OnBoundingBox boundingBox = rhinoObject.BoundingBox();
                 // The label starts with the top c() value of the curve's bounding box.
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.c(boundingBox.Max()), linesDrawingForm_0.LeaderPrecision));
+                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.Vertical(boundingBox.Max()), linesDrawingForm_0.LeaderPrecision));
                 // The angle is atan of the c() rise over the b() run of the box, converted to
                 // degrees. A rise of 1 over a run of 1 gives 45. Atan keeps the result between -90
                 // and 90.
-                string_0 = string_0 + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager_0.c(boundingBox.Max()) - orcaManager_0.c(boundingBox.Min())) / (orcaManager_0.b(boundingBox.Max()) - orcaManager_0.b(boundingBox.Min()))) * 180.0 / 3.1415926535897931, linesDrawingForm_0.LeaderPrecision));
+                string_0 = string_0 + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager_0.Vertical(boundingBox.Max()) - orcaManager_0.Vertical(boundingBox.Min())) / (orcaManager_0.Transverse(boundingBox.Max()) - orcaManager_0.Transverse(boundingBox.Min()))) * 180.0 / 3.1415926535897931, linesDrawingForm_0.LeaderPrecision));
                 string_0 = string.Format("{0} deg Dia", string_0);
             }
 
-            else if (System.Math.Abs(orcaManager_0.b(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager_0.Transverse(plane.Normal())) < tolerance)
             {
                 // For these tilted planes only a flag is set. string_0 keeps whatever value it had
                 // before.
                 bool_4 = true;
             }
 
-            else if (System.Math.Abs(orcaManager_0.c(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager_0.Vertical(plane.Normal())) < tolerance)
             {
                 bool_2 = true;
             }

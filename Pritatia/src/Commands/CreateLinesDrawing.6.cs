@@ -20,8 +20,8 @@ namespace Pritatia.Commands
             OnBoundingBox curveBox = curve.BoundingBox();
             OrcaManager orcaManager = OrcaManager.b();
             //Get bounds of curve along the longitudinal axis
-            double minPosition = orcaManager.a(curveBox.Min());
-            double maxPosition = orcaManager.a(curveBox.Max());
+            double minPosition = orcaManager.Longitudinal(curveBox.Min());
+            double maxPosition = orcaManager.Longitudinal(curveBox.Max());
             //If the curve lies entirely on one side of midship pass it up without splitting
             if (minPosition <= linesDrawingForm_0.MidshipLocation && maxPosition <= linesDrawingForm_0.MidshipLocation)
             {
@@ -35,7 +35,7 @@ namespace Pritatia.Commands
             else
             {
                 //Create a plane to do the intersection with
-                OnPlaneSurface midshipPlane = new OnPlaneSurface(new OnPlane(new On3dPoint(linesDrawingForm_0.MidshipLocation, linesDrawingForm_0.MidshipLocation, linesDrawingForm_0.MidshipLocation), orcaManager.o()));
+                OnPlaneSurface midshipPlane = new OnPlaneSurface(new OnPlane(new On3dPoint(linesDrawingForm_0.MidshipLocation, linesDrawingForm_0.MidshipLocation, linesDrawingForm_0.MidshipLocation), orcaManager.ForwardVector()));
                 OnBoundingBox modelBox = linesDrawingForm_0.BoundingBox;
                 // The largest absolute coordinate of the model box sets the plane size. Doubling
                 // it in both directions (for example, 35 becomes -70 to 70) makes the plane reach
@@ -115,11 +115,11 @@ namespace Pritatia.Commands
             // The sign of the longitudinal direction's component decides which side counts as
             // aligned. A curve whose bounding box centre sits exactly at midship gets sign 0 and
             // always goes to the opposite list.
-            int direction = Math.Sign(orcaManager.a(orcaManager.o()));
+            int direction = Math.Sign(orcaManager.Longitudinal(orcaManager.ForwardVector()));
             for (int i = 0; i < curves.Count(); i++)
             {
-                double maxPosition = orcaManager.a(curves[i].BoundingBox().Max());
-                double minPosition = orcaManager.a(curves[i].BoundingBox().Min());
+                double maxPosition = orcaManager.Longitudinal(curves[i].BoundingBox().Max());
+                double minPosition = orcaManager.Longitudinal(curves[i].BoundingBox().Min());
                 if (Math.Sign((maxPosition + minPosition) * 0.5 - linesDrawingForm_0.MidshipLocation) == direction)
                 {
                     alignedCurves.Append(curves[i]);

@@ -154,7 +154,7 @@ namespace Pritatia.Commands
 			plugInData.AddVisibility(PritatiaPlugInData.Visible.Section);
 			// The hydrostatics result is refreshed only in the modes reported by OrcaManager,
 			// since it depends on the new sections.
-			if (OrcaManager.b().k() || OrcaManager.b().l())
+			if (OrcaManager.b().GetRTHydrostatics() || OrcaManager.b().GetRTSectionAreaCurve())
 			{
 				plugInData.RealTimeSectionHandler.ShowDefaultHydrostaticsSimulationResult(null);
 			}

@@ -280,15 +280,15 @@ namespace Pritatia.Commands
                draft = hydrostatics.Draft;
                double derivedMidshipArea = 0.0;
 
-               IPoint3d waterplanePoint = OrcaManager.b().a((IExtent3d)hydrostatics.WaterplaneExtent);
-               double lengthUnitScale = OrcaManager.b().aq().cs("length", 1.0);
+               IPoint3d waterplanePoint = OrcaManager.b().GetMiddlePoint((IExtent3d)hydrostatics.WaterplaneExtent);
+               double lengthUnitScale = OrcaManager.b().GetUnitsManager().cs("length", 1.0);
                // This is the area factor times the square of the length factor. For example, with
                // a length factor of 0.3048 and an area factor of 1, it is 0.0929.
-               double areaUnitScale = OrcaManager.b().aq().cr("area", 1.0) * (lengthUnitScale * lengthUnitScale);
+               double areaUnitScale = OrcaManager.b().GetUnitsManager().cr("area", 1.0) * (lengthUnitScale * lengthUnitScale);
 
                OrcaManager orcaManager = OrcaManager.b();
-               On3dPoint wetMin = orcaManager.d(hydrostatics.WetExtent.Min);
-               On3dPoint wetMax = orcaManager.d(hydrostatics.WetExtent.Max);
+               On3dPoint wetMin = orcaManager.ToModelPoint(hydrostatics.WetExtent.Min);
+               On3dPoint wetMax = orcaManager.ToModelPoint(hydrostatics.WetExtent.Max);
                // The corners are reordered component by component, so Min is not greater than Max
                // on any axis after conversion.
                Extent3d wetExtent = new Extent3d(new Point3d(Math.Min(wetMin.x, wetMax.x), Math.Min(wetMin.y, wetMax.y), Math.Min(wetMin.z, wetMax.z)),
@@ -296,8 +296,8 @@ namespace Pritatia.Commands
                // The axis is the negated o() direction, with q() as the reference direction. The
                // placement is then mapped back through the inverse of the hydrostatics placement
                // into the hull frame.
-               IVector3d axisDirection = new Vector3d(orcaManager.o().x, orcaManager.o().y, orcaManager.o().z).ScalarMultiply(-1.0);
-               IVector3d referenceDirection = new Vector3d(orcaManager.q().x, orcaManager.q().y, orcaManager.q().z);
+               IVector3d axisDirection = new Vector3d(orcaManager.ForwardVector().x, orcaManager.ForwardVector().y, orcaManager.ForwardVector().z).ScalarMultiply(-1.0);
+               IVector3d referenceDirection = new Vector3d(orcaManager.PortVector().x, orcaManager.PortVector().y, orcaManager.PortVector().z);
                Axis2Placement hullPlacement = new Axis2Placement(new Point3d(0.0, 0.0, 0.0), axisDirection, referenceDirection);
                IAxis2Placement placement = hydrostatics.Placement.Inverse.TransformAxis2Placement((IAxis2Placement)hullPlacement);
 
@@ -445,13 +445,13 @@ namespace Pritatia.Commands
 
             try
             {
-               double lengthUnitScale = OrcaManager.b().aq().cs("length", 1.0);
-               double areaUnitScale = OrcaManager.b().aq().cr("area", 1.0) * (lengthUnitScale * lengthUnitScale);
+               double lengthUnitScale = OrcaManager.b().GetUnitsManager().cs("length", 1.0);
+               double areaUnitScale = OrcaManager.b().GetUnitsManager().cr("area", 1.0) * (lengthUnitScale * lengthUnitScale);
 
                // Every area is scaled by areaUnitScale before it is passed in, while lengths and
                // speeds are passed as entered. A value changed through an option must therefore be
                // typed in model units.
-               if (!resistance.a(OrcaManager.b().aq().cr("weight", weight),
+               if (!resistance.a(OrcaManager.b().GetUnitsManager().cr("weight", weight),
                                  lwl,
                                  bwl,
                                  draft,

@@ -69,25 +69,25 @@ namespace Pritatia.Commands
                 // projection, its camera direction, its up vector and its camera location.
                 string[] names = { "Perspective", "Profile", "PlanView", "BodyPlan" };
                 On3dVector[,] planeDirs = {
-                                                { orcaManager.o(), orcaManager.q() },
-                                                { orcaManager.o(), orcaManager.p() },
-                                                { orcaManager.o(), orcaManager.q() },
-                                                { orcaManager.q(), orcaManager.p() }
+                                                { orcaManager.ForwardVector(), orcaManager.PortVector() },
+                                                { orcaManager.ForwardVector(), orcaManager.UpVector() },
+                                                { orcaManager.ForwardVector(), orcaManager.PortVector() },
+                                                { orcaManager.PortVector(), orcaManager.UpVector() }
                                             };
                 IOn.view_projection[] projections = { IOn.view_projection.perspective_view,
                                                               IOn.view_projection.parallel_view,
                                                               IOn.view_projection.parallel_view,
                                                               IOn.view_projection.parallel_view
                                                                     };
-                On3dVector[] vectors = { orcaManager.p(), -orcaManager.q(), orcaManager.p(), orcaManager.o() };
-                On3dVector[] On3dVectors = { orcaManager.p(), orcaManager.p(), orcaManager.q(), orcaManager.p() };
+                On3dVector[] vectors = { orcaManager.UpVector(), -orcaManager.PortVector(), orcaManager.UpVector(), orcaManager.ForwardVector() };
+                On3dVector[] On3dVectors = { orcaManager.UpVector(), orcaManager.UpVector(), orcaManager.PortVector(), orcaManager.UpVector() };
                 // The sign of each camera location for profile, plan and body plan flips with
                 // orcaManager.y(), so the camera looks from the matching side of the hull.
                 On3dPoint[] On3dPoints = {
-                                              new On3dPoint(orcaManager.o()) + new On3dPoint(orcaManager.q()),
-                                              new On3dPoint(orcaManager.q() * (orcaManager.y() ? 1 : -1)),
-                                              new On3dPoint(orcaManager.p() * (orcaManager.y() ? -1 : 1)),
-                                              new On3dPoint(orcaManager.o() * (orcaManager.y() ? -1 : 1))
+                                              new On3dPoint(orcaManager.ForwardVector()) + new On3dPoint(orcaManager.PortVector()),
+                                              new On3dPoint(orcaManager.PortVector() * (orcaManager.BowPointsPositive() ? 1 : -1)),
+                                              new On3dPoint(orcaManager.UpVector() * (orcaManager.BowPointsPositive() ? -1 : 1)),
+                                              new On3dPoint(orcaManager.ForwardVector() * (orcaManager.BowPointsPositive() ? -1 : 1))
                                         };
 
                 // Remove extra viewports before creating main viewports
@@ -175,9 +175,9 @@ namespace Pritatia.Commands
                         view2.ActiveViewport().m_v.m_vp.SetCameraUp(On3dVectors[i]);
 
                         // Set window display options
-                        view2.ActiveViewport().SetShowConstructionGrid(OrcaManager.b().aa());
-                        view2.ActiveViewport().SetShowConstructionAxes(OrcaManager.b().ab());
-                        view2.ActiveViewport().SetShowWorldAxes(OrcaManager.b().ac());
+                        view2.ActiveViewport().SetShowConstructionGrid(OrcaManager.b().GetGridlines());
+                        view2.ActiveViewport().SetShowConstructionAxes(OrcaManager.b().GetAxes());
+                        view2.ActiveViewport().SetShowWorldAxes(OrcaManager.b().GetWorldAxes());
 
                         RhUtil.RhinoApp().ActiveDoc().ViewModified(view2);
                         // Each view is zoomed to the model extents once it is set up, so every
@@ -191,7 +191,7 @@ namespace Pritatia.Commands
 
                 // The script form of CullControlPolygon applies the add-in's culling preference
                 // with no prompts. The trailing enter ends the command.
-                string cullScript = String.Format("-_CullControlPolygon Cull={0} enter", orcaManager.z() ? "yes" : "no");
+                string cullScript = String.Format("-_CullControlPolygon Cull={0} enter", orcaManager.GetControlPolygons() ? "yes" : "no");
                 RhUtil.RhinoApp().RunScript(cullScript);
                 RhUtil.RhinoApp().ActiveDoc().Redraw();
                 // A final zoom to extents in all views runs after redraw so every rebuilt view

@@ -209,8 +209,8 @@ namespace Pritatia.Commands
                             if (propPoint.GetPoint() != IRhinoGet.result.point)
                                 return IRhinoCommand.result.cancel;
 
-                            frmPlaningAnalysis.LCE = OrcaManager.b().a(propPoint.Point());
-                            frmPlaningAnalysis.VCE = OrcaManager.b().c(propPoint.Point());
+                            frmPlaningAnalysis.LCE = OrcaManager.b().Longitudinal(propPoint.Point());
+                            frmPlaningAnalysis.VCE = OrcaManager.b().Vertical(propPoint.Point());
                         }
                         else if (frmPlaningAnalysis.InSelectShaftAngle)
                         {
@@ -224,9 +224,9 @@ namespace Pritatia.Commands
                             // The model's up and forward axes are both reversed before use. The
                             // angle is then measured against the reversed axes, so changing one
                             // reversal without the other flips the angle's sign or quadrant.
-                            On3dVector upVector = OrcaManager.b().p();
+                            On3dVector upVector = OrcaManager.b().UpVector();
                             upVector.Reverse();
-                            On3dVector fwdVector = OrcaManager.b().o();
+                            On3dVector fwdVector = OrcaManager.b().ForwardVector();
                             fwdVector.Reverse();
                             On3dVector shaftVector = shaftDirection.Direction();
 

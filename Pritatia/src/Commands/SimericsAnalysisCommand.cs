@@ -115,9 +115,9 @@ namespace Pritatia.Commands
                 parameters.b(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
             // Main dimensions from the extent of the bodies along the ship axes.
             OrcaManager manager = OrcaManager.Singleton;
-            parameters.o(Math.Abs(manager.a(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
-            parameters.p(Math.Abs(manager.b(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
-            parameters.s(Math.Abs(manager.c(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
+            parameters.o(Math.Abs(manager.Longitudinal(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
+            parameters.p(Math.Abs(manager.Transverse(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
+            parameters.s(Math.Abs(manager.Vertical(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
 
             IStabilitySimulation design = null;
             if (plugInData.StabilityStudy != null && ((IStudy)plugInData.StabilityStudy).SimulationTaxonomy != null)
@@ -323,9 +323,9 @@ namespace Pritatia.Commands
                 writer.WriteStartElement("CfdProject");
                 writer.WriteAttributeString("name", parameters.b());
                 writer.WriteAttributeString("analysis", parameters.ar().ToString());
-                WriteVector(writer, "UpDirection", manager.p().x, manager.p().y, manager.p().z);
-                WriteVector(writer, "ForwardDirection", manager.o().x, manager.o().y, manager.o().z);
-                RMA.OpenNURBS.On3dPoint cg = manager.a(parameters.m(), parameters.n(), parameters.o());
+                WriteVector(writer, "UpDirection", manager.UpVector().x, manager.UpVector().y, manager.UpVector().z);
+                WriteVector(writer, "ForwardDirection", manager.ForwardVector().x, manager.ForwardVector().y, manager.ForwardVector().z);
+                RMA.OpenNURBS.On3dPoint cg = manager.WorldPoint(parameters.m(), parameters.n(), parameters.o());
                 WriteVector(writer, "BodyCG", cg.x, cg.y, cg.z);
                 writer.WriteElementString("Symmetric", parameters.SolveSymmetric ? "true" : "false");
                 WriteExpression(writer, "mass", parameters.l());

@@ -400,13 +400,13 @@ namespace Pritatia.Forms
                 }
 
                 _txtDisplacement.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture,
-                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().aq().cs("weight", weight));
+                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("weight", weight));
                 _txtLCG.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture,
-                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().aq().cs("length", cg.X));
+                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", cg.X));
                 _txtTCG.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture,
-                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().aq().cs("length", cg.Y));
+                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", cg.Y));
                 _txtVCG.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture,
-                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().aq().cs("length", cg.Z));
+                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", cg.Z));
 
                 // Setting these raises CheckedChanged, which enters this handler again with
                 // _updating false. The nested run sees the link still checked and leaves the
@@ -435,8 +435,8 @@ namespace Pritatia.Forms
                 // throws.
                 _updating = true;
 
-                _chkRealTime.Checked = orca.k();
-                _chkRealTimeSac.Checked = orca.l();
+                _chkRealTime.Checked = orca.GetRTHydrostatics();
+                _chkRealTimeSac.Checked = orca.GetRTSectionAreaCurve();
 
                 Pritatia.Stability.IStabilitySimulation ss = null;
                 // Stays true unless a MassController for some property other than VCG is found
@@ -471,7 +471,7 @@ namespace Pritatia.Forms
                         // value from orca, then converted to display length units. It is formatted
                         // with "{0}", not "{0:F3}", so full precision is kept.
                         _txtInitialHeight.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0}",
-                            orca.aq().cs("length", -ss.InitialState.Z * Math.Sign(orca.c(orca.p()))));
+                            orca.GetUnitsManager().cs("length", -ss.InitialState.Z * Math.Sign(orca.Vertical(orca.UpVector()))));
                         this._targetSac = ss.TargetSac;
 
                         string[] names = { "Mass", "LCG", "TCG", "VCG", "Z", "Theta", "Phi" };
@@ -482,7 +482,7 @@ namespace Pritatia.Forms
                         // mults[i] the sign or scale applied first. Adding or reordering an entry
                         // in one array without the others shows values in the wrong box. Z always
                         // takes -1, so a stored Z of 0.5 shows as -0.5 before unit conversion.
-                        double[] mults = { orca.j(), -Math.Sign(orca.a(orca.o())), Math.Sign(orca.b(orca.q())), Math.Sign(orca.c(orca.p())), -1, Math.Sign(orca.b(orca.q())), -Math.Sign(orca.a(orca.o())) };
+                        double[] mults = { orca.GetGravitationalConstant(), -Math.Sign(orca.Longitudinal(orca.ForwardVector())), Math.Sign(orca.Transverse(orca.PortVector())), Math.Sign(orca.Vertical(orca.UpVector())), -1, Math.Sign(orca.Transverse(orca.PortVector())), -Math.Sign(orca.Longitudinal(orca.ForwardVector())) };
 
                         // Determine what should be displayed in the text boxes from the state vector.
 
@@ -538,7 +538,7 @@ namespace Pritatia.Forms
                                     if (String.Compare(names[i], stateStr, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
                                     {
                                         ctls[i].Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}",
-                                            orca.aq().cs(units[i], setPointValue * mults[i]));
+                                            orca.GetUnitsManager().cs(units[i], setPointValue * mults[i]));
                                     }
                                 }
                             }
@@ -562,14 +562,14 @@ namespace Pritatia.Forms
                         _txtInitialHeight.Text = GetMaxHeight().ToString(FenleLio.Framework.Globalization.CurrentCulture);
                 }
 
-                _stcUnitsDisplacement.Text = orca.aq().ct("weight");
-                _stcUnitsLCG.Text = orca.aq().ct("length");
-                _stcUnitsTCG.Text = orca.aq().ct("length");
-                _stcUnitsVCG.Text = orca.aq().ct("length");
-                _stcUnitsHeight.Text = orca.aq().ct("length");
-                _stcUnitsHeel.Text = orca.aq().ct("plane angle");
-                _stcUnitsTrim.Text = orca.aq().ct("plane angle");
-                _stcUnitsInitialHeight.Text = orca.aq().ct("length");
+                _stcUnitsDisplacement.Text = orca.GetUnitsManager().ct("weight");
+                _stcUnitsLCG.Text = orca.GetUnitsManager().ct("length");
+                _stcUnitsTCG.Text = orca.GetUnitsManager().ct("length");
+                _stcUnitsVCG.Text = orca.GetUnitsManager().ct("length");
+                _stcUnitsHeight.Text = orca.GetUnitsManager().ct("length");
+                _stcUnitsHeel.Text = orca.GetUnitsManager().ct("plane angle");
+                _stcUnitsTrim.Text = orca.GetUnitsManager().ct("plane angle");
+                _stcUnitsInitialHeight.Text = orca.GetUnitsManager().ct("length");
             }
             finally
             {
@@ -601,7 +601,7 @@ namespace Pritatia.Forms
 
             if (!bbox.IsValid()) return 0;
 
-            return Pritatia.Utilities.OrcaManager.b().c(bbox.Center());
+            return Pritatia.Utilities.OrcaManager.b().Vertical(bbox.Center());
         }
 
         /// <summary>

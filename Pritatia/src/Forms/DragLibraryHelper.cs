@@ -86,18 +86,18 @@ namespace Pritatia.Forms
                 {
                     OnMesh ship = new OnMesh(mesh);
                     for (int i = 0; i < ship.m_V.Count; i++)
-                        ship.m_V[i] = new On3dPoint(manager.a(mesh.m_V[i]), manager.b(mesh.m_V[i]), manager.c(mesh.m_V[i]));
+                        ship.m_V[i] = new On3dPoint(manager.Longitudinal(mesh.m_V[i]), manager.Transverse(mesh.m_V[i]), manager.Vertical(mesh.m_V[i]));
                     meshes.Add(ship);
                 }
             On3dPoint point = new On3dPoint(forwardPoint.X, forwardPoint.Y, forwardPoint.Z);
-            double bow = manager.a(point), waterline = manager.c(point), end = 1e-6 * waterlineLength, girth, moment = 0.0;
+            double bow = manager.Longitudinal(point), waterline = manager.Vertical(point), end = 1e-6 * waterlineLength, girth, moment = 0.0;
             IAxis2Placement floating = HydrostaticsCalculator.PlacementFor(waterline, 0.0, 0.0);
             sectionArea = HydrostaticsCalculator.ImmersedSectionArea(meshes, bow - waterlineLength / 2.0, floating, out girth);
             transom = HydrostaticsCalculator.ImmersedSectionArea(meshes, bow - waterlineLength + end, floating, out girth);
             // A bulb reaches forward of the waterline below it; its section's moment about the
             // waterline is the section's immersed area summed over the waterline heights.
-            double front = Math.Max(manager.a(new On3dPoint(wetExtent.Min.X, wetExtent.Min.Y, wetExtent.Min.Z)),
-                manager.a(new On3dPoint(wetExtent.Max.X, wetExtent.Max.Y, wetExtent.Max.Z)));
+            double front = Math.Max(manager.Longitudinal(new On3dPoint(wetExtent.Min.X, wetExtent.Min.Y, wetExtent.Min.Z)),
+                manager.Longitudinal(new On3dPoint(wetExtent.Max.X, wetExtent.Max.Y, wetExtent.Max.Z)));
             // The bow section is cut once; each height only clips its loops anew.
             List<OnPolyline> bulbLoops = front > bow + end ? HydrostaticsCalculator.SectionLoops(meshes, bow - end) : new List<OnPolyline>();
             bulb = HydrostaticsCalculator.ImmersedSectionArea(bulbLoops, floating, out girth);

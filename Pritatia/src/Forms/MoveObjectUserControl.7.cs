@@ -28,15 +28,15 @@ namespace Pritatia.Forms
 			IStabilityConcept stabilityConcept = null;
 			// Hides a bar whose display option is switched off, even when both options are off and
 			// the method returns straight after.
-			if (!OrcaManager.b().k() && pritatiaPlugInData_0.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
+			if (!OrcaManager.b().GetRTHydrostatics() && pritatiaPlugInData_0.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(Class1.smethod_0()))
 			{
 				MRhinoDockBarManager.ShowDockBar(Class1.smethod_0(), false, false);
 			}
-			if (!OrcaManager.b().l() && pritatiaPlugInData_0.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
+			if (!OrcaManager.b().GetRTSectionAreaCurve() && pritatiaPlugInData_0.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(Class2.smethod_0()))
 			{
 				MRhinoDockBarManager.ShowDockBar(Class2.smethod_0(), false, false);
 			}
-			if (!OrcaManager.b().l() && !OrcaManager.b().k())
+			if (!OrcaManager.b().GetRTSectionAreaCurve() && !OrcaManager.b().GetRTHydrostatics())
 			{
 				return;
 			}
@@ -70,7 +70,7 @@ namespace Pritatia.Forms
 					if (designSimulation.Succeeded && designSimulation.Results.Count > 0 && designSimulation.Results[0].Results.Count > 0)
 					{
 						IHydrostatics initialHydrostatics = designSimulation.Results[0].Results[0];
-						if (OrcaManager.b().k())
+						if (OrcaManager.b().GetRTHydrostatics())
 						{
 							if (pritatiaPlugInData_0.RtHydroBar == null)
 							{
@@ -145,7 +145,7 @@ namespace Pritatia.Forms
 					return;
 				}
 				IHydrostatics hydrostatics = designSimulation.Results[0].Results[0];
-				if (OrcaManager.b().k())
+				if (OrcaManager.b().GetRTHydrostatics())
 				{
 					if (pritatiaPlugInData_0.RtHydroBar == null)
 					{
@@ -168,7 +168,7 @@ namespace Pritatia.Forms
 						MRhinoDockBarManager.ShowDockBar(Class1.smethod_0(), true, false);
 					}
 				}
-				if (OrcaManager.b().l())
+				if (OrcaManager.b().GetRTSectionAreaCurve())
 				{
 					if (pritatiaPlugInData_0.RtSacBar == null)
 					{

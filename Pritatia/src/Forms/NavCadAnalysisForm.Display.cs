@@ -19,14 +19,14 @@ namespace Pritatia.Forms
         {
             if (this.simericsParameters == null)
                 return;
-            UnitsManager units = OrcaManager.b().aq();
+            UnitsManager units = OrcaManager.b().GetUnitsManager();
             System.Globalization.CultureInfo culture = FenleLio.Framework.Globalization.CurrentCulture;
             bool plane = this.simericsParameters.k() == SimericsParameters.b.const_1;
 
             this._radWeightCG.Checked = !plane;
             this._radPlane.Checked = plane;
 
-            this._txtWeight.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_15, this.simericsParameters.l() * OrcaManager.b().j()));
+            this._txtWeight.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_15, this.simericsParameters.l() * OrcaManager.b().GetGravitationalConstant()));
             this._txtLCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.m()));
             this._txtTCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.n()));
             this._txtVCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.o()));

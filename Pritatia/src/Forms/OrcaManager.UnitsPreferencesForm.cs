@@ -775,7 +775,7 @@ namespace Pritatia.Forms
 
             _originalUnitSystem = source.d();
             _localUnits = source;
-            foreach (string unitSystem in OrcaManager.b().aq().a())
+            foreach (string unitSystem in OrcaManager.b().GetUnitsManager().a())
             {
                 _cmbUnits.Items.Add(unitSystem);
                 if (unitSystem != StandardUnitSystem.RPINetUnitSystem.ToString())

@@ -116,7 +116,7 @@ namespace Pritatia.Forms
 
         private void _btnUnits_Click(object sender, EventArgs e)
         {
-            UnitsManager units = OrcaManager.b().aq();
+            UnitsManager units = OrcaManager.b().GetUnitsManager();
             using (UnitsPreferencesForm form = new UnitsPreferencesForm(units))
             {
                 if (form.ShowDialog(this) == DialogResult.OK && !string.IsNullOrEmpty(form.GetUnitsPreference()))

@@ -43,7 +43,7 @@ namespace Pritatia.Forms
             for (int i = 0; i < 8; i++)
             {
                 On3dPoint corner = new On3dPoint((i & 1) == 0 ? box.m_min.x : box.m_max.x, (i & 2) == 0 ? box.m_min.y : box.m_max.y, (i & 4) == 0 ? box.m_min.z : box.m_max.z);
-                double l = manager.a(corner), t = manager.b(corner), v = manager.c(corner);
+                double l = manager.Longitudinal(corner), t = manager.Transverse(corner), v = manager.Vertical(corner);
                 minL = Math.Min(minL, l);
                 maxL = Math.Max(maxL, l);
                 maxT = Math.Max(maxT, Math.Abs(t));

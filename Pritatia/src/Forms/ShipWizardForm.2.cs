@@ -8,7 +8,7 @@ namespace Pritatia.Forms{public partial class ShipWizardForm:WizardFormImpl<Ship
 // Every length unit label is refreshed from the current length unit, so all of them change
 // together when the unit changes. The sections button is only usable while custom sections is
 // checked.
-base.UpdateUnitLabels();_stcUnits1.Text=OrcaManager.b().aq().ct("length");_stcUnits2.Text=OrcaManager.b().aq().ct("length");_stcUnits3.Text=OrcaManager.b().aq().ct("length");_stcUnits4.Text=OrcaManager.b().aq().ct("length");_stcUnits5.Text=OrcaManager.b().aq().ct("length");_stcUnits6.Text=OrcaManager.b().aq().ct("length");_lblUnits1.Text=OrcaManager.b().aq().ct("length");_lblUnits2.Text=OrcaManager.b().aq().ct("length");_lblUnits3.Text=OrcaManager.b().aq().ct("length");_btnSections.Enabled=_chkCustomSections.Checked;}
+base.UpdateUnitLabels();_stcUnits1.Text=OrcaManager.b().GetUnitsManager().ct("length");_stcUnits2.Text=OrcaManager.b().GetUnitsManager().ct("length");_stcUnits3.Text=OrcaManager.b().GetUnitsManager().ct("length");_stcUnits4.Text=OrcaManager.b().GetUnitsManager().ct("length");_stcUnits5.Text=OrcaManager.b().GetUnitsManager().ct("length");_stcUnits6.Text=OrcaManager.b().GetUnitsManager().ct("length");_lblUnits1.Text=OrcaManager.b().GetUnitsManager().ct("length");_lblUnits2.Text=OrcaManager.b().GetUnitsManager().ct("length");_lblUnits3.Text=OrcaManager.b().GetUnitsManager().ct("length");_btnSections.Enabled=_chkCustomSections.Checked;}
 #line hidden
 #line 1993
 public override String Description{get{return _txtDescription.Text;}set{_txtDescription.Text=value;}}protected override void OnVisibleChanged(EventArgs eventArgs_0){

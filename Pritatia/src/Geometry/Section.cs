@@ -116,19 +116,19 @@ namespace Pritatia.Geometry
             switch (sectionType)
             {
                 case SectionType.Buttock:
-                    axis = manager.q();
+                    axis = manager.PortVector();
                     break;
                 case SectionType.WaterLine:
-                    axis = manager.p();
+                    axis = manager.UpVector();
                     break;
                 case SectionType.Diagonal:
                 case SectionType.Cant:
                 case SectionType.Incline:
                     double radians = angle * Math.PI / 180.0;
-                    axis = Math.Cos(radians) * manager.q() + Math.Sin(radians) * manager.p();
+                    axis = Math.Cos(radians) * manager.PortVector() + Math.Sin(radians) * manager.UpVector();
                     break;
                 default:
-                    axis = manager.o();
+                    axis = manager.ForwardVector();
                     break;
             }
             return new Vector3d(axis.x, axis.y, axis.z);

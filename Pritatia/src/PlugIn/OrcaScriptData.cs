@@ -77,19 +77,19 @@ namespace Pritatia.PlugIn
     {
       OrcaManager manager = OrcaManager.Singleton;
       // The forward direction is the manager's W axis; up is V and starboard is U.
-      return manager.W;
+      return manager.ForwardAxis;
     }
 
     public object UpVector()
     {
       OrcaManager manager = OrcaManager.Singleton;
-      return manager.V;
+      return manager.UpAxis;
     }
 
     public object StarboardVector()
     {
       OrcaManager manager = OrcaManager.Singleton;
-      return manager.U;
+      return manager.StarboardAxis;
     }
 
     public object MostRecentHydrostatics()

@@ -552,7 +552,7 @@ namespace Pritatia.PlugIn
             }
             // Hydrostatics are refreshed from the same changed set. This must happen before
             // ClearChangedObjects empties it.
-            if (OrcaManager.b().k() || OrcaManager.b().l())
+            if (OrcaManager.b().GetRTHydrostatics() || OrcaManager.b().GetRTSectionAreaCurve())
             {
                 plugInData.RealTimeSectionHandler.ShowDefaultHydrostaticsSimulationResult(this.GetChangedObjects());
             }
@@ -621,7 +621,7 @@ namespace Pritatia.PlugIn
                 this.plugInData.SectionList.b();
                 this.plugInData.PointsOfInterest.Clear();
                 this.ClearChangedObjects();
-                Pritatia.Utilities.OrcaManager.b().d();
+                Pritatia.Utilities.OrcaManager.b().ResetWithNewDocument();
                 ai.a().b();
                 this.plugInData.InitializeOrcaProductModel();
                 var dockBarGuids = new Guid[]

@@ -86,7 +86,7 @@ namespace Pritatia.PlugIn
                 // into what is already loaded.
                 if (readMode == b0.Open)
                 {
-                    OrcaManager.b().d();
+                    OrcaManager.b().ResetWithNewDocument();
                     InitializeOrcaProductModel();
                 }
 
@@ -125,7 +125,7 @@ namespace Pritatia.PlugIn
                 {
                     // If the manager fails to load on open, the product model is rebuilt so later
                     // steps see defaults instead of half-read state.
-                    ok = OrcaManager.b().a(doc, archive, options, readMode);
+                    ok = OrcaManager.b().Read(doc, archive, options, readMode);
                     if (ok)
                     {
                         if (readMode == b0.Import)
@@ -140,7 +140,7 @@ namespace Pritatia.PlugIn
                     // Colours are applied only on open, and even after a failed read, so the
                     // display matches the manager's current values.
                     if (readMode == b0.Open)
-                        cf.a((OnColor)OrcaManager.b().ae(), (OnColor)OrcaManager.b().af(), (OnColor)OrcaManager.b().ag(), OrcaManager.b().ah());
+                        cf.a((OnColor)OrcaManager.b().GetUColor(), (OnColor)OrcaManager.b().GetVColor(), (OnColor)OrcaManager.b().GetChineColor(), OrcaManager.b().GetOrcaDynamicAnalysisPolylineType());
                 }
 
                 if (ok)

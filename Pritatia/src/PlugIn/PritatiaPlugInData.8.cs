@@ -120,7 +120,7 @@ namespace Pritatia.PlugIn
                     // method_7 runs just before OrcaManager writes, so its work is done before any
                     // section data goes into the archive.
                     method_7();
-                    bSuccess = OrcaManager.b().a(rhinoDoc_0, archive, options);
+                    bSuccess = OrcaManager.b().Write(rhinoDoc_0, archive, options);
                 }
                 if (bSuccess == true)
                 {
@@ -195,7 +195,7 @@ namespace Pritatia.PlugIn
                     if (bSuccess == true)
                     {
                         method_7();
-                        bSuccess = OrcaManager.b().a(mrhinoDoc_0, archive, options);
+                        bSuccess = OrcaManager.b().Write(mrhinoDoc_0, archive, options);
                     }
                     if (bSuccess == true)
                     {
@@ -332,7 +332,7 @@ namespace Pritatia.PlugIn
                                                     // A component already registered with OrcaManager is
                                                     // skipped, so a component reachable from more than
                                                     // one concept or database is added once.
-                                                    if (OrcaManager.b().a((IReferenceable)component) == false)
+                                                    if (OrcaManager.b().IsStored((IReferenceable)component) == false)
                                                     {
                                                         OrcaManager.b().AddInstance((IReferenceable)component);
 

@@ -228,9 +228,9 @@ namespace Pritatia.PlugIn
                 realTimeSectionHandler = new RealTimeSectionHandler(this);
 
             // Callbacks from OrcaManager are handed to cf before the refresh handler is attached.
-            cf.a(Pritatia.Utilities.OrcaManager.b().ae(), Pritatia.Utilities.OrcaManager.b().af(),
-                Pritatia.Utilities.OrcaManager.b().ag(), Pritatia.Utilities.OrcaManager.b().ah());
-            Pritatia.Utilities.OrcaManager.b().a(new System.EventHandler(Refresh));
+            cf.a(Pritatia.Utilities.OrcaManager.b().GetUColor(), Pritatia.Utilities.OrcaManager.b().GetVColor(),
+                Pritatia.Utilities.OrcaManager.b().GetChineColor(), Pritatia.Utilities.OrcaManager.b().GetOrcaDynamicAnalysisPolylineType());
+            Pritatia.Utilities.OrcaManager.b().AddSettingsChangedHandler(new System.EventHandler(Refresh));
             // Returning 1 reports a successful load to the caller.
             return 1;
         }

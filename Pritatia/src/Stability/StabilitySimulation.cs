@@ -266,7 +266,7 @@ namespace Pritatia.Stability
                         string massProperty = controller.GetQualifierValue("MassProperty") as string;
                         string stateVariable = controller.GetQualifierValue("StateVariable") as string;
                         if (massProperty == "Mass") condition.Mass = value;
-                        else if (massProperty == "LCG") condition.Lcg = -value * Math.Sign(OrcaManager.Singleton.o().x);
+                        else if (massProperty == "LCG") condition.Lcg = -value * Math.Sign(OrcaManager.Singleton.ForwardVector().x);
                         else if (massProperty == "TCG") condition.Tcg = value;
                         else if (massProperty == "VCG") condition.Vcg = value;
                         else if (stateVariable == "Z") condition.Sinkage = -value;

@@ -57,12 +57,12 @@ namespace Pritatia.Utilities
         /// Adds a handler called when the settings change (a file is read, the settings form
         /// applies, the manager is reset); it is kept across resets.
         /// </summary>
-        public void a(EventHandler handler)
+        public void AddSettingsChangedHandler(EventHandler handler)
         {
             settingsChanged += handler;
         }
 
-        /// <summary>Tells the handlers added with <see cref="a(EventHandler)"/> that the settings changed.</summary>
+        /// <summary>Tells the handlers added with <see cref="AddSettingsChangedHandler(EventHandler)"/> that the settings changed.</summary>
         public void OnSettingsChanged()
         {
             EventHandler handlers = settingsChanged;
@@ -74,7 +74,7 @@ namespace Pritatia.Utilities
         /// Goes back to default settings with a new, empty product model (the model file was
         /// closed or another is being opened).
         /// </summary>
-        public void d()
+        public void ResetWithNewDocument()
         {
             instance = new OrcaManager();
             instance.EnsureDocument();
@@ -84,7 +84,7 @@ namespace Pritatia.Utilities
         /// <summary>
         /// True when the object is already stored in one of the document's databases.
         /// </summary>
-        public bool a(IReferenceable referenceable)
+        public bool IsStored(IReferenceable referenceable)
         {
             if (referenceable == null || referenceable.Moniker == null)
                 return false;
@@ -95,13 +95,13 @@ namespace Pritatia.Utilities
         }
 
         /// <summary>The model's forward axis (toward the bow).</summary>
-        public On3dVector W { get { return o(); } }
+        public On3dVector ForwardAxis { get { return ForwardVector(); } }
 
         /// <summary>The model's up axis.</summary>
-        public On3dVector V { get { return p(); } }
+        public On3dVector UpAxis { get { return UpVector(); } }
 
         /// <summary>The model's starboard axis.</summary>
-        public On3dVector U { get { return -1.0 * q(); } }
+        public On3dVector StarboardAxis { get { return -1.0 * PortVector(); } }
 
         /// <summary>
         /// World (mold) point of a centre of gravity given as LCG, TCG and VCG in ship coordinates.
@@ -333,19 +333,19 @@ namespace Pritatia.Utilities
         }
 
         /// <summary>Writes the manager's settings and product model to the model file.</summary>
-        public bool a(Rhino.RhinoDoc doc, Rhino.FileIO.BinaryArchiveWriter archive, Rhino.FileIO.FileWriteOptions options)
+        public bool Write(Rhino.RhinoDoc doc, Rhino.FileIO.BinaryArchiveWriter archive, Rhino.FileIO.FileWriteOptions options)
         {
             return archive != null && WriteArchive(archive.WriteInt, archive.WriteString);
         }
 
         /// <summary>Writes the manager's settings and product model to the model file.</summary>
-        public bool a(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileWriteOptions options)
+        public bool Write(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileWriteOptions options)
         {
             return archive != null && WriteArchive(i => archive.WriteInt(i), s => archive.WriteString(s));
         }
 
         /// <summary>Reads the manager's settings and product model from the model file.</summary>
-        public bool a(Rhino.RhinoDoc doc, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options, b0 readMode)
+        public bool Read(Rhino.RhinoDoc doc, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options, b0 readMode)
         {
             return archive != null && ReadArchive(archive.ReadInt, archive.ReadString, readMode == b0.Import);
         }

@@ -88,7 +88,7 @@ namespace Pritatia.Utilities
         /// <summary>A point's position along the ship's x axis, in the current length unit.</summary>
         public double LenToUserX(FenleLio.Geometry.IPoint3d point)
         {
-            return units.ToDisplay("length", a(new RMA.OpenNURBS.On3dPoint(point.X, point.Y, point.Z)));
+            return units.ToDisplay("length", Longitudinal(new RMA.OpenNURBS.On3dPoint(point.X, point.Y, point.Z)));
         }
     }
 

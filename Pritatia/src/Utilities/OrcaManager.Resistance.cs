@@ -8,16 +8,16 @@ namespace Pritatia.Utilities
     /// </summary>
     public partial class OrcaManager
     {
-        public double VectorComponentI(IVector3d vector) { return a(new On3dVector(vector.X, vector.Y, vector.Z)); }
+        public double VectorComponentI(IVector3d vector) { return Longitudinal(new On3dVector(vector.X, vector.Y, vector.Z)); }
 
-        public double VectorComponentJ(IVector3d vector) { return b(new On3dVector(vector.X, vector.Y, vector.Z)); }
+        public double VectorComponentJ(IVector3d vector) { return Transverse(new On3dVector(vector.X, vector.Y, vector.Z)); }
 
-        public double VectorComponentK(IVector3d vector) { return c(new On3dVector(vector.X, vector.Y, vector.Z)); }
+        public double VectorComponentK(IVector3d vector) { return Vertical(new On3dVector(vector.X, vector.Y, vector.Z)); }
 
         /// <summary>World point of ship coordinates (longitudinal, transverse, vertical).</summary>
-        public On3dPoint a(double longitudinal, double transverse, double vertical) { return ToModelPoint(longitudinal, transverse, vertical); }
+        public On3dPoint WorldPoint(double longitudinal, double transverse, double vertical) { return ToModelPoint(longitudinal, transverse, vertical); }
 
         /// <summary>World vector of ship components (longitudinal, transverse, vertical).</summary>
-        public On3dVector c(double longitudinal, double transverse, double vertical) { return ModelVector(longitudinal, transverse, vertical); }
+        public On3dVector WorldVector(double longitudinal, double transverse, double vertical) { return ModelVector(longitudinal, transverse, vertical); }
     }
 }

@@ -113,13 +113,13 @@ namespace Pritatia.Utilities
 
         public string Project() { return ProjectTitle; }
 
-        public string w() { return ProjectTitle; }
+        public string GetProjectTitle() { return ProjectTitle; }
 
         public string CompanyName { get; set; }
 
         public string Company() { return CompanyName; }
 
-        public string v() { return CompanyName; }
+        public string GetCompanyName() { return CompanyName; }
 
         public string LogoFileName { get; set; }
 
@@ -127,7 +127,7 @@ namespace Pritatia.Utilities
 
         public string LogoFile() { return LogoFileName; }
 
-        public string x() { return LogoFileName; }
+        public string GetLogoFileName() { return LogoFileName; }
 
         public string GetModelName()
         {
@@ -148,7 +148,7 @@ namespace Pritatia.Utilities
 
         public double GravitationalAcceleration() { return GravitationalConstant; }
 
-        public double j() { return GravitationalConstant; }
+        public double GetGravitationalConstant() { return GravitationalConstant; }
 
         /// <summary>
         /// Pounds of weight per pound of mass under the current gravity (weight in N of one lbm).
@@ -157,7 +157,7 @@ namespace Pritatia.Utilities
 
         public DisplacerFluidType FluidType { get { return fluidType; } set { fluidType = value; } }
 
-        public DisplacerFluidType r() { return fluidType; }
+        public DisplacerFluidType GetFluidType() { return fluidType; }
 
         /// <summary>
         /// Density of the fluid in use, kg/m^3. Setting it keeps a custom density.
@@ -197,33 +197,33 @@ namespace Pritatia.Utilities
 
         public double HeelingThreshold { get { return HeelThreshold; } }
 
-        public double t() { return HeelThreshold; }
+        public double GetHeelThreshold() { return HeelThreshold; }
 
         public double TrimThreshold { get; set; }
 
-        public double u() { return TrimThreshold; }
+        public double GetTrimThreshold() { return TrimThreshold; }
 
         public bool RequirePreFloat { get; set; }
 
-        public bool ak() { return RequirePreFloat; }
+        public bool GetRequirePreFloat() { return RequirePreFloat; }
 
-        public void j(bool requirePreFloat) { RequirePreFloat = requirePreFloat; }
+        public void SetRequirePreFloat(bool requirePreFloat) { RequirePreFloat = requirePreFloat; }
 
         public bool Gridlines { get; set; }
 
-        public bool aa() { return Gridlines; }
+        public bool GetGridlines() { return Gridlines; }
 
         public bool Axes { get; set; }
 
-        public bool ab() { return Axes; }
+        public bool GetAxes() { return Axes; }
 
         public bool WorldAxes { get; set; }
 
-        public bool ac() { return WorldAxes; }
+        public bool GetWorldAxes() { return WorldAxes; }
 
         public bool ControlPolygons { get; set; }
 
-        public bool z() { return ControlPolygons; }
+        public bool GetControlPolygons() { return ControlPolygons; }
 
         public bool BowLeft { get; set; }
 
@@ -243,13 +243,13 @@ namespace Pritatia.Utilities
 
         public double AlphaFactor { get; set; }
 
-        public IOnColor ae() { return UColor; }
+        public IOnColor GetUColor() { return UColor; }
 
-        public IOnColor af() { return VColor; }
+        public IOnColor GetVColor() { return VColor; }
 
-        public IOnColor ag() { return ChineColor; }
+        public IOnColor GetChineColor() { return ChineColor; }
 
-        public int ah() { return OrcaDynamicAnalysisPolylineType; }
+        public int GetOrcaDynamicAnalysisPolylineType() { return OrcaDynamicAnalysisPolylineType; }
 
         public int OrcaDynamicAnalysisPolylineType { get; set; }
 
@@ -267,9 +267,9 @@ namespace Pritatia.Utilities
 
         public void SetRealTimeSac(bool enabled) { RTSectionAreaCurve = enabled; }
 
-        public bool k() { return RTHydrostatics; }
+        public bool GetRTHydrostatics() { return RTHydrostatics; }
 
-        public bool l() { return RTSectionAreaCurve; }
+        public bool GetRTSectionAreaCurve() { return RTSectionAreaCurve; }
 
         /// <summary>
         /// True when hydrostatics take their sections from the hull mesh rather than from the surfaces.
@@ -284,7 +284,7 @@ namespace Pritatia.Utilities
         /// <summary>
         /// Viewports saved by the layout command, restored later.
         /// </summary>
-        public IList<MRhinoViewport> ad() { return cachedViewports; }
+        public IList<MRhinoViewport> CachedViewports() { return cachedViewports; }
 
         #endregion
 
@@ -316,14 +316,14 @@ namespace Pritatia.Utilities
         public bool ReportDisplayOption(ReportType reportType) { return UseCustomFluidForReport(reportType); }
 
         /// <summary>True when a user report file is set for the report.</summary>
-        public bool a(Enum reportType) { return customReport.TryGetValue(ReportKey(reportType), out bool value) && value; }
+        public bool HasUserReportFile(Enum reportType) { return customReport.TryGetValue(ReportKey(reportType), out bool value) && value; }
 
         /// <summary>The user report file set for the report.</summary>
-        public string b(Enum reportType) { return reportPath.TryGetValue(ReportKey(reportType), out string value) ? value : string.Empty; }
+        public string UserReportFile(Enum reportType) { return reportPath.TryGetValue(ReportKey(reportType), out string value) ? value : string.Empty; }
 
-        public bool HasCustomReport(Enum reportType) { return a(reportType); }
+        public bool HasCustomReport(Enum reportType) { return HasUserReportFile(reportType); }
 
-        public string GetReportPath(Enum reportType) { return b(reportType); }
+        public string GetReportPath(Enum reportType) { return UserReportFile(reportType); }
 
         public void EnsureFolderExists(string folder)
         {
@@ -381,7 +381,7 @@ namespace Pritatia.Utilities
 
         #region Units
 
-        public UnitsManager aq() { return units; }
+        public UnitsManager GetUnitsManager() { return units; }
 
         public UnitsManager UnitSystem { get { return units; } }
 
@@ -468,61 +468,61 @@ namespace Pritatia.Utilities
 
         public ShipConceptDirection StabilityUpDirection { get { return up; } }
 
-        public ShipConceptDirection m() { return forward; }
+        public ShipConceptDirection GetForward() { return forward; }
 
-        public ShipConceptDirection n() { return up; }
+        public ShipConceptDirection GetUp() { return up; }
 
         /// <summary>Unit vector toward the bow.</summary>
-        public On3dVector o() { return DirectionVector(forward); }
+        public On3dVector ForwardVector() { return DirectionVector(forward); }
 
         /// <summary>Unit vector toward the ship's up.</summary>
-        public On3dVector p() { return DirectionVector(up); }
+        public On3dVector UpVector() { return DirectionVector(up); }
 
         /// <summary>Unit vector toward port (up x forward).</summary>
-        public On3dVector q()
+        public On3dVector PortVector()
         {
-            On3dVector f = o(), u = p();
+            On3dVector f = ForwardVector(), u = UpVector();
             return new On3dVector(u.y * f.z - u.z * f.y, u.z * f.x - u.x * f.z, u.x * f.y - u.y * f.x);
         }
 
         /// <summary>True when the bow points along a positive world axis.</summary>
-        public bool y() { return IsPositiveForward(); }
+        public bool BowPointsPositive() { return IsPositiveForward(); }
 
         public bool IsPositiveForward()
         {
-            On3dVector f = o();
+            On3dVector f = ForwardVector();
             return f.x + f.y + f.z > 0;
         }
 
         public bool UpToStern() { return !IsPositiveForward(); }
 
-        public On3dVector GetForwardVector() { return o(); }
+        public On3dVector GetForwardVector() { return ForwardVector(); }
 
-        public On3dVector GetUpVector() { return p(); }
+        public On3dVector GetUpVector() { return UpVector(); }
 
-        public On3dVector GetTransverseVector() { return q(); }
+        public On3dVector GetTransverseVector() { return PortVector(); }
 
-        public On3dVector GetForwardDirection() { return o(); }
+        public On3dVector GetForwardDirection() { return ForwardVector(); }
 
-        public On3dVector GetUpDirection() { return p(); }
+        public On3dVector GetUpDirection() { return UpVector(); }
 
-        public On3dVector LongitudinalVector() { return o(); }
+        public On3dVector LongitudinalVector() { return ForwardVector(); }
 
-        public On3dVector TransverseVector() { return q(); }
+        public On3dVector TransverseVector() { return PortVector(); }
 
-        public On3dVector VerticalVector() { return p(); }
+        public On3dVector VerticalVector() { return UpVector(); }
 
-        public On3dVector XAxis() { return o(); }
+        public On3dVector XAxis() { return ForwardVector(); }
 
-        public On3dVector YAxis() { return q(); }
+        public On3dVector YAxis() { return PortVector(); }
 
-        public On3dVector ZAxis() { return p(); }
+        public On3dVector ZAxis() { return UpVector(); }
 
-        public On3dVector GetLppXyzUnitVector() { return o(); }
+        public On3dVector GetLppXyzUnitVector() { return ForwardVector(); }
 
-        public On3dVector GetBeamXyzUnitVector() { return q(); }
+        public On3dVector GetBeamXyzUnitVector() { return PortVector(); }
 
-        public On3dVector GetDepthXyzUnitVector() { return p(); }
+        public On3dVector GetDepthXyzUnitVector() { return UpVector(); }
 
         public On3dVector GlobalX() { return new On3dVector(1, 0, 0); }
 
@@ -531,23 +531,23 @@ namespace Pritatia.Utilities
         public On3dVector GlobalZ() { return new On3dVector(0, 0, 1); }
 
         /// <summary>The editing planes' axes (OrcaEditPlane): X across the ship, Y along it, Z up, so a station plane spans X and Z.</summary>
-        public On3dVector GetWorldXAxis() { return q(); }
+        public On3dVector GetWorldXAxis() { return PortVector(); }
 
-        public On3dVector GetWorldYAxis() { return o(); }
+        public On3dVector GetWorldYAxis() { return ForwardVector(); }
 
-        public On3dVector GetWorldZAxis() { return p(); }
+        public On3dVector GetWorldZAxis() { return UpVector(); }
 
-        public On3dVector CenterplaneNormal() { return q(); }
+        public On3dVector CenterplaneNormal() { return PortVector(); }
 
-        public On3dVector LongitudinalAxis { get { return o(); } }
+        public On3dVector LongitudinalAxis { get { return ForwardVector(); } }
 
         /// <summary>Gravity points against the ship's up.</summary>
-        public On3dVector LocalGravity { get { return -1.0 * p(); } }
+        public On3dVector LocalGravity { get { return -1.0 * UpVector(); } }
 
         public On3dPoint Origin { get { return new On3dPoint(0, 0, 0); } }
 
         /// <summary>Direction of the baseline (the longitudinal axis through the origin).</summary>
-        public On3dVector Baseline { get { return o(); } }
+        public On3dVector Baseline { get { return ForwardVector(); } }
 
         private static double Dot(double x1, double y1, double z1, On3dVector axis)
         {
@@ -555,93 +555,93 @@ namespace Pritatia.Utilities
         }
 
         /// <summary>Longitudinal (toward the bow) component of a world point or vector.</summary>
-        public double a(IOn3dPoint point) { return Dot(point.x, point.y, point.z, o()); }
+        public double Longitudinal(IOn3dPoint point) { return Dot(point.x, point.y, point.z, ForwardVector()); }
 
-        public double a(IOn3dVector vector) { return Dot(vector.x, vector.y, vector.z, o()); }
+        public double Longitudinal(IOn3dVector vector) { return Dot(vector.x, vector.y, vector.z, ForwardVector()); }
 
         /// <summary>Transverse (toward port) component of a world point or vector.</summary>
-        public double b(IOn3dPoint point) { return Dot(point.x, point.y, point.z, q()); }
+        public double Transverse(IOn3dPoint point) { return Dot(point.x, point.y, point.z, PortVector()); }
 
-        public double b(IOn3dVector vector) { return Dot(vector.x, vector.y, vector.z, q()); }
+        public double Transverse(IOn3dVector vector) { return Dot(vector.x, vector.y, vector.z, PortVector()); }
 
         /// <summary>Vertical (toward up) component of a world point or vector.</summary>
-        public double c(IOn3dPoint point) { return Dot(point.x, point.y, point.z, p()); }
+        public double Vertical(IOn3dPoint point) { return Dot(point.x, point.y, point.z, UpVector()); }
 
-        public double c(IOn3dVector vector) { return Dot(vector.x, vector.y, vector.z, p()); }
+        public double Vertical(IOn3dVector vector) { return Dot(vector.x, vector.y, vector.z, UpVector()); }
 
         /// <summary>A world vector's components along the model's longitudinal, transverse and vertical axes.</summary>
-        public Rhino.Geometry.Vector3d b(Rhino.Geometry.Vector3d vector)
+        public Rhino.Geometry.Vector3d ShipComponents(Rhino.Geometry.Vector3d vector)
         {
             On3dVector v = new On3dVector(vector.X, vector.Y, vector.Z);
-            return new Rhino.Geometry.Vector3d(a(v), b(v), c(v));
+            return new Rhino.Geometry.Vector3d(Longitudinal(v), Transverse(v), Vertical(v));
         }
 
-        public double XComponent(IOn3dVector vector) { return a(vector); }
+        public double XComponent(IOn3dVector vector) { return Longitudinal(vector); }
 
-        public double YComponent(IOn3dVector vector) { return b(vector); }
+        public double YComponent(IOn3dVector vector) { return Transverse(vector); }
 
-        public double ZComponent(IOn3dVector vector) { return c(vector); }
+        public double ZComponent(IOn3dVector vector) { return Vertical(vector); }
 
-        public double GetLongitudinalComponent(IOn3dVector vector) { return a(vector); }
+        public double GetLongitudinalComponent(IOn3dVector vector) { return Longitudinal(vector); }
 
-        public double GetTransverseComponent(IOn3dVector vector) { return b(vector); }
+        public double GetTransverseComponent(IOn3dVector vector) { return Transverse(vector); }
 
-        public double GetVerticalComponent(IOn3dVector vector) { return c(vector); }
+        public double GetVerticalComponent(IOn3dVector vector) { return Vertical(vector); }
 
-        public double LongitudinalCoordinate(IOn3dVector vector) { return a(vector); }
+        public double LongitudinalCoordinate(IOn3dVector vector) { return Longitudinal(vector); }
 
-        public double LongitudinalCoordinate(IOn3dPoint point) { return a(point); }
+        public double LongitudinalCoordinate(IOn3dPoint point) { return Longitudinal(point); }
 
-        public double VerticalComponent(IOn3dVector vector) { return c(vector); }
+        public double VerticalComponent(IOn3dVector vector) { return Vertical(vector); }
 
-        public double VerticalComponent(IOn3dPoint point) { return c(point); }
+        public double VerticalComponent(IOn3dPoint point) { return Vertical(point); }
 
-        public double VectorComponentI(IOn3dVector vector) { return a(vector); }
+        public double VectorComponentI(IOn3dVector vector) { return Longitudinal(vector); }
 
-        public double VectorComponentJ(IOn3dVector vector) { return b(vector); }
+        public double VectorComponentJ(IOn3dVector vector) { return Transverse(vector); }
 
-        public double VectorComponentK(IOn3dVector vector) { return c(vector); }
+        public double VectorComponentK(IOn3dVector vector) { return Vertical(vector); }
 
-        public double ConvertXWorldToStrip(IOn3dVector vector) { return a(vector); }
+        public double ConvertXWorldToStrip(IOn3dVector vector) { return Longitudinal(vector); }
 
-        public double ConvertYWorldToStrip(IOn3dVector vector) { return b(vector); }
+        public double ConvertYWorldToStrip(IOn3dVector vector) { return Transverse(vector); }
 
-        public double ConvertZWorldToStrip(IOn3dVector vector) { return c(vector); }
+        public double ConvertZWorldToStrip(IOn3dVector vector) { return Vertical(vector); }
 
-        public double GetLCG(IOn3dPoint point) { return a(point); }
+        public double GetLCG(IOn3dPoint point) { return Longitudinal(point); }
 
-        public double GetTCG(IOn3dPoint point) { return b(point); }
+        public double GetTCG(IOn3dPoint point) { return Transverse(point); }
 
-        public double GetVCG(IOn3dPoint point) { return c(point); }
+        public double GetVCG(IOn3dPoint point) { return Vertical(point); }
 
         /// <summary>
         /// The lines drawing layout's axes: Beam along the ship (the page's x in plan and profile),
         /// Offset across it and Depth up; the vector Length() is the transverse axis.
         /// </summary>
-        public double Beam(IOn3dPoint point) { return a(point); }
+        public double Beam(IOn3dPoint point) { return Longitudinal(point); }
 
-        public double Depth(IOn3dPoint point) { return c(point); }
+        public double Depth(IOn3dPoint point) { return Vertical(point); }
 
         /// <summary>Longitudinal component of a vector.</summary>
-        public double Beam(IOn3dVector vector) { return a(new On3dPoint(vector)); }
+        public double Beam(IOn3dVector vector) { return Longitudinal(new On3dPoint(vector)); }
 
         /// <summary>Depth (vertical) component of a vector.</summary>
-        public double Depth(IOn3dVector vector) { return c(new On3dPoint(vector)); }
+        public double Depth(IOn3dVector vector) { return Vertical(new On3dPoint(vector)); }
 
-        public double Offset(IOn3dPoint point) { return b(point); }
+        public double Offset(IOn3dPoint point) { return Transverse(point); }
 
-        public On3dVector Beam() { return o(); }
+        public On3dVector Beam() { return ForwardVector(); }
 
-        public On3dVector Offset() { return p(); }
+        public On3dVector Offset() { return UpVector(); }
 
-        public On3dVector Length() { return q(); }
+        public On3dVector Length() { return PortVector(); }
 
         /// <summary>
         /// World point of ship coordinates (longitudinal, transverse, vertical).
         /// </summary>
         public On3dPoint ToModelPoint(double longitudinal, double transverse, double vertical)
         {
-            On3dVector f = o(), t = q(), u = p();
+            On3dVector f = ForwardVector(), t = PortVector(), u = UpVector();
             return new On3dPoint(
                 longitudinal * f.x + transverse * t.x + vertical * u.x,
                 longitudinal * f.y + transverse * t.y + vertical * u.y,
@@ -661,40 +661,40 @@ namespace Pritatia.Utilities
         /// <summary>
         /// World point of an analysis point given in ship coordinates.
         /// </summary>
-        public On3dPoint d(IPoint3d shipPoint) { return ToModelPoint(shipPoint.X, shipPoint.Y, shipPoint.Z); }
+        public On3dPoint ToModelPoint(IPoint3d shipPoint) { return ToModelPoint(shipPoint.X, shipPoint.Y, shipPoint.Z); }
 
-        public On3dPoint d(Point3DVal shipPoint) { return ToModelPoint(shipPoint.X, shipPoint.Y, shipPoint.Z); }
+        public On3dPoint ToModelPoint(Point3DVal shipPoint) { return ToModelPoint(shipPoint.X, shipPoint.Y, shipPoint.Z); }
 
-        public On3dPoint ToOn3dPoint(IPoint3d shipPoint) { return d(shipPoint); }
+        public On3dPoint ToOn3dPoint(IPoint3d shipPoint) { return ToModelPoint(shipPoint); }
 
-        public On3dPoint ToOn3dPoint(Point3DVal shipPoint) { return d(shipPoint); }
+        public On3dPoint ToOn3dPoint(Point3DVal shipPoint) { return ToModelPoint(shipPoint); }
 
-        public On3dPoint GetPoint(IPoint3d shipPoint) { return d(shipPoint); }
+        public On3dPoint GetPoint(IPoint3d shipPoint) { return ToModelPoint(shipPoint); }
 
         /// <summary>
         /// Ship coordinates of a world point.
         /// </summary>
-        public Rhino.Geometry.Point3d d(Rhino.Geometry.Point3d worldPoint)
+        public Rhino.Geometry.Point3d ToShipPoint(Rhino.Geometry.Point3d worldPoint)
         {
             On3dPoint p3 = new On3dPoint(worldPoint.X, worldPoint.Y, worldPoint.Z);
-            return new Rhino.Geometry.Point3d(a(p3), b(p3), c(p3));
+            return new Rhino.Geometry.Point3d(Longitudinal(p3), Transverse(p3), Vertical(p3));
         }
 
         /// <summary>Analysis point (ship coordinates) of a world point.</summary>
-        public IPoint3d e(IPoint3d worldPoint)
+        public IPoint3d ToShipPoint(IPoint3d worldPoint)
         {
             On3dPoint p3 = new On3dPoint(worldPoint.X, worldPoint.Y, worldPoint.Z);
-            return new GeoPoint3d(a(p3), b(p3), c(p3));
+            return new GeoPoint3d(Longitudinal(p3), Transverse(p3), Vertical(p3));
         }
 
         /// <summary>Vertical coordinate of a world point.</summary>
-        public double e(Rhino.Geometry.Point3d worldPoint) { return c(new On3dPoint(worldPoint.X, worldPoint.Y, worldPoint.Z)); }
+        public double Vertical(Rhino.Geometry.Point3d worldPoint) { return Vertical(new On3dPoint(worldPoint.X, worldPoint.Y, worldPoint.Z)); }
 
         /// <summary>Transverse coordinate of a world point.</summary>
-        public double f(Rhino.Geometry.Point3d worldPoint) { return b(new On3dPoint(worldPoint.X, worldPoint.Y, worldPoint.Z)); }
+        public double Transverse(Rhino.Geometry.Point3d worldPoint) { return Transverse(new On3dPoint(worldPoint.X, worldPoint.Y, worldPoint.Z)); }
 
         /// <summary>Longitudinal coordinate of an analysis point.</summary>
-        public double g(IPoint3d point) { return a(new On3dPoint(point.X, point.Y, point.Z)); }
+        public double Longitudinal(IPoint3d point) { return Longitudinal(new On3dPoint(point.X, point.Y, point.Z)); }
 
         /// <summary>The forward end (along the bow direction) of an extent.</summary>
         public IPoint3d GetForwardPoint(IExtent3d extent)
@@ -703,7 +703,7 @@ namespace Pritatia.Utilities
         }
 
         /// <summary>The middle of an extent, where a waterplane is drawn.</summary>
-        public IPoint3d a(IExtent3d extent)
+        public IPoint3d GetMiddlePoint(IExtent3d extent)
         {
             return new GeoPoint3d((extent.Min.X + extent.Max.X) / 2.0, (extent.Min.Y + extent.Max.Y) / 2.0, (extent.Min.Z + extent.Max.Z) / 2.0);
         }
@@ -715,12 +715,12 @@ namespace Pritatia.Utilities
         /// <summary>A document length in the current length unit.</summary>
         public double LenToUserX(double length) { return units.ToDisplay("length", length); }
 
-        public double LenToUserX(IOn3dVector vector) { return units.ToDisplay("length", a(vector)); }
+        public double LenToUserX(IOn3dVector vector) { return units.ToDisplay("length", Longitudinal(vector)); }
 
         /// <summary>The height (vertical ship coordinate) of a document point, in the display length unit.</summary>
         public double ConvertDocumentUnitsToDisplayUnits(IOn3dPoint point)
         {
-            return units.ToDisplay("length", c(point));
+            return units.ToDisplay("length", Vertical(point));
         }
 
         /// <summary>Scale from immersed section area to a drawn height of the area curve.</summary>

@@ -27,9 +27,9 @@ namespace Pritatia.WeightAndCost
         {
             switch (Rank)
             {
-                case 1: return Pritatia.Utilities.OrcaManager.b().aq().ct("length");
-                case 2: return Pritatia.Utilities.OrcaManager.b().aq().ct("area");
-                case 3: return Pritatia.Utilities.OrcaManager.b().aq().ct("volume");
+                case 1: return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("length");
+                case 2: return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("area");
+                case 3: return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("volume");
                 default: return "ea";
             }
         }
