@@ -135,7 +135,7 @@ namespace Pritatia
             this.BottomAngle = 0;
             this.SideAngle = 0;
             // Default width is 0.05 in the Length dimension, passed through aq().b() before use.
-            this.Width = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().b(FenleLio.Framework.BaseDimension.Length, 0.05);
+            this.Width = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(FenleLio.Framework.BaseDimension.Length, 0.05);
             // Taper locations are fractions of the strake's length in the profile space, where 0
             // is the start of the strake and 1 its end.
             this.AftTaperLoc = 0.4;

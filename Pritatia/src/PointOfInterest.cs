@@ -48,9 +48,9 @@ namespace Pritatia
         }
 
         /// <summary>
-        /// Reads the point back as <see cref="PointOfInterestArchive.a4"/> wrote it.
+        /// Reads the point back as <see cref="PointOfInterestArchive.Write(IPointOfInterest, RhinoDoc, BinaryArchiveWriter, FileWriteOptions)"/> wrote it.
         /// </summary>
-        public bool a6(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, Pritatia.PlugIn.b0 readMode)
+        public bool Read(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, Pritatia.PlugIn.b0 readMode)
         {
             archive.Read3dmChunkVersion(out int major, out int minor);
             if (major != 1)
@@ -66,7 +66,7 @@ namespace Pritatia
         }
 
         /// <summary>
-        /// Reads the point through the host's older SDK, as <see cref="PointOfInterestArchive.a5"/> wrote it.
+        /// Reads the point through the host's older SDK, as <see cref="PointOfInterestArchive.Write(IPointOfInterest, MRhinoDoc, OnBinaryArchive, IRhinoFileWriteOptions)"/> wrote it.
         /// </summary>
         public bool Read(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, Pritatia.PlugIn.b0 readMode)
         {

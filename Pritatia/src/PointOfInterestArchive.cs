@@ -11,9 +11,9 @@ namespace Pritatia
     public static class PointOfInterestArchive
     {
         /// <summary>
-        /// Writes the point: name, flags and body location; <see cref="PointOfInterest.a6"/> reads it back.
+        /// Writes the point: name, flags and body location; <see cref="PointOfInterest.Read(RhinoDoc, BinaryArchiveReader, FileReadOptions, Pritatia.PlugIn.b0)"/> reads it back.
         /// </summary>
-        public static bool a4(this IPointOfInterest point, RhinoDoc doc, BinaryArchiveWriter archive, FileWriteOptions options)
+        public static bool Write(this IPointOfInterest point, RhinoDoc doc, BinaryArchiveWriter archive, FileWriteOptions options)
         {
             archive.Write3dmChunkVersion(1, 0);
             archive.WriteString(point.Name ?? string.Empty);
@@ -26,9 +26,9 @@ namespace Pritatia
         }
 
         /// <summary>
-        /// Writes the point through the host's older SDK, in the same layout as <see cref="a4"/>.
+        /// Writes the point through the host's older SDK, in the same layout as <see cref="Write(IPointOfInterest, RhinoDoc, BinaryArchiveWriter, FileWriteOptions)"/>.
         /// </summary>
-        public static bool a5(this IPointOfInterest point, MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileWriteOptions options)
+        public static bool Write(this IPointOfInterest point, MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileWriteOptions options)
         {
             return archive.Write3dmChunkVersion(1, 0)
                 && archive.WriteString(point.Name ?? string.Empty)

@@ -651,7 +651,7 @@ namespace Pritatia
                 return;
 
             // preserve the list of objects currently in the weight/cost module
-            IDictionary<IOrcaWeightCostComponent, string> origComps = weightCostStudy.dy();
+            IDictionary<IOrcaWeightCostComponent, string> origComps = weightCostStudy.GetComponentNames();
 
             // Keyed by Guid so that components returned by the calculator can be matched. A
             // repeated Guid in the study would make Add throw.
@@ -679,19 +679,19 @@ namespace Pritatia
                 if (!origObjs.ContainsKey(keyValuePair.Key.Guid))
                 {
                     OrcaManager.b().AddInstance(keyValuePair.Key);
-                    weightCostStudy.dv(keyValuePair.Value, keyValuePair.Key, true);
+                    weightCostStudy.AddItem(keyValuePair.Value, keyValuePair.Key, true);
                     continue;
                 }
 
                 OrcaManager.b().Update(keyValuePair.Key);
-                this.weightCostStudy.dx(keyValuePair.Key, keyValuePair.Value);
+                this.weightCostStudy.RenameComponent(keyValuePair.Key, keyValuePair.Value);
                 // Removing matched entries leaves only the components the calculator dropped.
                 origObjs.Remove(keyValuePair.Key.Guid);
             }
 
             foreach (KeyValuePair<Guid, IOrcaWeightCostComponent> pair in origObjs) // everything left in the orig list needs to be deleted
             {
-                weightCostStudy.dw(pair.Value);
+                weightCostStudy.RemoveItem(pair.Value);
                 IReferenceable referenceable = pair.Value;
                 // The component is removed from the study before it is deleted from the manager.
                 OrcaManager.b().Delete(ref referenceable);
@@ -718,7 +718,7 @@ namespace Pritatia
                     double unknown0 = 0.0, unknown1 = 0.0;
                     // A null result means the totals failed. If the user chooses to continue, the
                     // fields get whatever the ref values still hold, such as the weight of 0.0.
-                    if (weightCostStudy.d0(true, ref objectWeight, ref totalCentroid, ref unknown0, ref unknown1) == null)
+                    if (weightCostStudy.GetTotals(true, ref objectWeight, ref totalCentroid, ref unknown0, ref unknown1) == null)
                     {
                         showInformation = false;
                         if (MessageBox.Show("Failed to compute MisaDex weight totals.\\nShould default values be used?", "MisaDex Error", MessageBoxButtons.YesNo, MessageBoxIcon.Hand) == DialogResult.No)

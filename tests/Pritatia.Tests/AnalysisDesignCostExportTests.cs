@@ -119,7 +119,7 @@ namespace Pritatia.Tests
 
 			doc.AddCustomUndoEvent(new UndoAssignStockMaterial(new Dictionary<Guid, IOrcaWeightCostComponent[]> { { bar.Attributes().m_uuid, new IOrcaWeightCostComponent[] { null, component } } }));
 			Assert.True(PlugInFixture.Run("Undo"));
-			Assert.DoesNotContain(component, study.dy().Keys);
+			Assert.DoesNotContain(component, study.GetComponentNames().Keys);
 			Assert.Null(WeightCostStudy.GetWeightCostComponent(bar));
 			study.GetWeightTotalCenterG(true, ref weight, ref cg, ref material, ref labor);
 			Assert.Equal(21.5 * g, weight, 6);

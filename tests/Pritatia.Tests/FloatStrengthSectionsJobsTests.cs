@@ -41,9 +41,9 @@ namespace Pritatia.Tests
 		private static Pritatia.HullAssistant.Wizard.Commands.SectionList Stations(Guid box, params double[] xs)
 		{
 			var list = new Pritatia.HullAssistant.Wizard.Commands.SectionList();
-			list.f().Add(box);
+			list.GetObjectIds().Add(box);
 			foreach (double x in xs)
-				Assert.True(list.a(new Section(SectionType.Station, 0, x, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Red)), 0.001, 1));
+				Assert.True(list.TryAdd(new Section(SectionType.Station, 0, x, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Red)), 0.001, 1));
 			return list;
 		}
 
@@ -280,7 +280,7 @@ namespace Pritatia.Tests
 			OnDrawnStations((doc, box, data, mdoc) =>
 			{
 				// Beside the stations, a buttock 1 m off the centreline.
-				Assert.True(data.SectionList.a(new Section(SectionType.Buttock, 0, 1, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Blue)), 0.001, 1));
+				Assert.True(data.SectionList.TryAdd(new Section(SectionType.Buttock, 0, 1, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Blue)), 0.001, 1));
 				data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", true, false);
 				data.SectionList.Draw(mdoc, true);
 				// OrcaCreateLinesDrawing past its check, with no design condition: the form (OK on the

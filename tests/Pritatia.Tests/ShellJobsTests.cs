@@ -108,7 +108,7 @@ namespace Pritatia.Tests
 			}
 			finally
 			{
-				units.a(UnitsManager.CustomSystem, new[] { "length.m" });
+				units.SetCustomSystemUnits(UnitsManager.CustomSystem, new[] { "length.m" });
 				units.CurrentSystemName = UnitsManager.SISystem;
 			}
 		}

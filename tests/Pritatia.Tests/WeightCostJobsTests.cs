@@ -46,7 +46,7 @@ namespace Pritatia.Tests
 			MRhinoObject point = item.LookupObject();
 			Assert.Equal("Engine", point.Attributes().m_name);
 			Assert.Same(item, WeightCostStudy.GetOrcaWeightCostComponentFromRhinoBlockInstance(point));
-			Assert.Equal("Engine", PritatiaPlugInData.Singleton.WeightCostStudy.dy()[item]);
+			Assert.Equal("Engine", PritatiaPlugInData.Singleton.WeightCostStudy.GetComponentNames()[item]);
 			Assert.Equal(2000, item.Mass, 9);
 			Assert.Equal(new[] { 12, 0.5, 1.5 }, new[] { item.CenterOfMass.X, item.CenterOfMass.Y, item.CenterOfMass.Z });
 			Assert.Equal(1800, item.MaterialCost + item.LaborCost, 9);
@@ -96,8 +96,8 @@ namespace Pritatia.Tests
 
 			// OrcaSelWeightCost past its check, SelectObjects=ByMaterialName "Flat bar": only the bar.
 			doc.UnselectAll();
-			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.dz(false))
-				if (pair.Key != null && pair.Value != null && !pair.Value.IsLocked() && pair.Key.c0() != null && string.Compare("Flat bar", pair.Key.c0().a()) == 0)
+			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.GetItemObjects(false))
+				if (pair.Key != null && pair.Value != null && !pair.Value.IsLocked() && pair.Key.GetStockMaterial() != null && string.Compare("Flat bar", pair.Key.GetStockMaterial().GetName()) == 0)
 					pair.Value.Select(true, true, true, true, false, false);
 			Assert.Equal(new[] { 1, 0, 0 }, new[] { bar.IsSelected(), plain.IsSelected(), point.IsSelected() });
 
@@ -106,7 +106,7 @@ namespace Pritatia.Tests
 			var objects = new MRhinoObjectIterator(IRhinoObjectIterator.object_state.normal_objects, IRhinoObjectIterator.object_category.active_objects);
 			objects.SetSpaceFilter(true, IOn.active_space.model_space, true);
 			foreach (MRhinoObject o in objects)
-				if (WeightCostStudy.a(o) == null)
+				if (WeightCostStudy.ComponentOf(o) == null)
 					o.Select(true, true, true, true, false, false);
 			Assert.Equal(new[] { 0, 1, 0 }, new[] { bar.IsSelected(), plain.IsSelected(), point.IsSelected() });
 		}
@@ -121,14 +121,14 @@ namespace Pritatia.Tests
 			// OrcaReportWeightAndCost past its check (Report=EnabledItems, Group=None): one row per item
 			// as its collection makes them, shown in the report form.
 			var rows = new List<cm>();
-			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.dz(false))
+			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.GetItemObjects(false))
 			{
 				IOrcaWeightCostComponent c = pair.Key;
-				if (!c.c1()) continue;
+				if (!c.GetEnabled()) continue;
 				double weight = 0, cost = 0, labor = 0, quantity = 0;
 				FenleLio.Geometry.IPoint3d cg = null;
-				c.df(ref weight, ref cg, ref cost, ref labor, ref quantity);
-				rows.Add(new cm(pair.Value.Attributes().m_name, "None", quantity, 0, weight, c.c3(), cg, c.c5(), cost, c.c7(), labor, c.c9(), "All Items"));
+				c.GetReportData(ref weight, ref cg, ref cost, ref labor, ref quantity);
+				rows.Add(new cm(pair.Value.Attributes().m_name, "None", quantity, 0, weight, c.IsMassComputed(), cg, c.IsCenterOfMassComputed(), cost, c.IsMaterialCostComputed(), labor, c.IsLaborCostComputed(), "All Items"));
 			}
 			var report = new WeightAndCostReportForm();
 			report.SetDataSource(rows, new Dictionary<Guid, cl>().Values);

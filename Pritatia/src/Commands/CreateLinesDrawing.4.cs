@@ -30,7 +30,7 @@ namespace Pritatia.Commands
 
             // Ids that no longer resolve to an object, or that resolve to a deleted one, are
             // skipped rather than treated as errors.
-            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.f())
+            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.GetObjectIds())
             {
                 MRhinoObject pObj = this.irhinoCommandContext_0.m_doc.LookupObject(id);
                 if (pObj == null) { continue; }
@@ -102,7 +102,7 @@ namespace Pritatia.Commands
         {
             List<MRhinoObject> pList = new List<MRhinoObject>();
 
-            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.f())
+            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.GetObjectIds())
             {
                 MRhinoObject pObj = this.irhinoCommandContext_0.m_doc.LookupObject(id);
                 if (pObj == null) { continue; }

@@ -232,7 +232,7 @@ namespace Pritatia.Commands
 
         void Plot3DTitle(MRhinoObject rhinoObject, OnPlane plane)
         {
-            string unitLabel = orcaManager_0.GetUnitsManager().a(BaseDimension.Length);
+            string unitLabel = orcaManager_0.GetUnitsManager().Label(BaseDimension.Length);
             double tolerance = RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance();
 
             // These are section-plane tests. The plane normal must be within tolerance of the a()

@@ -129,10 +129,10 @@ namespace Pritatia.Commands
 					plugInData.SectionList = form.SectionList;
 					// The stored object ids are replaced, not merged, so sections use only the
 					// objects found in this run.
-					plugInData.SectionList.f().Clear();
+					plugInData.SectionList.GetObjectIds().Clear();
 					foreach (Guid item in list_0)
 					{
-						plugInData.SectionList.f().Add(item);
+						plugInData.SectionList.GetObjectIds().Add(item);
 					}
 				}
 				else
@@ -251,10 +251,10 @@ namespace Pritatia.Commands
 
 			// The command-line path replaces the stored object ids in the same way as the dialog
 			// path.
-			plugInData.SectionList.f().Clear();
+			plugInData.SectionList.GetObjectIds().Clear();
 			foreach (Guid item in list_0)
 			{
-				plugInData.SectionList.f().Add(item);
+				plugInData.SectionList.GetObjectIds().Add(item);
 			}
 
 			Dictionary<SectionType, string> names = new Dictionary<SectionType, string>();
@@ -262,19 +262,19 @@ namespace Pritatia.Commands
 			{
 				names.Add(helper.SectionType, helper.Name);
 			}
-			plugInData.SectionList.a(names);
-			plugInData.SectionList.a(e_0);
+			plugInData.SectionList.SetLayerNames(names);
+			plugInData.SectionList.SetLayersBy(e_0);
 
 			// Colour and enabled state are applied to sections already in the list of the same
 			// type, so they match newly added ones.
 			foreach (SectionHelper helper in dictionary_0.Values)
 			{
-				foreach (Section existing in plugInData.SectionList.e())
+				foreach (Section existing in plugInData.SectionList.AllSections())
 				{
-					if (existing.g() == helper.SectionType)
+					if (existing.GetSectionType() == helper.SectionType)
 					{
-						((PlanarGeometry)existing).a(helper.Color);
-						existing.b(helper.Calculate);
+						((PlanarGeometry)existing).SetColor(helper.Color);
+						existing.SetCalculate(helper.Calculate);
 					}
 				}
 				// A type whose locations were never entered adds no new sections.
@@ -284,7 +284,7 @@ namespace Pritatia.Commands
 					{
 						// Each location becomes a new section with a fresh id and the type's
 						// current angle, colour and enabled state.
-						plugInData.SectionList.a(new Section(helper.SectionType, helper.Angle, location, Guid.NewGuid(), helper.Calculate, helper.Color), absoluteTolerance, angleTolerance);
+						plugInData.SectionList.TryAdd(new Section(helper.SectionType, helper.Angle, location, Guid.NewGuid(), helper.Calculate, helper.Color), absoluteTolerance, angleTolerance);
 					}
 				}
 			}
@@ -314,7 +314,7 @@ namespace Pritatia.Commands
 					int index = getAction.Option().m_option_index;
 					if (index == clearExistingIndex)
 					{
-						plugInData.SectionList.a(section.SectionType);
+						plugInData.SectionList.RemoveSections(section.SectionType);
 					}
 					else if (index == layerIndex)
 					{

@@ -419,7 +419,7 @@ namespace Pritatia.Commands
             scriptFile.AppendLine("WaterProperties.WaterDefinitionIndex Custom");
             // A custom fluid writes its density explicitly. The value is converted only when a
             // density unit name exists.
-            scriptFile.AppendLine(string.Format(CultureInfo.InvariantCulture, "WaterProperties.Density {0} {1}", string.IsNullOrEmpty(densityUnit) ? OrcaManager.b().s() : OrcaManager.b().GetUnitsManager().b(DerivedDimension.Density, OrcaManager.b().s()), string.IsNullOrEmpty(densityUnit) ? "kg/m3" : densityUnit));
+            scriptFile.AppendLine(string.Format(CultureInfo.InvariantCulture, "WaterProperties.Density {0} {1}", string.IsNullOrEmpty(densityUnit) ? OrcaManager.b().s() : OrcaManager.b().GetUnitsManager().ToDisplay(DerivedDimension.Density, OrcaManager.b().s()), string.IsNullOrEmpty(densityUnit) ? "kg/m3" : densityUnit));
             scriptFile.AppendLine("WaterProperties.Viscosity 0 m2/s");
             break;
         }
@@ -460,12 +460,12 @@ namespace Pritatia.Commands
         {
           // Speeds are written in the display unit when one is named, otherwise as raw values. The
           // unit label is appended once at the end of the line.
-          scriptFile.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", string.IsNullOrEmpty(speedUnit) ? speeds[i] : OrcaManager.b().GetUnitsManager().b(DerivedDimension.Speed, speeds[i])));
+          scriptFile.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", string.IsNullOrEmpty(speedUnit) ? speeds[i] : OrcaManager.b().GetUnitsManager().ToDisplay(DerivedDimension.Speed, speeds[i])));
           if (simParams.j() == speeds[i])
             designSpeedIndex = i;
         }
 
-        scriptFile.AppendLine(OrcaManager.b().GetUnitsManager().a(DerivedDimension.Speed));
+        scriptFile.AppendLine(OrcaManager.b().GetUnitsManager().Label(DerivedDimension.Speed));
         scriptFile.AppendLine(" SpeedPerformance.DesignSpeedIndex " + designSpeedIndex);
         scriptFile.AppendLine(" Resistance.HullDragEnabled " + "Calc");
         scriptFile.AppendLine(" Resistance.HullDragTechnique " + "Prediction");
@@ -529,10 +529,10 @@ namespace Pritatia.Commands
           // Scales into the document's base length, applies the float orientation, then scales
           // back into the display unit only when a display unit name exists. The orientation must
           // sit between the two scalings so its translation is in base units.
-          meshCopy.Scale(OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, 1));
+          meshCopy.Scale(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, 1));
           meshCopy.Transform(orientation);
           if (!bDefaultLengthUnit)
-            meshCopy.Scale(OrcaManager.b().GetUnitsManager().b(BaseDimension.Length, 1));
+            meshCopy.Scale(OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, 1));
           meshCopy.Transform(hullTransform);
           if (ttype == TransformSimilarityType.OrientationReversing)
             meshCopy.Flip(true, true, true);
@@ -612,10 +612,10 @@ namespace Pritatia.Commands
       // Weight and CG are converted out of display units before being passed in, since the
       // scenario takes internal values.
       var scenario = this.plugInData.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Weight,
-          new double[] { units.b(DerivedDimension.Force, weight) },
-          PritatiaPlugInData.TrimType.LCG, new double[] { units.b(BaseDimension.Length, centerOfGravity.X) },
-          PritatiaPlugInData.HeelType.TCG, new double[] { units.b(BaseDimension.Length, centerOfGravity.Y) },
-          new double[] { units.b(BaseDimension.Length, centerOfGravity.Z) }, false);
+          new double[] { units.ToDisplay(DerivedDimension.Force, weight) },
+          PritatiaPlugInData.TrimType.LCG, new double[] { units.ToDisplay(BaseDimension.Length, centerOfGravity.X) },
+          PritatiaPlugInData.HeelType.TCG, new double[] { units.ToDisplay(BaseDimension.Length, centerOfGravity.Y) },
+          new double[] { units.ToDisplay(BaseDimension.Length, centerOfGravity.Z) }, false);
       if (scenario == null)
         throw new Exception("Failed to create stability scenario.");
 
@@ -673,21 +673,21 @@ namespace Pritatia.Commands
       var scenario = this.plugInData.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Sinkage,
               new double[]
               {
-                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().b(BaseDimension.Length, sinkage)
+                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, sinkage)
               }
               , PritatiaPlugInData.TrimType.Trim,
               new double[]
               {
-                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().b(DerivedDimension.Angle, trim)
+                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(DerivedDimension.Angle, trim)
               }
               , PritatiaPlugInData.HeelType.Heel,
               new double[]
               {
-                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().b(DerivedDimension.Angle, heel)
+                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(DerivedDimension.Angle, heel)
               }
               , new double[]
               {
-                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().b(BaseDimension.Length, vcg)
+                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, vcg)
               }, false);
       if (scenario == null)
         throw new Exception("Failed to create stability scenario.");
@@ -732,23 +732,23 @@ namespace Pritatia.Commands
       // All hydrostatic values are converted into display units, because the form and the stored
       // parameters work in those units.
       this.wlExtent = hydrostatics.WaterplaneExtent;
-      this.m_dDisplacement = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(DerivedDimension.Force, hydrostatics.Displacement);
-      this.m_dLOA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.Loa);
-      this.m_dBOA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.Boa);
-      this.m_dDepth = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.Depth);
-      this.m_dLCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.LCB);
-      this.m_dTCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.TCB);
+      this.m_dDisplacement = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Force, hydrostatics.Displacement);
+      this.m_dLOA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Loa);
+      this.m_dBOA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Boa);
+      this.m_dDepth = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Depth);
+      this.m_dLCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.LCB);
+      this.m_dTCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.TCB);
       // VCB is taken as the Z of the centre of buoyancy after it is mapped through the floated
       // placement. The absolute value keeps it positive whichever way the placement's Z axis
       // points.
-      this.m_dVCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, System.Math.Abs(hydrostatics.Placement.TransformPoint(hydrostatics.CenterOfBuoyancy).Z));
-      this.m_dLWL = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.Lwl);
-      this.m_dBWL = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.Bwl);
-      this.m_dDraft = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.Draft);
-      this.m_dSinkage = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.Sinkage);
-      this.m_dTrim = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(DerivedDimension.Angle, hydrostatics.Trim);
-      this.m_dHeel = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(DerivedDimension.Angle, hydrostatics.List);
-      this.m_dWSA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(DerivedDimension.Area, hydrostatics.WetArea);
+      this.m_dVCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, System.Math.Abs(hydrostatics.Placement.TransformPoint(hydrostatics.CenterOfBuoyancy).Z));
+      this.m_dLWL = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Lwl);
+      this.m_dBWL = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Bwl);
+      this.m_dDraft = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Draft);
+      this.m_dSinkage = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Sinkage);
+      this.m_dTrim = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, hydrostatics.Trim);
+      this.m_dHeel = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, hydrostatics.List);
+      this.m_dWSA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Area, hydrostatics.WetArea);
 
       double result = 0;
       string s = hydrostatics.VCG;
@@ -756,11 +756,11 @@ namespace Pritatia.Commands
       // the text's, parsing fails and the exception below ends the float step.
       if (double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
       {
-        result = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, result);
+        result = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, result);
         FenleLio.Geometry.IAxis2Placement axis2Placement1 = hydrostatics.Placement;
         FenleLio.Geometry.IAxis2Placement orcaAxis = new FenleLio.Geometry.Axis2Placement();
-        FenleLio.Geometry.Vector3d point1 = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, axis2Placement1.Origin.X),
-            Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, axis2Placement1.Origin.Y), Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, axis2Placement1.Origin.Z));
+        FenleLio.Geometry.Vector3d point1 = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, axis2Placement1.Origin.X),
+            Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, axis2Placement1.Origin.Y), Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, axis2Placement1.Origin.Z));
         orcaAxis.SetCanonical(point1, axis2Placement1.XAxis, axis2Placement1.YAxis);
 
         FenleLio.Geometry.Vector3d point2 = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, result);
@@ -771,7 +771,7 @@ namespace Pritatia.Commands
         // intersection. Otherwise the CG keeps the parsed VCG unchanged.
         if (FenleLio.Math.Utility.EffZero < vector3d.Z)
         {
-          FenleLio.Geometry.Vector3d vector3d1 = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, hydrostatics.VCB));
+          FenleLio.Geometry.Vector3d vector3d1 = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.VCB));
           // Moves the CG along the floated vertical from the buoyancy centre until its Z equals
           // the parsed VCG. With a buoyancy centre Z of 1.2, a VCG of 2.0 and an axis Z component
           // of 0.5, the step is (2.0 - 1.2) / 0.5 = 1.6 axis lengths. It is skipped when the Z
@@ -851,7 +851,7 @@ namespace Pritatia.Commands
             continue;
 
           masterConcept = concept;
-          masterConcept.bu(this.plugInData.SectionList.b(Pritatia.Geometry.SectionType.Station).ToList<Pritatia.Geometry.Section>());
+          masterConcept.bu(this.plugInData.SectionList.SectionsOf(Pritatia.Geometry.SectionType.Station).ToList<Pritatia.Geometry.Section>());
           masterConcept.bs(bMirror);
           // Points of interest are rebuilt from the plug-in data each time, so earlier entries
           // never pile up.

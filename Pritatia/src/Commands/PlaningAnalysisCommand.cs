@@ -522,7 +522,7 @@ namespace Pritatia.Commands
 
                     // This note is added to the results before the output branch, so it appears
                     // both in the CSV and in the report.
-                    results.f().Add(new v("PPtotal represents the total propulsive power. Its precise definition depends on how the user specified the propulsive efficiency. If the user input the quasi-propulsive efficiency, then PPtotal is the total delivered power. If the user specified overall propulsive efficiency then PPtotal is the brake power."));
+                    results.GetMessages().Add(new v("PPtotal represents the total propulsive power. Its precise definition depends on how the user specified the propulsive efficiency. If the user input the quasi-propulsive efficiency, then PPtotal is the total delivered power. If the user specified overall propulsive efficiency then PPtotal is the brake power."));
 
                     StreamWriter csvOut = null;
 

@@ -237,7 +237,7 @@ namespace Pritatia.Commands
                     progressForm.CancelClicked += new EventHandler<EventArgs>(this.OnProgressCancelClicked);
                     progressForm.Show(RhUtil.RhinoApp().MainWnd());
                 }
-                IDictionary<IOrcaWeightCostComponent, IRhinoObject> components = PritatiaPlugInData.Singleton.WeightCostStudy.dz(false);
+                IDictionary<IOrcaWeightCostComponent, IRhinoObject> components = PritatiaPlugInData.Singleton.WeightCostStudy.GetItemObjects(false);
                 int count = components.Count;
                 if (count < 1) count = 1;
                 int progressIndex = 1;
@@ -282,7 +282,7 @@ namespace Pritatia.Commands
                         // EnabledItems, 1 All, 2 Visible, 3 Select. Any other value includes
                         // nothing.
                         bool include =
-                            (this.currentReportOption == 0 && component.c1()) ||
+                            (this.currentReportOption == 0 && component.GetEnabled()) ||
                             this.currentReportOption == 1 ||
                             (this.currentReportOption == 2 && rhinoObject.IsVisible()) ||
                             (this.currentReportOption == 3 && rhinoObject.IsSelected() != 0);
@@ -295,32 +295,32 @@ namespace Pritatia.Commands
                         double cost = 0;
                         double laborHours = 0;
                         double quantity = 0;
-                        component.df(ref weight, ref centerOfGravity, ref cost, ref laborHours, ref quantity);
+                        component.GetReportData(ref weight, ref centerOfGravity, ref cost, ref laborHours, ref quantity);
                         string name = rhinoObject.Attributes().m_name;
                         if (name == string.Empty)
                         {
                             name = rhinoObject.ShortDescription(false);
                         }
                         string shipName = "None";
-                        if (component.c0() != null)
+                        if (component.GetStockMaterial() != null)
                         {
-                            shipName = component.c0().a();
+                            shipName = component.GetStockMaterial().GetName();
                         }
                         int units = 0;
-                        if (component.c0() != null)
+                        if (component.GetStockMaterial() != null)
                         {
-                            units = component.c0().d().di();
+                            units = component.GetStockMaterial().GetDimension().GetRank();
                         }
                         // Only add in ship if not already added.
-                        if (component.c0() != null && !shipsDictionary.ContainsKey(component.c0().Guid))
+                        if (component.GetStockMaterial() != null && !shipsDictionary.ContainsKey(component.GetStockMaterial().Guid))
                         {
-                            shipsDictionary.Add(component.c0().Guid, new cl(component.c0()));
+                            shipsDictionary.Add(component.GetStockMaterial().Guid, new cl(component.GetStockMaterial()));
                         }
                         // An expanded block contributes one row per child component, tagged with a
                         // block sequence number and the definition name. Each definition is
                         // expanded only once, however many instances refer to it. Later instances
                         // of the same definition add only their own summary row.
-                        if (component.cv() && rhinoObject.ObjectType() == IOn.object_type.instance_reference)
+                        if (component.IsBlockInstance() && rhinoObject.ObjectType() == IOn.object_type.instance_reference)
                         {
                             InstanceObject instanceObject = Rhino.RhinoDoc.ActiveDoc.Objects.FindId(rhinoObject.ModelObjectId()) as InstanceObject;
                             if (instanceObject != null && instanceObject.InstanceDefinition != null)
@@ -328,7 +328,7 @@ namespace Pritatia.Commands
                                 if (!blockDefinitions.ContainsKey(instanceObject.InstanceDefinition.Id))
                                 {
                                     // Add all child components.
-                                    IOrcaWeightCostComponent[] children = component.cx();
+                                    IOrcaWeightCostComponent[] children = component.GetPartItems();
                                     for (int i = 0; i < children.Length; i++)
                                     {
                                         IOrcaWeightCostComponent child = children[i];
@@ -337,7 +337,7 @@ namespace Pritatia.Commands
                                         double childCost = 0;
                                         double childLaborHours = 0;
                                         double childQuantity = 0;
-                                        child.df(ref childWeight, ref childCenterOfGravity, ref childCost, ref childLaborHours, ref childQuantity);
+                                        child.GetReportData(ref childWeight, ref childCenterOfGravity, ref childCost, ref childLaborHours, ref childQuantity);
                                         // Child rows take their name from the document object
                                         // found by the child's id. An empty object name falls back
                                         // to the short type description, just as for top-level
@@ -349,23 +349,23 @@ namespace Pritatia.Commands
                                             childName = childObject.ShortDescription(false);
                                         }
                                         string childShipName = "None";
-                                        if (child.c0() != null)
+                                        if (child.GetStockMaterial() != null)
                                         {
-                                            childShipName = child.c0().a();
+                                            childShipName = child.GetStockMaterial().GetName();
                                         }
                                         int childUnits = 0;
-                                        if (child.c0() != null)
+                                        if (child.GetStockMaterial() != null)
                                         {
-                                            childUnits = child.c0().d().di();
+                                            childUnits = child.GetStockMaterial().GetDimension().GetRank();
                                         }
                                         weightCostComponents.Add
                                             (new cm(childName, childShipName, childQuantity, childUnits,
-                                            childWeight, child.c3(), childCenterOfGravity, child.c5(), childCost,
-                                            child.c7(), childLaborHours, child.c9(), blockNumber,
+                                            childWeight, child.IsMassComputed(), childCenterOfGravity, child.IsCenterOfMassComputed(), childCost,
+                                            child.IsMaterialCostComputed(), childLaborHours, child.IsLaborCostComputed(), blockNumber,
                                             instanceObject.InstanceDefinition.Name));
-                                        if (child.c0() != null && !shipsDictionary.ContainsKey(child.c0().Guid))
+                                        if (child.GetStockMaterial() != null && !shipsDictionary.ContainsKey(child.GetStockMaterial().Guid))
                                         {
-                                            shipsDictionary.Add(child.c0().Guid, new cl(child.c0()));
+                                            shipsDictionary.Add(child.GetStockMaterial().Guid, new cl(child.GetStockMaterial()));
                                         }
                                     }
                                     // Sequence numbers start at 1 and rise only when a new
@@ -403,8 +403,8 @@ namespace Pritatia.Commands
                         }
                         weightCostComponents.Add
                             (new cm(name, shipName, quantity, units,
-                            weight, component.c3(), centerOfGravity, component.c5(), cost,
-                            component.c7(), laborHours, component.c9(), group));
+                            weight, component.IsMassComputed(), centerOfGravity, component.IsCenterOfMassComputed(), cost,
+                            component.IsMaterialCostComputed(), laborHours, component.IsLaborCostComputed(), group));
                     }
                 }
                 return IRhinoCommand.result.success;

@@ -115,14 +115,14 @@ namespace Pritatia.Commands
                         foreach (MRhinoObject rhinoObject in rhinoObjectIterator)
                         {
                             // A null component means the object has no weight/cost property.
-                            if (WeightCostStudy.a(rhinoObject) == null)
+                            if (WeightCostStudy.ComponentOf(rhinoObject) == null)
                                 rhinoObject.Select(true, true, true, true, false, false);
                         }
                         break;
                     case 1:  // ItemsWithProperty
                         // dz(false) pairs components with their Rhino objects. Pairs with either
                         // side null are skipped, and locked objects are left unselected.
-                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.dz(false))
+                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetItemObjects(false))
                         {
                             IOrcaWeightCostComponent orcaWeightCostComponent = kvPair.Key;
                             IRhinoObject rhinoObject = kvPair.Value;
@@ -158,7 +158,7 @@ namespace Pritatia.Commands
                             this._selectType = selTypeOption.Option().m_list_option_current;
                         }
 
-                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.dz(false))
+                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetItemObjects(false))
                         {
                             IOrcaWeightCostComponent  orcaWeightCostComponent = kvPair.Key;
                             IRhinoObject rhinoObject = kvPair.Value;
@@ -169,16 +169,16 @@ namespace Pritatia.Commands
                             if (rhinoObject.IsLocked())
                                 continue;
                             // "None" also selects items without a material
-                            if (this._selectType == 4 && orcaWeightCostComponent.c0() == null)
+                            if (this._selectType == 4 && orcaWeightCostComponent.GetStockMaterial() == null)
                             {
                                 rhinoObject.Select(true, true, true, true, false, false);
                                 continue;
                             }
-                            if (orcaWeightCostComponent.c0() == null)
+                            if (orcaWeightCostComponent.GetStockMaterial() == null)
                                 continue;
                             // The material type index is compared directly with the chosen list
                             // position.
-                            if (orcaWeightCostComponent.c0().d().di() != this._selectType)
+                            if (orcaWeightCostComponent.GetStockMaterial().GetDimension().GetRank() != this._selectType)
                                 continue;
                             rhinoObject.Select(true, true, true, true, false, false);
                         }
@@ -197,7 +197,7 @@ namespace Pritatia.Commands
                         // even if nothing matches.
                         this._materialName = materialNameOption.String();
 
-                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.dz(false))
+                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetItemObjects(false))
                         {
                             IOrcaWeightCostComponent  orcaWeightCostComponent = kvPair.Key;
                             IRhinoObject rhinoObject = kvPair.Value;
@@ -207,11 +207,11 @@ namespace Pritatia.Commands
                                 continue;
                             if (rhinoObject.IsLocked())
                                 continue;
-                            if (orcaWeightCostComponent.c0() == null)
+                            if (orcaWeightCostComponent.GetStockMaterial() == null)
                                 continue;
                             // Ordinal, case-sensitive match against the material name a(), as the
                             // prompt says.
-                            if (string.Compare(this._materialName, orcaWeightCostComponent.c0().a()) != 0)
+                            if (string.Compare(this._materialName, orcaWeightCostComponent.GetStockMaterial().GetName()) != 0)
                                 continue;
                             rhinoObject.Select(true, true, true, true, false, false);
                         }

@@ -67,12 +67,12 @@ namespace Pritatia.Commands
                     // one.
                     if (rhinoObject.Attributes().m_name != string.Empty)
                         actionDescription += " for " + rhinoObject.Attributes().m_name;
-                    pritatiaPlugInData.WeightCostStudy.dv(actionDescription, keyValuePair.Value[0], true);
+                    pritatiaPlugInData.WeightCostStudy.AddItem(actionDescription, keyValuePair.Value[0], true);
                     OrcaManager.b().AddInstance((IReferenceable)keyValuePair.Value[0]);
                 }
                 else if (keyValuePair.Value[0] == null && keyValuePair.Value[1] != null)
                 {
-                    pritatiaPlugInData.WeightCostStudy.dw(keyValuePair.Value[1]);
+                    pritatiaPlugInData.WeightCostStudy.RemoveItem(keyValuePair.Value[1]);
                     IReferenceable referenceable = (IReferenceable)keyValuePair.Value[1];
                     OrcaManager.b().Delete(ref referenceable);
                 }
@@ -81,25 +81,25 @@ namespace Pritatia.Commands
                     IOrcaWeightCostComponent originalObject = keyValuePair.Value[0];
                     IOrcaWeightCostComponent newObject = keyValuePair.Value[1];
 
-                    if (originalObject.c0() != null)
-                        newObject.cy(originalObject.c0());
+                    if (originalObject.GetStockMaterial() != null)
+                        newObject.AssignStockMaterial(originalObject.GetStockMaterial());
                     else
-                        newObject.cz();
+                        newObject.RemoveStockMaterial();
 
-                    newObject.c4(originalObject.c3());
-                    newObject.c8(originalObject.c7());
-                    newObject.da(originalObject.c9());
-                    newObject.c6(originalObject.c5());
+                    newObject.UseComputedMass(originalObject.IsMassComputed());
+                    newObject.UseComputedMaterialCost(originalObject.IsMaterialCostComputed());
+                    newObject.UseComputedLaborCost(originalObject.IsLaborCostComputed());
+                    newObject.UseComputedCenterOfMass(originalObject.IsCenterOfMassComputed());
 
                     // A value is copied back only when the original's matching flag is false,
                     // which appears to mean the value was stored rather than computed.
-                    if (!originalObject.c7())
-                        newObject.dc(originalObject.db());
-                    if (!originalObject.c9())
-                        newObject.de(originalObject.dd());
-                    if (!originalObject.c3())
+                    if (!originalObject.IsMaterialCostComputed())
+                        newObject.EnterMaterialCost(originalObject.CurrentMaterialCost());
+                    if (!originalObject.IsLaborCostComputed())
+                        newObject.EnterLaborCost(originalObject.CurrentLaborCost());
+                    if (!originalObject.IsMassComputed())
                         ((OrcaWeightCostComponent)newObject).Mass = ((FenleLio.ProductModel.IMass)originalObject).Mass;
-                    if (!originalObject.c5())
+                    if (!originalObject.IsCenterOfMassComputed())
                         ((OrcaWeightCostComponent)newObject).CenterOfMass.SetCanonical(((OrcaWeightCostComponent)originalObject).CenterOfMass);
 
                     // Update is called after all fields are restored, so the manager sees one

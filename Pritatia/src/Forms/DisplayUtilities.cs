@@ -8,7 +8,7 @@ namespace Pritatia.Forms
         /// <summary>The model length that shows as the given number of pixels in the pipeline's viewport.</summary>
         public static double PixelsToWorld(MRhinoDisplayPipeline pipeline, int pixels)
         {
-            return global::Pritatia.b6.a(pipeline, pixels);
+            return global::Pritatia.b6.ModelLengthOfPixels(pipeline, pixels);
         }
     }
 }

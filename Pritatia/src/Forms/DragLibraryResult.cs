@@ -42,6 +42,6 @@ namespace Pritatia.Forms
         public IList<XMLMessage> Messages { get { return messages; } }
 
         /// <summary>Same as <see cref="Messages"/>.</summary>
-        public IList<XMLMessage> f() { return messages; }
+        public IList<XMLMessage> GetMessages() { return messages; }
     }
 }

@@ -216,9 +216,9 @@ namespace Pritatia.Forms
 			this._txtMaxSegmentLength.Enabled = flag;
 			this._txtMinSegmentLength.Enabled = flag;
 			this._txtTolerance.Enabled = flag;
-			this._lblLppUnits.Text = OrcaManager.b().GetUnitsManager().a(BaseDimension.Length);
-			this._lblBmaxUnits.Text = OrcaManager.b().GetUnitsManager().a(BaseDimension.Length);
-			this._lblFPLocUnits.Text = OrcaManager.b().GetUnitsManager().a(BaseDimension.Length);
+			this._lblLppUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
+			this._lblBmaxUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
+			this._lblFPLocUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
 		}
 		private void _txtSegmentCount_TextChanged(object sender, EventArgs e)
 		{

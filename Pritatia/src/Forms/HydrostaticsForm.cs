@@ -253,8 +253,8 @@ namespace Pritatia.Forms
 			// plane through (0,0,2) with normal +Z puts the origin at -2, so the field shows
 			// "2.000".
 			_txtPlaneHeight.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", -plane.DistanceTo(new Rhino.Geometry.Point3d(0, 0, 0)));
-			_txtPlaneHeel.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().b(FenleLio.Framework.DerivedDimension.PlaneAngle, -vector3d.X));
-			_txtPlaneTrim.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().b(FenleLio.Framework.DerivedDimension.PlaneAngle, -vector3d.Y));
+			_txtPlaneHeel.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(FenleLio.Framework.DerivedDimension.PlaneAngle, -vector3d.X));
+			_txtPlaneTrim.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(FenleLio.Framework.DerivedDimension.PlaneAngle, -vector3d.Y));
 			_radPlaneHeight.Checked = true;
 			// Each radio pair lives in its own panel, so checking these three switches every row
 			// to plane input without touching the other rows.
@@ -654,7 +654,7 @@ namespace Pritatia.Forms
 		private void _btnCalcWeightCenter_Click(object sender, System.EventArgs e)
 		{
 			if (_weightCostStudy == null) return;
-			System.Collections.Generic.IDictionary<Pritatia.WeightAndCost.IOrcaWeightCostComponent, string> components = _weightCostStudy.dy();
+			System.Collections.Generic.IDictionary<Pritatia.WeightAndCost.IOrcaWeightCostComponent, string> components = _weightCostStudy.GetComponentNames();
 			// Records the pre-edit components by id. After the calculator closes, matches are
 			// updated, new ones are added, and whatever is left over was removed by the user and
 			// is deleted here. Duplicate ids in the study make Add throw.
@@ -675,18 +675,18 @@ namespace Pritatia.Forms
                 if (componentsByGuid.ContainsKey(keyValue.Key.Guid))
                 {
                     Pritatia.Utilities.OrcaManager.b().Update(keyValue.Key);
-                    _weightCostStudy.dx(keyValue.Key, keyValue.Value);
+                    _weightCostStudy.RenameComponent(keyValue.Key, keyValue.Value);
                     componentsByGuid.Remove(keyValue.Key.Guid);
                 }
                 else
                 {
                     Pritatia.Utilities.OrcaManager.b().AddInstance(keyValue.Key);
-                    _weightCostStudy.dv(keyValue.Value, keyValue.Key, true);
+                    _weightCostStudy.AddItem(keyValue.Value, keyValue.Key, true);
                 }
             }
             foreach (System.Collections.Generic.KeyValuePair<System.Guid, Pritatia.WeightAndCost.IOrcaWeightCostComponent> keyPair in componentsByGuid)
             {
-                _weightCostStudy.dw(keyPair.Value);
+                _weightCostStudy.RemoveItem(keyPair.Value);
                 FenleLio.Framework.IReferenceable referenceable = keyPair.Value;
                 Pritatia.Utilities.OrcaManager.b().Delete(ref referenceable);
             }
@@ -709,7 +709,7 @@ namespace Pritatia.Forms
                     double extra2 = 0;
                     // A null return means the totals failed. Answering Yes still writes whatever
                     // weight and center hold.
-                    if (this._weightCostStudy.d0(true, ref weight, ref center, ref extra1, ref extra2) == null)
+                    if (this._weightCostStudy.GetTotals(true, ref weight, ref center, ref extra1, ref extra2) == null)
                     {
                         showInformation = false;
                         if (DialogResult.No == MessageBox.Show("Failed to compute MisaDex weight totals.\nShould default values be used?", "MisaDex Error", MessageBoxButtons.YesNo, MessageBoxIcon.Hand))

@@ -191,7 +191,7 @@ namespace Pritatia.Forms
             foreach (Class12 d in list_2)
             {
                 // Only owners listed among the section objects are cut.
-                if (!pritatiaPlugInData_0.SectionList.b(d.mrhinoObject_0.ModelObjectId()))
+                if (!pritatiaPlugInData_0.SectionList.Cuts(d.mrhinoObject_0.ModelObjectId()))
                 {
                     continue;
                 }

@@ -36,7 +36,7 @@ namespace Pritatia.Forms {
                             if (cf.a(mrhinoObject)) {
                                 continue;
                             }
-                            if (mrhinoObject.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.b(mrhinoObject.ModelObjectId())) {
+                            if (mrhinoObject.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.Cuts(mrhinoObject.ModelObjectId())) {
                                 flag = true;
                             }
                         }
@@ -52,7 +52,7 @@ namespace Pritatia.Forms {
 
                 if (this.list_2 != null) {
                     foreach (Class12 item in this.list_2) {
-                        if (item.mrhinoObject_0.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.b(item.mrhinoObject_0.ModelObjectId())) {
+                        if (item.mrhinoObject_0.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.pritatiaPlugInData_0.SectionList.Cuts(item.mrhinoObject_0.ModelObjectId())) {
                             flag = true;
                         }
                         if (item.mrhinoObject_1 != null) {

@@ -126,7 +126,7 @@ namespace Pritatia.Forms
 								{
 									targetBrep.Flip();
 								}
-								orcaComponent.af(targetBrep);
+								orcaComponent.ShowPreview(targetBrep);
 								displacers.Add(displacer);
 							}
 							break;

@@ -44,7 +44,7 @@ namespace Pritatia.Forms
 			{
 				// The marker length comes from b6.a for this pipeline, so axis lines keep a size
 				// set by that call rather than a fixed model-space length.
-				double num = b6.a(pipeline, MoveObjectUserControl.int_1);
+				double num = b6.ModelLengthOfPixels(pipeline, MoveObjectUserControl.int_1);
 				if (this.ion3dPoint_0 != null)
 				{
 					pipeline.DrawDot(this.ion3dPoint_0, "", this.onColor_0);

@@ -26,13 +26,13 @@ namespace Pritatia.Forms
             this._radWeightCG.Checked = !plane;
             this._radPlane.Checked = plane;
 
-            this._txtWeight.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_15, this.simericsParameters.l() * OrcaManager.b().GetGravitationalConstant()));
-            this._txtLCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.m()));
-            this._txtTCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.n()));
-            this._txtVCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.o()));
-            this._txtPlaneHeight.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.p()));
-            this._txtPlaneTrim.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_9, this.simericsParameters.q()));
-            this._txtPlaneHeel.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_9, this.simericsParameters.r()));
+            this._txtWeight.Text = string.Format(culture, "{0:F3}", units.ToDisplay(DerivedDimension.const_15, this.simericsParameters.l() * OrcaManager.b().GetGravitationalConstant()));
+            this._txtLCG.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.m()));
+            this._txtTCG.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.n()));
+            this._txtVCG.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.o()));
+            this._txtPlaneHeight.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.p()));
+            this._txtPlaneTrim.Text = string.Format(culture, "{0:F3}", units.ToDisplay(DerivedDimension.const_9, this.simericsParameters.q()));
+            this._txtPlaneHeel.Text = string.Format(culture, "{0:F3}", units.ToDisplay(DerivedDimension.const_9, this.simericsParameters.r()));
 
             this._txtWeight.Enabled = this._lblWeight.Enabled = this._stcUnitsWeight.Enabled = !plane;
             this._txtLCG.Enabled = this._lblLCG.Enabled = this._stcUnitsLCG.Enabled = !plane;
@@ -41,24 +41,24 @@ namespace Pritatia.Forms
             this._txtPlaneTrim.Enabled = this._lblPlaneTrim.Enabled = this._stcUnitsTrim.Enabled = plane;
             this._txtPlaneHeel.Enabled = this._lblPlaneHeel.Enabled = this._stcUnitsHeel.Enabled = plane;
 
-            this._stcUnitsWeight.Text = units.a(DerivedDimension.const_15);
-            this._stcUnitsLCG.Text = this._stcUnitsTCG.Text = this._stcUnitsVCG.Text = this._stcUnitsHeight.Text = units.a(BaseDimension.const_0);
-            this._stcUnitsTrim.Text = this._stcUnitsHeel.Text = units.a(DerivedDimension.const_9);
+            this._stcUnitsWeight.Text = units.Label(DerivedDimension.const_15);
+            this._stcUnitsLCG.Text = this._stcUnitsTCG.Text = this._stcUnitsVCG.Text = this._stcUnitsHeight.Text = units.Label(BaseDimension.const_0);
+            this._stcUnitsTrim.Text = this._stcUnitsHeel.Text = units.Label(DerivedDimension.const_9);
 
-            this._txtLoa.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ab()));
-            this._txtBoa.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ac()));
-            this._txtLwl.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ad()));
-            this._txtBwl.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ae()));
-            this._txtDepth.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.af()));
-            this._txtDraft.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ag()));
-            this._lblLoaUnits.Text = this._lblBoaUnits.Text = this._lblLwlUnits.Text = this._lblBwlUnits.Text = this._lblDepthUnits.Text = this._lblDraftUnits.Text = units.a(BaseDimension.const_0);
+            this._txtLoa.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.ab()));
+            this._txtBoa.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.ac()));
+            this._txtLwl.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.ad()));
+            this._txtBwl.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.ae()));
+            this._txtDepth.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.af()));
+            this._txtDraft.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.ag()));
+            this._lblLoaUnits.Text = this._lblBoaUnits.Text = this._lblLwlUnits.Text = this._lblBwlUnits.Text = this._lblDepthUnits.Text = this._lblDraftUnits.Text = units.Label(BaseDimension.const_0);
 
             List<string> speeds = new List<string>();
             foreach (double speed in this.simericsParameters.i())
-                speeds.Add(string.Format(culture, "{0:0.###}", units.b(DerivedDimension.const_12, speed)));
+                speeds.Add(string.Format(culture, "{0:0.###}", units.ToDisplay(DerivedDimension.const_12, speed)));
             this._txtSpeedsList.Text = string.Join(culture.TextInfo.ListSeparator == "," ? "," : ", ", speeds);
-            this._txtDesignSpeed.Text = this.simericsParameters.j() == 0.0 && speeds.Count == 0 ? string.Empty : string.Format(culture, "{0:0.###}", units.b(DerivedDimension.const_12, this.simericsParameters.j()));
-            this._lblSpeedUnits.Text = this._lblDesignSpeedUnits.Text = units.a(DerivedDimension.const_12);
+            this._txtDesignSpeed.Text = this.simericsParameters.j() == 0.0 && speeds.Count == 0 ? string.Empty : string.Format(culture, "{0:0.###}", units.ToDisplay(DerivedDimension.const_12, this.simericsParameters.j()));
+            this._lblSpeedUnits.Text = this._lblDesignSpeedUnits.Text = units.Label(DerivedDimension.const_12);
 
             this._txtProjectName.Text = this.simericsParameters.b();
             this._txtScriptFile.Text = this.simericsParameters.e();

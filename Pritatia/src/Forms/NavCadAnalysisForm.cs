@@ -262,21 +262,21 @@ namespace Pritatia.Forms
             if (this.simericsParameters.k() == SimericsParameters.b.const_1)
             {
                 if (double.TryParse(this._txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.f(OrcaManager.b().GetUnitsManager().a(BaseDimension.const_0, result));
+                    this.simericsParameters.f(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtPlaneHeight, "Sinkage must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.g(OrcaManager.b().GetUnitsManager().a(DerivedDimension.const_9, result));
+                    this.simericsParameters.g(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_9, result));
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtPlaneTrim, "Trim must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.h(OrcaManager.b().GetUnitsManager().a(DerivedDimension.const_9, result));
+                    this.simericsParameters.h(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_9, result));
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtPlaneHeel, "Heel must be a number.");
@@ -286,21 +286,21 @@ namespace Pritatia.Forms
             else
             {
                 if (double.TryParse(this._txtWeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.b(OrcaManager.b().GetUnitsManager().a(DerivedDimension.const_15, result) / OrcaManager.b().GetGravitationalConstant());
+                    this.simericsParameters.b(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_15, result) / OrcaManager.b().GetGravitationalConstant());
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtWeight, "Displacement must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.c(OrcaManager.b().GetUnitsManager().a(BaseDimension.const_0, result));
+                    this.simericsParameters.c(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtLCG, "LCG must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.d(OrcaManager.b().GetUnitsManager().a(BaseDimension.const_0, result));
+                    this.simericsParameters.d(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtTCG, "TCG must be a number.");
@@ -315,7 +315,7 @@ namespace Pritatia.Forms
                 this.inputsValid = false;
                 return;
             }
-            this.simericsParameters.e(OrcaManager.b().GetUnitsManager().a(BaseDimension.const_0, result));
+            this.simericsParameters.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
         }
 
         /// <summary>
@@ -441,7 +441,7 @@ namespace Pritatia.Forms
                     // Speeds are converted in place before being stored, so the stored list and
                     // the design-speed check share one dimension.
                     for (int i = 0; i < nominalShipSpeeds.Count; i++)
-                        nominalShipSpeeds[i] = OrcaManager.b().GetUnitsManager().a(DerivedDimension.const_12, nominalShipSpeeds[i]);
+                        nominalShipSpeeds[i] = OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_12, nominalShipSpeeds[i]);
                     this.simericsParameters.a(nominalShipSpeeds);
                 }
             }
@@ -475,7 +475,7 @@ namespace Pritatia.Forms
                 // Converted with the same dimension as each entry in the speed list so that the
                 // Contains check below compares like with like.
                 if (!designSpeedSet)
-                    designSpeed = OrcaManager.b().GetUnitsManager().a(DerivedDimension.const_12, designSpeed);
+                    designSpeed = OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_12, designSpeed);
             }
             catch
             {

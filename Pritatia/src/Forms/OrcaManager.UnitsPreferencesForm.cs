@@ -336,7 +336,7 @@ namespace Pritatia.Forms
             {
                 _unitSystem = unitSystem;
                 _localUnits = localUnits;
-                localUnits.e(unitSystem);
+                localUnits.SetCurrentSystemName(unitSystem);
                 BuildItems(_items, unitSystem);
             }
 
@@ -353,12 +353,12 @@ namespace Pritatia.Forms
                     // and their units keyed by dimension name.
                     List<UnitBaseItem> list = new List<UnitBaseItem>();
                     items.Add("ROOT", list);
-                    foreach (string dimension in _localUnits.b())
+                    foreach (string dimension in _localUnits.GetDimensions())
                     {
                         DimensionItem dimensionItem = new DimensionItem(dimension, this);
                         list.Add(dimensionItem);
                         List<UnitBaseItem> list2 = new List<UnitBaseItem>();
-                        foreach (UnitBasis unit in _localUnits.a(dimension, unitSystem))
+                        foreach (UnitBasis unit in _localUnits.GetUnitsOfDimension(dimension, unitSystem))
                         {
                             UnitBasisItem item = new UnitBasisItem(new UnitBasis(unit), dimensionItem, this);
 
@@ -376,9 +376,9 @@ namespace Pritatia.Forms
                 else
                 {
                     List<UnitBaseItem> list3 = new List<UnitBaseItem>();
-                    foreach (string dimension2 in _localUnits.b())
+                    foreach (string dimension2 in _localUnits.GetDimensions())
                     {
-                        foreach (UnitBasis unitBasisByDimension in _localUnits.a(dimension2, unitSystem))
+                        foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension2, unitSystem))
                         {
                             // Other systems list only their preferred units, and checkbox
                             // visibility hides the checkboxes for them.
@@ -432,7 +432,7 @@ namespace Pritatia.Forms
                         {
                             list = new List<UnitBaseItem>();
                             _items.Add("ROOT", list);
-                            foreach (string dimension in _localUnits.b())
+                            foreach (string dimension in _localUnits.GetDimensions())
                             {
                                 list.Add(new DimensionItem(dimension, this));
                             }
@@ -459,9 +459,9 @@ namespace Pritatia.Forms
                     {
                         list = new List<UnitBaseItem>();
                         _items.Add(_unitSystem, list);
-                        foreach (string dimension2 in _localUnits.b())
+                        foreach (string dimension2 in _localUnits.GetDimensions())
                         {
-                            foreach (UnitBasis unitBasisByDimension in _localUnits.a(dimension2, _unitSystem))
+                            foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension2, _unitSystem))
                             {
                                 if (!unitBasisByDimension.Preference)
                                 {
@@ -773,9 +773,9 @@ namespace Pritatia.Forms
         {
             InitializeComponent();
 
-            _originalUnitSystem = source.d();
+            _originalUnitSystem = source.GetCurrentSystemName();
             _localUnits = source;
-            foreach (string unitSystem in OrcaManager.b().GetUnitsManager().a())
+            foreach (string unitSystem in OrcaManager.b().GetUnitsManager().GetSystemNames())
             {
                 _cmbUnits.Items.Add(unitSystem);
                 if (unitSystem != StandardUnitSystem.RPINetUnitSystem.ToString())
@@ -785,7 +785,7 @@ namespace Pritatia.Forms
             }
             // Setting Text can raise SelectedIndexChanged, which also builds a model; the explicit
             // InitializeTreeModel call below still runs afterwards.
-            _cmbUnits.Text = _localUnits.d();
+            _cmbUnits.Text = _localUnits.GetCurrentSystemName();
             // Assumes at least one non-custom system exists; with an empty list, index 0 would
             // throw.
             _cmbCopyFrom.SelectedIndex = 0;
@@ -929,7 +929,7 @@ namespace Pritatia.Forms
             if (_cmbUnits.Text == StandardUnitSystem.RPINetUnitSystem.ToString())
             {
                 list = (_tree.Model as UnitsTreeModel).GetCurrentPreference();
-                _localUnits.a(_cmbUnits.Text, list);
+                _localUnits.SetCustomSystemUnits(_cmbUnits.Text, list);
             }
         }
 
@@ -943,7 +943,7 @@ namespace Pritatia.Forms
         /// </summary>
         private void button3_Click(object sender, EventArgs e)
         {
-            _localUnits.e(_originalUnitSystem);
+            _localUnits.SetCurrentSystemName(_originalUnitSystem);
         }
 
         /// <summary>
@@ -985,10 +985,10 @@ string.Format(CultureInfo.InvariantCulture,
             if (_tree.Model != null && _tree.Model is UnitsTreeModel)
             {
                 UnitsTreeModel unitsTreeModel = _tree.Model as UnitsTreeModel;
-                _localUnits.e(_cmbCopyFrom.Text);
-                foreach (string dimension in _localUnits.b())
+                _localUnits.SetCurrentSystemName(_cmbCopyFrom.Text);
+                foreach (string dimension in _localUnits.GetDimensions())
                 {
-                    foreach (UnitBasis unitBasisByDimension in _localUnits.a(dimension, _cmbCopyFrom.Text))
+                    foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension, _cmbCopyFrom.Text))
                     {
                         if (unitBasisByDimension.Preference)
                         {

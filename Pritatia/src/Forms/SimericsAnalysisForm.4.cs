@@ -50,7 +50,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.f(OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, dTmp));
+          simericsParameters_0.f(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -58,7 +58,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.g(OrcaManager.b().GetUnitsManager().a(DerivedDimension.Angle, dTmp));
+          simericsParameters_0.g(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -66,7 +66,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.h(OrcaManager.b().GetUnitsManager().a(DerivedDimension.Angle, dTmp));
+          simericsParameters_0.h(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -74,7 +74,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.e(OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, dTmp));
+          simericsParameters_0.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
       // A sailboat always needs displacement and the centres, whatever the mode. In plane mode VCG
@@ -87,7 +87,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.b(OrcaManager.b().GetUnitsManager().a(DerivedDimension.Weight, dTmp) / OrcaManager.b().GetGravitationalConstant());
+          simericsParameters_0.b(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Weight, dTmp) / OrcaManager.b().GetGravitationalConstant());
 
         if (!Double.TryParse(_txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -95,7 +95,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.c(OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, dTmp));
+          simericsParameters_0.c(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -103,7 +103,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.d(OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, dTmp));
+          simericsParameters_0.d(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -111,7 +111,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.e(OrcaManager.b().GetUnitsManager().a(BaseDimension.Length, dTmp));
+          simericsParameters_0.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
       // The checkbox states are stored first because the branches below read s(), t() and u() to
@@ -138,7 +138,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.l(OrcaManager.b().GetUnitsManager().a(DerivedDimension.MomentOfInertia, dTmp));
+          simericsParameters_0.l(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       if (simericsParameters_0.t())
@@ -159,7 +159,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.m(OrcaManager.b().GetUnitsManager().a(DerivedDimension.MomentOfInertia, dTmp));
+          simericsParameters_0.m(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       if (simericsParameters_0.u())
@@ -180,7 +180,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.n(OrcaManager.b().GetUnitsManager().a(DerivedDimension.MomentOfInertia, dTmp));
+          simericsParameters_0.n(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       // IsNullOrEmpty lets a name of only spaces pass.
@@ -263,7 +263,7 @@ namespace Pritatia.Forms
           // Speeds are converted in place before being stored, so the list passed on holds
           // converted values.
           for (iSpeedCounter = 0; iSpeedCounter < lstSpeeds.Count; iSpeedCounter++)
-            lstSpeeds[iSpeedCounter] = OrcaManager.b().GetUnitsManager().a(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
+            lstSpeeds[iSpeedCounter] = OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
 
           simericsParameters_0.a((IEnumerable<double>)lstSpeeds);
         }

@@ -91,7 +91,7 @@ namespace Pritatia.Forms
                 // Z, converted by the length dimension; e.g. diagonal 10 and Max.Z 2 give 22
                 // before conversion. Without a valid box the value falls back to 0.
                 simericsParameters_0.f(boundingBox_0.IsValid
-                    ? Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(FenleLio.Framework.BaseDimension.LENGTH, 2.0 * boundingBox_0.Diagonal.Length + boundingBox_0.Max.Z)
+                    ? Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(FenleLio.Framework.BaseDimension.LENGTH, 2.0 * boundingBox_0.Diagonal.Length + boundingBox_0.Max.Z)
                     : 0.0);
                 simericsParameters_0.h(0.0);
                 simericsParameters_0.g(0.0);

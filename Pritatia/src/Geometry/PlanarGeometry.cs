@@ -67,13 +67,13 @@ namespace Pritatia.Geometry
         }
 
         /// <summary>Ids of the curves drawn for the plane.</summary>
-        public IList<Guid> h()
+        public IList<Guid> GetGeometryReferences()
         {
             return geometryReferences;
         }
 
         /// <summary>Sets the colour.</summary>
-        public void a(OnColor color)
+        public void SetColor(OnColor color)
         {
             Color = color ?? new OnColor(0, 0, 0);
         }

@@ -68,13 +68,13 @@ namespace Pritatia.Geometry
         }
 
         /// <summary>Same as <see cref="SectionType"/>.</summary>
-        public SectionType g()
+        public SectionType GetSectionType()
         {
             return sectionType;
         }
 
         /// <summary>Sets <see cref="Calculate"/>.</summary>
-        public void b(bool calculate)
+        public void SetCalculate(bool calculate)
         {
             Calculate = calculate;
         }
@@ -83,7 +83,7 @@ namespace Pritatia.Geometry
         public bool CurvatureGraph { get; private set; }
 
         /// <summary>Sets <see cref="CurvatureGraph"/>.</summary>
-        public void a(bool curvatureGraph)
+        public void SetCurvatureGraph(bool curvatureGraph)
         {
             CurvatureGraph = curvatureGraph;
         }

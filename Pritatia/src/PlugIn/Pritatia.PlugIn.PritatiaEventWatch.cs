@@ -335,19 +335,19 @@ namespace Pritatia.PlugIn
                     // A plain add ends any pending replace, so a stale id cannot match a later
                     // unrelated object.
                     this.replacementObjectId = (this.replacedObjectId = Guid.Empty);
-                    IOrcaWeightCostComponent component = WeightCostStudy.a(rhinoObj);
+                    IOrcaWeightCostComponent component = WeightCostStudy.ComponentOf(rhinoObj);
                     // A component is attached only if one is found and it is unbound or bound to a
                     // different object. This covers copies of objects that already carry a
                     // component.
                     if (component != null && (component.ae() == null || component.ad() != rhinoObj.ModelObjectId()))
                     {
                         bool isValid = true;
-                        if (component.c0() != null && component.c0().d() != null)
+                        if (component.GetStockMaterial() != null && component.GetStockMaterial().GetDimension() != null)
                         {
                             // The component's geometry rule: 0 accepts any object, 1 needs a
                             // curve, 2 needs a surface, mesh, brep or geometry with a brep form,
                             // and 3 needs a solid. Any other value rejects the object.
-                            switch (component.c0().d().di())
+                            switch (component.GetStockMaterial().GetDimension().GetRank())
                             {
                                 case 0:
                                     break;
@@ -382,7 +382,7 @@ namespace Pritatia.PlugIn
                         // user string, so the object no longer refers to the copied component.
                         if (isValid)
                         {
-                            OrcaWeightCostComponent instance = component.ab(rhinoObj) as OrcaWeightCostComponent;
+                            OrcaWeightCostComponent instance = component.CopyFor(rhinoObj) as OrcaWeightCostComponent;
                             if (instance != null)
                             {
                                 MRhinoObjectAttributes attributes = new MRhinoObjectAttributes(rhinoObj.Attributes());
@@ -401,7 +401,7 @@ namespace Pritatia.PlugIn
                                         {
                                             componentName = componentName + " for " + rhinoObj.Attributes().m_name;
                                         }
-                                        this.plugInData.WeightCostStudy.dv(componentName, instance, true);
+                                        this.plugInData.WeightCostStudy.AddItem(componentName, instance, true);
                                     }
                                     ObjectCacheManager.Singleton.UpdateReferenceableObjects();
                                     attributes.SetUserString("OrcaComponent", instance.GetMoniker().MonikerAsString());
@@ -665,7 +665,7 @@ namespace Pritatia.PlugIn
                 {
                     // Curves are rebuilt when a changed object is part of the section list.
                     // Several matches in one command rebuild the curves several times.
-                    if (this.plugInData.SectionList.b(current))
+                    if (this.plugInData.SectionList.Cuts(current))
                     {
                         // The old section curves are deleted before regeneration, so duplicates
                         // are not left in the document.

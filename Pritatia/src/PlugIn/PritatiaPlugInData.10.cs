@@ -93,7 +93,7 @@ namespace Pritatia.PlugIn
                 // Clear the targets first so that an early return or a failed read leaves them
                 // empty rather than holding old entries.
                 documentData.b();
-                documentData.f().Clear();
+                documentData.GetObjectIds().Clear();
                 items.Clear();
 
                 int majorVersion = 0;
@@ -144,7 +144,7 @@ namespace Pritatia.PlugIn
                 }
 
                 if (ok)
-                    ok = documentData.a(doc, archive, options, readMode);
+                    ok = documentData.Read(doc, archive, options, readMode);
 
                 // The item list is still attempted when minorVersion > 0 even if an earlier step
                 // failed. The loop stops at the first item that fails, but that item is still
@@ -155,7 +155,7 @@ namespace Pritatia.PlugIn
                     for (int index = 0; index < count && ok; index++)
                     {
                         a0 item = new ax();
-                        ok = item.a6(doc, archive, options, readMode);
+                        ok = item.Read(doc, archive, options, readMode);
                         items.Add(item);
                     }
                 }
@@ -172,7 +172,7 @@ namespace Pritatia.PlugIn
                 // Only for the primary data holder, and only when it reports a positive count.
                 // Each live curve referenced by a section is swapped for a fresh object carrying a
                 // copy of its geometry, keeping the same id.
-                if (documentData == f_0 && f_0.a() > 0)
+                if (documentData == f_0 && f_0.Count() > 0)
                 {
                     ObjectEnumeratorSettings curveSettings = new ObjectEnumeratorSettings();
                     curveSettings.ActiveObjects = true;
@@ -183,9 +183,9 @@ namespace Pritatia.PlugIn
                         if (curveObject == null)
                             continue;
 
-                        foreach (Section section in f_0.e())
+                        foreach (Section section in f_0.AllSections())
                         {
-                            if (section.h().Contains(curveObject.Attributes.ObjectId))
+                            if (section.GetGeometryReferences().Contains(curveObject.Attributes.ObjectId))
                             {
                                 MRhinoDoc rhinoDoc = MRhinoDoc.WrapNativePointer(Interop.NativeRhinoDocPointer(doc), false, true);
                                 MRhinoCurveObject replacement = cf.b();

@@ -64,14 +64,14 @@ namespace Pritatia.PlugIn
       {
         // Each section's flag is cleared first, then set if any of its curves is in
         // curvature-graph analysis mode; a curve no longer in the document is skipped.
-        foreach (Section section in this.f_0.e())
+        foreach (Section section in this.f_0.AllSections())
         {
-          section.a(false);
-          foreach (Guid current in ((PlanarGeometry)section).h())
+          section.SetCurvatureGraph(false);
+          foreach (Guid current in ((PlanarGeometry)section).GetGeometryReferences())
           {
             RMA.Rhino.MRhinoObject mrhinoObject = rhinoDoc.LookupObject(current);
             if (mrhinoObject != null && mrhinoObject.InAnalysisMode(RMA.Rhino.MRhinoVisualAnalysisMode.RhinoCurvatureGraphAnalysisModeID))
-              section.a(true);
+              section.SetCurvatureGraph(true);
           }
         }
       }

@@ -124,7 +124,7 @@ namespace Pritatia.PlugIn
                 }
                 if (bSuccess == true)
                 {
-                    bSuccess = f_0.a(rhinoDoc_0, archive, options);
+                    bSuccess = f_0.Write(rhinoDoc_0, archive, options);
                 }
                 if (bSuccess == true)
                 {
@@ -134,7 +134,7 @@ namespace Pritatia.PlugIn
                     archive.WriteInt(ilist_0.Count);
                     for (int i = 0; i < ilist_0.Count && bSuccess == true; i++)
                     {
-                        bSuccess = ilist_0[i].a4(rhinoDoc_0, archive, options);
+                        bSuccess = ilist_0[i].Write(rhinoDoc_0, archive, options);
                     }
                 }
                 // Licence information is written only when a stability study exists, so the reader
@@ -199,14 +199,14 @@ namespace Pritatia.PlugIn
                     }
                     if (bSuccess == true)
                     {
-                        bSuccess = f_0.a(mrhinoDoc_0, archive, options);
+                        bSuccess = f_0.Write(mrhinoDoc_0, archive, options);
                     }
                     if (bSuccess == true)
                     {
                         bSuccess = archive.WriteInt(ilist_0.Count);
                         for (int i = 0; i < ilist_0.Count && bSuccess == true; i++)
                         {
-                            bSuccess = ilist_0[i].a5(mrhinoDoc_0, archive, options);
+                            bSuccess = ilist_0[i].Write(mrhinoDoc_0, archive, options);
                         }
                     }
                     if (StabilityStudy != null && bSuccess == true)
@@ -339,7 +339,7 @@ namespace Pritatia.PlugIn
                                                         // If the study rejects the component after it was
                                                         // added as an instance, the instance is deleted
                                                         // again so OrcaManager keeps no orphan.
-                                                        if (WeightCostStudy.dv(((ITaxon)leafTaxon).Name, component, true) == false)
+                                                        if (WeightCostStudy.AddItem(((ITaxon)leafTaxon).Name, component, true) == false)
                                                         {
                                                             rco = (IReferenceable)component;
                                                             OrcaManager.b().Delete(ref rco);

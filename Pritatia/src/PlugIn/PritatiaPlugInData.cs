@@ -508,9 +508,9 @@ namespace Pritatia.PlugIn
         {
             DeleteNamedObjsAndEmptyLayers(doc, "section", bDeleteEmptyLayer, bSilent);
             // Only the id lists are cleared; the section entries themselves stay in the list.
-            foreach (Pritatia.Geometry.PlanarGeometry planarGeometry in sections.e())
+            foreach (Pritatia.Geometry.PlanarGeometry planarGeometry in sections.AllSections())
             {
-                planarGeometry.h().Clear();
+                planarGeometry.GetGeometryReferences().Clear();
             }
         }
 

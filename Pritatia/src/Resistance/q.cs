@@ -79,11 +79,11 @@ public static class q
     /// <summary>Symbol of the current display unit of a dimension, as written into the script.</summary>
     public static string a(BaseDimension dimension)
     {
-        return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(dimension);
+        return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().Label(dimension);
     }
 
     public static string a(DerivedDimension dimension)
     {
-        return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().a(dimension);
+        return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().Label(dimension);
     }
 }

@@ -6,7 +6,7 @@ namespace Pritatia.Utilities
     public static class OrcaComponentExtensions
     {
         /// <summary>Shows the component with the given geometry in place of its own (a move preview).</summary>
-        public static void af(this IOrcaComponent component, IOnGeometry geometry)
+        public static void ShowPreview(this IOrcaComponent component, IOnGeometry geometry)
         {
             component.SetPreviewGeometry(geometry);
         }

@@ -29,32 +29,32 @@ namespace Pritatia.Utilities
 
         public string GetUnitForDimension(string quantity) { return Label(quantity); }
 
-        public string a(BaseDimension dimension) { return Label(DimensionName(dimension)); }
+        public string Label(BaseDimension dimension) { return Label(DimensionName(dimension)); }
 
-        public string a(DerivedDimension dimension) { return Label(DimensionName(dimension)); }
+        public string Label(DerivedDimension dimension) { return Label(DimensionName(dimension)); }
 
-        public string LabelFor(BaseDimension dimension) { return a(dimension); }
+        public string LabelFor(BaseDimension dimension) { return Label(dimension); }
 
-        public string LabelFor(DerivedDimension dimension) { return a(dimension); }
+        public string LabelFor(DerivedDimension dimension) { return Label(dimension); }
 
-        public string GetUnitLabel(BaseDimension dimension) { return a(dimension); }
+        public string GetUnitLabel(BaseDimension dimension) { return Label(dimension); }
 
-        public string GetUnitLabel(DerivedDimension dimension) { return a(dimension); }
+        public string GetUnitLabel(DerivedDimension dimension) { return Label(dimension); }
 
         /// <summary>Symbol of the current unit of a quantity named in words ("length", "area").</summary>
         public string GetUnitLabel(string quantity) { return Label(quantity); }
 
-        public string FormatUnits(BaseDimension dimension) { return a(dimension); }
+        public string FormatUnits(BaseDimension dimension) { return Label(dimension); }
 
-        public string FormatUnits(DerivedDimension dimension) { return a(dimension); }
+        public string FormatUnits(DerivedDimension dimension) { return Label(dimension); }
 
-        public string GetUnit(BaseDimension dimension) { return a(dimension); }
+        public string GetUnit(BaseDimension dimension) { return Label(dimension); }
 
-        public string GetUnit(DerivedDimension dimension) { return a(dimension); }
+        public string GetUnit(DerivedDimension dimension) { return Label(dimension); }
 
-        public string m_GetBaseDimensionLabel(BaseDimension dimension) { return a(dimension); }
+        public string m_GetBaseDimensionLabel(BaseDimension dimension) { return Label(dimension); }
 
-        public string m_GetDerivedDimensionLabel(DerivedDimension dimension) { return a(dimension); }
+        public string m_GetDerivedDimensionLabel(DerivedDimension dimension) { return Label(dimension); }
 
         #endregion
 
@@ -74,46 +74,46 @@ namespace Pritatia.Utilities
 
         public double Length(string quantity, double value) { return ToDisplay(quantity, value); }
 
-        public double b(BaseDimension dimension, double value) { return ToDisplay(DimensionName(dimension), value); }
+        public double ToDisplay(BaseDimension dimension, double value) { return ToDisplay(DimensionName(dimension), value); }
 
-        public double b(DerivedDimension dimension, double value) { return ToDisplay(DimensionName(dimension), value); }
+        public double ToDisplay(DerivedDimension dimension, double value) { return ToDisplay(DimensionName(dimension), value); }
 
-        public double ToDisplayValue(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double ToDisplayValue(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double ToDisplayValue(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double ToDisplayValue(DerivedDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double ConvertToDisplay(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double ConvertToDisplay(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double ConvertToDisplay(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double ConvertToDisplay(DerivedDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double ConvertValueFromSiComponent(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double ConvertValueFromSiComponent(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double ConvertValueFromSiComponent(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double ConvertValueFromSiComponent(DerivedDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double ScaleFactor(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double ScaleFactor(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double ScaleFactor(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double ScaleFactor(DerivedDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double LowLevelConvert(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double LowLevelConvert(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double LowLevelConvert(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double LowLevelConvert(DerivedDimension dimension, double value) { return ToDisplay(dimension, value); }
 
         // A typed value in SI, the other way from GetDisplayQuantity.
-        public double GetQuantity(BaseDimension dimension, double value) { return a(dimension, value); }
+        public double GetQuantity(BaseDimension dimension, double value) { return FromDisplay(dimension, value); }
 
-        public double GetQuantity(DerivedDimension dimension, double value) { return a(dimension, value); }
+        public double GetQuantity(DerivedDimension dimension, double value) { return FromDisplay(dimension, value); }
 
-        public double GetDisplayQuantity(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double GetDisplayQuantity(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double GetDisplayQuantity(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double GetDisplayQuantity(DerivedDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double m_MapBaseDimensionToEnumUnits(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double m_MapBaseDimensionToEnumUnits(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double m_MapBaseDimensionToEnumUnits(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double m_MapBaseDimensionToEnumUnits(DerivedDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double FromBaseUnits(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double FromBaseUnits(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double InverseScale(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double InverseScale(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
         /// <summary>A value in the given unit (meters for <see cref="BaseDimension.M"/>) in the current length unit.</summary>
         public double ConvertLengthTo(BaseDimension unit, double value) { return ToDisplay("length", value); }
@@ -147,23 +147,23 @@ namespace Pritatia.Utilities
             return (T)(object)FromDisplay(quantity, value);
         }
 
-        public double a(BaseDimension dimension, double value) { return FromDisplay(DimensionName(dimension), value); }
+        public double FromDisplay(BaseDimension dimension, double value) { return FromDisplay(DimensionName(dimension), value); }
 
-        public double a(DerivedDimension dimension, double value) { return FromDisplay(DimensionName(dimension), value); }
+        public double FromDisplay(DerivedDimension dimension, double value) { return FromDisplay(DimensionName(dimension), value); }
 
-        public double ConvertFromUnits(BaseDimension dimension, double value) { return a(dimension, value); }
+        public double ConvertFromUnits(BaseDimension dimension, double value) { return FromDisplay(dimension, value); }
 
-        public double ConvertFromUnits(DerivedDimension dimension, double value) { return a(dimension, value); }
+        public double ConvertFromUnits(DerivedDimension dimension, double value) { return FromDisplay(dimension, value); }
 
-        public double ConvertValueToSiComponent(BaseDimension dimension, double value) { return a(dimension, value); }
+        public double ConvertValueToSiComponent(BaseDimension dimension, double value) { return FromDisplay(dimension, value); }
 
-        public double ConvertValueToSiComponent(DerivedDimension dimension, double value) { return a(dimension, value); }
+        public double ConvertValueToSiComponent(DerivedDimension dimension, double value) { return FromDisplay(dimension, value); }
 
-        public double m_MapEnumUnitsToBaseDimension(BaseDimension dimension, double value) { return a(dimension, value); }
+        public double m_MapEnumUnitsToBaseDimension(BaseDimension dimension, double value) { return FromDisplay(dimension, value); }
 
-        public double m_MapEnumUnitsToBaseDimension(DerivedDimension dimension, double value) { return a(dimension, value); }
+        public double m_MapEnumUnitsToBaseDimension(DerivedDimension dimension, double value) { return FromDisplay(dimension, value); }
 
-        public double ToBaseUnits(BaseDimension dimension, double value) { return a(dimension, value); }
+        public double ToBaseUnits(BaseDimension dimension, double value) { return FromDisplay(dimension, value); }
 
         /// <summary>A value in the current length unit in the given unit (meters for <see cref="BaseDimension.M"/>).</summary>
         public double ConvertLengthFrom(BaseDimension unit, double value) { return FromDisplay("length", value); }
@@ -173,32 +173,32 @@ namespace Pritatia.Utilities
         #region Systems and units lists
 
         /// <summary>Names of the unit systems.</summary>
-        public IList<string> a() { return SystemNames(); }
+        public IList<string> GetSystemNames() { return SystemNames(); }
 
         public string[] GetUnitsNames() { return SystemNames().ToArray(); }
 
         /// <summary>Name of the current unit system.</summary>
-        public string d() { return CurrentSystemName; }
+        public string GetCurrentSystemName() { return CurrentSystemName; }
 
         public string GetCurrentUnitsName() { return CurrentSystemName; }
 
         /// <summary>Makes the named system the current one.</summary>
-        public void e(string system) { CurrentSystemName = system; }
+        public void SetCurrentSystemName(string system) { CurrentSystemName = system; }
 
         public void SetCurrentUnitsByName(string system) { CurrentSystemName = system; }
 
         /// <summary>The dimensions of the catalogue.</summary>
-        public IList<string> b() { return Dimensions(); }
+        public IList<string> GetDimensions() { return Dimensions(); }
 
         public string[] GetUnitsDimensions() { return new List<string>(Dimensions()).ToArray(); }
 
         /// <summary>The units of a dimension in the named system, its own unit marked preferred.</summary>
-        public IList<UnitBasis> a(string dimension, string system) { return UnitsOfDimension(dimension, system); }
+        public IList<UnitBasis> GetUnitsOfDimension(string dimension, string system) { return UnitsOfDimension(dimension, system); }
 
         /// <summary>
         /// Sets the custom system's units from "dimension.symbol" entries; other systems cannot change.
         /// </summary>
-        public void a(string system, IList<string> preferences)
+        public void SetCustomSystemUnits(string system, IList<string> preferences)
         {
             if (system != CustomSystem)
                 throw new ArgumentException("Only the " + CustomSystem + " unit system can be changed.");

@@ -8,13 +8,13 @@ namespace Pritatia.Utilities
     public partial class UnitsManager
     {
         /// <summary>An SI value in the current display unit.</summary>
-        public double Convert(BaseDimension dimension, double value) { return b(dimension, value); }
+        public double Convert(BaseDimension dimension, double value) { return ToDisplay(dimension, value); }
 
-        public double Convert(DerivedDimension dimension, double value) { return b(dimension, value); }
+        public double Convert(DerivedDimension dimension, double value) { return ToDisplay(dimension, value); }
 
         /// <summary>Symbol of the current display unit.</summary>
-        public string GetAbbreviation(BaseDimension dimension) { return a(dimension); }
+        public string GetAbbreviation(BaseDimension dimension) { return Label(dimension); }
 
-        public string GetAbbreviation(DerivedDimension dimension) { return a(dimension); }
+        public string GetAbbreviation(DerivedDimension dimension) { return Label(dimension); }
     }
 }

@@ -12,7 +12,7 @@ namespace Pritatia
         /// The model length that shows as <paramref name="pixels"/> pixels in the pipeline's
         /// viewport (measured at the construction plane origin).
         /// </summary>
-        public static double a(MRhinoDisplayPipeline pipeline, int pixels)
+        public static double ModelLengthOfPixels(MRhinoDisplayPipeline pipeline, int pixels)
         {
             MRhinoViewport viewport = pipeline == null ? null : pipeline.GetRhinoVP();
             double pixelsPerUnit = 0.0;

@@ -23,10 +23,10 @@ namespace Pritatia.WeightAndCost
         int getType();
 
         /// <summary>Name of the material.</summary>
-        string a();
+        string GetName();
 
         /// <summary>Same as <see cref="Dimension"/>.</summary>
-        StockMaterialDimension d();
+        StockMaterialDimension GetDimension();
 
         /// <summary>Takes the values of the state, keeping the material's id.</summary>
         void ApplyState(IOrcaStockMaterialState state);

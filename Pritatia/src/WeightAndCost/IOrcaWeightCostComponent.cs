@@ -38,72 +38,72 @@ namespace Pritatia.WeightAndCost
         void SetEnabled(bool enabled);
 
         /// <summary>Same as <see cref="IsEnabled"/>.</summary>
-        bool c1();
+        bool GetEnabled();
 
         /// <summary>The assigned stock material, or null.</summary>
-        IOrcaStockMaterial c0();
+        IOrcaStockMaterial GetStockMaterial();
 
         void SetStockMaterial(IOrcaStockMaterial material);
 
         /// <summary>Same as <see cref="SetStockMaterial"/>.</summary>
-        void cy(IOrcaStockMaterial material);
+        void AssignStockMaterial(IOrcaStockMaterial material);
 
         void ClearStockMaterial();
 
         /// <summary>Same as <see cref="ClearStockMaterial"/>.</summary>
-        void cz();
+        void RemoveStockMaterial();
 
         /// <summary>True when the mass is computed from the stock material.</summary>
-        bool c3();
+        bool IsMassComputed();
 
         void SetMassComputed(bool computed);
 
         /// <summary>Same as <see cref="SetMassComputed"/>.</summary>
-        void c4(bool computed);
+        void UseComputedMass(bool computed);
 
         /// <summary>True when the centre of mass is computed from the object.</summary>
-        bool c5();
+        bool IsCenterOfMassComputed();
 
         void SetCenterOfMassComputed(bool computed);
 
         /// <summary>Same as <see cref="SetCenterOfMassComputed"/>.</summary>
-        void c6(bool computed);
+        void UseComputedCenterOfMass(bool computed);
 
         /// <summary>True when the material cost is computed from the stock material.</summary>
-        bool c7();
+        bool IsMaterialCostComputed();
 
         void SetMaterialCostComputed(bool computed);
 
         /// <summary>Same as <see cref="SetMaterialCostComputed"/>.</summary>
-        void c8(bool computed);
+        void UseComputedMaterialCost(bool computed);
 
         /// <summary>True when the labour cost is computed from the stock material.</summary>
-        bool c9();
+        bool IsLaborCostComputed();
 
         void SetLaborCostComputed(bool computed);
 
         /// <summary>Same as <see cref="SetLaborCostComputed"/>.</summary>
-        void da(bool computed);
+        void UseComputedLaborCost(bool computed);
 
         double GetMaterialCost();
 
         void SetMaterialCost(double cost);
 
         /// <summary>Same as <see cref="GetMaterialCost"/>.</summary>
-        double db();
+        double CurrentMaterialCost();
 
         /// <summary>Same as <see cref="SetMaterialCost"/>.</summary>
-        void dc(double cost);
+        void EnterMaterialCost(double cost);
 
         double GetLaborCost();
 
         void SetLaborCost(double cost);
 
         /// <summary>Same as <see cref="GetLaborCost"/>.</summary>
-        double dd();
+        double CurrentLaborCost();
 
         /// <summary>Same as <see cref="SetLaborCost"/>.</summary>
-        void de(double cost);
+        void EnterLaborCost(double cost);
 
         bool IsWeightReadOnly();
 
@@ -117,15 +117,15 @@ namespace Pritatia.WeightAndCost
         void GetData(ref double mass, ref IPoint3d massCenter, ref double materialCostRate, ref double laborCostRate, ref double reserved);
 
         /// <summary>Weight, centre of gravity, cost, labour hours and quantity of the item, for the report.</summary>
-        void df(ref double weight, ref IPoint3d centerOfGravity, ref double cost, ref double laborHours, ref double quantity);
+        void GetReportData(ref double weight, ref IPoint3d centerOfGravity, ref double cost, ref double laborHours, ref double quantity);
 
         /// <summary>True when the item is a block instance whose parts are items too.</summary>
-        bool cv();
+        bool IsBlockInstance();
 
         /// <summary>The items of the parts of a block instance.</summary>
-        IOrcaWeightCostComponent[] cx();
+        IOrcaWeightCostComponent[] GetPartItems();
 
         /// <summary>A copy of the item for another model object (a copied object).</summary>
-        IOrcaWeightCostComponent ab(IRhinoObject rhinoObject);
+        IOrcaWeightCostComponent CopyFor(IRhinoObject rhinoObject);
     }
 }

@@ -19,24 +19,24 @@ namespace Pritatia.WeightAndCost
         bool AddModelItem(string name, IOrcaWeightCostComponent component, bool update);
 
         /// <summary>Same as <see cref="AddComponent"/>.</summary>
-        bool dv(string name, IOrcaWeightCostComponent component, bool update);
+        bool AddItem(string name, IOrcaWeightCostComponent component, bool update);
 
         void RemoveComponent(IOrcaWeightCostComponent component);
 
         /// <summary>Same as <see cref="RemoveComponent"/>.</summary>
-        void dw(IOrcaWeightCostComponent component);
+        void RemoveItem(IOrcaWeightCostComponent component);
 
         /// <summary>The items with the model objects they belong to (only the enabled ones when enabledOnly).</summary>
         IDictionary<IOrcaWeightCostComponent, IRhinoObject> GetWeightCostComponentsWithItemAssociations(bool enabledOnly);
 
         /// <summary>Same as <see cref="GetWeightCostComponentsWithItemAssociations"/>.</summary>
-        IDictionary<IOrcaWeightCostComponent, IRhinoObject> dz(bool enabledOnly);
+        IDictionary<IOrcaWeightCostComponent, IRhinoObject> GetItemObjects(bool enabledOnly);
 
         /// <summary>The items with their names.</summary>
-        IDictionary<IOrcaWeightCostComponent, string> dy();
+        IDictionary<IOrcaWeightCostComponent, string> GetComponentNames();
 
         /// <summary>Renames an item.</summary>
-        void dx(IOrcaWeightCostComponent component, string name);
+        void RenameComponent(IOrcaWeightCostComponent component, string name);
 
         /// <summary>
         /// Total weight and centre of gravity of the (enabled) items, with the total material and
@@ -45,6 +45,6 @@ namespace Pritatia.WeightAndCost
         IPoint3d GetWeightTotalCenterG(bool enabledOnly, ref double totalWeight, ref IPoint3d centerOfGravity, ref double materialCost, ref double laborCost);
 
         /// <summary>Same as <see cref="GetWeightTotalCenterG"/>.</summary>
-        IPoint3d d0(bool enabledOnly, ref double totalWeight, ref IPoint3d centerOfGravity, ref double materialCost, ref double laborCost);
+        IPoint3d GetTotals(bool enabledOnly, ref double totalWeight, ref IPoint3d centerOfGravity, ref double materialCost, ref double laborCost);
     }
 }

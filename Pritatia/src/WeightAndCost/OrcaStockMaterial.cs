@@ -57,9 +57,9 @@ namespace Pritatia.WeightAndCost
 
         public int getType() { return Kind; }
 
-        public string a() { return name; }
+        public string GetName() { return name; }
 
-        public StockMaterialDimension d() { return Dimension; }
+        public StockMaterialDimension GetDimension() { return Dimension; }
 
         public void ApplyState(IOrcaStockMaterialState state)
         {

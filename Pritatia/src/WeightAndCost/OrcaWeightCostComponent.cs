@@ -87,7 +87,7 @@ namespace Pritatia.WeightAndCost
         /// <summary>The assigned stock material, or null.</summary>
         public IOrcaStockMaterial StockMaterial
         {
-            get { return c0(); }
+            get { return GetStockMaterial(); }
             set { if (value == null) ClearStockMaterial(); else SetStockMaterial(value); }
         }
 
@@ -120,7 +120,7 @@ namespace Pritatia.WeightAndCost
         {
             get
             {
-                IOrcaStockMaterial stock = c0();
+                IOrcaStockMaterial stock = GetStockMaterial();
                 if (massComputed && stock != null)
                     return stock.State.MassConstant * Quantity();
                 return mass;
@@ -245,9 +245,9 @@ namespace Pritatia.WeightAndCost
             RaiseNotifyPersistablePropertyChanged("Enabled");
         }
 
-        public bool c1() { return enabled; }
+        public bool GetEnabled() { return enabled; }
 
-        public IOrcaStockMaterial c0()
+        public IOrcaStockMaterial GetStockMaterial()
         {
             if (material == null && materialGuid != Guid.Empty)
                 material = OrcaStockMaterialManager.Singleton.Find(materialGuid);
@@ -261,40 +261,40 @@ namespace Pritatia.WeightAndCost
             RaiseNotifyPersistablePropertyChanged("StockMaterial");
         }
 
-        public void cy(IOrcaStockMaterial stockMaterial) { SetStockMaterial(stockMaterial); }
+        public void AssignStockMaterial(IOrcaStockMaterial stockMaterial) { SetStockMaterial(stockMaterial); }
 
         public void ClearStockMaterial() { SetStockMaterial(null); }
 
-        public void cz() { ClearStockMaterial(); }
+        public void RemoveStockMaterial() { ClearStockMaterial(); }
 
-        public bool c3() { return massComputed; }
+        public bool IsMassComputed() { return massComputed; }
 
         public void SetMassComputed(bool computed) { massComputed = computed; }
 
-        public void c4(bool computed) { SetMassComputed(computed); }
+        public void UseComputedMass(bool computed) { SetMassComputed(computed); }
 
-        public bool c5() { return centerComputed; }
+        public bool IsCenterOfMassComputed() { return centerComputed; }
 
         public void SetCenterOfMassComputed(bool computed) { centerComputed = computed; }
 
-        public void c6(bool computed) { SetCenterOfMassComputed(computed); }
+        public void UseComputedCenterOfMass(bool computed) { SetCenterOfMassComputed(computed); }
 
-        public bool c7() { return materialCostComputed; }
+        public bool IsMaterialCostComputed() { return materialCostComputed; }
 
         public void SetMaterialCostComputed(bool computed) { materialCostComputed = computed; }
 
-        public void c8(bool computed) { SetMaterialCostComputed(computed); }
+        public void UseComputedMaterialCost(bool computed) { SetMaterialCostComputed(computed); }
 
-        public bool c9() { return laborCostComputed; }
+        public bool IsLaborCostComputed() { return laborCostComputed; }
 
         public void SetLaborCostComputed(bool computed) { laborCostComputed = computed; }
 
-        public void da(bool computed) { SetLaborCostComputed(computed); }
+        public void UseComputedLaborCost(bool computed) { SetLaborCostComputed(computed); }
 
         /// <summary>Material cost: computed when so set and a material is assigned, else the entered cost.</summary>
         public double GetMaterialCost()
         {
-            IOrcaStockMaterial stock = c0();
+            IOrcaStockMaterial stock = GetStockMaterial();
             if (materialCostComputed && stock != null)
                 return stock.State.CostPerUnitMass * Quantity();
             return materialCost;
@@ -306,14 +306,14 @@ namespace Pritatia.WeightAndCost
             RaiseNotifyPersistablePropertyChanged(nameof(MaterialCost));
         }
 
-        public double db() { return GetMaterialCost(); }
+        public double CurrentMaterialCost() { return GetMaterialCost(); }
 
-        public void dc(double cost) { SetMaterialCost(cost); }
+        public void EnterMaterialCost(double cost) { SetMaterialCost(cost); }
 
         /// <summary>Labour cost: computed when so set and a material is assigned, else the entered cost.</summary>
         public double GetLaborCost()
         {
-            IOrcaStockMaterial stock = c0();
+            IOrcaStockMaterial stock = GetStockMaterial();
             if (laborCostComputed && stock != null)
                 return stock.State.LaborCost * Quantity();
             return laborCost;
@@ -325,17 +325,17 @@ namespace Pritatia.WeightAndCost
             RaiseNotifyPersistablePropertyChanged(nameof(LaborCost));
         }
 
-        public double dd() { return GetLaborCost(); }
+        public double CurrentLaborCost() { return GetLaborCost(); }
 
-        public void de(double cost) { SetLaborCost(cost); }
+        public void EnterLaborCost(double cost) { SetLaborCost(cost); }
 
-        public bool IsWeightReadOnly() { return readOnly || (massComputed && c0() != null); }
+        public bool IsWeightReadOnly() { return readOnly || (massComputed && GetStockMaterial() != null); }
 
         public bool IsCenterOfMassReadOnly() { return centerComputed; }
 
-        public bool IsMaterialCostReadOnly() { return readOnly || (materialCostComputed && c0() != null); }
+        public bool IsMaterialCostReadOnly() { return readOnly || (materialCostComputed && GetStockMaterial() != null); }
 
-        public bool IsLaborCostReadOnly() { return readOnly || (laborCostComputed && c0() != null); }
+        public bool IsLaborCostReadOnly() { return readOnly || (laborCostComputed && GetStockMaterial() != null); }
 
         public void GetData(ref double itemMass, ref IPoint3d massCenter, ref double materialCostRate, ref double laborCostRate, ref double reserved)
         {
@@ -347,7 +347,7 @@ namespace Pritatia.WeightAndCost
         }
 
         /// <summary>Weight (N), centre of gravity (m), material cost, labour cost and quantity of the item.</summary>
-        public void df(ref double weight, ref IPoint3d centerOfGravity, ref double cost, ref double laborHours, ref double quantity)
+        public void GetReportData(ref double weight, ref IPoint3d centerOfGravity, ref double cost, ref double laborHours, ref double quantity)
         {
             weight = Mass * Pritatia.Utilities.OrcaManager.Singleton.GravitationalConstant;
             centerOfGravity = CenterOfMass;
@@ -356,17 +356,17 @@ namespace Pritatia.WeightAndCost
             quantity = Quantity();
         }
 
-        public bool cv()
+        public bool IsBlockInstance()
         {
             MRhinoObject rhinoObject = LookupObject();
             return rhinoObject != null && rhinoObject.ObjectType() == IOn.object_type.instance_reference;
         }
 
         /// <summary>The items of the objects of the block this item's object is an instance of.</summary>
-        public IOrcaWeightCostComponent[] cx()
+        public IOrcaWeightCostComponent[] GetPartItems()
         {
             List<IOrcaWeightCostComponent> children = new List<IOrcaWeightCostComponent>();
-            if (!cv() || Rhino.RhinoDoc.ActiveDoc == null)
+            if (!IsBlockInstance() || Rhino.RhinoDoc.ActiveDoc == null)
                 return children.ToArray();
             Rhino.DocObjects.InstanceObject instance = Rhino.RhinoDoc.ActiveDoc.Objects.FindId(objectId) as Rhino.DocObjects.InstanceObject;
             if (instance == null || instance.InstanceDefinition == null)
@@ -380,7 +380,7 @@ namespace Pritatia.WeightAndCost
             return children.ToArray();
         }
 
-        public IOrcaWeightCostComponent ab(IRhinoObject rhinoObject)
+        public IOrcaWeightCostComponent CopyFor(IRhinoObject rhinoObject)
         {
             OrcaWeightCostComponent copy = new OrcaWeightCostComponent(rhinoObject == null ? Guid.Empty : rhinoObject.ModelObjectId());
             copy.CopyValues(this);
@@ -426,7 +426,7 @@ namespace Pritatia.WeightAndCost
         /// </summary>
         public double Quantity()
         {
-            IOrcaStockMaterial stock = c0();
+            IOrcaStockMaterial stock = GetStockMaterial();
             int rank = stock == null ? 0 : stock.Dimension.Rank;
             if (rank == 0)
                 return 1.0;
@@ -478,7 +478,7 @@ namespace Pritatia.WeightAndCost
             double area, volume;
             On3dPoint areaCentroid, volumeCentroid;
             MeshProperties(geometry, out area, out areaCentroid, out volume, out volumeCentroid);
-            IOrcaStockMaterial stock = c0();
+            IOrcaStockMaterial stock = GetStockMaterial();
             bool useVolume = volumeCentroid != null && (stock == null || stock.Dimension.Rank == 3);
             return useVolume ? volumeCentroid : areaCentroid;
         }

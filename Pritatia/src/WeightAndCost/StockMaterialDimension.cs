@@ -15,7 +15,7 @@ namespace Pritatia.WeightAndCost
         /// <summary>
         /// Same as <see cref="Rank"/>: 0 each, 1 length, 2 area, 3 volume.
         /// </summary>
-        public int di()
+        public int GetRank()
         {
             return Rank;
         }

@@ -49,7 +49,7 @@ namespace Pritatia.WeightAndCost
 
         public bool AddModelItem(string name, IOrcaWeightCostComponent component, bool update) { return AddComponent(name, component, update); }
 
-        public bool dv(string name, IOrcaWeightCostComponent component, bool update) { return AddComponent(name, component, update); }
+        public bool AddItem(string name, IOrcaWeightCostComponent component, bool update) { return AddComponent(name, component, update); }
 
         public void RemoveComponent(IOrcaWeightCostComponent component)
         {
@@ -58,9 +58,9 @@ namespace Pritatia.WeightAndCost
                 RaiseNotifyPersistablePropertyChanged("Components");
         }
 
-        public void dw(IOrcaWeightCostComponent component) { RemoveComponent(component); }
+        public void RemoveItem(IOrcaWeightCostComponent component) { RemoveComponent(component); }
 
-        public IDictionary<IOrcaWeightCostComponent, string> dy()
+        public IDictionary<IOrcaWeightCostComponent, string> GetComponentNames()
         {
             Dictionary<IOrcaWeightCostComponent, string> names = new Dictionary<IOrcaWeightCostComponent, string>();
             foreach (KeyValuePair<OrcaWeightCostComponent, string> entry in components)
@@ -68,7 +68,7 @@ namespace Pritatia.WeightAndCost
             return names;
         }
 
-        public void dx(IOrcaWeightCostComponent component, string name)
+        public void RenameComponent(IOrcaWeightCostComponent component, string name)
         {
             OrcaWeightCostComponent item = component as OrcaWeightCostComponent;
             if (item != null && components.ContainsKey(item))
@@ -96,7 +96,7 @@ namespace Pritatia.WeightAndCost
             return items;
         }
 
-        public IDictionary<IOrcaWeightCostComponent, IRhinoObject> dz(bool enabledOnly) { return GetWeightCostComponentsWithItemAssociations(enabledOnly); }
+        public IDictionary<IOrcaWeightCostComponent, IRhinoObject> GetItemObjects(bool enabledOnly) { return GetWeightCostComponentsWithItemAssociations(enabledOnly); }
 
         /// <summary>
         /// Total weight (N) and centre of gravity (m) of the items in the document, with their
@@ -135,7 +135,7 @@ namespace Pritatia.WeightAndCost
             return centerOfGravity;
         }
 
-        public IPoint3d d0(bool enabledOnly, ref double totalWeight, ref IPoint3d centerOfGravity, ref double materialCost, ref double laborCost)
+        public IPoint3d GetTotals(bool enabledOnly, ref double totalWeight, ref IPoint3d centerOfGravity, ref double materialCost, ref double laborCost)
         {
             return GetWeightTotalCenterG(enabledOnly, ref totalWeight, ref centerOfGravity, ref materialCost, ref laborCost);
         }
@@ -164,7 +164,7 @@ namespace Pritatia.WeightAndCost
 
         public static IOrcaWeightCostComponent GetWeightCostComponent(IRhinoObject rhinoObject) { return FindComponent(rhinoObject); }
 
-        public static IOrcaWeightCostComponent a(IRhinoObject rhinoObject) { return FindComponent(rhinoObject); }
+        public static IOrcaWeightCostComponent ComponentOf(IRhinoObject rhinoObject) { return FindComponent(rhinoObject); }
 
         /// <summary>
         /// The item named by a model object's "OrcaComponent" link (its moniker), which may belong to

@@ -112,8 +112,8 @@ namespace Pritatia
                     edited.Add(new Section(pair.Key, location), tolerance, angleTolerance);
             }
             foreach (Guid id in sectionList.ObjectIds())
-                edited.f().Add(id);
-            edited.a(LayerBy());
+                edited.GetObjectIds().Add(id);
+            edited.SetLayersBy(LayerBy());
             sectionList = edited;
         }
 

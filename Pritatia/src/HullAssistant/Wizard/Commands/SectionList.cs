@@ -39,7 +39,7 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         }
 
         /// <summary>Same as <see cref="Sections()"/>.</summary>
-        public IList<Section> e()
+        public IList<Section> AllSections()
         {
             return sections;
         }
@@ -61,7 +61,7 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         }
 
         /// <summary>Same as <see cref="Sections(SectionType)"/>.</summary>
-        public IEnumerable<Section> b(SectionType type)
+        public IEnumerable<Section> SectionsOf(SectionType type)
         {
             return Sections(type);
         }
@@ -83,7 +83,7 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         }
 
         /// <summary>Same as <see cref="SectionCount"/>.</summary>
-        public int a()
+        public int Count()
         {
             return sections.Count;
         }
@@ -106,26 +106,26 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         }
 
         /// <summary>Same as <see cref="Add"/>.</summary>
-        public bool a(Section section, double tolerance, double angleToleranceDegrees)
+        public bool TryAdd(Section section, double tolerance, double angleToleranceDegrees)
         {
             return Add(section, tolerance, angleToleranceDegrees);
         }
 
         /// <summary>Removes the sections of a type.</summary>
-        public void a(SectionType type)
+        public void RemoveSections(SectionType type)
         {
             sections.RemoveAll(s => s.SectionType == type);
         }
 
         /// <summary>Sets the layer name of each section type.</summary>
-        public void a(IDictionary<SectionType, string> names)
+        public void SetLayerNames(IDictionary<SectionType, string> names)
         {
             foreach (KeyValuePair<SectionType, string> pair in names)
                 layerNames[pair.Key] = pair.Value;
         }
 
         /// <summary>Sets how section curves are put on layers.</summary>
-        public void a(LayersBy by)
+        public void SetLayersBy(LayersBy by)
         {
             layersBy = by;
         }
@@ -182,7 +182,7 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         }
 
         /// <summary>Same as <see cref="ObjectIds"/>.</summary>
-        public IList<Guid> f()
+        public IList<Guid> GetObjectIds()
         {
             return objectIds;
         }
@@ -193,13 +193,13 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         }
 
         /// <summary>Same as <see cref="ContainsObject"/>.</summary>
-        public bool b(Guid id)
+        public bool Cuts(Guid id)
         {
             return objectIds.Contains(id);
         }
 
         /// <summary>True when the object is one the sections cut.</summary>
-        public bool b(IRhinoObject rhinoObject)
+        public bool Cuts(IRhinoObject rhinoObject)
         {
             return rhinoObject != null && objectIds.Contains(rhinoObject.ModelObjectId());
         }
@@ -322,7 +322,7 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         /// <summary>
         /// Writes the list with the host's current SDK.
         /// </summary>
-        public bool a(RhinoDoc doc, BinaryArchiveWriter archive, FileWriteOptions options)
+        public bool Write(RhinoDoc doc, BinaryArchiveWriter archive, FileWriteOptions options)
         {
             archive.Write3dmChunkVersion(MajorVersion, MinorVersion);
             archive.WriteInt((int)layersBy);
@@ -355,10 +355,10 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         }
 
         /// <summary>
-        /// Reads the list as <see cref="a(RhinoDoc, BinaryArchiveWriter, FileWriteOptions)"/> wrote
+        /// Reads the list as <see cref="Write(RhinoDoc, BinaryArchiveWriter, FileWriteOptions)"/> wrote
         /// it; an import adds to the list, an open replaces it.
         /// </summary>
-        public bool a(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, Pritatia.PlugIn.b0 readMode)
+        public bool Read(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, Pritatia.PlugIn.b0 readMode)
         {
             archive.Read3dmChunkVersion(out int major, out int minor);
             if (major != MajorVersion)
@@ -401,7 +401,7 @@ namespace Pritatia.HullAssistant.Wizard.Commands
         /// <summary>
         /// Writes the list with the host's older SDK, in the same layout.
         /// </summary>
-        public bool a(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileWriteOptions options)
+        public bool Write(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileWriteOptions options)
         {
             bool ok = archive.Write3dmChunkVersion(MajorVersion, MinorVersion) && archive.WriteInt((int)layersBy) && archive.WriteInt(objectIds.Count);
             foreach (Guid id in objectIds)

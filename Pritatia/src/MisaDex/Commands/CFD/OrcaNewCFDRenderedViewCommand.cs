@@ -54,7 +54,7 @@ namespace MisaDex.Commands.CFD
         {
             try
             {
-                m_UnitScale = OrcaManager.b().GetUnitsManager().b(BaseDimension.Length, 1.0);
+                m_UnitScale = OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, 1.0);
                 if (m_FilterAmplitude == 0.0)
                 {
                     // This default is set only while the amplitude is zero, so a value chosen in
