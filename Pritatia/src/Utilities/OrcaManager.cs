@@ -153,7 +153,7 @@ namespace Pritatia.Utilities
         /// <summary>
         /// Pounds of weight per pound of mass under the current gravity (weight in N of one lbm).
         /// </summary>
-        public double Lb { get { return 0.45359237 * GravitationalConstant; } }
+        public double Lb { get { return UnitsManager.Pound * GravitationalConstant; } }
 
         public DisplacerFluidType FluidType { get { return fluidType; } set { fluidType = value; } }
 

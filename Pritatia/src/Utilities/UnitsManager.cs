@@ -18,9 +18,9 @@ namespace Pritatia.Utilities
         public static readonly string USSystem = StandardUnitSystem.US.ToString();
         public static readonly string CustomSystem = StandardUnitSystem.RPINetUnitSystem.ToString();
 
-        private const double G0 = 9.80665;
+        private const double G0 = OrcaManager.StandardGravity;
         private const double Foot = 0.3048;
-        private const double Pound = 0.45359237;
+        internal const double Pound = 0.45359237;
 
         private static UnitsManager singleton;
 
