@@ -30,7 +30,7 @@ namespace Pritatia.Commands
 
             // Ids that no longer resolve to an object, or that resolve to a deleted one, are
             // skipped rather than treated as errors.
-            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.f())
+            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.GetObjectIds())
             {
                 MRhinoObject pObj = this.irhinoCommandContext_0.m_doc.LookupObject(id);
                 if (pObj == null) { continue; }
@@ -102,7 +102,7 @@ namespace Pritatia.Commands
         {
             List<MRhinoObject> pList = new List<MRhinoObject>();
 
-            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.f())
+            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.GetObjectIds())
             {
                 MRhinoObject pObj = this.irhinoCommandContext_0.m_doc.LookupObject(id);
                 if (pObj == null) { continue; }
@@ -206,7 +206,7 @@ namespace Pritatia.Commands
                 planeSurface.SetExtents(0, domain);
                 planeSurface.SetExtents(1, domain);
 
-                OnLine projectionLine = new OnLine(new On3dPoint(this.orcaManager_0.p() * extent), new On3dPoint(this.orcaManager_0.p() * (-1.0 * extent)));
+                OnLine projectionLine = new OnLine(new On3dPoint(this.orcaManager_0.UpVector() * extent), new On3dPoint(this.orcaManager_0.UpVector() * (-1.0 * extent)));
                 ArrayOnX_EVENT events = new ArrayOnX_EVENT();
                 On3dPoint rotationCenter = new On3dPoint();
 

@@ -209,8 +209,8 @@ namespace Pritatia.Commands
                             if (propPoint.GetPoint() != IRhinoGet.result.point)
                                 return IRhinoCommand.result.cancel;
 
-                            frmPlaningAnalysis.LCE = OrcaManager.b().a(propPoint.Point());
-                            frmPlaningAnalysis.VCE = OrcaManager.b().c(propPoint.Point());
+                            frmPlaningAnalysis.LCE = OrcaManager.b().Longitudinal(propPoint.Point());
+                            frmPlaningAnalysis.VCE = OrcaManager.b().Vertical(propPoint.Point());
                         }
                         else if (frmPlaningAnalysis.InSelectShaftAngle)
                         {
@@ -224,9 +224,9 @@ namespace Pritatia.Commands
                             // The model's up and forward axes are both reversed before use. The
                             // angle is then measured against the reversed axes, so changing one
                             // reversal without the other flips the angle's sign or quadrant.
-                            On3dVector upVector = OrcaManager.b().p();
+                            On3dVector upVector = OrcaManager.b().UpVector();
                             upVector.Reverse();
-                            On3dVector fwdVector = OrcaManager.b().o();
+                            On3dVector fwdVector = OrcaManager.b().ForwardVector();
                             fwdVector.Reverse();
                             On3dVector shaftVector = shaftDirection.Direction();
 
@@ -522,7 +522,7 @@ namespace Pritatia.Commands
 
                     // This note is added to the results before the output branch, so it appears
                     // both in the CSV and in the report.
-                    results.f().Add(new v("PPtotal represents the total propulsive power. Its precise definition depends on how the user specified the propulsive efficiency. If the user input the quasi-propulsive efficiency, then PPtotal is the total delivered power. If the user specified overall propulsive efficiency then PPtotal is the brake power."));
+                    results.GetMessages().Add(new v("PPtotal represents the total propulsive power. Its precise definition depends on how the user specified the propulsive efficiency. If the user input the quasi-propulsive efficiency, then PPtotal is the total delivered power. If the user specified overall propulsive efficiency then PPtotal is the brake power."));
 
                     StreamWriter csvOut = null;
 

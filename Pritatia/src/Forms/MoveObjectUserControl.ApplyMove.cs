@@ -36,7 +36,7 @@ namespace Pritatia.Forms {
                             if (HostGlue.IsSectionCurve(mrhinoObject)) {
                                 continue;
                             }
-                            if (mrhinoObject.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.plugInData.SectionList.b(mrhinoObject.ModelObjectId())) {
+                            if (mrhinoObject.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.plugInData.SectionList.Cuts(mrhinoObject.ModelObjectId())) {
                                 flag = true;
                             }
                         }
@@ -52,7 +52,7 @@ namespace Pritatia.Forms {
 
                 if (this.movedGripOwners != null) {
                     foreach (MovedGripOwner item in this.movedGripOwners) {
-                        if (item.Owner.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.plugInData.SectionList.b(item.Owner.ModelObjectId())) {
+                        if (item.Owner.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.plugInData.SectionList.Cuts(item.Owner.ModelObjectId())) {
                             flag = true;
                         }
                         if (item.MovedCopy != null) {

@@ -191,7 +191,7 @@ namespace Pritatia.Forms
             foreach (MovedGripOwner d in movedGripOwners)
             {
                 // Only owners listed among the section objects are cut.
-                if (!plugInData.SectionList.b(d.Owner.ModelObjectId()))
+                if (!plugInData.SectionList.Cuts(d.Owner.ModelObjectId()))
                 {
                     continue;
                 }

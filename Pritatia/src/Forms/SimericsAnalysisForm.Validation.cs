@@ -50,7 +50,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.f(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.f(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -58,7 +58,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.g(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
+          _simParams.g(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -66,7 +66,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.h(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
+          _simParams.h(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -74,7 +74,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
       // A sailboat always needs displacement and the centres, whatever the mode. In plane mode VCG
@@ -87,7 +87,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.b(OrcaManager.b().aq().a(DerivedDimension.Weight, dTmp) / OrcaManager.b().j());
+          _simParams.b(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Weight, dTmp) / OrcaManager.b().GetGravitationalConstant());
 
         if (!Double.TryParse(_txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -95,7 +95,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.c(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.c(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -103,7 +103,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.d(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.d(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -111,7 +111,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          _simParams.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
       // The checkbox states are stored first because the branches below read s(), t() and u() to
@@ -138,7 +138,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.l(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.l(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       if (_simParams.t())
@@ -159,7 +159,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.m(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.m(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       if (_simParams.u())
@@ -180,7 +180,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.n(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.n(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       // IsNullOrEmpty lets a name of only spaces pass.
@@ -263,7 +263,7 @@ namespace Pritatia.Forms
           // Speeds are converted in place before being stored, so the list passed on holds
           // converted values.
           for (iSpeedCounter = 0; iSpeedCounter < lstSpeeds.Count; iSpeedCounter++)
-            lstSpeeds[iSpeedCounter] = OrcaManager.b().aq().a(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
+            lstSpeeds[iSpeedCounter] = OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
 
           _simParams.a((IEnumerable<double>)lstSpeeds);
         }

@@ -68,13 +68,13 @@ namespace Pritatia.Geometry
         }
 
         /// <summary>Same as <see cref="SectionType"/>.</summary>
-        public SectionType g()
+        public SectionType GetSectionType()
         {
             return sectionType;
         }
 
         /// <summary>Sets <see cref="Calculate"/>.</summary>
-        public void b(bool calculate)
+        public void SetCalculate(bool calculate)
         {
             Calculate = calculate;
         }
@@ -83,7 +83,7 @@ namespace Pritatia.Geometry
         public bool CurvatureGraph { get; private set; }
 
         /// <summary>Sets <see cref="CurvatureGraph"/>.</summary>
-        public void a(bool curvatureGraph)
+        public void SetCurvatureGraph(bool curvatureGraph)
         {
             CurvatureGraph = curvatureGraph;
         }
@@ -116,19 +116,19 @@ namespace Pritatia.Geometry
             switch (sectionType)
             {
                 case SectionType.Buttock:
-                    axis = manager.q();
+                    axis = manager.PortVector();
                     break;
                 case SectionType.WaterLine:
-                    axis = manager.p();
+                    axis = manager.UpVector();
                     break;
                 case SectionType.Diagonal:
                 case SectionType.Cant:
                 case SectionType.Incline:
                     double radians = angle * Math.PI / 180.0;
-                    axis = Math.Cos(radians) * manager.q() + Math.Sin(radians) * manager.p();
+                    axis = Math.Cos(radians) * manager.PortVector() + Math.Sin(radians) * manager.UpVector();
                     break;
                 default:
-                    axis = manager.o();
+                    axis = manager.ForwardVector();
                     break;
             }
             return new Vector3d(axis.x, axis.y, axis.z);

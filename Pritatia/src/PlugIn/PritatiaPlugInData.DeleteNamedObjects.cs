@@ -64,14 +64,14 @@ namespace Pritatia.PlugIn
       {
         // Each section's flag is cleared first, then set if any of its curves is in
         // curvature-graph analysis mode; a curve no longer in the document is skipped.
-        foreach (Section section in this.DocumentSections.e())
+        foreach (Section section in this.DocumentSections.AllSections())
         {
-          section.a(false);
-          foreach (Guid curveId in section.h())
+          section.SetCurvatureGraph(false);
+          foreach (Guid curveId in section.GetGeometryReferences())
           {
             RMA.Rhino.MRhinoObject mrhinoObject = rhinoDoc.LookupObject(curveId);
             if (mrhinoObject != null && mrhinoObject.InAnalysisMode(RMA.Rhino.MRhinoVisualAnalysisMode.RhinoCurvatureGraphAnalysisModeID))
-              section.a(true);
+              section.SetCurvatureGraph(true);
           }
         }
       }

@@ -120,11 +120,11 @@ namespace Pritatia.PlugIn
                     // RefreshFromManager runs just before OrcaManager writes, so its work is done before any
                     // section data goes into the archive.
                     RefreshFromManager();
-                    bSuccess = OrcaManager.b().a(rhinoDoc, archive, options);
+                    bSuccess = OrcaManager.b().Write(rhinoDoc, archive, options);
                 }
                 if (bSuccess == true)
                 {
-                    bSuccess = DocumentSections.a(rhinoDoc, archive, options);
+                    bSuccess = DocumentSections.Write(rhinoDoc, archive, options);
                 }
                 if (bSuccess == true)
                 {
@@ -134,7 +134,7 @@ namespace Pritatia.PlugIn
                     archive.WriteInt(pointsOfInterest.Count);
                     for (int i = 0; i < pointsOfInterest.Count && bSuccess == true; i++)
                     {
-                        bSuccess = pointsOfInterest[i].a4(rhinoDoc, archive, options);
+                        bSuccess = pointsOfInterest[i].Write(rhinoDoc, archive, options);
                     }
                 }
                 // Licence information is written only when a stability study exists, so the reader
@@ -195,18 +195,18 @@ namespace Pritatia.PlugIn
                     if (bSuccess == true)
                     {
                         RefreshFromManager();
-                        bSuccess = OrcaManager.b().a(rhinoDoc, archive, options);
+                        bSuccess = OrcaManager.b().Write(rhinoDoc, archive, options);
                     }
                     if (bSuccess == true)
                     {
-                        bSuccess = DocumentSections.a(rhinoDoc, archive, options);
+                        bSuccess = DocumentSections.Write(rhinoDoc, archive, options);
                     }
                     if (bSuccess == true)
                     {
                         bSuccess = archive.WriteInt(pointsOfInterest.Count);
                         for (int i = 0; i < pointsOfInterest.Count && bSuccess == true; i++)
                         {
-                            bSuccess = pointsOfInterest[i].a5(rhinoDoc, archive, options);
+                            bSuccess = pointsOfInterest[i].Write(rhinoDoc, archive, options);
                         }
                     }
                     if (StabilityStudy != null && bSuccess == true)
@@ -332,14 +332,14 @@ namespace Pritatia.PlugIn
                                                     // A component already registered with OrcaManager is
                                                     // skipped, so a component reachable from more than
                                                     // one concept or database is added once.
-                                                    if (OrcaManager.b().a((IReferenceable)component) == false)
+                                                    if (OrcaManager.b().IsStored((IReferenceable)component) == false)
                                                     {
                                                         OrcaManager.b().AddInstance((IReferenceable)component);
 
                                                         // If the study rejects the component after it was
                                                         // added as an instance, the instance is deleted
                                                         // again so OrcaManager keeps no orphan.
-                                                        if (WeightCostStudy.dv(((ITaxon)leafTaxon).Name, component, true) == false)
+                                                        if (WeightCostStudy.AddItem(((ITaxon)leafTaxon).Name, component, true) == false)
                                                         {
                                                             rco = (IReferenceable)component;
                                                             OrcaManager.b().Delete(ref rco);

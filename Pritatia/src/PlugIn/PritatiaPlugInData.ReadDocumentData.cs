@@ -86,14 +86,14 @@ namespace Pritatia.PlugIn
                 // into what is already loaded.
                 if (readMode == DocumentReadMode.Open)
                 {
-                    OrcaManager.b().d();
+                    OrcaManager.b().ResetWithNewDocument();
                     InitializeOrcaProductModel();
                 }
 
                 // Clear the targets first so that an early return or a failed read leaves them
                 // empty rather than holding old entries.
                 documentData.b();
-                documentData.f().Clear();
+                documentData.GetObjectIds().Clear();
                 items.Clear();
 
                 int majorVersion = 0;
@@ -125,7 +125,7 @@ namespace Pritatia.PlugIn
                 {
                     // If the manager fails to load on open, the product model is rebuilt so later
                     // steps see defaults instead of half-read state.
-                    ok = OrcaManager.b().a(doc, archive, options, readMode);
+                    ok = OrcaManager.b().Read(doc, archive, options, readMode);
                     if (ok)
                     {
                         if (readMode == DocumentReadMode.Import)
@@ -140,11 +140,11 @@ namespace Pritatia.PlugIn
                     // Colours are applied only on open, and even after a failed read, so the
                     // display matches the manager's current values.
                     if (readMode == DocumentReadMode.Open)
-                        HostGlue.SetSectionColors((OnColor)OrcaManager.b().ae(), (OnColor)OrcaManager.b().af(), (OnColor)OrcaManager.b().ag(), OrcaManager.b().ah());
+                        HostGlue.SetSectionColors((OnColor)OrcaManager.b().GetUColor(), (OnColor)OrcaManager.b().GetVColor(), (OnColor)OrcaManager.b().GetChineColor(), OrcaManager.b().GetOrcaDynamicAnalysisPolylineType());
                 }
 
                 if (ok)
-                    ok = documentData.a(doc, archive, options, readMode);
+                    ok = documentData.Read(doc, archive, options, readMode);
 
                 // The item list is still attempted when minorVersion > 0 even if an earlier step
                 // failed. The loop stops at the first item that fails, but that item is still
@@ -155,7 +155,7 @@ namespace Pritatia.PlugIn
                     for (int index = 0; index < count && ok; index++)
                     {
                         a0 item = new ax();
-                        ok = item.a6(doc, archive, options, readMode);
+                        ok = item.Read(doc, archive, options, readMode);
                         items.Add(item);
                     }
                 }
@@ -172,7 +172,7 @@ namespace Pritatia.PlugIn
                 // Only for the primary data holder, and only when it reports a positive count.
                 // Each live curve referenced by a section is swapped for a fresh object carrying a
                 // copy of its geometry, keeping the same id.
-                if (documentData == DocumentSections && DocumentSections.a() > 0)
+                if (documentData == DocumentSections && DocumentSections.Count() > 0)
                 {
                     ObjectEnumeratorSettings curveSettings = new ObjectEnumeratorSettings();
                     curveSettings.ActiveObjects = true;
@@ -183,9 +183,9 @@ namespace Pritatia.PlugIn
                         if (curveObject == null)
                             continue;
 
-                        foreach (Section section in DocumentSections.e())
+                        foreach (Section section in DocumentSections.AllSections())
                         {
-                            if (section.h().Contains(curveObject.Attributes.ObjectId))
+                            if (section.GetGeometryReferences().Contains(curveObject.Attributes.ObjectId))
                             {
                                 MRhinoDoc rhinoDoc = MRhinoDoc.WrapNativePointer(Interop.NativeRhinoDocPointer(doc), false, true);
                                 MRhinoCurveObject replacement = HostGlue.CreateSectionCurveObject();

@@ -228,9 +228,9 @@ namespace Pritatia.PlugIn
                 realTimeSectionHandler = new RealTimeSectionHandler(this);
 
             // Callbacks from OrcaManager are handed to HostGlue before the refresh handler is attached.
-            HostGlue.SetSectionColors(Pritatia.Utilities.OrcaManager.b().ae(), Pritatia.Utilities.OrcaManager.b().af(),
-                Pritatia.Utilities.OrcaManager.b().ag(), Pritatia.Utilities.OrcaManager.b().ah());
-            Pritatia.Utilities.OrcaManager.b().a(new System.EventHandler(Refresh));
+            HostGlue.SetSectionColors(Pritatia.Utilities.OrcaManager.b().GetUColor(), Pritatia.Utilities.OrcaManager.b().GetVColor(),
+                Pritatia.Utilities.OrcaManager.b().GetChineColor(), Pritatia.Utilities.OrcaManager.b().GetOrcaDynamicAnalysisPolylineType());
+            Pritatia.Utilities.OrcaManager.b().AddSettingsChangedHandler(new System.EventHandler(Refresh));
             // Returning 1 reports a successful load to the caller.
             return 1;
         }
@@ -508,9 +508,9 @@ namespace Pritatia.PlugIn
         {
             DeleteNamedObjsAndEmptyLayers(doc, "section", bDeleteEmptyLayer, bSilent);
             // Only the id lists are cleared; the section entries themselves stay in the list.
-            foreach (Pritatia.Geometry.PlanarGeometry planarGeometry in sections.e())
+            foreach (Pritatia.Geometry.PlanarGeometry planarGeometry in sections.AllSections())
             {
-                planarGeometry.h().Clear();
+                planarGeometry.GetGeometryReferences().Clear();
             }
         }
 
