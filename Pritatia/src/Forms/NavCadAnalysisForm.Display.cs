@@ -21,7 +21,7 @@ namespace Pritatia.Forms
                 return;
             UnitsManager units = OrcaManager.b().aq();
             System.Globalization.CultureInfo culture = FenleLio.Framework.Globalization.CurrentCulture;
-            bool plane = this.simericsParameters.k() == SimericsParameters.b.const_1;
+            bool plane = this.simericsParameters.k() == SimericsParameters.FloatType.const_1;
 
             this._radWeightCG.Checked = !plane;
             this._radPlane.Checked = plane;

@@ -121,7 +121,7 @@ namespace Pritatia.Forms
             {
                 // The mode is set first so that a design condition holding only some of the values
                 // leaves the dialog in the attitude mode.
-                this.simericsParameters.a(SimericsParameters.b.const_1);
+                this.simericsParameters.a(SimericsParameters.FloatType.const_1);
 
                 // One flag per recognised quantity, in the same order as the switch cases below; a
                 // later controller for the same quantity overwrites the earlier value.
@@ -201,9 +201,9 @@ namespace Pritatia.Forms
                 // attitude set (VCG, Z, Theta, Phi). If neither set is complete, the mode chosen
                 // before the loop stays in place.
                 if (propertyCheck[0] && propertyCheck[1] && propertyCheck[2] && propertyCheck[3])
-                    this.simericsParameters.a(SimericsParameters.b.const_0);
+                    this.simericsParameters.a(SimericsParameters.FloatType.const_0);
                 else if (propertyCheck[3] && propertyCheck[4] && propertyCheck[5] && propertyCheck[6])
-                    this.simericsParameters.a(SimericsParameters.b.const_1);
+                    this.simericsParameters.a(SimericsParameters.FloatType.const_1);
 
                 this.method_0();
             }
@@ -259,7 +259,7 @@ namespace Pritatia.Forms
 
             // In attitude mode only sinkage, trim and heel are read; otherwise displacement, LCG
             // and TCG. VCG is read in both modes.
-            if (this.simericsParameters.k() == SimericsParameters.b.const_1)
+            if (this.simericsParameters.k() == SimericsParameters.FloatType.const_1)
             {
                 if (double.TryParse(this._txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
                     this.simericsParameters.f(OrcaManager.b().aq().a(BaseDimension.const_0, result));
@@ -506,7 +506,7 @@ namespace Pritatia.Forms
             {
                 // Changing the mode discards the floated state, since the entries no longer match
                 // the floated result.
-                this.simericsParameters.a(SimericsParameters.b.const_0);
+                this.simericsParameters.a(SimericsParameters.FloatType.const_0);
                 this.massPropertiesFloated = false;
                 this.method_0();
             }
@@ -519,7 +519,7 @@ namespace Pritatia.Forms
             
             if (((RadioButton)sender).Checked)
             {
-                this.simericsParameters.a(SimericsParameters.b.const_1);
+                this.simericsParameters.a(SimericsParameters.FloatType.const_1);
                 this.massPropertiesFloated = false;
                 this.method_0();
             }

@@ -42,7 +42,7 @@ namespace Pritatia.Forms
 
       // Plane mode reads sinkage, trim, heel and VCG. Weight mode reads displacement and the
       // centres below.
-      if (simericsParameters_0.k() == SimericsParameters.b.Plane)
+      if (simericsParameters_0.k() == SimericsParameters.FloatType.Plane)
       {
         if (!Double.TryParse(_txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -79,7 +79,7 @@ namespace Pritatia.Forms
 
       // A sailboat always needs displacement and the centres, whatever the mode. In plane mode VCG
       // is then parsed a second time from the same box.
-      if (simericsParameters_0.k() == SimericsParameters.b.Weight || simericsParameters_0.ap() == SimericsParameters.a.Sailboat)
+      if (simericsParameters_0.k() == SimericsParameters.FloatType.Weight || simericsParameters_0.ap() == SimericsParameters.HullTemplate.Sailboat)
       {
         if (!Double.TryParse(_txtWeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -204,8 +204,8 @@ namespace Pritatia.Forms
         simericsParameters_0.b(_txtSproFile.Text);
       }
 
-      if (_cbTemplate.SelectedItem is SimericsParameters.a)
-        simericsParameters_0.a((SimericsParameters.a)_cbTemplate.SelectedItem);
+      if (_cbTemplate.SelectedItem is SimericsParameters.HullTemplate)
+        simericsParameters_0.a((SimericsParameters.HullTemplate)_cbTemplate.SelectedItem);
       else if (callFromCreateFilesOnly)
       {
         errorProvider_0.SetError(_cbTemplate, "Expecting a valid Simerics Hull Type.");
@@ -298,7 +298,7 @@ namespace Pritatia.Forms
       if (radioButton == null || !radioButton.Checked)
         return;
 
-      simericsParameters_0.a(SimericsParameters.b.Weight);
+      simericsParameters_0.a(SimericsParameters.FloatType.Weight);
       // Clearing bool_0 makes create files ask for confirmation that mass properties and
       // equilibrium are consistent.
       bool_0 = false;
@@ -311,7 +311,7 @@ namespace Pritatia.Forms
       if (radioButton == null || !radioButton.Checked)
         return;
 
-      simericsParameters_0.a(SimericsParameters.b.Plane);
+      simericsParameters_0.a(SimericsParameters.FloatType.Plane);
       bool_0 = false;
       method_0();
     }

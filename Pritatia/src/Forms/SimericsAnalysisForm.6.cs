@@ -85,7 +85,7 @@ namespace Pritatia.Forms
             method_2(false);
             // Defaults are applied only for the template value c; other templates keep whatever
             // the user has already entered.
-            if (simericsParameters_0.ap() == Pritatia.Resistance.SimericsParameters.a.c)
+            if (simericsParameters_0.ap() == Pritatia.Resistance.SimericsParameters.HullTemplate.c)
             {
                 // A valid bounding box gives a default of twice its diagonal length plus its top
                 // Z, converted by the length dimension; e.g. diagonal 10 and Max.Z 2 give 22
@@ -95,7 +95,7 @@ namespace Pritatia.Forms
                     : 0.0);
                 simericsParameters_0.h(0.0);
                 simericsParameters_0.g(0.0);
-                simericsParameters_0.a(Pritatia.Resistance.SimericsParameters.b.d);
+                simericsParameters_0.a(Pritatia.Resistance.SimericsParameters.FloatType.d);
             }
             method_0();
         }
@@ -110,9 +110,9 @@ namespace Pritatia.Forms
             }
             else
             {
-                if (e.ListItem is Pritatia.Resistance.SimericsParameters.a)
+                if (e.ListItem is Pritatia.Resistance.SimericsParameters.HullTemplate)
                 {
-                    e.Value = bg.a((Enum)(Pritatia.Resistance.SimericsParameters.a)e.ListItem);
+                    e.Value = bg.a((Enum)(Pritatia.Resistance.SimericsParameters.HullTemplate)e.ListItem);
                     return;
                 }
             }

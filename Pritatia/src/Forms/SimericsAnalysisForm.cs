@@ -254,7 +254,7 @@ namespace Pritatia.Forms
             {
                 if (EnumUtilities.IsVisible(template))
                 {
-                    _cbTemplate.Items.Add((SimericsParameters.a)(int)template);
+                    _cbTemplate.Items.Add((SimericsParameters.HullTemplate)(int)template);
                 }
             }
             // The None template has no entry in the list, so it is shown as no selection rather
@@ -268,7 +268,7 @@ namespace Pritatia.Forms
                 // SelectedItem matches by value against the enum items added above; a template
                 // that is hidden by EnumUtilities.IsVisible has no matching item and leaves the
                 // selection unchanged.
-                _cbTemplate.SelectedItem = (SimericsParameters.a)(int)_simParams.GetAnalysisTemplateType();
+                _cbTemplate.SelectedItem = (SimericsParameters.HullTemplate)(int)_simParams.GetAnalysisTemplateType();
             }
 
             _cbAnalysisType.Items.Clear();

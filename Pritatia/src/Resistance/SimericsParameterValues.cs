@@ -14,8 +14,8 @@ namespace Pritatia.Resistance
     {
         protected string analysisName = string.Empty;
         protected string outputDirectory = string.Empty;
-        protected SimericsParameters.b floatMethod = SimericsParameters.b.Weight;
-        protected SimericsParameters.a template = SimericsParameters.a.Monohull;
+        protected SimericsParameters.FloatType floatMethod = SimericsParameters.FloatType.Weight;
+        protected SimericsParameters.HullTemplate template = SimericsParameters.HullTemplate.Monohull;
         protected SimericsParameters.NumHullType hullType = SimericsParameters.NumHullType.Monohull;
         protected SimericsParameters.AnalysisType analysisType = SimericsParameters.AnalysisType.Resistance;
         protected List<double> speeds = new List<double>();
@@ -42,7 +42,7 @@ namespace Pritatia.Resistance
         public string e() { return outputDirectory; }
 
         /// <summary>How the body is floated: by weight and centre of gravity, or by a plane (attitude).</summary>
-        public SimericsParameters.b k() { return floatMethod; }
+        public SimericsParameters.FloatType k() { return floatMethod; }
 
         /// <summary>Mass of the body (kg).</summary>
         public double l() { return mass; }
@@ -111,7 +111,7 @@ namespace Pritatia.Resistance
         public double ao() { return zShift; }
 
         /// <summary>Hull template (monohull, sailboat, submerged, ...).</summary>
-        public SimericsParameters.a ap() { return template; }
+        public SimericsParameters.HullTemplate ap() { return template; }
 
         /// <summary>Hull configuration for NavCad.</summary>
         public SimericsParameters.NumHullType aq() { return hullType; }
@@ -126,9 +126,9 @@ namespace Pritatia.Resistance
 
         public void b(string folder) { outputDirectory = folder ?? string.Empty; }
 
-        public void a(SimericsParameters.b method) { floatMethod = method; }
+        public void a(SimericsParameters.FloatType method) { floatMethod = method; }
 
-        public void a(SimericsParameters.a value) { template = value; }
+        public void a(SimericsParameters.HullTemplate value) { template = value; }
 
         public void a(SimericsParameters.NumHullType value) { hullType = value; }
 

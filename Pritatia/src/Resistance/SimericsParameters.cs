@@ -16,7 +16,7 @@ namespace Pritatia.Resistance
         #region Option types
 
         /// <summary>Hull template of the analysis. c is the submerged body.</summary>
-        public enum a
+        public enum HullTemplate
         {
             Monohull = 0,
             Sailboat = 1,
@@ -30,7 +30,7 @@ namespace Pritatia.Resistance
         /// How the body is floated: by weight and centre of gravity, at a given plane (height,
         /// trim, heel), or held fixed (d, a submerged body).
         /// </summary>
-        public enum b
+        public enum FloatType
         {
             Weight = 0,
             Plane = 1,
@@ -42,18 +42,18 @@ namespace Pritatia.Resistance
         /// <summary>The float methods by their plain names.</summary>
         public static class FloatMethod
         {
-            public const b Weight = b.Weight;
-            public const b Attitude = b.Plane;
-            public const b Fixed = b.d;
+            public const FloatType Weight = FloatType.Weight;
+            public const FloatType Attitude = FloatType.Plane;
+            public const FloatType Fixed = FloatType.d;
         }
 
         /// <summary>The hull templates by their mass-condition names.</summary>
         public static class MassCodeTemplates
         {
-            public const a Monohull = a.Monohull;
-            public const a Sailboat = a.Sailboat;
-            public const a Submerged = a.Submerged;
-            public const a Selectable = a.Selectable;
+            public const HullTemplate Monohull = HullTemplate.Monohull;
+            public const HullTemplate Sailboat = HullTemplate.Sailboat;
+            public const HullTemplate Submerged = HullTemplate.Submerged;
+            public const HullTemplate Selectable = HullTemplate.Selectable;
         }
 
         /// <summary>Whether the weight and centre of gravity or the floating plane decide the attitude.</summary>
@@ -74,10 +74,10 @@ namespace Pritatia.Resistance
         public enum AnalysisTemplateType
         {
             None = -1,
-            Monohull = a.Monohull,
-            Sailboat = a.Sailboat,
-            Catamaran = a.Catamaran,
-            Submerged = a.Submerged
+            Monohull = HullTemplate.Monohull,
+            Sailboat = HullTemplate.Sailboat,
+            Catamaran = HullTemplate.Catamaran,
+            Submerged = HullTemplate.Submerged
         }
 
         /// <summary>Hull configuration of a NavCad analysis.</summary>
@@ -134,7 +134,7 @@ namespace Pritatia.Resistance
 
         public AnalysisTemplateType GetAnalysisTemplateType()
         {
-            return template == a.Selectable ? AnalysisTemplateType.None : (AnalysisTemplateType)(int)template;
+            return template == HullTemplate.Selectable ? AnalysisTemplateType.None : (AnalysisTemplateType)(int)template;
         }
 
         public bool UseRefinementZones
@@ -145,12 +145,12 @@ namespace Pritatia.Resistance
 
         public AnalysisMassAttitude MassAttitude
         {
-            get { return floatMethod == b.Plane ? AnalysisMassAttitude.Characteristic : AnalysisMassAttitude.Weight; }
-            set { floatMethod = value == AnalysisMassAttitude.Characteristic ? b.Plane : b.Weight; }
+            get { return floatMethod == FloatType.Plane ? AnalysisMassAttitude.Characteristic : AnalysisMassAttitude.Weight; }
+            set { floatMethod = value == AnalysisMassAttitude.Characteristic ? FloatType.Plane : FloatType.Weight; }
         }
 
         /// <summary>The hull template.</summary>
-        public a MassCondition
+        public HullTemplate MassCondition
         {
             get { return template; }
             set { template = value; }
@@ -226,7 +226,7 @@ namespace Pritatia.Resistance
         public void SetDecidingLoad(DecidingLoad load)
         {
             decidingLoad = load;
-            floatMethod = load == DecidingLoad.Position ? b.Plane : b.Weight;
+            floatMethod = load == DecidingLoad.Position ? FloatType.Plane : FloatType.Weight;
         }
 
         public DecidingLoad GetDecidingLoad() { return decidingLoad; }

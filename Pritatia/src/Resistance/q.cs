@@ -71,7 +71,7 @@ public static class q
             if (speeds.Count > 0 && !speeds.Contains(parameters.j()))
                 warnings.AppendLine("The design speed is not one of the ship speeds; the last speed is used as design speed.");
         }
-        if (parameters.k() == Pritatia.Resistance.SimericsParameters.b.Weight && parameters.l() <= 0.0)
+        if (parameters.k() == Pritatia.Resistance.SimericsParameters.FloatType.Weight && parameters.l() <= 0.0)
             warnings.AppendLine("The displacement is not above zero.");
         return errors.Length == 0;
     }
