@@ -246,7 +246,7 @@ namespace Pritatia.Tests
 			double g = OrcaManager.Singleton.GravitationalConstant, rho = OrcaManager.Singleton.GetDensity(), ax = 0.98 * B * T;
 			var resistance = new Pritatia.p();
 			Assert.True(resistance.a(6000 * rho * g, L, B, T, 0, ax, 0.8 * L * B, -1.0, 0, 0, 0, 0, 0, 10, 10, 16, 2, null), resistance.a());
-			Pritatia.k results = null;
+			Pritatia.HoltropResult results = null;
 			Assert.True(resistance.a(ref results), resistance.a());
 
 			Assert.Equal(0.625, results.Vessel.Single(r => r.Name == "Block coefficient").Value, 6);

@@ -49,7 +49,7 @@ namespace Pritatia.Tests
 			Assert.True(library.a(surface), library.a());
 			bool outOfRange = false;
 			Assert.True(library.a(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.a());
-			t results = null;
+			PlaningResult results = null;
 			Assert.True(library.a(ref results), library.a());
 			PlaningDragRow row = results.Rows.Single();
 			Assert.Null(row.Error);
@@ -100,7 +100,7 @@ namespace Pritatia.Tests
 			Assert.True(library.a(surface), library.a());
 			bool outOfRange = false;
 			Assert.True(library.a(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.a());
-			t results = null;
+			PlaningResult results = null;
 			Assert.True(library.a(ref results), library.a());
 			PlaningDragRow row = results.Rows.Single();
 			Assert.Null(row.Error);

@@ -51,7 +51,7 @@ namespace Pritatia.Commands
       private bool inputsValid = true;
       private bool writeToCsv = false;
       IStabilityStudy stabilityStudy;
-      IList<o> derivedData = new List<o>();
+      IList<DerivedDataSurface> derivedData = new List<DerivedDataSurface>();
 
       private List<IRhinoObject> listRhinoObjects = new List<IRhinoObject>();
       private p resistance;
@@ -473,7 +473,7 @@ namespace Pritatia.Commands
                   throw new InvalidOperationException("Failed while setting up drag library.\n" + resistance.a());
                }
 
-               k results = default(k);
+               HoltropResult results = default(HoltropResult);
                if (!resistance.a(ref results))
                {
                   throw new InvalidOperationException(resistance.a());

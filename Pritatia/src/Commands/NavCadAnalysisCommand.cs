@@ -106,7 +106,7 @@ namespace Pritatia.Commands
         if (this.m_simParams == null)
           this.m_simParams = new SimericsParameters();
 
-        this.m_orientation = ch.a(this.m_simParams.an());
+        this.m_orientation = AxisPlacementTransform.a(this.m_simParams.an());
         this.m_dZshift = this.m_simParams.ao();
         this.m_dDisplacement = this.m_simParams.ah();
         this.m_dDepth = this.m_simParams.af();
@@ -306,7 +306,7 @@ namespace Pritatia.Commands
                   {
                     // Launching happens only after the files were created, so NavCad is never
                     // started without a script.
-                    global::q.a(m_NavCadAnalysisForm.ScriptFile);
+                    global::NavCadScript.a(m_NavCadAnalysisForm.ScriptFile);
                   }
                 }
               }
@@ -337,7 +337,7 @@ namespace Pritatia.Commands
         StringBuilder sbErrors = null;
 
         // check for required settings
-        var bSettingsOkay = global::q.a(bodies, speeds, simParams, ref sbWarnings, ref sbErrors);
+        var bSettingsOkay = global::NavCadScript.a(bodies, speeds, simParams, ref sbWarnings, ref sbErrors);
         // The settings check fills the error and warning builders. Errors stop the export;
         // warnings let the user choose to continue.
         if (!bSettingsOkay)
@@ -373,15 +373,15 @@ namespace Pritatia.Commands
         // so the exported frame stays right-handed.
         var hullTransform = Transform.ChangeBasis(pointConverter, pointConverter3, pointConverter2, Vector3d.XAxis, Vector3d.ZAxis, Vector3d.YAxis);
 
-        var lengthUnit = global::q.a(BaseDimension.Length);
+        var lengthUnit = global::NavCadScript.a(BaseDimension.Length);
         var lengthUnitToUse = string.IsNullOrEmpty(lengthUnit) ? "m" : lengthUnit;
         bool lengthUnitForInput = string.IsNullOrEmpty(lengthUnit);
 
-        var areaUnit = global::q.a(DerivedDimension.Area);
-        var forceUnit = global::q.a(DerivedDimension.Force);
-        var densityUnit = global::q.a(DerivedDimension.Density);
-        var viscosityUnit = global::q.a(DerivedDimension.Viscosity);
-        var speedUnit = global::q.a(DerivedDimension.Speed);
+        var areaUnit = global::NavCadScript.a(DerivedDimension.Area);
+        var forceUnit = global::NavCadScript.a(DerivedDimension.Force);
+        var densityUnit = global::NavCadScript.a(DerivedDimension.Density);
+        var viscosityUnit = global::NavCadScript.a(DerivedDimension.Viscosity);
+        var speedUnit = global::NavCadScript.a(DerivedDimension.Speed);
 
         // Setup directory for NavCad to write result file back to
         Directory.CreateDirectory(sDir);
@@ -787,8 +787,8 @@ namespace Pritatia.Commands
         // The Z shift is the negated height of the CG in the floated frame. It is stored so the
         // form can show and pass on the vertical offset.
         this.m_dZshift = -point4_1.Z;
-        Transform transform = ch.a(orcaAxis);
-        Transform axisTransform = ch.a(new FenleLio.Geometry.Axis2Placement(new FenleLio.Geometry.Vector3d(0, 0, 0), new FenleLio.Geometry.Vector3d(-OrcaManager.b().o().x, -OrcaManager.b().o().y, -OrcaManager.b().o().z),
+        Transform transform = AxisPlacementTransform.a(orcaAxis);
+        Transform axisTransform = AxisPlacementTransform.a(new FenleLio.Geometry.Axis2Placement(new FenleLio.Geometry.Vector3d(0, 0, 0), new FenleLio.Geometry.Vector3d(-OrcaManager.b().o().x, -OrcaManager.b().o().y, -OrcaManager.b().o().z),
             new FenleLio.Geometry.Vector3d(OrcaManager.b().q().x, OrcaManager.b().q().y, OrcaManager.b().q().z)));
         // The third axis is the model's up, as in the CG step above (an axis placement makes it x cross y, down).
         axisTransform.M02 = OrcaManager.b().p().x; axisTransform.M12 = OrcaManager.b().p().y; axisTransform.M22 = OrcaManager.b().p().z;

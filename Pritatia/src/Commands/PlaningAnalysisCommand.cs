@@ -516,13 +516,13 @@ namespace Pritatia.Commands
                         ref resultFlag))
                         throw new InvalidOperationException("Failed while setting up drag library.\n" + dragLibrary.a());
 
-                    t results = default(t);
+                    PlaningResult results = default(PlaningResult);
                     if (!dragLibrary.a(ref results))
                         throw new InvalidOperationException(dragLibrary.a());
 
                     // This note is added to the results before the output branch, so it appears
                     // both in the CSV and in the report.
-                    results.f().Add(new v("PPtotal represents the total propulsive power. Its precise definition depends on how the user specified the propulsive efficiency. If the user input the quasi-propulsive efficiency, then PPtotal is the total delivered power. If the user specified overall propulsive efficiency then PPtotal is the brake power."));
+                    results.f().Add(new PlaningNote("PPtotal represents the total propulsive power. Its precise definition depends on how the user specified the propulsive efficiency. If the user input the quasi-propulsive efficiency, then PPtotal is the total delivered power. If the user specified overall propulsive efficiency then PPtotal is the brake power."));
 
                     StreamWriter csvOut = null;
 

@@ -18,7 +18,7 @@ namespace Pritatia
         public string a() { return GetErrorMessage(); }
 
         public bool a(double lwl, double bwl, double draft, IAxis2Placement placement, IPoint3d waterplanePoint, Extent3d wetExtent,
-            bool useSurfaces, IList<o> derivedData, ref double halfEntrance, ref double transomArea, ref double sternCoefficient,
+            bool useSurfaces, IList<DerivedDataSurface> derivedData, ref double halfEntrance, ref double transomArea, ref double sternCoefficient,
             ref double sectionArea, ref double bulbArea, ref double bulbHeight)
         {
             List<Rhino.DocObjects.RhinoObject> surfaces = new List<Rhino.DocObjects.RhinoObject>();
@@ -28,7 +28,7 @@ namespace Pritatia
             {
                 derivedData.Clear();
                 foreach (Rhino.DocObjects.RhinoObject surface in surfaces)
-                    derivedData.Add(new o(surface));
+                    derivedData.Add(new DerivedDataSurface(surface));
             }
             return ok;
         }
@@ -41,26 +41,26 @@ namespace Pritatia
                 transomArea, sternCoefficient, margin, minSpeed, maxSpeed, speedIncrement, ca);
         }
 
-        public bool a(ref k results)
+        public bool a(ref HoltropResult results)
         {
             if (results == null)
-                results = new k();
+                results = new HoltropResult();
             HoltropReportData data = results;
             return CalculateDragAndPower(ref data);
         }
 
-        public bool a(StreamWriter writer, k results, double propulsiveEfficiency) { return WriteDataToCSV(writer, results, propulsiveEfficiency); }
+        public bool a(StreamWriter writer, HoltropResult results, double propulsiveEfficiency) { return WriteDataToCSV(writer, results, propulsiveEfficiency); }
     }
 
     /// <summary>A Holtrop-Mennen prediction result (see <see cref="HoltropReportData"/>).</summary>
-    public class k : HoltropReportData
+    public class HoltropResult : HoltropReportData
     {
     }
 
     /// <summary>A hull surface the derived resistance data were taken from.</summary>
-    public class o
+    public class DerivedDataSurface
     {
-        public o(Rhino.DocObjects.RhinoObject surface) { Surface = surface; }
+        public DerivedDataSurface(Rhino.DocObjects.RhinoObject surface) { Surface = surface; }
 
         public Rhino.DocObjects.RhinoObject Surface { get; private set; }
     }

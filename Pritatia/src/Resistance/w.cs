@@ -20,25 +20,25 @@ namespace Pritatia
             return SetMassAndGeometry(displacement, lcg, vcg, lce, vce, shaftAngle, margin, minSpeed, maxSpeed, speedIncrement, ref plungingOutOfRange);
         }
 
-        public bool a(ref t results)
+        public bool a(ref PlaningResult results)
         {
             if (results == null)
-                results = new t();
+                results = new PlaningResult();
             DragLibraryResult result = results;
             return CalculatePlaningResistance(ref result);
         }
 
-        public bool a(StreamWriter writer, t results, double propulsiveEfficiency) { return WriteToCSV(writer, results, propulsiveEfficiency); }
+        public bool a(StreamWriter writer, PlaningResult results, double propulsiveEfficiency) { return WriteToCSV(writer, results, propulsiveEfficiency); }
     }
 
     /// <summary>A planing prediction result (see <see cref="DragLibraryResult"/>).</summary>
-    public class t : DragLibraryResult
+    public class PlaningResult : DragLibraryResult
     {
     }
 
     /// <summary>A note of a planing prediction (see <see cref="XMLMessage"/>).</summary>
-    public class v : XMLMessage
+    public class PlaningNote : XMLMessage
     {
-        public v(string message) : base(message) { }
+        public PlaningNote(string message) : base(message) { }
     }
 }

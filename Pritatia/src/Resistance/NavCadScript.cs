@@ -7,7 +7,7 @@ using FenleLio.Framework;
 /// NavCad hand-off: the unit names written into NavCad scripts and the start of NavCad on a
 /// script.
 /// </summary>
-public static class q
+public static class NavCadScript
 {
     /// <summary>
     /// Opens a NavCad script with the program registered for it; false (with a message on the

@@ -6,7 +6,7 @@ namespace Pritatia
     /// <summary>
     /// Conversion of a geometry-library axis placement to a host transform.
     /// </summary>
-    public static class ch
+    public static class AxisPlacementTransform
     {
         /// <summary>The transform from the placement's local frame to the world (axes as columns, origin as translation).</summary>
         public static Transform a(IAxis2Placement placement)
