@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace Pritatia {
 public class NewCriterionForm : Form {
-	private ah criterion;
+	private CriterionBase criterion;
 	private string source;
 	private string description;
 	private int criteriaSetIndex;
@@ -152,7 +152,7 @@ public class NewCriterionForm : Form {
 		// failed check keeps the same object.
 		if (this._rb_Empty.Checked) {
 			if (this.criterion == null)
-				this.criterion = new ag (Stability.HaType.Intact);
+				this.criterion = new BlankCriterion (Stability.HaType.Intact);
 		} else {
 
 			int CritsetIdx = this._cb_Source.SelectedIndex;
@@ -204,7 +204,7 @@ public class NewCriterionForm : Form {
 	/// Each read returns a fresh copy through ai(), so callers cannot change the form's own
 	/// criterion; it throws if read before OK succeeded, since the field is still null then.
 	/// </summary>
-	public ah Criterion {
+	public CriterionBase Criterion {
 		get {
 			return criterion.ai();
 		}

@@ -8,7 +8,7 @@ namespace Pritatia
     /// A stability criterion: a description, the heeling arm type it is checked with (HcType) and
     /// the limits that must all hold.
     /// </summary>
-    public abstract class Criteria : ah
+    public abstract class Criteria : CriterionBase
     {
         private string description = string.Empty;
         private List<Limit> limits = new List<Limit>();

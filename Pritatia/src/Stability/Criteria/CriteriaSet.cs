@@ -53,7 +53,7 @@ namespace Pritatia
         }
 
         /// <summary>Appends a criterion.</summary>
-        public void CreateCriteria(ah criterion)
+        public void CreateCriteria(CriterionBase criterion)
         {
             Criteria item = criterion as Criteria;
             if (item != null)
@@ -98,9 +98,9 @@ namespace Pritatia
             return name;
         }
 
-        public override IList<ah> b()
+        public override IList<CriterionBase> b()
         {
-            return new List<ah>(criteria.ToArray());
+            return new List<CriterionBase>(criteria.ToArray());
         }
 
         public override List<string> c()

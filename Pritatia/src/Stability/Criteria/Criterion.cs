@@ -23,7 +23,7 @@ namespace Pritatia
             return CopyTo(new Criterion());
         }
 
-        public override ah ai()
+        public override CriterionBase ai()
         {
             return Clone();
         }
@@ -62,16 +62,16 @@ namespace Pritatia
     }
 
     /// <summary>A new blank criterion of a given heeling arm type.</summary>
-    public class ag : Criterion
+    public class BlankCriterion : Criterion
     {
-        public ag(HaType haType)
+        public BlankCriterion(HaType haType)
             : base(haType)
         {
         }
 
         public override Criterion Clone()
         {
-            return CopyTo(new ag(HcType));
+            return CopyTo(new BlankCriterion(HcType));
         }
     }
 }

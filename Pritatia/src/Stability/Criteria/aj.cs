@@ -10,7 +10,7 @@ namespace Pritatia
     {
         public abstract string a();
 
-        public abstract IList<ah> b();
+        public abstract IList<CriterionBase> b();
 
         public abstract List<string> c();
     }
