@@ -6,7 +6,7 @@ using Rhino.Geometry;
 /// Offsets a curve by a vector scaled along its length by a profile: the profile runs over
 /// x = 0..1 (start to end of the curve) and its y is the share of the offset at that place.
 /// </summary>
-internal static class d
+internal static class StrakeOffset
 {
 	private const int Samples = 64;
 
