@@ -27,12 +27,12 @@ public class NewCriterionForm : Form {
 
 	private Label label4;
 
-	private List<aj> criteriaSets;
+	private List<CriteriaSetBase> criteriaSets;
 	private List<string> criteriaSetNames;
 	private List<string> criterionNames;
 
 	public NewCriterionForm () {
-		criteriaSets = new List<aj>();
+		criteriaSets = new List<CriteriaSetBase>();
 		criteriaSetNames = new List<string>();
 		criterionNames = new List<string>();
 		InitializeComponent ();
@@ -43,11 +43,11 @@ public class NewCriterionForm : Form {
 	/// entry as a new set needing a name.
 	/// </summary>
 	public NewCriterionForm (int critsetIndex) {
-		criteriaSets = new List<aj>();
+		criteriaSets = new List<CriteriaSetBase>();
 		criteriaSetNames = new List<string>();
 		criterionNames = new List<string>();
 		InitializeComponent ();
-		criteriaSets = ai.a().c();
+		criteriaSets = CriteriaDocumentData.Instance().GetSets();
 		criteriaSetIndex = critsetIndex;
 	}
 
@@ -57,7 +57,7 @@ public class NewCriterionForm : Form {
 		// criterion goes into that set.
 		if(criteriaSetIndex < criteriaSets.Count)
 		{
-			_txt_Source.Text = criteriaSets[criteriaSetIndex].a();
+			_txt_Source.Text = criteriaSets[criteriaSetIndex].GetName();
 			_txt_Source.ReadOnly = true;
 		}
 		// Both combo boxes start disabled because Blank Criterion is checked by default in
@@ -72,7 +72,7 @@ public class NewCriterionForm : Form {
 		criteriaSetNames.Clear();
 		_cb_Source.Items.Clear();
 		for(int i = 0; i < criteriaSets.Count; i++)
-			criteriaSetNames.Add(criteriaSets[i].a());
+			criteriaSetNames.Add(criteriaSets[i].GetName());
 		_cb_Source.Items.AddRange(criteriaSetNames.ToArray());
 	}
 
@@ -81,7 +81,7 @@ public class NewCriterionForm : Form {
 		int index = _cb_Source.SelectedIndex;
 		// SelectedIndex is -1 after the items are cleared; indexing criteriaSets with it would
 		// throw, so this relies on the handler running only for a real selection.
-		criterionNames = criteriaSets[index].c();
+		criterionNames = criteriaSets[index].GetDescriptions();
 		_cb_Description.Items.Clear();
 		_cb_Description.Items.AddRange(criterionNames.ToArray());
 	}
@@ -139,7 +139,7 @@ public class NewCriterionForm : Form {
 
 		// The description must be unused only within the set at criteriaSetIndex; when the index
 		// is past the end, as for a new set, any non-empty description passes.
-		if (criteriaSetIndex < criteriaSets.Count && criteriaSets[criteriaSetIndex].c().Contains (_txt_Description.Text)) {
+		if (criteriaSetIndex < criteriaSets.Count && criteriaSets[criteriaSetIndex].GetDescriptions().Contains (_txt_Description.Text)) {
 			errorProvider.SetError (this._txt_Description, "Please enter a unique description ");
 			DialogResult = DialogResult.None;
 			return;
@@ -163,7 +163,7 @@ public class NewCriterionForm : Form {
 			if(CritsetIdx != -1 && CritIdx != -1){
 				// The chosen criterion is copied with ai() rather than shared, so edits to the new
 				// criterion leave the source set untouched.
-				this.criterion = (this.criteriaSets[CritsetIdx].b()[CritIdx].ai());
+				this.criterion = (this.criteriaSets[CritsetIdx].GetCriteria()[CritIdx].Copy());
 			}else{
 				if (CritsetIdx == -1) {
 					errorProvider.SetError (_cb_Source, "Select a source.");
@@ -206,7 +206,7 @@ public class NewCriterionForm : Form {
 	/// </summary>
 	public CriterionBase Criterion {
 		get {
-			return criterion.ai();
+			return criterion.Copy();
 		}
 	}
 

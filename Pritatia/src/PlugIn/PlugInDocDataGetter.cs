@@ -4,7 +4,7 @@ namespace Pritatia.PlugIn
 {
     /// <summary>
     /// Reads the document's criteria sets and heeling arms with the older SDK's archive: the block
-    /// <see cref="ai"/> writes (one XML string).
+    /// <see cref="CriteriaDocumentData"/> writes (one XML string).
     /// </summary>
     public class PlugInDocDataGetter
     {
@@ -24,7 +24,7 @@ namespace Pritatia.PlugIn
             string xml = string.Empty;
             if (archive == null || !archive.ReadString(ref xml))
                 return false;
-            return ai.ReadSets(xml, readMode);
+            return CriteriaDocumentData.ReadSets(xml, readMode);
         }
     }
 }

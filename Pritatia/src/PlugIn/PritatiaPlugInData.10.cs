@@ -162,7 +162,7 @@ namespace Pritatia.PlugIn
 
                 // The extra block exists only from format 1.1 onward. Older files end before it.
                 if (ok && (majorVersion > 1 || (majorVersion == 1 && minorVersion > 0)))
-                    ok = ai.a().a(archive, readMode);
+                    ok = CriteriaDocumentData.Instance().Read(archive, readMode);
 
                 // End the chunk without skipping a partial read, so any leftover bytes count as
                 // failure.

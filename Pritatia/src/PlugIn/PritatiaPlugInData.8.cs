@@ -142,7 +142,7 @@ namespace Pritatia.PlugIn
                 if (StabilityStudy != null && bSuccess == true)
                 {
                     //write out the licence information.
-                    bSuccess = ai.a().a(archive);
+                    bSuccess = CriteriaDocumentData.Instance().Write(archive);
                 }
                 // EndWrite3dmChunk is always called once the chunk was begun, even after an
                 // earlier failure, so the chunk is closed. Its failure also fails the whole write.
@@ -212,7 +212,7 @@ namespace Pritatia.PlugIn
                     if (StabilityStudy != null && bSuccess == true)
                     {
                         //write out the licence information.
-                        bSuccess = ai.a().a(archive);
+                        bSuccess = CriteriaDocumentData.Instance().Write(archive);
                     }
                     if (archive.EndWrite3dmChunk() == false)
                     {

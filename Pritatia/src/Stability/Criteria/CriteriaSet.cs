@@ -6,7 +6,7 @@ namespace Pritatia
     /// A named set of stability criteria (named after its source, e.g. a rule book). Default sets
     /// come with the plug-in and are not edited.
     /// </summary>
-    public class CriteriaSet : aj
+    public class CriteriaSet : CriteriaSetBase
     {
         private string name = string.Empty;
         private readonly List<Criteria> criteria = new List<Criteria>();
@@ -93,17 +93,17 @@ namespace Pritatia
             SetSource(newName);
         }
 
-        public override string a()
+        public override string GetName()
         {
             return name;
         }
 
-        public override IList<CriterionBase> b()
+        public override IList<CriterionBase> GetCriteria()
         {
             return new List<CriterionBase>(criteria.ToArray());
         }
 
-        public override List<string> c()
+        public override List<string> GetDescriptions()
         {
             List<string> names = new List<string>();
             foreach (Criteria item in criteria)

@@ -12,7 +12,7 @@ namespace Pritatia
     /// Holds the stability criteria sets and the heeling arms. The plug-in's default sets are
     /// built in; the user's own sets are kept in an XML file in the user's application data
     /// folder (PersistCriteriaSet with an empty path), can be exported to and imported from other
-    /// XML files, and travel with a document through <see cref="ai"/>.
+    /// XML files, and travel with a document through <see cref="CriteriaDocumentData"/>.
     /// </summary>
     public class CriteriaSetManager
     {

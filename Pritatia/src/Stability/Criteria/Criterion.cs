@@ -23,7 +23,7 @@ namespace Pritatia
             return CopyTo(new Criterion());
         }
 
-        public override CriterionBase ai()
+        public override CriterionBase Copy()
         {
             return Clone();
         }

@@ -9,6 +9,6 @@ namespace Pritatia
         public abstract string Description { get; set; }
 
         /// <summary>Returns a copy that can be changed without touching this criterion.</summary>
-        public abstract CriterionBase ai();
+        public abstract CriterionBase Copy();
     }
 }

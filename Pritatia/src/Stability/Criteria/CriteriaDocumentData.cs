@@ -6,46 +6,46 @@ namespace Pritatia
 {
     /// <summary>
     /// The criteria sets and heeling arms as the document and the new-criterion dialog reach
-    /// them: a() the instance, b() back to defaults, c() the sets, a(archive) writes and
-    /// a(archive, mode) reads the document's copy.
+    /// them: Instance() the instance, Reset() back to defaults, GetSets() the sets, Write(archive)
+    /// writes and Read(archive, mode) reads the document's copy.
     /// </summary>
-    public class ai
+    public class CriteriaDocumentData
     {
-        private static ai instance;
+        private static CriteriaDocumentData instance;
 
-        public static ai a()
+        public static CriteriaDocumentData Instance()
         {
             if (instance == null)
-                instance = new ai();
+                instance = new CriteriaDocumentData();
             return instance;
         }
 
         /// <summary>Drops what a document brought and goes back to the default and saved sets.</summary>
-        public void b()
+        public void Reset()
         {
             CriteriaSetManager.Instance().Reset();
         }
 
-        public List<aj> c()
+        public List<CriteriaSetBase> GetSets()
         {
-            return new List<aj>(CriteriaSetManager.Instance().GetCriticsManager().ToArray());
+            return new List<CriteriaSetBase>(CriteriaSetManager.Instance().GetCriticsManager().ToArray());
         }
 
         /// <summary>Writes the sets and heeling arms into the document archive.</summary>
-        public bool a(BinaryArchiveWriter archive)
+        public bool Write(BinaryArchiveWriter archive)
         {
             archive.WriteString(CriteriaSetManager.Instance().ToXml());
             return true;
         }
 
         /// <summary>Writes the sets and heeling arms into a document archive of the older SDK.</summary>
-        public bool a(RMA.OpenNURBS.OnBinaryArchive archive)
+        public bool Write(RMA.OpenNURBS.OnBinaryArchive archive)
         {
             return archive.WriteString(CriteriaSetManager.Instance().ToXml());
         }
 
         /// <summary>Reads the sets and heeling arms a document carries and adds them to those held.</summary>
-        public bool a(BinaryArchiveReader archive, b0 readMode)
+        public bool Read(BinaryArchiveReader archive, b0 readMode)
         {
             return ReadSets(archive.ReadString(), readMode);
         }
