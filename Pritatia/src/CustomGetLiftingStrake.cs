@@ -268,7 +268,7 @@ namespace Pritatia
 
             // The corner line is the strake pushed along the bottom direction by Width, scaled by
             // the profile.
-            this.CornerCurve = global::StrakeOffset.a(strakeNurbs, bottomDirection * this.Width, (Rhino.Geometry.Curve)profile);
+            this.CornerCurve = global::StrakeOffset.Offset(strakeNurbs, bottomDirection * this.Width, (Rhino.Geometry.Curve)profile);
 
             // Keep the offset on the surface.
             Rhino.Geometry.Curve[] curveArray1 = Rhino.Geometry.Curve.ProjectToBrep(this.CornerCurve, this.hullFace.DuplicateFace(false), sideDirection, e.RhinoDoc.ModelAbsoluteTolerance);

@@ -10,7 +10,7 @@ internal static class StrakeOffset
 {
 	private const int Samples = 64;
 
-	public static Curve a(NurbsCurve curve, Vector3d offset, Curve profile)
+	public static Curve Offset(NurbsCurve curve, Vector3d offset, Curve profile)
 	{
 		List<Point3d> table = new List<Point3d>();
 		if (profile != null)

@@ -244,10 +244,10 @@ namespace Pritatia.Tests
 			// OrcaHoltropAnalysis past its check, scripted: L 100, B 16, T 6 m, volume 6000 m3, Ax 0.98 B T.
 			const double L = 100, B = 16, T = 6;
 			double g = OrcaManager.Singleton.GravitationalConstant, rho = OrcaManager.Singleton.GetDensity(), ax = 0.98 * B * T;
-			var resistance = new Pritatia.p();
-			Assert.True(resistance.a(6000 * rho * g, L, B, T, 0, ax, 0.8 * L * B, -1.0, 0, 0, 0, 0, 0, 10, 10, 16, 2, null), resistance.a());
+			var resistance = new Pritatia.HoltropPrediction();
+			Assert.True(resistance.SetParameters(6000 * rho * g, L, B, T, 0, ax, 0.8 * L * B, -1.0, 0, 0, 0, 0, 0, 10, 10, 16, 2, null), resistance.LastError());
 			Pritatia.HoltropResult results = null;
-			Assert.True(resistance.a(ref results), resistance.a());
+			Assert.True(resistance.Calculate(ref results), resistance.LastError());
 
 			Assert.Equal(0.625, results.Vessel.Single(r => r.Name == "Block coefficient").Value, 6);
 			Assert.Equal(6000 / (ax * L), results.Vessel.Single(r => r.Name == "Prismatic coefficient").Value, 6);

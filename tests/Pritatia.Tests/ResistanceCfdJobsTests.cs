@@ -45,12 +45,12 @@ namespace Pritatia.Tests
 			// (b/4 tan beta above the keel), shaft angle 0, one speed of 15 m/s, no margin.
 			UnitsManager units = OrcaManager.Singleton.Units;
 			double kg = b / 4 * Math.Tan(beta * Math.PI / 180), speed = units.ToDisplay("speed", V);
-			var library = new w();
-			Assert.True(library.a(surface), library.a());
+			var library = new PlaningPrediction();
+			Assert.True(library.SetHull(surface), library.LastError());
 			bool outOfRange = false;
-			Assert.True(library.a(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.a());
+			Assert.True(library.SetMassAndSpeeds(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.LastError());
 			PlaningResult results = null;
-			Assert.True(library.a(ref results), library.a());
+			Assert.True(library.Calculate(ref results), library.LastError());
 			PlaningDragRow row = results.Rows.Single();
 			Assert.Null(row.Error);
 
@@ -96,12 +96,12 @@ namespace Pritatia.Tests
 			IRhinoObject surface = doc.AddSurfaceObject(bottom);
 			UnitsManager units = OrcaManager.Singleton.Units;
 			double kg = b / 4 * Math.Tan(beta * Math.PI / 180) + a, speed = units.ToDisplay("speed", V);
-			var library = new w();
-			Assert.True(library.a(surface), library.a());
+			var library = new PlaningPrediction();
+			Assert.True(library.SetHull(surface), library.LastError());
 			bool outOfRange = false;
-			Assert.True(library.a(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.a());
+			Assert.True(library.SetMassAndSpeeds(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.LastError());
 			PlaningResult results = null;
-			Assert.True(library.a(ref results), library.a());
+			Assert.True(library.Calculate(ref results), library.LastError());
 			PlaningDragRow row = results.Rows.Single();
 			Assert.Null(row.Error);
 
@@ -145,7 +145,7 @@ namespace Pritatia.Tests
 			double g = OrcaManager.Singleton.GravitationalConstant;
 			// OrcaHoltropAnalysis past its check: the form on the picked hull, "Manual Override" with
 			// the example ship of the 1982 paper (37,500 m3 of the salt water in use), 15 to 25 kn, Calculate.
-			var form = new DisplacementAnalysisForm(new Pritatia.p());
+			var form = new DisplacementAnalysisForm(new Pritatia.HoltropPrediction());
 			form.SelectedObjects.Add(hull);
 			IList<DisplacementDragResult> drag = null;
 			IList<VesselData> vessel = null;
@@ -228,7 +228,7 @@ namespace Pritatia.Tests
 			// OrcaHoltropAnalysis past its check on the mesh: the form opens on the design condition,
 			// with no stations the midship area and the rest derived from the hull: 2/3 B T, the
 			// waterline's slope 2 B / L at the bow (a little less on the mesh), no transom, no bulb.
-			var form = new DisplacementAnalysisForm(new Pritatia.p()) { SelectedCondition = simulation, StabilityStudy = data.StabilityStudy };
+			var form = new DisplacementAnalysisForm(new Pritatia.HoltropPrediction()) { SelectedCondition = simulation, StabilityStudy = data.StabilityStudy };
 			form.SelectedObjects.Add(mesh);
 			form.Show();
 			Func<string, double> value = name => double.Parse(Find(form, name).Text, CultureInfo.InvariantCulture);
@@ -265,7 +265,7 @@ namespace Pritatia.Tests
 			Guid id = PlugInFixture.AddBox(PlugInFixture.NewDocument(), 12, 5, 4);
 			IRhinoObject box = RhUtil.RhinoApp().ActiveDoc().LookupObject(id);
 			IStabilitySimulation simulation = DefineDesignByWeight(box, 84, 6, 1.2);
-			var form = new DisplacementAnalysisForm(new Pritatia.p()) { SelectedCondition = simulation, StabilityStudy = PritatiaPlugInData.Singleton.StabilityStudy };
+			var form = new DisplacementAnalysisForm(new Pritatia.HoltropPrediction()) { SelectedCondition = simulation, StabilityStudy = PritatiaPlugInData.Singleton.StabilityStudy };
 			form.SelectedObjects.Add(box);
 			form.Show();
 			Func<string, double> value = name => double.Parse(Find(form, name).Text, CultureInfo.InvariantCulture);
@@ -383,18 +383,18 @@ namespace Pritatia.Tests
 				// and G entered, Float, a refinement zone and a propulsor (its centre picked) added, then
 				// Create Files; each Retry is one step.
 				ICfdStudy study = PritatiaPlugInData.Singleton.CfdStudy;
-				SimericsParameters parameters = study.i();
+				SimericsParameters parameters = study.GetParameters();
 				parameters.AnalyzeType = SimericsParameters.AnalysisType.Nominal;
 				Rhino.Geometry.BoundingBox box = bodies[0].Geometry.GetBoundingBox(true);
 				var form = new SimericsAnalysisForm();
-				form.Initialize(box, null, parameters, study.j());
+				form.Initialize(box, null, parameters, study.GetPropulsors());
 				Func<string, object> control = name => Field<object>(form, name);
 				MethodInfo doStep = typeof(SimericsAnalysisCommand).GetMethod("DoStep", BindingFlags.Static | BindingFlags.NonPublic);
 				Action<SimericsAnalysisCommand.SimericsAnalysisState, Action> step = (state, act) =>
 				{
 					Assert.Equal(DialogResult.Retry, Drive(form, f => act()));
 					Assert.Equal(state, form.AnalysisState);
-					doStep.Invoke(null, new object[] { form.AnalysisState, parameters, study.j(), bodies, box, form });
+					doStep.Invoke(null, new object[] { form.AnalysisState, parameters, study.GetPropulsors(), bodies, box, form });
 				};
 				step(SimericsAnalysisCommand.SimericsAnalysisState.FloatBody, () =>
 				{

@@ -54,7 +54,7 @@ namespace Pritatia.Commands
       IList<DerivedDataSurface> derivedData = new List<DerivedDataSurface>();
 
       private List<IRhinoObject> listRhinoObjects = new List<IRhinoObject>();
-      private p resistance;
+      private HoltropPrediction resistance;
 
       #endregion
 
@@ -99,7 +99,7 @@ namespace Pritatia.Commands
             // instance. If it cannot be loaded, the command fails before any selection prompt
             // appears.
             if (resistance == null)
-               resistance = new p();
+               resistance = new HoltropPrediction();
          }
          catch (Exception ex)
          {
@@ -242,7 +242,7 @@ namespace Pritatia.Commands
             listRhinoObjects.Clear();
             // The list is replaced by the new selection, so the old object list is not kept.
             listRhinoObjects = selectedObjects;
-            resistance.a((IList<IRhinoObject>)listRhinoObjects);
+            resistance.SetHull((IList<IRhinoObject>)listRhinoObjects);
 
             IStabilitySimulation designSimulation = null;
             foreach (IStabilitySimulation simulation in ((FenleLio.ProductModel.IStudy)plugInData.StabilityStudy).Simulations)
@@ -305,7 +305,7 @@ namespace Pritatia.Commands
                // resistance.a(). The derived outputs are reset, so a failed derivation leaves no
                // partial values behind when the command is run again.
                if (resistance == null
-                   || !resistance.a(lwl, bwl, draft, placement, waterplanePoint, wetExtent, true, derivedData,
+                   || !resistance.DeriveGeometry(lwl, bwl, draft, placement, waterplanePoint, wetExtent, true, derivedData,
                                     ref halfEntranceAngle, ref transomArea, ref sternCoefficient, ref derivedMidshipArea, ref bulbArea, ref bulbHeight))
                {
                   halfEntranceAngle = 0.0;
@@ -314,7 +314,7 @@ namespace Pritatia.Commands
                   bulbArea = 0.0;
                   bulbHeight = 0.0;
                   derivedData.Clear();
-                  throw new Exception("Failed to compute derived geometry data.\n\n" + resistance.a() + "\n\nDerived data must be set manually.");
+                  throw new Exception("Failed to compute derived geometry data.\n\n" + resistance.LastError() + "\n\nDerived data must be set manually.");
                }
                // The geometry call returns areas in the scale that areaUnitScale converts to.
                // Dividing brings them back to the same units as the hydrostatic areas, so the
@@ -451,7 +451,7 @@ namespace Pritatia.Commands
                // Every area is scaled by areaUnitScale before it is passed in, while lengths and
                // speeds are passed as entered. A value changed through an option must therefore be
                // typed in model units.
-               if (!resistance.a(OrcaManager.b().aq().cr("weight", weight),
+               if (!resistance.SetParameters(OrcaManager.b().aq().cr("weight", weight),
                                  lwl,
                                  bwl,
                                  draft,
@@ -470,13 +470,13 @@ namespace Pritatia.Commands
                                  speedIncrement,
                                  null))
                {
-                  throw new InvalidOperationException("Failed while setting up drag library.\n" + resistance.a());
+                  throw new InvalidOperationException("Failed while setting up drag library.\n" + resistance.LastError());
                }
 
                HoltropResult results = default(HoltropResult);
-               if (!resistance.a(ref results))
+               if (!resistance.Calculate(ref results))
                {
-                  throw new InvalidOperationException(resistance.a());
+                  throw new InvalidOperationException(resistance.LastError());
                }
 
                // A CSV file is written only when the option is on and the name is not empty. In
@@ -490,7 +490,7 @@ namespace Pritatia.Commands
                      // the process's current directory.
                      using (StreamWriter writer = File.CreateText(csvFileName))
                      {
-                        if (!resistance.a(writer, results, propulsiveEfficiency))
+                        if (!resistance.WriteCsv(writer, results, propulsiveEfficiency))
                         {
                            MessageBox.Show("Error occurred while writing output to CSV file.", "MisaDex Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }

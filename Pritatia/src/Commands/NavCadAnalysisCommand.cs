@@ -75,7 +75,7 @@ namespace Pritatia.Commands
         long lGuid;
         string Info;
         long lValue;
-        if (plugInData.CfdStudy != null && plugInData.CfdStudy.i() != null && plugInData.CfdStudy.j() != null)
+        if (plugInData.CfdStudy != null && plugInData.CfdStudy.GetParameters() != null && plugInData.CfdStudy.GetPropulsors() != null)
         {
           DateTime dtNow = DateTime.Now;
           dtNow = dtNow.Date;
@@ -106,7 +106,7 @@ namespace Pritatia.Commands
         if (this.m_simParams == null)
           this.m_simParams = new SimericsParameters();
 
-        this.m_orientation = AxisPlacementTransform.a(this.m_simParams.an());
+        this.m_orientation = AxisPlacementTransform.ToTransform(this.m_simParams.an());
         this.m_dZshift = this.m_simParams.ao();
         this.m_dDisplacement = this.m_simParams.ah();
         this.m_dDepth = this.m_simParams.af();
@@ -306,7 +306,7 @@ namespace Pritatia.Commands
                   {
                     // Launching happens only after the files were created, so NavCad is never
                     // started without a script.
-                    global::NavCadScript.a(m_NavCadAnalysisForm.ScriptFile);
+                    global::NavCadScript.Open(m_NavCadAnalysisForm.ScriptFile);
                   }
                 }
               }
@@ -337,7 +337,7 @@ namespace Pritatia.Commands
         StringBuilder sbErrors = null;
 
         // check for required settings
-        var bSettingsOkay = global::NavCadScript.a(bodies, speeds, simParams, ref sbWarnings, ref sbErrors);
+        var bSettingsOkay = global::NavCadScript.Validate(bodies, speeds, simParams, ref sbWarnings, ref sbErrors);
         // The settings check fills the error and warning builders. Errors stop the export;
         // warnings let the user choose to continue.
         if (!bSettingsOkay)
@@ -373,15 +373,15 @@ namespace Pritatia.Commands
         // so the exported frame stays right-handed.
         var hullTransform = Transform.ChangeBasis(pointConverter, pointConverter3, pointConverter2, Vector3d.XAxis, Vector3d.ZAxis, Vector3d.YAxis);
 
-        var lengthUnit = global::NavCadScript.a(BaseDimension.Length);
+        var lengthUnit = global::NavCadScript.UnitSymbol(BaseDimension.Length);
         var lengthUnitToUse = string.IsNullOrEmpty(lengthUnit) ? "m" : lengthUnit;
         bool lengthUnitForInput = string.IsNullOrEmpty(lengthUnit);
 
-        var areaUnit = global::NavCadScript.a(DerivedDimension.Area);
-        var forceUnit = global::NavCadScript.a(DerivedDimension.Force);
-        var densityUnit = global::NavCadScript.a(DerivedDimension.Density);
-        var viscosityUnit = global::NavCadScript.a(DerivedDimension.Viscosity);
-        var speedUnit = global::NavCadScript.a(DerivedDimension.Speed);
+        var areaUnit = global::NavCadScript.UnitSymbol(DerivedDimension.Area);
+        var forceUnit = global::NavCadScript.UnitSymbol(DerivedDimension.Force);
+        var densityUnit = global::NavCadScript.UnitSymbol(DerivedDimension.Density);
+        var viscosityUnit = global::NavCadScript.UnitSymbol(DerivedDimension.Viscosity);
+        var speedUnit = global::NavCadScript.UnitSymbol(DerivedDimension.Speed);
 
         // Setup directory for NavCad to write result file back to
         Directory.CreateDirectory(sDir);
@@ -787,8 +787,8 @@ namespace Pritatia.Commands
         // The Z shift is the negated height of the CG in the floated frame. It is stored so the
         // form can show and pass on the vertical offset.
         this.m_dZshift = -point4_1.Z;
-        Transform transform = AxisPlacementTransform.a(orcaAxis);
-        Transform axisTransform = AxisPlacementTransform.a(new FenleLio.Geometry.Axis2Placement(new FenleLio.Geometry.Vector3d(0, 0, 0), new FenleLio.Geometry.Vector3d(-OrcaManager.b().o().x, -OrcaManager.b().o().y, -OrcaManager.b().o().z),
+        Transform transform = AxisPlacementTransform.ToTransform(orcaAxis);
+        Transform axisTransform = AxisPlacementTransform.ToTransform(new FenleLio.Geometry.Axis2Placement(new FenleLio.Geometry.Vector3d(0, 0, 0), new FenleLio.Geometry.Vector3d(-OrcaManager.b().o().x, -OrcaManager.b().o().y, -OrcaManager.b().o().z),
             new FenleLio.Geometry.Vector3d(OrcaManager.b().q().x, OrcaManager.b().q().y, OrcaManager.b().q().z)));
         // The third axis is the model's up, as in the CG step above (an axis placement makes it x cross y, down).
         axisTransform.M02 = OrcaManager.b().p().x; axisTransform.M12 = OrcaManager.b().p().y; axisTransform.M22 = OrcaManager.b().p().z;
@@ -847,19 +847,19 @@ namespace Pritatia.Commands
           if (!(leafTaxon.Data is IStabilityConcept))
             continue;
           var concept = leafTaxon.GetBoundData() as IStabilityConcept;
-          if (concept.bl() != bDesign)
+          if (concept.IsDesignConcept() != bDesign)
             continue;
 
           masterConcept = concept;
-          masterConcept.bu(this.plugInData.SectionList.b(Pritatia.Geometry.SectionType.Station).ToList<Pritatia.Geometry.Section>());
-          masterConcept.bs(bMirror);
+          masterConcept.SetHistory(this.plugInData.SectionList.b(Pritatia.Geometry.SectionType.Station).ToList<Pritatia.Geometry.Section>());
+          masterConcept.SetMirror(bMirror);
           // Points of interest are rebuilt from the plug-in data each time, so earlier entries
           // never pile up.
-          masterConcept.bq().Clear();
+          masterConcept.GetPointsOfInterest().Clear();
           foreach (var point in plugInData.PointsOfInterest)
           {
             var poi = new PointOfInterest(point.Name, Pritatia.Utilities.OrcaManager.b().e(point.BodyLocation), point.Calculate, point.IsDownflood);
-            masterConcept.bq().Add(poi);
+            masterConcept.GetPointsOfInterest().Add(poi);
           }
 
           if (bodies == null)
@@ -899,7 +899,7 @@ namespace Pritatia.Commands
               // A body that has no displacer yet gets a new one. Its mirror flag ends up as
               // bMirror.
               var displacer = new Pritatia.Stability.Displacer(modelComponent.Id);
-              displacer.Mirror = masterConcept.br();
+              displacer.Mirror = masterConcept.GetMirror();
               displacer.Mirror = bMirror;
               ((FenleLio.ProductModel.IConcept)masterConcept).ComponentTaxonomy.AppendChildTaxon("Displacer", displacer);
             }

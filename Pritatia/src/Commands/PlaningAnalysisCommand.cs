@@ -122,7 +122,7 @@ namespace Pritatia.Commands
                 // The drag library is created once and kept on the command, so later runs reuse
                 // it. A failure here leaves it null, and the next run tries again.
                 if (dragLibrary == null)
-                    dragLibrary = new w();
+                    dragLibrary = new PlaningPrediction();
             }
             catch (Exception ex)
             {
@@ -505,20 +505,20 @@ namespace Pritatia.Commands
                 {
                     // The surface must be given to the library before the loading inputs. Each
                     // failing step throws with the library's own message, which is caught below.
-                    if (!dragLibrary.a(ro))
-                        throw new InvalidOperationException(dragLibrary.a());
+                    if (!dragLibrary.SetHull(ro))
+                        throw new InvalidOperationException(dragLibrary.LastError());
 
                     bool resultFlag = false;
-                    if (!dragLibrary.a(frmPlaningAnalysis.Displacement, frmPlaningAnalysis.LCG, frmPlaningAnalysis.VCG,
+                    if (!dragLibrary.SetMassAndSpeeds(frmPlaningAnalysis.Displacement, frmPlaningAnalysis.LCG, frmPlaningAnalysis.VCG,
                         frmPlaningAnalysis.LCE, frmPlaningAnalysis.VCE, frmPlaningAnalysis.ShaftAngle,
                         frmPlaningAnalysis.DesignMargin, frmPlaningAnalysis.MinSpeed,
                         frmPlaningAnalysis.MaxSpeed, frmPlaningAnalysis.SpeedIncr,
                         ref resultFlag))
-                        throw new InvalidOperationException("Failed while setting up drag library.\n" + dragLibrary.a());
+                        throw new InvalidOperationException("Failed while setting up drag library.\n" + dragLibrary.LastError());
 
                     PlaningResult results = default(PlaningResult);
-                    if (!dragLibrary.a(ref results))
-                        throw new InvalidOperationException(dragLibrary.a());
+                    if (!dragLibrary.Calculate(ref results))
+                        throw new InvalidOperationException(dragLibrary.LastError());
 
                     // This note is added to the results before the output branch, so it appears
                     // both in the CSV and in the report.
@@ -535,7 +535,7 @@ namespace Pritatia.Commands
                             {
                                 // A write failure is reported but does not fail the command, and
                                 // the file is still closed by the using block.
-                                if (!dragLibrary.a(csvOut, results, frmPlaningAnalysis.OPC))
+                                if (!dragLibrary.WriteCsv(csvOut, results, frmPlaningAnalysis.OPC))
                                     MessageBox.Show("Error occurred while writing output to CSV file.", "MisaDex Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                                 csvOut.Close();
@@ -571,7 +571,7 @@ namespace Pritatia.Commands
 
         private bool isEnabled = true;
         private PlaningAnalysisForm frmPlaningAnalysis;
-        private w dragLibrary;
+        private PlaningPrediction dragLibrary;
 
     }
 

@@ -108,7 +108,7 @@ namespace Pritatia.Commands
             foreach (RhinoObject body in bodies)
                 box.Union(body.Geometry.GetBoundingBox(true));
 
-            SimericsParameters parameters = study.i();
+            SimericsParameters parameters = study.GetParameters();
             if (string.IsNullOrEmpty(parameters.b()))
                 parameters.a(string.IsNullOrEmpty(context.m_doc.GetTitle()) ? "CFD Analysis" : Path.GetFileNameWithoutExtension(context.m_doc.GetTitle()));
             if (string.IsNullOrEmpty(parameters.e()))
@@ -130,11 +130,11 @@ namespace Pritatia.Commands
 
             if (form == null)
                 form = new SimericsAnalysisForm();
-            form.Initialize(box, design, parameters, study.j());
+            form.Initialize(box, design, parameters, study.GetPropulsors());
             DialogResult result = form.ShowDialog();
             while (result == DialogResult.Retry)
             {
-                DoStep(form.AnalysisState, parameters, study.j(), bodies, box, form);
+                DoStep(form.AnalysisState, parameters, study.GetPropulsors(), bodies, box, form);
                 if (form.AnalysisState == SimericsAnalysisState.CreateFiles || form.AnalysisState == SimericsAnalysisState.RunAnalysis)
                     break;
                 result = form.ShowDialog();

@@ -463,7 +463,7 @@ namespace Pritatia.Forms
 
                     if (ss != null)
                     {
-                        _txtDescription.Text = String.Copy(ss.Analysis.bd());
+                        _txtDescription.Text = String.Copy(ss.Analysis.GetDescription());
                         _chkLinkToWeightCost.Checked = ss.IsLinkedToWeightCostStudy;
                         _chkMirror.Checked = ss.MirrorGeometry;
                         _chkOverrideHeight.Checked = ss.OverrideInitialHeight;

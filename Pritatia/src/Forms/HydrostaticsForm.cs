@@ -824,7 +824,7 @@ namespace Pritatia.Forms
                 bool flag1 = true;
                 try
                 {
-                    this._txtDescription.Text = string.Copy(this._designSimulation.Analysis.bd());
+                    this._txtDescription.Text = string.Copy(this._designSimulation.Analysis.GetDescription());
                     this._chkMirror.Checked = this._designSimulation.MirrorGeometry;
                     this._chkOverrideHeight.Checked = this._designSimulation.OverrideInitialHeight;
                     // The stored initial Z is negated and given the sign from OrcaManager before

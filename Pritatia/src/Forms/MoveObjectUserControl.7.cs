@@ -85,7 +85,7 @@ namespace Pritatia.Forms
 				stabilityConcept = designSimulation.Concept as IStabilityConcept;
 				if (stabilityConcept != null)
 				{
-					foreach (IDisplacer displacer in stabilityConcept.bo())
+					foreach (IDisplacer displacer in stabilityConcept.EnumerateDisplacers())
 					{
 						IOrcaComponent orcaComponent = displacer as IOrcaComponent;
 						if (orcaComponent == null)

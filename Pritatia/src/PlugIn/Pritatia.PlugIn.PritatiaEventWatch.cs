@@ -622,7 +622,7 @@ namespace Pritatia.PlugIn
                 this.plugInData.PointsOfInterest.Clear();
                 this.ClearChangedObjects();
                 Pritatia.Utilities.OrcaManager.b().d();
-                ai.a().b();
+                CriteriaDocumentData.Instance().Reset();
                 this.plugInData.InitializeOrcaProductModel();
                 var dockBarGuids = new Guid[]
                 {

@@ -339,7 +339,7 @@ namespace Pritatia.PlugIn
             // Stability refreshes are dropped while no study exists.
             if (StabilityStudy == null) return;
 
-            StabilityStudy.cm(sender, e);
+            StabilityStudy.OnProductModelChanged(sender, e);
         }
 
         public Guid AddInsideOfReplaceGUID

@@ -9,7 +9,7 @@ namespace Pritatia
     public static class AxisPlacementTransform
     {
         /// <summary>The transform from the placement's local frame to the world (axes as columns, origin as translation).</summary>
-        public static Transform a(IAxis2Placement placement)
+        public static Transform ToTransform(IAxis2Placement placement)
         {
             Transform transform = Transform.Identity;
             if (placement == null)

@@ -32,14 +32,14 @@ namespace Pritatia.Resistance
             }
         }
 
-        public SimericsParameters i()
+        public SimericsParameters GetParameters()
         {
             if (parameters == null)
                 parameters = new SimericsParameters();
             return parameters;
         }
 
-        public IList<ISimericsPropulsorModel> j()
+        public IList<ISimericsPropulsorModel> GetPropulsors()
         {
             if (propulsors == null)
                 propulsors = new List<ISimericsPropulsorModel>();

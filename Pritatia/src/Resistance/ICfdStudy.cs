@@ -10,9 +10,9 @@ namespace Pritatia.Resistance
     public interface ICfdStudy : IStudy
     {
         /// <summary>The analysis parameters.</summary>
-        SimericsParameters i();
+        SimericsParameters GetParameters();
 
         /// <summary>The propulsors of the analysis.</summary>
-        IList<ISimericsPropulsorModel> j();
+        IList<ISimericsPropulsorModel> GetPropulsors();
     }
 }

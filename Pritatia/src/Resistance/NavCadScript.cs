@@ -13,7 +13,7 @@ public static class NavCadScript
     /// Opens a NavCad script with the program registered for it; false (with a message on the
     /// host's command line) when the file is missing or nothing could be started.
     /// </summary>
-    public static bool a(string scriptFile)
+    public static bool Open(string scriptFile)
     {
         if (string.IsNullOrEmpty(scriptFile) || !File.Exists(scriptFile))
         {
@@ -40,7 +40,7 @@ public static class NavCadScript
     /// speed not above zero, a design speed not among the speeds, no mass) are for the user to
     /// accept. Both builders are set; true when there is no error.
     /// </summary>
-    public static bool a(System.Collections.Generic.IList<Rhino.DocObjects.RhinoObject> bodies, System.Collections.Generic.IList<double> speeds,
+    public static bool Validate(System.Collections.Generic.IList<Rhino.DocObjects.RhinoObject> bodies, System.Collections.Generic.IList<double> speeds,
         Pritatia.Resistance.SimericsParameters parameters, ref System.Text.StringBuilder warnings, ref System.Text.StringBuilder errors)
     {
         warnings = new System.Text.StringBuilder();
@@ -77,12 +77,12 @@ public static class NavCadScript
     }
 
     /// <summary>Symbol of the current display unit of a dimension, as written into the script.</summary>
-    public static string a(BaseDimension dimension)
+    public static string UnitSymbol(BaseDimension dimension)
     {
         return Pritatia.Utilities.OrcaManager.b().aq().a(dimension);
     }
 
-    public static string a(DerivedDimension dimension)
+    public static string UnitSymbol(DerivedDimension dimension)
     {
         return Pritatia.Utilities.OrcaManager.b().aq().a(dimension);
     }

@@ -8,7 +8,7 @@ namespace Pritatia.Stability
         StabilityAnalysisType AnalysisType { get; }
 
         /// <summary>Description of the analysis.</summary>
-        string bd();
+        string GetDescription();
 
         /// <summary>Names of the sections the analysis reports.</summary>
         string SectionNames();

@@ -9,8 +9,8 @@ namespace Pritatia.Stability
 {
     /// <summary>
     /// The concept a stability simulation floats: its displacers, the sections and points of
-    /// interest it carries, and whether it is the design concept. The callers use both plain and
-    /// short member names; each short name is listed with the plain member it stands for.
+    /// interest it carries, and whether it is the design concept. The callers use both the plain
+    /// members and second accessors; each accessor is listed with the plain member it stands for.
     /// </summary>
     public interface IStabilityConcept : IConcept
     {
@@ -18,16 +18,16 @@ namespace Pritatia.Stability
         bool IsDesign { get; set; }
 
         /// <summary>Same as <see cref="IsDesign"/>.</summary>
-        bool bl();
+        bool IsDesignConcept();
 
         /// <summary>True when half-hull displacers are mirrored across the centreplane.</summary>
         bool Mirror { get; set; }
 
         /// <summary>Same as <see cref="Mirror"/>.</summary>
-        bool br();
+        bool GetMirror();
 
         /// <summary>Sets <see cref="Mirror"/>.</summary>
-        void bs(bool mirror);
+        void SetMirror(bool mirror);
 
         /// <summary>The components that displace water.</summary>
         IList<IOrcaComponent> Displacers { get; }
@@ -36,13 +36,13 @@ namespace Pritatia.Stability
         IList<Displacer> GetDisplacers();
 
         /// <summary>Same as <see cref="GetDisplacers"/>.</summary>
-        IEnumerable<IDisplacer> bo();
+        IEnumerable<IDisplacer> EnumerateDisplacers();
 
         /// <summary>The stations the sectional-area history is taken at.</summary>
         IList<Section> History { get; set; }
 
         /// <summary>Sets <see cref="History"/>.</summary>
-        void bu(IList<Section> stations);
+        void SetHistory(IList<Section> stations);
 
         /// <summary>The offset sections the metacentric data are taken from.</summary>
         IList<Section> GMData { get; set; }
@@ -51,6 +51,6 @@ namespace Pritatia.Stability
         IList<BodyPlane> BodyPlanes { get; }
 
         /// <summary>The concept's points of interest.</summary>
-        IList<IPointOfInterest> bq();
+        IList<IPointOfInterest> GetPointsOfInterest();
     }
 }

@@ -16,6 +16,6 @@ namespace Pritatia.Stability
         CalmWaterEnvironment GetConditions();
 
         /// <summary>Follows a change of the product model (hooked to its change event).</summary>
-        void cm(object sender, System.EventArgs e);
+        void OnProductModelChanged(object sender, System.EventArgs e);
     }
 }

@@ -31,7 +31,7 @@ namespace Pritatia.Stability
             set { isDesign = value; }
         }
 
-        public bool bl()
+        public bool IsDesignConcept()
         {
             return isDesign;
         }
@@ -42,12 +42,12 @@ namespace Pritatia.Stability
             set { mirror = value; }
         }
 
-        public bool br()
+        public bool GetMirror()
         {
             return mirror;
         }
 
-        public void bs(bool mirror)
+        public void SetMirror(bool mirror)
         {
             Mirror = mirror;
         }
@@ -79,7 +79,7 @@ namespace Pritatia.Stability
             return list;
         }
 
-        public IEnumerable<IDisplacer> bo()
+        public IEnumerable<IDisplacer> EnumerateDisplacers()
         {
             foreach (Displacer displacer in GetDisplacers())
                 yield return displacer;
@@ -91,7 +91,7 @@ namespace Pritatia.Stability
             set { history = value ?? new List<Section>(); }
         }
 
-        public void bu(IList<Section> stations)
+        public void SetHistory(IList<Section> stations)
         {
             History = stations;
         }
@@ -107,7 +107,7 @@ namespace Pritatia.Stability
             get { return bodyPlanes; }
         }
 
-        public IList<IPointOfInterest> bq()
+        public IList<IPointOfInterest> GetPointsOfInterest()
         {
             return pointsOfInterest;
         }

@@ -69,7 +69,7 @@ namespace Pritatia.Stability
         }
 
         /// <summary>Follows a change of the product model: the displacers' analysis meshes are dropped so they are rebuilt from the changed geometry.</summary>
-        public void cm(object sender, EventArgs e)
+        public void OnProductModelChanged(object sender, EventArgs e)
         {
             foreach (IConcept concept in Concepts)
             {

@@ -27,7 +27,7 @@ namespace Pritatia.Stability
             get { return StabilityAnalysisType.Upright; }
         }
 
-        public string bd()
+        public string GetDescription()
         {
             return Description;
         }

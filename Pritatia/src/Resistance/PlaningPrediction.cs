@@ -5,22 +5,22 @@ using RMA.Rhino;
 namespace Pritatia
 {
     /// <summary>
-    /// The planing resistance prediction under the short names the planing command uses (see
+    /// The planing resistance prediction under the names the planing command uses (see
     /// <see cref="PlaningAnalysisDragLibraryHelper"/>).
     /// </summary>
-    public class w : PlaningAnalysisDragLibraryHelper
+    public class PlaningPrediction : PlaningAnalysisDragLibraryHelper
     {
-        public bool a(IRhinoObject planingSurface) { return SetPlaningHull(planingSurface); }
+        public bool SetHull(IRhinoObject planingSurface) { return SetPlaningHull(planingSurface); }
 
-        public string a() { return GetLastError(); }
+        public string LastError() { return GetLastError(); }
 
-        public bool a(double displacement, double lcg, double vcg, double lce, double vce, double shaftAngle, double margin,
+        public bool SetMassAndSpeeds(double displacement, double lcg, double vcg, double lce, double vce, double shaftAngle, double margin,
             double minSpeed, double maxSpeed, double speedIncrement, ref bool plungingOutOfRange)
         {
             return SetMassAndGeometry(displacement, lcg, vcg, lce, vce, shaftAngle, margin, minSpeed, maxSpeed, speedIncrement, ref plungingOutOfRange);
         }
 
-        public bool a(ref PlaningResult results)
+        public bool Calculate(ref PlaningResult results)
         {
             if (results == null)
                 results = new PlaningResult();
@@ -28,7 +28,7 @@ namespace Pritatia
             return CalculatePlaningResistance(ref result);
         }
 
-        public bool a(StreamWriter writer, PlaningResult results, double propulsiveEfficiency) { return WriteToCSV(writer, results, propulsiveEfficiency); }
+        public bool WriteCsv(StreamWriter writer, PlaningResult results, double propulsiveEfficiency) { return WriteToCSV(writer, results, propulsiveEfficiency); }
     }
 
     /// <summary>A planing prediction result (see <see cref="DragLibraryResult"/>).</summary>

@@ -8,16 +8,16 @@ using RMA.Rhino;
 namespace Pritatia
 {
     /// <summary>
-    /// The displacement-hull resistance prediction under the short names the Holtrop command
+    /// The displacement-hull resistance prediction under the names the Holtrop command
     /// uses (see <see cref="DragLibraryHelper"/>).
     /// </summary>
-    public class p : DragLibraryHelper
+    public class HoltropPrediction : DragLibraryHelper
     {
-        public bool a(IList<IRhinoObject> objects) { return Initialize(objects); }
+        public bool SetHull(IList<IRhinoObject> objects) { return Initialize(objects); }
 
-        public string a() { return GetErrorMessage(); }
+        public string LastError() { return GetErrorMessage(); }
 
-        public bool a(double lwl, double bwl, double draft, IAxis2Placement placement, IPoint3d waterplanePoint, Extent3d wetExtent,
+        public bool DeriveGeometry(double lwl, double bwl, double draft, IAxis2Placement placement, IPoint3d waterplanePoint, Extent3d wetExtent,
             bool useSurfaces, IList<DerivedDataSurface> derivedData, ref double halfEntrance, ref double transomArea, ref double sternCoefficient,
             ref double sectionArea, ref double bulbArea, ref double bulbHeight)
         {
@@ -33,7 +33,7 @@ namespace Pritatia
             return ok;
         }
 
-        public bool a(double weight, double lwl, double bwl, double draft, double wettedSurface, double ax, double awp, double lcb,
+        public bool SetParameters(double weight, double lwl, double bwl, double draft, double wettedSurface, double ax, double awp, double lcb,
             double bulbArea, double bulbHeight, double halfEntrance, double transomArea, double sternCoefficient, double margin,
             double minSpeed, double maxSpeed, double speedIncrement, double? ca)
         {
@@ -41,7 +41,7 @@ namespace Pritatia
                 transomArea, sternCoefficient, margin, minSpeed, maxSpeed, speedIncrement, ca);
         }
 
-        public bool a(ref HoltropResult results)
+        public bool Calculate(ref HoltropResult results)
         {
             if (results == null)
                 results = new HoltropResult();
@@ -49,7 +49,7 @@ namespace Pritatia
             return CalculateDragAndPower(ref data);
         }
 
-        public bool a(StreamWriter writer, HoltropResult results, double propulsiveEfficiency) { return WriteDataToCSV(writer, results, propulsiveEfficiency); }
+        public bool WriteCsv(StreamWriter writer, HoltropResult results, double propulsiveEfficiency) { return WriteDataToCSV(writer, results, propulsiveEfficiency); }
     }
 
     /// <summary>A Holtrop-Mennen prediction result (see <see cref="HoltropReportData"/>).</summary>
