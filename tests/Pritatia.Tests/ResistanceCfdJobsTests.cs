@@ -324,10 +324,10 @@ namespace Pritatia.Tests
 				// form's weight entries and Float (weight of 60 m3 of water, G at 5, 0, 1).
 				var command = new NavCadAnalysisCommand();
 				var parameters = new SimericsParameters();
-				parameters.a("Box");
-				parameters.b(folder);
-				parameters.a(new double[] { 5, 10 });
-				parameters.a(10.0);
+				parameters.SetAnalysisName("Box");
+				parameters.SetOutputDirectory(folder);
+				parameters.SetSpeeds(new double[] { 5, 10 });
+				parameters.SetDesignSpeed(10.0);
 				typeof(NavCadAnalysisCommand).GetField("plugInData", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, PritatiaPlugInData.Singleton);
 				var form = (NavCadAnalysisForm)typeof(NavCadAnalysisCommand).GetField("m_NavCadAnalysisForm", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(command);
 				form.Initialize(null, parameters, null);
@@ -340,10 +340,10 @@ namespace Pritatia.Tests
 					((Button)typeof(NavCadAnalysisForm).GetField("_btnFloatBody", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).PerformClick();
 				}));
 				Assert.Equal(NavCadAnalysisCommand.NavCadAnalysisState.FloatBody, form.AnalysisState);
-				Assert.Equal(60 * OrcaManager.Singleton.GetDensity(), parameters.l(), 6);
+				Assert.Equal(60 * OrcaManager.Singleton.GetDensity(), parameters.GetMass(), 6);
 
 				Func<string, object[], object> call = (name, args) => typeof(NavCadAnalysisCommand).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(command, args);
-				call("FloatBodyByWeight", new object[] { bodies, parameters.l() * g, new Rhino.Geometry.Vector3d(parameters.m(), parameters.n(), parameters.o()) });
+				call("FloatBodyByWeight", new object[] { bodies, parameters.GetMass() * g, new Rhino.Geometry.Vector3d(parameters.GetLCG(), parameters.GetTCG(), parameters.GetVCG()) });
 				Func<string, double> field = name => (double)typeof(NavCadAnalysisCommand).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(command);
 				Assert.Equal(1.5, field("m_dDraft"), 4);
 				Assert.Equal(0, field("m_dTrim"), 4);
@@ -352,7 +352,7 @@ namespace Pritatia.Tests
 
 				// Create Files: the box as one STL in NavCad's axes (X forward, Y up, Z across) and the
 				// script with both speeds.
-				Assert.True((bool)call("CreateScriptFiles", new object[] { bodies, folder, "Box.txt", new List<double>(parameters.i()), new Rhino.Geometry.Point3d(5, 0, 1), parameters }));
+				Assert.True((bool)call("CreateScriptFiles", new object[] { bodies, folder, "Box.txt", new List<double>(parameters.GetSpeeds()), new Rhino.Geometry.Point3d(5, 0, 1), parameters }));
 				var vertices = File.ReadAllLines(Path.Combine(folder, "unknown.stl")).Where(l => l.Contains("vertex"))
 					.Select(l => l.Trim().Split(' ').Skip(1).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToList();
 				Assert.Equal(0, vertices.Count % 3);

@@ -106,22 +106,22 @@ namespace Pritatia.Commands
         if (this.m_simParams == null)
           this.m_simParams = new SimericsParameters();
 
-        this.m_orientation = AxisPlacementTransform.ToTransform(this.m_simParams.an());
-        this.m_dZshift = this.m_simParams.ao();
-        this.m_dDisplacement = this.m_simParams.ah();
-        this.m_dDepth = this.m_simParams.af();
-        this.m_dLCB = this.m_simParams.ai();
-        this.m_dTCB = this.m_simParams.aj();
-        this.m_dVCB = this.m_simParams.ak();
-        this.m_dLOA = this.m_simParams.ab();
-        this.m_dBOA = this.m_simParams.ac();
-        this.m_dLWL = this.m_simParams.ad();
-        this.m_dBWL = this.m_simParams.ae();
-        this.m_dDraft = this.m_simParams.ag();
-        this.m_dSinkage = this.m_simParams.p();
-        this.m_dTrim = this.m_simParams.q();
-        this.m_dHeel = this.m_simParams.r();
-        this.m_dWSA = this.m_simParams.al();
+        this.m_orientation = AxisPlacementTransform.ToTransform(this.m_simParams.GetOrientation());
+        this.m_dZshift = this.m_simParams.GetZShift();
+        this.m_dDisplacement = this.m_simParams.GetDisplacement();
+        this.m_dDepth = this.m_simParams.GetDepth();
+        this.m_dLCB = this.m_simParams.GetLCB();
+        this.m_dTCB = this.m_simParams.GetTCB();
+        this.m_dVCB = this.m_simParams.GetVCB();
+        this.m_dLOA = this.m_simParams.GetLoa();
+        this.m_dBOA = this.m_simParams.GetBoa();
+        this.m_dLWL = this.m_simParams.GetLwl();
+        this.m_dBWL = this.m_simParams.GetBwl();
+        this.m_dDraft = this.m_simParams.GetDraft();
+        this.m_dSinkage = this.m_simParams.GetSinkage();
+        this.m_dTrim = this.m_simParams.GetTrim();
+        this.m_dHeel = this.m_simParams.GetHeel();
+        this.m_dWSA = this.m_simParams.GetWettedSurface();
 
         // Select Bodies and/or Meshes to Analyze
         List<RhinoObject> bodies = new List<RhinoObject>();
@@ -198,14 +198,14 @@ namespace Pritatia.Commands
         {
           // Default project name and folder come from the document. An unsaved document can make
           // the path calls throw, and the catch then falls back to the user's documents folder.
-          if (string.IsNullOrEmpty(this.m_simParams.b()))
-            this.m_simParams.a(string.IsNullOrEmpty(context.m_doc.GetTitle()) ? "NavCad Export" : Path.GetFileNameWithoutExtension(context.m_doc.GetTitle()));
-          if (string.IsNullOrEmpty(this.m_simParams.e()))
-            this.m_simParams.b(Path.GetDirectoryName(context.m_doc.GetPathName()));
+          if (string.IsNullOrEmpty(this.m_simParams.GetAnalysisName()))
+            this.m_simParams.SetAnalysisName(string.IsNullOrEmpty(context.m_doc.GetTitle()) ? "NavCad Export" : Path.GetFileNameWithoutExtension(context.m_doc.GetTitle()));
+          if (string.IsNullOrEmpty(this.m_simParams.GetOutputDirectory()))
+            this.m_simParams.SetOutputDirectory(Path.GetDirectoryName(context.m_doc.GetPathName()));
         }
         catch (Exception)
         {
-          this.m_simParams.b(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+          this.m_simParams.SetOutputDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
         }
 
         IStabilitySimulation seed = null;
@@ -240,24 +240,24 @@ namespace Pritatia.Commands
           switch (m_NavCadAnalysisForm.AnalysisState)
           {
             case NavCadAnalysisState.FloatBody:
-              if (this.m_simParams.k() == SimericsParameters.FloatMethod.Weight)
+              if (this.m_simParams.GetFloatMethod() == SimericsParameters.FloatMethod.Weight)
               {
-                Vector3d cg = new Vector3d(this.m_simParams.m(), this.m_simParams.n(), this.m_simParams.o());
+                Vector3d cg = new Vector3d(this.m_simParams.GetLCG(), this.m_simParams.GetTCG(), this.m_simParams.GetVCG());
                 // The weight is multiplied by the manager's factor before floating. The attitude
                 // branch divides the displacement by the same factor, so both store the value on
                 // the same basis.
-                double weight = this.m_simParams.l() * OrcaManager.b().j();
+                double weight = this.m_simParams.GetMass() * OrcaManager.b().j();
                 this.FloatBodyByWeight(bodies, weight, cg);
                 // After a float by weight, the resulting sinkage, trim and heel are written back.
                 // After a float by attitude, the resulting CG and displacement are written back,
                 // so the form can show the quantities the user did not enter.
-                this.m_simParams.f(this.m_dSinkage);
-                this.m_simParams.g(this.m_dTrim);
-                this.m_simParams.h(this.m_dHeel);
+                this.m_simParams.SetSinkage(this.m_dSinkage);
+                this.m_simParams.SetTrim(this.m_dTrim);
+                this.m_simParams.SetHeel(this.m_dHeel);
               }
-              else if (this.m_simParams.k() == SimericsParameters.FloatMethod.Attitude)
+              else if (this.m_simParams.GetFloatMethod() == SimericsParameters.FloatMethod.Attitude)
               {
-                this.FloatBodyByAttitude(bodies, this.m_simParams.p(), this.m_simParams.q(), this.m_simParams.r(), this.m_simParams.o());
+                this.FloatBodyByAttitude(bodies, this.m_simParams.GetSinkage(), this.m_simParams.GetTrim(), this.m_simParams.GetHeel(), this.m_simParams.GetVCG());
                 this.m_simParams.c(this.m_centerOfGravity.X);
                 this.m_simParams.d(this.m_centerOfGravity.Y);
                 this.m_simParams.e(this.m_centerOfGravity.Z);
@@ -265,27 +265,27 @@ namespace Pritatia.Commands
               }
               // These values are stored after either float method. They hold whatever the last
               // successful float left in the fields.
-              this.m_simParams.o(this.m_dLOA);
-              this.m_simParams.p(this.m_dBOA);
-              this.m_simParams.s(this.m_dDepth);
-              this.m_simParams.q(this.m_dLWL);
-              this.m_simParams.r(this.m_dBWL);
-              this.m_simParams.t(this.m_dDraft);
-              this.m_simParams.u(this.m_dDisplacement);
-              this.m_simParams.v(this.m_dLCB);
-              this.m_simParams.w(this.m_dTCB);
-              this.m_simParams.x(this.m_dVCB);
-              this.m_simParams.y(this.m_dWSA);
-              this.m_simParams.a(this.TransformToAxis2Placement(this.m_orientation));
-              this.m_simParams.aa(this.m_dZshift);
+              this.m_simParams.SetLoa(this.m_dLOA);
+              this.m_simParams.SetBoa(this.m_dBOA);
+              this.m_simParams.SetDepth(this.m_dDepth);
+              this.m_simParams.SetLwl(this.m_dLWL);
+              this.m_simParams.SetBwl(this.m_dBWL);
+              this.m_simParams.SetDraft(this.m_dDraft);
+              this.m_simParams.SetDisplacement(this.m_dDisplacement);
+              this.m_simParams.SetLCB(this.m_dLCB);
+              this.m_simParams.SetTCB(this.m_dTCB);
+              this.m_simParams.SetVCB(this.m_dVCB);
+              this.m_simParams.SetWettedSurface(this.m_dWSA);
+              this.m_simParams.SetOrientation(this.TransformToAxis2Placement(this.m_orientation));
+              this.m_simParams.SetZShift(this.m_dZshift);
               break;
 
             case NavCadAnalysisState.CreateScript:
             case NavCadAnalysisState.CreateScriptAndLaunchNavCad:
               {
-                var openNURBSPoint = Pritatia.Utilities.OrcaManager.b().a(this.m_simParams.m(), this.m_simParams.n(), this.m_simParams.o());
+                var openNURBSPoint = Pritatia.Utilities.OrcaManager.b().a(this.m_simParams.GetLCG(), this.m_simParams.GetTCG(), this.m_simParams.GetVCG());
                 var cg = new Point3d(openNURBSPoint.x, openNURBSPoint.y, openNURBSPoint.z);
-                var floaterDraftTarget = new List<double>(this.m_simParams.i());
+                var floaterDraftTarget = new List<double>(this.m_simParams.GetSpeeds());
                 bool bCreated = false;
 
                 // A resistance analysis needs at least one speed. Other analysis types go ahead
@@ -443,7 +443,7 @@ namespace Pritatia.Commands
         scriptFile.AppendLine($"HullImport.Orient {longitudinalCgFromTransom} {transverseCgFromCenterline} {verticalCgFromKeel}");
         var scope = "ITTC78CT";
         scriptFile.AppendLine("HullImport.Scope " + scope);
-        scriptFile.AppendLine($"HullImport.HullConfigType {simParams.aq()}");
+        scriptFile.AppendLine($"HullImport.HullConfigType {simParams.GetHullType()}");
         scriptFile.AppendLine($"HullImport.SetWaterlineTrimAndDraft 0 0 {(lengthUnitForInput ? "m" : lengthUnit)}");
         scriptFile.AppendLine($"HullImport.Stations {"Standard"} 0.5 0.5 {"%"}");
         scriptFile.AppendLine("HullImport.Build");
@@ -461,7 +461,7 @@ namespace Pritatia.Commands
           // Speeds are written in the display unit when one is named, otherwise as raw values. The
           // unit label is appended once at the end of the line.
           scriptFile.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", string.IsNullOrEmpty(speedUnit) ? speeds[i] : OrcaManager.b().aq().b(DerivedDimension.Speed, speeds[i])));
-          if (simParams.j() == speeds[i])
+          if (simParams.GetDesignSpeed() == speeds[i])
             designSpeedIndex = i;
         }
 

@@ -109,15 +109,15 @@ namespace Pritatia.Commands
                 box.Union(body.Geometry.GetBoundingBox(true));
 
             SimericsParameters parameters = study.GetParameters();
-            if (string.IsNullOrEmpty(parameters.b()))
-                parameters.a(string.IsNullOrEmpty(context.m_doc.GetTitle()) ? "CFD Analysis" : Path.GetFileNameWithoutExtension(context.m_doc.GetTitle()));
-            if (string.IsNullOrEmpty(parameters.e()))
-                parameters.b(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+            if (string.IsNullOrEmpty(parameters.GetAnalysisName()))
+                parameters.SetAnalysisName(string.IsNullOrEmpty(context.m_doc.GetTitle()) ? "CFD Analysis" : Path.GetFileNameWithoutExtension(context.m_doc.GetTitle()));
+            if (string.IsNullOrEmpty(parameters.GetOutputDirectory()))
+                parameters.SetOutputDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
             // Main dimensions from the extent of the bodies along the ship axes.
             OrcaManager manager = OrcaManager.Singleton;
-            parameters.o(Math.Abs(manager.a(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
-            parameters.p(Math.Abs(manager.b(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
-            parameters.s(Math.Abs(manager.c(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
+            parameters.SetLoa(Math.Abs(manager.a(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
+            parameters.SetBoa(Math.Abs(manager.b(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
+            parameters.SetDepth(Math.Abs(manager.c(new RMA.OpenNURBS.On3dVector(box.Max.X - box.Min.X, box.Max.Y - box.Min.Y, box.Max.Z - box.Min.Z))));
 
             IStabilitySimulation design = null;
             if (plugInData.StabilityStudy != null && ((IStudy)plugInData.StabilityStudy).SimulationTaxonomy != null)
@@ -242,14 +242,14 @@ namespace Pritatia.Commands
             List<IRhinoObject> objects = new List<IRhinoObject>();
             foreach (RhinoObject body in bodies)
                 objects.Add(RhUtil.RhinoApp().ActiveDoc().LookupObject(body.Id));
-            bool byWeight = parameters.k() != SimericsParameters.FloatMethod.Attitude;
+            bool byWeight = parameters.GetFloatMethod() != SimericsParameters.FloatMethod.Attitude;
             IScenario scenario = byWeight
-                ? data.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Weight, new[] { units.ToDisplay("weight", parameters.l() * g) },
-                    PritatiaPlugInData.TrimType.Lcg, new[] { units.ToDisplay("length", parameters.m()) }, PritatiaPlugInData.HeelType.Tcg,
-                    new[] { units.ToDisplay("length", parameters.n()) }, new[] { units.ToDisplay("length", parameters.o()) }, false)
-                : data.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Sinkage, new[] { units.ToDisplay("length", parameters.p()) },
-                    PritatiaPlugInData.TrimType.Trim, new[] { units.ToDisplay("plane angle", parameters.q()) }, PritatiaPlugInData.HeelType.Heel,
-                    new[] { units.ToDisplay("plane angle", parameters.r()) }, new[] { units.ToDisplay("length", parameters.o()) }, false);
+                ? data.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Weight, new[] { units.ToDisplay("weight", parameters.GetMass() * g) },
+                    PritatiaPlugInData.TrimType.Lcg, new[] { units.ToDisplay("length", parameters.GetLCG()) }, PritatiaPlugInData.HeelType.Tcg,
+                    new[] { units.ToDisplay("length", parameters.GetTCG()) }, new[] { units.ToDisplay("length", parameters.GetVCG()) }, false)
+                : data.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Sinkage, new[] { units.ToDisplay("length", parameters.GetSinkage()) },
+                    PritatiaPlugInData.TrimType.Trim, new[] { units.ToDisplay("plane angle", parameters.GetTrim()) }, PritatiaPlugInData.HeelType.Heel,
+                    new[] { units.ToDisplay("plane angle", parameters.GetHeel()) }, new[] { units.ToDisplay("length", parameters.GetVCG()) }, false);
             IStabilitySimulation simulation = data.CreateStabilitySimulation(false, false, false, data.UpdateStabilityConcept(false, objects, false), scenario,
                 0.0, false, "CFD Analysis", false, new List<double>(), null, false, StabilityAnalysis.SimulationType.Hydrostatics);
             if (simulation != null)
@@ -262,19 +262,19 @@ namespace Pritatia.Commands
             }
             if (byWeight)
             {
-                parameters.f(units.FromDisplay("length", h.Sinkage));
+                parameters.SetSinkage(units.FromDisplay("length", h.Sinkage));
                 // The hydrostatics give the trim and heel in degrees; the parameters hold radians.
-                parameters.g(h.Trim * Math.PI / 180.0);
-                parameters.h(h.List * Math.PI / 180.0);
+                parameters.SetTrim(h.Trim * Math.PI / 180.0);
+                parameters.SetHeel(h.List * Math.PI / 180.0);
             }
             else
                 parameters.b(units.FromDisplay("weight", h.Displacement) / g);
-            parameters.o(h.Loa);
-            parameters.p(h.Boa);
-            parameters.s(h.Depth);
-            parameters.q(h.Lwl);
-            parameters.r(h.Bwl);
-            parameters.t(h.Draft);
+            parameters.SetLoa(h.Loa);
+            parameters.SetBoa(h.Boa);
+            parameters.SetDepth(h.Depth);
+            parameters.SetLwl(h.Lwl);
+            parameters.SetBwl(h.Bwl);
+            parameters.SetDraft(h.Draft);
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace Pritatia.Commands
             List<string> stlFiles = new List<string>();
             for (int b = 0; b < bodies.Count; b++)
             {
-                string stl = Path.Combine(folder ?? string.Empty, parameters.b() + "_body" + (b + 1).ToString(c) + ".stl");
+                string stl = Path.Combine(folder ?? string.Empty, parameters.GetAnalysisName() + "_body" + (b + 1).ToString(c) + ".stl");
                 StringBuilder text = new StringBuilder();
                 text.AppendLine("solid body" + (b + 1).ToString(c));
                 foreach (Mesh mesh in RhinoLib.CreateMeshes(bodies[b], MeshingParameters.Default))
@@ -321,21 +321,21 @@ namespace Pritatia.Commands
             using (XmlWriter writer = XmlWriter.Create(projectFile, settings))
             {
                 writer.WriteStartElement("CfdProject");
-                writer.WriteAttributeString("name", parameters.b());
+                writer.WriteAttributeString("name", parameters.GetAnalysisName());
                 writer.WriteAttributeString("analysis", parameters.ar().ToString());
                 WriteVector(writer, "UpDirection", manager.p().x, manager.p().y, manager.p().z);
                 WriteVector(writer, "ForwardDirection", manager.o().x, manager.o().y, manager.o().z);
-                RMA.OpenNURBS.On3dPoint cg = manager.a(parameters.m(), parameters.n(), parameters.o());
+                RMA.OpenNURBS.On3dPoint cg = manager.a(parameters.GetLCG(), parameters.GetTCG(), parameters.GetVCG());
                 WriteVector(writer, "BodyCG", cg.x, cg.y, cg.z);
                 writer.WriteElementString("Symmetric", parameters.SolveSymmetric ? "true" : "false");
-                WriteExpression(writer, "mass", parameters.l());
-                WriteExpression(writer, "sinkage", parameters.p());
-                WriteExpression(writer, "trim", parameters.q());
-                WriteExpression(writer, "heel", parameters.r());
+                WriteExpression(writer, "mass", parameters.GetMass());
+                WriteExpression(writer, "sinkage", parameters.GetSinkage());
+                WriteExpression(writer, "trim", parameters.GetTrim());
+                WriteExpression(writer, "heel", parameters.GetHeel());
                 WriteExpression(writer, "Ixx", parameters.Ixx);
                 WriteExpression(writer, "Iyy", parameters.Iyy);
                 WriteExpression(writer, "Izz", parameters.Izz);
-                foreach (double speed in parameters.i())
+                foreach (double speed in parameters.GetSpeeds())
                     WriteExpression(writer, "speed", speed);
                 foreach (string stl in stlFiles)
                     writer.WriteElementString("Body", stl);

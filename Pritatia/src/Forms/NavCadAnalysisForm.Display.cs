@@ -21,18 +21,18 @@ namespace Pritatia.Forms
                 return;
             UnitsManager units = OrcaManager.b().aq();
             System.Globalization.CultureInfo culture = FenleLio.Framework.Globalization.CurrentCulture;
-            bool plane = this.simericsParameters.k() == SimericsParameters.FloatType.const_1;
+            bool plane = this.simericsParameters.GetFloatMethod() == SimericsParameters.FloatType.const_1;
 
             this._radWeightCG.Checked = !plane;
             this._radPlane.Checked = plane;
 
-            this._txtWeight.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_15, this.simericsParameters.l() * OrcaManager.b().j()));
-            this._txtLCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.m()));
-            this._txtTCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.n()));
-            this._txtVCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.o()));
-            this._txtPlaneHeight.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.p()));
-            this._txtPlaneTrim.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_9, this.simericsParameters.q()));
-            this._txtPlaneHeel.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_9, this.simericsParameters.r()));
+            this._txtWeight.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_15, this.simericsParameters.GetMass() * OrcaManager.b().j()));
+            this._txtLCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetLCG()));
+            this._txtTCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetTCG()));
+            this._txtVCG.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetVCG()));
+            this._txtPlaneHeight.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetSinkage()));
+            this._txtPlaneTrim.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_9, this.simericsParameters.GetTrim()));
+            this._txtPlaneHeel.Text = string.Format(culture, "{0:F3}", units.b(DerivedDimension.const_9, this.simericsParameters.GetHeel()));
 
             this._txtWeight.Enabled = this._lblWeight.Enabled = this._stcUnitsWeight.Enabled = !plane;
             this._txtLCG.Enabled = this._lblLCG.Enabled = this._stcUnitsLCG.Enabled = !plane;
@@ -45,23 +45,23 @@ namespace Pritatia.Forms
             this._stcUnitsLCG.Text = this._stcUnitsTCG.Text = this._stcUnitsVCG.Text = this._stcUnitsHeight.Text = units.a(BaseDimension.const_0);
             this._stcUnitsTrim.Text = this._stcUnitsHeel.Text = units.a(DerivedDimension.const_9);
 
-            this._txtLoa.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ab()));
-            this._txtBoa.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ac()));
-            this._txtLwl.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ad()));
-            this._txtBwl.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ae()));
-            this._txtDepth.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.af()));
-            this._txtDraft.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.ag()));
+            this._txtLoa.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetLoa()));
+            this._txtBoa.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetBoa()));
+            this._txtLwl.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetLwl()));
+            this._txtBwl.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetBwl()));
+            this._txtDepth.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetDepth()));
+            this._txtDraft.Text = string.Format(culture, "{0:F3}", units.b(BaseDimension.const_0, this.simericsParameters.GetDraft()));
             this._lblLoaUnits.Text = this._lblBoaUnits.Text = this._lblLwlUnits.Text = this._lblBwlUnits.Text = this._lblDepthUnits.Text = this._lblDraftUnits.Text = units.a(BaseDimension.const_0);
 
             List<string> speeds = new List<string>();
-            foreach (double speed in this.simericsParameters.i())
+            foreach (double speed in this.simericsParameters.GetSpeeds())
                 speeds.Add(string.Format(culture, "{0:0.###}", units.b(DerivedDimension.const_12, speed)));
             this._txtSpeedsList.Text = string.Join(culture.TextInfo.ListSeparator == "," ? "," : ", ", speeds);
-            this._txtDesignSpeed.Text = this.simericsParameters.j() == 0.0 && speeds.Count == 0 ? string.Empty : string.Format(culture, "{0:0.###}", units.b(DerivedDimension.const_12, this.simericsParameters.j()));
+            this._txtDesignSpeed.Text = this.simericsParameters.GetDesignSpeed() == 0.0 && speeds.Count == 0 ? string.Empty : string.Format(culture, "{0:0.###}", units.b(DerivedDimension.const_12, this.simericsParameters.GetDesignSpeed()));
             this._lblSpeedUnits.Text = this._lblDesignSpeedUnits.Text = units.a(DerivedDimension.const_12);
 
-            this._txtProjectName.Text = this.simericsParameters.b();
-            this._txtScriptFile.Text = this.simericsParameters.e();
+            this._txtProjectName.Text = this.simericsParameters.GetAnalysisName();
+            this._txtScriptFile.Text = this.simericsParameters.GetOutputDirectory();
 
             // The float state shows whether the entries have been floated since they last changed.
             this._lblMassPropertiesState.Text = this.massPropertiesFloated ? "Body floated with the current mass properties." : "Body not floated with the current mass properties.";

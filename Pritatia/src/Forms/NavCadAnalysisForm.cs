@@ -71,7 +71,7 @@ namespace Pritatia.Forms
             {
                 // Built from the stored path and project name, which ValidateInputs sets from the
                 // text boxes.
-                return Path.Combine(simericsParameters.e(), simericsParameters.b() + ".txt");
+                return Path.Combine(simericsParameters.GetOutputDirectory(), simericsParameters.GetAnalysisName() + ".txt");
             }
         }
 
@@ -121,7 +121,7 @@ namespace Pritatia.Forms
             {
                 // The mode is set first so that a design condition holding only some of the values
                 // leaves the dialog in the attitude mode.
-                this.simericsParameters.a(SimericsParameters.FloatType.const_1);
+                this.simericsParameters.SetFloatMethod(SimericsParameters.FloatType.const_1);
 
                 // One flag per recognised quantity, in the same order as the switch cases below; a
                 // later controller for the same quantity overwrites the earlier value.
@@ -182,15 +182,15 @@ namespace Pritatia.Forms
                                 break;
                             case "Z":
                                 // Sinkage is always negated, whatever the axis orientation.
-                                this.simericsParameters.f(value * -1.0);
+                                this.simericsParameters.SetSinkage(value * -1.0);
                                 propertyCheck[4] = true;
                                 break;
                             case "Theta":
-                                this.simericsParameters.g(value * Math.Sign(orcaManager.b((IOn3dVector)orcaManager.q())));
+                                this.simericsParameters.SetTrim(value * Math.Sign(orcaManager.b((IOn3dVector)orcaManager.q())));
                                 propertyCheck[5] = true;
                                 break;
                             case "Phi":
-                                this.simericsParameters.h(value * -Math.Sign(orcaManager.a((IOn3dVector)orcaManager.o())));
+                                this.simericsParameters.SetHeel(value * -Math.Sign(orcaManager.a((IOn3dVector)orcaManager.o())));
                                 propertyCheck[6] = true;
                                 break;
                         }
@@ -201,9 +201,9 @@ namespace Pritatia.Forms
                 // attitude set (VCG, Z, Theta, Phi). If neither set is complete, the mode chosen
                 // before the loop stays in place.
                 if (propertyCheck[0] && propertyCheck[1] && propertyCheck[2] && propertyCheck[3])
-                    this.simericsParameters.a(SimericsParameters.FloatType.const_0);
+                    this.simericsParameters.SetFloatMethod(SimericsParameters.FloatType.const_0);
                 else if (propertyCheck[3] && propertyCheck[4] && propertyCheck[5] && propertyCheck[6])
-                    this.simericsParameters.a(SimericsParameters.FloatType.const_1);
+                    this.simericsParameters.SetFloatMethod(SimericsParameters.FloatType.const_1);
 
                 this.method_0();
             }
@@ -255,28 +255,28 @@ namespace Pritatia.Forms
             if (this.simericsParameters == null)
                 return;
 
-            this.simericsParameters.e(true);
+            this.simericsParameters.SetAnalyzeHydrostatics(true);
 
             // In attitude mode only sinkage, trim and heel are read; otherwise displacement, LCG
             // and TCG. VCG is read in both modes.
-            if (this.simericsParameters.k() == SimericsParameters.FloatType.const_1)
+            if (this.simericsParameters.GetFloatMethod() == SimericsParameters.FloatType.const_1)
             {
                 if (double.TryParse(this._txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.f(OrcaManager.b().aq().a(BaseDimension.const_0, result));
+                    this.simericsParameters.SetSinkage(OrcaManager.b().aq().a(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtPlaneHeight, "Sinkage must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.g(OrcaManager.b().aq().a(DerivedDimension.const_9, result));
+                    this.simericsParameters.SetTrim(OrcaManager.b().aq().a(DerivedDimension.const_9, result));
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtPlaneTrim, "Trim must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.h(OrcaManager.b().aq().a(DerivedDimension.const_9, result));
+                    this.simericsParameters.SetHeel(OrcaManager.b().aq().a(DerivedDimension.const_9, result));
                 else
                 {
                     this.errorProvider.SetError((Control)this._txtPlaneHeel, "Heel must be a number.");
@@ -348,7 +348,7 @@ namespace Pritatia.Forms
             // Project Name
             if (!string.IsNullOrEmpty(this._txtProjectName.Text))
             {
-                this.simericsParameters.a(this._txtProjectName.Text);
+                this.simericsParameters.SetAnalysisName(this._txtProjectName.Text);
             }
             else
             {
@@ -359,7 +359,7 @@ namespace Pritatia.Forms
             // Project Location
             if (!string.IsNullOrEmpty(this._txtScriptFile.Text))
             {
-                this.simericsParameters.b(this._txtScriptFile.Text);
+                this.simericsParameters.SetOutputDirectory(this._txtScriptFile.Text);
             }
             else
             {
@@ -373,7 +373,7 @@ namespace Pritatia.Forms
                 bool hullTypeFailed = false;
                 try
                 {
-                    this.simericsParameters.a((SimericsParameters.NumHullType)this._cbTemplate.SelectedItem);
+                    this.simericsParameters.SetHullType((SimericsParameters.NumHullType)this._cbTemplate.SelectedItem);
                 }
                 catch
                 {
@@ -398,7 +398,7 @@ namespace Pritatia.Forms
                     analysisSet = !Enum.TryParse<Pritatia.Resistance.SimericsParameters.AnalysisType>(this._cbAnalysisType.SelectedItem.ToString(), out type);
                     // On a failed TryParse the out value is still passed on, as the enum's
                     // default; the flag above still reports the error.
-                    this.simericsParameters.a(type);
+                    this.simericsParameters.SetAnalysisType(type);
                 }
                 catch
                 {
@@ -442,7 +442,7 @@ namespace Pritatia.Forms
                     // the design-speed check share one dimension.
                     for (int i = 0; i < nominalShipSpeeds.Count; i++)
                         nominalShipSpeeds[i] = OrcaManager.b().aq().a(DerivedDimension.const_12, nominalShipSpeeds[i]);
-                    this.simericsParameters.a(nominalShipSpeeds);
+                    this.simericsParameters.SetSpeeds(nominalShipSpeeds);
                 }
             }
             else
@@ -492,7 +492,7 @@ namespace Pritatia.Forms
                 return;
             }
 
-            this.simericsParameters.a(designSpeed);
+            this.simericsParameters.SetDesignSpeed(designSpeed);
         }
         
         private void _radWeightCG_CheckedChanged(object sender, EventArgs e)
@@ -506,7 +506,7 @@ namespace Pritatia.Forms
             {
                 // Changing the mode discards the floated state, since the entries no longer match
                 // the floated result.
-                this.simericsParameters.a(SimericsParameters.FloatType.const_0);
+                this.simericsParameters.SetFloatMethod(SimericsParameters.FloatType.const_0);
                 this.massPropertiesFloated = false;
                 this.method_0();
             }
@@ -519,7 +519,7 @@ namespace Pritatia.Forms
             
             if (((RadioButton)sender).Checked)
             {
-                this.simericsParameters.a(SimericsParameters.FloatType.const_1);
+                this.simericsParameters.SetFloatMethod(SimericsParameters.FloatType.const_1);
                 this.massPropertiesFloated = false;
                 this.method_0();
             }
@@ -532,10 +532,10 @@ namespace Pritatia.Forms
             this.ValidateInputs();
             if (!this.inputsValid)
                 return;
-            this.folderBrowserDialog.SelectedPath = this.simericsParameters.e();
+            this.folderBrowserDialog.SelectedPath = this.simericsParameters.GetOutputDirectory();
             if (this.folderBrowserDialog.ShowDialog() != DialogResult.OK)
                 return;
-            this.simericsParameters.b(this.folderBrowserDialog.SelectedPath);
+            this.simericsParameters.SetOutputDirectory(this.folderBrowserDialog.SelectedPath);
             this.method_0();
         }
 
@@ -556,13 +556,13 @@ namespace Pritatia.Forms
                     if (result != DialogResult.Yes)
                         goto Done;
                 }
-                if (!IsEnglish(this.simericsParameters.b()))
+                if (!IsEnglish(this.simericsParameters.GetAnalysisName()))
                 {
                     DialogResult result = MessageBox.Show("The project name may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (result != DialogResult.Yes)
                         goto Done;
                 }
-                if (!IsEnglish(this.simericsParameters.e()))
+                if (!IsEnglish(this.simericsParameters.GetOutputDirectory()))
                 {
                     DialogResult result = MessageBox.Show("The project path may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                     if (result != DialogResult.Yes)

@@ -37,12 +37,12 @@ namespace Pritatia.Forms
         return;
 
       // These two flags are set on every call, before any check can fail.
-      simericsParameters_0.e(true);
-      simericsParameters_0.f(!_chkCreateFilesOnly.Checked);
+      simericsParameters_0.SetAnalyzeHydrostatics(true);
+      simericsParameters_0.SetLaunch(!_chkCreateFilesOnly.Checked);
 
       // Plane mode reads sinkage, trim, heel and VCG. Weight mode reads displacement and the
       // centres below.
-      if (simericsParameters_0.k() == SimericsParameters.FloatType.Plane)
+      if (simericsParameters_0.GetFloatMethod() == SimericsParameters.FloatType.Plane)
       {
         if (!Double.TryParse(_txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -50,7 +50,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.f(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
+          simericsParameters_0.SetSinkage(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -58,7 +58,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.g(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
+          simericsParameters_0.SetTrim(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -66,7 +66,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.h(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
+          simericsParameters_0.SetHeel(OrcaManager.b().aq().a(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -79,7 +79,7 @@ namespace Pritatia.Forms
 
       // A sailboat always needs displacement and the centres, whatever the mode. In plane mode VCG
       // is then parsed a second time from the same box.
-      if (simericsParameters_0.k() == SimericsParameters.FloatType.Weight || simericsParameters_0.ap() == SimericsParameters.HullTemplate.Sailboat)
+      if (simericsParameters_0.GetFloatMethod() == SimericsParameters.FloatType.Weight || simericsParameters_0.GetHullTemplate() == SimericsParameters.HullTemplate.Sailboat)
       {
         if (!Double.TryParse(_txtWeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -114,13 +114,13 @@ namespace Pritatia.Forms
           simericsParameters_0.e(OrcaManager.b().aq().a(BaseDimension.Length, dTmp));
       }
 
-      // The checkbox states are stored first because the branches below read s(), t() and u() to
+      // The checkbox states are stored first because the branches below read IsRollLocked(), IsPitchLocked() and IsYawLocked() to
       // pick a gyration ratio or an inertia.
-      simericsParameters_0.a(_cbKroll.Checked);
-      simericsParameters_0.b(_cbKpitch.Checked);
-      simericsParameters_0.c(_cbKyaw.Checked);
+      simericsParameters_0.SetLockKroll(_cbKroll.Checked);
+      simericsParameters_0.SetLockKpitch(_cbKpitch.Checked);
+      simericsParameters_0.SetLockKyaw(_cbKyaw.Checked);
 
-      if (simericsParameters_0.s())
+      if (simericsParameters_0.IsRollLocked())
       {
         if (!Double.TryParse(_txtKroll.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -128,7 +128,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.i(dTmp);
+          simericsParameters_0.SetKroll(dTmp);
       }
       else
       {
@@ -138,10 +138,10 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.l(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          simericsParameters_0.SetIxx(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
       }
 
-      if (simericsParameters_0.t())
+      if (simericsParameters_0.IsPitchLocked())
       {
         if (!Double.TryParse(_txtKpitch.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -149,7 +149,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.j(dTmp);
+          simericsParameters_0.SetKpitch(dTmp);
       }
       else
       {
@@ -159,10 +159,10 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.m(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          simericsParameters_0.SetIyy(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
       }
 
-      if (simericsParameters_0.u())
+      if (simericsParameters_0.IsYawLocked())
       {
         if (!Double.TryParse(_txtKyaw.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -170,7 +170,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.k(dTmp);
+          simericsParameters_0.SetKyaw(dTmp);
       }
       else
       {
@@ -180,7 +180,7 @@ namespace Pritatia.Forms
           bool_1 = false;
         }
         else
-          simericsParameters_0.n(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
+          simericsParameters_0.SetIzz(OrcaManager.b().aq().a(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       // IsNullOrEmpty lets a name of only spaces pass.
@@ -191,7 +191,7 @@ namespace Pritatia.Forms
       }
       else
       {
-        simericsParameters_0.a(_txtProjectName.Text);
+        simericsParameters_0.SetAnalysisName(_txtProjectName.Text);
       }
 
       if (string.IsNullOrEmpty(_txtSproFile.Text))
@@ -201,11 +201,11 @@ namespace Pritatia.Forms
       }
       else
       {
-        simericsParameters_0.b(_txtSproFile.Text);
+        simericsParameters_0.SetOutputDirectory(_txtSproFile.Text);
       }
 
       if (_cbTemplate.SelectedItem is SimericsParameters.HullTemplate)
-        simericsParameters_0.a((SimericsParameters.HullTemplate)_cbTemplate.SelectedItem);
+        simericsParameters_0.SetHullTemplate((SimericsParameters.HullTemplate)_cbTemplate.SelectedItem);
       else if (callFromCreateFilesOnly)
       {
         errorProvider_0.SetError(_cbTemplate, "Expecting a valid Simerics Hull Type.");
@@ -221,7 +221,7 @@ namespace Pritatia.Forms
           bBadAnalysisType = !Enum.TryParse<SimericsParameters.AnalysisType>(_cbAnalysisType.SelectedItem.ToString(), out analysisType);
           // a() is called even when TryParse fails, with analysisType left at its default. The
           // error flag set below is what blocks the caller.
-          simericsParameters_0.a(analysisType);
+          simericsParameters_0.SetAnalysisType(analysisType);
         }
         catch
         {
@@ -265,7 +265,7 @@ namespace Pritatia.Forms
           for (iSpeedCounter = 0; iSpeedCounter < lstSpeeds.Count; iSpeedCounter++)
             lstSpeeds[iSpeedCounter] = OrcaManager.b().aq().a(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
 
-          simericsParameters_0.a((IEnumerable<double>)lstSpeeds);
+          simericsParameters_0.SetSpeeds((IEnumerable<double>)lstSpeeds);
         }
       }
       else if (callFromCreateFilesOnly)
@@ -276,7 +276,7 @@ namespace Pritatia.Forms
       }
 
       // The stored flag is the inverse of the asymmetric checkbox.
-      simericsParameters_0.d(!_chkSolveAsymmetric.Checked);
+      simericsParameters_0.SetSolveSymmetric(!_chkSolveAsymmetric.Checked);
     }
 
     /// <summary>
@@ -298,7 +298,7 @@ namespace Pritatia.Forms
       if (radioButton == null || !radioButton.Checked)
         return;
 
-      simericsParameters_0.a(SimericsParameters.FloatType.Weight);
+      simericsParameters_0.SetFloatMethod(SimericsParameters.FloatType.Weight);
       // Clearing bool_0 makes create files ask for confirmation that mass properties and
       // equilibrium are consistent.
       bool_0 = false;
@@ -311,7 +311,7 @@ namespace Pritatia.Forms
       if (radioButton == null || !radioButton.Checked)
         return;
 
-      simericsParameters_0.a(SimericsParameters.FloatType.Plane);
+      simericsParameters_0.SetFloatMethod(SimericsParameters.FloatType.Plane);
       bool_0 = false;
       method_0();
     }
@@ -323,11 +323,11 @@ namespace Pritatia.Forms
       if (!bool_1)
         return;
 
-      folderBrowserDialog_0.SelectedPath = simericsParameters_0.e();
+      folderBrowserDialog_0.SelectedPath = simericsParameters_0.GetOutputDirectory();
       if (folderBrowserDialog_0.ShowDialog() != DialogResult.OK)
         return;
 
-      simericsParameters_0.b(folderBrowserDialog_0.SelectedPath);
+      simericsParameters_0.SetOutputDirectory(folderBrowserDialog_0.SelectedPath);
       method_0();
     }
 
@@ -352,13 +352,13 @@ namespace Pritatia.Forms
 
       // IsEnglish is applied to the project name and then to the path; either can stop the
       // process.
-      if (!IsEnglish(simericsParameters_0.b()) && MessageBox.Show("The project name may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+      if (!IsEnglish(simericsParameters_0.GetAnalysisName()) && MessageBox.Show("The project name may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
       {
         DialogResult = DialogResult.None;
         return;
       }
 
-      if (!IsEnglish(simericsParameters_0.e()) && MessageBox.Show("The project path may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+      if (!IsEnglish(simericsParameters_0.GetOutputDirectory()) && MessageBox.Show("The project path may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
       {
         DialogResult = DialogResult.None;
         return;

@@ -85,17 +85,17 @@ namespace Pritatia.Forms
             method_2(false);
             // Defaults are applied only for the template value c; other templates keep whatever
             // the user has already entered.
-            if (simericsParameters_0.ap() == Pritatia.Resistance.SimericsParameters.HullTemplate.c)
+            if (simericsParameters_0.GetHullTemplate() == Pritatia.Resistance.SimericsParameters.HullTemplate.c)
             {
                 // A valid bounding box gives a default of twice its diagonal length plus its top
                 // Z, converted by the length dimension; e.g. diagonal 10 and Max.Z 2 give 22
                 // before conversion. Without a valid box the value falls back to 0.
-                simericsParameters_0.f(boundingBox_0.IsValid
+                simericsParameters_0.SetSinkage(boundingBox_0.IsValid
                     ? Pritatia.Utilities.OrcaManager.b().aq().a(FenleLio.Framework.BaseDimension.LENGTH, 2.0 * boundingBox_0.Diagonal.Length + boundingBox_0.Max.Z)
                     : 0.0);
-                simericsParameters_0.h(0.0);
-                simericsParameters_0.g(0.0);
-                simericsParameters_0.a(Pritatia.Resistance.SimericsParameters.FloatType.d);
+                simericsParameters_0.SetHeel(0.0);
+                simericsParameters_0.SetTrim(0.0);
+                simericsParameters_0.SetFloatMethod(Pritatia.Resistance.SimericsParameters.FloatType.d);
             }
             method_0();
         }

@@ -54,12 +54,12 @@ public static class NavCadScript
         }
         if ((speeds == null || speeds.Count == 0) && parameters.ar() == Pritatia.Resistance.SimericsParameters.AnalysisType.Resistance)
             errors.AppendLine("No ship speeds are defined. At least one ship speed is required for a resistance analysis.");
-        if (string.IsNullOrEmpty(parameters.b()))
+        if (string.IsNullOrEmpty(parameters.GetAnalysisName()))
             errors.AppendLine("No project name is defined.");
-        if (string.IsNullOrEmpty(parameters.e()))
+        if (string.IsNullOrEmpty(parameters.GetOutputDirectory()))
             errors.AppendLine("No project folder is defined.");
-        else if (!Directory.Exists(parameters.e()))
-            errors.AppendLine("The project folder does not exist: " + parameters.e());
+        else if (!Directory.Exists(parameters.GetOutputDirectory()))
+            errors.AppendLine("The project folder does not exist: " + parameters.GetOutputDirectory());
         if (speeds != null)
         {
             foreach (double speed in speeds)
@@ -68,10 +68,10 @@ public static class NavCadScript
                     warnings.AppendLine("A ship speed is not above zero.");
                     break;
                 }
-            if (speeds.Count > 0 && !speeds.Contains(parameters.j()))
+            if (speeds.Count > 0 && !speeds.Contains(parameters.GetDesignSpeed()))
                 warnings.AppendLine("The design speed is not one of the ship speeds; the last speed is used as design speed.");
         }
-        if (parameters.k() == Pritatia.Resistance.SimericsParameters.FloatType.Weight && parameters.l() <= 0.0)
+        if (parameters.GetFloatMethod() == Pritatia.Resistance.SimericsParameters.FloatType.Weight && parameters.GetMass() <= 0.0)
             warnings.AppendLine("The displacement is not above zero.");
         return errors.Length == 0;
     }

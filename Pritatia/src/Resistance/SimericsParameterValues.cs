@@ -6,9 +6,8 @@ namespace Pritatia.Resistance
 {
     /// <summary>
     /// The values of a CFD or NavCad resistance analysis (SI units, angles in radians) with the
-    /// short accessors the analysis commands and forms call. <see cref="SimericsParameters"/>
-    /// adds the plain names and the option types; the short accessors live here because the
-    /// callers also name option types a and b, which a class cannot hold beside methods a and b.
+    /// Get and Set accessors the analysis commands and forms call. <see cref="SimericsParameters"/>
+    /// adds the plain names and the option types.
     /// </summary>
     public abstract class SimericsParameterValues
     {
@@ -36,85 +35,85 @@ namespace Pritatia.Resistance
         #region Getters
 
         /// <summary>Name of the analysis (project file name).</summary>
-        public string b() { return analysisName; }
+        public string GetAnalysisName() { return analysisName; }
 
         /// <summary>Folder the analysis files are written to.</summary>
-        public string e() { return outputDirectory; }
+        public string GetOutputDirectory() { return outputDirectory; }
 
         /// <summary>How the body is floated: by weight and centre of gravity, or by a plane (attitude).</summary>
-        public SimericsParameters.FloatType k() { return floatMethod; }
+        public SimericsParameters.FloatType GetFloatMethod() { return floatMethod; }
 
         /// <summary>Mass of the body (kg).</summary>
-        public double l() { return mass; }
+        public double GetMass() { return mass; }
 
         /// <summary>Centre of gravity, longitudinal (m).</summary>
-        public double m() { return lcg; }
+        public double GetLCG() { return lcg; }
 
         /// <summary>Centre of gravity, transverse (m).</summary>
-        public double n() { return tcg; }
+        public double GetTCG() { return tcg; }
 
         /// <summary>Centre of gravity, vertical (m).</summary>
-        public double o() { return vcg; }
+        public double GetVCG() { return vcg; }
 
         /// <summary>Sinkage: height of the floating plane (m).</summary>
-        public double p() { return sinkage; }
+        public double GetSinkage() { return sinkage; }
 
         /// <summary>Trim (radians).</summary>
-        public double q() { return trim; }
+        public double GetTrim() { return trim; }
 
         /// <summary>Heel (radians).</summary>
-        public double r() { return heel; }
+        public double GetHeel() { return heel; }
 
         /// <summary>Ship speeds of the analysis (m/s).</summary>
-        public IEnumerable<double> i() { return speeds; }
+        public IEnumerable<double> GetSpeeds() { return speeds; }
 
         /// <summary>Design speed (m/s).</summary>
-        public double j() { return designSpeed; }
+        public double GetDesignSpeed() { return designSpeed; }
 
         /// <summary>True when roll is held (its stiffness is entered).</summary>
-        public bool s() { return lockKroll; }
+        public bool IsRollLocked() { return lockKroll; }
 
         /// <summary>True when pitch is held.</summary>
-        public bool t() { return lockKpitch; }
+        public bool IsPitchLocked() { return lockKpitch; }
 
         /// <summary>True when yaw is held.</summary>
-        public bool u() { return lockKyaw; }
+        public bool IsYawLocked() { return lockKyaw; }
 
-        public double ab() { return loa; }
+        public double GetLoa() { return loa; }
 
-        public double ac() { return boa; }
+        public double GetBoa() { return boa; }
 
-        public double ad() { return lwl; }
+        public double GetLwl() { return lwl; }
 
-        public double ae() { return bwl; }
+        public double GetBwl() { return bwl; }
 
-        public double af() { return depth; }
+        public double GetDepth() { return depth; }
 
-        public double ag() { return draft; }
+        public double GetDraft() { return draft; }
 
         /// <summary>Displacement (N).</summary>
-        public double ah() { return displacement; }
+        public double GetDisplacement() { return displacement; }
 
-        public double ai() { return lcb; }
+        public double GetLCB() { return lcb; }
 
-        public double aj() { return tcb; }
+        public double GetTCB() { return tcb; }
 
-        public double ak() { return vcb; }
+        public double GetVCB() { return vcb; }
 
         /// <summary>Wetted surface area (m2).</summary>
-        public double al() { return wettedSurface; }
+        public double GetWettedSurface() { return wettedSurface; }
 
         /// <summary>Placement of the body in the analysis frame.</summary>
-        public Axis2Placement an() { return orientation; }
+        public Axis2Placement GetOrientation() { return orientation; }
 
         /// <summary>Vertical shift of the body in the analysis frame (m).</summary>
-        public double ao() { return zShift; }
+        public double GetZShift() { return zShift; }
 
         /// <summary>Hull template (monohull, sailboat, submerged, ...).</summary>
-        public SimericsParameters.HullTemplate ap() { return template; }
+        public SimericsParameters.HullTemplate GetHullTemplate() { return template; }
 
         /// <summary>Hull configuration for NavCad.</summary>
-        public SimericsParameters.NumHullType aq() { return hullType; }
+        public SimericsParameters.NumHullType GetHullType() { return hullType; }
 
         public SimericsParameters.AnalysisType ar() { return analysisType; }
 
@@ -122,37 +121,37 @@ namespace Pritatia.Resistance
 
         #region Setters
 
-        public void a(string name) { analysisName = name ?? string.Empty; }
+        public void SetAnalysisName(string name) { analysisName = name ?? string.Empty; }
 
-        public void b(string folder) { outputDirectory = folder ?? string.Empty; }
+        public void SetOutputDirectory(string folder) { outputDirectory = folder ?? string.Empty; }
 
-        public void a(SimericsParameters.FloatType method) { floatMethod = method; }
+        public void SetFloatMethod(SimericsParameters.FloatType method) { floatMethod = method; }
 
-        public void a(SimericsParameters.HullTemplate value) { template = value; }
+        public void SetHullTemplate(SimericsParameters.HullTemplate value) { template = value; }
 
-        public void a(SimericsParameters.NumHullType value) { hullType = value; }
+        public void SetHullType(SimericsParameters.NumHullType value) { hullType = value; }
 
-        public void a(SimericsParameters.AnalysisType value) { analysisType = value; }
+        public void SetAnalysisType(SimericsParameters.AnalysisType value) { analysisType = value; }
 
-        public void a(IEnumerable<double> values) { speeds = values == null ? new List<double>() : new List<double>(values); }
+        public void SetSpeeds(IEnumerable<double> values) { speeds = values == null ? new List<double>() : new List<double>(values); }
 
-        public void a(double speed) { designSpeed = speed; }
+        public void SetDesignSpeed(double speed) { designSpeed = speed; }
 
-        public void a(Axis2Placement placement) { orientation = placement ?? new Axis2Placement(); }
+        public void SetOrientation(Axis2Placement placement) { orientation = placement ?? new Axis2Placement(); }
 
-        public void a(bool value) { lockKroll = value; }
+        public void SetLockKroll(bool value) { lockKroll = value; }
 
-        public void b(bool value) { lockKpitch = value; }
+        public void SetLockKpitch(bool value) { lockKpitch = value; }
 
-        public void c(bool value) { lockKyaw = value; }
+        public void SetLockKyaw(bool value) { lockKyaw = value; }
 
-        public void d(bool value) { solveSymmetric = value; }
+        public void SetSolveSymmetric(bool value) { solveSymmetric = value; }
 
         /// <summary>True when the hydrostatics of the floated body are reported too.</summary>
-        public void e(bool value) { analyzeHydrostatics = value; }
+        public void SetAnalyzeHydrostatics(bool value) { analyzeHydrostatics = value; }
 
         /// <summary>True to launch the solver after writing the files; false to write them only.</summary>
-        public void f(bool value) { launch = value; }
+        public void SetLaunch(bool value) { launch = value; }
 
         /// <summary>Mass (kg).</summary>
         public void b(double value) { mass = value; }
@@ -163,47 +162,47 @@ namespace Pritatia.Resistance
 
         public void e(double value) { vcg = value; }
 
-        public void f(double value) { sinkage = value; }
+        public void SetSinkage(double value) { sinkage = value; }
 
-        public void g(double value) { trim = value; }
+        public void SetTrim(double value) { trim = value; }
 
-        public void h(double value) { heel = value; }
+        public void SetHeel(double value) { heel = value; }
 
-        public void i(double value) { kroll = value; }
+        public void SetKroll(double value) { kroll = value; }
 
-        public void j(double value) { kpitch = value; }
+        public void SetKpitch(double value) { kpitch = value; }
 
-        public void k(double value) { kyaw = value; }
+        public void SetKyaw(double value) { kyaw = value; }
 
-        public void l(double value) { ixx = value; }
+        public void SetIxx(double value) { ixx = value; }
 
-        public void m(double value) { iyy = value; }
+        public void SetIyy(double value) { iyy = value; }
 
-        public void n(double value) { izz = value; }
+        public void SetIzz(double value) { izz = value; }
 
-        public void o(double value) { loa = value; }
+        public void SetLoa(double value) { loa = value; }
 
-        public void p(double value) { boa = value; }
+        public void SetBoa(double value) { boa = value; }
 
-        public void q(double value) { lwl = value; }
+        public void SetLwl(double value) { lwl = value; }
 
-        public void r(double value) { bwl = value; }
+        public void SetBwl(double value) { bwl = value; }
 
-        public void s(double value) { depth = value; }
+        public void SetDepth(double value) { depth = value; }
 
-        public void t(double value) { draft = value; }
+        public void SetDraft(double value) { draft = value; }
 
-        public void u(double value) { displacement = value; }
+        public void SetDisplacement(double value) { displacement = value; }
 
-        public void v(double value) { lcb = value; }
+        public void SetLCB(double value) { lcb = value; }
 
-        public void w(double value) { tcb = value; }
+        public void SetTCB(double value) { tcb = value; }
 
-        public void x(double value) { vcb = value; }
+        public void SetVCB(double value) { vcb = value; }
 
-        public void y(double value) { wettedSurface = value; }
+        public void SetWettedSurface(double value) { wettedSurface = value; }
 
-        public void aa(double value) { zShift = value; }
+        public void SetZShift(double value) { zShift = value; }
 
         #endregion
     }

@@ -8,7 +8,7 @@ namespace Pritatia.Resistance
     /// The parameters of a CFD (Simerics) or NavCad resistance analysis of a floating body: the
     /// analysis kind, how the body is floated (by weight and centre of gravity, or at a given
     /// plane), its mass properties, main dimensions, speeds, refinement zones and where the files
-    /// go. Values are in SI units, angles in radians. The short accessors are on
+    /// go. Values are in SI units, angles in radians. The Get and Set accessors are on
     /// <see cref="SimericsParameterValues"/>.
     /// </summary>
     public class SimericsParameters : SimericsParameterValues
@@ -204,9 +204,9 @@ namespace Pritatia.Resistance
 
         public IList<double> SpeedsList { get { return speeds; } }
 
-        public string AnalysisName { get { return analysisName; } set { a(value); } }
+        public string AnalysisName { get { return analysisName; } set { SetAnalysisName(value); } }
 
-        public string OutputDirectory { get { return outputDirectory; } set { b(value); } }
+        public string OutputDirectory { get { return outputDirectory; } set { SetOutputDirectory(value); } }
 
         public bool SolveSymmetric { get { return solveSymmetric; } set { solveSymmetric = value; } }
 
