@@ -28,7 +28,7 @@ namespace Pritatia
 
         public List<CriteriaSetBase> GetSets()
         {
-            return new List<CriteriaSetBase>(CriteriaSetManager.Instance().GetCriticsManager().ToArray());
+            return new List<CriteriaSetBase>(CriteriaSetManager.Instance().GetCriticsManager());
         }
 
         /// <summary>Writes the sets and heeling arms into the document archive.</summary>

@@ -100,7 +100,7 @@ namespace Pritatia
 
         public override IList<CriterionBase> GetCriteria()
         {
-            return new List<CriterionBase>(criteria.ToArray());
+            return new List<CriterionBase>(criteria);
         }
 
         public override List<string> GetDescriptions()
