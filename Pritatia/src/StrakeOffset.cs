@@ -6,11 +6,11 @@ using Rhino.Geometry;
 /// Offsets a curve by a vector scaled along its length by a profile: the profile runs over
 /// x = 0..1 (start to end of the curve) and its y is the share of the offset at that place.
 /// </summary>
-internal static class d
+internal static class StrakeOffset
 {
 	private const int Samples = 64;
 
-	public static Curve a(NurbsCurve curve, Vector3d offset, Curve profile)
+	public static Curve Offset(NurbsCurve curve, Vector3d offset, Curve profile)
 	{
 		List<Point3d> table = new List<Point3d>();
 		if (profile != null)

@@ -85,17 +85,17 @@ namespace Pritatia.Forms
             ValidateInput(false);
             // Defaults are applied only for the template value c; other templates keep whatever
             // the user has already entered.
-            if (_simParams.ap() == Pritatia.Resistance.SimericsParameters.a.c)
+            if (_simParams.GetHullTemplate() == Pritatia.Resistance.SimericsParameters.HullTemplate.c)
             {
                 // A valid bounding box gives a default of twice its diagonal length plus its top
                 // Z, converted by the length dimension; e.g. diagonal 10 and Max.Z 2 give 22
                 // before conversion. Without a valid box the value falls back to 0.
-                _simParams.f(_boundingBox.IsValid
+                _simParams.SetSinkage(_boundingBox.IsValid
                     ? Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(FenleLio.Framework.BaseDimension.LENGTH, 2.0 * _boundingBox.Diagonal.Length + _boundingBox.Max.Z)
                     : 0.0);
-                _simParams.h(0.0);
-                _simParams.g(0.0);
-                _simParams.a(Pritatia.Resistance.SimericsParameters.b.d);
+                _simParams.SetHeel(0.0);
+                _simParams.SetTrim(0.0);
+                _simParams.SetFloatMethod(Pritatia.Resistance.SimericsParameters.FloatType.d);
             }
             UpdateControls();
         }
@@ -110,7 +110,7 @@ namespace Pritatia.Forms
             }
             else
             {
-                if (e.ListItem is Pritatia.Resistance.SimericsParameters.a)
+                if (e.ListItem is Pritatia.Resistance.SimericsParameters.HullTemplate)
                 {
                     e.Value = EnumDisplay.GetDisplayText((Enum)e.ListItem);
                     return;

@@ -37,12 +37,12 @@ namespace Pritatia.Forms
         return;
 
       // These two flags are set on every call, before any check can fail.
-      _simParams.e(true);
-      _simParams.f(!_chkCreateFilesOnly.Checked);
+      _simParams.SetAnalyzeHydrostatics(true);
+      _simParams.SetLaunch(!_chkCreateFilesOnly.Checked);
 
       // Plane mode reads sinkage, trim, heel and VCG. Weight mode reads displacement and the
       // centres below.
-      if (_simParams.k() == SimericsParameters.b.Plane)
+      if (_simParams.GetFloatMethod() == SimericsParameters.FloatType.Plane)
       {
         if (!Double.TryParse(_txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -50,7 +50,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.f(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.SetSinkage(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -58,7 +58,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.g(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
+          _simParams.SetTrim(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -66,7 +66,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.h(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
+          _simParams.SetHeel(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -79,7 +79,7 @@ namespace Pritatia.Forms
 
       // A sailboat always needs displacement and the centres, whatever the mode. In plane mode VCG
       // is then parsed a second time from the same box.
-      if (_simParams.k() == SimericsParameters.b.Weight || _simParams.ap() == SimericsParameters.a.Sailboat)
+      if (_simParams.GetFloatMethod() == SimericsParameters.FloatType.Weight || _simParams.GetHullTemplate() == SimericsParameters.HullTemplate.Sailboat)
       {
         if (!Double.TryParse(_txtWeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -114,13 +114,13 @@ namespace Pritatia.Forms
           _simParams.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
-      // The checkbox states are stored first because the branches below read s(), t() and u() to
+      // The checkbox states are stored first because the branches below read IsRollLocked(), IsPitchLocked() and IsYawLocked() to
       // pick a gyration ratio or an inertia.
-      _simParams.a(_cbKroll.Checked);
-      _simParams.b(_cbKpitch.Checked);
-      _simParams.c(_cbKyaw.Checked);
+      _simParams.SetLockKroll(_cbKroll.Checked);
+      _simParams.SetLockKpitch(_cbKpitch.Checked);
+      _simParams.SetLockKyaw(_cbKyaw.Checked);
 
-      if (_simParams.s())
+      if (_simParams.IsRollLocked())
       {
         if (!Double.TryParse(_txtKroll.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -128,7 +128,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.i(dTmp);
+          _simParams.SetKroll(dTmp);
       }
       else
       {
@@ -138,10 +138,10 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.l(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.SetIxx(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
-      if (_simParams.t())
+      if (_simParams.IsPitchLocked())
       {
         if (!Double.TryParse(_txtKpitch.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -149,7 +149,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.j(dTmp);
+          _simParams.SetKpitch(dTmp);
       }
       else
       {
@@ -159,10 +159,10 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.m(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.SetIyy(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
-      if (_simParams.u())
+      if (_simParams.IsYawLocked())
       {
         if (!Double.TryParse(_txtKyaw.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -170,7 +170,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.k(dTmp);
+          _simParams.SetKyaw(dTmp);
       }
       else
       {
@@ -180,7 +180,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.n(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.SetIzz(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       // IsNullOrEmpty lets a name of only spaces pass.
@@ -191,7 +191,7 @@ namespace Pritatia.Forms
       }
       else
       {
-        _simParams.a(_txtProjectName.Text);
+        _simParams.SetAnalysisName(_txtProjectName.Text);
       }
 
       if (string.IsNullOrEmpty(_txtSproFile.Text))
@@ -201,11 +201,11 @@ namespace Pritatia.Forms
       }
       else
       {
-        _simParams.b(_txtSproFile.Text);
+        _simParams.SetOutputDirectory(_txtSproFile.Text);
       }
 
-      if (_cbTemplate.SelectedItem is SimericsParameters.a)
-        _simParams.a((SimericsParameters.a)_cbTemplate.SelectedItem);
+      if (_cbTemplate.SelectedItem is SimericsParameters.HullTemplate)
+        _simParams.SetHullTemplate((SimericsParameters.HullTemplate)_cbTemplate.SelectedItem);
       else if (callFromCreateFilesOnly)
       {
         _errorProvider.SetError(_cbTemplate, "Expecting a valid Simerics Hull Type.");
@@ -221,7 +221,7 @@ namespace Pritatia.Forms
           bBadAnalysisType = !Enum.TryParse<SimericsParameters.AnalysisType>(_cbAnalysisType.SelectedItem.ToString(), out analysisType);
           // a() is called even when TryParse fails, with analysisType left at its default. The
           // error flag set below is what blocks the caller.
-          _simParams.a(analysisType);
+          _simParams.SetAnalysisType(analysisType);
         }
         catch
         {
@@ -265,7 +265,7 @@ namespace Pritatia.Forms
           for (iSpeedCounter = 0; iSpeedCounter < lstSpeeds.Count; iSpeedCounter++)
             lstSpeeds[iSpeedCounter] = OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
 
-          _simParams.a((IEnumerable<double>)lstSpeeds);
+          _simParams.SetSpeeds((IEnumerable<double>)lstSpeeds);
         }
       }
       else if (callFromCreateFilesOnly)
@@ -276,7 +276,7 @@ namespace Pritatia.Forms
       }
 
       // The stored flag is the inverse of the asymmetric checkbox.
-      _simParams.d(!_chkSolveAsymmetric.Checked);
+      _simParams.SetSolveSymmetric(!_chkSolveAsymmetric.Checked);
     }
 
     /// <summary>
@@ -298,7 +298,7 @@ namespace Pritatia.Forms
       if (radioButton == null || !radioButton.Checked)
         return;
 
-      _simParams.a(SimericsParameters.b.Weight);
+      _simParams.SetFloatMethod(SimericsParameters.FloatType.Weight);
       // Clearing _isBodyFloated makes create files ask for confirmation that mass properties and
       // equilibrium are consistent.
       _isBodyFloated = false;
@@ -311,7 +311,7 @@ namespace Pritatia.Forms
       if (radioButton == null || !radioButton.Checked)
         return;
 
-      _simParams.a(SimericsParameters.b.Plane);
+      _simParams.SetFloatMethod(SimericsParameters.FloatType.Plane);
       _isBodyFloated = false;
       UpdateControls();
     }
@@ -323,11 +323,11 @@ namespace Pritatia.Forms
       if (!_isInputValid)
         return;
 
-      _folderBrowserDialog.SelectedPath = _simParams.e();
+      _folderBrowserDialog.SelectedPath = _simParams.GetOutputDirectory();
       if (_folderBrowserDialog.ShowDialog() != DialogResult.OK)
         return;
 
-      _simParams.b(_folderBrowserDialog.SelectedPath);
+      _simParams.SetOutputDirectory(_folderBrowserDialog.SelectedPath);
       UpdateControls();
     }
 
@@ -352,13 +352,13 @@ namespace Pritatia.Forms
 
       // IsEnglish is applied to the project name and then to the path; either can stop the
       // process.
-      if (!IsEnglish(_simParams.b()) && MessageBox.Show("The project name may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+      if (!IsEnglish(_simParams.GetAnalysisName()) && MessageBox.Show("The project name may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
       {
         DialogResult = DialogResult.None;
         return;
       }
 
-      if (!IsEnglish(_simParams.e()) && MessageBox.Show("The project path may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+      if (!IsEnglish(_simParams.GetOutputDirectory()) && MessageBox.Show("The project path may contain characters that are not valid for the Simerics filename. Are you sure you wish to continue?", "Continue to create files?", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
       {
         DialogResult = DialogResult.None;
         return;

@@ -6,7 +6,7 @@ namespace Pritatia
     /// A named set of stability criteria (named after its source, e.g. a rule book). Default sets
     /// come with the plug-in and are not edited.
     /// </summary>
-    public class CriteriaSet : aj
+    public class CriteriaSet : CriteriaSetBase
     {
         private string name = string.Empty;
         private readonly List<Criteria> criteria = new List<Criteria>();
@@ -53,7 +53,7 @@ namespace Pritatia
         }
 
         /// <summary>Appends a criterion.</summary>
-        public void CreateCriteria(ah criterion)
+        public void CreateCriteria(CriterionBase criterion)
         {
             Criteria item = criterion as Criteria;
             if (item != null)
@@ -93,17 +93,17 @@ namespace Pritatia
             SetSource(newName);
         }
 
-        public override string a()
+        public override string GetName()
         {
             return name;
         }
 
-        public override IList<ah> b()
+        public override IList<CriterionBase> GetCriteria()
         {
-            return new List<ah>(criteria.ToArray());
+            return new List<CriterionBase>(criteria);
         }
 
-        public override List<string> c()
+        public override List<string> GetDescriptions()
         {
             List<string> names = new List<string>();
             foreach (Criteria item in criteria)

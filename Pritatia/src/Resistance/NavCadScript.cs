@@ -7,13 +7,13 @@ using FenleLio.Framework;
 /// NavCad hand-off: the unit names written into NavCad scripts and the start of NavCad on a
 /// script.
 /// </summary>
-public static class q
+public static class NavCadScript
 {
     /// <summary>
     /// Opens a NavCad script with the program registered for it; false (with a message on the
     /// host's command line) when the file is missing or nothing could be started.
     /// </summary>
-    public static bool a(string scriptFile)
+    public static bool Open(string scriptFile)
     {
         if (string.IsNullOrEmpty(scriptFile) || !File.Exists(scriptFile))
         {
@@ -40,7 +40,7 @@ public static class q
     /// speed not above zero, a design speed not among the speeds, no mass) are for the user to
     /// accept. Both builders are set; true when there is no error.
     /// </summary>
-    public static bool a(System.Collections.Generic.IList<Rhino.DocObjects.RhinoObject> bodies, System.Collections.Generic.IList<double> speeds,
+    public static bool Validate(System.Collections.Generic.IList<Rhino.DocObjects.RhinoObject> bodies, System.Collections.Generic.IList<double> speeds,
         Pritatia.Resistance.SimericsParameters parameters, ref System.Text.StringBuilder warnings, ref System.Text.StringBuilder errors)
     {
         warnings = new System.Text.StringBuilder();
@@ -54,12 +54,12 @@ public static class q
         }
         if ((speeds == null || speeds.Count == 0) && parameters.ar() == Pritatia.Resistance.SimericsParameters.AnalysisType.Resistance)
             errors.AppendLine("No ship speeds are defined. At least one ship speed is required for a resistance analysis.");
-        if (string.IsNullOrEmpty(parameters.b()))
+        if (string.IsNullOrEmpty(parameters.GetAnalysisName()))
             errors.AppendLine("No project name is defined.");
-        if (string.IsNullOrEmpty(parameters.e()))
+        if (string.IsNullOrEmpty(parameters.GetOutputDirectory()))
             errors.AppendLine("No project folder is defined.");
-        else if (!Directory.Exists(parameters.e()))
-            errors.AppendLine("The project folder does not exist: " + parameters.e());
+        else if (!Directory.Exists(parameters.GetOutputDirectory()))
+            errors.AppendLine("The project folder does not exist: " + parameters.GetOutputDirectory());
         if (speeds != null)
         {
             foreach (double speed in speeds)
@@ -68,21 +68,21 @@ public static class q
                     warnings.AppendLine("A ship speed is not above zero.");
                     break;
                 }
-            if (speeds.Count > 0 && !speeds.Contains(parameters.j()))
+            if (speeds.Count > 0 && !speeds.Contains(parameters.GetDesignSpeed()))
                 warnings.AppendLine("The design speed is not one of the ship speeds; the last speed is used as design speed.");
         }
-        if (parameters.k() == Pritatia.Resistance.SimericsParameters.b.Weight && parameters.l() <= 0.0)
+        if (parameters.GetFloatMethod() == Pritatia.Resistance.SimericsParameters.FloatType.Weight && parameters.GetMass() <= 0.0)
             warnings.AppendLine("The displacement is not above zero.");
         return errors.Length == 0;
     }
 
     /// <summary>Symbol of the current display unit of a dimension, as written into the script.</summary>
-    public static string a(BaseDimension dimension)
+    public static string UnitSymbol(BaseDimension dimension)
     {
         return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().Label(dimension);
     }
 
-    public static string a(DerivedDimension dimension)
+    public static string UnitSymbol(DerivedDimension dimension)
     {
         return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().Label(dimension);
     }

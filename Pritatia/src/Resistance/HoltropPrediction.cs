@@ -8,17 +8,17 @@ using RMA.Rhino;
 namespace Pritatia
 {
     /// <summary>
-    /// The displacement-hull resistance prediction under the short names the Holtrop command
+    /// The displacement-hull resistance prediction under the names the Holtrop command
     /// uses (see <see cref="DragLibraryHelper"/>).
     /// </summary>
-    public class p : DragLibraryHelper
+    public class HoltropPrediction : DragLibraryHelper
     {
-        public bool a(IList<IRhinoObject> objects) { return Initialize(objects); }
+        public bool SetHull(IList<IRhinoObject> objects) { return Initialize(objects); }
 
-        public string a() { return GetErrorMessage(); }
+        public string LastError() { return GetErrorMessage(); }
 
-        public bool a(double lwl, double bwl, double draft, IAxis2Placement placement, IPoint3d waterplanePoint, Extent3d wetExtent,
-            bool useSurfaces, IList<o> derivedData, ref double halfEntrance, ref double transomArea, ref double sternCoefficient,
+        public bool DeriveGeometry(double lwl, double bwl, double draft, IAxis2Placement placement, IPoint3d waterplanePoint, Extent3d wetExtent,
+            bool useSurfaces, IList<DerivedDataSurface> derivedData, ref double halfEntrance, ref double transomArea, ref double sternCoefficient,
             ref double sectionArea, ref double bulbArea, ref double bulbHeight)
         {
             List<Rhino.DocObjects.RhinoObject> surfaces = new List<Rhino.DocObjects.RhinoObject>();
@@ -28,12 +28,12 @@ namespace Pritatia
             {
                 derivedData.Clear();
                 foreach (Rhino.DocObjects.RhinoObject surface in surfaces)
-                    derivedData.Add(new o(surface));
+                    derivedData.Add(new DerivedDataSurface(surface));
             }
             return ok;
         }
 
-        public bool a(double weight, double lwl, double bwl, double draft, double wettedSurface, double ax, double awp, double lcb,
+        public bool SetParameters(double weight, double lwl, double bwl, double draft, double wettedSurface, double ax, double awp, double lcb,
             double bulbArea, double bulbHeight, double halfEntrance, double transomArea, double sternCoefficient, double margin,
             double minSpeed, double maxSpeed, double speedIncrement, double? ca)
         {
@@ -41,26 +41,26 @@ namespace Pritatia
                 transomArea, sternCoefficient, margin, minSpeed, maxSpeed, speedIncrement, ca);
         }
 
-        public bool a(ref k results)
+        public bool Calculate(ref HoltropResult results)
         {
             if (results == null)
-                results = new k();
+                results = new HoltropResult();
             HoltropReportData data = results;
             return CalculateDragAndPower(ref data);
         }
 
-        public bool a(StreamWriter writer, k results, double propulsiveEfficiency) { return WriteDataToCSV(writer, results, propulsiveEfficiency); }
+        public bool WriteCsv(StreamWriter writer, HoltropResult results, double propulsiveEfficiency) { return WriteDataToCSV(writer, results, propulsiveEfficiency); }
     }
 
     /// <summary>A Holtrop-Mennen prediction result (see <see cref="HoltropReportData"/>).</summary>
-    public class k : HoltropReportData
+    public class HoltropResult : HoltropReportData
     {
     }
 
     /// <summary>A hull surface the derived resistance data were taken from.</summary>
-    public class o
+    public class DerivedDataSurface
     {
-        public o(Rhino.DocObjects.RhinoObject surface) { Surface = surface; }
+        public DerivedDataSurface(Rhino.DocObjects.RhinoObject surface) { Surface = surface; }
 
         public Rhino.DocObjects.RhinoObject Surface { get; private set; }
     }
