@@ -290,10 +290,10 @@ namespace Pritatia.Tests
 				var form = new Pritatia.Forms.LinesDrawingForm(false, data);
 				Assert.Equal(DialogResult.OK, Drive(form, f => { Find(f, "_txtMidshipLocation").Text = "5"; Click(f, "_btnOK"); }));
 				Assert.Equal(4, form.CurvesToDraw.Count);
-				Set(command, "pritatiaPlugInData_0", data);
-				Set(command, "irhinoCommandContext_0", new InteractiveContext());
-				Set(command, "orcaManager_0", OrcaManager.b());
-				Set(command, "linesDrawingForm_0", form);
+				Set(command, "plugInData", data);
+				Set(command, "commandContext", new InteractiveContext());
+				Set(command, "orcaManager", OrcaManager.b());
+				Set(command, "linesDrawingForm", form);
 				string charac = "Lines Drawing - test";
 				Call(command, "setDrawingLayers", mdoc.m_layer_table, charac);
 				Set(command, "double_1", form.TextHeight);

@@ -89,94 +89,94 @@ namespace Pritatia.Commands
             // Equals compares against exact unit vectors. If o(), p() or q() is tilted, even
             // slightly, none of its branches match and its letters stay empty, so no label appears
             // on that arm.
-            if (orcaManager_0.o().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager.o().Equals(new On3dVector(1, 0, 0)))
             {
                 oPlus = "x";
                 oMinus = "";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager.o().Equals(new On3dVector(-1, 0, 0)))
             {
                 oPlus = "";
                 oMinus = "x";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager.o().Equals(new On3dVector(0, 1, 0)))
             {
                 oPlus = "y";
                 oMinus = "";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager.o().Equals(new On3dVector(0, -1, 0)))
             {
                 oPlus = "";
                 oMinus = "y";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager.o().Equals(new On3dVector(0, 0, 1)))
             {
                 oPlus = "z";
                 oMinus = "";
             }
-            else if (orcaManager_0.o().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager.o().Equals(new On3dVector(0, 0, -1)))
             {
                 oPlus = "";
                 oMinus = "z";
             }
 
-            if (orcaManager_0.q().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager.q().Equals(new On3dVector(1, 0, 0)))
             {
                 qPlus = "x";
                 qMinus = "";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager.q().Equals(new On3dVector(-1, 0, 0)))
             {
                 qPlus = "";
                 qMinus = "x";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager.q().Equals(new On3dVector(0, 1, 0)))
             {
                 qPlus = "y";
                 qMinus = "";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager.q().Equals(new On3dVector(0, -1, 0)))
             {
                 qPlus = "";
                 qMinus = "y";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager.q().Equals(new On3dVector(0, 0, 1)))
             {
                 qPlus = "z";
                 qMinus = "";
             }
-            else if (orcaManager_0.q().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager.q().Equals(new On3dVector(0, 0, -1)))
             {
                 qPlus = "";
                 qMinus = "z";
             }
 
-            if (orcaManager_0.p().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager.p().Equals(new On3dVector(1, 0, 0)))
             {
                 pPlus = "x";
                 pMinus = "";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager.p().Equals(new On3dVector(-1, 0, 0)))
             {
                 pPlus = "";
                 pMinus = "x";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager.p().Equals(new On3dVector(0, 1, 0)))
             {
                 pPlus = "y";
                 pMinus = "";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager.p().Equals(new On3dVector(0, -1, 0)))
             {
                 pPlus = "";
                 pMinus = "y";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager.p().Equals(new On3dVector(0, 0, 1)))
             {
                 pPlus = "z";
                 pMinus = "";
             }
-            else if (orcaManager_0.p().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager.p().Equals(new On3dVector(0, 0, -1)))
             {
                 pPlus = "";
                 pMinus = "z";
@@ -187,14 +187,14 @@ namespace Pritatia.Commands
             {
                 case 0:
                     // When y() is false, the letters for o() swap to the opposite horizontal arm.
-                    xPositive = orcaManager_0.y() ? oPlus : oMinus;
-                    xNegative = orcaManager_0.y() ? oMinus : oPlus;
+                    xPositive = orcaManager.y() ? oPlus : oMinus;
+                    xNegative = orcaManager.y() ? oMinus : oPlus;
                     yPositive = qPlus;
                     yNegative = qMinus;
                     break;
                 case 1:
-                    xPositive = orcaManager_0.y() ? oPlus : oMinus;
-                    xNegative = orcaManager_0.y() ? oMinus : oPlus;
+                    xPositive = orcaManager.y() ? oPlus : oMinus;
+                    xNegative = orcaManager.y() ? oMinus : oPlus;
                     yPositive = pPlus;
                     yNegative = pMinus;
                     break;
@@ -232,32 +232,32 @@ namespace Pritatia.Commands
 
         void Plot3DTitle(MRhinoObject rhinoObject, OnPlane plane)
         {
-            string unitLabel = orcaManager_0.aq().a(BaseDimension.Length);
+            string unitLabel = orcaManager.aq().a(BaseDimension.Length);
             double tolerance = RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance();
 
             // These are section-plane tests. The plane normal must be within tolerance of the a()
             // direction for a station, b() for a buttock, or c() for a waterline. The first match
             // wins, so a station is checked before a buttock.
-            if (1 - System.Math.Abs(orcaManager_0.a(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.b(plane.Normal())) <= tolerance
-                && orcaManager_0.c(plane.Normal()) <= tolerance)
+            if (1 - System.Math.Abs(orcaManager.a(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager.b(plane.Normal())) <= tolerance
+                && orcaManager.c(plane.Normal()) <= tolerance)
             {
                 bool_5 = true;
-                double location = orcaManager_0.a(rhinoObject.BoundingBox().Center());
-                int direction = System.Math.Sign(orcaManager_0.a(orcaManager_0.o()));
+                double location = orcaManager.a(rhinoObject.BoundingBox().Center());
+                int direction = System.Math.Sign(orcaManager.a(orcaManager.o()));
                 // bool_0 is set when the curve lies on the opposite side of MidshipLocation from
                 // the direction of a(o()). When the curve sits exactly at midship, Sign gives 0
                 // and the flag is set.
-                this.bool_0 = System.Math.Sign(location - linesDrawingForm_0.MidshipLocation) != direction;
+                this.bool_0 = System.Math.Sign(location - linesDrawingForm.MidshipLocation) != direction;
                 // The station number is the distance from Station0Location divided by
                 // StationSpacing, rounded and made positive. For example, location 12.5, Station0
                 // 2.5 and spacing 2 give 5. Stations on either side of Station0 therefore get the
                 // same number.
-                string_0 = System.Convert.ToString(System.Math.Abs(System.Math.Round((location - linesDrawingForm_0.Station0Location) / linesDrawingForm_0.StationSpacing, linesDrawingForm_0.LeaderPrecision)));
+                string_0 = System.Convert.ToString(System.Math.Abs(System.Math.Round((location - linesDrawingForm.Station0Location) / linesDrawingForm.StationSpacing, linesDrawingForm.LeaderPrecision)));
 
                 // The unit is shown only when the spacing is exactly 1, where the station number
                 // equals a length.
-                if (1 == linesDrawingForm_0.StationSpacing)
+                if (1 == linesDrawingForm.StationSpacing)
                 {
                     string_0 = string.Format("{0} {1} Sta", string_0, unitLabel);
                 }
@@ -267,47 +267,47 @@ namespace Pritatia.Commands
                 }
             }
 
-            else if (1 - System.Math.Abs(orcaManager_0.b(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.a(plane.Normal())) <= tolerance
-                && orcaManager_0.c(plane.Normal()) <= tolerance)
+            else if (1 - System.Math.Abs(orcaManager.b(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager.a(plane.Normal())) <= tolerance
+                && orcaManager.c(plane.Normal()) <= tolerance)
             {
                 bool_1 = true;
                 // Buttock and waterline labels keep their sign and show the bounding-box centre
                 // coordinate directly.
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.b(rhinoObject.BoundingBox().Center()), linesDrawingForm_0.LeaderPrecision));
+                string_0 = System.Convert.ToString(System.Math.Round(orcaManager.b(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
                 string_0 = string.Format("{0} {1} Btk", string_0, unitLabel);
             }
 
-            else if (1 - System.Math.Abs(orcaManager_0.c(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.b(plane.Normal())) <= tolerance
-                && orcaManager_0.a(plane.Normal()) <= tolerance)
+            else if (1 - System.Math.Abs(orcaManager.c(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager.b(plane.Normal())) <= tolerance
+                && orcaManager.a(plane.Normal()) <= tolerance)
             {
                 bool_6 = true;
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.c(rhinoObject.BoundingBox().Center()), linesDrawingForm_0.LeaderPrecision));
+                string_0 = System.Convert.ToString(System.Math.Round(orcaManager.c(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
                 string_0 = string.Format("{0} {1} WL", string_0, unitLabel);
             }
 
-            else if (System.Math.Abs(orcaManager_0.a(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager.a(plane.Normal())) < tolerance)
             {
                 bool_3 = true;
                 OnBoundingBox boundingBox = rhinoObject.BoundingBox();
                 // The label starts with the top c() value of the curve's bounding box.
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.c(boundingBox.Max()), linesDrawingForm_0.LeaderPrecision));
+                string_0 = System.Convert.ToString(System.Math.Round(orcaManager.c(boundingBox.Max()), linesDrawingForm.LeaderPrecision));
                 // The angle is atan of the c() rise over the b() run of the box, converted to
                 // degrees. A rise of 1 over a run of 1 gives 45. Atan keeps the result between -90
                 // and 90.
-                string_0 = string_0 + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager_0.c(boundingBox.Max()) - orcaManager_0.c(boundingBox.Min())) / (orcaManager_0.b(boundingBox.Max()) - orcaManager_0.b(boundingBox.Min()))) * 180.0 / 3.1415926535897931, linesDrawingForm_0.LeaderPrecision));
+                string_0 = string_0 + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager.c(boundingBox.Max()) - orcaManager.c(boundingBox.Min())) / (orcaManager.b(boundingBox.Max()) - orcaManager.b(boundingBox.Min()))) * 180.0 / 3.1415926535897931, linesDrawingForm.LeaderPrecision));
                 string_0 = string.Format("{0} deg Dia", string_0);
             }
 
-            else if (System.Math.Abs(orcaManager_0.b(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager.b(plane.Normal())) < tolerance)
             {
                 // For these tilted planes only a flag is set. string_0 keeps whatever value it had
                 // before.
                 bool_4 = true;
             }
 
-            else if (System.Math.Abs(orcaManager_0.c(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager.c(plane.Normal())) < tolerance)
             {
                 bool_2 = true;
             }

@@ -28,7 +28,7 @@ namespace Pritatia.Commands
 
 		private void AddLeadersInColumns(List<Leader> leaders, double x, double y, double height, int dimStyleIndex)
 		{
-			double textHeight = irhinoCommandContext_0.m_doc.m_dimstyle_table[dimStyleIndex].m_textheight;
+			double textHeight = commandContext.m_doc.m_dimstyle_table[dimStyleIndex].m_textheight;
 			// Rows are spaced about 1.5 text heights apart. For example, a height of 30 with text
 			// height 2 gives 10 rows. A band too small to round to one row falls back to 2.
 			int rows = (int)System.Math.Round(System.Math.Abs(height) / (textHeight * 1.5));
@@ -96,7 +96,7 @@ namespace Pritatia.Commands
 			if (isPrimary)
 			{
 				Color color = Color.Black;
-				if (linesDrawingForm_0.CustomColorChecked)
+				if (linesDrawingForm.CustomColorChecked)
 				{
 					OnColor drawColor = rhinoObject.Attributes().DrawColor();
 					AddCurves(curves, otherCurves, drawColor, int_9);
@@ -104,23 +104,23 @@ namespace Pritatia.Commands
 				}
 				if (bool_5)
 				{
-					color = linesDrawingForm_0.StationColor;
+					color = linesDrawingForm.StationColor;
 				}
 				// When several of these flags are set, the later assignment wins: waterline over
 				// buttock over station.
 				if (bool_1)
 				{
-					color = linesDrawingForm_0.ButtockColor;
+					color = linesDrawingForm.ButtockColor;
 				}
 				if (bool_6)
 				{
-					color = linesDrawingForm_0.WaterLineColor;
+					color = linesDrawingForm.WaterLineColor;
 				}
 				AddCurves(curves, otherCurves, new OnColor(ref color), int_9);
 			}
 			else
 			{
-				Color color = linesDrawingForm_0.CustomColorChecked ? Color.Gray : linesDrawingForm_0.BackgroundCurveColor;
+				Color color = linesDrawingForm.CustomColorChecked ? Color.Gray : linesDrawingForm.BackgroundCurveColor;
 				AddCurves(curves, otherCurves, new OnColor(ref color), int_9);
 			}
 		}
@@ -136,18 +136,18 @@ namespace Pritatia.Commands
 			// OnColor.
 			if (curveType == 2)
 			{
-				Color color = linesDrawingForm_0.CustomColorChecked ? Color.Gray : linesDrawingForm_0.BackgroundCurveColor;
+				Color color = linesDrawingForm.CustomColorChecked ? Color.Gray : linesDrawingForm.BackgroundCurveColor;
 				onColor = new OnColor(ref color);
 			}
 			else if (curveType == 0)
 			{
-				if (linesDrawingForm_0.CustomColorChecked)
+				if (linesDrawingForm.CustomColorChecked)
 				{
 					onColor = rhinoObject.Attributes().DrawColor();
 				}
 				else
 				{
-					Color color = linesDrawingForm_0.DiagonalColor;
+					Color color = linesDrawingForm.DiagonalColor;
 					onColor = new OnColor(ref color);
 				}
 			}
@@ -199,7 +199,7 @@ namespace Pritatia.Commands
 		private IStabilitySimulation FindDesignSimulation()
 		{
 			IStabilitySimulation designSimulation = null;
-			foreach (IStabilitySimulation item in pritatiaPlugInData_0.StabilityStudy.Simulations)
+			foreach (IStabilitySimulation item in plugInData.StabilityStudy.Simulations)
 			{
 				if (item.IsDesign)
 				{
@@ -223,7 +223,7 @@ namespace Pritatia.Commands
 			}
 			try
 			{
-				pritatiaPlugInData_0.UpdateStabilityConcept(simulation.IsDesign);
+				plugInData.UpdateStabilityConcept(simulation.IsDesign);
 				simulation.PlaySynchronously();
 				// Pump messages until the simulation reports it is idle, then once more to flush
 				// anything pending.

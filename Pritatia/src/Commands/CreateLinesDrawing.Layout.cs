@@ -34,8 +34,8 @@ namespace Pritatia.Commands
          IHydrostatics hydroProp;
          // Dimensions are updated only when the computation succeeds; on failure the earlier
          // values stay and a warning is shown.
-         linesDrawingForm_0.PriCharCreated = ComputeDesignHydrostatics(out hydroProp);
-         if (linesDrawingForm_0.PriCharCreated)
+         linesDrawingForm.PriCharCreated = ComputeDesignHydrostatics(out hydroProp);
+         if (linesDrawingForm.PriCharCreated)
          {
             // Rounded to three decimals for display.
             this.double_14 = Math.Round(hydroProp.Loa, 3);
@@ -66,27 +66,27 @@ namespace Pritatia.Commands
          double borderInset, titleblockInsetX, titleblockInsetY;
 
          // Get user specified values from LinesDrawingForm
-         double_7 = linesDrawingForm_0.PaperWidth;
-         double_6 = linesDrawingForm_0.PaperHeight;
-         double_3 = linesDrawingForm_0.RightMargin;
-         double_4 = linesDrawingForm_0.LeftMargin;
-         double_2 = linesDrawingForm_0.TopMargin;
-         double_0 = linesDrawingForm_0.BottomMargin;
+         double_7 = linesDrawingForm.PaperWidth;
+         double_6 = linesDrawingForm.PaperHeight;
+         double_3 = linesDrawingForm.RightMargin;
+         double_4 = linesDrawingForm.LeftMargin;
+         double_2 = linesDrawingForm.TopMargin;
+         double_0 = linesDrawingForm.BottomMargin;
 
          // create and activate a page view
          pView = MRhinoPageView.CreatePageView(name);
-         pView.SetPaperSize(linesDrawingForm_0.UnitSystem, double_7, double_6);
+         pView.SetPaperSize(linesDrawingForm.UnitSystem, double_7, double_6);
          RhUtil.RhinoApp().SetActiveView(pView);
          OrcaManager orcaManager = OrcaManager.TheOrcaManager();
 
          // compute size of hull drawing chunk
-         drawScaleRatio = double_5 / linesDrawingForm_0.LayoutScale;
+         drawScaleRatio = double_5 / linesDrawingForm.LayoutScale;
          // Box width is the hull extent along the beam axis, and the height is the larger absolute
          // offset, doubled later for both sides.
-         pageViewBoxWidth = drawScaleRatio * (orcaManager.Beam(linesDrawingForm_0.BoundingBox.Max()) - orcaManager.Beam(linesDrawingForm_0.BoundingBox.Min()));
-         pageViewBoxHeight = drawScaleRatio * Math.Max(Math.Abs(orcaManager.Offset(linesDrawingForm_0.BoundingBox.Max())),
-                                                       Math.Abs(orcaManager.Offset(linesDrawingForm_0.BoundingBox.Min())));
-         titleBlockHeight = drawScaleRatio * (orcaManager.Depth(linesDrawingForm_0.BoundingBox.Max()) - orcaManager.Depth(linesDrawingForm_0.BoundingBox.Min()));
+         pageViewBoxWidth = drawScaleRatio * (orcaManager.Beam(linesDrawingForm.BoundingBox.Max()) - orcaManager.Beam(linesDrawingForm.BoundingBox.Min()));
+         pageViewBoxHeight = drawScaleRatio * Math.Max(Math.Abs(orcaManager.Offset(linesDrawingForm.BoundingBox.Max())),
+                                                       Math.Abs(orcaManager.Offset(linesDrawingForm.BoundingBox.Min())));
+         titleBlockHeight = drawScaleRatio * (orcaManager.Depth(linesDrawingForm.BoundingBox.Max()) - orcaManager.Depth(linesDrawingForm.BoundingBox.Min()));
 
          // convert registered paper size from inches to active unit system 
          double_6 *= double_5;
@@ -104,14 +104,14 @@ namespace Pritatia.Commands
          borderInset = 0.0;
 
          // add the title block height
-         if (linesDrawingForm_0.TitleBlockChecked)
+         if (linesDrawingForm.TitleBlockChecked)
          {
             borderInset = titleblockInsetX;
             // With a title block the bottom inset covers the block's rows: 1.6 + 1.2 × 7 = 10 text
             // heights, e.g. 0.1 gives 1.0.
             titleblockInsetY = double_1 * 1.6 + double_1 * 1.2 * 7.0;
          }
-         else if (linesDrawingForm_0.BorderChecked)
+         else if (linesDrawingForm.BorderChecked)
             borderInset = titleblockInsetX;
 
          // compute bounding box in world coordinates
@@ -159,8 +159,8 @@ namespace Pritatia.Commands
          Shifter = new OnXform();
          Rotator = new OnXform();
          translation = new OnXform[ 3 ];
-         xShift = sectionScale * orcaManager_0.Beam( linesDrawingForm_0.BoundingBox.Center() );
-         yShift = sectionScale * orcaManager_0.Depth( linesDrawingForm_0.BoundingBox.Center() );
+         xShift = sectionScale * orcaManager.Beam( linesDrawingForm.BoundingBox.Center() );
+         yShift = sectionScale * orcaManager.Depth( linesDrawingForm.BoundingBox.Center() );
 
          for (int i = 0; i < 3; i++)
          {
@@ -171,11 +171,11 @@ namespace Pritatia.Commands
             // direction and the sign of the beam axis. The body view (2) is centred on its box
             // without this shift.
             double xCenter = (on2dPoint_1[i].x + on2dPoint_0[i].x) / 2.0 - ((i == 2) ? 0.0 :
-                ((orcaManager_0.UpToStern() == true) ? 1 : -1) * Math.Sign(orcaManager_0.Beam(orcaManager_0.Beam())) * xShift);
+                ((orcaManager.UpToStern() == true) ? 1 : -1) * Math.Sign(orcaManager.Beam(orcaManager.Beam())) * xShift);
             // The plan view (0) takes no vertical shift; the other two views shift by the scaled
             // depth of the centre so the hull sits mid-box.
             double yCenter = (on2dPoint_1[i].y + on2dPoint_0[i].y) / 2.0 - ((i == 0) ? 0.0 :
-                Math.Sign(orcaManager_0.Depth(orcaManager_0.Offset())) * yShift);
+                Math.Sign(orcaManager.Depth(orcaManager.Offset())) * yShift);
 
             // set translation point 
             Shifter.Translation( xCenter, yCenter, 0.0 );
@@ -184,23 +184,23 @@ namespace Pritatia.Commands
             // Remember that when looking in direction of -zaxis, +xaxis points toward 
             // the LEFT (the negative y direction)
             On3dVector refVector = new On3dVector(
-                (orcaManager_0.UpToStern() == true) ? OnUtil.On_xaxis.x : -OnUtil.On_xaxis.x,
+                (orcaManager.UpToStern() == true) ? OnUtil.On_xaxis.x : -OnUtil.On_xaxis.x,
                 OnUtil.On_xaxis.y, OnUtil.On_xaxis.z );
 
             switch (i)   
             {
             case 0:             
-               Rotator.Rotation( orcaManager_0.Beam(),   orcaManager_0.Length(),    orcaManager_0.Offset(),     
+               Rotator.Rotation( orcaManager.Beam(),   orcaManager.Length(),    orcaManager.Offset(),     
                                  refVector,                                  // Reference vector
                                  OnUtil.On_yaxis,  OnUtil.On_zaxis );
                break;
             case 1:             
-               Rotator.Rotation( orcaManager_0.Beam(),  orcaManager_0.Offset(),  orcaManager_0.Length(),     
+               Rotator.Rotation( orcaManager.Beam(),  orcaManager.Offset(),  orcaManager.Length(),     
                                  refVector,                                  // Reference vector
                                  OnUtil.On_yaxis,  OnUtil.On_zaxis );
                break;
             case 2:
-               Rotator.Rotation( orcaManager_0.Length(),  orcaManager_0.Offset(),  orcaManager_0.Beam(),   
+               Rotator.Rotation( orcaManager.Length(),  orcaManager.Offset(),  orcaManager.Beam(),   
                                  OnUtil.On_xaxis,  OnUtil.On_yaxis,     // Reference vectors
                                  OnUtil.On_zaxis );
                break;

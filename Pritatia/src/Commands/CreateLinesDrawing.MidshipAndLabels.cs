@@ -23,11 +23,11 @@ namespace Pritatia.Commands
             double minPosition = orcaManager.a(curveBox.Min());
             double maxPosition = orcaManager.a(curveBox.Max());
             //If the curve lies entirely on one side of midship pass it up without splitting
-            if (minPosition <= linesDrawingForm_0.MidshipLocation && maxPosition <= linesDrawingForm_0.MidshipLocation)
+            if (minPosition <= linesDrawingForm.MidshipLocation && maxPosition <= linesDrawingForm.MidshipLocation)
             {
                 splitCurves.Append(curve);
             }
-            else if (minPosition >= linesDrawingForm_0.MidshipLocation && maxPosition >= linesDrawingForm_0.MidshipLocation)
+            else if (minPosition >= linesDrawingForm.MidshipLocation && maxPosition >= linesDrawingForm.MidshipLocation)
             {
                 splitCurves.Append(curve);
             }
@@ -35,8 +35,8 @@ namespace Pritatia.Commands
             else
             {
                 //Create a plane to do the intersection with
-                OnPlaneSurface midshipPlane = new OnPlaneSurface(new OnPlane(new On3dPoint(linesDrawingForm_0.MidshipLocation, linesDrawingForm_0.MidshipLocation, linesDrawingForm_0.MidshipLocation), orcaManager.o()));
-                OnBoundingBox modelBox = linesDrawingForm_0.BoundingBox;
+                OnPlaneSurface midshipPlane = new OnPlaneSurface(new OnPlane(new On3dPoint(linesDrawingForm.MidshipLocation, linesDrawingForm.MidshipLocation, linesDrawingForm.MidshipLocation), orcaManager.o()));
+                OnBoundingBox modelBox = linesDrawingForm.BoundingBox;
                 // The largest absolute coordinate of the model box sets the plane size. Doubling
                 // it in both directions (for example, 35 becomes -70 to 70) makes the plane reach
                 // past every model curve from any origin on the midship position.
@@ -120,7 +120,7 @@ namespace Pritatia.Commands
             {
                 double maxPosition = orcaManager.a(curves[i].BoundingBox().Max());
                 double minPosition = orcaManager.a(curves[i].BoundingBox().Min());
-                if (Math.Sign((maxPosition + minPosition) * 0.5 - linesDrawingForm_0.MidshipLocation) == direction)
+                if (Math.Sign((maxPosition + minPosition) * 0.5 - linesDrawingForm.MidshipLocation) == direction)
                 {
                     alignedCurves.Append(curves[i]);
                 }
@@ -168,7 +168,7 @@ namespace Pritatia.Commands
         //Method to get the curve parameters where a curve crosses a section plane
         private double[] GetSectionIntersections(OnCurve curve, int viewIndex, ref OnPlaneSurface sectionSurface)
         {
-            if (!linesDrawingForm_0.SectionLabelsChecked)
+            if (!linesDrawingForm.SectionLabelsChecked)
             {
                 return new double[0];
             }
@@ -252,7 +252,7 @@ namespace Pritatia.Commands
             {
                 // The scan stops at the first parameter whose point lies farther from the section
                 // plane than the document tolerance. Later parameters are then never considered.
-                if (!(Math.Abs(sectionSurface.m_plane.DistanceTo(curve.PointAt(parameter))) < this.irhinoCommandContext_0.m_doc.AbsoluteTolerance()))
+                if (!(Math.Abs(sectionSurface.m_plane.DistanceTo(curve.PointAt(parameter))) < this.commandContext.m_doc.AbsoluteTolerance()))
                 {
                     break;
                 }
@@ -315,7 +315,7 @@ namespace Pritatia.Commands
         //Method to create the dimension style used for the labels
         private int CreateLabelDimStyle()
         {
-            MRhinoDimStyleTable dimStyleTable = this.irhinoCommandContext_0.m_doc.m_dimstyle_table;
+            MRhinoDimStyleTable dimStyleTable = this.commandContext.m_doc.m_dimstyle_table;
             int index = dimStyleTable.FindDimStyle("Lines Drawing Labels");
             //Remove a previously created label style
             if (index >= 0)
@@ -326,7 +326,7 @@ namespace Pritatia.Commands
             }
             // The label height from the form is converted from the form's unit system to the page
             // units.
-            double textHeight = linesDrawingForm_0.TextLblHeight * OnUtil.UnitScale(this.linesDrawingForm_0.UnitSystem, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
+            double textHeight = linesDrawingForm.TextLblHeight * OnUtil.UnitScale(this.linesDrawingForm.UnitSystem, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
             // Arrows are a tenth of the text height; for example, a height of 2.5 gives 0.25.
             double arrowSize = textHeight / 10.0;
             OnDimStyle onDimStyle = new OnDimStyle();
@@ -345,7 +345,7 @@ namespace Pritatia.Commands
             int dimStyleIndex = CreateLabelDimStyle();
             // The text height is read back from the stored style, so the layout uses the converted
             // height.
-            double textHeight = ((IOnDimStyle)this.irhinoCommandContext_0.m_doc.m_dimstyle_table[dimStyleIndex]).m_textheight;
+            double textHeight = ((IOnDimStyle)this.commandContext.m_doc.m_dimstyle_table[dimStyleIndex]).m_textheight;
             // Half the vertical gap between the two points is both the stepping distance and the
             // offset from the upper boundary.
             double spacing = (this.on2dPoint_0[1].y - this.on2dPoint_1[0].y) * 0.5;

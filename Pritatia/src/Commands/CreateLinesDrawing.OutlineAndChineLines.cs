@@ -30,9 +30,9 @@ namespace Pritatia.Commands
 
             // Ids that no longer resolve to an object, or that resolve to a deleted one, are
             // skipped rather than treated as errors.
-            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.f())
+            foreach (Guid id in this.plugInData.SectionList.f())
             {
-                MRhinoObject pObj = this.irhinoCommandContext_0.m_doc.LookupObject(id);
+                MRhinoObject pObj = this.commandContext.m_doc.LookupObject(id);
                 if (pObj == null) { continue; }
                 if (pObj.IsDeleted()) { continue; }
                 pList.Add(pObj);
@@ -77,13 +77,13 @@ namespace Pritatia.Commands
                         this.TranslateCurve(i, ref curve, ref nonIntersectingList, ref intersectingList, null, xForms);
 
                         OnColor color;
-                        if (this.linesDrawingForm_0.CustomColorChecked)
+                        if (this.linesDrawingForm.CustomColorChecked)
                         {
                             color = orcaSurface.Attributes().DrawColor();
                         }
                         else
                         {
-                            Color perimeterColor = this.linesDrawingForm_0.PerimeterCurveColor;
+                            Color perimeterColor = this.linesDrawingForm.PerimeterCurveColor;
                             color = new OnColor(ref perimeterColor);
                         }
 
@@ -102,9 +102,9 @@ namespace Pritatia.Commands
         {
             List<MRhinoObject> pList = new List<MRhinoObject>();
 
-            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.f())
+            foreach (Guid id in this.plugInData.SectionList.f())
             {
-                MRhinoObject pObj = this.irhinoCommandContext_0.m_doc.LookupObject(id);
+                MRhinoObject pObj = this.commandContext.m_doc.LookupObject(id);
                 if (pObj == null) { continue; }
                 if (pObj.IsDeleted()) { continue; }
                 pList.Add(pObj);
@@ -165,13 +165,13 @@ namespace Pritatia.Commands
                         this.TranslateCurve(i, ref curve, ref nonIntersectingList, ref intersectingList, null, xForms);
 
                         OnColor color;
-                        if (this.linesDrawingForm_0.CustomColorChecked)
+                        if (this.linesDrawingForm.CustomColorChecked)
                         {
                             color = orcaSurface.Attributes().DrawColor();
                         }
                         else
                         {
-                            Color chineColor = this.linesDrawingForm_0.ChineCurveColor;
+                            Color chineColor = this.linesDrawingForm.ChineCurveColor;
                             color = new OnColor(ref chineColor);
                         }
 
@@ -201,12 +201,12 @@ namespace Pritatia.Commands
                 OnPlaneSurface planeSurface = new OnPlaneSurface(projectionPlane);
                 // extent is the largest absolute bounding-box coordinate; for a box from (-3,0,-1)
                 // to (10,2,4) it is 10, giving a plane patch from -20 to 20 in both directions.
-                double extent = Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Min().x), Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Min().y), Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Min().z), Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Max().x), Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Max().y), Math.Abs(linesDrawingForm_0.BoundingBox.Max().z))))));
+                double extent = Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Min().x), Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Min().y), Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Min().z), Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Max().x), Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Max().y), Math.Abs(linesDrawingForm.BoundingBox.Max().z))))));
                 OnInterval domain = new OnInterval(-2.0 * extent, 2.0 * extent);
                 planeSurface.SetExtents(0, domain);
                 planeSurface.SetExtents(1, domain);
 
-                OnLine projectionLine = new OnLine(new On3dPoint(this.orcaManager_0.p() * extent), new On3dPoint(this.orcaManager_0.p() * (-1.0 * extent)));
+                OnLine projectionLine = new OnLine(new On3dPoint(this.orcaManager.p() * extent), new On3dPoint(this.orcaManager.p() * (-1.0 * extent)));
                 ArrayOnX_EVENT events = new ArrayOnX_EVENT();
                 On3dPoint rotationCenter = new On3dPoint();
 

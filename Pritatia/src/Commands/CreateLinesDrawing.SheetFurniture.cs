@@ -22,7 +22,7 @@ namespace Pritatia.Commands
             // page units it is 0.125 * 25.4 = 3.175.
             double borderWidth = 0.125 * RMA.OpenNURBS.OnUtil.UnitScale(RMA.OpenNURBS.IOn.unit_system.inches, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
             RMA.OpenNURBS.OnPlane plane = new RMA.OpenNURBS.OnPlane(RMA.Rhino.RhUtil.RhinoActiveCPlane());
-            string scaleText = Convert.ToString(System.Math.Round(double_5 / scaleFactor, this.linesDrawingForm_0.LeaderPrecision));
+            string scaleText = Convert.ToString(System.Math.Round(double_5 / scaleFactor, this.linesDrawingForm.LeaderPrecision));
             RMA.OpenNURBS.On2dPoint titleBlockCorner = new RMA.OpenNURBS.On2dPoint();
             RMA.OpenNURBS.On2dPoint hydrosCorner = new RMA.OpenNURBS.On2dPoint();
             RMA.OpenNURBS.On3dmObjectAttributes attributes = new RMA.OpenNURBS.On3dmObjectAttributes();
@@ -47,7 +47,7 @@ namespace Pritatia.Commands
             // row-heights. It must match the row lines drawn further down.
             hydrosCorner.y = double_0 + borderWidth + double_1 * 1.4 + double_1 * 1.2 * 5.0;
             double_1 *= 0.75;
-            if (this.linesDrawingForm_0.BorderChecked)
+            if (this.linesDrawingForm.BorderChecked)
             {
                 RMA.OpenNURBS.On3dPointArray points = new RMA.OpenNURBS.On3dPointArray();
                 // The outer frame is a closed five-point polyline. The last point repeats the
@@ -131,7 +131,7 @@ namespace Pritatia.Commands
                     }
                 }
             }
-            if (this.linesDrawingForm_0.TitleBlockChecked)
+            if (this.linesDrawingForm.TitleBlockChecked)
             {
                 // This restores the enlarged row height used for the layout. It is undone at the
                 // end of this block.
@@ -197,33 +197,33 @@ namespace Pritatia.Commands
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + double_1 * 0.5, titleBlockCorner.y - double_1 * 1.45, 0.0));
                 // The project title is set at 1.1 times the enlarged row height, which is larger
                 // than any other field.
-                smethod_1(double_1 * 1.4666666666667 * 0.75, this.linesDrawingForm_0.ProjectTitle, plane, attributes);
+                smethod_1(double_1 * 1.4666666666667 * 0.75, this.linesDrawingForm.ProjectTitle, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + double_1 * 0.5, titleBlockCorner.y - double_1 * 2.7, 0.0));
-                smethod_1(double_1 * 0.75, this.linesDrawingForm_0.CompanyTitle, plane, attributes);
+                smethod_1(double_1 * 0.75, this.linesDrawingForm.CompanyTitle, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + double_1 * 0.5, titleBlockCorner.y - double_1 * 3.9, 0.0));
-                smethod_1(double_1 * 0.75, this.linesDrawingForm_0.Author, plane, attributes);
+                smethod_1(double_1 * 0.75, this.linesDrawingForm.Author, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + double_1 * 1.0, titleBlockCorner.y - double_1 * 5.1, 0.0));
-                smethod_1(double_1 * 0.75, this.linesDrawingForm_0.Date, plane, attributes);
+                smethod_1(double_1 * 0.75, this.linesDrawingForm.Date, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (double_7 - double_3 - borderWidth - titleBlockCorner.x) / 3.0 + double_1 * 0.5, titleBlockCorner.y - double_1 * 6.3, 0.0));
                 // scaleText is double_5 / scaleFactor rounded to the form's LeaderPrecision
                 // digits, followed by the chosen scale units. Example: 48 / 2 at precision 1 gives
                 // "24".
-                smethod_1(double_1 * 0.75, scaleText + " " + this.linesDrawingForm_0.ScaleUnits, plane, attributes);
+                smethod_1(double_1 * 0.75, scaleText + " " + this.linesDrawingForm.ScaleUnits, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + double_1 * 0.5, titleBlockCorner.y - double_1 * 6.3, 0.0));
                 // This prints the enum member name of the document's model unit system.
                 smethod_1(double_1 * 0.75, Convert.ToString(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().ModelUnits().m_unit_system, FenleLio.Framework.Globalization.CurrentCulture), plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (double_7 - double_3 - borderWidth - titleBlockCorner.x) / 4.0 + double_1 * 0.5, titleBlockCorner.y - double_1 * 5.1, 0.0));
-                smethod_1(double_1 * 0.75, this.linesDrawingForm_0.DrawingNumber, plane, attributes);
+                smethod_1(double_1 * 0.75, this.linesDrawingForm.DrawingNumber, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (double_7 - double_3 - borderWidth - titleBlockCorner.x) / 2.0 + double_1 * 0.5, titleBlockCorner.y - double_1 * 5.1, 0.0));
-                smethod_1(double_1 * 0.75, "SHEET " + this.linesDrawingForm_0.SheetNumber + " OF " + this.linesDrawingForm_0.SheetNumberTotal, plane, attributes);
+                smethod_1(double_1 * 0.75, "SHEET " + this.linesDrawingForm.SheetNumber + " OF " + this.linesDrawingForm.SheetNumberTotal, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + double_1 * 0.5, titleBlockCorner.y - double_1 * 7.5, 0.0));
-                smethod_1(double_1 * 0.75, this.linesDrawingForm_0.TextLeft, plane, attributes);
+                smethod_1(double_1 * 0.75, this.linesDrawingForm.TextLeft, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (double_7 - double_3 - borderWidth - titleBlockCorner.x) / 2.0 + double_1 * 0.5, titleBlockCorner.y - double_1 * 7.5, 0.0));
-                smethod_1(double_1 * 0.75, this.linesDrawingForm_0.TextRight, plane, attributes);
+                smethod_1(double_1 * 0.75, this.linesDrawingForm.TextRight, plane, attributes);
                 // This puts double_1 back to the value it had before line 96.
                 double_1 *= 3.0 / 4.0;
             }
-            if (!this.linesDrawingForm_0.HydrosChecked)
+            if (!this.linesDrawingForm.HydrosChecked)
             {
                 // The early return skips the table, and double_1 is already back at its entry
                 // value at this point.

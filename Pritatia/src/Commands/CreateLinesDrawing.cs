@@ -10,12 +10,12 @@ namespace Pritatia.Commands
 	public partial class CreateLinesDrawing : RMA.Rhino.MRhinoCommand
 	{
 		#region "Class Fields..."
-		private Pritatia.PlugIn.PritatiaPlugInData pritatiaPlugInData_0;
-		private RMA.Rhino.IRhinoCommandContext irhinoCommandContext_0;
+		private Pritatia.PlugIn.PritatiaPlugInData plugInData;
+		private RMA.Rhino.IRhinoCommandContext commandContext;
 
-		private Pritatia.Forms.LinesDrawingForm linesDrawingForm_0;
+		private Pritatia.Forms.LinesDrawingForm linesDrawingForm;
 
-		private Pritatia.Utilities.OrcaManager orcaManager_0;
+		private Pritatia.Utilities.OrcaManager orcaManager;
 
 		private const int int_0 = 0;
 		private const int int_1 = 1;
@@ -123,18 +123,18 @@ namespace Pritatia.Commands
 				return RMA.Rhino.IRhinoCommand.result.failure;
 			}
 
-			pritatiaPlugInData_0 = Pritatia.PlugIn.PritatiaPlugInData.Singleton;
-			if (pritatiaPlugInData_0 == null)
+			plugInData = Pritatia.PlugIn.PritatiaPlugInData.Singleton;
+			if (plugInData == null)
 				throw new System.Exception("Could not retrieve plugin in CreateLinesDrawingCommand.");
 
-			irhinoCommandContext_0 = context;
-			if (!irhinoCommandContext_0.IsInteractive())
+			commandContext = context;
+			if (!commandContext.IsInteractive())
 			{
 				System.Windows.Forms.MessageBox.Show("Scriptable version of this command not yet implemented");
 				return RMA.Rhino.IRhinoCommand.result.nothing;
 			}
 
-			orcaManager_0 = Pritatia.Utilities.OrcaManager.b();
+			orcaManager = Pritatia.Utilities.OrcaManager.b();
 			bool defineDesignCondition = false;
 
 			// Get the Principle Characteristics simulation if one exists
@@ -158,21 +158,21 @@ namespace Pritatia.Commands
 			}
 
 			// setup and call the UI with lines drawing options
-			if (linesDrawingForm_0 == null)
+			if (linesDrawingForm == null)
 			{
 				// The form is kept between runs, so later runs only refresh whether principal
 				// characteristics can be offered.
-				linesDrawingForm_0 = new Pritatia.Forms.LinesDrawingForm(istabilitySimulation != null, pritatiaPlugInData_0);
+				linesDrawingForm = new Pritatia.Forms.LinesDrawingForm(istabilitySimulation != null, plugInData);
 			}
 			else
 			{
-				linesDrawingForm_0.PriCharCreated = (istabilitySimulation != null);
+				linesDrawingForm.PriCharCreated = (istabilitySimulation != null);
 			}
-			if (linesDrawingForm_0.ShowDialog() == DialogResult.Cancel)
+			if (linesDrawingForm.ShowDialog() == DialogResult.Cancel)
 				return RMA.Rhino.IRhinoCommand.result.cancel;
 			// Retry means the form asked for a new curve selection. The loop selects curves and
 			// shows the form again until it closes with anything other than Retry.
-			while (linesDrawingForm_0.DialogResult == DialogResult.Retry)
+			while (linesDrawingForm.DialogResult == DialogResult.Retry)
 			{
 				// had to select new object(s)
 				RMA.Rhino.MRhinoGetObject gc = new RMA.Rhino.MRhinoGetObject();
@@ -188,15 +188,15 @@ namespace Pritatia.Commands
 					{
 						RhObjects.Add(gc.Object(i).Object() as RMA.Rhino.MRhinoObject);
 					}
-					linesDrawingForm_0.SetCurvesToDraw(RhObjects);
+					linesDrawingForm.SetCurvesToDraw(RhObjects);
 				}
-				if (linesDrawingForm_0.ShowDialog() == DialogResult.Cancel)
+				if (linesDrawingForm.ShowDialog() == DialogResult.Cancel)
 					return RMA.Rhino.IRhinoCommand.result.cancel;
 			}
 			// Check that user has sections to draw
-			if (linesDrawingForm_0.CurvesToDraw.Count == 0)
+			if (linesDrawingForm.CurvesToDraw.Count == 0)
 			{
-				if (linesDrawingForm_0.OrcaSectionsChecked)
+				if (linesDrawingForm.OrcaSectionsChecked)
 				{
 					MessageBox.Show("No MisaDex sections are currently defined. Define MisaDex sections before creating a lines drawing.", "MisaDex Command Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
 					return RMA.Rhino.IRhinoCommand.result.cancel;
@@ -205,7 +205,7 @@ namespace Pritatia.Commands
 			// use a rhino layer for the new plans
 			// current layer will become the parent of new sublayers
 			// create new layer table entry and set it visible
-			RMA.Rhino.MRhinoLayerTable laytab = irhinoCommandContext_0.m_doc.m_layer_table;
+			RMA.Rhino.MRhinoLayerTable laytab = commandContext.m_doc.m_layer_table;
 			string charac = "Lines Drawing - ";
 
 			// This date string is to add to the end of a new layer name
@@ -214,19 +214,19 @@ namespace Pritatia.Commands
 			setDrawingLayers(laytab, charac);
 
 			// final settings from form
-			double_1 = linesDrawingForm_0.TextHeight;
-			if (linesDrawingForm_0.HydrosChecked)
+			double_1 = linesDrawingForm.TextHeight;
+			if (linesDrawingForm.HydrosChecked)
 			{
 				method_2();
 			}
 
 			// Without a valid bounding box the layers stay but nothing is laid out, and the
 			// command still reports success.
-			if (!linesDrawingForm_0.BoundingBox.IsValid())
+			if (!linesDrawingForm.BoundingBox.IsValid())
 				return RMA.Rhino.IRhinoCommand.result.success;
 
 			// Scale from the form's unit system to the page units of the active document.
-			double_5 = RMA.OpenNURBS.OnUtil.UnitScale(linesDrawingForm_0.UnitSystem, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
+			double_5 = RMA.OpenNURBS.OnUtil.UnitScale(linesDrawingForm.UnitSystem, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
 
 			double sc = 1.0;
 			RMA.Rhino.MRhinoPageView pv = null;
@@ -241,7 +241,7 @@ namespace Pritatia.Commands
 			method_8(faceTo);
 			for (int p = 0; p < 3; p++)
 			{
-				if (linesDrawingForm_0.AxesChecked)
+				if (linesDrawingForm.AxesChecked)
 					method_10(faceTo[p], p);
 			}
 
@@ -253,7 +253,7 @@ namespace Pritatia.Commands
 			list_2 = new List<Rhino.Geometry.Leader>();
 			list_4 = new List<Rhino.Geometry.Leader>();
 
-			foreach (RMA.Rhino.MRhinoObject rhinoObject in linesDrawingForm_0.CurvesToDraw)
+			foreach (RMA.Rhino.MRhinoObject rhinoObject in linesDrawingForm.CurvesToDraw)
 			{
 				// These flags are cleared for each curve because method_11 sets them for the
 				// current curve. The planar branch reads them to decide whether and how to draw
@@ -268,7 +268,7 @@ namespace Pritatia.Commands
 				// The section ids are collected again for each curve, so sections added or removed
 				// by earlier drawing steps are seen.
 				List<Guid> sectionIds = new List<Guid>();
-				foreach (RMA.Rhino.MRhinoObject sectionObject in pritatiaPlugInData_0.GetObjectWithUserString("section"))
+				foreach (RMA.Rhino.MRhinoObject sectionObject in plugInData.GetObjectWithUserString("section"))
 				{
 					sectionIds.Add(sectionObject.ModelObjectId());
 				}
@@ -329,13 +329,13 @@ namespace Pritatia.Commands
 						RMA.OpenNURBS.OnColor thisRhObjectColor;
 						// With custom colour on, each curve keeps its own display colour.
 						// Otherwise all custom curves use the form's perimeter colour.
-						if (linesDrawingForm_0.CustomColorChecked)
+						if (linesDrawingForm.CustomColorChecked)
 						{
 							thisRhObjectColor = rhinoObject.Attributes().DrawColor();
 						}
 						else
 						{
-							Color perimeterColor = linesDrawingForm_0.PerimeterCurveColor;
+							Color perimeterColor = linesDrawingForm.PerimeterCurveColor;
 							thisRhObjectColor = new RMA.OpenNURBS.OnColor(ref perimeterColor);
 						}
 						string_0 = "Custom Curve";
@@ -374,7 +374,7 @@ namespace Pritatia.Commands
 				onLayer2.m_parent_layer_id = rhinoLayer.m_layer_id;
 				int_8 = layerTable.AddLayer(onLayer2);
 
-				if (linesDrawingForm_0.AxesChecked)
+				if (linesDrawingForm.AxesChecked)
 				{
 					RMA.OpenNURBS.OnLayer onLayer5 = new RMA.OpenNURBS.OnLayer();
 					text = "Axes - " + drawingName;
@@ -386,7 +386,7 @@ namespace Pritatia.Commands
 					onLayer5.SetVisible(true);
 					int_4 = layerTable.AddLayer(onLayer5);
 				}
-				if (linesDrawingForm_0.BorderChecked)
+				if (linesDrawingForm.BorderChecked)
 				{
 					RMA.OpenNURBS.OnLayer onLayer4 = new RMA.OpenNURBS.OnLayer();
 					text = "Border - " + drawingName;
@@ -395,7 +395,7 @@ namespace Pritatia.Commands
 					onLayer4.SetVisible(true);
 					int_5 = layerTable.AddLayer(onLayer4);
 				}
-				if (linesDrawingForm_0.TitleBlockChecked)
+				if (linesDrawingForm.TitleBlockChecked)
 				{
 					RMA.OpenNURBS.OnLayer onLayer6 = new RMA.OpenNURBS.OnLayer();
 					text = "Title Block - " + drawingName;
@@ -404,7 +404,7 @@ namespace Pritatia.Commands
 					onLayer6.m_parent_layer_id = rhinoLayer.m_layer_id;
 					int_10 = layerTable.AddLayer(onLayer6);
 				}
-				if (linesDrawingForm_0.HydrosChecked)
+				if (linesDrawingForm.HydrosChecked)
 				{
 					RMA.OpenNURBS.OnLayer onLayer7 = new RMA.OpenNURBS.OnLayer();
 					text = "Principal Characteristics - " + drawingName;
@@ -413,7 +413,7 @@ namespace Pritatia.Commands
 					onLayer7.m_parent_layer_id = rhinoLayer.m_layer_id;
 					int_6 = layerTable.AddLayer(onLayer7);
 				}
-				if (linesDrawingForm_0.SectionLabelsChecked)
+				if (linesDrawingForm.SectionLabelsChecked)
 				{
 					RMA.OpenNURBS.OnLayer onLayer3 = new RMA.OpenNURBS.OnLayer();
 					text = "Section Labels - " + drawingName;
@@ -438,7 +438,7 @@ namespace Pritatia.Commands
 		/// </summary>
 		private void setCurveLayer(RMA.Rhino.MRhinoObject rhinoObject, string drawingName)
 		{
-			RMA.Rhino.MRhinoLayerTable layerTable = irhinoCommandContext_0.m_doc.m_layer_table;
+			RMA.Rhino.MRhinoLayerTable layerTable = commandContext.m_doc.m_layer_table;
 
 			// The per-curve layer is named after the curve's own layer plus the drawing name, so
 			// every curve from one source layer shares one sublayer. A result of -1 means it is
