@@ -296,8 +296,8 @@ namespace Pritatia.Tests
 				Set(command, "linesDrawingForm", form);
 				string charac = "Lines Drawing - test";
 				Call(command, "setDrawingLayers", mdoc.m_layer_table, charac);
-				Set(command, "double_1", form.TextHeight);
-				Set(command, "double_5", OnUtil.UnitScale(form.UnitSystem, mdoc.PageUnits().m_unit_system));
+				Set(command, "drawingTextHeight", form.TextHeight);
+				Set(command, "pageUnitScale", OnUtil.UnitScale(form.UnitSystem, mdoc.PageUnits().m_unit_system));
 				object[] page = { charac, 1.0, null };
 				Call(command, "method_3", page);
 				var faceTo = (OnXform[])Call(command, "method_4", page[1]);

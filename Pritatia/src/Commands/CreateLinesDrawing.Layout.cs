@@ -66,21 +66,21 @@ namespace Pritatia.Commands
          double borderInset, titleblockInsetX, titleblockInsetY;
 
          // Get user specified values from LinesDrawingForm
-         double_7 = linesDrawingForm.PaperWidth;
-         double_6 = linesDrawingForm.PaperHeight;
-         double_3 = linesDrawingForm.RightMargin;
-         double_4 = linesDrawingForm.LeftMargin;
-         double_2 = linesDrawingForm.TopMargin;
-         double_0 = linesDrawingForm.BottomMargin;
+         paperWidth = linesDrawingForm.PaperWidth;
+         paperHeight = linesDrawingForm.PaperHeight;
+         rightMargin = linesDrawingForm.RightMargin;
+         leftMargin = linesDrawingForm.LeftMargin;
+         topMargin = linesDrawingForm.TopMargin;
+         bottomMargin = linesDrawingForm.BottomMargin;
 
          // create and activate a page view
          pView = MRhinoPageView.CreatePageView(name);
-         pView.SetPaperSize(linesDrawingForm.UnitSystem, double_7, double_6);
+         pView.SetPaperSize(linesDrawingForm.UnitSystem, paperWidth, paperHeight);
          RhUtil.RhinoApp().SetActiveView(pView);
          OrcaManager orcaManager = OrcaManager.TheOrcaManager();
 
          // compute size of hull drawing chunk
-         drawScaleRatio = double_5 / linesDrawingForm.LayoutScale;
+         drawScaleRatio = pageUnitScale / linesDrawingForm.LayoutScale;
          // Box width is the hull extent along the beam axis, and the height is the larger absolute
          // offset, doubled later for both sides.
          pageViewBoxWidth = drawScaleRatio * (orcaManager.Beam(linesDrawingForm.BoundingBox.Max()) - orcaManager.Beam(linesDrawingForm.BoundingBox.Min()));
@@ -89,13 +89,13 @@ namespace Pritatia.Commands
          titleBlockHeight = drawScaleRatio * (orcaManager.Depth(linesDrawingForm.BoundingBox.Max()) - orcaManager.Depth(linesDrawingForm.BoundingBox.Min()));
 
          // convert registered paper size from inches to active unit system 
-         double_6 *= double_5;
-         double_7 *= double_5;
-         double_4 *= double_5;
-         double_3 *= double_5;
-         double_2 *= double_5;
-         double_0 *= double_5;
-         double_1 *= double_5;
+         paperHeight *= pageUnitScale;
+         paperWidth *= pageUnitScale;
+         leftMargin *= pageUnitScale;
+         rightMargin *= pageUnitScale;
+         topMargin *= pageUnitScale;
+         bottomMargin *= pageUnitScale;
+         drawingTextHeight *= pageUnitScale;
 
          // An eighth of an inch in page units; with millimetres as page units it is 3.175.
          titleblockInsetX = 0.125 * OnUtil.UnitScale(IOn.unit_system.inches,
@@ -109,25 +109,25 @@ namespace Pritatia.Commands
             borderInset = titleblockInsetX;
             // With a title block the bottom inset covers the block's rows: 1.6 + 1.2 × 7 = 10 text
             // heights, e.g. 0.1 gives 1.0.
-            titleblockInsetY = double_1 * 1.6 + double_1 * 1.2 * 7.0;
+            titleblockInsetY = drawingTextHeight * 1.6 + drawingTextHeight * 1.2 * 7.0;
          }
          else if (linesDrawingForm.BorderChecked)
             borderInset = titleblockInsetX;
 
          // compute bounding box in world coordinates
          on2dPoint_0[0] = new On2dPoint(
-             double_4 + 4.0 * titleblockInsetX + borderInset,
-             double_0 + 5.0 * borderInset + titleblockInsetY);
+             leftMargin + 4.0 * titleblockInsetX + borderInset,
+             bottomMargin + 5.0 * borderInset + titleblockInsetY);
          // Profile box sits above the plan box at the same x; its bottom leaves room for the hull
          // depth below the top margin.
          on2dPoint_0[1] = new On2dPoint(on2dPoint_0[0].x,
-             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX +
+             paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX +
                  borderInset) - titleBlockHeight);
          // The body view sits at the right margin and takes twice the half-height as its width,
          // since it shows both sides of the hull.
          on2dPoint_0[2] = new On2dPoint(
-             double_7 - (double_3 + 4.0 * titleblockInsetX + borderInset) - 2.0 * pageViewBoxHeight,
-             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX +
+             paperWidth - (rightMargin + 4.0 * titleblockInsetX + borderInset) - 2.0 * pageViewBoxHeight,
+             paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX +
                  borderInset) - titleBlockHeight);
          // world coordinates that contain the actual hull views
          on2dPoint_1[0] = new On2dPoint(
@@ -135,10 +135,10 @@ namespace Pritatia.Commands
              on2dPoint_0[0].y + 2.0 * pageViewBoxHeight);
          on2dPoint_1[1] = new On2dPoint(
              on2dPoint_0[1].x + pageViewBoxWidth,
-             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX + borderInset));
+             paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX + borderInset));
          on2dPoint_1[2] = new On2dPoint(
-             double_7 - (double_3 + 4.0 * titleblockInsetX + borderInset),
-             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX + borderInset));
+             paperWidth - (rightMargin + 4.0 * titleblockInsetX + borderInset),
+             paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX + borderInset));
       } // UpdateLayoutAndScale( drawScaleRatio, ...)
 
 

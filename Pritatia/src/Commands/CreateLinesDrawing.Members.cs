@@ -12,7 +12,7 @@ namespace Pritatia.Commands
     public partial class CreateLinesDrawing
     {
         /// <summary>Scale from the form's unit system to the page units.</summary>
-        private double double_5;
+        private double pageUnitScale;
 
         /// <summary>Label text of the curve being drawn.</summary>
         private string string_0;

@@ -272,7 +272,7 @@ namespace Pritatia.Commands
             }
             Leader leader = new Leader();
             leader.Plane = Plane.WorldXY;
-            leader.TextHeight = double_1;
+            leader.TextHeight = drawingTextHeight;
             leader.PlainText = string_0;
             leader.LeaderArrowType = DimensionStyle.ArrowType.None;
             Plane plane = leader.Plane;
@@ -364,7 +364,7 @@ namespace Pritatia.Commands
             // The spacing grows with the list's size: (count + 1) × 1.5 text heights. For example,
             // 3 leaders at height 2 give a spacing of 12.
             spacing = (this.list_1.Count + 1) * textHeight * 1.5;
-            x = (this.on2dPoint_0[2].x + this.on2dPoint_1[2].x) * 0.5 + this.double_1 * 2.0;
+            x = (this.on2dPoint_0[2].x + this.on2dPoint_1[2].x) * 0.5 + this.drawingTextHeight * 2.0;
             y = this.on2dPoint_0[2].y - textHeight;
             this.method_18(this.list_1, x, y, spacing, dimStyleIndex);
             spacing = (this.list_0.Count + 1) * textHeight * 1.5;

@@ -21,12 +21,12 @@ namespace Pritatia.Commands
 		private const int int_1 = 1;
 		private const int int_2 = 2;
 		private const int int_3 = 3;
-		private double double_0;
-		private double double_1;
-		private double double_2;
-		private double double_3;
+		private double bottomMargin;
+		private double drawingTextHeight;
+		private double topMargin;
+		private double rightMargin;
 
-		private double double_4;
+		private double leftMargin;
 		private bool bool_0;
 		private bool bool_1;
 		private bool bool_2;
@@ -43,8 +43,8 @@ namespace Pritatia.Commands
 		private int int_9;
 		private int int_10;
 
-		private double double_6;
-		private double double_7;
+		private double paperHeight;
+		private double paperWidth;
 		private double double_8;
 		private double double_9;
 
@@ -214,7 +214,7 @@ namespace Pritatia.Commands
 			setDrawingLayers(laytab, charac);
 
 			// final settings from form
-			double_1 = linesDrawingForm.TextHeight;
+			drawingTextHeight = linesDrawingForm.TextHeight;
 			if (linesDrawingForm.HydrosChecked)
 			{
 				method_2();
@@ -226,7 +226,7 @@ namespace Pritatia.Commands
 				return RMA.Rhino.IRhinoCommand.result.success;
 
 			// Scale from the form's unit system to the page units of the active document.
-			double_5 = RMA.OpenNURBS.OnUtil.UnitScale(linesDrawingForm.UnitSystem, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
+			pageUnitScale = RMA.OpenNURBS.OnUtil.UnitScale(linesDrawingForm.UnitSystem, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
 
 			double sc = 1.0;
 			RMA.Rhino.MRhinoPageView pv = null;
