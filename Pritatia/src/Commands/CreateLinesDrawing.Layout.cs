@@ -38,16 +38,16 @@ namespace Pritatia.Commands
          if (linesDrawingForm.PriCharCreated)
          {
             // Rounded to three decimals for display.
-            this.double_14 = Math.Round(hydroProp.Loa, 3);
-            this.double_8 = Math.Round(hydroProp.Boa, 3);
-            this.double_12 = Math.Round(hydroProp.Depth, 3);
-            this.double_17 = Math.Round(hydroProp.Draft, 3);
-            this.double_15 = Math.Round(hydroProp.Lwl, 3);
-            this.double_9 = Math.Round(hydroProp.Bwl, 3);
-            this.double_13 = Math.Round(hydroProp.Displacement, 3);
-            this.double_16 = Math.Round(hydroProp.WetArea, 3);
-            this.double_10 = Math.Round(hydroProp.Cb, 3);
-            this.double_11 = Math.Round(hydroProp.Cp, 3);
+            this.loa = Math.Round(hydroProp.Loa, 3);
+            this.boa = Math.Round(hydroProp.Boa, 3);
+            this.depth = Math.Round(hydroProp.Depth, 3);
+            this.draft = Math.Round(hydroProp.Draft, 3);
+            this.lwl = Math.Round(hydroProp.Lwl, 3);
+            this.bwl = Math.Round(hydroProp.Bwl, 3);
+            this.displacement = Math.Round(hydroProp.Displacement, 3);
+            this.wetArea = Math.Round(hydroProp.WetArea, 3);
+            this.cb = Math.Round(hydroProp.Cb, 3);
+            this.cp = Math.Round(hydroProp.Cp, 3);
          } // if
          else
             MessageBox.Show("Design hydrostatics computations failed.", "Hydrostatics Warning",

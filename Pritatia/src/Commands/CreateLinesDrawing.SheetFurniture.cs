@@ -266,27 +266,27 @@ namespace Pritatia.Commands
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 2.45, 0.0));
             // Length values are suffixed with the unit label that OrcaManager returns for
             // "length". Cb and Cp are dimensionless, so they get no suffix.
-            smethod_1(drawingTextHeight * 0.75, "LOA = " + Convert.ToString(double_14) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "LOA = " + Convert.ToString(loa) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 3.650, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "D = " + Convert.ToString(double_12) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "D = " + Convert.ToString(depth) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 4.85, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "Lwl = " + Convert.ToString(double_15) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "Lwl = " + Convert.ToString(lwl) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 6.05, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "Cb = " + Convert.ToString(double_10), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "Cb = " + Convert.ToString(cb), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 2.45, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "BOA = " + Convert.ToString(double_8) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "BOA = " + Convert.ToString(boa) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 3.650, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "T = " + Convert.ToString(double_17) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "T = " + Convert.ToString(draft) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 4.85, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "Bwl = " + Convert.ToString(double_9) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "Bwl = " + Convert.ToString(bwl) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 6.05, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "Cp = " + Convert.ToString(double_11), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "Cp = " + Convert.ToString(cp), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 7.25, 0.0));
             // Displacement and S share the last row and use the "weight" and "area" labels
             // respectively.
-            smethod_1(drawingTextHeight * 0.75, "Displacement = " + Convert.ToString(double_13) + " " + OrcaManager.b().aq().ct("weight"), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "Displacement = " + Convert.ToString(displacement) + " " + OrcaManager.b().aq().ct("weight"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 7.25, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "S = " + Convert.ToString(double_16) + " " + OrcaManager.b().aq().ct("area"), plane, attributes);
+            smethod_1(drawingTextHeight * 0.75, "S = " + Convert.ToString(wetArea) + " " + OrcaManager.b().aq().ct("area"), plane, attributes);
             // This returns drawingTextHeight to its value on entry.
             drawingTextHeight *= 3.0 / 4.0;
         }

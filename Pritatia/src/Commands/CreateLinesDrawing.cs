@@ -45,17 +45,17 @@ namespace Pritatia.Commands
 
 		private double paperHeight;
 		private double paperWidth;
-		private double double_8;
-		private double double_9;
+		private double boa;
+		private double bwl;
 
-		private double double_10;
-		private double double_11;
-		private double double_12;
-		private double double_13;
-		private double double_14;
-		private double double_15;
-		private double double_16;
-		private double double_17;
+		private double cb;
+		private double cp;
+		private double depth;
+		private double displacement;
+		private double loa;
+		private double lwl;
+		private double wetArea;
+		private double draft;
 		#endregion
 
 		#region "CreateLinesDrawing..."
