@@ -320,7 +320,7 @@ namespace Pritatia.Tests
 					Call(command, "method_11", station, curvePlane);
 					Assert.True((Field<bool>(command, "bool_5") || Field<bool>(command, "bool_1") || Field<bool>(command, "bool_6")) && !Field<bool>(command, "bool_3"));
 					bool isStation = Field<bool>(command, "bool_5");
-					if (isStation) stationLayer = Field<int>(command, "int_9");
+					if (isStation) stationLayer = Field<int>(command, "curveLayerIndex");
 					for (int view = 0; view < 3; view++)
 					{
 						object[] a = { nurbs.Duplicate(), new OnCurveArray() };
@@ -349,7 +349,7 @@ namespace Pritatia.Tests
 				var labels = new[] { "firstLeaders", "secondLeaders", "thirdLeaders", "fourthLeaders", "fifthLeaders" }
 					.SelectMany(f => Field<List<Leader>>(command, f)).Select(l => l.PlainText).OrderBy(t => t);
 				Assert.Equal(new[] { "1 m Btk", "1 m Sta", "5 m Sta", "9 m Sta" }, labels);
-				Assert.Equal(4, doc.Objects.Count(o => o.Attributes.LayerIndex == Field<int>(command, "int_7")));
+				Assert.Equal(4, doc.Objects.Count(o => o.Attributes.LayerIndex == Field<int>(command, "sectionLabelsLayerIndex")));
 				// Three stations, each drawn in plan, profile and body view on the curves' layer, inside
 				// the views' boxes: in plan a line of the beam, in profile one of the depth, 4 m apart
 				// (bow to the left), and in the body view the whole 4 x 3 section, all at the page scale.

@@ -70,7 +70,7 @@ namespace Pritatia.Commands
 
             On3dmObjectAttributes attributes3 = new On3dmObjectAttributes();
             RhUtil.RhinoApp().ActiveDoc().GetDefaultObjectAttributes(ref attributes3);
-            attributes3.m_layer_index = int_4;
+            attributes3.m_layer_index = axesLayerIndex;
             RhUtil.RhinoApp().ActiveDoc().AddCurveObject(objTriad, attributes3);
 
             // Create the 3d labels on the axis of the orthographic views

@@ -69,7 +69,7 @@ namespace Pritatia.Commands
 						leaders[index].Points2D = list.ToArray();
 					}
 					ObjectAttributes objectAttributes = RhinoDoc.ActiveDoc.CreateDefaultAttributes();
-					objectAttributes.LayerIndex = int_7;
+					objectAttributes.LayerIndex = sectionLabelsLayerIndex;
 					RhinoDoc.ActiveDoc.Objects.AddLeader(leaders[index], objectAttributes);
 					// Spacing uses the signed height divided by rows + 1, while the row count used
 					// the absolute height.
@@ -99,7 +99,7 @@ namespace Pritatia.Commands
 				if (linesDrawingForm.CustomColorChecked)
 				{
 					OnColor drawColor = rhinoObject.Attributes().DrawColor();
-					AddCurves(curves, otherCurves, drawColor, int_9);
+					AddCurves(curves, otherCurves, drawColor, curveLayerIndex);
 					return;
 				}
 				if (bool_5)
@@ -116,12 +116,12 @@ namespace Pritatia.Commands
 				{
 					color = linesDrawingForm.WaterLineColor;
 				}
-				AddCurves(curves, otherCurves, new OnColor(ref color), int_9);
+				AddCurves(curves, otherCurves, new OnColor(ref color), curveLayerIndex);
 			}
 			else
 			{
 				Color color = linesDrawingForm.CustomColorChecked ? Color.Gray : linesDrawingForm.BackgroundCurveColor;
-				AddCurves(curves, otherCurves, new OnColor(ref color), int_9);
+				AddCurves(curves, otherCurves, new OnColor(ref color), curveLayerIndex);
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace Pritatia.Commands
 			{
 				return;
 			}
-			AddCurves(curves, otherCurves, onColor, int_9);
+			AddCurves(curves, otherCurves, onColor, curveLayerIndex);
 		}
 
 		private bool AddCurves(OnCurveArray curves, OnCurveArray otherCurves, OnColor color, int layerIndex)

@@ -88,7 +88,7 @@ namespace Pritatia.Commands
                         }
 
                         this.string_0 = "Perimeter Curves";
-                        this.method_21(nonIntersectingList, intersectingList, color, this.int_8);
+                        this.method_21(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
                     }
                 }
             }
@@ -176,7 +176,7 @@ namespace Pritatia.Commands
                         }
 
                         this.string_0 = "Chine Curves";
-                        this.method_21(nonIntersectingList, intersectingList, color, this.int_8);
+                        this.method_21(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
                     }
                 }
             }

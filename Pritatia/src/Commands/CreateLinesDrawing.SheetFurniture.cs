@@ -58,7 +58,7 @@ namespace Pritatia.Commands
                 points.Append(new RMA.OpenNURBS.On3dPoint(paperWidth - rightMargin, paperHeight - topMargin, 0.0));
                 points.Append(new RMA.OpenNURBS.On3dPoint(leftMargin, paperHeight - topMargin, 0.0));
                 points.Append(new RMA.OpenNURBS.On3dPoint(leftMargin, bottomMargin, 0.0));
-                attributes.m_layer_index = int_5;
+                attributes.m_layer_index = borderLayerIndex;
                 doc.AddCurveObject(new RMA.OpenNURBS.OnPolyline(points), attributes);
                 points.Empty();
                 // The inner frame is inset by borderWidth on every side. The grid marks and the
@@ -137,7 +137,7 @@ namespace Pritatia.Commands
                 // This restores the enlarged row height used for the layout. It is undone at the
                 // end of this block.
                 drawingTextHeight = drawingTextHeight * 4.0 / 3.0;
-                attributes.m_layer_index = int_10;
+                attributes.m_layer_index = titleBlockLayerIndex;
                 RMA.OpenNURBS.On3dPointArray titleBlockOutline = new RMA.OpenNURBS.On3dPointArray();
                 // The whole grid is traced as one continuous polyline. It doubles back along
                 // shared edges, for example going down and back up at the half and quarter
@@ -235,7 +235,7 @@ namespace Pritatia.Commands
             // The attributes are reset to the document defaults so that settings made for the
             // title block do not carry into the table. Only the layer index is then set.
             doc.GetDefaultObjectAttributes(ref attributes);
-            attributes.m_layer_index = int_6;
+            attributes.m_layer_index = principalCharacteristicsLayerIndex;
             RMA.OpenNURBS.On3dPointArray hydrosOutline = new RMA.OpenNURBS.On3dPointArray();
             // The table is one continuous polyline, as with the title block. The column divider
             // sits at two thirds of the width, and row lines are at 1.4, 2.6, 3.8, 5.0 and 6.2

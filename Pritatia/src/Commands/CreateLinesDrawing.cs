@@ -35,13 +35,13 @@ namespace Pritatia.Commands
 		private bool bool_5;
 		private bool bool_6;
 
-		private int int_4;
-		private int int_5;
-		private int int_6;
-		private int int_7;
-		private int int_8;
-		private int int_9;
-		private int int_10;
+		private int axesLayerIndex;
+		private int borderLayerIndex;
+		private int principalCharacteristicsLayerIndex;
+		private int sectionLabelsLayerIndex;
+		private int outlineLayerIndex;
+		private int curveLayerIndex;
+		private int titleBlockLayerIndex;
 
 		private double paperHeight;
 		private double paperWidth;
@@ -278,7 +278,7 @@ namespace Pritatia.Commands
 				if (rhinoObject.Geometry().ObjectType() != RMA.OpenNURBS.IOn.object_type.curve_object)
 					continue;
 
-				// This sets int_9 to the curve's sublayer before any of its views are drawn.
+				// This sets curveLayerIndex to the curve's sublayer before any of its views are drawn.
 				setCurveLayer(rhinoObject, charac);
 				bool isSection = sectionIds.Contains(rhinoObject.ModelObjectId());
 				RMA.OpenNURBS.OnNurbsCurve nurbsCurve = RMA.OpenNURBS.OnCurve.ConstCast(rhinoObject.Geometry()).NurbsCurve();
@@ -339,7 +339,7 @@ namespace Pritatia.Commands
 							thisRhObjectColor = new RMA.OpenNURBS.OnColor(ref perimeterColor);
 						}
 						string_0 = "Custom Curve";
-						method_21(firstCurves, secondCurves, thisRhObjectColor, int_9);
+						method_21(firstCurves, secondCurves, thisRhObjectColor, curveLayerIndex);
 					}
 				}
 			}
@@ -372,7 +372,7 @@ namespace Pritatia.Commands
 				onLayer2.m_name = text;
 				onLayer2.SetVisible(true);
 				onLayer2.m_parent_layer_id = rhinoLayer.m_layer_id;
-				int_8 = layerTable.AddLayer(onLayer2);
+				outlineLayerIndex = layerTable.AddLayer(onLayer2);
 
 				if (linesDrawingForm.AxesChecked)
 				{
@@ -384,7 +384,7 @@ namespace Pritatia.Commands
 					onLayer5.m_layer_id = Guid.NewGuid();
 					onLayer5.m_name = text;
 					onLayer5.SetVisible(true);
-					int_4 = layerTable.AddLayer(onLayer5);
+					axesLayerIndex = layerTable.AddLayer(onLayer5);
 				}
 				if (linesDrawingForm.BorderChecked)
 				{
@@ -393,7 +393,7 @@ namespace Pritatia.Commands
 					onLayer4.m_parent_layer_id = rhinoLayer.m_layer_id;
 					onLayer4.m_name = text;
 					onLayer4.SetVisible(true);
-					int_5 = layerTable.AddLayer(onLayer4);
+					borderLayerIndex = layerTable.AddLayer(onLayer4);
 				}
 				if (linesDrawingForm.TitleBlockChecked)
 				{
@@ -402,7 +402,7 @@ namespace Pritatia.Commands
 					onLayer6.m_name = text;
 					onLayer6.SetVisible(true);
 					onLayer6.m_parent_layer_id = rhinoLayer.m_layer_id;
-					int_10 = layerTable.AddLayer(onLayer6);
+					titleBlockLayerIndex = layerTable.AddLayer(onLayer6);
 				}
 				if (linesDrawingForm.HydrosChecked)
 				{
@@ -411,7 +411,7 @@ namespace Pritatia.Commands
 					onLayer7.m_name = text;
 					onLayer7.SetVisible(true);
 					onLayer7.m_parent_layer_id = rhinoLayer.m_layer_id;
-					int_6 = layerTable.AddLayer(onLayer7);
+					principalCharacteristicsLayerIndex = layerTable.AddLayer(onLayer7);
 				}
 				if (linesDrawingForm.SectionLabelsChecked)
 				{
@@ -420,7 +420,7 @@ namespace Pritatia.Commands
 					onLayer3.m_name = text;
 					onLayer3.SetVisible(true);
 					onLayer3.m_parent_layer_id = rhinoLayer.m_layer_id;
-					int_7 = layerTable.AddLayer(onLayer3);
+					sectionLabelsLayerIndex = layerTable.AddLayer(onLayer3);
 				}
 			}
 			finally
@@ -434,7 +434,7 @@ namespace Pritatia.Commands
 
 		/// <summary>
 		/// Finds or creates the sublayer for a curve under this drawing's parent layer and stores
-		/// its index in int_9.
+		/// its index in curveLayerIndex.
 		/// </summary>
 		private void setCurveLayer(RMA.Rhino.MRhinoObject rhinoObject, string drawingName)
 		{
@@ -443,8 +443,8 @@ namespace Pritatia.Commands
 			// The per-curve layer is named after the curve's own layer plus the drawing name, so
 			// every curve from one source layer shares one sublayer. A result of -1 means it is
 			// not there yet and is created below.
-			int_9 = b5.a(layerTable, ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName, true);
-			if (int_9 != -1)
+			curveLayerIndex = b5.a(layerTable, ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName, true);
+			if (curveLayerIndex != -1)
 			{
 				return;
 			}
@@ -455,9 +455,9 @@ namespace Pritatia.Commands
 			// The parent is looked up by the drawing name, so the layer added by setDrawingLayers
 			// for this same run must already exist.
 			onLayer.m_parent_layer_id = ((RMA.OpenNURBS.IOnLayer)layerTable[b5.a(layerTable, drawingName, true)]).m_layer_id;
-			// int_9 holds the layer index that the custom-curve drawing in RunCommand uses for the
+			// curveLayerIndex holds the layer index that the custom-curve drawing in RunCommand uses for the
 			// curve just processed, so this must run before that curve is drawn.
-			int_9 = layerTable.AddLayer(onLayer);
+			curveLayerIndex = layerTable.AddLayer(onLayer);
 		}
 	}
 }
