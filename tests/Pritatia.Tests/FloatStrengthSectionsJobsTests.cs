@@ -316,10 +316,10 @@ namespace Pritatia.Tests
 					OnPlane curvePlane = new OnPlane();
 					Assert.True(nurbs.IsPlanar(curvePlane, mdoc.AbsoluteTolerance()));
 					// Classified by its plane; a station is drawn with the section curves (not as a diagonal).
-					foreach (string flag in new[] { "bool_5", "bool_1", "bool_6", "bool_3" }) Set(command, flag, false);
+					foreach (string flag in new[] { "isStation", "isButtock", "isWaterline", "isDiagonal" }) Set(command, flag, false);
 					Call(command, "method_11", station, curvePlane);
-					Assert.True((Field<bool>(command, "bool_5") || Field<bool>(command, "bool_1") || Field<bool>(command, "bool_6")) && !Field<bool>(command, "bool_3"));
-					bool isStation = Field<bool>(command, "bool_5");
+					Assert.True((Field<bool>(command, "isStation") || Field<bool>(command, "isButtock") || Field<bool>(command, "isWaterline")) && !Field<bool>(command, "isDiagonal"));
+					bool isStation = Field<bool>(command, "isStation");
 					if (isStation) stationLayer = Field<int>(command, "curveLayerIndex");
 					for (int view = 0; view < 3; view++)
 					{

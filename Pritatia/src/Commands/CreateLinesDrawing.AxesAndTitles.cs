@@ -242,13 +242,13 @@ namespace Pritatia.Commands
                 && System.Math.Abs(orcaManager.b(plane.Normal())) <= tolerance
                 && orcaManager.c(plane.Normal()) <= tolerance)
             {
-                bool_5 = true;
+                isStation = true;
                 double location = orcaManager.a(rhinoObject.BoundingBox().Center());
                 int direction = System.Math.Sign(orcaManager.a(orcaManager.o()));
-                // bool_0 is set when the curve lies on the opposite side of MidshipLocation from
-                // the direction of a(o()). When the curve sits exactly at midship, Sign gives 0
-                // and the flag is set.
-                this.bool_0 = System.Math.Sign(location - linesDrawingForm.MidshipLocation) != direction;
+                // isOppositeSideOfMidship is set when the curve lies on the opposite side of
+                // MidshipLocation from the direction of a(o()). When the curve sits exactly at
+                // midship, Sign gives 0 and the flag is set.
+                this.isOppositeSideOfMidship = System.Math.Sign(location - linesDrawingForm.MidshipLocation) != direction;
                 // The station number is the distance from Station0Location divided by
                 // StationSpacing, rounded and made positive. For example, location 12.5, Station0
                 // 2.5 and spacing 2 give 5. Stations on either side of Station0 therefore get the
@@ -271,7 +271,7 @@ namespace Pritatia.Commands
                 && System.Math.Abs(orcaManager.a(plane.Normal())) <= tolerance
                 && orcaManager.c(plane.Normal()) <= tolerance)
             {
-                bool_1 = true;
+                isButtock = true;
                 // Buttock and waterline labels keep their sign and show the bounding-box centre
                 // coordinate directly.
                 string_0 = System.Convert.ToString(System.Math.Round(orcaManager.b(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
@@ -282,14 +282,14 @@ namespace Pritatia.Commands
                 && System.Math.Abs(orcaManager.b(plane.Normal())) <= tolerance
                 && orcaManager.a(plane.Normal()) <= tolerance)
             {
-                bool_6 = true;
+                isWaterline = true;
                 string_0 = System.Convert.ToString(System.Math.Round(orcaManager.c(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
                 string_0 = string.Format("{0} {1} WL", string_0, unitLabel);
             }
 
             else if (System.Math.Abs(orcaManager.a(plane.Normal())) < tolerance)
             {
-                bool_3 = true;
+                isDiagonal = true;
                 OnBoundingBox boundingBox = rhinoObject.BoundingBox();
                 // The label starts with the top c() value of the curve's bounding box.
                 string_0 = System.Convert.ToString(System.Math.Round(orcaManager.c(boundingBox.Max()), linesDrawingForm.LeaderPrecision));

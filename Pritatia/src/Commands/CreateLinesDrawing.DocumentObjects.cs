@@ -92,7 +92,7 @@ namespace Pritatia.Commands
 
 		private void AddSectionCurves(MRhinoObject rhinoObject, OnCurveArray curves, OnCurveArray otherCurves, int curveType)
 		{
-			bool isPrimary = (bool_5 && curveType == 2) || (bool_1 && curveType == 1) || (bool_6 && curveType == 0);
+			bool isPrimary = (isStation && curveType == 2) || (isButtock && curveType == 1) || (isWaterline && curveType == 0);
 			if (isPrimary)
 			{
 				Color color = Color.Black;
@@ -102,17 +102,17 @@ namespace Pritatia.Commands
 					AddCurves(curves, otherCurves, drawColor, curveLayerIndex);
 					return;
 				}
-				if (bool_5)
+				if (isStation)
 				{
 					color = linesDrawingForm.StationColor;
 				}
 				// When several of these flags are set, the later assignment wins: waterline over
 				// buttock over station.
-				if (bool_1)
+				if (isButtock)
 				{
 					color = linesDrawingForm.ButtockColor;
 				}
-				if (bool_6)
+				if (isWaterline)
 				{
 					color = linesDrawingForm.WaterLineColor;
 				}
@@ -127,7 +127,7 @@ namespace Pritatia.Commands
 
 		private void AddDiagonalCurves(MRhinoObject rhinoObject, OnCurveArray curves, OnCurveArray otherCurves, int curveType)
 		{
-			if (!bool_3)
+			if (!isDiagonal)
 			{
 				return;
 			}

@@ -233,7 +233,7 @@ namespace Pritatia.Commands
          switch (lineNum)
          {
          case 0:
-            if (bool_6)
+            if (isWaterline)
             {
                origin = new On3dPoint(
                         (pageViewBoxLowerLeft(0).x + on2dPoint_1[0].x) / 2.0,
@@ -242,7 +242,7 @@ namespace Pritatia.Commands
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             // When both flags are set, this case replaces the one above.
-            if (bool_3)
+            if (isDiagonal)
             {
                origin = new On3dPoint(  
                         ( on2dPoint_0[0].x  + on2dPoint_1[0].x ) / 2.0,
@@ -259,9 +259,9 @@ namespace Pritatia.Commands
             yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             break;
          case 2:
-            // The body view's plane sits at a quarter of the width from the left edge when bool_0
-            // is set, otherwise at a quarter from the right.
-            if (bool_0)
+            // The body view's plane sits at a quarter of the width from the left edge when
+            // isOppositeSideOfMidship is set, otherwise at a quarter from the right.
+            if (isOppositeSideOfMidship)
             {
                origin = new On3dPoint( 
                         ( on2dPoint_0[2].x * 3.0 + on2dPoint_1[2].x ) / 4.0,

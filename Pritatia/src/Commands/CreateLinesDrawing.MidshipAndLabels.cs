@@ -201,9 +201,9 @@ namespace Pritatia.Commands
         {
             // Labels are only made for views whose matching option flag is set. View 0 accepts
             // either of two flags.
-            bool showLabel = (bool_5 && viewIndex.Equals(2))
-                || (bool_1 && viewIndex.Equals(1))
-                || ((bool_6 || bool_3) && viewIndex.Equals(0));
+            bool showLabel = (isStation && viewIndex.Equals(2))
+                || (isButtock && viewIndex.Equals(1))
+                || ((isWaterline || isDiagonal) && viewIndex.Equals(0));
             if (!showLabel)
             {
                 return;
@@ -215,12 +215,12 @@ namespace Pritatia.Commands
             switch (viewIndex)
             {
                 case 0:
-                    if (bool_6)
+                    if (isWaterline)
                     {
                         anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_1[viewIndex].y, 0.0);
                     }
                     // When both view-0 flags are set, this second anchor replaces the first.
-                    if (bool_3)
+                    if (isDiagonal)
                     {
                         anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
                     }
@@ -229,7 +229,7 @@ namespace Pritatia.Commands
                     anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
                     break;
                 case 2:
-                    if (bool_0)
+                    if (isOppositeSideOfMidship)
                     {
                         anchorPoint = new On3dPoint(on2dPoint_0[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
                     }
@@ -286,7 +286,7 @@ namespace Pritatia.Commands
             switch (viewIndex)
             {
                 case 0:
-                    if (bool_6)
+                    if (isWaterline)
                     {
                         list_3.Add(leader);
                     }
@@ -301,7 +301,7 @@ namespace Pritatia.Commands
                     list_2.Insert(0, leader);
                     break;
                 case 2:
-                    if (bool_0)
+                    if (isOppositeSideOfMidship)
                     {
                         list_0.Add(leader);
                     }

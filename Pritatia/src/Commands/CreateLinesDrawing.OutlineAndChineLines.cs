@@ -196,7 +196,7 @@ namespace Pritatia.Commands
             mirror.Mirror(mirrorOrigin, new On3dVector(1.0, 0.0, 0.0));
             OnXform rotation = new OnXform();
 
-            if (this.bool_3 && projectionPlane != null && curve != null)
+            if (this.isDiagonal && projectionPlane != null && curve != null)
             {
                 OnPlaneSurface planeSurface = new OnPlaneSurface(projectionPlane);
                 // extent is the largest absolute bounding-box coordinate; for a box from (-3,0,-1)
@@ -224,17 +224,17 @@ namespace Pritatia.Commands
 
             if (curve != null)
             {
-                if (this.bool_3 && view == 0)
+                if (this.isDiagonal && view == 0)
                 {
                     curve.Transform(rotation);
                 }
 
                 curve.Transform(xForms[view]);
 
-                // The main curve is mirrored in view 2 only when bool_0 is set, while trimCurves
-                // are mirrored in view 2 unconditionally and intersectionCurves are never
-                // mirrored.
-                if (view == 2 && this.bool_0)
+                // The main curve is mirrored in view 2 only when isOppositeSideOfMidship is set,
+                // while trimCurves are mirrored in view 2 unconditionally and intersectionCurves are
+                // never mirrored.
+                if (view == 2 && this.isOppositeSideOfMidship)
                 {
                     curve.Transform(mirror);
                 }
@@ -246,7 +246,7 @@ namespace Pritatia.Commands
 
             for (int i = 0; i < trimCurves.Count(); i++)
             {
-                if (this.bool_3 && view == 0)
+                if (this.isDiagonal && view == 0)
                 {
                     trimCurves[i].Transform(rotation);
                 }
@@ -263,7 +263,7 @@ namespace Pritatia.Commands
 
             for (int i = 0; i < intersectionCurves.Count(); i++)
             {
-                if (this.bool_3 && view == 0)
+                if (this.isDiagonal && view == 0)
                 {
                     intersectionCurves[i].Transform(rotation);
                 }

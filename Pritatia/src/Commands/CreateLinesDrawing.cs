@@ -27,13 +27,13 @@ namespace Pritatia.Commands
 		private double rightMargin;
 
 		private double leftMargin;
-		private bool bool_0;
-		private bool bool_1;
+		private bool isOppositeSideOfMidship;
+		private bool isButtock;
 		private bool bool_2;
-		private bool bool_3;
+		private bool isDiagonal;
 		private bool bool_4;
-		private bool bool_5;
-		private bool bool_6;
+		private bool isStation;
+		private bool isWaterline;
 
 		private int axesLayerIndex;
 		private int borderLayerIndex;
@@ -258,11 +258,11 @@ namespace Pritatia.Commands
 				// These flags are cleared for each curve because method_11 sets them for the
 				// current curve. The planar branch reads them to decide whether and how to draw
 				// it.
-				bool_5 = false;
-				bool_0 = false;
-				bool_6 = false;
-				bool_1 = false;
-				bool_3 = false;
+				isStation = false;
+				isOppositeSideOfMidship = false;
+				isWaterline = false;
+				isButtock = false;
+				isDiagonal = false;
 				bool_2 = false;
 				bool_4 = false;
 				// The section ids are collected again for each curve, so sections added or removed
@@ -291,7 +291,7 @@ namespace Pritatia.Commands
 					method_11(rhinoObject, curvePlane);
 					// A planar curve is drawn only if method_11 set one of these flags. Otherwise
 					// it is left out of the drawing.
-					if (bool_5 || bool_1 || bool_6 || bool_3)
+					if (isStation || isButtock || isWaterline || isDiagonal)
 					{
 						for (int view = 0; view < 3; view++)
 						{
@@ -306,8 +306,8 @@ namespace Pritatia.Commands
 							method_9(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
 							if (isSection)
 								method_15(viewCurve, view);
-							// bool_3 picks method_20 over method_19 for this curve's split pieces.
-							if (bool_3)
+							// isDiagonal picks method_20 over method_19 for this curve's split pieces.
+							if (isDiagonal)
 								method_20(rhinoObject, firstCurves, secondCurves, view);
 							else
 								method_19(rhinoObject, firstCurves, secondCurves, view);
