@@ -354,8 +354,8 @@ namespace Pritatia.Tests
 				// the views' boxes: in plan a line of the beam, in profile one of the depth, 4 m apart
 				// (bow to the left), and in the body view the whole 4 x 3 section, all at the page scale.
 				double sc = (double)page[1];
-				var lower = Field<On2dPoint[]>(command, "on2dPoint_0");
-				var upper = Field<On2dPoint[]>(command, "on2dPoint_1");
+				var lower = Field<On2dPoint[]>(command, "viewBoxLowerLeft");
+				var upper = Field<On2dPoint[]>(command, "viewBoxUpperRight");
 				BoundingBox[] drawn = stationObjects.SelectMany(r => doc.Objects.Skip(r[0]).Take(r[1] - r[0]))
 					.Where(o => o.Attributes.LayerIndex == stationLayer).Select(o => o.Geometry.GetBoundingBox(true)).ToArray();
 				Assert.Equal(9, drawn.Length);

@@ -17,14 +17,14 @@ namespace Pritatia.Commands
             Bottom.Transform(xform);
 
             // The fixed margin is given in inches and converted to page units. With millimetre
-            // pages, 0.15 becomes 0.15 * 25.4 = 3.81 mm past the on2dPoint_1 extent.
-            double heightoffset = (Math.Abs(on2dPoint_1[viewIndex].y - Bottom.y) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
-            double widthoffset = (Math.Abs(on2dPoint_1[viewIndex].x - Bottom.x) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
+            // pages, 0.15 becomes 0.15 * 25.4 = 3.81 mm past the viewBoxUpperRight extent.
+            double heightoffset = (Math.Abs(viewBoxUpperRight[viewIndex].y - Bottom.y) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
+            double widthoffset = (Math.Abs(viewBoxUpperRight[viewIndex].x - Bottom.x) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
 
-            double offsetY = (Math.Abs(on2dPoint_0[viewIndex].y - Bottom.y) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
+            double offsetY = (Math.Abs(viewBoxLowerLeft[viewIndex].y - Bottom.y) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
             // The negative x arm gets 0.20 inch instead of 0.15, so it reaches further than the
             // other arms.
-            double offsetX = (Math.Abs(on2dPoint_0[viewIndex].x - Bottom.x) + (0.20 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
+            double offsetX = (Math.Abs(viewBoxLowerLeft[viewIndex].x - Bottom.x) + (0.20 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
 
             // This is the arrowhead length. Each head is halfletter long and halfletter wide (two
             // half-widths of 0.5 * halfletter), and the axis letters are 1.5 * halfletter high,
@@ -253,17 +253,17 @@ namespace Pritatia.Commands
                 // StationSpacing, rounded and made positive. For example, location 12.5, Station0
                 // 2.5 and spacing 2 give 5. Stations on either side of Station0 therefore get the
                 // same number.
-                string_0 = System.Convert.ToString(System.Math.Abs(System.Math.Round((location - linesDrawingForm.Station0Location) / linesDrawingForm.StationSpacing, linesDrawingForm.LeaderPrecision)));
+                curveLabel = System.Convert.ToString(System.Math.Abs(System.Math.Round((location - linesDrawingForm.Station0Location) / linesDrawingForm.StationSpacing, linesDrawingForm.LeaderPrecision)));
 
                 // The unit is shown only when the spacing is exactly 1, where the station number
                 // equals a length.
                 if (1 == linesDrawingForm.StationSpacing)
                 {
-                    string_0 = string.Format("{0} {1} Sta", string_0, unitLabel);
+                    curveLabel = string.Format("{0} {1} Sta", curveLabel, unitLabel);
                 }
                 else
                 {
-                    string_0 = string.Format("{0} Sta", string_0);
+                    curveLabel = string.Format("{0} Sta", curveLabel);
                 }
             }
 
@@ -274,8 +274,8 @@ namespace Pritatia.Commands
                 isButtock = true;
                 // Buttock and waterline labels keep their sign and show the bounding-box centre
                 // coordinate directly.
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager.b(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
-                string_0 = string.Format("{0} {1} Btk", string_0, unitLabel);
+                curveLabel = System.Convert.ToString(System.Math.Round(orcaManager.b(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
+                curveLabel = string.Format("{0} {1} Btk", curveLabel, unitLabel);
             }
 
             else if (1 - System.Math.Abs(orcaManager.c(plane.Normal())) <= tolerance
@@ -283,8 +283,8 @@ namespace Pritatia.Commands
                 && orcaManager.a(plane.Normal()) <= tolerance)
             {
                 isWaterline = true;
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager.c(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
-                string_0 = string.Format("{0} {1} WL", string_0, unitLabel);
+                curveLabel = System.Convert.ToString(System.Math.Round(orcaManager.c(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
+                curveLabel = string.Format("{0} {1} WL", curveLabel, unitLabel);
             }
 
             else if (System.Math.Abs(orcaManager.a(plane.Normal())) < tolerance)
@@ -292,17 +292,17 @@ namespace Pritatia.Commands
                 isDiagonal = true;
                 OnBoundingBox boundingBox = rhinoObject.BoundingBox();
                 // The label starts with the top c() value of the curve's bounding box.
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager.c(boundingBox.Max()), linesDrawingForm.LeaderPrecision));
+                curveLabel = System.Convert.ToString(System.Math.Round(orcaManager.c(boundingBox.Max()), linesDrawingForm.LeaderPrecision));
                 // The angle is atan of the c() rise over the b() run of the box, converted to
                 // degrees. A rise of 1 over a run of 1 gives 45. Atan keeps the result between -90
                 // and 90.
-                string_0 = string_0 + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager.c(boundingBox.Max()) - orcaManager.c(boundingBox.Min())) / (orcaManager.b(boundingBox.Max()) - orcaManager.b(boundingBox.Min()))) * 180.0 / 3.1415926535897931, linesDrawingForm.LeaderPrecision));
-                string_0 = string.Format("{0} deg Dia", string_0);
+                curveLabel = curveLabel + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager.c(boundingBox.Max()) - orcaManager.c(boundingBox.Min())) / (orcaManager.b(boundingBox.Max()) - orcaManager.b(boundingBox.Min()))) * 180.0 / 3.1415926535897931, linesDrawingForm.LeaderPrecision));
+                curveLabel = string.Format("{0} deg Dia", curveLabel);
             }
 
             else if (System.Math.Abs(orcaManager.b(plane.Normal())) < tolerance)
             {
-                // For these tilted planes only a flag is set. string_0 keeps whatever value it had
+                // For these tilted planes only a flag is set. curveLabel keeps whatever value it had
                 // before.
                 bool_4 = true;
             }

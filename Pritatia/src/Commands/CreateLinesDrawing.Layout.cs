@@ -56,8 +56,8 @@ namespace Pritatia.Commands
 
       /// <summary>
       /// Reads paper and margins from the form, creates and activates a page view, and fills
-      /// on2dPoint_0 and on2dPoint_1 with the lower-left and upper-right corners of the plan,
-      /// profile and body view boxes.
+      /// viewBoxLowerLeft and viewBoxUpperRight with the lower-left and upper-right corners of the
+      /// plan, profile and body view boxes.
       /// </summary>
       void UpdateLayoutAndScale(string name, ref double drawScaleRatio, ref MRhinoPageView pView)
       {
@@ -115,28 +115,28 @@ namespace Pritatia.Commands
             borderInset = titleblockInsetX;
 
          // compute bounding box in world coordinates
-         on2dPoint_0[0] = new On2dPoint(
+         viewBoxLowerLeft[0] = new On2dPoint(
              leftMargin + 4.0 * titleblockInsetX + borderInset,
              bottomMargin + 5.0 * borderInset + titleblockInsetY);
          // Profile box sits above the plan box at the same x; its bottom leaves room for the hull
          // depth below the top margin.
-         on2dPoint_0[1] = new On2dPoint(on2dPoint_0[0].x,
+         viewBoxLowerLeft[1] = new On2dPoint(viewBoxLowerLeft[0].x,
              paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX +
                  borderInset) - titleBlockHeight);
          // The body view sits at the right margin and takes twice the half-height as its width,
          // since it shows both sides of the hull.
-         on2dPoint_0[2] = new On2dPoint(
+         viewBoxLowerLeft[2] = new On2dPoint(
              paperWidth - (rightMargin + 4.0 * titleblockInsetX + borderInset) - 2.0 * pageViewBoxHeight,
              paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX +
                  borderInset) - titleBlockHeight);
          // world coordinates that contain the actual hull views
-         on2dPoint_1[0] = new On2dPoint(
-             on2dPoint_0[0].x + pageViewBoxWidth,
-             on2dPoint_0[0].y + 2.0 * pageViewBoxHeight);
-         on2dPoint_1[1] = new On2dPoint(
-             on2dPoint_0[1].x + pageViewBoxWidth,
+         viewBoxUpperRight[0] = new On2dPoint(
+             viewBoxLowerLeft[0].x + pageViewBoxWidth,
+             viewBoxLowerLeft[0].y + 2.0 * pageViewBoxHeight);
+         viewBoxUpperRight[1] = new On2dPoint(
+             viewBoxLowerLeft[1].x + pageViewBoxWidth,
              paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX + borderInset));
-         on2dPoint_1[2] = new On2dPoint(
+         viewBoxUpperRight[2] = new On2dPoint(
              paperWidth - (rightMargin + 4.0 * titleblockInsetX + borderInset),
              paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX + borderInset));
       } // UpdateLayoutAndScale( drawScaleRatio, ...)
@@ -170,11 +170,11 @@ namespace Pritatia.Commands
             // centre, so the hull's centre lands at the box centre; the sign follows the stern
             // direction and the sign of the beam axis. The body view (2) is centred on its box
             // without this shift.
-            double xCenter = (on2dPoint_1[i].x + on2dPoint_0[i].x) / 2.0 - ((i == 2) ? 0.0 :
+            double xCenter = (viewBoxUpperRight[i].x + viewBoxLowerLeft[i].x) / 2.0 - ((i == 2) ? 0.0 :
                 ((orcaManager.UpToStern() == true) ? 1 : -1) * Math.Sign(orcaManager.Beam(orcaManager.Beam())) * xShift);
             // The plan view (0) takes no vertical shift; the other two views shift by the scaled
             // depth of the centre so the hull sits mid-box.
-            double yCenter = (on2dPoint_1[i].y + on2dPoint_0[i].y) / 2.0 - ((i == 0) ? 0.0 :
+            double yCenter = (viewBoxUpperRight[i].y + viewBoxLowerLeft[i].y) / 2.0 - ((i == 0) ? 0.0 :
                 Math.Sign(orcaManager.Depth(orcaManager.Offset())) * yShift);
 
             // set translation point 
@@ -236,26 +236,26 @@ namespace Pritatia.Commands
             if (isWaterline)
             {
                origin = new On3dPoint(
-                        (pageViewBoxLowerLeft(0).x + on2dPoint_1[0].x) / 2.0,
-                        (on2dPoint_0[0].y + 3.0 * on2dPoint_1[0].y) / 4.0, 0.0);
-               xAxis  = new On3dPoint( on2dPoint_1[0] );
+                        (pageViewBoxLowerLeft(0).x + viewBoxUpperRight[0].x) / 2.0,
+                        (viewBoxLowerLeft[0].y + 3.0 * viewBoxUpperRight[0].y) / 4.0, 0.0);
+               xAxis  = new On3dPoint( viewBoxUpperRight[0] );
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             // When both flags are set, this case replaces the one above.
             if (isDiagonal)
             {
                origin = new On3dPoint(  
-                        ( on2dPoint_0[0].x  + on2dPoint_1[0].x ) / 2.0,
-                        ( on2dPoint_0[0].y  + on2dPoint_1[0].y ) / 2.0, 0.0 );
-               xAxis  = new On3dPoint( on2dPoint_1[0].x, on2dPoint_0[0].y, 0.0 );
+                        ( viewBoxLowerLeft[0].x  + viewBoxUpperRight[0].x ) / 2.0,
+                        ( viewBoxLowerLeft[0].y  + viewBoxUpperRight[0].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( viewBoxUpperRight[0].x, viewBoxLowerLeft[0].y, 0.0 );
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             break;
          case 1:
             origin = new On3dPoint(  
-                     ( on2dPoint_0[1].x  + on2dPoint_1[1].x ) / 2.0,
-                     ( on2dPoint_0[1].y  + on2dPoint_1[1].y ) / 2.0, 0.0 );
-            xAxis  = new On3dPoint( on2dPoint_1[1].x, on2dPoint_0[1].y, 0.0 );
+                     ( viewBoxLowerLeft[1].x  + viewBoxUpperRight[1].x ) / 2.0,
+                     ( viewBoxLowerLeft[1].y  + viewBoxUpperRight[1].y ) / 2.0, 0.0 );
+            xAxis  = new On3dPoint( viewBoxUpperRight[1].x, viewBoxLowerLeft[1].y, 0.0 );
             yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             break;
          case 2:
@@ -264,17 +264,17 @@ namespace Pritatia.Commands
             if (isOppositeSideOfMidship)
             {
                origin = new On3dPoint( 
-                        ( on2dPoint_0[2].x * 3.0 + on2dPoint_1[2].x ) / 4.0,
-                        ( on2dPoint_0[2].y  + on2dPoint_1[2].y ) / 2.0, 0.0 );
-               xAxis  = new On3dPoint( on2dPoint_0[2] );
+                        ( viewBoxLowerLeft[2].x * 3.0 + viewBoxUpperRight[2].x ) / 4.0,
+                        ( viewBoxLowerLeft[2].y  + viewBoxUpperRight[2].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( viewBoxLowerLeft[2] );
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             else
             {
                origin = new On3dPoint( 
-                        ( on2dPoint_0[2].x  + 3.0 * on2dPoint_1[2].x ) / 4.0,
-                        ( on2dPoint_0[2].y  + on2dPoint_1[2].y ) / 2.0, 0.0 );
-               xAxis  = new On3dPoint( on2dPoint_1[2].x, on2dPoint_0[2].y, 0.0 );
+                        ( viewBoxLowerLeft[2].x  + 3.0 * viewBoxUpperRight[2].x ) / 4.0,
+                        ( viewBoxLowerLeft[2].y  + viewBoxUpperRight[2].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( viewBoxUpperRight[2].x, viewBoxLowerLeft[2].y, 0.0 );
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             break;

@@ -15,13 +15,13 @@ namespace Pritatia.Commands
         private double pageUnitScale;
 
         /// <summary>Label text of the curve being drawn.</summary>
-        private string string_0;
+        private string curveLabel;
 
         /// <summary>Lower-left corners of the plan, profile and body view boxes on the page.</summary>
-        private On2dPoint[] on2dPoint_0 = new On2dPoint[3];
+        private On2dPoint[] viewBoxLowerLeft = new On2dPoint[3];
 
         /// <summary>Upper-right corners of the plan, profile and body view boxes on the page.</summary>
-        private On2dPoint[] on2dPoint_1 = new On2dPoint[3];
+        private On2dPoint[] viewBoxUpperRight = new On2dPoint[3];
 
         private List<Rhino.Geometry.Leader> list_0
         {
@@ -56,7 +56,7 @@ namespace Pritatia.Commands
         /// <summary>Lower-left corner of a view box.</summary>
         private On2dPoint pageViewBoxLowerLeft(int view)
         {
-            return on2dPoint_0[view];
+            return viewBoxLowerLeft[view];
         }
 
         private void method_2()

@@ -217,25 +217,25 @@ namespace Pritatia.Commands
                 case 0:
                     if (isWaterline)
                     {
-                        anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_1[viewIndex].y, 0.0);
+                        anchorPoint = new On3dPoint(viewBoxUpperRight[viewIndex].x, viewBoxUpperRight[viewIndex].y, 0.0);
                     }
                     // When both view-0 flags are set, this second anchor replaces the first.
                     if (isDiagonal)
                     {
-                        anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
+                        anchorPoint = new On3dPoint(viewBoxUpperRight[viewIndex].x, viewBoxLowerLeft[viewIndex].y, 0.0);
                     }
                     break;
                 case 1:
-                    anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
+                    anchorPoint = new On3dPoint(viewBoxUpperRight[viewIndex].x, viewBoxLowerLeft[viewIndex].y, 0.0);
                     break;
                 case 2:
                     if (isOppositeSideOfMidship)
                     {
-                        anchorPoint = new On3dPoint(on2dPoint_0[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
+                        anchorPoint = new On3dPoint(viewBoxLowerLeft[viewIndex].x, viewBoxLowerLeft[viewIndex].y, 0.0);
                     }
                     else
                     {
-                        anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
+                        anchorPoint = new On3dPoint(viewBoxUpperRight[viewIndex].x, viewBoxLowerLeft[viewIndex].y, 0.0);
                     }
                     break;
             }
@@ -273,7 +273,7 @@ namespace Pritatia.Commands
             Leader leader = new Leader();
             leader.Plane = Plane.WorldXY;
             leader.TextHeight = drawingTextHeight;
-            leader.PlainText = string_0;
+            leader.PlainText = curveLabel;
             leader.LeaderArrowType = DimensionStyle.ArrowType.None;
             Plane plane = leader.Plane;
             // The leader point is projected onto world XY, so only its X and Y reach the 2D
@@ -348,28 +348,28 @@ namespace Pritatia.Commands
             double textHeight = ((IOnDimStyle)this.commandContext.m_doc.m_dimstyle_table[dimStyleIndex]).m_textheight;
             // Half the vertical gap between the two points is both the stepping distance and the
             // offset from the upper boundary.
-            double spacing = (this.on2dPoint_0[1].y - this.on2dPoint_1[0].y) * 0.5;
-            double x = this.on2dPoint_1[0].x - 10.0 * textHeight;
-            double y = this.on2dPoint_0[1].y - spacing - textHeight;
+            double spacing = (this.viewBoxLowerLeft[1].y - this.viewBoxUpperRight[0].y) * 0.5;
+            double x = this.viewBoxUpperRight[0].x - 10.0 * textHeight;
+            double y = this.viewBoxLowerLeft[1].y - spacing - textHeight;
             this.method_18(this.list_3, x, y, spacing, dimStyleIndex);
-            x = this.on2dPoint_1[0].x - 10.0 * textHeight;
-            y = this.on2dPoint_0[1].y - spacing + textHeight;
+            x = this.viewBoxUpperRight[0].x - 10.0 * textHeight;
+            y = this.viewBoxLowerLeft[1].y - spacing + textHeight;
             // The negative spacing makes this list step the opposite way from list_3, which starts
             // from the same x.
             this.method_18(this.list_2, x, y, -spacing, dimStyleIndex);
-            spacing = (this.on2dPoint_1[0].y - this.on2dPoint_0[0].y) * 0.5;
-            x = this.on2dPoint_1[0].x + textHeight;
-            y = (this.on2dPoint_1[0].y + this.on2dPoint_0[0].y) * 0.5 - textHeight;
+            spacing = (this.viewBoxUpperRight[0].y - this.viewBoxLowerLeft[0].y) * 0.5;
+            x = this.viewBoxUpperRight[0].x + textHeight;
+            y = (this.viewBoxUpperRight[0].y + this.viewBoxLowerLeft[0].y) * 0.5 - textHeight;
             this.method_18(this.list_4, x, y, spacing, dimStyleIndex);
             // The spacing grows with the list's size: (count + 1) × 1.5 text heights. For example,
             // 3 leaders at height 2 give a spacing of 12.
             spacing = (this.list_1.Count + 1) * textHeight * 1.5;
-            x = (this.on2dPoint_0[2].x + this.on2dPoint_1[2].x) * 0.5 + this.drawingTextHeight * 2.0;
-            y = this.on2dPoint_0[2].y - textHeight;
+            x = (this.viewBoxLowerLeft[2].x + this.viewBoxUpperRight[2].x) * 0.5 + this.drawingTextHeight * 2.0;
+            y = this.viewBoxLowerLeft[2].y - textHeight;
             this.method_18(this.list_1, x, y, spacing, dimStyleIndex);
             spacing = (this.list_0.Count + 1) * textHeight * 1.5;
             // The y value is left unchanged, so list_0 starts on the same row as list_1.
-            x = this.on2dPoint_0[2].x;
+            x = this.viewBoxLowerLeft[2].x;
             this.method_18(this.list_0, x, y, spacing, dimStyleIndex);
         }
         #endregion Methods

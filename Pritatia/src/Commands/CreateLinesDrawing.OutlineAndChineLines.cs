@@ -87,7 +87,7 @@ namespace Pritatia.Commands
                             color = new OnColor(ref perimeterColor);
                         }
 
-                        this.string_0 = "Perimeter Curves";
+                        this.curveLabel = "Perimeter Curves";
                         this.method_21(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
                     }
                 }
@@ -175,7 +175,7 @@ namespace Pritatia.Commands
                             color = new OnColor(ref chineColor);
                         }
 
-                        this.string_0 = "Chine Curves";
+                        this.curveLabel = "Chine Curves";
                         this.method_21(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
                     }
                 }
@@ -191,7 +191,7 @@ namespace Pritatia.Commands
         {
             OnXform projection = new OnXform();
             projection.PlanarProjection(new OnPlane(new On3dPoint(0.0, 0.0, 0.0), new On3dVector(0.0, 0.0, 1.0)));
-            On3dPoint mirrorOrigin = new On3dPoint((this.on2dPoint_1[2].x + this.on2dPoint_0[2].x) * 0.5, 0.0, 0.0);
+            On3dPoint mirrorOrigin = new On3dPoint((this.viewBoxUpperRight[2].x + this.viewBoxLowerLeft[2].x) * 0.5, 0.0, 0.0);
             OnXform mirror = new OnXform();
             mirror.Mirror(mirrorOrigin, new On3dVector(1.0, 0.0, 0.0));
             OnXform rotation = new OnXform();

@@ -338,7 +338,7 @@ namespace Pritatia.Commands
 							Color perimeterColor = linesDrawingForm.PerimeterCurveColor;
 							thisRhObjectColor = new RMA.OpenNURBS.OnColor(ref perimeterColor);
 						}
-						string_0 = "Custom Curve";
+						curveLabel = "Custom Curve";
 						method_21(firstCurves, secondCurves, thisRhObjectColor, curveLayerIndex);
 					}
 				}
