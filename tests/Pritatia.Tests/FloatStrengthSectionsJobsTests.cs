@@ -346,7 +346,7 @@ namespace Pritatia.Tests
 				Call(command, "method_17");
 				// Each section labelled where it crosses its view's label line: the stations in the body
 				// view, the buttock in the profile.
-				var labels = new[] { "firstLeaders", "secondLeaders", "thirdLeaders", "fourthLeaders", "fifthLeaders" }
+				var labels = new[] { "oppositeStationLeaders", "alignedStationLeaders", "buttockLeaders", "waterlineLeaders", "diagonalLeaders" }
 					.SelectMany(f => Field<List<Leader>>(command, f)).Select(l => l.PlainText).OrderBy(t => t);
 				Assert.Equal(new[] { "1 m Btk", "1 m Sta", "5 m Sta", "9 m Sta" }, labels);
 				Assert.Equal(4, doc.Objects.Count(o => o.Attributes.LayerIndex == Field<int>(command, "sectionLabelsLayerIndex")));

@@ -19,11 +19,11 @@ namespace Pritatia.Commands
 		private readonly On2dPoint[] firstPoints = new On2dPoint[3];
 		private readonly On2dPoint[] secondPoints = new On2dPoint[3];
 		private double scale = 1d;
-		private List<Leader> firstLeaders = new List<Leader>();
-		private List<Leader> secondLeaders = new List<Leader>();
-		private List<Leader> thirdLeaders = new List<Leader>();
-		private List<Leader> fourthLeaders = new List<Leader>();
-		private List<Leader> fifthLeaders = new List<Leader>();
+		private List<Leader> oppositeStationLeaders = new List<Leader>();
+		private List<Leader> alignedStationLeaders = new List<Leader>();
+		private List<Leader> buttockLeaders = new List<Leader>();
+		private List<Leader> waterlineLeaders = new List<Leader>();
+		private List<Leader> diagonalLeaders = new List<Leader>();
 		private string curveName = "error";
 
 		private void AddLeadersInColumns(List<Leader> leaders, double x, double y, double height, int dimStyleIndex)

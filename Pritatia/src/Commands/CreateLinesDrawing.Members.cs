@@ -23,36 +23,6 @@ namespace Pritatia.Commands
         /// <summary>Upper-right corners of the plan, profile and body view boxes on the page.</summary>
         private On2dPoint[] viewBoxUpperRight = new On2dPoint[3];
 
-        private List<Rhino.Geometry.Leader> list_0
-        {
-            get { return firstLeaders; }
-            set { firstLeaders = value; }
-        }
-
-        private List<Rhino.Geometry.Leader> list_1
-        {
-            get { return secondLeaders; }
-            set { secondLeaders = value; }
-        }
-
-        private List<Rhino.Geometry.Leader> list_2
-        {
-            get { return thirdLeaders; }
-            set { thirdLeaders = value; }
-        }
-
-        private List<Rhino.Geometry.Leader> list_3
-        {
-            get { return fourthLeaders; }
-            set { fourthLeaders = value; }
-        }
-
-        private List<Rhino.Geometry.Leader> list_4
-        {
-            get { return fifthLeaders; }
-            set { fifthLeaders = value; }
-        }
-
         /// <summary>Lower-left corner of a view box.</summary>
         private On2dPoint pageViewBoxLowerLeft(int view)
         {

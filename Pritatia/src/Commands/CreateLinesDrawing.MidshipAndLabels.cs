@@ -288,26 +288,26 @@ namespace Pritatia.Commands
                 case 0:
                     if (isWaterline)
                     {
-                        list_3.Add(leader);
+                        waterlineLeaders.Add(leader);
                     }
                     else
                     {
-                        list_4.Add(leader);
+                        diagonalLeaders.Add(leader);
                     }
                     break;
                 case 1:
                     // View 1 leaders are inserted at the front, so that list holds the reverse of
                     // the order they were added.
-                    list_2.Insert(0, leader);
+                    buttockLeaders.Insert(0, leader);
                     break;
                 case 2:
                     if (isOppositeSideOfMidship)
                     {
-                        list_0.Add(leader);
+                        oppositeStationLeaders.Add(leader);
                     }
                     else
                     {
-                        list_1.Add(leader);
+                        alignedStationLeaders.Add(leader);
                     }
                     break;
             }
@@ -351,26 +351,27 @@ namespace Pritatia.Commands
             double spacing = (this.viewBoxLowerLeft[1].y - this.viewBoxUpperRight[0].y) * 0.5;
             double x = this.viewBoxUpperRight[0].x - 10.0 * textHeight;
             double y = this.viewBoxLowerLeft[1].y - spacing - textHeight;
-            this.method_18(this.list_3, x, y, spacing, dimStyleIndex);
+            this.method_18(this.waterlineLeaders, x, y, spacing, dimStyleIndex);
             x = this.viewBoxUpperRight[0].x - 10.0 * textHeight;
             y = this.viewBoxLowerLeft[1].y - spacing + textHeight;
-            // The negative spacing makes this list step the opposite way from list_3, which starts
-            // from the same x.
-            this.method_18(this.list_2, x, y, -spacing, dimStyleIndex);
+            // The negative spacing makes this list step the opposite way from waterlineLeaders,
+            // which starts from the same x.
+            this.method_18(this.buttockLeaders, x, y, -spacing, dimStyleIndex);
             spacing = (this.viewBoxUpperRight[0].y - this.viewBoxLowerLeft[0].y) * 0.5;
             x = this.viewBoxUpperRight[0].x + textHeight;
             y = (this.viewBoxUpperRight[0].y + this.viewBoxLowerLeft[0].y) * 0.5 - textHeight;
-            this.method_18(this.list_4, x, y, spacing, dimStyleIndex);
+            this.method_18(this.diagonalLeaders, x, y, spacing, dimStyleIndex);
             // The spacing grows with the list's size: (count + 1) × 1.5 text heights. For example,
             // 3 leaders at height 2 give a spacing of 12.
-            spacing = (this.list_1.Count + 1) * textHeight * 1.5;
+            spacing = (this.alignedStationLeaders.Count + 1) * textHeight * 1.5;
             x = (this.viewBoxLowerLeft[2].x + this.viewBoxUpperRight[2].x) * 0.5 + this.drawingTextHeight * 2.0;
             y = this.viewBoxLowerLeft[2].y - textHeight;
-            this.method_18(this.list_1, x, y, spacing, dimStyleIndex);
-            spacing = (this.list_0.Count + 1) * textHeight * 1.5;
-            // The y value is left unchanged, so list_0 starts on the same row as list_1.
+            this.method_18(this.alignedStationLeaders, x, y, spacing, dimStyleIndex);
+            spacing = (this.oppositeStationLeaders.Count + 1) * textHeight * 1.5;
+            // The y value is left unchanged, so oppositeStationLeaders starts on the same row as
+            // alignedStationLeaders.
             x = this.viewBoxLowerLeft[2].x;
-            this.method_18(this.list_0, x, y, spacing, dimStyleIndex);
+            this.method_18(this.oppositeStationLeaders, x, y, spacing, dimStyleIndex);
         }
         #endregion Methods
     }

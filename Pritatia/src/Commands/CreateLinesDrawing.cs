@@ -247,11 +247,11 @@ namespace Pritatia.Commands
 
 			// These lists are recreated on every run so leaders from a previous drawing are not
 			// carried over.
-			list_0 = new List<Rhino.Geometry.Leader>();
-			list_1 = new List<Rhino.Geometry.Leader>();
-			list_3 = new List<Rhino.Geometry.Leader>();
-			list_2 = new List<Rhino.Geometry.Leader>();
-			list_4 = new List<Rhino.Geometry.Leader>();
+			oppositeStationLeaders = new List<Rhino.Geometry.Leader>();
+			alignedStationLeaders = new List<Rhino.Geometry.Leader>();
+			waterlineLeaders = new List<Rhino.Geometry.Leader>();
+			buttockLeaders = new List<Rhino.Geometry.Leader>();
+			diagonalLeaders = new List<Rhino.Geometry.Leader>();
 
 			foreach (RMA.Rhino.MRhinoObject rhinoObject in linesDrawingForm.CurvesToDraw)
 			{
