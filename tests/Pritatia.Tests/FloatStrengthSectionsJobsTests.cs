@@ -299,13 +299,13 @@ namespace Pritatia.Tests
 				Set(command, "drawingTextHeight", form.TextHeight);
 				Set(command, "pageUnitScale", OnUtil.UnitScale(form.UnitSystem, mdoc.PageUnits().m_unit_system));
 				object[] page = { charac, 1.0, null };
-				Call(command, "method_3", page);
-				var faceTo = (OnXform[])Call(command, "method_4", page[1]);
-				Call(command, "method_6", page[1]);
-				Call(command, "method_7", new object[] { faceTo });
-				Call(command, "method_8", new object[] { faceTo });
+				Call(command, "UpdateLayoutAndScale", page);
+				var faceTo = (OnXform[])Call(command, "Translate", page[1]);
+				Call(command, "CreateSheetFurniture", page[1]);
+				Call(command, "CreateOutlineLines", new object[] { faceTo });
+				Call(command, "CreateChineLines", new object[] { faceTo });
 				for (int p = 0; p < 3; p++)
-					if (form.AxesChecked) Call(command, "method_10", faceTo[p], p);
+					if (form.AxesChecked) Call(command, "Insert2dViewPortLayout", faceTo[p], p);
 				int stationLayer = -1;
 				var stationObjects = new List<int[]>();
 				foreach (MRhinoObject station in form.CurvesToDraw)
@@ -317,16 +317,16 @@ namespace Pritatia.Tests
 					Assert.True(nurbs.IsPlanar(curvePlane, mdoc.AbsoluteTolerance()));
 					// Classified by its plane; a station is drawn with the section curves (not as a diagonal).
 					foreach (string flag in new[] { "isStation", "isButtock", "isWaterline", "isDiagonal" }) Set(command, flag, false);
-					Call(command, "method_11", station, curvePlane);
+					Call(command, "Plot3DTitle", station, curvePlane);
 					Assert.True((Field<bool>(command, "isStation") || Field<bool>(command, "isButtock") || Field<bool>(command, "isWaterline")) && !Field<bool>(command, "isDiagonal"));
 					bool isStation = Field<bool>(command, "isStation");
 					if (isStation) stationLayer = Field<int>(command, "curveLayerIndex");
 					for (int view = 0; view < 3; view++)
 					{
 						object[] a = { nurbs.Duplicate(), new OnCurveArray() };
-						Call(command, "method_12", a);
+						Call(command, "SplitAtMidship", a);
 						object[] b = { a[1], new OnCurveArray(), new OnCurveArray() };
-						Call(command, "method_13", b);
+						Call(command, "SeparateByMidship", b);
 						// The buttock, 0 to 10 long, is split where it crosses midship into pieces aft and forward of it.
 						if (!isStation)
 						{
@@ -337,13 +337,13 @@ namespace Pritatia.Tests
 							Assert.Equal(26, sides[0].Concat(sides[1]).Sum(piece => { double l = 0; piece.GetLength(ref l); return l; }), 6);
 						}
 						object[] c = { view, a[0], b[1], b[2], curvePlane, faceTo };
-						Call(command, "method_9", c);
-						Call(command, "method_15", c[1], view);
-						Call(command, "method_19", station, c[2], c[3], view);
+						Call(command, "TranslateCurve", c);
+						Call(command, "AddSectionLeader", c[1], view);
+						Call(command, "AddSectionCurves", station, c[2], c[3], view);
 					}
 					if (isStation) stationObjects.Add(new[] { first, doc.Objects.Count() });
 				}
-				Call(command, "method_17");
+				Call(command, "CreateLabelDimensions");
 				// Each section labelled where it crosses its view's label line: the stations in the body
 				// view, the buttock in the profile.
 				var labels = new[] { "oppositeStationLeaders", "alignedStationLeaders", "buttockLeaders", "waterlineLeaders", "diagonalLeaders" }

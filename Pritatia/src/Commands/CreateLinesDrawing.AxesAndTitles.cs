@@ -230,6 +230,7 @@ namespace Pritatia.Commands
             Add3DText(1.5 * halfletter, yNegative, plane, attributes3);
         }
 
+        /// <summary>Classifies a planar curve by its plane (station, buttock, waterline, diagonal) and sets its label.</summary>
         void Plot3DTitle(MRhinoObject rhinoObject, OnPlane plane)
         {
             string unitLabel = orcaManager.aq().a(BaseDimension.Length);

@@ -163,7 +163,7 @@ namespace Pritatia.Commands
 			OnCurve joinedCurve = null;
 			// If the two arrays join into one curve, only the joined curve is added. Otherwise
 			// every piece from both arrays is added separately.
-			if (smethod_0(otherCurves, curves, ref joinedCurve))
+			if (MergeCurves(otherCurves, curves, ref joinedCurve))
 			{
 				MRhinoObjectAttributes joinedAttributes = new MRhinoObjectAttributes(new MRhinoCurveObject().Attributes());
 				joinedAttributes.m_layer_index = layerIndex;

@@ -172,7 +172,7 @@ namespace Pritatia.Commands
             {
                 return new double[0];
             }
-            sectionSurface = method_5(viewIndex);
+            sectionSurface = CreateCuttingPlane(viewIndex);
             ArrayOnX_EVENT events = new ArrayOnX_EVENT();
             int eventCount = curve.IntersectSurface(sectionSurface, ref events);
             // The array is sized by the event count. Non-CSX events are skipped, so their slots
@@ -351,27 +351,27 @@ namespace Pritatia.Commands
             double spacing = (this.viewBoxLowerLeft[1].y - this.viewBoxUpperRight[0].y) * 0.5;
             double x = this.viewBoxUpperRight[0].x - 10.0 * textHeight;
             double y = this.viewBoxLowerLeft[1].y - spacing - textHeight;
-            this.method_18(this.waterlineLeaders, x, y, spacing, dimStyleIndex);
+            this.AddLeadersInColumns(this.waterlineLeaders, x, y, spacing, dimStyleIndex);
             x = this.viewBoxUpperRight[0].x - 10.0 * textHeight;
             y = this.viewBoxLowerLeft[1].y - spacing + textHeight;
             // The negative spacing makes this list step the opposite way from waterlineLeaders,
             // which starts from the same x.
-            this.method_18(this.buttockLeaders, x, y, -spacing, dimStyleIndex);
+            this.AddLeadersInColumns(this.buttockLeaders, x, y, -spacing, dimStyleIndex);
             spacing = (this.viewBoxUpperRight[0].y - this.viewBoxLowerLeft[0].y) * 0.5;
             x = this.viewBoxUpperRight[0].x + textHeight;
             y = (this.viewBoxUpperRight[0].y + this.viewBoxLowerLeft[0].y) * 0.5 - textHeight;
-            this.method_18(this.diagonalLeaders, x, y, spacing, dimStyleIndex);
+            this.AddLeadersInColumns(this.diagonalLeaders, x, y, spacing, dimStyleIndex);
             // The spacing grows with the list's size: (count + 1) × 1.5 text heights. For example,
             // 3 leaders at height 2 give a spacing of 12.
             spacing = (this.alignedStationLeaders.Count + 1) * textHeight * 1.5;
             x = (this.viewBoxLowerLeft[2].x + this.viewBoxUpperRight[2].x) * 0.5 + this.drawingTextHeight * 2.0;
             y = this.viewBoxLowerLeft[2].y - textHeight;
-            this.method_18(this.alignedStationLeaders, x, y, spacing, dimStyleIndex);
+            this.AddLeadersInColumns(this.alignedStationLeaders, x, y, spacing, dimStyleIndex);
             spacing = (this.oppositeStationLeaders.Count + 1) * textHeight * 1.5;
             // The y value is left unchanged, so oppositeStationLeaders starts on the same row as
             // alignedStationLeaders.
             x = this.viewBoxLowerLeft[2].x;
-            this.method_18(this.oppositeStationLeaders, x, y, spacing, dimStyleIndex);
+            this.AddLeadersInColumns(this.oppositeStationLeaders, x, y, spacing, dimStyleIndex);
         }
         #endregion Methods
     }

@@ -55,10 +55,10 @@ namespace Pritatia.Commands
                 foreach (OnCurve pEdgeCurve in pEdgeCurves)
                 {
                     OnCurveArray trimCurveList = new OnCurveArray();
-                    this.method_12(pEdgeCurve, ref trimCurveList);
+                    this.SplitAtMidship(pEdgeCurve, ref trimCurveList);
 
-                    // The null check runs after method_12 has already been given the curve, so
-                    // method_12 sees the edge even when it is null.
+                    // The null check runs after SplitAtMidship has already been given the curve,
+                    // so SplitAtMidship sees the edge even when it is null.
                     if (pEdgeCurve == null) { continue; }
 
                     // Each curve is drawn three times, once per drawing view; i indexes xForms, so
@@ -71,9 +71,9 @@ namespace Pritatia.Commands
                         OnCurve curve = pEdgeCurve.Duplicate();
                         OnCurveArray nonIntersectingList = new OnCurveArray();
                         OnCurveArray intersectingList = new OnCurveArray();
-                        // method_13 is re-run for every view so that each view gets its own lists,
-                        // since TranslateCurve transforms their contents in place.
-                        this.method_13(trimCurveList, ref nonIntersectingList, ref intersectingList);
+                        // SeparateByMidship is re-run for every view so that each view gets its own
+                        // lists, since TranslateCurve transforms their contents in place.
+                        this.SeparateByMidship(trimCurveList, ref nonIntersectingList, ref intersectingList);
                         this.TranslateCurve(i, ref curve, ref nonIntersectingList, ref intersectingList, null, xForms);
 
                         OnColor color;
@@ -88,7 +88,7 @@ namespace Pritatia.Commands
                         }
 
                         this.curveLabel = "Perimeter Curves";
-                        this.method_21(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
+                        this.AddCurves(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
                     }
                 }
             }
@@ -152,7 +152,7 @@ namespace Pritatia.Commands
                 foreach (OnCurve onCurve in pChineCurve)
                 {
                     OnCurveArray trimCurveList = new OnCurveArray();
-                    this.method_12(onCurve, ref trimCurveList);
+                    this.SplitAtMidship(onCurve, ref trimCurveList);
 
                     if (onCurve == null) { continue; }
 
@@ -161,7 +161,7 @@ namespace Pritatia.Commands
                         OnCurve curve = onCurve.Duplicate();
                         OnCurveArray nonIntersectingList = new OnCurveArray();
                         OnCurveArray intersectingList = new OnCurveArray();
-                        this.method_13(trimCurveList, ref nonIntersectingList, ref intersectingList);
+                        this.SeparateByMidship(trimCurveList, ref nonIntersectingList, ref intersectingList);
                         this.TranslateCurve(i, ref curve, ref nonIntersectingList, ref intersectingList, null, xForms);
 
                         OnColor color;
@@ -176,7 +176,7 @@ namespace Pritatia.Commands
                         }
 
                         this.curveLabel = "Chine Curves";
-                        this.method_21(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
+                        this.AddCurves(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
                     }
                 }
             }

@@ -16,7 +16,7 @@ namespace Pritatia.Commands
         /// back down by 3/4, so the field ends with the value it started with when the method
         /// returns normally.
         /// </summary>
-        private void method_6(double scaleFactor)
+        private void CreateSheetFurniture(double scaleFactor)
         {
             RMA.Rhino.MRhinoDoc doc = RMA.Rhino.RhUtil.RhinoApp().ActiveDoc();
             // The border strip is 0.125 inch converted into page units. Example: in millimetre
@@ -99,9 +99,9 @@ namespace Pritatia.Commands
                         // Column labels are letters: column + 64 maps 1 to 'A', 2 to 'B' and so
                         // on. Each label is centred in its zone at half a spacing, and is written
                         // in both the top and the bottom strip.
-                        smethod_1(borderWidth * 0.7, Convert.ToString((char)(column + 64)), plane, attributes);
+                        AddText(borderWidth * 0.7, Convert.ToString((char)(column + 64)), plane, attributes);
                         plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(leftMargin + borderWidth + (column - 0.5) * (4.0 * inchScale), bottomMargin + 0.15 * borderWidth, 0.0));
-                        smethod_1(borderWidth * 0.7, Convert.ToString((char)(column + 64)), plane, attributes);
+                        AddText(borderWidth * 0.7, Convert.ToString((char)(column + 64)), plane, attributes);
                     }
                 }
                 for (int row = 1; row <= rowCount; row++)
@@ -126,9 +126,9 @@ namespace Pritatia.Commands
                         // Row numbers start at the bottom. They sit a quarter of the strip width
                         // in from the outer edge of each side strip.
                         plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(leftMargin + borderWidth * 0.25, bottomMargin + borderWidth + (row - 0.5) * (4.0 * inchScale), 0.0));
-                        smethod_1(borderWidth * 0.7, Convert.ToString(row), plane, attributes);
+                        AddText(borderWidth * 0.7, Convert.ToString(row), plane, attributes);
                         plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(paperWidth - rightMargin - borderWidth + borderWidth * 0.25, bottomMargin + borderWidth + (row - 0.5) * (4.0 * inchScale), 0.0));
-                        smethod_1(borderWidth * 0.7, Convert.ToString(row), plane, attributes);
+                        AddText(borderWidth * 0.7, Convert.ToString(row), plane, attributes);
                     }
                 }
             }
@@ -182,45 +182,45 @@ namespace Pritatia.Commands
                 // Field captions use drawingTextHeight / 3.75 * 0.75, which is 0.2 of the enlarged row
                 // height. Entered values use 0.75 of it, which is the caller's original text
                 // height.
-                smethod_1(drawingTextHeight / 3.75 * 0.75, "PROJECT", plane, attributes);
+                AddText(drawingTextHeight / 3.75 * 0.75, "PROJECT", plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.1, titleBlockCorner.y - drawingTextHeight * 1.9, 0.0));
-                smethod_1(drawingTextHeight / 3.75 * 0.75, "COMPANY", plane, attributes);
+                AddText(drawingTextHeight / 3.75 * 0.75, "COMPANY", plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.1, titleBlockCorner.y - drawingTextHeight * 3.0999999999999996, 0.0));
-                smethod_1(drawingTextHeight / 3.75 * 0.75, "AUTHOR", plane, attributes);
+                AddText(drawingTextHeight / 3.75 * 0.75, "AUTHOR", plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.1, titleBlockCorner.y - drawingTextHeight * 4.3, 0.0));
-                smethod_1(drawingTextHeight / 3.75 * 0.75, "DATE", plane, attributes);
+                AddText(drawingTextHeight / 3.75 * 0.75, "DATE", plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (paperWidth - rightMargin - borderWidth - titleBlockCorner.x) / 3.0 + drawingTextHeight * 0.1, titleBlockCorner.y - drawingTextHeight * 5.5, 0.0));
-                smethod_1(drawingTextHeight / 3.75 * 0.75, "SCALE", plane, attributes);
+                AddText(drawingTextHeight / 3.75 * 0.75, "SCALE", plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.1, titleBlockCorner.y - drawingTextHeight * 5.5, 0.0));
-                smethod_1(drawingTextHeight / 3.75 * 0.75, "MODEL UNITS", plane, attributes);
+                AddText(drawingTextHeight / 3.75 * 0.75, "MODEL UNITS", plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (paperWidth - rightMargin - borderWidth - titleBlockCorner.x) / 4.0 + drawingTextHeight * 0.1, titleBlockCorner.y - drawingTextHeight * 4.3, 0.0));
-                smethod_1(drawingTextHeight / 3.75 * 0.75, "DRAWING NUMBER", plane, attributes);
+                AddText(drawingTextHeight / 3.75 * 0.75, "DRAWING NUMBER", plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 1.45, 0.0));
                 // The project title is set at 1.1 times the enlarged row height, which is larger
                 // than any other field.
-                smethod_1(drawingTextHeight * 1.4666666666667 * 0.75, this.linesDrawingForm.ProjectTitle, plane, attributes);
+                AddText(drawingTextHeight * 1.4666666666667 * 0.75, this.linesDrawingForm.ProjectTitle, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 2.7, 0.0));
-                smethod_1(drawingTextHeight * 0.75, this.linesDrawingForm.CompanyTitle, plane, attributes);
+                AddText(drawingTextHeight * 0.75, this.linesDrawingForm.CompanyTitle, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 3.9, 0.0));
-                smethod_1(drawingTextHeight * 0.75, this.linesDrawingForm.Author, plane, attributes);
+                AddText(drawingTextHeight * 0.75, this.linesDrawingForm.Author, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 1.0, titleBlockCorner.y - drawingTextHeight * 5.1, 0.0));
-                smethod_1(drawingTextHeight * 0.75, this.linesDrawingForm.Date, plane, attributes);
+                AddText(drawingTextHeight * 0.75, this.linesDrawingForm.Date, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (paperWidth - rightMargin - borderWidth - titleBlockCorner.x) / 3.0 + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 6.3, 0.0));
                 // scaleText is pageUnitScale / scaleFactor rounded to the form's LeaderPrecision
                 // digits, followed by the chosen scale units. Example: 48 / 2 at precision 1 gives
                 // "24".
-                smethod_1(drawingTextHeight * 0.75, scaleText + " " + this.linesDrawingForm.ScaleUnits, plane, attributes);
+                AddText(drawingTextHeight * 0.75, scaleText + " " + this.linesDrawingForm.ScaleUnits, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 6.3, 0.0));
                 // This prints the enum member name of the document's model unit system.
-                smethod_1(drawingTextHeight * 0.75, Convert.ToString(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().ModelUnits().m_unit_system, FenleLio.Framework.Globalization.CurrentCulture), plane, attributes);
+                AddText(drawingTextHeight * 0.75, Convert.ToString(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().ModelUnits().m_unit_system, FenleLio.Framework.Globalization.CurrentCulture), plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (paperWidth - rightMargin - borderWidth - titleBlockCorner.x) / 4.0 + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 5.1, 0.0));
-                smethod_1(drawingTextHeight * 0.75, this.linesDrawingForm.DrawingNumber, plane, attributes);
+                AddText(drawingTextHeight * 0.75, this.linesDrawingForm.DrawingNumber, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (paperWidth - rightMargin - borderWidth - titleBlockCorner.x) / 2.0 + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 5.1, 0.0));
-                smethod_1(drawingTextHeight * 0.75, "SHEET " + this.linesDrawingForm.SheetNumber + " OF " + this.linesDrawingForm.SheetNumberTotal, plane, attributes);
+                AddText(drawingTextHeight * 0.75, "SHEET " + this.linesDrawingForm.SheetNumber + " OF " + this.linesDrawingForm.SheetNumberTotal, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 7.5, 0.0));
-                smethod_1(drawingTextHeight * 0.75, this.linesDrawingForm.TextLeft, plane, attributes);
+                AddText(drawingTextHeight * 0.75, this.linesDrawingForm.TextLeft, plane, attributes);
                 plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(titleBlockCorner.x + (paperWidth - rightMargin - borderWidth - titleBlockCorner.x) / 2.0 + drawingTextHeight * 0.5, titleBlockCorner.y - drawingTextHeight * 7.5, 0.0));
-                smethod_1(drawingTextHeight * 0.75, this.linesDrawingForm.TextRight, plane, attributes);
+                AddText(drawingTextHeight * 0.75, this.linesDrawingForm.TextRight, plane, attributes);
                 // This puts drawingTextHeight back to the value it had before the 4/3 step at the
                 // start of this block.
                 drawingTextHeight *= 3.0 / 4.0;
@@ -262,31 +262,31 @@ namespace Pritatia.Commands
             doc.AddCurveObject(new RMA.OpenNURBS.OnPolyline(hydrosOutline), attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 1.25, 0.0));
             // The heading is 1.2 times the normal value text height.
-            smethod_1(1.2 * drawingTextHeight * 0.75, "Principal Characteristics", plane, attributes);
+            AddText(1.2 * drawingTextHeight * 0.75, "Principal Characteristics", plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 2.45, 0.0));
             // Length values are suffixed with the unit label that OrcaManager returns for
             // "length". Cb and Cp are dimensionless, so they get no suffix.
-            smethod_1(drawingTextHeight * 0.75, "LOA = " + Convert.ToString(loa) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "LOA = " + Convert.ToString(loa) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 3.650, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "D = " + Convert.ToString(depth) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "D = " + Convert.ToString(depth) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 4.85, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "Lwl = " + Convert.ToString(lwl) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "Lwl = " + Convert.ToString(lwl) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 6.05, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "Cb = " + Convert.ToString(cb), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "Cb = " + Convert.ToString(cb), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 2.45, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "BOA = " + Convert.ToString(boa) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "BOA = " + Convert.ToString(boa) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 3.650, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "T = " + Convert.ToString(draft) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "T = " + Convert.ToString(draft) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 4.85, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "Bwl = " + Convert.ToString(bwl) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "Bwl = " + Convert.ToString(bwl) + " " + OrcaManager.b().aq().ct("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 6.05, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "Cp = " + Convert.ToString(cp), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "Cp = " + Convert.ToString(cp), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 7.25, 0.0));
             // Displacement and S share the last row and use the "weight" and "area" labels
             // respectively.
-            smethod_1(drawingTextHeight * 0.75, "Displacement = " + Convert.ToString(displacement) + " " + OrcaManager.b().aq().ct("weight"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "Displacement = " + Convert.ToString(displacement) + " " + OrcaManager.b().aq().ct("weight"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 7.25, 0.0));
-            smethod_1(drawingTextHeight * 0.75, "S = " + Convert.ToString(wetArea) + " " + OrcaManager.b().aq().ct("area"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "S = " + Convert.ToString(wetArea) + " " + OrcaManager.b().aq().ct("area"), plane, attributes);
             // This returns drawingTextHeight to its value on entry.
             drawingTextHeight *= 3.0 / 4.0;
         }

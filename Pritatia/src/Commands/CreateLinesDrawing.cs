@@ -138,7 +138,7 @@ namespace Pritatia.Commands
 			bool defineDesignCondition = false;
 
 			// Get the Principle Characteristics simulation if one exists
-			Pritatia.Stability.IStabilitySimulation istabilitySimulation = method_22();
+			Pritatia.Stability.IStabilitySimulation istabilitySimulation = FindDesignSimulation();
 			if (istabilitySimulation == null)
 			{
 				DialogResult answer = MessageBox.Show("No Design Hydrostatics condition is defined.\nPrincipal Characteristics will not be available if one is not defined.\nDefine a Design Hydrostatics condition now?", "Principal Characteristics Warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
@@ -154,7 +154,7 @@ namespace Pritatia.Commands
 				RMA.Rhino.RhUtil.RhinoApp().RunScript("_OrcaDefineDesignSimulation");
 				// Looked up again after the script runs, because the user may cancel the
 				// definition and leave it null.
-				istabilitySimulation = method_22();
+				istabilitySimulation = FindDesignSimulation();
 			}
 
 			// setup and call the UI with lines drawing options
@@ -217,7 +217,7 @@ namespace Pritatia.Commands
 			drawingTextHeight = linesDrawingForm.TextHeight;
 			if (linesDrawingForm.HydrosChecked)
 			{
-				method_2();
+				UpdateHydrostatics();
 			}
 
 			// Without a valid bounding box the layers stay but nothing is laid out, and the
@@ -230,19 +230,19 @@ namespace Pritatia.Commands
 
 			double sc = 1.0;
 			RMA.Rhino.MRhinoPageView pv = null;
-			// method_3 fills in the scale and the page view. The view is used at the end to zoom
-			// and redraw, so it must be set before those calls.
-			method_3(charac, ref sc, ref pv);
+			// UpdateLayoutAndScale fills in the scale and the page view. The view is used at the
+			// end to zoom and redraw, so it must be set before those calls.
+			UpdateLayoutAndScale(charac, ref sc, ref pv);
 			// One transform per view, indexed 0 to 2. The same index is used for axes and for the
 			// curve views below.
-			RMA.OpenNURBS.OnXform[] faceTo = method_4(sc);
-			method_6(sc);
-			method_7(faceTo);
-			method_8(faceTo);
+			RMA.OpenNURBS.OnXform[] faceTo = Translate(sc);
+			CreateSheetFurniture(sc);
+			CreateOutlineLines(faceTo);
+			CreateChineLines(faceTo);
 			for (int p = 0; p < 3; p++)
 			{
 				if (linesDrawingForm.AxesChecked)
-					method_10(faceTo[p], p);
+					Insert2dViewPortLayout(faceTo[p], p);
 			}
 
 			// These lists are recreated on every run so leaders from a previous drawing are not
@@ -255,7 +255,7 @@ namespace Pritatia.Commands
 
 			foreach (RMA.Rhino.MRhinoObject rhinoObject in linesDrawingForm.CurvesToDraw)
 			{
-				// These flags are cleared for each curve because method_11 sets them for the
+				// These flags are cleared for each curve because Plot3DTitle sets them for the
 				// current curve. The planar branch reads them to decide whether and how to draw
 				// it.
 				isStation = false;
@@ -284,12 +284,12 @@ namespace Pritatia.Commands
 				RMA.OpenNURBS.OnNurbsCurve nurbsCurve = RMA.OpenNURBS.OnCurve.ConstCast(rhinoObject.Geometry()).NurbsCurve();
 				RMA.OpenNURBS.OnPlane curvePlane = new RMA.OpenNURBS.OnPlane();
 
-				// A planar curve is classified by its plane in method_11. A non-planar one is
+				// A planar curve is classified by its plane in Plot3DTitle. A non-planar one is
 				// always drawn as a custom curve in all three views.
 				if (nurbsCurve.IsPlanar(curvePlane, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance()))
 				{
-					method_11(rhinoObject, curvePlane);
-					// A planar curve is drawn only if method_11 set one of these flags. Otherwise
+					Plot3DTitle(rhinoObject, curvePlane);
+					// A planar curve is drawn only if Plot3DTitle set one of these flags. Otherwise
 					// it is left out of the drawing.
 					if (isStation || isButtock || isWaterline || isDiagonal)
 					{
@@ -301,16 +301,17 @@ namespace Pritatia.Commands
 							RMA.OpenNURBS.OnCurveArray curveArray = new RMA.OpenNURBS.OnCurveArray();
 							RMA.OpenNURBS.OnCurveArray firstCurves = new RMA.OpenNURBS.OnCurveArray();
 							RMA.OpenNURBS.OnCurveArray secondCurves = new RMA.OpenNURBS.OnCurveArray();
-							method_12(viewCurve, ref curveArray);
-							method_13(curveArray, ref firstCurves, ref secondCurves);
-							method_9(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
+							SplitAtMidship(viewCurve, ref curveArray);
+							SeparateByMidship(curveArray, ref firstCurves, ref secondCurves);
+							TranslateCurve(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
 							if (isSection)
-								method_15(viewCurve, view);
-							// isDiagonal picks method_20 over method_19 for this curve's split pieces.
+								AddSectionLeader(viewCurve, view);
+							// isDiagonal picks AddDiagonalCurves over AddSectionCurves for this curve's
+							// split pieces.
 							if (isDiagonal)
-								method_20(rhinoObject, firstCurves, secondCurves, view);
+								AddDiagonalCurves(rhinoObject, firstCurves, secondCurves, view);
 							else
-								method_19(rhinoObject, firstCurves, secondCurves, view);
+								AddSectionCurves(rhinoObject, firstCurves, secondCurves, view);
 						}
 					}
 				}
@@ -322,9 +323,9 @@ namespace Pritatia.Commands
 						RMA.OpenNURBS.OnCurveArray curveArray = new RMA.OpenNURBS.OnCurveArray();
 						RMA.OpenNURBS.OnCurveArray firstCurves = new RMA.OpenNURBS.OnCurveArray();
 						RMA.OpenNURBS.OnCurveArray secondCurves = new RMA.OpenNURBS.OnCurveArray();
-						method_12(viewCurve, ref curveArray);
-						method_13(curveArray, ref firstCurves, ref secondCurves);
-						method_9(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
+						SplitAtMidship(viewCurve, ref curveArray);
+						SeparateByMidship(curveArray, ref firstCurves, ref secondCurves);
+						TranslateCurve(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
 
 						RMA.OpenNURBS.OnColor thisRhObjectColor;
 						// With custom colour on, each curve keeps its own display colour.
@@ -339,12 +340,12 @@ namespace Pritatia.Commands
 							thisRhObjectColor = new RMA.OpenNURBS.OnColor(ref perimeterColor);
 						}
 						curveLabel = "Custom Curve";
-						method_21(firstCurves, secondCurves, thisRhObjectColor, curveLayerIndex);
+						AddCurves(firstCurves, secondCurves, thisRhObjectColor, curveLayerIndex);
 					}
 				}
 			}
 
-			method_17();
+			CreateLabelDimensions();
 			RMA.Rhino.RhUtil.RhinoDollyExtents(pv, false);
 			pv.Redraw();
 			return RMA.Rhino.IRhinoCommand.result.success;
