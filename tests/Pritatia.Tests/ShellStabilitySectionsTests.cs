@@ -98,8 +98,8 @@ namespace Pritatia.Tests
 			{
 				data.SectionList = new Pritatia.HullAssistant.Wizard.Commands.SectionList();
 				var command = new Pritatia.Commands.CreateSectionCommand();
-				PlugInFixture.Field<System.Collections.Generic.List<Guid>>(command, "list_0").Add(box);
-				var types = (System.Collections.Generic.Dictionary<SectionType, Pritatia.Commands.SectionHelper>)command.GetType().GetField("dictionary_0", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+				PlugInFixture.Field<System.Collections.Generic.List<Guid>>(command, "sectionObjectIds").Add(box);
+				var types = (System.Collections.Generic.Dictionary<SectionType, Pritatia.Commands.SectionHelper>)command.GetType().GetField("sectionSettings", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
 				foreach (SectionType type in new[] { SectionType.Station, SectionType.Buttock, SectionType.Waterline, SectionType.Diagonal, SectionType.Cant, SectionType.Incline })
 					if (!types.ContainsKey(type)) types.Add(type, new Pritatia.Commands.SectionHelper(type));
 				PlugInFixture.Type("ClearAll Stations Add 5 Enter Buttocks Add 1 Enter Waterlines Add 1 Enter Enter");

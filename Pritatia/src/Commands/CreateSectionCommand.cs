@@ -22,22 +22,22 @@ namespace Pritatia.Commands
 		/// Object ids gathered by cd.a for the "section" search; cleared at the start of every run
 		/// because the command instance is reused.
 		/// </summary>
-		private List<Guid> list_0 = new List<Guid>();
+		private List<Guid> sectionObjectIds = new List<Guid>();
 		/// <summary>
 		/// Static, so the "delete empty layers" choice carries over between runs of the command
 		/// within the session.
 		/// </summary>
-		private static bool bool_0 = false;
+		private static bool deleteEmptyLayers = false;
 		/// <summary>
 		/// Static layer grouping mode; its int value doubles as the index into the LayerLocation
 		/// option list.
 		/// </summary>
-		private static e e_0 = e.LayerByType;
+		private static e layerLocation = e.LayerByType;
 		/// <summary>
 		/// Per-type settings kept for the session. Filled once on the first run, then edited on
 		/// copies and written back only when editing a type ends normally.
 		/// </summary>
-		private static Dictionary<SectionType, SectionHelper> dictionary_0 = new Dictionary<SectionType, SectionHelper>();
+		private static Dictionary<SectionType, SectionHelper> sectionSettings = new Dictionary<SectionType, SectionHelper>();
 
 		/// <summary>
 		///
@@ -93,28 +93,28 @@ namespace Pritatia.Commands
 
 			PritatiaPlugInData plugInData = PritatiaPlugInData.Singleton;
 			// Must be emptied before cd.a adds to it, or ids from an earlier run would be kept.
-			list_0.Clear();
+			sectionObjectIds.Clear();
 			// With no matching objects there is nothing to cut, so the command fails without
 			// showing any UI.
-			if (cd.a(list_0, "section").Count == 0)
+			if (cd.a(sectionObjectIds, "section").Count == 0)
 			{
 				return IRhinoCommand.result.failure;
 			}
 
-			OnBoundingBox boundingBox = cd.a(list_0, RhUtil.RhinoApp().ActiveDoc());
+			OnBoundingBox boundingBox = cd.a(sectionObjectIds, RhUtil.RhinoApp().ActiveDoc());
 			IOnUnitSystem unitSystem = RhUtil.RhinoApp().ActiveDoc().ModelUnits();
 			double angleTolerance = RhUtil.RhinoApp().ActiveDoc().AngleToleranceDegrees();
 			double absoluteTolerance = RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance();
 
 			// Only the first run creates defaults; later runs keep the user's earlier edits.
-			if (dictionary_0.Count == 0)
+			if (sectionSettings.Count == 0)
 			{
-				dictionary_0.Add(SectionType.Station, new SectionHelper(SectionType.Station));
-				dictionary_0.Add(SectionType.Buttock, new SectionHelper(SectionType.Buttock));
-				dictionary_0.Add(SectionType.Waterline, new SectionHelper(SectionType.Waterline));
-				dictionary_0.Add(SectionType.Diagonal, new SectionHelper(SectionType.Diagonal));
-				dictionary_0.Add(SectionType.Cant, new SectionHelper(SectionType.Cant));
-				dictionary_0.Add(SectionType.Incline, new SectionHelper(SectionType.Incline));
+				sectionSettings.Add(SectionType.Station, new SectionHelper(SectionType.Station));
+				sectionSettings.Add(SectionType.Buttock, new SectionHelper(SectionType.Buttock));
+				sectionSettings.Add(SectionType.Waterline, new SectionHelper(SectionType.Waterline));
+				sectionSettings.Add(SectionType.Diagonal, new SectionHelper(SectionType.Diagonal));
+				sectionSettings.Add(SectionType.Cant, new SectionHelper(SectionType.Cant));
+				sectionSettings.Add(SectionType.Incline, new SectionHelper(SectionType.Incline));
 			}
 
 			if (context.IsInteractive())
@@ -122,15 +122,15 @@ namespace Pritatia.Commands
 				SectionForm form = new SectionForm(plugInData, absoluteTolerance, angleTolerance, plugInData.SectionList, boundingBox, unitSystem);
 				// Settings are committed only when the dialog returns OK and there are objects to
 				// section.
-				if (form.ShowDialog() == DialogResult.OK && list_0.Count > 0)
+				if (form.ShowDialog() == DialogResult.OK && sectionObjectIds.Count > 0)
 				{
-					bool_0 = form.DeleteEmptyLayer();
-					e_0 = form.LayerBy();
+					deleteEmptyLayers = form.DeleteEmptyLayer();
+					layerLocation = form.LayerBy();
 					plugInData.SectionList = form.SectionList;
 					// The stored object ids are replaced, not merged, so sections use only the
 					// objects found in this run.
 					plugInData.SectionList.f().Clear();
-					foreach (Guid item in list_0)
+					foreach (Guid item in sectionObjectIds)
 					{
 						plugInData.SectionList.f().Add(item);
 					}
@@ -149,7 +149,7 @@ namespace Pritatia.Commands
 
 			// Old section objects, and empty layers if chosen, are removed before the list is
 			// regenerated, so repeated runs do not pile up duplicates.
-			plugInData.DeleteNamedObjsAndEmptyLayers(RhUtil.RhinoApp().ActiveDoc(), "section", bool_0, false);
+			plugInData.DeleteNamedObjsAndEmptyLayers(RhUtil.RhinoApp().ActiveDoc(), "section", deleteEmptyLayers, false);
 			plugInData.SectionList.a(RhUtil.RhinoApp().ActiveDoc(), plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
 			plugInData.AddVisibility(PritatiaPlugInData.Visible.Section);
 			// The hydrostatics result is refreshed only in the modes reported by OrcaManager,
@@ -187,7 +187,7 @@ namespace Pritatia.Commands
 						// Clears the stored sections and empties every type's location text, so
 						// later defaults start blank.
 						plugInData.SectionList.b();
-						foreach (SectionHelper helper in dictionary_0.Values)
+						foreach (SectionHelper helper in sectionSettings.Values)
 						{
 							helper.SectionList = string.Empty;
 						}
@@ -209,27 +209,27 @@ namespace Pritatia.Commands
 					{
 						// The copy is edited so that a cancel leaves the stored settings
 						// unchanged; EditSection writes it back on success.
-						section = new SectionHelper(dictionary_0[SectionType.Station]);
+						section = new SectionHelper(sectionSettings[SectionType.Station]);
 					}
 					else if (index == buttocksIndex)
 					{
-						section = new SectionHelper(dictionary_0[SectionType.Buttock]);
+						section = new SectionHelper(sectionSettings[SectionType.Buttock]);
 					}
 					else if (index == waterlinesIndex)
 					{
-						section = new SectionHelper(dictionary_0[SectionType.Waterline]);
+						section = new SectionHelper(sectionSettings[SectionType.Waterline]);
 					}
 					else if (index == diagonalsIndex)
 					{
-						section = new SectionHelper(dictionary_0[SectionType.Diagonal]);
+						section = new SectionHelper(sectionSettings[SectionType.Diagonal]);
 					}
 					else if (index == cantsIndex)
 					{
-						section = new SectionHelper(dictionary_0[SectionType.Cant]);
+						section = new SectionHelper(sectionSettings[SectionType.Cant]);
 					}
 					else if (index == inclinesIndex)
 					{
-						section = new SectionHelper(dictionary_0[SectionType.Incline]);
+						section = new SectionHelper(sectionSettings[SectionType.Incline]);
 					}
 
 					if (!EditSection(plugInData, section))
@@ -252,22 +252,22 @@ namespace Pritatia.Commands
 			// The command-line path replaces the stored object ids in the same way as the dialog
 			// path.
 			plugInData.SectionList.f().Clear();
-			foreach (Guid item in list_0)
+			foreach (Guid item in sectionObjectIds)
 			{
 				plugInData.SectionList.f().Add(item);
 			}
 
 			Dictionary<SectionType, string> names = new Dictionary<SectionType, string>();
-			foreach (SectionHelper helper in dictionary_0.Values)
+			foreach (SectionHelper helper in sectionSettings.Values)
 			{
 				names.Add(helper.SectionType, helper.Name);
 			}
 			plugInData.SectionList.a(names);
-			plugInData.SectionList.a(e_0);
+			plugInData.SectionList.a(layerLocation);
 
 			// Colour and enabled state are applied to sections already in the list of the same
 			// type, so they match newly added ones.
-			foreach (SectionHelper helper in dictionary_0.Values)
+			foreach (SectionHelper helper in sectionSettings.Values)
 			{
 				foreach (Section existing in plugInData.SectionList.e())
 				{
@@ -351,7 +351,7 @@ namespace Pritatia.Commands
 				{
 					// Only a normal finish stores the edited copy; cancelling returns before this
 					// line.
-					dictionary_0[section.SectionType] = section;
+					sectionSettings[section.SectionType] = section;
 					return true;
 				}
 			}
@@ -486,19 +486,19 @@ namespace Pritatia.Commands
 				getLayer.ClearCommandOptions();
 				// The list index chosen here is cast back to e at line 440, so the order of
 				// layerValues must match the values of e.
-				int layerLocationIndex = getLayer.AddCommandOptionList(new MRhinoCommandOptionName("LayerLocation"), layerValues, (int)e_0);
-				int deleteEmptyIndex = getLayer.AddCommandOptionToggle(new MRhinoCommandOptionName("DeleteEmptySections"), new MRhinoCommandOptionValue("No"), new MRhinoCommandOptionValue("Yes"), bool_0);
+				int layerLocationIndex = getLayer.AddCommandOptionList(new MRhinoCommandOptionName("LayerLocation"), layerValues, (int)layerLocation);
+				int deleteEmptyIndex = getLayer.AddCommandOptionToggle(new MRhinoCommandOptionName("DeleteEmptySections"), new MRhinoCommandOptionValue("No"), new MRhinoCommandOptionValue("Yes"), deleteEmptyLayers);
 
 				if (getLayer.GetOption() == IRhinoGet.result.option)
 				{
 					int index = getLayer.Option().m_option_index;
 					if (index == layerLocationIndex)
 					{
-						e_0 = (e)getLayer.Option().m_list_option_current;
+						layerLocation = (e)getLayer.Option().m_list_option_current;
 					}
 					else if (index == deleteEmptyIndex)
 					{
-						bool_0 = !bool_0;
+						deleteEmptyLayers = !deleteEmptyLayers;
 					}
 					continue;
 				}
@@ -515,9 +515,9 @@ namespace Pritatia.Commands
 
 			// The layer mode is global, so it is pushed to every type's settings when the options
 			// are confirmed.
-			foreach (SectionHelper helper in dictionary_0.Values)
+			foreach (SectionHelper helper in sectionSettings.Values)
 			{
-				helper.LayerType = e_0;
+				helper.LayerType = layerLocation;
 			}
 			return true;
 		}
