@@ -25,9 +25,9 @@ namespace Pritatia.Commands
             return "OrcaSectionsRecompute";
         }
 
-        public override bool ContextHelpURL(ref string string_0)
+        public override bool ContextHelpURL(ref string url)
         {
-            string_0 = string.Format(CultureInfo.InvariantCulture, "mk:@MSITStore:{0}/Help/Misadex.chm::/Orca_Refreshing_Sections.htm", System.IO.Path.GetDirectoryName(PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location));
+            url = string.Format(CultureInfo.InvariantCulture, "mk:@MSITStore:{0}/Help/Misadex.chm::/Orca_Refreshing_Sections.htm", System.IO.Path.GetDirectoryName(PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location));
             return true;
         }
 
