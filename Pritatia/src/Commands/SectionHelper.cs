@@ -23,7 +23,7 @@ namespace Pritatia.Commands
 		private SectionType type;
 		private Layer ltype;
 		private double angle;
-		private string list;
+		private string locationText;
 		private RMA.OpenNURBS.OnColor color;
 		private bool calculate;
 
@@ -36,18 +36,18 @@ namespace Pritatia.Commands
 			this.type = other.SectionType;
 			this.ltype = other.LayerType;
 			this.SetName(other.GetNames());
-			this.list = other.SectionList;
+			this.locationText = other.SectionList;
 			this.angle = other.Angle;
 			this.color = other.Color;
 			this.calculate = other.Calculate;
 		}
 
-		public SectionHelper(SectionType stype, Layer ltype, string[] names, string list, double angle, RMA.OpenNURBS.OnColor color, bool calculate)
+		public SectionHelper(SectionType stype, Layer ltype, string[] names, string locationText, double angle, RMA.OpenNURBS.OnColor color, bool calculate)
 		{
 			this.type = stype;
 			this.ltype = ltype;
 			this.SetName(names);
-			this.list = list;
+			this.locationText = locationText;
 			// Goes through the Angle setter, so Bow, Stem and Chine store 0.0 whatever angle is
 			// passed; the copy constructor writes the field directly.
 			this.Angle = angle;
@@ -60,7 +60,7 @@ namespace Pritatia.Commands
 			this.type = stype;
 			this.ltype = Layer.Newbuild;
 			this.ResetName();
-			this.list = "";
+			this.locationText = "";
 			this.angle = 0.0;
 			this.color = new RMA.OpenNURBS.OnColor();
 			this.calculate = true;
@@ -149,8 +149,8 @@ namespace Pritatia.Commands
 		/// </summary>
 		public string SectionList
 		{
-			get { return this.list; }
-			set { this.list = value; }
+			get { return this.locationText; }
+			set { this.locationText = value; }
 		}
 
 		/// <summary>
@@ -160,13 +160,13 @@ namespace Pritatia.Commands
 		{
 			get
 			{
-				// An empty list gives an empty collection, while a list that fails to parse gives
-				// null, so callers must tell the two apart. A null list throws here.
-				if (this.list.Length <= 0)
+				// An empty text gives an empty collection, while a text that fails to parse gives
+				// null, so callers must tell the two apart. A null text throws here.
+				if (this.locationText.Length <= 0)
 					return new List<double>();
 
 				IList<double> locations;
-				if (StringToLocationList.GetLocations(this.list, out locations))
+				if (StringToLocationList.GetLocations(this.locationText, out locations))
 					return locations;
 
 				return null;
