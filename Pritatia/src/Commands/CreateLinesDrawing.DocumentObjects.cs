@@ -36,7 +36,7 @@ namespace Pritatia.Commands
 			{
 				rows = 2;
 			}
-			double columnsExact = (double)leaders.Count / (double)rows;
+			double columnsExact = (double)leaders.Count / rows;
 			// Round the column count up so a remainder still gets its own column. An empty list
 			// gives zero columns, and nothing is added.
 			int columns = (columnsExact % 1.0 != 0.0) ? (int)columnsExact + 1 : (int)columnsExact;

@@ -345,7 +345,7 @@ namespace Pritatia.Commands
             int dimStyleIndex = CreateLabelDimStyle();
             // The text height is read back from the stored style, so the layout uses the converted
             // height.
-            double textHeight = ((IOnDimStyle)this.commandContext.m_doc.m_dimstyle_table[dimStyleIndex]).m_textheight;
+            double textHeight = this.commandContext.m_doc.m_dimstyle_table[dimStyleIndex].m_textheight;
             // Half the vertical gap between the two points is both the stepping distance and the
             // offset from the upper boundary.
             double spacing = (this.viewBoxLowerLeft[1].y - this.viewBoxUpperRight[0].y) * 0.5;

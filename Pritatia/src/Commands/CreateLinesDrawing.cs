@@ -186,7 +186,7 @@ namespace Pritatia.Commands
 					System.Collections.Generic.List<RMA.Rhino.MRhinoObject> RhObjects = new System.Collections.Generic.List<RMA.Rhino.MRhinoObject>();
 					for (int i = 0; i < gc.ObjectCount(); i++)
 					{
-						RhObjects.Add(gc.Object(i).Object() as RMA.Rhino.MRhinoObject);
+						RhObjects.Add(gc.Object(i).Object());
 					}
 					linesDrawingForm.SetCurvesToDraw(RhObjects);
 				}
@@ -209,7 +209,7 @@ namespace Pritatia.Commands
 			string charac = "Lines Drawing - ";
 
 			// This date string is to add to the end of a new layer name
-			charac = charac + Convert.ToString(DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"), FenleLio.Framework.Globalization.CurrentCulture);
+			charac = charac + DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
 
 			setDrawingLayers(laytab, charac);
 
@@ -444,18 +444,18 @@ namespace Pritatia.Commands
 			// The per-curve layer is named after the curve's own layer plus the drawing name, so
 			// every curve from one source layer shares one sublayer. A result of -1 means it is
 			// not there yet and is created below.
-			curveLayerIndex = b5.a(layerTable, ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName, true);
+			curveLayerIndex = b5.a(layerTable, rhinoObject.ObjectLayer().m_name + " - " + drawingName, true);
 			if (curveLayerIndex != -1)
 			{
 				return;
 			}
 
 			RMA.OpenNURBS.OnLayer onLayer = new RMA.OpenNURBS.OnLayer();
-			onLayer.m_name = ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName;
+			onLayer.m_name = rhinoObject.ObjectLayer().m_name + " - " + drawingName;
 			onLayer.SetVisible(true);
 			// The parent is looked up by the drawing name, so the layer added by setDrawingLayers
 			// for this same run must already exist.
-			onLayer.m_parent_layer_id = ((RMA.OpenNURBS.IOnLayer)layerTable[b5.a(layerTable, drawingName, true)]).m_layer_id;
+			onLayer.m_parent_layer_id = layerTable[b5.a(layerTable, drawingName, true)].m_layer_id;
 			// curveLayerIndex holds the layer index that the custom-curve drawing in RunCommand uses for the
 			// curve just processed, so this must run before that curve is drawn.
 			curveLayerIndex = layerTable.AddLayer(onLayer);

@@ -273,7 +273,7 @@ namespace Pritatia.Commands
 				{
 					if (existing.g() == helper.SectionType)
 					{
-						((PlanarGeometry)existing).a(helper.Color);
+						existing.a(helper.Color);
 						existing.b(helper.Calculate);
 					}
 				}
