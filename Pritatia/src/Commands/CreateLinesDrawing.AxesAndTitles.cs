@@ -297,7 +297,7 @@ namespace Pritatia.Commands
                 // The angle is atan of the c() rise over the b() run of the box, converted to
                 // degrees. A rise of 1 over a run of 1 gives 45. Atan keeps the result between -90
                 // and 90.
-                curveLabel = curveLabel + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager.c(boundingBox.Max()) - orcaManager.c(boundingBox.Min())) / (orcaManager.b(boundingBox.Max()) - orcaManager.b(boundingBox.Min()))) * 180.0 / 3.1415926535897931, linesDrawingForm.LeaderPrecision));
+                curveLabel = curveLabel + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager.c(boundingBox.Max()) - orcaManager.c(boundingBox.Min())) / (orcaManager.b(boundingBox.Max()) - orcaManager.b(boundingBox.Min()))) * 180.0 / System.Math.PI, linesDrawingForm.LeaderPrecision));
                 curveLabel = string.Format("{0} deg Dia", curveLabel);
             }
 
