@@ -456,8 +456,8 @@ namespace Pritatia.Commands
 			// The parent is looked up by the drawing name, so the layer added by setDrawingLayers
 			// for this same run must already exist.
 			onLayer.m_parent_layer_id = layerTable[b5.a(layerTable, drawingName, true)].m_layer_id;
-			// curveLayerIndex holds the layer index that the custom-curve drawing in RunCommand uses for the
-			// curve just processed, so this must run before that curve is drawn.
+			// curveLayerIndex holds the layer index that the custom-curve drawing in RunCommand uses
+			// for the curve just processed, so this must run before that curve is drawn.
 			curveLayerIndex = layerTable.AddLayer(onLayer);
 		}
 	}

@@ -484,8 +484,8 @@ namespace Pritatia.Commands
 			while (true)
 			{
 				getLayer.ClearCommandOptions();
-				// The list index chosen here is cast back to e at line 440, so the order of
-				// layerValues must match the values of e.
+				// The list index chosen here is cast back to e below, so the order of layerValues
+				// must match the values of e.
 				int layerLocationIndex = getLayer.AddCommandOptionList(new MRhinoCommandOptionName("LayerLocation"), layerValues, (int)layerLocation);
 				int deleteEmptyIndex = getLayer.AddCommandOptionToggle(new MRhinoCommandOptionName("DeleteEmptySections"), new MRhinoCommandOptionValue("No"), new MRhinoCommandOptionValue("Yes"), deleteEmptyLayers);
 
