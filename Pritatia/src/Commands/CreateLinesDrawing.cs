@@ -205,13 +205,13 @@ namespace Pritatia.Commands
 			// use a rhino layer for the new plans
 			// current layer will become the parent of new sublayers
 			// create new layer table entry and set it visible
-			RMA.Rhino.MRhinoLayerTable laytab = commandContext.m_doc.m_layer_table;
-			string charac = "Lines Drawing - ";
+			RMA.Rhino.MRhinoLayerTable layerTable = commandContext.m_doc.m_layer_table;
+			string drawingName = "Lines Drawing - ";
 
 			// This date string is to add to the end of a new layer name
-			charac = charac + DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
+			drawingName = drawingName + DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
 
-			setDrawingLayers(laytab, charac);
+			setDrawingLayers(layerTable, drawingName);
 
 			// final settings from form
 			drawingTextHeight = linesDrawingForm.TextHeight;
@@ -228,21 +228,21 @@ namespace Pritatia.Commands
 			// Scale from the form's unit system to the page units of the active document.
 			pageUnitScale = RMA.OpenNURBS.OnUtil.UnitScale(linesDrawingForm.UnitSystem, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
 
-			double sc = 1.0;
-			RMA.Rhino.MRhinoPageView pv = null;
+			double drawScaleRatio = 1.0;
+			RMA.Rhino.MRhinoPageView pageView = null;
 			// UpdateLayoutAndScale fills in the scale and the page view. The view is used at the
 			// end to zoom and redraw, so it must be set before those calls.
-			UpdateLayoutAndScale(charac, ref sc, ref pv);
+			UpdateLayoutAndScale(drawingName, ref drawScaleRatio, ref pageView);
 			// One transform per view, indexed 0 to 2. The same index is used for axes and for the
 			// curve views below.
-			RMA.OpenNURBS.OnXform[] faceTo = Translate(sc);
-			CreateSheetFurniture(sc);
-			CreateOutlineLines(faceTo);
-			CreateChineLines(faceTo);
-			for (int p = 0; p < 3; p++)
+			RMA.OpenNURBS.OnXform[] viewTransforms = Translate(drawScaleRatio);
+			CreateSheetFurniture(drawScaleRatio);
+			CreateOutlineLines(viewTransforms);
+			CreateChineLines(viewTransforms);
+			for (int view = 0; view < 3; view++)
 			{
 				if (linesDrawingForm.AxesChecked)
-					Insert2dViewPortLayout(faceTo[p], p);
+					Insert2dViewPortLayout(viewTransforms[view], view);
 			}
 
 			// These lists are recreated on every run so leaders from a previous drawing are not
@@ -279,7 +279,7 @@ namespace Pritatia.Commands
 					continue;
 
 				// This sets curveLayerIndex to the curve's sublayer before any of its views are drawn.
-				setCurveLayer(rhinoObject, charac);
+				setCurveLayer(rhinoObject, drawingName);
 				bool isSection = sectionIds.Contains(rhinoObject.ModelObjectId());
 				RMA.OpenNURBS.OnNurbsCurve nurbsCurve = RMA.OpenNURBS.OnCurve.ConstCast(rhinoObject.Geometry()).NurbsCurve();
 				RMA.OpenNURBS.OnPlane curvePlane = new RMA.OpenNURBS.OnPlane();
@@ -303,7 +303,7 @@ namespace Pritatia.Commands
 							RMA.OpenNURBS.OnCurveArray secondCurves = new RMA.OpenNURBS.OnCurveArray();
 							SplitAtMidship(viewCurve, ref curveArray);
 							SeparateByMidship(curveArray, ref firstCurves, ref secondCurves);
-							TranslateCurve(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
+							TranslateCurve(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, viewTransforms);
 							if (isSection)
 								AddSectionLeader(viewCurve, view);
 							// isDiagonal picks AddDiagonalCurves over AddSectionCurves for this curve's
@@ -325,7 +325,7 @@ namespace Pritatia.Commands
 						RMA.OpenNURBS.OnCurveArray secondCurves = new RMA.OpenNURBS.OnCurveArray();
 						SplitAtMidship(viewCurve, ref curveArray);
 						SeparateByMidship(curveArray, ref firstCurves, ref secondCurves);
-						TranslateCurve(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
+						TranslateCurve(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, viewTransforms);
 
 						RMA.OpenNURBS.OnColor thisRhObjectColor;
 						// With custom colour on, each curve keeps its own display colour.
@@ -346,8 +346,8 @@ namespace Pritatia.Commands
 			}
 
 			CreateLabelDimensions();
-			RMA.Rhino.RhUtil.RhinoDollyExtents(pv, false);
-			pv.Redraw();
+			RMA.Rhino.RhUtil.RhinoDollyExtents(pageView, false);
+			pageView.Redraw();
 			return RMA.Rhino.IRhinoCommand.result.success;
 		}
 		#endregion
