@@ -353,8 +353,8 @@ namespace Pritatia.Commands
 		#endregion
 
 		/// <summary>
-		/// Adds the drawing's parent layer and its sublayers, and stores their indices in the int
-		/// fields for later drawing. Sublayers not chosen on the form keep their old index values.
+		/// Adds the drawing's parent layer and its sublayers, and stores their indices in the layer
+		/// index fields for later drawing. Sublayers not chosen on the form keep their old index values.
 		/// </summary>
 		private void setDrawingLayers(RMA.Rhino.MRhinoLayerTable layerTable, string drawingName)
 		{
@@ -362,66 +362,66 @@ namespace Pritatia.Commands
 
 			try
 			{
-				RMA.OpenNURBS.OnLayer onLayer = new RMA.OpenNURBS.OnLayer();
-				onLayer.m_name = drawingName;
-				onLayer.SetVisible(true);
-				int num = layerTable.AddLayer(onLayer);
-				RMA.Rhino.IRhinoLayer rhinoLayer = layerTable[num];
-				layerTable.SetCurrentLayerIndex(num);
-				RMA.OpenNURBS.OnLayer onLayer2 = new RMA.OpenNURBS.OnLayer();
+				RMA.OpenNURBS.OnLayer drawingLayer = new RMA.OpenNURBS.OnLayer();
+				drawingLayer.m_name = drawingName;
+				drawingLayer.SetVisible(true);
+				int drawingLayerIndex = layerTable.AddLayer(drawingLayer);
+				RMA.Rhino.IRhinoLayer parentLayer = layerTable[drawingLayerIndex];
+				layerTable.SetCurrentLayerIndex(drawingLayerIndex);
+				RMA.OpenNURBS.OnLayer outlineLayer = new RMA.OpenNURBS.OnLayer();
 				string text = "Outline - " + drawingName;
-				onLayer2.m_name = text;
-				onLayer2.SetVisible(true);
-				onLayer2.m_parent_layer_id = rhinoLayer.m_layer_id;
-				outlineLayerIndex = layerTable.AddLayer(onLayer2);
+				outlineLayer.m_name = text;
+				outlineLayer.SetVisible(true);
+				outlineLayer.m_parent_layer_id = parentLayer.m_layer_id;
+				outlineLayerIndex = layerTable.AddLayer(outlineLayer);
 
 				if (linesDrawingForm.AxesChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer5 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer axesLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Axes - " + drawingName;
-					onLayer5.m_parent_layer_id = rhinoLayer.m_layer_id;
+					axesLayer.m_parent_layer_id = parentLayer.m_layer_id;
 					// Only the axes layer gets an explicit new id. The others leave the id for the
 					// layer table to assign.
-					onLayer5.m_layer_id = Guid.NewGuid();
-					onLayer5.m_name = text;
-					onLayer5.SetVisible(true);
-					axesLayerIndex = layerTable.AddLayer(onLayer5);
+					axesLayer.m_layer_id = Guid.NewGuid();
+					axesLayer.m_name = text;
+					axesLayer.SetVisible(true);
+					axesLayerIndex = layerTable.AddLayer(axesLayer);
 				}
 				if (linesDrawingForm.BorderChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer4 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer borderLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Border - " + drawingName;
-					onLayer4.m_parent_layer_id = rhinoLayer.m_layer_id;
-					onLayer4.m_name = text;
-					onLayer4.SetVisible(true);
-					borderLayerIndex = layerTable.AddLayer(onLayer4);
+					borderLayer.m_parent_layer_id = parentLayer.m_layer_id;
+					borderLayer.m_name = text;
+					borderLayer.SetVisible(true);
+					borderLayerIndex = layerTable.AddLayer(borderLayer);
 				}
 				if (linesDrawingForm.TitleBlockChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer6 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer titleBlockLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Title Block - " + drawingName;
-					onLayer6.m_name = text;
-					onLayer6.SetVisible(true);
-					onLayer6.m_parent_layer_id = rhinoLayer.m_layer_id;
-					titleBlockLayerIndex = layerTable.AddLayer(onLayer6);
+					titleBlockLayer.m_name = text;
+					titleBlockLayer.SetVisible(true);
+					titleBlockLayer.m_parent_layer_id = parentLayer.m_layer_id;
+					titleBlockLayerIndex = layerTable.AddLayer(titleBlockLayer);
 				}
 				if (linesDrawingForm.HydrosChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer7 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer principalCharacteristicsLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Principal Characteristics - " + drawingName;
-					onLayer7.m_name = text;
-					onLayer7.SetVisible(true);
-					onLayer7.m_parent_layer_id = rhinoLayer.m_layer_id;
-					principalCharacteristicsLayerIndex = layerTable.AddLayer(onLayer7);
+					principalCharacteristicsLayer.m_name = text;
+					principalCharacteristicsLayer.SetVisible(true);
+					principalCharacteristicsLayer.m_parent_layer_id = parentLayer.m_layer_id;
+					principalCharacteristicsLayerIndex = layerTable.AddLayer(principalCharacteristicsLayer);
 				}
 				if (linesDrawingForm.SectionLabelsChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer3 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer sectionLabelsLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Section Labels - " + drawingName;
-					onLayer3.m_name = text;
-					onLayer3.SetVisible(true);
-					onLayer3.m_parent_layer_id = rhinoLayer.m_layer_id;
-					sectionLabelsLayerIndex = layerTable.AddLayer(onLayer3);
+					sectionLabelsLayer.m_name = text;
+					sectionLabelsLayer.SetVisible(true);
+					sectionLabelsLayer.m_parent_layer_id = parentLayer.m_layer_id;
+					sectionLabelsLayerIndex = layerTable.AddLayer(sectionLabelsLayer);
 				}
 			}
 			finally
