@@ -68,10 +68,10 @@ namespace Pritatia.Commands
             // Only one curve object is added for the whole triad.
             OnPolyline objTriad = new OnPolyline(Triad);
 
-            On3dmObjectAttributes attributes3 = new On3dmObjectAttributes();
-            RhUtil.RhinoApp().ActiveDoc().GetDefaultObjectAttributes(ref attributes3);
-            attributes3.m_layer_index = axesLayerIndex;
-            RhUtil.RhinoApp().ActiveDoc().AddCurveObject(objTriad, attributes3);
+            On3dmObjectAttributes attributes = new On3dmObjectAttributes();
+            RhUtil.RhinoApp().ActiveDoc().GetDefaultObjectAttributes(ref attributes);
+            attributes.m_layer_index = axesLayerIndex;
+            RhUtil.RhinoApp().ActiveDoc().AddCurveObject(objTriad, attributes);
 
             // Create the 3d labels on the axis of the orthographic views
             string xPositive = "";
@@ -208,26 +208,26 @@ namespace Pritatia.Commands
 
             // Labels sit 1.1 letter heights below the horizontal arms and 0.75 * halfletter right
             // of the vertical arms, which keeps them clear of the arrowheads.
-            On3dPoint location = Bottom + new On3dPoint(widthoffset - 1.5 * halfletter, -1.1 * (1.5 * halfletter), 0);
-            On3dPoint location2 = Bottom + new On3dPoint(0.75 * halfletter, heightoffset - 1.1 * (1.5 * halfletter), 0);
+            On3dPoint xPositiveLocation = Bottom + new On3dPoint(widthoffset - 1.5 * halfletter, -1.1 * (1.5 * halfletter), 0);
+            On3dPoint yPositiveLocation = Bottom + new On3dPoint(0.75 * halfletter, heightoffset - 1.1 * (1.5 * halfletter), 0);
 
-            On3dPoint location3 = Bottom + new On3dPoint(-offsetX, -1.1 * (1.5 * halfletter), 0);
-            On3dPoint location4 = Bottom + new On3dPoint(0.75 * halfletter, -offsetY, 0);
+            On3dPoint xNegativeLocation = Bottom + new On3dPoint(-offsetX, -1.1 * (1.5 * halfletter), 0);
+            On3dPoint yNegativeLocation = Bottom + new On3dPoint(0.75 * halfletter, -offsetY, 0);
 
             // One plane is reused. Only its origin changes before each text is added, so every
             // label keeps the active construction plane's orientation.
             OnPlane plane = new OnPlane(RhUtil.RhinoActiveCPlane());
-            plane.SetOrigin(location);
-            Add3DText(1.5 * halfletter, xPositive, plane, attributes3);
+            plane.SetOrigin(xPositiveLocation);
+            Add3DText(1.5 * halfletter, xPositive, plane, attributes);
 
-            plane.SetOrigin(location3);
-            Add3DText(1.5 * halfletter, xNegative, plane, attributes3);
+            plane.SetOrigin(xNegativeLocation);
+            Add3DText(1.5 * halfletter, xNegative, plane, attributes);
 
-            plane.SetOrigin(location2);
-            Add3DText(1.5 * halfletter, yPositive, plane, attributes3);
+            plane.SetOrigin(yPositiveLocation);
+            Add3DText(1.5 * halfletter, yPositive, plane, attributes);
 
-            plane.SetOrigin(location4);
-            Add3DText(1.5 * halfletter, yNegative, plane, attributes3);
+            plane.SetOrigin(yNegativeLocation);
+            Add3DText(1.5 * halfletter, yNegative, plane, attributes);
         }
 
         /// <summary>Classifies a planar curve by its plane (station, buttock, waterline, diagonal) and sets its label.</summary>
