@@ -290,22 +290,22 @@ namespace Pritatia.Tests
 				var form = new Pritatia.Forms.LinesDrawingForm(false, data);
 				Assert.Equal(DialogResult.OK, Drive(form, f => { Find(f, "_txtMidshipLocation").Text = "5"; Click(f, "_btnOK"); }));
 				Assert.Equal(4, form.CurvesToDraw.Count);
-				Set(command, "pritatiaPlugInData_0", data);
-				Set(command, "irhinoCommandContext_0", new InteractiveContext());
-				Set(command, "orcaManager_0", OrcaManager.b());
-				Set(command, "linesDrawingForm_0", form);
+				Set(command, "plugInData", data);
+				Set(command, "commandContext", new InteractiveContext());
+				Set(command, "orcaManager", OrcaManager.b());
+				Set(command, "linesDrawingForm", form);
 				string charac = "Lines Drawing - test";
 				Call(command, "setDrawingLayers", mdoc.m_layer_table, charac);
-				Set(command, "double_1", form.TextHeight);
-				Set(command, "double_5", OnUtil.UnitScale(form.UnitSystem, mdoc.PageUnits().m_unit_system));
+				Set(command, "drawingTextHeight", form.TextHeight);
+				Set(command, "pageUnitScale", OnUtil.UnitScale(form.UnitSystem, mdoc.PageUnits().m_unit_system));
 				object[] page = { charac, 1.0, null };
-				Call(command, "method_3", page);
-				var faceTo = (OnXform[])Call(command, "method_4", page[1]);
-				Call(command, "method_6", page[1]);
-				Call(command, "method_7", new object[] { faceTo });
-				Call(command, "method_8", new object[] { faceTo });
+				Call(command, "UpdateLayoutAndScale", page);
+				var faceTo = (OnXform[])Call(command, "Translate", page[1]);
+				Call(command, "CreateSheetFurniture", page[1]);
+				Call(command, "CreateOutlineLines", new object[] { faceTo });
+				Call(command, "CreateChineLines", new object[] { faceTo });
 				for (int p = 0; p < 3; p++)
-					if (form.AxesChecked) Call(command, "method_10", faceTo[p], p);
+					if (form.AxesChecked) Call(command, "Insert2dViewPortLayout", faceTo[p], p);
 				int stationLayer = -1;
 				var stationObjects = new List<int[]>();
 				foreach (MRhinoObject station in form.CurvesToDraw)
@@ -316,17 +316,17 @@ namespace Pritatia.Tests
 					OnPlane curvePlane = new OnPlane();
 					Assert.True(nurbs.IsPlanar(curvePlane, mdoc.AbsoluteTolerance()));
 					// Classified by its plane; a station is drawn with the section curves (not as a diagonal).
-					foreach (string flag in new[] { "bool_5", "bool_1", "bool_6", "bool_3" }) Set(command, flag, false);
-					Call(command, "method_11", station, curvePlane);
-					Assert.True((Field<bool>(command, "bool_5") || Field<bool>(command, "bool_1") || Field<bool>(command, "bool_6")) && !Field<bool>(command, "bool_3"));
-					bool isStation = Field<bool>(command, "bool_5");
-					if (isStation) stationLayer = Field<int>(command, "int_9");
+					foreach (string flag in new[] { "isStation", "isButtock", "isWaterline", "isDiagonal" }) Set(command, flag, false);
+					Call(command, "Plot3DTitle", station, curvePlane);
+					Assert.True((Field<bool>(command, "isStation") || Field<bool>(command, "isButtock") || Field<bool>(command, "isWaterline")) && !Field<bool>(command, "isDiagonal"));
+					bool isStation = Field<bool>(command, "isStation");
+					if (isStation) stationLayer = Field<int>(command, "curveLayerIndex");
 					for (int view = 0; view < 3; view++)
 					{
 						object[] a = { nurbs.Duplicate(), new OnCurveArray() };
-						Call(command, "method_12", a);
+						Call(command, "SplitAtMidship", a);
 						object[] b = { a[1], new OnCurveArray(), new OnCurveArray() };
-						Call(command, "method_13", b);
+						Call(command, "SeparateByMidship", b);
 						// The buttock, 0 to 10 long, is split where it crosses midship into pieces aft and forward of it.
 						if (!isStation)
 						{
@@ -337,25 +337,25 @@ namespace Pritatia.Tests
 							Assert.Equal(26, sides[0].Concat(sides[1]).Sum(piece => { double l = 0; piece.GetLength(ref l); return l; }), 6);
 						}
 						object[] c = { view, a[0], b[1], b[2], curvePlane, faceTo };
-						Call(command, "method_9", c);
-						Call(command, "method_15", c[1], view);
-						Call(command, "method_19", station, c[2], c[3], view);
+						Call(command, "TranslateCurve", c);
+						Call(command, "AddSectionLeader", c[1], view);
+						Call(command, "AddSectionCurves", station, c[2], c[3], view);
 					}
 					if (isStation) stationObjects.Add(new[] { first, doc.Objects.Count() });
 				}
-				Call(command, "method_17");
+				Call(command, "CreateLabelDimensions");
 				// Each section labelled where it crosses its view's label line: the stations in the body
 				// view, the buttock in the profile.
-				var labels = new[] { "firstLeaders", "secondLeaders", "thirdLeaders", "fourthLeaders", "fifthLeaders" }
+				var labels = new[] { "oppositeStationLeaders", "alignedStationLeaders", "buttockLeaders", "waterlineLeaders", "diagonalLeaders" }
 					.SelectMany(f => Field<List<Leader>>(command, f)).Select(l => l.PlainText).OrderBy(t => t);
 				Assert.Equal(new[] { "1 m Btk", "1 m Sta", "5 m Sta", "9 m Sta" }, labels);
-				Assert.Equal(4, doc.Objects.Count(o => o.Attributes.LayerIndex == Field<int>(command, "int_7")));
+				Assert.Equal(4, doc.Objects.Count(o => o.Attributes.LayerIndex == Field<int>(command, "sectionLabelsLayerIndex")));
 				// Three stations, each drawn in plan, profile and body view on the curves' layer, inside
 				// the views' boxes: in plan a line of the beam, in profile one of the depth, 4 m apart
 				// (bow to the left), and in the body view the whole 4 x 3 section, all at the page scale.
 				double sc = (double)page[1];
-				var lower = Field<On2dPoint[]>(command, "on2dPoint_0");
-				var upper = Field<On2dPoint[]>(command, "on2dPoint_1");
+				var lower = Field<On2dPoint[]>(command, "viewBoxLowerLeft");
+				var upper = Field<On2dPoint[]>(command, "viewBoxUpperRight");
 				BoundingBox[] drawn = stationObjects.SelectMany(r => doc.Objects.Skip(r[0]).Take(r[1] - r[0]))
 					.Where(o => o.Attributes.LayerIndex == stationLayer).Select(o => o.Geometry.GetBoundingBox(true)).ToArray();
 				Assert.Equal(9, drawn.Length);

@@ -10,52 +10,52 @@ namespace Pritatia.Commands
 	public partial class CreateLinesDrawing : RMA.Rhino.MRhinoCommand
 	{
 		#region "Class Fields..."
-		private Pritatia.PlugIn.PritatiaPlugInData pritatiaPlugInData_0;
-		private RMA.Rhino.IRhinoCommandContext irhinoCommandContext_0;
+		private Pritatia.PlugIn.PritatiaPlugInData plugInData;
+		private RMA.Rhino.IRhinoCommandContext commandContext;
 
-		private Pritatia.Forms.LinesDrawingForm linesDrawingForm_0;
+		private Pritatia.Forms.LinesDrawingForm linesDrawingForm;
 
-		private Pritatia.Utilities.OrcaManager orcaManager_0;
+		private Pritatia.Utilities.OrcaManager orcaManager;
 
 		private const int int_0 = 0;
 		private const int int_1 = 1;
 		private const int int_2 = 2;
 		private const int int_3 = 3;
-		private double double_0;
-		private double double_1;
-		private double double_2;
-		private double double_3;
+		private double bottomMargin;
+		private double drawingTextHeight;
+		private double topMargin;
+		private double rightMargin;
 
-		private double double_4;
-		private bool bool_0;
-		private bool bool_1;
+		private double leftMargin;
+		private bool isOppositeSideOfMidship;
+		private bool isButtock;
 		private bool bool_2;
-		private bool bool_3;
+		private bool isDiagonal;
 		private bool bool_4;
-		private bool bool_5;
-		private bool bool_6;
+		private bool isStation;
+		private bool isWaterline;
 
-		private int int_4;
-		private int int_5;
-		private int int_6;
-		private int int_7;
-		private int int_8;
-		private int int_9;
-		private int int_10;
+		private int axesLayerIndex;
+		private int borderLayerIndex;
+		private int principalCharacteristicsLayerIndex;
+		private int sectionLabelsLayerIndex;
+		private int outlineLayerIndex;
+		private int curveLayerIndex;
+		private int titleBlockLayerIndex;
 
-		private double double_6;
-		private double double_7;
-		private double double_8;
-		private double double_9;
+		private double paperHeight;
+		private double paperWidth;
+		private double boa;
+		private double bwl;
 
-		private double double_10;
-		private double double_11;
-		private double double_12;
-		private double double_13;
-		private double double_14;
-		private double double_15;
-		private double double_16;
-		private double double_17;
+		private double cb;
+		private double cp;
+		private double depth;
+		private double displacement;
+		private double loa;
+		private double lwl;
+		private double wetArea;
+		private double draft;
 		#endregion
 
 		#region "CreateLinesDrawing..."
@@ -123,22 +123,22 @@ namespace Pritatia.Commands
 				return RMA.Rhino.IRhinoCommand.result.failure;
 			}
 
-			pritatiaPlugInData_0 = Pritatia.PlugIn.PritatiaPlugInData.Singleton;
-			if (pritatiaPlugInData_0 == null)
+			plugInData = Pritatia.PlugIn.PritatiaPlugInData.Singleton;
+			if (plugInData == null)
 				throw new System.Exception("Could not retrieve plugin in CreateLinesDrawingCommand.");
 
-			irhinoCommandContext_0 = context;
-			if (!irhinoCommandContext_0.IsInteractive())
+			commandContext = context;
+			if (!commandContext.IsInteractive())
 			{
 				System.Windows.Forms.MessageBox.Show("Scriptable version of this command not yet implemented");
 				return RMA.Rhino.IRhinoCommand.result.nothing;
 			}
 
-			orcaManager_0 = Pritatia.Utilities.OrcaManager.b();
+			orcaManager = Pritatia.Utilities.OrcaManager.b();
 			bool defineDesignCondition = false;
 
 			// Get the Principle Characteristics simulation if one exists
-			Pritatia.Stability.IStabilitySimulation istabilitySimulation = method_22();
+			Pritatia.Stability.IStabilitySimulation istabilitySimulation = FindDesignSimulation();
 			if (istabilitySimulation == null)
 			{
 				DialogResult answer = MessageBox.Show("No Design Hydrostatics condition is defined.\nPrincipal Characteristics will not be available if one is not defined.\nDefine a Design Hydrostatics condition now?", "Principal Characteristics Warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
@@ -154,25 +154,25 @@ namespace Pritatia.Commands
 				RMA.Rhino.RhUtil.RhinoApp().RunScript("_OrcaDefineDesignSimulation");
 				// Looked up again after the script runs, because the user may cancel the
 				// definition and leave it null.
-				istabilitySimulation = method_22();
+				istabilitySimulation = FindDesignSimulation();
 			}
 
 			// setup and call the UI with lines drawing options
-			if (linesDrawingForm_0 == null)
+			if (linesDrawingForm == null)
 			{
 				// The form is kept between runs, so later runs only refresh whether principal
 				// characteristics can be offered.
-				linesDrawingForm_0 = new Pritatia.Forms.LinesDrawingForm(istabilitySimulation != null, pritatiaPlugInData_0);
+				linesDrawingForm = new Pritatia.Forms.LinesDrawingForm(istabilitySimulation != null, plugInData);
 			}
 			else
 			{
-				linesDrawingForm_0.PriCharCreated = (istabilitySimulation != null);
+				linesDrawingForm.PriCharCreated = (istabilitySimulation != null);
 			}
-			if (linesDrawingForm_0.ShowDialog() == DialogResult.Cancel)
+			if (linesDrawingForm.ShowDialog() == DialogResult.Cancel)
 				return RMA.Rhino.IRhinoCommand.result.cancel;
 			// Retry means the form asked for a new curve selection. The loop selects curves and
 			// shows the form again until it closes with anything other than Retry.
-			while (linesDrawingForm_0.DialogResult == DialogResult.Retry)
+			while (linesDrawingForm.DialogResult == DialogResult.Retry)
 			{
 				// had to select new object(s)
 				RMA.Rhino.MRhinoGetObject gc = new RMA.Rhino.MRhinoGetObject();
@@ -186,17 +186,17 @@ namespace Pritatia.Commands
 					System.Collections.Generic.List<RMA.Rhino.MRhinoObject> RhObjects = new System.Collections.Generic.List<RMA.Rhino.MRhinoObject>();
 					for (int i = 0; i < gc.ObjectCount(); i++)
 					{
-						RhObjects.Add(gc.Object(i).Object() as RMA.Rhino.MRhinoObject);
+						RhObjects.Add(gc.Object(i).Object());
 					}
-					linesDrawingForm_0.SetCurvesToDraw(RhObjects);
+					linesDrawingForm.SetCurvesToDraw(RhObjects);
 				}
-				if (linesDrawingForm_0.ShowDialog() == DialogResult.Cancel)
+				if (linesDrawingForm.ShowDialog() == DialogResult.Cancel)
 					return RMA.Rhino.IRhinoCommand.result.cancel;
 			}
 			// Check that user has sections to draw
-			if (linesDrawingForm_0.CurvesToDraw.Count == 0)
+			if (linesDrawingForm.CurvesToDraw.Count == 0)
 			{
-				if (linesDrawingForm_0.OrcaSectionsChecked)
+				if (linesDrawingForm.OrcaSectionsChecked)
 				{
 					MessageBox.Show("No MisaDex sections are currently defined. Define MisaDex sections before creating a lines drawing.", "MisaDex Command Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
 					return RMA.Rhino.IRhinoCommand.result.cancel;
@@ -205,70 +205,70 @@ namespace Pritatia.Commands
 			// use a rhino layer for the new plans
 			// current layer will become the parent of new sublayers
 			// create new layer table entry and set it visible
-			RMA.Rhino.MRhinoLayerTable laytab = irhinoCommandContext_0.m_doc.m_layer_table;
-			string charac = "Lines Drawing - ";
+			RMA.Rhino.MRhinoLayerTable layerTable = commandContext.m_doc.m_layer_table;
+			string drawingName = "Lines Drawing - ";
 
 			// This date string is to add to the end of a new layer name
-			charac = charac + Convert.ToString(DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"), FenleLio.Framework.Globalization.CurrentCulture);
+			drawingName = drawingName + DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss");
 
-			setDrawingLayers(laytab, charac);
+			setDrawingLayers(layerTable, drawingName);
 
 			// final settings from form
-			double_1 = linesDrawingForm_0.TextHeight;
-			if (linesDrawingForm_0.HydrosChecked)
+			drawingTextHeight = linesDrawingForm.TextHeight;
+			if (linesDrawingForm.HydrosChecked)
 			{
-				method_2();
+				UpdateHydrostatics();
 			}
 
 			// Without a valid bounding box the layers stay but nothing is laid out, and the
 			// command still reports success.
-			if (!linesDrawingForm_0.BoundingBox.IsValid())
+			if (!linesDrawingForm.BoundingBox.IsValid())
 				return RMA.Rhino.IRhinoCommand.result.success;
 
 			// Scale from the form's unit system to the page units of the active document.
-			double_5 = RMA.OpenNURBS.OnUtil.UnitScale(linesDrawingForm_0.UnitSystem, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
+			pageUnitScale = RMA.OpenNURBS.OnUtil.UnitScale(linesDrawingForm.UnitSystem, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
 
-			double sc = 1.0;
-			RMA.Rhino.MRhinoPageView pv = null;
-			// method_3 fills in the scale and the page view. The view is used at the end to zoom
-			// and redraw, so it must be set before those calls.
-			method_3(charac, ref sc, ref pv);
+			double drawScaleRatio = 1.0;
+			RMA.Rhino.MRhinoPageView pageView = null;
+			// UpdateLayoutAndScale fills in the scale and the page view. The view is used at the
+			// end to zoom and redraw, so it must be set before those calls.
+			UpdateLayoutAndScale(drawingName, ref drawScaleRatio, ref pageView);
 			// One transform per view, indexed 0 to 2. The same index is used for axes and for the
 			// curve views below.
-			RMA.OpenNURBS.OnXform[] faceTo = method_4(sc);
-			method_6(sc);
-			method_7(faceTo);
-			method_8(faceTo);
-			for (int p = 0; p < 3; p++)
+			RMA.OpenNURBS.OnXform[] viewTransforms = Translate(drawScaleRatio);
+			CreateSheetFurniture(drawScaleRatio);
+			CreateOutlineLines(viewTransforms);
+			CreateChineLines(viewTransforms);
+			for (int view = 0; view < 3; view++)
 			{
-				if (linesDrawingForm_0.AxesChecked)
-					method_10(faceTo[p], p);
+				if (linesDrawingForm.AxesChecked)
+					Insert2dViewPortLayout(viewTransforms[view], view);
 			}
 
 			// These lists are recreated on every run so leaders from a previous drawing are not
 			// carried over.
-			list_0 = new List<Rhino.Geometry.Leader>();
-			list_1 = new List<Rhino.Geometry.Leader>();
-			list_3 = new List<Rhino.Geometry.Leader>();
-			list_2 = new List<Rhino.Geometry.Leader>();
-			list_4 = new List<Rhino.Geometry.Leader>();
+			oppositeStationLeaders = new List<Rhino.Geometry.Leader>();
+			alignedStationLeaders = new List<Rhino.Geometry.Leader>();
+			waterlineLeaders = new List<Rhino.Geometry.Leader>();
+			buttockLeaders = new List<Rhino.Geometry.Leader>();
+			diagonalLeaders = new List<Rhino.Geometry.Leader>();
 
-			foreach (RMA.Rhino.MRhinoObject rhinoObject in linesDrawingForm_0.CurvesToDraw)
+			foreach (RMA.Rhino.MRhinoObject rhinoObject in linesDrawingForm.CurvesToDraw)
 			{
-				// These flags are cleared for each curve because method_11 sets them for the
+				// These flags are cleared for each curve because Plot3DTitle sets them for the
 				// current curve. The planar branch reads them to decide whether and how to draw
 				// it.
-				bool_5 = false;
-				bool_0 = false;
-				bool_6 = false;
-				bool_1 = false;
-				bool_3 = false;
+				isStation = false;
+				isOppositeSideOfMidship = false;
+				isWaterline = false;
+				isButtock = false;
+				isDiagonal = false;
 				bool_2 = false;
 				bool_4 = false;
 				// The section ids are collected again for each curve, so sections added or removed
 				// by earlier drawing steps are seen.
 				List<Guid> sectionIds = new List<Guid>();
-				foreach (RMA.Rhino.MRhinoObject sectionObject in pritatiaPlugInData_0.GetObjectWithUserString("section"))
+				foreach (RMA.Rhino.MRhinoObject sectionObject in plugInData.GetObjectWithUserString("section"))
 				{
 					sectionIds.Add(sectionObject.ModelObjectId());
 				}
@@ -278,20 +278,20 @@ namespace Pritatia.Commands
 				if (rhinoObject.Geometry().ObjectType() != RMA.OpenNURBS.IOn.object_type.curve_object)
 					continue;
 
-				// This sets int_9 to the curve's sublayer before any of its views are drawn.
-				setCurveLayer(rhinoObject, charac);
+				// This sets curveLayerIndex to the curve's sublayer before any of its views are drawn.
+				setCurveLayer(rhinoObject, drawingName);
 				bool isSection = sectionIds.Contains(rhinoObject.ModelObjectId());
 				RMA.OpenNURBS.OnNurbsCurve nurbsCurve = RMA.OpenNURBS.OnCurve.ConstCast(rhinoObject.Geometry()).NurbsCurve();
 				RMA.OpenNURBS.OnPlane curvePlane = new RMA.OpenNURBS.OnPlane();
 
-				// A planar curve is classified by its plane in method_11. A non-planar one is
+				// A planar curve is classified by its plane in Plot3DTitle. A non-planar one is
 				// always drawn as a custom curve in all three views.
 				if (nurbsCurve.IsPlanar(curvePlane, RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance()))
 				{
-					method_11(rhinoObject, curvePlane);
-					// A planar curve is drawn only if method_11 set one of these flags. Otherwise
+					Plot3DTitle(rhinoObject, curvePlane);
+					// A planar curve is drawn only if Plot3DTitle set one of these flags. Otherwise
 					// it is left out of the drawing.
-					if (bool_5 || bool_1 || bool_6 || bool_3)
+					if (isStation || isButtock || isWaterline || isDiagonal)
 					{
 						for (int view = 0; view < 3; view++)
 						{
@@ -301,16 +301,17 @@ namespace Pritatia.Commands
 							RMA.OpenNURBS.OnCurveArray curveArray = new RMA.OpenNURBS.OnCurveArray();
 							RMA.OpenNURBS.OnCurveArray firstCurves = new RMA.OpenNURBS.OnCurveArray();
 							RMA.OpenNURBS.OnCurveArray secondCurves = new RMA.OpenNURBS.OnCurveArray();
-							method_12(viewCurve, ref curveArray);
-							method_13(curveArray, ref firstCurves, ref secondCurves);
-							method_9(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
+							SplitAtMidship(viewCurve, ref curveArray);
+							SeparateByMidship(curveArray, ref firstCurves, ref secondCurves);
+							TranslateCurve(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, viewTransforms);
 							if (isSection)
-								method_15(viewCurve, view);
-							// bool_3 picks method_20 over method_19 for this curve's split pieces.
-							if (bool_3)
-								method_20(rhinoObject, firstCurves, secondCurves, view);
+								AddSectionLeader(viewCurve, view);
+							// isDiagonal picks AddDiagonalCurves over AddSectionCurves for this curve's
+							// split pieces.
+							if (isDiagonal)
+								AddDiagonalCurves(rhinoObject, firstCurves, secondCurves, view);
 							else
-								method_19(rhinoObject, firstCurves, secondCurves, view);
+								AddSectionCurves(rhinoObject, firstCurves, secondCurves, view);
 						}
 					}
 				}
@@ -322,38 +323,38 @@ namespace Pritatia.Commands
 						RMA.OpenNURBS.OnCurveArray curveArray = new RMA.OpenNURBS.OnCurveArray();
 						RMA.OpenNURBS.OnCurveArray firstCurves = new RMA.OpenNURBS.OnCurveArray();
 						RMA.OpenNURBS.OnCurveArray secondCurves = new RMA.OpenNURBS.OnCurveArray();
-						method_12(viewCurve, ref curveArray);
-						method_13(curveArray, ref firstCurves, ref secondCurves);
-						method_9(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, faceTo);
+						SplitAtMidship(viewCurve, ref curveArray);
+						SeparateByMidship(curveArray, ref firstCurves, ref secondCurves);
+						TranslateCurve(view, ref viewCurve, ref firstCurves, ref secondCurves, curvePlane, viewTransforms);
 
 						RMA.OpenNURBS.OnColor thisRhObjectColor;
 						// With custom colour on, each curve keeps its own display colour.
 						// Otherwise all custom curves use the form's perimeter colour.
-						if (linesDrawingForm_0.CustomColorChecked)
+						if (linesDrawingForm.CustomColorChecked)
 						{
 							thisRhObjectColor = rhinoObject.Attributes().DrawColor();
 						}
 						else
 						{
-							Color perimeterColor = linesDrawingForm_0.PerimeterCurveColor;
+							Color perimeterColor = linesDrawingForm.PerimeterCurveColor;
 							thisRhObjectColor = new RMA.OpenNURBS.OnColor(ref perimeterColor);
 						}
-						string_0 = "Custom Curve";
-						method_21(firstCurves, secondCurves, thisRhObjectColor, int_9);
+						curveLabel = "Custom Curve";
+						AddCurves(firstCurves, secondCurves, thisRhObjectColor, curveLayerIndex);
 					}
 				}
 			}
 
-			method_17();
-			RMA.Rhino.RhUtil.RhinoDollyExtents(pv, false);
-			pv.Redraw();
+			CreateLabelDimensions();
+			RMA.Rhino.RhUtil.RhinoDollyExtents(pageView, false);
+			pageView.Redraw();
 			return RMA.Rhino.IRhinoCommand.result.success;
 		}
 		#endregion
 
 		/// <summary>
-		/// Adds the drawing's parent layer and its sublayers, and stores their indices in the int
-		/// fields for later drawing. Sublayers not chosen on the form keep their old index values.
+		/// Adds the drawing's parent layer and its sublayers, and stores their indices in the layer
+		/// index fields for later drawing. Sublayers not chosen on the form keep their old index values.
 		/// </summary>
 		private void setDrawingLayers(RMA.Rhino.MRhinoLayerTable layerTable, string drawingName)
 		{
@@ -361,66 +362,66 @@ namespace Pritatia.Commands
 
 			try
 			{
-				RMA.OpenNURBS.OnLayer onLayer = new RMA.OpenNURBS.OnLayer();
-				onLayer.m_name = drawingName;
-				onLayer.SetVisible(true);
-				int num = layerTable.AddLayer(onLayer);
-				RMA.Rhino.IRhinoLayer rhinoLayer = layerTable[num];
-				layerTable.SetCurrentLayerIndex(num);
-				RMA.OpenNURBS.OnLayer onLayer2 = new RMA.OpenNURBS.OnLayer();
+				RMA.OpenNURBS.OnLayer drawingLayer = new RMA.OpenNURBS.OnLayer();
+				drawingLayer.m_name = drawingName;
+				drawingLayer.SetVisible(true);
+				int drawingLayerIndex = layerTable.AddLayer(drawingLayer);
+				RMA.Rhino.IRhinoLayer parentLayer = layerTable[drawingLayerIndex];
+				layerTable.SetCurrentLayerIndex(drawingLayerIndex);
+				RMA.OpenNURBS.OnLayer outlineLayer = new RMA.OpenNURBS.OnLayer();
 				string text = "Outline - " + drawingName;
-				onLayer2.m_name = text;
-				onLayer2.SetVisible(true);
-				onLayer2.m_parent_layer_id = rhinoLayer.m_layer_id;
-				int_8 = layerTable.AddLayer(onLayer2);
+				outlineLayer.m_name = text;
+				outlineLayer.SetVisible(true);
+				outlineLayer.m_parent_layer_id = parentLayer.m_layer_id;
+				outlineLayerIndex = layerTable.AddLayer(outlineLayer);
 
-				if (linesDrawingForm_0.AxesChecked)
+				if (linesDrawingForm.AxesChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer5 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer axesLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Axes - " + drawingName;
-					onLayer5.m_parent_layer_id = rhinoLayer.m_layer_id;
+					axesLayer.m_parent_layer_id = parentLayer.m_layer_id;
 					// Only the axes layer gets an explicit new id. The others leave the id for the
 					// layer table to assign.
-					onLayer5.m_layer_id = Guid.NewGuid();
-					onLayer5.m_name = text;
-					onLayer5.SetVisible(true);
-					int_4 = layerTable.AddLayer(onLayer5);
+					axesLayer.m_layer_id = Guid.NewGuid();
+					axesLayer.m_name = text;
+					axesLayer.SetVisible(true);
+					axesLayerIndex = layerTable.AddLayer(axesLayer);
 				}
-				if (linesDrawingForm_0.BorderChecked)
+				if (linesDrawingForm.BorderChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer4 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer borderLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Border - " + drawingName;
-					onLayer4.m_parent_layer_id = rhinoLayer.m_layer_id;
-					onLayer4.m_name = text;
-					onLayer4.SetVisible(true);
-					int_5 = layerTable.AddLayer(onLayer4);
+					borderLayer.m_parent_layer_id = parentLayer.m_layer_id;
+					borderLayer.m_name = text;
+					borderLayer.SetVisible(true);
+					borderLayerIndex = layerTable.AddLayer(borderLayer);
 				}
-				if (linesDrawingForm_0.TitleBlockChecked)
+				if (linesDrawingForm.TitleBlockChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer6 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer titleBlockLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Title Block - " + drawingName;
-					onLayer6.m_name = text;
-					onLayer6.SetVisible(true);
-					onLayer6.m_parent_layer_id = rhinoLayer.m_layer_id;
-					int_10 = layerTable.AddLayer(onLayer6);
+					titleBlockLayer.m_name = text;
+					titleBlockLayer.SetVisible(true);
+					titleBlockLayer.m_parent_layer_id = parentLayer.m_layer_id;
+					titleBlockLayerIndex = layerTable.AddLayer(titleBlockLayer);
 				}
-				if (linesDrawingForm_0.HydrosChecked)
+				if (linesDrawingForm.HydrosChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer7 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer principalCharacteristicsLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Principal Characteristics - " + drawingName;
-					onLayer7.m_name = text;
-					onLayer7.SetVisible(true);
-					onLayer7.m_parent_layer_id = rhinoLayer.m_layer_id;
-					int_6 = layerTable.AddLayer(onLayer7);
+					principalCharacteristicsLayer.m_name = text;
+					principalCharacteristicsLayer.SetVisible(true);
+					principalCharacteristicsLayer.m_parent_layer_id = parentLayer.m_layer_id;
+					principalCharacteristicsLayerIndex = layerTable.AddLayer(principalCharacteristicsLayer);
 				}
-				if (linesDrawingForm_0.SectionLabelsChecked)
+				if (linesDrawingForm.SectionLabelsChecked)
 				{
-					RMA.OpenNURBS.OnLayer onLayer3 = new RMA.OpenNURBS.OnLayer();
+					RMA.OpenNURBS.OnLayer sectionLabelsLayer = new RMA.OpenNURBS.OnLayer();
 					text = "Section Labels - " + drawingName;
-					onLayer3.m_name = text;
-					onLayer3.SetVisible(true);
-					onLayer3.m_parent_layer_id = rhinoLayer.m_layer_id;
-					int_7 = layerTable.AddLayer(onLayer3);
+					sectionLabelsLayer.m_name = text;
+					sectionLabelsLayer.SetVisible(true);
+					sectionLabelsLayer.m_parent_layer_id = parentLayer.m_layer_id;
+					sectionLabelsLayerIndex = layerTable.AddLayer(sectionLabelsLayer);
 				}
 			}
 			finally
@@ -434,30 +435,30 @@ namespace Pritatia.Commands
 
 		/// <summary>
 		/// Finds or creates the sublayer for a curve under this drawing's parent layer and stores
-		/// its index in int_9.
+		/// its index in curveLayerIndex.
 		/// </summary>
 		private void setCurveLayer(RMA.Rhino.MRhinoObject rhinoObject, string drawingName)
 		{
-			RMA.Rhino.MRhinoLayerTable layerTable = irhinoCommandContext_0.m_doc.m_layer_table;
+			RMA.Rhino.MRhinoLayerTable layerTable = commandContext.m_doc.m_layer_table;
 
 			// The per-curve layer is named after the curve's own layer plus the drawing name, so
 			// every curve from one source layer shares one sublayer. A result of -1 means it is
 			// not there yet and is created below.
-			int_9 = LinesDrawingLayers.FindLayerIndex(layerTable, ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName, true);
-			if (int_9 != -1)
+			curveLayerIndex = LinesDrawingLayers.FindLayerIndex(layerTable, rhinoObject.ObjectLayer().m_name + " - " + drawingName, true);
+			if (curveLayerIndex != -1)
 			{
 				return;
 			}
 
 			RMA.OpenNURBS.OnLayer onLayer = new RMA.OpenNURBS.OnLayer();
-			onLayer.m_name = ((RMA.OpenNURBS.IOnLayer)rhinoObject.ObjectLayer()).m_name + " - " + drawingName;
+			onLayer.m_name = rhinoObject.ObjectLayer().m_name + " - " + drawingName;
 			onLayer.SetVisible(true);
 			// The parent is looked up by the drawing name, so the layer added by setDrawingLayers
 			// for this same run must already exist.
-			onLayer.m_parent_layer_id = ((RMA.OpenNURBS.IOnLayer)layerTable[LinesDrawingLayers.FindLayerIndex(layerTable, drawingName, true)]).m_layer_id;
-			// int_9 holds the layer index that the custom-curve drawing in RunCommand uses for the
-			// curve just processed, so this must run before that curve is drawn.
-			int_9 = layerTable.AddLayer(onLayer);
+			onLayer.m_parent_layer_id = layerTable[LinesDrawingLayers.FindLayerIndex(layerTable, drawingName, true)].m_layer_id;
+			// curveLayerIndex holds the layer index that the custom-curve drawing in RunCommand uses
+			// for the curve just processed, so this must run before that curve is drawn.
+			curveLayerIndex = layerTable.AddLayer(onLayer);
 		}
 	}
 }

@@ -19,16 +19,16 @@ namespace Pritatia.Commands
 		private readonly On2dPoint[] firstPoints = new On2dPoint[3];
 		private readonly On2dPoint[] secondPoints = new On2dPoint[3];
 		private double scale = 1d;
-		private List<Leader> firstLeaders = new List<Leader>();
-		private List<Leader> secondLeaders = new List<Leader>();
-		private List<Leader> thirdLeaders = new List<Leader>();
-		private List<Leader> fourthLeaders = new List<Leader>();
-		private List<Leader> fifthLeaders = new List<Leader>();
+		private List<Leader> oppositeStationLeaders = new List<Leader>();
+		private List<Leader> alignedStationLeaders = new List<Leader>();
+		private List<Leader> buttockLeaders = new List<Leader>();
+		private List<Leader> waterlineLeaders = new List<Leader>();
+		private List<Leader> diagonalLeaders = new List<Leader>();
 		private string curveName = "error";
 
 		private void AddLeadersInColumns(List<Leader> leaders, double x, double y, double height, int dimStyleIndex)
 		{
-			double textHeight = irhinoCommandContext_0.m_doc.m_dimstyle_table[dimStyleIndex].m_textheight;
+			double textHeight = commandContext.m_doc.m_dimstyle_table[dimStyleIndex].m_textheight;
 			// Rows are spaced about 1.5 text heights apart. For example, a height of 30 with text
 			// height 2 gives 10 rows. A band too small to round to one row falls back to 2.
 			int rows = (int)System.Math.Round(System.Math.Abs(height) / (textHeight * 1.5));
@@ -36,7 +36,7 @@ namespace Pritatia.Commands
 			{
 				rows = 2;
 			}
-			double columnsExact = (double)leaders.Count / (double)rows;
+			double columnsExact = (double)leaders.Count / rows;
 			// Round the column count up so a remainder still gets its own column. An empty list
 			// gives zero columns, and nothing is added.
 			int columns = (columnsExact % 1.0 != 0.0) ? (int)columnsExact + 1 : (int)columnsExact;
@@ -69,7 +69,7 @@ namespace Pritatia.Commands
 						leaders[index].Points2D = list.ToArray();
 					}
 					ObjectAttributes objectAttributes = RhinoDoc.ActiveDoc.CreateDefaultAttributes();
-					objectAttributes.LayerIndex = int_7;
+					objectAttributes.LayerIndex = sectionLabelsLayerIndex;
 					RhinoDoc.ActiveDoc.Objects.AddLeader(leaders[index], objectAttributes);
 					// Spacing uses the signed height divided by rows + 1, while the row count used
 					// the absolute height.
@@ -92,42 +92,42 @@ namespace Pritatia.Commands
 
 		private void AddSectionCurves(MRhinoObject rhinoObject, OnCurveArray curves, OnCurveArray otherCurves, int curveType)
 		{
-			bool isPrimary = (bool_5 && curveType == 2) || (bool_1 && curveType == 1) || (bool_6 && curveType == 0);
+			bool isPrimary = (isStation && curveType == 2) || (isButtock && curveType == 1) || (isWaterline && curveType == 0);
 			if (isPrimary)
 			{
 				Color color = Color.Black;
-				if (linesDrawingForm_0.CustomColorChecked)
+				if (linesDrawingForm.CustomColorChecked)
 				{
 					OnColor drawColor = rhinoObject.Attributes().DrawColor();
-					AddCurves(curves, otherCurves, drawColor, int_9);
+					AddCurves(curves, otherCurves, drawColor, curveLayerIndex);
 					return;
 				}
-				if (bool_5)
+				if (isStation)
 				{
-					color = linesDrawingForm_0.StationColor;
+					color = linesDrawingForm.StationColor;
 				}
 				// When several of these flags are set, the later assignment wins: waterline over
 				// buttock over station.
-				if (bool_1)
+				if (isButtock)
 				{
-					color = linesDrawingForm_0.ButtockColor;
+					color = linesDrawingForm.ButtockColor;
 				}
-				if (bool_6)
+				if (isWaterline)
 				{
-					color = linesDrawingForm_0.WaterLineColor;
+					color = linesDrawingForm.WaterLineColor;
 				}
-				AddCurves(curves, otherCurves, new OnColor(ref color), int_9);
+				AddCurves(curves, otherCurves, new OnColor(ref color), curveLayerIndex);
 			}
 			else
 			{
-				Color color = linesDrawingForm_0.CustomColorChecked ? Color.Gray : linesDrawingForm_0.BackgroundCurveColor;
-				AddCurves(curves, otherCurves, new OnColor(ref color), int_9);
+				Color color = linesDrawingForm.CustomColorChecked ? Color.Gray : linesDrawingForm.BackgroundCurveColor;
+				AddCurves(curves, otherCurves, new OnColor(ref color), curveLayerIndex);
 			}
 		}
 
 		private void AddDiagonalCurves(MRhinoObject rhinoObject, OnCurveArray curves, OnCurveArray otherCurves, int curveType)
 		{
-			if (!bool_3)
+			if (!isDiagonal)
 			{
 				return;
 			}
@@ -136,18 +136,18 @@ namespace Pritatia.Commands
 			// OnColor.
 			if (curveType == 2)
 			{
-				Color color = linesDrawingForm_0.CustomColorChecked ? Color.Gray : linesDrawingForm_0.BackgroundCurveColor;
+				Color color = linesDrawingForm.CustomColorChecked ? Color.Gray : linesDrawingForm.BackgroundCurveColor;
 				onColor = new OnColor(ref color);
 			}
 			else if (curveType == 0)
 			{
-				if (linesDrawingForm_0.CustomColorChecked)
+				if (linesDrawingForm.CustomColorChecked)
 				{
 					onColor = rhinoObject.Attributes().DrawColor();
 				}
 				else
 				{
-					Color color = linesDrawingForm_0.DiagonalColor;
+					Color color = linesDrawingForm.DiagonalColor;
 					onColor = new OnColor(ref color);
 				}
 			}
@@ -155,7 +155,7 @@ namespace Pritatia.Commands
 			{
 				return;
 			}
-			AddCurves(curves, otherCurves, onColor, int_9);
+			AddCurves(curves, otherCurves, onColor, curveLayerIndex);
 		}
 
 		private bool AddCurves(OnCurveArray curves, OnCurveArray otherCurves, OnColor color, int layerIndex)
@@ -163,7 +163,7 @@ namespace Pritatia.Commands
 			OnCurve joinedCurve = null;
 			// If the two arrays join into one curve, only the joined curve is added. Otherwise
 			// every piece from both arrays is added separately.
-			if (smethod_0(otherCurves, curves, ref joinedCurve))
+			if (MergeCurves(otherCurves, curves, ref joinedCurve))
 			{
 				MRhinoObjectAttributes joinedAttributes = new MRhinoObjectAttributes(new MRhinoCurveObject().Attributes());
 				joinedAttributes.m_layer_index = layerIndex;
@@ -199,7 +199,7 @@ namespace Pritatia.Commands
 		private IStabilitySimulation FindDesignSimulation()
 		{
 			IStabilitySimulation designSimulation = null;
-			foreach (IStabilitySimulation item in pritatiaPlugInData_0.StabilityStudy.Simulations)
+			foreach (IStabilitySimulation item in plugInData.StabilityStudy.Simulations)
 			{
 				if (item.IsDesign)
 				{
@@ -223,7 +223,7 @@ namespace Pritatia.Commands
 			}
 			try
 			{
-				pritatiaPlugInData_0.UpdateStabilityConcept(simulation.IsDesign);
+				plugInData.UpdateStabilityConcept(simulation.IsDesign);
 				simulation.PlaySynchronously();
 				// Pump messages until the simulation reports it is idle, then once more to flush
 				// anything pending.

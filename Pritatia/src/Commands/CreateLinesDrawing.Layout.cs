@@ -34,20 +34,20 @@ namespace Pritatia.Commands
          IHydrostatics hydroProp;
          // Dimensions are updated only when the computation succeeds; on failure the earlier
          // values stay and a warning is shown.
-         linesDrawingForm_0.PriCharCreated = ComputeDesignHydrostatics(out hydroProp);
-         if (linesDrawingForm_0.PriCharCreated)
+         linesDrawingForm.PriCharCreated = ComputeDesignHydrostatics(out hydroProp);
+         if (linesDrawingForm.PriCharCreated)
          {
             // Rounded to three decimals for display.
-            this.double_14 = Math.Round(hydroProp.Loa, 3);
-            this.double_8 = Math.Round(hydroProp.Boa, 3);
-            this.double_12 = Math.Round(hydroProp.Depth, 3);
-            this.double_17 = Math.Round(hydroProp.Draft, 3);
-            this.double_15 = Math.Round(hydroProp.Lwl, 3);
-            this.double_9 = Math.Round(hydroProp.Bwl, 3);
-            this.double_13 = Math.Round(hydroProp.Displacement, 3);
-            this.double_16 = Math.Round(hydroProp.WetArea, 3);
-            this.double_10 = Math.Round(hydroProp.Cb, 3);
-            this.double_11 = Math.Round(hydroProp.Cp, 3);
+            this.loa = Math.Round(hydroProp.Loa, 3);
+            this.boa = Math.Round(hydroProp.Boa, 3);
+            this.depth = Math.Round(hydroProp.Depth, 3);
+            this.draft = Math.Round(hydroProp.Draft, 3);
+            this.lwl = Math.Round(hydroProp.Lwl, 3);
+            this.bwl = Math.Round(hydroProp.Bwl, 3);
+            this.displacement = Math.Round(hydroProp.Displacement, 3);
+            this.wetArea = Math.Round(hydroProp.WetArea, 3);
+            this.cb = Math.Round(hydroProp.Cb, 3);
+            this.cp = Math.Round(hydroProp.Cp, 3);
          } // if
          else
             MessageBox.Show("Design hydrostatics computations failed.", "Hydrostatics Warning",
@@ -56,8 +56,8 @@ namespace Pritatia.Commands
 
       /// <summary>
       /// Reads paper and margins from the form, creates and activates a page view, and fills
-      /// on2dPoint_0 and on2dPoint_1 with the lower-left and upper-right corners of the plan,
-      /// profile and body view boxes.
+      /// viewBoxLowerLeft and viewBoxUpperRight with the lower-left and upper-right corners of the
+      /// plan, profile and body view boxes.
       /// </summary>
       void UpdateLayoutAndScale(string name, ref double drawScaleRatio, ref MRhinoPageView pView)
       {
@@ -66,36 +66,36 @@ namespace Pritatia.Commands
          double borderInset, titleblockInsetX, titleblockInsetY;
 
          // Get user specified values from LinesDrawingForm
-         double_7 = linesDrawingForm_0.PaperWidth;
-         double_6 = linesDrawingForm_0.PaperHeight;
-         double_3 = linesDrawingForm_0.RightMargin;
-         double_4 = linesDrawingForm_0.LeftMargin;
-         double_2 = linesDrawingForm_0.TopMargin;
-         double_0 = linesDrawingForm_0.BottomMargin;
+         paperWidth = linesDrawingForm.PaperWidth;
+         paperHeight = linesDrawingForm.PaperHeight;
+         rightMargin = linesDrawingForm.RightMargin;
+         leftMargin = linesDrawingForm.LeftMargin;
+         topMargin = linesDrawingForm.TopMargin;
+         bottomMargin = linesDrawingForm.BottomMargin;
 
          // create and activate a page view
          pView = MRhinoPageView.CreatePageView(name);
-         pView.SetPaperSize(linesDrawingForm_0.UnitSystem, double_7, double_6);
+         pView.SetPaperSize(linesDrawingForm.UnitSystem, paperWidth, paperHeight);
          RhUtil.RhinoApp().SetActiveView(pView);
          OrcaManager orcaManager = OrcaManager.TheOrcaManager();
 
          // compute size of hull drawing chunk
-         drawScaleRatio = double_5 / linesDrawingForm_0.LayoutScale;
+         drawScaleRatio = pageUnitScale / linesDrawingForm.LayoutScale;
          // Box width is the hull extent along the beam axis, and the height is the larger absolute
          // offset, doubled later for both sides.
-         pageViewBoxWidth = drawScaleRatio * (orcaManager.Beam(linesDrawingForm_0.BoundingBox.Max()) - orcaManager.Beam(linesDrawingForm_0.BoundingBox.Min()));
-         pageViewBoxHeight = drawScaleRatio * Math.Max(Math.Abs(orcaManager.Offset(linesDrawingForm_0.BoundingBox.Max())),
-                                                       Math.Abs(orcaManager.Offset(linesDrawingForm_0.BoundingBox.Min())));
-         titleBlockHeight = drawScaleRatio * (orcaManager.Depth(linesDrawingForm_0.BoundingBox.Max()) - orcaManager.Depth(linesDrawingForm_0.BoundingBox.Min()));
+         pageViewBoxWidth = drawScaleRatio * (orcaManager.Beam(linesDrawingForm.BoundingBox.Max()) - orcaManager.Beam(linesDrawingForm.BoundingBox.Min()));
+         pageViewBoxHeight = drawScaleRatio * Math.Max(Math.Abs(orcaManager.Offset(linesDrawingForm.BoundingBox.Max())),
+                                                       Math.Abs(orcaManager.Offset(linesDrawingForm.BoundingBox.Min())));
+         titleBlockHeight = drawScaleRatio * (orcaManager.Depth(linesDrawingForm.BoundingBox.Max()) - orcaManager.Depth(linesDrawingForm.BoundingBox.Min()));
 
          // convert registered paper size from inches to active unit system 
-         double_6 *= double_5;
-         double_7 *= double_5;
-         double_4 *= double_5;
-         double_3 *= double_5;
-         double_2 *= double_5;
-         double_0 *= double_5;
-         double_1 *= double_5;
+         paperHeight *= pageUnitScale;
+         paperWidth *= pageUnitScale;
+         leftMargin *= pageUnitScale;
+         rightMargin *= pageUnitScale;
+         topMargin *= pageUnitScale;
+         bottomMargin *= pageUnitScale;
+         drawingTextHeight *= pageUnitScale;
 
          // An eighth of an inch in page units; with millimetres as page units it is 3.175.
          titleblockInsetX = 0.125 * OnUtil.UnitScale(IOn.unit_system.inches,
@@ -104,41 +104,41 @@ namespace Pritatia.Commands
          borderInset = 0.0;
 
          // add the title block height
-         if (linesDrawingForm_0.TitleBlockChecked)
+         if (linesDrawingForm.TitleBlockChecked)
          {
             borderInset = titleblockInsetX;
             // With a title block the bottom inset covers the block's rows: 1.6 + 1.2 × 7 = 10 text
             // heights, e.g. 0.1 gives 1.0.
-            titleblockInsetY = double_1 * 1.6 + double_1 * 1.2 * 7.0;
+            titleblockInsetY = drawingTextHeight * 1.6 + drawingTextHeight * 1.2 * 7.0;
          }
-         else if (linesDrawingForm_0.BorderChecked)
+         else if (linesDrawingForm.BorderChecked)
             borderInset = titleblockInsetX;
 
          // compute bounding box in world coordinates
-         on2dPoint_0[0] = new On2dPoint(
-             double_4 + 4.0 * titleblockInsetX + borderInset,
-             double_0 + 5.0 * borderInset + titleblockInsetY);
+         viewBoxLowerLeft[0] = new On2dPoint(
+             leftMargin + 4.0 * titleblockInsetX + borderInset,
+             bottomMargin + 5.0 * borderInset + titleblockInsetY);
          // Profile box sits above the plan box at the same x; its bottom leaves room for the hull
          // depth below the top margin.
-         on2dPoint_0[1] = new On2dPoint(on2dPoint_0[0].x,
-             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX +
+         viewBoxLowerLeft[1] = new On2dPoint(viewBoxLowerLeft[0].x,
+             paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX +
                  borderInset) - titleBlockHeight);
          // The body view sits at the right margin and takes twice the half-height as its width,
          // since it shows both sides of the hull.
-         on2dPoint_0[2] = new On2dPoint(
-             double_7 - (double_3 + 4.0 * titleblockInsetX + borderInset) - 2.0 * pageViewBoxHeight,
-             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX +
+         viewBoxLowerLeft[2] = new On2dPoint(
+             paperWidth - (rightMargin + 4.0 * titleblockInsetX + borderInset) - 2.0 * pageViewBoxHeight,
+             paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX +
                  borderInset) - titleBlockHeight);
          // world coordinates that contain the actual hull views
-         on2dPoint_1[0] = new On2dPoint(
-             on2dPoint_0[0].x + pageViewBoxWidth,
-             on2dPoint_0[0].y + 2.0 * pageViewBoxHeight);
-         on2dPoint_1[1] = new On2dPoint(
-             on2dPoint_0[1].x + pageViewBoxWidth,
-             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX + borderInset));
-         on2dPoint_1[2] = new On2dPoint(
-             double_7 - (double_3 + 4.0 * titleblockInsetX + borderInset),
-             double_6 - 2.0 * (double_2 + 2.0 * titleblockInsetX + borderInset));
+         viewBoxUpperRight[0] = new On2dPoint(
+             viewBoxLowerLeft[0].x + pageViewBoxWidth,
+             viewBoxLowerLeft[0].y + 2.0 * pageViewBoxHeight);
+         viewBoxUpperRight[1] = new On2dPoint(
+             viewBoxLowerLeft[1].x + pageViewBoxWidth,
+             paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX + borderInset));
+         viewBoxUpperRight[2] = new On2dPoint(
+             paperWidth - (rightMargin + 4.0 * titleblockInsetX + borderInset),
+             paperHeight - 2.0 * (topMargin + 2.0 * titleblockInsetX + borderInset));
       } // UpdateLayoutAndScale( drawScaleRatio, ...)
 
 
@@ -159,8 +159,8 @@ namespace Pritatia.Commands
          Shifter = new OnXform();
          Rotator = new OnXform();
          translation = new OnXform[ 3 ];
-         xShift = sectionScale * orcaManager_0.Beam( linesDrawingForm_0.BoundingBox.Center() );
-         yShift = sectionScale * orcaManager_0.Depth( linesDrawingForm_0.BoundingBox.Center() );
+         xShift = sectionScale * orcaManager.Beam( linesDrawingForm.BoundingBox.Center() );
+         yShift = sectionScale * orcaManager.Depth( linesDrawingForm.BoundingBox.Center() );
 
          for (int i = 0; i < 3; i++)
          {
@@ -170,12 +170,12 @@ namespace Pritatia.Commands
             // centre, so the hull's centre lands at the box centre; the sign follows the stern
             // direction and the sign of the beam axis. The body view (2) is centred on its box
             // without this shift.
-            double xCenter = (on2dPoint_1[i].x + on2dPoint_0[i].x) / 2.0 - ((i == 2) ? 0.0 :
-                ((orcaManager_0.UpToStern() == true) ? 1 : -1) * Math.Sign(orcaManager_0.Beam(orcaManager_0.Beam())) * xShift);
+            double xCenter = (viewBoxUpperRight[i].x + viewBoxLowerLeft[i].x) / 2.0 - ((i == 2) ? 0.0 :
+                ((orcaManager.UpToStern() == true) ? 1 : -1) * Math.Sign(orcaManager.Beam(orcaManager.Beam())) * xShift);
             // The plan view (0) takes no vertical shift; the other two views shift by the scaled
             // depth of the centre so the hull sits mid-box.
-            double yCenter = (on2dPoint_1[i].y + on2dPoint_0[i].y) / 2.0 - ((i == 0) ? 0.0 :
-                Math.Sign(orcaManager_0.Depth(orcaManager_0.Offset())) * yShift);
+            double yCenter = (viewBoxUpperRight[i].y + viewBoxLowerLeft[i].y) / 2.0 - ((i == 0) ? 0.0 :
+                Math.Sign(orcaManager.Depth(orcaManager.Offset())) * yShift);
 
             // set translation point 
             Shifter.Translation( xCenter, yCenter, 0.0 );
@@ -184,23 +184,23 @@ namespace Pritatia.Commands
             // Remember that when looking in direction of -zaxis, +xaxis points toward 
             // the LEFT (the negative y direction)
             On3dVector refVector = new On3dVector(
-                (orcaManager_0.UpToStern() == true) ? OnUtil.On_xaxis.x : -OnUtil.On_xaxis.x,
+                (orcaManager.UpToStern() == true) ? OnUtil.On_xaxis.x : -OnUtil.On_xaxis.x,
                 OnUtil.On_xaxis.y, OnUtil.On_xaxis.z );
 
             switch (i)   
             {
             case 0:             
-               Rotator.Rotation( orcaManager_0.Beam(),   orcaManager_0.Length(),    orcaManager_0.Offset(),     
+               Rotator.Rotation( orcaManager.Beam(),   orcaManager.Length(),    orcaManager.Offset(),     
                                  refVector,                                  // Reference vector
                                  OnUtil.On_yaxis,  OnUtil.On_zaxis );
                break;
             case 1:             
-               Rotator.Rotation( orcaManager_0.Beam(),  orcaManager_0.Offset(),  orcaManager_0.Length(),     
+               Rotator.Rotation( orcaManager.Beam(),  orcaManager.Offset(),  orcaManager.Length(),     
                                  refVector,                                  // Reference vector
                                  OnUtil.On_yaxis,  OnUtil.On_zaxis );
                break;
             case 2:
-               Rotator.Rotation( orcaManager_0.Length(),  orcaManager_0.Offset(),  orcaManager_0.Beam(),   
+               Rotator.Rotation( orcaManager.Length(),  orcaManager.Offset(),  orcaManager.Beam(),   
                                  OnUtil.On_xaxis,  OnUtil.On_yaxis,     // Reference vectors
                                  OnUtil.On_zaxis );
                break;
@@ -233,48 +233,48 @@ namespace Pritatia.Commands
          switch (lineNum)
          {
          case 0:
-            if (bool_6)
+            if (isWaterline)
             {
                origin = new On3dPoint(
-                        (pageViewBoxLowerLeft(0).x + on2dPoint_1[0].x) / 2.0,
-                        (on2dPoint_0[0].y + 3.0 * on2dPoint_1[0].y) / 4.0, 0.0);
-               xAxis  = new On3dPoint( on2dPoint_1[0] );
+                        (pageViewBoxLowerLeft(0).x + viewBoxUpperRight[0].x) / 2.0,
+                        (viewBoxLowerLeft[0].y + 3.0 * viewBoxUpperRight[0].y) / 4.0, 0.0);
+               xAxis  = new On3dPoint( viewBoxUpperRight[0] );
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             // When both flags are set, this case replaces the one above.
-            if (bool_3)
+            if (isDiagonal)
             {
                origin = new On3dPoint(  
-                        ( on2dPoint_0[0].x  + on2dPoint_1[0].x ) / 2.0,
-                        ( on2dPoint_0[0].y  + on2dPoint_1[0].y ) / 2.0, 0.0 );
-               xAxis  = new On3dPoint( on2dPoint_1[0].x, on2dPoint_0[0].y, 0.0 );
+                        ( viewBoxLowerLeft[0].x  + viewBoxUpperRight[0].x ) / 2.0,
+                        ( viewBoxLowerLeft[0].y  + viewBoxUpperRight[0].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( viewBoxUpperRight[0].x, viewBoxLowerLeft[0].y, 0.0 );
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             break;
          case 1:
             origin = new On3dPoint(  
-                     ( on2dPoint_0[1].x  + on2dPoint_1[1].x ) / 2.0,
-                     ( on2dPoint_0[1].y  + on2dPoint_1[1].y ) / 2.0, 0.0 );
-            xAxis  = new On3dPoint( on2dPoint_1[1].x, on2dPoint_0[1].y, 0.0 );
+                     ( viewBoxLowerLeft[1].x  + viewBoxUpperRight[1].x ) / 2.0,
+                     ( viewBoxLowerLeft[1].y  + viewBoxUpperRight[1].y ) / 2.0, 0.0 );
+            xAxis  = new On3dPoint( viewBoxUpperRight[1].x, viewBoxLowerLeft[1].y, 0.0 );
             yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             break;
          case 2:
-            // The body view's plane sits at a quarter of the width from the left edge when bool_0
-            // is set, otherwise at a quarter from the right.
-            if (bool_0)
+            // The body view's plane sits at a quarter of the width from the left edge when
+            // isOppositeSideOfMidship is set, otherwise at a quarter from the right.
+            if (isOppositeSideOfMidship)
             {
                origin = new On3dPoint( 
-                        ( on2dPoint_0[2].x * 3.0 + on2dPoint_1[2].x ) / 4.0,
-                        ( on2dPoint_0[2].y  + on2dPoint_1[2].y ) / 2.0, 0.0 );
-               xAxis  = new On3dPoint( on2dPoint_0[2] );
+                        ( viewBoxLowerLeft[2].x * 3.0 + viewBoxUpperRight[2].x ) / 4.0,
+                        ( viewBoxLowerLeft[2].y  + viewBoxUpperRight[2].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( viewBoxLowerLeft[2] );
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             else
             {
                origin = new On3dPoint( 
-                        ( on2dPoint_0[2].x  + 3.0 * on2dPoint_1[2].x ) / 4.0,
-                        ( on2dPoint_0[2].y  + on2dPoint_1[2].y ) / 2.0, 0.0 );
-               xAxis  = new On3dPoint( on2dPoint_1[2].x, on2dPoint_0[2].y, 0.0 );
+                        ( viewBoxLowerLeft[2].x  + 3.0 * viewBoxUpperRight[2].x ) / 4.0,
+                        ( viewBoxLowerLeft[2].y  + viewBoxUpperRight[2].y ) / 2.0, 0.0 );
+               xAxis  = new On3dPoint( viewBoxUpperRight[2].x, viewBoxLowerLeft[2].y, 0.0 );
                yAxis  = new On3dPoint( origin.x, origin.y, 1.0 );
             }
             break;

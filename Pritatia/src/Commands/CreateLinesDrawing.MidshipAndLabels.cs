@@ -23,11 +23,11 @@ namespace Pritatia.Commands
             double minPosition = orcaManager.Longitudinal(curveBox.Min());
             double maxPosition = orcaManager.Longitudinal(curveBox.Max());
             //If the curve lies entirely on one side of midship pass it up without splitting
-            if (minPosition <= linesDrawingForm_0.MidshipLocation && maxPosition <= linesDrawingForm_0.MidshipLocation)
+            if (minPosition <= linesDrawingForm.MidshipLocation && maxPosition <= linesDrawingForm.MidshipLocation)
             {
                 splitCurves.Append(curve);
             }
-            else if (minPosition >= linesDrawingForm_0.MidshipLocation && maxPosition >= linesDrawingForm_0.MidshipLocation)
+            else if (minPosition >= linesDrawingForm.MidshipLocation && maxPosition >= linesDrawingForm.MidshipLocation)
             {
                 splitCurves.Append(curve);
             }
@@ -35,8 +35,8 @@ namespace Pritatia.Commands
             else
             {
                 //Create a plane to do the intersection with
-                OnPlaneSurface midshipPlane = new OnPlaneSurface(new OnPlane(new On3dPoint(linesDrawingForm_0.MidshipLocation, linesDrawingForm_0.MidshipLocation, linesDrawingForm_0.MidshipLocation), orcaManager.ForwardVector()));
-                OnBoundingBox modelBox = linesDrawingForm_0.BoundingBox;
+                OnPlaneSurface midshipPlane = new OnPlaneSurface(new OnPlane(new On3dPoint(linesDrawingForm.MidshipLocation, linesDrawingForm.MidshipLocation, linesDrawingForm.MidshipLocation), orcaManager.ForwardVector()));
+                OnBoundingBox modelBox = linesDrawingForm.BoundingBox;
                 // The largest absolute coordinate of the model box sets the plane size. Doubling
                 // it in both directions (for example, 35 becomes -70 to 70) makes the plane reach
                 // past every model curve from any origin on the midship position.
@@ -120,7 +120,7 @@ namespace Pritatia.Commands
             {
                 double maxPosition = orcaManager.Longitudinal(curves[i].BoundingBox().Max());
                 double minPosition = orcaManager.Longitudinal(curves[i].BoundingBox().Min());
-                if (Math.Sign((maxPosition + minPosition) * 0.5 - linesDrawingForm_0.MidshipLocation) == direction)
+                if (Math.Sign((maxPosition + minPosition) * 0.5 - linesDrawingForm.MidshipLocation) == direction)
                 {
                     alignedCurves.Append(curves[i]);
                 }
@@ -168,11 +168,11 @@ namespace Pritatia.Commands
         //Method to get the curve parameters where a curve crosses a section plane
         private double[] GetSectionIntersections(OnCurve curve, int viewIndex, ref OnPlaneSurface sectionSurface)
         {
-            if (!linesDrawingForm_0.SectionLabelsChecked)
+            if (!linesDrawingForm.SectionLabelsChecked)
             {
                 return new double[0];
             }
-            sectionSurface = method_5(viewIndex);
+            sectionSurface = CreateCuttingPlane(viewIndex);
             ArrayOnX_EVENT events = new ArrayOnX_EVENT();
             int eventCount = curve.IntersectSurface(sectionSurface, ref events);
             // The array is sized by the event count. Non-CSX events are skipped, so their slots
@@ -201,9 +201,9 @@ namespace Pritatia.Commands
         {
             // Labels are only made for views whose matching option flag is set. View 0 accepts
             // either of two flags.
-            bool showLabel = (bool_5 && viewIndex.Equals(2))
-                || (bool_1 && viewIndex.Equals(1))
-                || ((bool_6 || bool_3) && viewIndex.Equals(0));
+            bool showLabel = (isStation && viewIndex.Equals(2))
+                || (isButtock && viewIndex.Equals(1))
+                || ((isWaterline || isDiagonal) && viewIndex.Equals(0));
             if (!showLabel)
             {
                 return;
@@ -215,27 +215,27 @@ namespace Pritatia.Commands
             switch (viewIndex)
             {
                 case 0:
-                    if (bool_6)
+                    if (isWaterline)
                     {
-                        anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_1[viewIndex].y, 0.0);
+                        anchorPoint = new On3dPoint(viewBoxUpperRight[viewIndex].x, viewBoxUpperRight[viewIndex].y, 0.0);
                     }
                     // When both view-0 flags are set, this second anchor replaces the first.
-                    if (bool_3)
+                    if (isDiagonal)
                     {
-                        anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
+                        anchorPoint = new On3dPoint(viewBoxUpperRight[viewIndex].x, viewBoxLowerLeft[viewIndex].y, 0.0);
                     }
                     break;
                 case 1:
-                    anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
+                    anchorPoint = new On3dPoint(viewBoxUpperRight[viewIndex].x, viewBoxLowerLeft[viewIndex].y, 0.0);
                     break;
                 case 2:
-                    if (bool_0)
+                    if (isOppositeSideOfMidship)
                     {
-                        anchorPoint = new On3dPoint(on2dPoint_0[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
+                        anchorPoint = new On3dPoint(viewBoxLowerLeft[viewIndex].x, viewBoxLowerLeft[viewIndex].y, 0.0);
                     }
                     else
                     {
-                        anchorPoint = new On3dPoint(on2dPoint_1[viewIndex].x, on2dPoint_0[viewIndex].y, 0.0);
+                        anchorPoint = new On3dPoint(viewBoxUpperRight[viewIndex].x, viewBoxLowerLeft[viewIndex].y, 0.0);
                     }
                     break;
             }
@@ -252,7 +252,7 @@ namespace Pritatia.Commands
             {
                 // The scan stops at the first parameter whose point lies farther from the section
                 // plane than the document tolerance. Later parameters are then never considered.
-                if (!(Math.Abs(sectionSurface.m_plane.DistanceTo(curve.PointAt(parameter))) < this.irhinoCommandContext_0.m_doc.AbsoluteTolerance()))
+                if (!(Math.Abs(sectionSurface.m_plane.DistanceTo(curve.PointAt(parameter))) < this.commandContext.m_doc.AbsoluteTolerance()))
                 {
                     break;
                 }
@@ -272,8 +272,8 @@ namespace Pritatia.Commands
             }
             Leader leader = new Leader();
             leader.Plane = Plane.WorldXY;
-            leader.TextHeight = double_1;
-            leader.PlainText = string_0;
+            leader.TextHeight = drawingTextHeight;
+            leader.PlainText = curveLabel;
             leader.LeaderArrowType = DimensionStyle.ArrowType.None;
             Plane plane = leader.Plane;
             // The leader point is projected onto world XY, so only its X and Y reach the 2D
@@ -286,28 +286,28 @@ namespace Pritatia.Commands
             switch (viewIndex)
             {
                 case 0:
-                    if (bool_6)
+                    if (isWaterline)
                     {
-                        list_3.Add(leader);
+                        waterlineLeaders.Add(leader);
                     }
                     else
                     {
-                        list_4.Add(leader);
+                        diagonalLeaders.Add(leader);
                     }
                     break;
                 case 1:
                     // View 1 leaders are inserted at the front, so that list holds the reverse of
                     // the order they were added.
-                    list_2.Insert(0, leader);
+                    buttockLeaders.Insert(0, leader);
                     break;
                 case 2:
-                    if (bool_0)
+                    if (isOppositeSideOfMidship)
                     {
-                        list_0.Add(leader);
+                        oppositeStationLeaders.Add(leader);
                     }
                     else
                     {
-                        list_1.Add(leader);
+                        alignedStationLeaders.Add(leader);
                     }
                     break;
             }
@@ -315,7 +315,7 @@ namespace Pritatia.Commands
         //Method to create the dimension style used for the labels
         private int CreateLabelDimStyle()
         {
-            MRhinoDimStyleTable dimStyleTable = this.irhinoCommandContext_0.m_doc.m_dimstyle_table;
+            MRhinoDimStyleTable dimStyleTable = this.commandContext.m_doc.m_dimstyle_table;
             int index = dimStyleTable.FindDimStyle("Lines Drawing Labels");
             //Remove a previously created label style
             if (index >= 0)
@@ -326,7 +326,7 @@ namespace Pritatia.Commands
             }
             // The label height from the form is converted from the form's unit system to the page
             // units.
-            double textHeight = linesDrawingForm_0.TextLblHeight * OnUtil.UnitScale(this.linesDrawingForm_0.UnitSystem, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
+            double textHeight = linesDrawingForm.TextLblHeight * OnUtil.UnitScale(this.linesDrawingForm.UnitSystem, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system);
             // Arrows are a tenth of the text height; for example, a height of 2.5 gives 0.25.
             double arrowSize = textHeight / 10.0;
             OnDimStyle onDimStyle = new OnDimStyle();
@@ -345,32 +345,33 @@ namespace Pritatia.Commands
             int dimStyleIndex = CreateLabelDimStyle();
             // The text height is read back from the stored style, so the layout uses the converted
             // height.
-            double textHeight = ((IOnDimStyle)this.irhinoCommandContext_0.m_doc.m_dimstyle_table[dimStyleIndex]).m_textheight;
+            double textHeight = this.commandContext.m_doc.m_dimstyle_table[dimStyleIndex].m_textheight;
             // Half the vertical gap between the two points is both the stepping distance and the
             // offset from the upper boundary.
-            double spacing = (this.on2dPoint_0[1].y - this.on2dPoint_1[0].y) * 0.5;
-            double x = this.on2dPoint_1[0].x - 10.0 * textHeight;
-            double y = this.on2dPoint_0[1].y - spacing - textHeight;
-            this.method_18(this.list_3, x, y, spacing, dimStyleIndex);
-            x = this.on2dPoint_1[0].x - 10.0 * textHeight;
-            y = this.on2dPoint_0[1].y - spacing + textHeight;
-            // The negative spacing makes this list step the opposite way from list_3, which starts
-            // from the same x.
-            this.method_18(this.list_2, x, y, -spacing, dimStyleIndex);
-            spacing = (this.on2dPoint_1[0].y - this.on2dPoint_0[0].y) * 0.5;
-            x = this.on2dPoint_1[0].x + textHeight;
-            y = (this.on2dPoint_1[0].y + this.on2dPoint_0[0].y) * 0.5 - textHeight;
-            this.method_18(this.list_4, x, y, spacing, dimStyleIndex);
+            double spacing = (this.viewBoxLowerLeft[1].y - this.viewBoxUpperRight[0].y) * 0.5;
+            double x = this.viewBoxUpperRight[0].x - 10.0 * textHeight;
+            double y = this.viewBoxLowerLeft[1].y - spacing - textHeight;
+            this.AddLeadersInColumns(this.waterlineLeaders, x, y, spacing, dimStyleIndex);
+            x = this.viewBoxUpperRight[0].x - 10.0 * textHeight;
+            y = this.viewBoxLowerLeft[1].y - spacing + textHeight;
+            // The negative spacing makes this list step the opposite way from waterlineLeaders,
+            // which starts from the same x.
+            this.AddLeadersInColumns(this.buttockLeaders, x, y, -spacing, dimStyleIndex);
+            spacing = (this.viewBoxUpperRight[0].y - this.viewBoxLowerLeft[0].y) * 0.5;
+            x = this.viewBoxUpperRight[0].x + textHeight;
+            y = (this.viewBoxUpperRight[0].y + this.viewBoxLowerLeft[0].y) * 0.5 - textHeight;
+            this.AddLeadersInColumns(this.diagonalLeaders, x, y, spacing, dimStyleIndex);
             // The spacing grows with the list's size: (count + 1) × 1.5 text heights. For example,
             // 3 leaders at height 2 give a spacing of 12.
-            spacing = (this.list_1.Count + 1) * textHeight * 1.5;
-            x = (this.on2dPoint_0[2].x + this.on2dPoint_1[2].x) * 0.5 + this.double_1 * 2.0;
-            y = this.on2dPoint_0[2].y - textHeight;
-            this.method_18(this.list_1, x, y, spacing, dimStyleIndex);
-            spacing = (this.list_0.Count + 1) * textHeight * 1.5;
-            // The y value is left unchanged, so list_0 starts on the same row as list_1.
-            x = this.on2dPoint_0[2].x;
-            this.method_18(this.list_0, x, y, spacing, dimStyleIndex);
+            spacing = (this.alignedStationLeaders.Count + 1) * textHeight * 1.5;
+            x = (this.viewBoxLowerLeft[2].x + this.viewBoxUpperRight[2].x) * 0.5 + this.drawingTextHeight * 2.0;
+            y = this.viewBoxLowerLeft[2].y - textHeight;
+            this.AddLeadersInColumns(this.alignedStationLeaders, x, y, spacing, dimStyleIndex);
+            spacing = (this.oppositeStationLeaders.Count + 1) * textHeight * 1.5;
+            // The y value is left unchanged, so oppositeStationLeaders starts on the same row as
+            // alignedStationLeaders.
+            x = this.viewBoxLowerLeft[2].x;
+            this.AddLeadersInColumns(this.oppositeStationLeaders, x, y, spacing, dimStyleIndex);
         }
         #endregion Methods
     }

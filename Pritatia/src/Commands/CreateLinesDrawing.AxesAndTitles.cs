@@ -17,14 +17,14 @@ namespace Pritatia.Commands
             Bottom.Transform(xform);
 
             // The fixed margin is given in inches and converted to page units. With millimetre
-            // pages, 0.15 becomes 0.15 * 25.4 = 3.81 mm past the on2dPoint_1 extent.
-            double heightoffset = (Math.Abs(on2dPoint_1[viewIndex].y - Bottom.y) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
-            double widthoffset = (Math.Abs(on2dPoint_1[viewIndex].x - Bottom.x) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
+            // pages, 0.15 becomes 0.15 * 25.4 = 3.81 mm past the viewBoxUpperRight extent.
+            double heightoffset = (Math.Abs(viewBoxUpperRight[viewIndex].y - Bottom.y) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
+            double widthoffset = (Math.Abs(viewBoxUpperRight[viewIndex].x - Bottom.x) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
 
-            double offsetY = (Math.Abs(on2dPoint_0[viewIndex].y - Bottom.y) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
+            double offsetY = (Math.Abs(viewBoxLowerLeft[viewIndex].y - Bottom.y) + (0.15 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
             // The negative x arm gets 0.20 inch instead of 0.15, so it reaches further than the
             // other arms.
-            double offsetX = (Math.Abs(on2dPoint_0[viewIndex].x - Bottom.x) + (0.20 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
+            double offsetX = (Math.Abs(viewBoxLowerLeft[viewIndex].x - Bottom.x) + (0.20 * OnUtil.UnitScale(IOn.unit_system.inches, RhUtil.RhinoApp().ActiveDoc().PageUnits().m_unit_system)));
 
             // This is the arrowhead length. Each head is halfletter long and halfletter wide (two
             // half-widths of 0.5 * halfletter), and the axis letters are 1.5 * halfletter high,
@@ -68,10 +68,10 @@ namespace Pritatia.Commands
             // Only one curve object is added for the whole triad.
             OnPolyline objTriad = new OnPolyline(Triad);
 
-            On3dmObjectAttributes attributes3 = new On3dmObjectAttributes();
-            RhUtil.RhinoApp().ActiveDoc().GetDefaultObjectAttributes(ref attributes3);
-            attributes3.m_layer_index = int_4;
-            RhUtil.RhinoApp().ActiveDoc().AddCurveObject(objTriad, attributes3);
+            On3dmObjectAttributes attributes = new On3dmObjectAttributes();
+            RhUtil.RhinoApp().ActiveDoc().GetDefaultObjectAttributes(ref attributes);
+            attributes.m_layer_index = axesLayerIndex;
+            RhUtil.RhinoApp().ActiveDoc().AddCurveObject(objTriad, attributes);
 
             // Create the 3d labels on the axis of the orthographic views
             string xPositive = "";
@@ -89,94 +89,94 @@ namespace Pritatia.Commands
             // Equals compares against exact unit vectors. If o(), p() or q() is tilted, even
             // slightly, none of its branches match and its letters stay empty, so no label appears
             // on that arm.
-            if (orcaManager_0.ForwardVector().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager.ForwardVector().Equals(new On3dVector(1, 0, 0)))
             {
                 oPlus = "x";
                 oMinus = "";
             }
-            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager.ForwardVector().Equals(new On3dVector(-1, 0, 0)))
             {
                 oPlus = "";
                 oMinus = "x";
             }
-            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager.ForwardVector().Equals(new On3dVector(0, 1, 0)))
             {
                 oPlus = "y";
                 oMinus = "";
             }
-            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager.ForwardVector().Equals(new On3dVector(0, -1, 0)))
             {
                 oPlus = "";
                 oMinus = "y";
             }
-            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager.ForwardVector().Equals(new On3dVector(0, 0, 1)))
             {
                 oPlus = "z";
                 oMinus = "";
             }
-            else if (orcaManager_0.ForwardVector().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager.ForwardVector().Equals(new On3dVector(0, 0, -1)))
             {
                 oPlus = "";
                 oMinus = "z";
             }
 
-            if (orcaManager_0.PortVector().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager.PortVector().Equals(new On3dVector(1, 0, 0)))
             {
                 qPlus = "x";
                 qMinus = "";
             }
-            else if (orcaManager_0.PortVector().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager.PortVector().Equals(new On3dVector(-1, 0, 0)))
             {
                 qPlus = "";
                 qMinus = "x";
             }
-            else if (orcaManager_0.PortVector().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager.PortVector().Equals(new On3dVector(0, 1, 0)))
             {
                 qPlus = "y";
                 qMinus = "";
             }
-            else if (orcaManager_0.PortVector().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager.PortVector().Equals(new On3dVector(0, -1, 0)))
             {
                 qPlus = "";
                 qMinus = "y";
             }
-            else if (orcaManager_0.PortVector().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager.PortVector().Equals(new On3dVector(0, 0, 1)))
             {
                 qPlus = "z";
                 qMinus = "";
             }
-            else if (orcaManager_0.PortVector().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager.PortVector().Equals(new On3dVector(0, 0, -1)))
             {
                 qPlus = "";
                 qMinus = "z";
             }
 
-            if (orcaManager_0.UpVector().Equals(new On3dVector(1, 0, 0)))
+            if (orcaManager.UpVector().Equals(new On3dVector(1, 0, 0)))
             {
                 pPlus = "x";
                 pMinus = "";
             }
-            else if (orcaManager_0.UpVector().Equals(new On3dVector(-1, 0, 0)))
+            else if (orcaManager.UpVector().Equals(new On3dVector(-1, 0, 0)))
             {
                 pPlus = "";
                 pMinus = "x";
             }
-            else if (orcaManager_0.UpVector().Equals(new On3dVector(0, 1, 0)))
+            else if (orcaManager.UpVector().Equals(new On3dVector(0, 1, 0)))
             {
                 pPlus = "y";
                 pMinus = "";
             }
-            else if (orcaManager_0.UpVector().Equals(new On3dVector(0, -1, 0)))
+            else if (orcaManager.UpVector().Equals(new On3dVector(0, -1, 0)))
             {
                 pPlus = "";
                 pMinus = "y";
             }
-            else if (orcaManager_0.UpVector().Equals(new On3dVector(0, 0, 1)))
+            else if (orcaManager.UpVector().Equals(new On3dVector(0, 0, 1)))
             {
                 pPlus = "z";
                 pMinus = "";
             }
-            else if (orcaManager_0.UpVector().Equals(new On3dVector(0, 0, -1)))
+            else if (orcaManager.UpVector().Equals(new On3dVector(0, 0, -1)))
             {
                 pPlus = "";
                 pMinus = "z";
@@ -187,14 +187,14 @@ namespace Pritatia.Commands
             {
                 case 0:
                     // When y() is false, the letters for o() swap to the opposite horizontal arm.
-                    xPositive = orcaManager_0.BowPointsPositive() ? oPlus : oMinus;
-                    xNegative = orcaManager_0.BowPointsPositive() ? oMinus : oPlus;
+                    xPositive = orcaManager.BowPointsPositive() ? oPlus : oMinus;
+                    xNegative = orcaManager.BowPointsPositive() ? oMinus : oPlus;
                     yPositive = qPlus;
                     yNegative = qMinus;
                     break;
                 case 1:
-                    xPositive = orcaManager_0.BowPointsPositive() ? oPlus : oMinus;
-                    xNegative = orcaManager_0.BowPointsPositive() ? oMinus : oPlus;
+                    xPositive = orcaManager.BowPointsPositive() ? oPlus : oMinus;
+                    xNegative = orcaManager.BowPointsPositive() ? oMinus : oPlus;
                     yPositive = pPlus;
                     yNegative = pMinus;
                     break;
@@ -208,106 +208,107 @@ namespace Pritatia.Commands
 
             // Labels sit 1.1 letter heights below the horizontal arms and 0.75 * halfletter right
             // of the vertical arms, which keeps them clear of the arrowheads.
-            On3dPoint location = Bottom + new On3dPoint(widthoffset - 1.5 * halfletter, -1.1 * (1.5 * halfletter), 0);
-            On3dPoint location2 = Bottom + new On3dPoint(0.75 * halfletter, heightoffset - 1.1 * (1.5 * halfletter), 0);
+            On3dPoint xPositiveLocation = Bottom + new On3dPoint(widthoffset - 1.5 * halfletter, -1.1 * (1.5 * halfletter), 0);
+            On3dPoint yPositiveLocation = Bottom + new On3dPoint(0.75 * halfletter, heightoffset - 1.1 * (1.5 * halfletter), 0);
 
-            On3dPoint location3 = Bottom + new On3dPoint(-offsetX, -1.1 * (1.5 * halfletter), 0);
-            On3dPoint location4 = Bottom + new On3dPoint(0.75 * halfletter, -offsetY, 0);
+            On3dPoint xNegativeLocation = Bottom + new On3dPoint(-offsetX, -1.1 * (1.5 * halfletter), 0);
+            On3dPoint yNegativeLocation = Bottom + new On3dPoint(0.75 * halfletter, -offsetY, 0);
 
             // One plane is reused. Only its origin changes before each text is added, so every
             // label keeps the active construction plane's orientation.
             OnPlane plane = new OnPlane(RhUtil.RhinoActiveCPlane());
-            plane.SetOrigin(location);
-            Add3DText(1.5 * halfletter, xPositive, plane, attributes3);
+            plane.SetOrigin(xPositiveLocation);
+            Add3DText(1.5 * halfletter, xPositive, plane, attributes);
 
-            plane.SetOrigin(location3);
-            Add3DText(1.5 * halfletter, xNegative, plane, attributes3);
+            plane.SetOrigin(xNegativeLocation);
+            Add3DText(1.5 * halfletter, xNegative, plane, attributes);
 
-            plane.SetOrigin(location2);
-            Add3DText(1.5 * halfletter, yPositive, plane, attributes3);
+            plane.SetOrigin(yPositiveLocation);
+            Add3DText(1.5 * halfletter, yPositive, plane, attributes);
 
-            plane.SetOrigin(location4);
-            Add3DText(1.5 * halfletter, yNegative, plane, attributes3);
+            plane.SetOrigin(yNegativeLocation);
+            Add3DText(1.5 * halfletter, yNegative, plane, attributes);
         }
 
+        /// <summary>Classifies a planar curve by its plane (station, buttock, waterline, diagonal) and sets its label.</summary>
         void Plot3DTitle(MRhinoObject rhinoObject, OnPlane plane)
         {
-            string unitLabel = orcaManager_0.GetUnitsManager().Label(BaseDimension.Length);
+            string unitLabel = orcaManager.GetUnitsManager().Label(BaseDimension.Length);
             double tolerance = RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance();
 
             // These are section-plane tests. The plane normal must be within tolerance of the a()
             // direction for a station, b() for a buttock, or c() for a waterline. The first match
             // wins, so a station is checked before a buttock.
-            if (1 - System.Math.Abs(orcaManager_0.Longitudinal(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.Transverse(plane.Normal())) <= tolerance
-                && orcaManager_0.Vertical(plane.Normal()) <= tolerance)
+            if (1 - System.Math.Abs(orcaManager.Longitudinal(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager.Transverse(plane.Normal())) <= tolerance
+                && orcaManager.Vertical(plane.Normal()) <= tolerance)
             {
-                bool_5 = true;
-                double location = orcaManager_0.Longitudinal(rhinoObject.BoundingBox().Center());
-                int direction = System.Math.Sign(orcaManager_0.Longitudinal(orcaManager_0.ForwardVector()));
-                // bool_0 is set when the curve lies on the opposite side of MidshipLocation from
-                // the direction of a(o()). When the curve sits exactly at midship, Sign gives 0
-                // and the flag is set.
-                this.bool_0 = System.Math.Sign(location - linesDrawingForm_0.MidshipLocation) != direction;
+                isStation = true;
+                double location = orcaManager.Longitudinal(rhinoObject.BoundingBox().Center());
+                int direction = System.Math.Sign(orcaManager.Longitudinal(orcaManager.ForwardVector()));
+                // isOppositeSideOfMidship is set when the curve lies on the opposite side of
+                // MidshipLocation from the direction of a(o()). When the curve sits exactly at
+                // midship, Sign gives 0 and the flag is set.
+                this.isOppositeSideOfMidship = System.Math.Sign(location - linesDrawingForm.MidshipLocation) != direction;
                 // The station number is the distance from Station0Location divided by
                 // StationSpacing, rounded and made positive. For example, location 12.5, Station0
                 // 2.5 and spacing 2 give 5. Stations on either side of Station0 therefore get the
                 // same number.
-                string_0 = System.Convert.ToString(System.Math.Abs(System.Math.Round((location - linesDrawingForm_0.Station0Location) / linesDrawingForm_0.StationSpacing, linesDrawingForm_0.LeaderPrecision)));
+                curveLabel = System.Convert.ToString(System.Math.Abs(System.Math.Round((location - linesDrawingForm.Station0Location) / linesDrawingForm.StationSpacing, linesDrawingForm.LeaderPrecision)));
 
                 // The unit is shown only when the spacing is exactly 1, where the station number
                 // equals a length.
-                if (1 == linesDrawingForm_0.StationSpacing)
+                if (1 == linesDrawingForm.StationSpacing)
                 {
-                    string_0 = string.Format("{0} {1} Sta", string_0, unitLabel);
+                    curveLabel = string.Format("{0} {1} Sta", curveLabel, unitLabel);
                 }
                 else
                 {
-                    string_0 = string.Format("{0} Sta", string_0);
+                    curveLabel = string.Format("{0} Sta", curveLabel);
                 }
             }
 
-            else if (1 - System.Math.Abs(orcaManager_0.Transverse(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.Longitudinal(plane.Normal())) <= tolerance
-                && orcaManager_0.Vertical(plane.Normal()) <= tolerance)
+            else if (1 - System.Math.Abs(orcaManager.Transverse(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager.Longitudinal(plane.Normal())) <= tolerance
+                && orcaManager.Vertical(plane.Normal()) <= tolerance)
             {
-                bool_1 = true;
+                isButtock = true;
                 // Buttock and waterline labels keep their sign and show the bounding-box centre
                 // coordinate directly.
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.Transverse(rhinoObject.BoundingBox().Center()), linesDrawingForm_0.LeaderPrecision));
-                string_0 = string.Format("{0} {1} Btk", string_0, unitLabel);
+                curveLabel = System.Convert.ToString(System.Math.Round(orcaManager.Transverse(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
+                curveLabel = string.Format("{0} {1} Btk", curveLabel, unitLabel);
             }
 
-            else if (1 - System.Math.Abs(orcaManager_0.Vertical(plane.Normal())) <= tolerance
-                && System.Math.Abs(orcaManager_0.Transverse(plane.Normal())) <= tolerance
-                && orcaManager_0.Longitudinal(plane.Normal()) <= tolerance)
+            else if (1 - System.Math.Abs(orcaManager.Vertical(plane.Normal())) <= tolerance
+                && System.Math.Abs(orcaManager.Transverse(plane.Normal())) <= tolerance
+                && orcaManager.Longitudinal(plane.Normal()) <= tolerance)
             {
-                bool_6 = true;
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.Vertical(rhinoObject.BoundingBox().Center()), linesDrawingForm_0.LeaderPrecision));
-                string_0 = string.Format("{0} {1} WL", string_0, unitLabel);
+                isWaterline = true;
+                curveLabel = System.Convert.ToString(System.Math.Round(orcaManager.Vertical(rhinoObject.BoundingBox().Center()), linesDrawingForm.LeaderPrecision));
+                curveLabel = string.Format("{0} {1} WL", curveLabel, unitLabel);
             }
 
-            else if (System.Math.Abs(orcaManager_0.Longitudinal(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager.Longitudinal(plane.Normal())) < tolerance)
             {
-                bool_3 = true;
+                isDiagonal = true;
                 OnBoundingBox boundingBox = rhinoObject.BoundingBox();
                 // The label starts with the top c() value of the curve's bounding box.
-                string_0 = System.Convert.ToString(System.Math.Round(orcaManager_0.Vertical(boundingBox.Max()), linesDrawingForm_0.LeaderPrecision));
+                curveLabel = System.Convert.ToString(System.Math.Round(orcaManager.Vertical(boundingBox.Max()), linesDrawingForm.LeaderPrecision));
                 // The angle is atan of the c() rise over the b() run of the box, converted to
                 // degrees. A rise of 1 over a run of 1 gives 45. Atan keeps the result between -90
                 // and 90.
-                string_0 = string_0 + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager_0.Vertical(boundingBox.Max()) - orcaManager_0.Vertical(boundingBox.Min())) / (orcaManager_0.Transverse(boundingBox.Max()) - orcaManager_0.Transverse(boundingBox.Min()))) * 180.0 / 3.1415926535897931, linesDrawingForm_0.LeaderPrecision));
-                string_0 = string.Format("{0} deg Dia", string_0);
+                curveLabel = curveLabel + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager.Vertical(boundingBox.Max()) - orcaManager.Vertical(boundingBox.Min())) / (orcaManager.Transverse(boundingBox.Max()) - orcaManager.Transverse(boundingBox.Min()))) * 180.0 / System.Math.PI, linesDrawingForm.LeaderPrecision));
+                curveLabel = string.Format("{0} deg Dia", curveLabel);
             }
 
-            else if (System.Math.Abs(orcaManager_0.Transverse(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager.Transverse(plane.Normal())) < tolerance)
             {
-                // For these tilted planes only a flag is set. string_0 keeps whatever value it had
+                // For these tilted planes only a flag is set. curveLabel keeps whatever value it had
                 // before.
                 bool_4 = true;
             }
 
-            else if (System.Math.Abs(orcaManager_0.Vertical(plane.Normal())) < tolerance)
+            else if (System.Math.Abs(orcaManager.Vertical(plane.Normal())) < tolerance)
             {
                 bool_2 = true;
             }

@@ -30,9 +30,9 @@ namespace Pritatia.Commands
 
             // Ids that no longer resolve to an object, or that resolve to a deleted one, are
             // skipped rather than treated as errors.
-            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.GetObjectIds())
+            foreach (Guid id in this.plugInData.SectionList.GetObjectIds())
             {
-                MRhinoObject pObj = this.irhinoCommandContext_0.m_doc.LookupObject(id);
+                MRhinoObject pObj = this.commandContext.m_doc.LookupObject(id);
                 if (pObj == null) { continue; }
                 if (pObj.IsDeleted()) { continue; }
                 pList.Add(pObj);
@@ -55,10 +55,10 @@ namespace Pritatia.Commands
                 foreach (OnCurve pEdgeCurve in pEdgeCurves)
                 {
                     OnCurveArray trimCurveList = new OnCurveArray();
-                    this.method_12(pEdgeCurve, ref trimCurveList);
+                    this.SplitAtMidship(pEdgeCurve, ref trimCurveList);
 
-                    // The null check runs after method_12 has already been given the curve, so
-                    // method_12 sees the edge even when it is null.
+                    // The null check runs after SplitAtMidship has already been given the curve,
+                    // so SplitAtMidship sees the edge even when it is null.
                     if (pEdgeCurve == null) { continue; }
 
                     // Each curve is drawn three times, once per drawing view; i indexes xForms, so
@@ -71,24 +71,24 @@ namespace Pritatia.Commands
                         OnCurve curve = pEdgeCurve.Duplicate();
                         OnCurveArray nonIntersectingList = new OnCurveArray();
                         OnCurveArray intersectingList = new OnCurveArray();
-                        // method_13 is re-run for every view so that each view gets its own lists,
-                        // since TranslateCurve transforms their contents in place.
-                        this.method_13(trimCurveList, ref nonIntersectingList, ref intersectingList);
+                        // SeparateByMidship is re-run for every view so that each view gets its own
+                        // lists, since TranslateCurve transforms their contents in place.
+                        this.SeparateByMidship(trimCurveList, ref nonIntersectingList, ref intersectingList);
                         this.TranslateCurve(i, ref curve, ref nonIntersectingList, ref intersectingList, null, xForms);
 
                         OnColor color;
-                        if (this.linesDrawingForm_0.CustomColorChecked)
+                        if (this.linesDrawingForm.CustomColorChecked)
                         {
                             color = orcaSurface.Attributes().DrawColor();
                         }
                         else
                         {
-                            Color perimeterColor = this.linesDrawingForm_0.PerimeterCurveColor;
+                            Color perimeterColor = this.linesDrawingForm.PerimeterCurveColor;
                             color = new OnColor(ref perimeterColor);
                         }
 
-                        this.string_0 = "Perimeter Curves";
-                        this.method_21(nonIntersectingList, intersectingList, color, this.int_8);
+                        this.curveLabel = "Perimeter Curves";
+                        this.AddCurves(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
                     }
                 }
             }
@@ -102,9 +102,9 @@ namespace Pritatia.Commands
         {
             List<MRhinoObject> pList = new List<MRhinoObject>();
 
-            foreach (Guid id in this.pritatiaPlugInData_0.SectionList.GetObjectIds())
+            foreach (Guid id in this.plugInData.SectionList.GetObjectIds())
             {
-                MRhinoObject pObj = this.irhinoCommandContext_0.m_doc.LookupObject(id);
+                MRhinoObject pObj = this.commandContext.m_doc.LookupObject(id);
                 if (pObj == null) { continue; }
                 if (pObj.IsDeleted()) { continue; }
                 pList.Add(pObj);
@@ -152,7 +152,7 @@ namespace Pritatia.Commands
                 foreach (OnCurve onCurve in pChineCurve)
                 {
                     OnCurveArray trimCurveList = new OnCurveArray();
-                    this.method_12(onCurve, ref trimCurveList);
+                    this.SplitAtMidship(onCurve, ref trimCurveList);
 
                     if (onCurve == null) { continue; }
 
@@ -161,22 +161,22 @@ namespace Pritatia.Commands
                         OnCurve curve = onCurve.Duplicate();
                         OnCurveArray nonIntersectingList = new OnCurveArray();
                         OnCurveArray intersectingList = new OnCurveArray();
-                        this.method_13(trimCurveList, ref nonIntersectingList, ref intersectingList);
+                        this.SeparateByMidship(trimCurveList, ref nonIntersectingList, ref intersectingList);
                         this.TranslateCurve(i, ref curve, ref nonIntersectingList, ref intersectingList, null, xForms);
 
                         OnColor color;
-                        if (this.linesDrawingForm_0.CustomColorChecked)
+                        if (this.linesDrawingForm.CustomColorChecked)
                         {
                             color = orcaSurface.Attributes().DrawColor();
                         }
                         else
                         {
-                            Color chineColor = this.linesDrawingForm_0.ChineCurveColor;
+                            Color chineColor = this.linesDrawingForm.ChineCurveColor;
                             color = new OnColor(ref chineColor);
                         }
 
-                        this.string_0 = "Chine Curves";
-                        this.method_21(nonIntersectingList, intersectingList, color, this.int_8);
+                        this.curveLabel = "Chine Curves";
+                        this.AddCurves(nonIntersectingList, intersectingList, color, this.outlineLayerIndex);
                     }
                 }
             }
@@ -191,22 +191,22 @@ namespace Pritatia.Commands
         {
             OnXform projection = new OnXform();
             projection.PlanarProjection(new OnPlane(new On3dPoint(0.0, 0.0, 0.0), new On3dVector(0.0, 0.0, 1.0)));
-            On3dPoint mirrorOrigin = new On3dPoint((this.on2dPoint_1[2].x + this.on2dPoint_0[2].x) * 0.5, 0.0, 0.0);
+            On3dPoint mirrorOrigin = new On3dPoint((this.viewBoxUpperRight[2].x + this.viewBoxLowerLeft[2].x) * 0.5, 0.0, 0.0);
             OnXform mirror = new OnXform();
             mirror.Mirror(mirrorOrigin, new On3dVector(1.0, 0.0, 0.0));
             OnXform rotation = new OnXform();
 
-            if (this.bool_3 && projectionPlane != null && curve != null)
+            if (this.isDiagonal && projectionPlane != null && curve != null)
             {
                 OnPlaneSurface planeSurface = new OnPlaneSurface(projectionPlane);
                 // extent is the largest absolute bounding-box coordinate; for a box from (-3,0,-1)
                 // to (10,2,4) it is 10, giving a plane patch from -20 to 20 in both directions.
-                double extent = Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Min().x), Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Min().y), Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Min().z), Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Max().x), Math.Max(Math.Abs(linesDrawingForm_0.BoundingBox.Max().y), Math.Abs(linesDrawingForm_0.BoundingBox.Max().z))))));
+                double extent = Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Min().x), Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Min().y), Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Min().z), Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Max().x), Math.Max(Math.Abs(linesDrawingForm.BoundingBox.Max().y), Math.Abs(linesDrawingForm.BoundingBox.Max().z))))));
                 OnInterval domain = new OnInterval(-2.0 * extent, 2.0 * extent);
                 planeSurface.SetExtents(0, domain);
                 planeSurface.SetExtents(1, domain);
 
-                OnLine projectionLine = new OnLine(new On3dPoint(this.orcaManager_0.UpVector() * extent), new On3dPoint(this.orcaManager_0.UpVector() * (-1.0 * extent)));
+                OnLine projectionLine = new OnLine(new On3dPoint(this.orcaManager.UpVector() * extent), new On3dPoint(this.orcaManager.UpVector() * (-1.0 * extent)));
                 ArrayOnX_EVENT events = new ArrayOnX_EVENT();
                 On3dPoint rotationCenter = new On3dPoint();
 
@@ -224,17 +224,17 @@ namespace Pritatia.Commands
 
             if (curve != null)
             {
-                if (this.bool_3 && view == 0)
+                if (this.isDiagonal && view == 0)
                 {
                     curve.Transform(rotation);
                 }
 
                 curve.Transform(xForms[view]);
 
-                // The main curve is mirrored in view 2 only when bool_0 is set, while trimCurves
-                // are mirrored in view 2 unconditionally and intersectionCurves are never
-                // mirrored.
-                if (view == 2 && this.bool_0)
+                // The main curve is mirrored in view 2 only when isOppositeSideOfMidship is set,
+                // while trimCurves are mirrored in view 2 unconditionally and intersectionCurves are
+                // never mirrored.
+                if (view == 2 && this.isOppositeSideOfMidship)
                 {
                     curve.Transform(mirror);
                 }
@@ -246,7 +246,7 @@ namespace Pritatia.Commands
 
             for (int i = 0; i < trimCurves.Count(); i++)
             {
-                if (this.bool_3 && view == 0)
+                if (this.isDiagonal && view == 0)
                 {
                     trimCurves[i].Transform(rotation);
                 }
@@ -263,7 +263,7 @@ namespace Pritatia.Commands
 
             for (int i = 0; i < intersectionCurves.Count(); i++)
             {
-                if (this.bool_3 && view == 0)
+                if (this.isDiagonal && view == 0)
                 {
                     intersectionCurves[i].Transform(rotation);
                 }
