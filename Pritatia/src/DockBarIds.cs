@@ -9,7 +9,7 @@ namespace Pritatia
     {
         public static Guid MoveObjectDockBarId()
         {
-            return Pritatia.PlugIn.Class0.smethod_0();
+            return Pritatia.PlugIn.MoveObjectBar.BarId();
         }
     }
 }

@@ -196,7 +196,7 @@ namespace Pritatia.Tests
 			RMA.UI.MRhinoDockBarManager.DisableHideOnDeactivate(true);
 
 			var move = new Pritatia.Forms.MoveObjectUserControl(data);
-			Guid moveId = (Guid)typeof(PritatiaPlugInData).Assembly.GetType("Pritatia.PlugIn.Class0").GetMethod("smethod_0").Invoke(null, null);
+			Guid moveId = (Guid)typeof(PritatiaPlugInData).Assembly.GetType("Pritatia.PlugIn.MoveObjectBar").GetMethod("BarId").Invoke(null, null);
 			var moveBar = new RMA.UI.MRhinoUiDockBar(moveId, "MisaDex Move", move);
 			Set(data, "moveObjectControl", move);
 			Set(data, "moveDockBar", moveBar);

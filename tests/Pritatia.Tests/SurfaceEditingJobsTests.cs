@@ -228,7 +228,7 @@ namespace Pritatia.Tests
 			MRhinoObject ro = AddSurface(4, 4, (i, j) => new On3dPoint(i, j, 0.5 * i));
 			MRhinoDoc doc = RhUtil.RhinoApp().ActiveDoc();
 			OnNurbsSurface before = SurfaceOf(ro);
-			Guid id = (Guid)typeof(PritatiaPlugInData).Assembly.GetType("Pritatia.PlugIn.Class0").GetMethod("smethod_0").Invoke(null, null);
+			Guid id = (Guid)typeof(PritatiaPlugInData).Assembly.GetType("Pritatia.PlugIn.MoveObjectBar").GetMethod("BarId").Invoke(null, null);
 			MRhinoDockBarManager.ShowDockBar(id, false, false);
 			Rhino.RhinoApp.SendKeystrokes("Enter", false);
 			object[] args = { false };

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Pritatia;
 using Pritatia.Geometry;
 using Pritatia.PlugIn;
+using Pritatia.HullAssistant.Wizard.Commands;
 using Pritatia.Utilities;
 using RMA.OpenNURBS;
 using RMA.Rhino;
@@ -32,7 +33,7 @@ namespace Pritatia.Commands
 		/// Static layer grouping mode; its int value doubles as the index into the LayerLocation
 		/// option list.
 		/// </summary>
-		private static e layerLocation = e.LayerByType;
+		private static LayersBy layerLocation = LayersBy.LayerByType;
 		/// <summary>
 		/// Per-type settings kept for the session. Filled once on the first run, then edited on
 		/// copies and written back only when editing a type ends normally.
@@ -484,7 +485,7 @@ namespace Pritatia.Commands
 			while (true)
 			{
 				getLayer.ClearCommandOptions();
-				// The list index chosen here is cast back to e below, so the order of layerValues
+				// The list index chosen here is cast back to LayersBy below, so the order of layerValues
 				// must match the values of e.
 				int layerLocationIndex = getLayer.AddCommandOptionList(new MRhinoCommandOptionName("LayerLocation"), layerValues, (int)layerLocation);
 				int deleteEmptyIndex = getLayer.AddCommandOptionToggle(new MRhinoCommandOptionName("DeleteEmptySections"), new MRhinoCommandOptionValue("No"), new MRhinoCommandOptionValue("Yes"), deleteEmptyLayers);
@@ -494,7 +495,7 @@ namespace Pritatia.Commands
 					int index = getLayer.Option().m_option_index;
 					if (index == layerLocationIndex)
 					{
-						layerLocation = (e)getLayer.Option().m_list_option_current;
+						layerLocation = (LayersBy)getLayer.Option().m_list_option_current;
 					}
 					else if (index == deleteEmptyIndex)
 					{

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Pritatia.HullAssistant.Wizard.Commands;
 
 namespace Pritatia.Forms
 {
@@ -19,7 +20,7 @@ namespace Pritatia.Forms
         private readonly Pritatia.Stability.IStabilityStudy _stabilityStudy;
         private bool _updating;
         private IDictionary<Double, Double> _targetSac;
-        private readonly f _sectionList;
+        private readonly SectionList _sectionList;
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Button _btnAddObjects;
@@ -68,7 +69,7 @@ namespace Pritatia.Forms
         public DesignHydrostaticsForm(
           Pritatia.WeightAndCost.IWeightCostStudy weightCostStudy,
           Pritatia.Stability.IStabilityStudy stabilityStudy,
-          f sectionList)
+          SectionList sectionList)
         {
             //
             // Required for Windows Form Designer support

@@ -438,7 +438,7 @@ namespace Pritatia.PlugIn
             {
                 // The move-object list is kept only while that dock bar is visible. Selections
                 // made while it is hidden are not added later.
-                if (MRhinoDockBarManager.IsDockBarVisible(Class0.smethod_0()))
+                if (MRhinoDockBarManager.IsDockBarVisible(MoveObjectBar.BarId()))
                 {
                     for (int i = 0; i < objects.Length; i++)
                     {
@@ -460,7 +460,7 @@ namespace Pritatia.PlugIn
         {
             try
             {
-                if (MRhinoDockBarManager.IsDockBarVisible(Class0.smethod_0()))
+                if (MRhinoDockBarManager.IsDockBarVisible(MoveObjectBar.BarId()))
                 {
                     this.plugInData.MoveObjectControl.AddMoveObject(rhinoObj);
                 }
@@ -480,7 +480,7 @@ namespace Pritatia.PlugIn
         {
             try
             {
-                if (MRhinoDockBarManager.IsDockBarVisible(Class0.smethod_0()))
+                if (MRhinoDockBarManager.IsDockBarVisible(MoveObjectBar.BarId()))
                 {
                     this.plugInData.MoveObjectControl.RemoveAllMoveObjects();
                 }
@@ -496,7 +496,7 @@ namespace Pritatia.PlugIn
         {
             try
             {
-                if (MRhinoDockBarManager.IsDockBarVisible(Class0.smethod_0()))
+                if (MRhinoDockBarManager.IsDockBarVisible(MoveObjectBar.BarId()))
                 {
                     this.plugInData.MoveObjectControl.RemoveMoveObject(rhinoObj);
                 }
@@ -512,7 +512,7 @@ namespace Pritatia.PlugIn
         {
             try
             {
-                if (MRhinoDockBarManager.IsDockBarVisible(Class0.smethod_0()))
+                if (MRhinoDockBarManager.IsDockBarVisible(MoveObjectBar.BarId()))
                 {
                     for (int i = 0; i < objects.Length; i++)
                     {
@@ -624,7 +624,7 @@ namespace Pritatia.PlugIn
                 this.plugInData.InitializeOrcaProductModel();
                 var dockBarGuids = new Guid[]
                 {
-                    Class0.smethod_0(),
+                    MoveObjectBar.BarId(),
                     RealTimeHydrostaticsBar.BarId(),
                     RealTimeSectionAreaCurveBar.BarId()
                 };

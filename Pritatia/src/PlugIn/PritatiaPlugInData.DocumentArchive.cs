@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Pritatia.Controls;
+using Pritatia.HullAssistant.Wizard.Commands;
 using Pritatia.Stability;
 using Pritatia.Utilities;
 using Pritatia.WeightAndCost;
@@ -87,7 +88,7 @@ namespace Pritatia.PlugIn
             // open document's data in DocumentSections and pointsOfInterest is left untouched.
             if (options.ImportMode || options.ImportReferenceMode || options.InsertMode)
             {
-                return ReadDocumentChunk(rhinoDoc, archive, options, FileReadModes.Import, new f(), new List<a0>());
+                return ReadDocumentChunk(rhinoDoc, archive, options, FileReadModes.Import, new SectionList(), new List<PointOfInterest>());
             }
             return ReadDocumentChunk(rhinoDoc, archive, options, FileReadModes.Open, DocumentSections, pointsOfInterest);
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Pritatia.Controls;
+using Pritatia.HullAssistant.Wizard.Commands;
 using Rhino;
 using Rhino.FileIO;
 using RMA.OpenNURBS;
@@ -23,7 +24,7 @@ namespace Pritatia.PlugIn
         private readonly IList<IPointOfInterest> pointsOfInterest = new List<IPointOfInterest>();
 
         /// <summary>The section list written with the document.</summary>
-        private f DocumentSections
+        private SectionList DocumentSections
         {
             get { return sections; }
         }
@@ -54,12 +55,12 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Reads the document chunk with the host's current SDK, adding the points read to items.
         /// </summary>
-        private bool ReadDocumentChunk<T>(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, f documentData, IList<T> items)
+        private bool ReadDocumentChunk<T>(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, SectionList documentData, IList<T> items)
             where T : class, IPointOfInterest
         {
-            var read = new List<a0>();
+            var read = new List<PointOfInterest>();
             bool ok = ReadDocumentData(doc, archive, options, readMode, documentData, read);
-            foreach (a0 item in read)
+            foreach (PointOfInterest item in read)
                 items.Add((T)(IPointOfInterest)item);
             return ok;
         }
@@ -67,7 +68,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Reads the document chunk with the host's older SDK.
         /// </summary>
-        private bool ReadOnDocumentChunk(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, DocumentReadMode readMode, f documentData, IList<a0> items)
+        private bool ReadOnDocumentChunk(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, DocumentReadMode readMode, SectionList documentData, IList<PointOfInterest> items)
         {
             return ReadOnDocument(doc, archive, options, readMode, documentData, items);
         }

@@ -1,5 +1,7 @@
 using Pritatia.Geometry;
 
+using Pritatia.HullAssistant.Wizard.Commands;
+
 using Pritatia.Utilities;
 
 using Pritatia.WeightAndCost;
@@ -78,7 +80,7 @@ namespace Pritatia.PlugIn
         /// false, after telling the user, when the data is newer than this build, damaged or throws
         /// while reading. It never rethrows.
         /// </summary>
-        private bool ReadDocumentData(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, f documentData, IList<a0> items)
+        private bool ReadDocumentData(RhinoDoc doc, BinaryArchiveReader archive, FileReadOptions options, DocumentReadMode readMode, SectionList documentData, IList<PointOfInterest> items)
         {
             try
             {
@@ -154,7 +156,7 @@ namespace Pritatia.PlugIn
                     int count = archive.ReadInt();
                     for (int index = 0; index < count && ok; index++)
                     {
-                        a0 item = new ax();
+                        PointOfInterest item = new PointOfInterest();
                         ok = item.Read(doc, archive, options, readMode);
                         items.Add(item);
                     }

@@ -4,6 +4,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using FenleLio.ProductModel;
+using Pritatia.HullAssistant.Wizard.Commands;
 
 
 namespace Pritatia.PlugIn
@@ -50,13 +51,13 @@ namespace Pritatia.PlugIn
         private Guid addInsideOfReplaceGuid = Guid.Empty;
 
         // the section list
-        private f sections = new f();
+        private SectionList sections = new SectionList();
 
         private Visible visibility = Visible.All;
 
         private bool pointsOnPreviewCallbacksDisabled = false;
 
-        private System.Collections.Generic.IList<a0> a0Items = new System.Collections.Generic.List<a0>();
+        private System.Collections.Generic.IList<PointOfInterest> a0Items = new System.Collections.Generic.List<PointOfInterest>();
 
         private static PritatiaPlugInData instance = null;
 
@@ -200,7 +201,7 @@ namespace Pritatia.PlugIn
             if (moveObjectControl == null)
             {
                 moveObjectControl = new Pritatia.Forms.MoveObjectUserControl(this);
-                moveDockBar = new RMA.UI.MRhinoUiDockBar(Class0.smethod_0(),
+                moveDockBar = new RMA.UI.MRhinoUiDockBar(MoveObjectBar.BarId(),
                     "MisaDex Move", moveObjectControl);
 
                 RMA.UI.MRhinoDockBarManager.CreateRhinoDockBar(this.OrcaPlugIn, moveDockBar, false,
@@ -394,7 +395,7 @@ namespace Pritatia.PlugIn
             MRhinoGripObject gripObject = MRhinoGripObject.WrapNativePointer(gripPtr, true, false);
 
             // Selection changes are ignored while the Move panel is hidden.
-            if (!RMA.UI.MRhinoDockBarManager.IsDockBarVisible(Class0.smethod_0()))
+            if (!RMA.UI.MRhinoDockBarManager.IsDockBarVisible(MoveObjectBar.BarId()))
                 return;
 
             System.Collections.ObjectModel.ReadOnlyCollection<MRhinoGripObject> gripsRO = new System.Collections.ObjectModel.ReadOnlyCollection<MRhinoGripObject>(grippers);
@@ -480,7 +481,7 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// The section list.
         /// </summary>
-        public f SectionList
+        public SectionList SectionList
         {
             get { return sections; }
             set { sections = value; }
@@ -491,11 +492,11 @@ namespace Pritatia.PlugIn
         /// </summary>
         /// <param name="archive">The archive.</param>
         /// <param name="sectionList">The output section list.</param>
-        public bool ImportSectionList(OnBinaryArchive archive, f sectionList)
+        public bool ImportSectionList(OnBinaryArchive archive, SectionList sectionList)
         {
-            // The active document is used, with default read options, and the a0 output list is
+            // The active document is used, with default read options, and the point-of-interest output list is
             // discarded.
-            return ReadOnDocumentChunk(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), DocumentReadMode.No, sectionList, new System.Collections.Generic.List<a0>());
+            return ReadOnDocumentChunk(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), DocumentReadMode.No, sectionList, new System.Collections.Generic.List<PointOfInterest>());
         }
 
         /// <summary>
