@@ -130,45 +130,45 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 		double yMax = pane.YAxis.Scale.Max;
 		double y2Min = pane.Y2Axis.Scale.Min;
 		double y2Max = pane.Y2Axis.Scale.Max;
-		double x2Min = _xAxisBound.Min;
-		double x2Max = _xAxisBound.Max;
-		double y2Min2 = _yAxisBound.Min;
-		double y2Max2 = _yAxisBound.Max;
-		double y2Min3 = _y2AxisBound.Min;
-		double y2Max3 = _y2AxisBound.Max;
+		double xDataMin = _xAxisBound.Min;
+		double xDataMax = _xAxisBound.Max;
+		double yDataMin = _yAxisBound.Min;
+		double yDataMax = _yAxisBound.Max;
+		double y2DataMin = _y2AxisBound.Min;
+		double y2DataMax = _y2AxisBound.Max;
 		// Pads each data extent by 2% of the larger of its span and its max so curves do not touch
-		// the frame. Example: x data 0..10 gives num = max(10, 10) * 0.02 = 0.2, so the range
+		// the frame. Example: x data 0..10 gives padding = max(10, 10) * 0.02 = 0.2, so the range
 		// becomes -0.2..10.2. Using the max as well keeps a flat series such as 5..5 from getting
 		// zero padding.
-		double num = System.Math.Max(x2Max - x2Min, x2Max) * 0.02;
-		x2Max += num;
-		x2Min -= num;
-		num = System.Math.Max(y2Max2 - y2Min2, y2Max2) * 0.02;
-		y2Max2 += num;
-		y2Min2 -= num;
-		num = System.Math.Max(y2Max3 - y2Min3, y2Max3) * 0.02;
-		y2Max3 += num;
-		y2Min3 -= num;
+		double padding = System.Math.Max(xDataMax - xDataMin, xDataMax) * 0.02;
+		xDataMax += padding;
+		xDataMin -= padding;
+		padding = System.Math.Max(yDataMax - yDataMin, yDataMax) * 0.02;
+		yDataMax += padding;
+		yDataMin -= padding;
+		padding = System.Math.Max(y2DataMax - y2DataMin, y2DataMax) * 0.02;
+		y2DataMax += padding;
+		y2DataMin -= padding;
 		// Fit to data replaces the current scales with the padded data extents. Otherwise each
 		// axis only widens to include the data, so a zoomed-out view is kept while autoscale is
 		// on.
 		if (forceToData) {
-			xMin = x2Min;
-			xMax = x2Max;
-			yMin = y2Min2;
-			yMax = y2Max2;
-			y2Min = y2Min3;
-			y2Max = y2Max3;
+			xMin = xDataMin;
+			xMax = xDataMax;
+			yMin = yDataMin;
+			yMax = yDataMax;
+			y2Min = y2DataMin;
+			y2Max = y2DataMax;
 		} else {
 			if (autoScaleXandYToolStripMenuItem.Checked || autoScaleXToolStripMenuItem.Checked) {
-				xMin = System.Math.Min(x2Min, xMin);
-				xMax = System.Math.Max(x2Max, xMax);
+				xMin = System.Math.Min(xDataMin, xMin);
+				xMax = System.Math.Max(xDataMax, xMax);
 			}
 			if (autoScaleXandYToolStripMenuItem.Checked || autoScaleYToolStripMenuItem.Checked) {
-				yMin = System.Math.Min(y2Min2, yMin);
-				yMax = System.Math.Max(y2Max2, yMax);
-				y2Min = System.Math.Min(y2Min3, y2Min);
-				y2Max = System.Math.Max(y2Max3, y2Max);
+				yMin = System.Math.Min(yDataMin, yMin);
+				yMax = System.Math.Max(yDataMax, yMax);
+				y2Min = System.Math.Min(y2DataMin, y2Min);
+				y2Max = System.Math.Max(y2DataMax, y2Max);
 			}
 		}
 		// A zero-width range at 0..0 is opened to 0..1 so the axis has a nonzero span.
@@ -176,20 +176,20 @@ public class DynamicSimulationView : UserControl, IDynamicSimulationView {
 		if (0.0 == yMax && 0.0 == yMin) yMax = 1.0;
 		if (0.0 == y2Max && 0.0 == y2Min) y2Max = 1.0;
 		// Equal scales makes one data unit cover the same pixel length on X and Y by stretching
-		// whichever axis is too short about its midpoint. num5 is the X/Y data ratio divided by
-		// the chart's width/height ratio. Example: x 0..20, y 0..10 on a 400x200 chart gives num4
-		// = 2, num5 = 2 / 2 = 1, so the range is left unchanged.
+		// whichever axis is too short about its midpoint. stretch is the X/Y data ratio divided by
+		// the chart's width/height ratio. Example: x 0..20, y 0..10 on a 400x200 chart gives chartAspect
+		// = 2, stretch = 2 / 2 = 1, so the range is left unchanged.
 		if (equalScalesToolStripMenuItem.Checked) {
-			double num2 = (xMin + xMax) / 2.0;
-			double num3 = (yMin + yMax) / 2.0;
-			double num4 = pane.Chart.Rect.Width / pane.Chart.Rect.Height;
-			double num5 = (xMax - xMin) / (yMax - yMin) / num4;
-			if (num5 > 1.0) {
-				yMax = num3 + num5 * (yMax - num3);
-				yMin = num3 - num5 * (num3 - yMin);
+			double xMid = (xMin + xMax) / 2.0;
+			double yMid = (yMin + yMax) / 2.0;
+			double chartAspect = pane.Chart.Rect.Width / pane.Chart.Rect.Height;
+			double stretch = (xMax - xMin) / (yMax - yMin) / chartAspect;
+			if (stretch > 1.0) {
+				yMax = yMid + stretch * (yMax - yMid);
+				yMin = yMid - stretch * (yMid - yMin);
 			} else {
-				xMax = num2 + (xMax - num2) / num5;
-				xMin = num2 - (num2 - xMin) / num5;
+				xMax = xMid + (xMax - xMid) / stretch;
+				xMin = xMid - (xMid - xMin) / stretch;
 			}
 		}
 		pane.XAxis.Scale.Min = xMin;
