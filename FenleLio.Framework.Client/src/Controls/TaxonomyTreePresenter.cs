@@ -383,12 +383,12 @@ namespace FenleLio.Framework.Client.Controls
         /// <param name="obj"></param>
         void UnbindModelEvents(Object obj)
         {
-            var str = obj as IStructureChangedEvents;
-            if(null != str)
+            var structureEvents = obj as IStructureChangedEvents;
+            if(null != structureEvents)
             {
-                str.StructureChangedProperty -= OnModelStructureChangedProperty;
-                str.StructureChangedAdd -= OnStructureChangedAdd;
-                str.StructureChangedRemove -= OnStructureChangedRemove;
+                structureEvents.StructureChangedProperty -= OnModelStructureChangedProperty;
+                structureEvents.StructureChangedAdd -= OnStructureChangedAdd;
+                structureEvents.StructureChangedRemove -= OnStructureChangedRemove;
             }
 
             if (obj is INotifyPropertyChanged propChange)
@@ -422,18 +422,18 @@ namespace FenleLio.Framework.Client.Controls
 
         private void BindModelEvents(Object obj)
         {
-            var str = obj as IStructureChangedEvents;
-            if(null != str)
+            var structureEvents = obj as IStructureChangedEvents;
+            if(null != structureEvents)
             {
                 // Removing before adding keeps each handler attached once even if an object is
                 // bound repeatedly.
-                str.StructureChangedProperty -= OnModelStructureChangedProperty;
-                str.StructureChangedAdd -= OnStructureChangedAdd;
-                str.StructureChangedRemove -= OnStructureChangedRemove;
+                structureEvents.StructureChangedProperty -= OnModelStructureChangedProperty;
+                structureEvents.StructureChangedAdd -= OnStructureChangedAdd;
+                structureEvents.StructureChangedRemove -= OnStructureChangedRemove;
 
-                str.StructureChangedProperty += OnModelStructureChangedProperty;
-                str.StructureChangedAdd += OnStructureChangedAdd;
-                str.StructureChangedRemove += OnStructureChangedRemove;
+                structureEvents.StructureChangedProperty += OnModelStructureChangedProperty;
+                structureEvents.StructureChangedAdd += OnStructureChangedAdd;
+                structureEvents.StructureChangedRemove += OnStructureChangedRemove;
             }
 
 			if (obj is INotifyPropertyChanged propChange)
