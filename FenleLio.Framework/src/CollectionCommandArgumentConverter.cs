@@ -144,10 +144,10 @@ namespace FenleLio.Framework
                     object o = context.PropertyDescriptor.GetValue(context.Instance);
                     if (o != null)
                     {
-                        object o2 = null;
-                        if (SerializationHelper.CreateDefaultInstance<object>(out o2, o.GetType()))
+                        object newInstance = null;
+                        if (SerializationHelper.CreateDefaultInstance<object>(out newInstance, o.GetType()))
                         {
-                            list = o2 as IList;
+                            list = newInstance as IList;
                         }
                     }
                 }
