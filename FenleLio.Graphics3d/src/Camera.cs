@@ -330,15 +330,15 @@ namespace FenleLio.Graphics3d
                 // Now we need to move the camera away as needed; if zChanges are negative, we need to move it away an extra zChange
                 if (zChange > 0)
                 {
-                    var pos2 = _target.ToVectorFromOrigin().Add(direction.ScalarMultiply(1.0 + (zChange / direction.Length)));
-                    _position.Value = new Point3DVal(pos2.X,pos2.Y,pos2.Z);
+                    var fartherPos = _target.ToVectorFromOrigin().Add(direction.ScalarMultiply(1.0 + (zChange / direction.Length)));
+                    _position.Value = new Point3DVal(fartherPos.X,fartherPos.Y,fartherPos.Z);
                 }
                 else if (zChange0 < double.MaxValue)
                 {
                     // If every corner fits, the camera moves closer by the smallest slack, so the
                     // nearest frustum edge touches the box.
-                    var pos3 = _target.ToVectorFromOrigin().Add(direction.ScalarMultiply(1.0 - zChange0 / direction.Length));
-                    _position.Value = new Point3DVal(pos3.X, pos3.Y, pos3.Z);
+                    var closerPos = _target.ToVectorFromOrigin().Add(direction.ScalarMultiply(1.0 - zChange0 / direction.Length));
+                    _position.Value = new Point3DVal(closerPos.X, closerPos.Y, closerPos.Z);
                 }
 
                 DeferCameraEvents = false;
