@@ -20,13 +20,13 @@ namespace FenleLio.Math
             list.Sort();
 
             List<PersistableTuple<double, int, double>> rank = new List<PersistableTuple<double, int, double>>();
-            int num = list.Count;
+            int serialNumber = list.Count;
             for (int i = 0; i < list.Count; i++)
             {
                 // Serial numbers count down from Count, so the smallest value gets Count and the
                 // largest gets 1. The list is already sorted here, so Percentile is told not to
                 // sort it again.
-                rank.Add(new PersistableTuple<double,int,double>(list[i], num--, Percentile(list, list[i], false)));
+                rank.Add(new PersistableTuple<double,int,double>(list[i], serialNumber--, Percentile(list, list[i], false)));
             }
             // Reordering by serial number puts the largest value first.
             rank.Sort(delegate(PersistableTuple<double, int, double> a, PersistableTuple<double, int, double> b)
@@ -70,10 +70,10 @@ namespace FenleLio.Math
             // value. Equal values still get distinct consecutive ranks.
             list.Sort();
             list.Reverse();
-            int num = 1;
+            int nextRank = 1;
             for (int x = 0; x < list.Count; x++)
             {
-                rank[x] = new PersistableTuple<double, int>(list[x], num++);
+                rank[x] = new PersistableTuple<double, int>(list[x], nextRank++);
             }
             return rank;
         }
