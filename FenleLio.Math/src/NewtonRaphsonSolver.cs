@@ -190,9 +190,9 @@ namespace FenleLio.Math
                 if (_systemOfEquations != null && _systemOfEquations.Count > 0)
                 {
                     var anyComputed = true;
-                    foreach (bool flag in _systemOfEquations.IsComputed)
+                    foreach (bool isComputed in _systemOfEquations.IsComputed)
                     {
-                        if (flag)
+                        if (isComputed)
                         {
                             anyComputed = false;
                             break;

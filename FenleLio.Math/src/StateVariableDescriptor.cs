@@ -93,8 +93,8 @@ namespace FenleLio.Math
 
           // The stored extent is replaced only when the element is present and holds an IExtent1d;
           // otherwise the current one stays.
-          if (reader.ReadAndCreateInstance("Extent", out IFenleLioSerializable obj) && obj is IExtent1d)
-             _extent = obj as IExtent1d;
+          if (reader.ReadAndCreateInstance("Extent", out IFenleLioSerializable storedExtent) && storedExtent is IExtent1d)
+             _extent = storedExtent as IExtent1d;
 
           // The unit attribute is reset to a default before reading, so a missing element produces
           // a default rather than the old value.
