@@ -324,15 +324,14 @@ namespace FenleLio.Math
 		public virtual System.Collections.Generic.IEnumerator<T> GetEnumerator()
 		{
 			List<T> collection = new List<T>();
-			T[,] array = this._controlPoints;
-			int upperRow = array.GetUpperBound(0);
-			int upperColumn = array.GetUpperBound(1);
-			for (int row = array.GetLowerBound(0); row <= upperRow; row++)
+			T[,] controlPoints = this._controlPoints;
+			int upperRow = controlPoints.GetUpperBound(0);
+			int upperColumn = controlPoints.GetUpperBound(1);
+			for (int row = controlPoints.GetLowerBound(0); row <= upperRow; row++)
 			{
-				for (int column = array.GetLowerBound(1); column <= upperColumn; column++)
+				for (int column = controlPoints.GetLowerBound(1); column <= upperColumn; column++)
 				{
-					T vi = array[row, column];
-					collection.Add(vi);
+					collection.Add(controlPoints[row, column]);
 				}
 			}
 			return collection.GetEnumerator();
