@@ -322,15 +322,15 @@ namespace FenleLio.Math.Blossoming
             {
                 // The array is stored flattened in row-major order, row by row across degree. This
                 // order must match SerializeSimpleTypeMembers.
-                T[] array = new T[(_dimension + 1) * _degree];
-                if (SerializationHelper.ReadValueArray(reader, "knotNetArray", out array))
+                T[] flattened = new T[(_dimension + 1) * _degree];
+                if (SerializationHelper.ReadValueArray(reader, "knotNetArray", out flattened))
                 {
                     int index = 0;
                     for (int iDimension = 0; iDimension <= _dimension; ++iDimension)
                     {
                         for (int iDegree = 0; iDegree < _degree; ++iDegree)
                         {
-                            _knotNetArray[iDimension, iDegree] = array[index++];
+                            _knotNetArray[iDimension, iDegree] = flattened[index++];
                         }
                     }
                 }
@@ -345,16 +345,16 @@ namespace FenleLio.Math.Blossoming
             CheckItemForPersistence(_knotNetArray[0, 0], "_knotNetArray");
             if (RoundTrip.CanRoundTrip(_knotNetArray[0, 0].GetType()))
             {
-                T[] array = new T[(_dimension + 1) * _degree];
+                T[] flattened = new T[(_dimension + 1) * _degree];
                 int index = 0;
                 for (int iDimension = 0; iDimension <= _dimension; ++iDimension)
                 {
                     for (int iDegree = 0; iDegree < _degree; ++iDegree)
                     {
-                        array[index++] = _knotNetArray[iDimension, iDegree];
+                        flattened[index++] = _knotNetArray[iDimension, iDegree];
                     }
                 }
-                writer.WriteValueCollection("knotNetArray", array);
+                writer.WriteValueCollection("knotNetArray", flattened);
             }
         }
 
