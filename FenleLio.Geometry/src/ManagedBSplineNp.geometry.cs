@@ -192,15 +192,15 @@ namespace FenleLio.Geometry
 
 		public override Object Clone()
 		{
-			Object obj = base.Clone();
-			ManagedBSplineNp<T> clone = obj as ManagedBSplineNp<T>;
+			Object copy = base.Clone();
+			ManagedBSplineNp<T> clone = copy as ManagedBSplineNp<T>;
 			if (clone != null)
 			{
 				// The clone gets a fresh identity; without this it would share the GeomID of the
 				// source spline.
 				clone._geomID.OnOwnerClone();
 			}
-			return obj;
+			return copy;
 		}
 
 		private class ControlPointUpdater : IControlPointOverrider<T>

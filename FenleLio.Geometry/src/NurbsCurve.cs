@@ -501,12 +501,12 @@ namespace FenleLio.Geometry
         {
             // The clone's identity object is told it now belongs to a copy, so the clone does not
             // keep reporting the original's GeomID.
-            var obj = base.Clone() as NurbsCurve;
-            if (obj != null)
+            var clone = base.Clone() as NurbsCurve;
+            if (clone != null)
             {
-                obj._geomID.OnOwnerClone();
+                clone._geomID.OnOwnerClone();
             }
-            return obj;
+            return clone;
         }
 
         #endregion // ICloneable Members

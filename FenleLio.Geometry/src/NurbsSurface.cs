@@ -825,10 +825,10 @@ namespace FenleLio.Geometry
         public override object Clone()
         {
             // The clone's identity is told it is a copy, so it does not keep the source's GeomID.
-            object obj = base.Clone();
-            NurbsSurface ns = obj as NurbsSurface;
+            object copy = base.Clone();
+            NurbsSurface ns = copy as NurbsSurface;
             if (ns != null) ns._geomID.OnOwnerClone();
-            return obj;
+            return copy;
         }
         #endregion // ICLoneable Members
 
