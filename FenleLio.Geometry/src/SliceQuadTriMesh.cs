@@ -729,11 +729,11 @@ namespace FenleLio.Geometry
                     var ptOri = worldPoints[_vertexList[iIndex]];
                     var ptOri1 = worldPoints[_vertexList[iIndex1]];
 
-                    int flag = CheckPairAntiClockwise(ptOri, ptOri1, vFaceNormal, planeNormal);
+                    int orientation = CheckPairAntiClockwise(ptOri, ptOri1, vFaceNormal, planeNormal);
 
                     PersistableTuple<Point3DVal, Vector3DVal> nodePair = null;
 
-                    if (flag == 1)//CCW
+                    if (orientation == 1)//CCW
                     {
                         if (!dictSegment.TryGetValue(ptOri, out nodePair))
                         {
@@ -745,7 +745,7 @@ namespace FenleLio.Geometry
                             nodePair.Item2 = Vector3DVal.Normalize(0.5 * (nodePair.Item2 + vFaceNormal));
                         }
                     }
-                    else if (flag == -1)
+                    else if (orientation == -1)
                     {
                         if (!dictSegment.TryGetValue(ptOri1, out nodePair))
                         {
