@@ -304,10 +304,10 @@ namespace Norsavan.ProductModel
 								_cg = new Point3DVal(Double.Parse(items[5]), Double.Parse(items[6]), Double.Parse(items[7]));
 
 								// Remove degenerate vertices (node 0) and duplicates
-								List<int> num = new List<int>() {node1Id, node2Id, node3Id, node4Id};
-								for (int i = 0; i < num.Count; i++)
+								List<int> vertexSlots = new List<int>() {node1Id, node2Id, node3Id, node4Id};
+								for (int i = 0; i < vertexSlots.Count; i++)
 								{
-									for (int k = 0; k < num.Count; k++)
+									for (int k = 0; k < vertexSlots.Count; k++)
 									{
 										// Drops a later duplicate of an earlier slot, or a node ID
 										// that matched no vertex (FindVertexSlot gives
@@ -315,9 +315,9 @@ namespace Norsavan.ProductModel
 										// and the list shrinks while i runs. So a quad with nodes
 										// 5,5,7,9 becomes the triangle 5,7,9, while a list that is
 										// left with fewer than 3 slots throws below.
-										if ((i != k && num[i] == num[k]) || num[k] == Int32.MinValue)
+										if ((i != k && vertexSlots[i] == vertexSlots[k]) || vertexSlots[k] == Int32.MinValue)
 										{
-											num.RemoveAt(k);
+											vertexSlots.RemoveAt(k);
 											break;
 										}
 									}
@@ -330,15 +330,15 @@ namespace Norsavan.ProductModel
 									// in reverse order. This happens after degenerate corners are
 									// removed, so a reversed triangle keeps its three distinct
 									// slots.
-									num.Reverse();
+									vertexSlots.Reverse();
 								}
 
 								// Only triangles and quads are accepted, because GetPanel reads
 								// exactly three corners unless a face has four.
-								if (num.Count != 3 && num.Count != 4)
+								if (vertexSlots.Count != 3 && vertexSlots.Count != 4)
 									throw new ArgumentException("Degenerate element found at FEID " + eId.ToString(CultureInfo.InvariantCulture));
 								_elements.Add(new MaestroEntityInfo(eId, items[11], MaestroEntityType.WetElement));
-								_mesh.AddFaceList(num);
+								_mesh.AddFaceList(vertexSlots);
 							}
 							else
 							{

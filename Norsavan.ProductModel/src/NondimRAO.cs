@@ -40,14 +40,14 @@ namespace Norsavan.ProductModel
             }
             for (int i = 0; i < 6; i++)
             {
-                string num = (i + 1).ToString("0");
+                string modeNumber = (i + 1).ToString("0");
 
-                string shortLabel = "x" + num;
-                string displayLabel = "x_" + num;
+                string shortLabel = "x" + modeNumber;
+                string displayLabel = "x_" + modeNumber;
                 string subLabel = "x" + _iSub[i];
 
-                string magShortLabel = "e" + num;
-                string magDisplayLabel = "{/Symbol e}_" + num;
+                string magShortLabel = "e" + modeNumber;
+                string magDisplayLabel = "{/Symbol e}_" + modeNumber;
                 string magSubLabel = "ε" + _iSub[i];
 
                 _name[i] = shortLabel + " RAO";
@@ -193,9 +193,9 @@ namespace Norsavan.ProductModel
 
             for (int i = 0; i < 6; i++)
             {
-                string num = (i + 1).ToString("0");
+                string modeNumber = (i + 1).ToString("0");
                 string nm = _name[i];
-                string phiPrefix = f + num;
+                string phiPrefix = f + modeNumber;
                 string phi = f + phiSubscript;
                 string phim = f + phimSubscript;
                 string bigL;

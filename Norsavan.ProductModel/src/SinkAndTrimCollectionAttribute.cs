@@ -367,7 +367,7 @@ namespace Norsavan.ProductModel
 
         private void CheckSymmetry()
         {
-            bool flag = true;
+            bool isSymmetric = true;
 
             if (TensorValues.Count == 2)
             {
@@ -379,11 +379,11 @@ namespace Norsavan.ProductModel
 
                 // if min and max have opposite signs, then symmetry is not possible.
                 if (Math.Sign(max) - Math.Sign(min) == 2)
-                    flag = false;
+                    isSymmetric = false;
             }
             else if (TensorValues.Count != 0)
                 throw new ArgumentException("Tensor value collection must contain two lists.");
-            _isSymmetric = flag;
+            _isSymmetric = isSymmetric;
         }
 
 

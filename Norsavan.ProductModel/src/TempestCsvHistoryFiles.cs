@@ -74,10 +74,10 @@ namespace Norsavan.ProductModel
                         StringSplitOptions.RemoveEmptyEntries);
 
                     IList<double> items = new List<double>();
-                    foreach (string num in numberHolder)
+                    foreach (string numberText in numberHolder)
                     {
                         // Parsing uses the invariant culture, so a dot is always the decimal separator.
-                        items.Add(double.Parse(num, CultureInfo.InvariantCulture));
+                        items.Add(double.Parse(numberText, CultureInfo.InvariantCulture));
                     }
 
                     if (dimension != items.Count)

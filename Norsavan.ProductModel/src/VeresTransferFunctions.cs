@@ -798,14 +798,14 @@ namespace Norsavan.ProductModel
         {
             get
             {
-                int num = 0;
+                int count = 0;
                 // Counting walks the full enumeration, building every data set. The result equals
                 // speeds × headings × responses.
                 foreach (object rao in this)
                 {
-                    num++;
+                    count++;
                 }
-                return num;
+                return count;
             }
         }
 
