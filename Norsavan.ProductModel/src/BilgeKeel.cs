@@ -603,12 +603,12 @@ namespace Norsavan.ProductModel
         {
             if (normals != null)
             {
-                var list = normals.ToList();
-                if(list.Count != _trace.Count)
+                var normalList = normals.ToList();
+                if(normalList.Count != _trace.Count)
                 {
                     throw new ArgumentException("Must have same number of normals as trace points");
                 }
-                _normals = list;
+                _normals = normalList;
             } else
             {
                 _normals = null;

@@ -1632,11 +1632,11 @@ namespace Norsavan.ProductModel
 
         private static double[] ReadDoubleArray(string inputString, double scaleFactor = 1.0)
         {
-            var array = SplitString(inputString);
-            var result = new double[array.Length];
-            for (int i = 0; i < array.Length; i++)
+            var tokens = SplitString(inputString);
+            var result = new double[tokens.Length];
+            for (int i = 0; i < tokens.Length; i++)
             {
-                result[i] = double.Parse(array[i]) * scaleFactor;
+                result[i] = double.Parse(tokens[i]) * scaleFactor;
             }
             return result;
         }
@@ -1659,8 +1659,8 @@ namespace Norsavan.ProductModel
 
         private static IMatrix ReadMatrix(string inputString)
         {
-            var array = SplitString(inputString);
-            if (array.Length != 36)
+            var tokens = SplitString(inputString);
+            if (tokens.Length != 36)
             {
                 throw new Exception("ImportRaodbIni couldn't parse string to matrix.");
             }
@@ -1671,7 +1671,7 @@ namespace Norsavan.ProductModel
                 {
                     // Values are read row-major into a new zero matrix, so += works here as plain
                     // assignment.
-                    retVal[i, j] += double.Parse(array[i * 6 + j]);
+                    retVal[i, j] += double.Parse(tokens[i * 6 + j]);
                 }
             }
             return retVal;

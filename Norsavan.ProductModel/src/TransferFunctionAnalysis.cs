@@ -510,11 +510,11 @@ namespace Norsavan.ProductModel
                     // Now write the data
                     foreach (DataRow row in table.Rows)
                     {
-                        object[] array = row.ItemArray;
-                        for (int i = 0; i < array.Length; i++)
+                        object[] rowValues = row.ItemArray;
+                        for (int i = 0; i < rowValues.Length; i++)
                         {
-                            writer.Write(array[i].ToString());
-                            writer.Write(i == array.Length - 1 ? Environment.NewLine : delimiter);
+                            writer.Write(rowValues[i].ToString());
+                            writer.Write(i == rowValues.Length - 1 ? Environment.NewLine : delimiter);
                         }
                     }
                 }

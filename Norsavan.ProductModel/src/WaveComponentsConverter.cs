@@ -70,11 +70,11 @@ namespace Norsavan.ProductModel
                     TypeConverterAttribute tca = new TypeConverterAttribute(typeof(UnitConverter));
 
                     // Get the value of the collection at the zeroth position.
-                    object obj0 = prop.GetValue(value, new object[] { 0 });
+                    object firstElement = prop.GetValue(value, new object[] { 0 });
 
                     // Check to see if a converter is valid for this object.
-                    if (!(obj0 is double))
-                        tca = new TypeConverterAttribute(TypeDescriptor.GetConverter(obj0).GetType());
+                    if (!(firstElement is double))
+                        tca = new TypeConverterAttribute(TypeDescriptor.GetConverter(firstElement).GetType());
 
                     // The converter is picked from element zero, so every element is assumed to
                     // share its type.
@@ -89,7 +89,7 @@ namespace Norsavan.ProductModel
                     int index = 0;
                     // Elements are only counted here; each descriptor reads its value by index
                     // through the indexer.
-                    foreach (object obj in value as IEnumerable)
+                    foreach (object element in value as IEnumerable)
                     {
                         WaveCollectionPropertyDescriptor newProp = new WaveCollectionPropertyDescriptor(value, index, attrs.ToArray());
                         pdList.Add(newProp);

@@ -250,17 +250,17 @@ kernel void Wave(
 			_kernel.SetMemoryArgument(2, pointsGPU);
 
 			// add a list to store the execution marker
-			ComputeEventList list = new ComputeEventList();
+			ComputeEventList events = new ComputeEventList();
 
 			ComputeCommandQueue commands = new ComputeCommandQueue(
 				_context,
 				_context.Devices[0],
 				ComputeCommandQueueFlags.None);
 			// One work item per point; the read waits on the kernel event and is non-blocking, so
-			// list.Wait is required before gpuData is used.
-			commands.Execute(_kernel, null, new long[] { nPoints }, null, list);
-			commands.ReadFromBuffer<float>(pointsGPU, ref gpuData, false, list);
-			list.Wait();  // wait until reads are finished.  
+			// events.Wait is required before gpuData is used.
+			commands.Execute(_kernel, null, new long[] { nPoints }, null, events);
+			commands.ReadFromBuffer<float>(pointsGPU, ref gpuData, false, events);
+			events.Wait();  // wait until reads are finished.  
 			rampedWavesGPU.Dispose();
 			pointsGPU.Dispose();
 
