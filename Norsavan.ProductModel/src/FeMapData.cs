@@ -43,9 +43,9 @@ namespace Norsavan.ProductModel
             // defined above it.
             tmp.AddRange(MeshZone(mesh));
 
-            foreach (string str in tmp)
+            foreach (string line in tmp)
             {
-                sw.WriteLine(str);
+                sw.WriteLine(line);
             }
 
             sw.Flush();

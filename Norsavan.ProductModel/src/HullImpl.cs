@@ -57,9 +57,9 @@ namespace Norsavan.ProductModel
             if (e.Action == ObservableCollectionChangedAction.Remove ||
                 e.Action == ObservableCollectionChangedAction.Clear)
             {
-                foreach (object obj in e.OldItems)
+                foreach (object oldItem in e.OldItems)
                 {
-                    SafeRemoveSection(obj as ISection);
+                    SafeRemoveSection(oldItem as ISection);
                 }
             }
         }

@@ -156,8 +156,8 @@ namespace Norsavan.ProductModel
                     int iSegment = 0;
                     for (int iNode = 0; iNode < _section[iSection].Count; iNode++)
                     {
-                        Vector3DVal vector;
-                        ContourPoint[] nodes = _section[iSection].GetSegment(iNode, out vector);
+                        Vector3DVal normal;
+                        ContourPoint[] nodes = _section[iSection].GetSegment(iNode, out normal);
                         Point3DVal pt0 = nodes[0].Value;
                         Point3DVal pt1 = nodes[1].Value;
                         //  Skip any nodes that lie on the WL plane. They produce arguments to surface integrals as complex infinitys.
@@ -167,7 +167,7 @@ namespace Norsavan.ProductModel
                         {
                             Point3DVal pt0Local = _placement.Inverse.TransformPoint(pt0);
                             Point3DVal pt1Local = _placement.Inverse.TransformPoint(pt1);
-                            Vector3DVal normalLocal = _placement.Inverse.TransformVector(vector);
+                            Vector3DVal normalLocal = _placement.Inverse.TransformVector(normal);
                             Point2DVal[] nodesLocal = new Point2DVal[2];
                             nodesLocal[0] = new Point2DVal(pt0Local.X, pt0Local.
                                 Y);
@@ -177,7 +177,7 @@ namespace Norsavan.ProductModel
                             // It is stored apart from the 2D panel, one entry per panel in the
                             // same order.
                             _surgeNorms.Add(normalLocal.Z);
-                            _segments.Add(new StripTheorySegment(pt0, pt1, vector, reflToCG));
+                            _segments.Add(new StripTheorySegment(pt0, pt1, normal, reflToCG));
                             iSegment++;
                         }
                     }

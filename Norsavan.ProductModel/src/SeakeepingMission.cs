@@ -337,11 +337,11 @@ namespace Norsavan.ProductModel
         {
             base.DeserializeSimpleTypeMembers(reader);
 
-            string str = string.Empty;
-            if (reader.ReadValue("name", out str))
-                _name = str;
-            if (reader.ReadValue("description", out str))
-                _description = str;
+            string text = string.Empty;
+            if (reader.ReadValue("name", out text))
+                _name = text;
+            if (reader.ReadValue("description", out text))
+                _description = text;
             // Cleared first so that repeated loads do not append values. These keys must match the
             // ones written in SerializeSimpleTypeMembers.
             _speeds.Clear();

@@ -53,9 +53,9 @@ namespace Norsavan.ProductModel
         yield return "Y";
         yield return "Z";
 
-        foreach (string str in _desc)
+        foreach (string descriptor in _desc)
         {
-          yield return str;
+          yield return descriptor;
         }
       }
     }
