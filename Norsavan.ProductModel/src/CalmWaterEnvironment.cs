@@ -421,19 +421,19 @@ namespace Norsavan.ProductModel
         {
             base.DeserializeCompoundTypeMembers(reader);
             
-            IFenleLioSerializable obj;
-            if (reader.ReadAndCreateInstance("gravity", out obj))
+            IFenleLioSerializable instance;
+            if (reader.ReadAndCreateInstance("gravity", out instance))
             {
                 // If the stored object is not a Gravity, _gravity becomes null.
-                _gravity = obj as Gravity;
+                _gravity = instance as Gravity;
             }
-            if (reader.ReadAndCreateInstance("fluidProperties", out obj))
+            if (reader.ReadAndCreateInstance("fluidProperties", out instance))
             {
-                if (obj is FluidProperties)
+                if (instance is FluidProperties)
                 {
                     // Need to remove the event subscription, or it will get that the properties have changed.
                     _fluidProperties.PersistableStateChanged -= CalmWaterEnvPersistableStateChanged;
-                    _fluidProperties = obj as FluidProperties;
+                    _fluidProperties = instance as FluidProperties;
                     _fluidProperties.PersistableStateChanged += CalmWaterEnvPersistableStateChanged;
                 }
             }

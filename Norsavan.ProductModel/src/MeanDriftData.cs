@@ -132,10 +132,10 @@ namespace Norsavan.ProductModel
         /// </summary>
         public void Deserialize(string name, IFenleLioCompoundTypeReader reader)
         {
-            IFenleLioSerializable obj;
-            if(reader.ReadAndCreateInstance(name, out obj))
+            IFenleLioSerializable instance;
+            if(reader.ReadAndCreateInstance(name, out instance))
             {
-                _dataTensor = obj as TensorCollection<RangeArray>;
+                _dataTensor = instance as TensorCollection<RangeArray>;
             }
         }
 

@@ -757,10 +757,10 @@ namespace Norsavan.ProductModel
         {
             base.DeserializeCompoundTypeMembers(reader);
 
-            IFenleLioSerializable obj;
-            if (reader.ReadAndCreateInstance("ShipParameters", out obj))
+            IFenleLioSerializable instance;
+            if (reader.ReadAndCreateInstance("ShipParameters", out instance))
             {
-                _ndParams = obj as NondimParameters;
+                _ndParams = instance as NondimParameters;
             }
             else
             {
@@ -769,22 +769,22 @@ namespace Norsavan.ProductModel
                 throw new MissingMemberException("Missing ship parameters in RAO deserialize");
             }
 
-            if (reader.ReadAndCreateInstance("ShipConcept", out obj))
+            if (reader.ReadAndCreateInstance("ShipConcept", out instance))
             {
-                _concept = obj as IShipConcept;
+                _concept = instance as IShipConcept;
             }
 
-            if (reader.ReadAndCreateInstance("State", out obj))
+            if (reader.ReadAndCreateInstance("State", out instance))
             {
-                _state = obj as IStaticState;
+                _state = instance as IStaticState;
             }            
-            if (reader.ReadAndCreateInstance("MassMatrix", out obj))
+            if (reader.ReadAndCreateInstance("MassMatrix", out instance))
             {
-                _Mij = obj as Matrix;
+                _Mij = instance as Matrix;
             }
-            if (reader.ReadAndCreateInstance("RestoringMatrix", out obj))
+            if (reader.ReadAndCreateInstance("RestoringMatrix", out instance))
             {
-                _Cij = obj as Matrix;
+                _Cij = instance as Matrix;
             }
 
             // The same list is reused for each range read. Each successful read is assumed to

@@ -388,13 +388,13 @@ namespace Norsavan.ProductModel
         /// </summary>
         public void Deserialize(string name, IFenleLioCompoundTypeReader reader)
         {
-            IFenleLioSerializable obj;
+            IFenleLioSerializable instance;
 
-            if (reader.ReadAndCreateInstance(name + "AddedMass", out obj))
-                _A = obj as TensorCollection<Matrix>;
+            if (reader.ReadAndCreateInstance(name + "AddedMass", out instance))
+                _A = instance as TensorCollection<Matrix>;
 
-            if (reader.ReadAndCreateInstance(name + "Damping", out obj))
-                _B = obj as TensorCollection<Matrix>;
+            if (reader.ReadAndCreateInstance(name + "Damping", out instance))
+                _B = instance as TensorCollection<Matrix>;
         }
 
         public void Serialize(string name, IFenleLioCompoundTypeWriter writer)

@@ -293,13 +293,13 @@ namespace Norsavan.ProductModel
             // the field as it was, which after the default constructor is null.
             base.DeserializeCompoundTypeMembers(reader);
 
-            IFenleLioSerializable obj;
-            if (reader.ReadAndCreateInstance<Gravity>("Gravity", out obj))
-                _gravity = obj as Gravity;
-            if (reader.ReadAndCreateInstance<FluidProperties>("WaterProperties", out obj))
-                _waterProperties = obj as FluidProperties;
-            if (reader.ReadAndCreateInstance<FluidProperties>("AirProperties", out obj))
-                _airProperties = obj as FluidProperties;
+            IFenleLioSerializable instance;
+            if (reader.ReadAndCreateInstance<Gravity>("Gravity", out instance))
+                _gravity = instance as Gravity;
+            if (reader.ReadAndCreateInstance<FluidProperties>("WaterProperties", out instance))
+                _waterProperties = instance as FluidProperties;
+            if (reader.ReadAndCreateInstance<FluidProperties>("AirProperties", out instance))
+                _airProperties = instance as FluidProperties;
         }
 
         /// <summary>

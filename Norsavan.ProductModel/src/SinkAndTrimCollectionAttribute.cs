@@ -547,12 +547,12 @@ namespace Norsavan.ProductModel
         public override void DeserializeCompoundTypeMembers(IFenleLioCompoundTypeReader reader)
         {
             base.DeserializeCompoundTypeMembers(reader);
-            IFenleLioSerializable obj;
-            if (reader.ReadAndCreateInstance("SinkAndTrimCollection", out obj))
+            IFenleLioSerializable instance;
+            if (reader.ReadAndCreateInstance("SinkAndTrimCollection", out instance))
             {
                 if (_tensorCollection != null)
                     _tensorCollection.PersistableStateChanged -= _tensorCollection_PersistableStateChanged;
-                _tensorCollection = obj as TensorCollection<RangeArray>;
+                _tensorCollection = instance as TensorCollection<RangeArray>;
                 if (_tensorCollection != null)
                     _tensorCollection.PersistableStateChanged += _tensorCollection_PersistableStateChanged;
             }

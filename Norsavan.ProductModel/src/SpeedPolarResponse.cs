@@ -556,17 +556,17 @@ namespace Norsavan.ProductModel
         {
             base.DeserializeCompoundTypeMembers(reader);
 
-            IFenleLioSerializable obj;
-            if (reader.ReadAndCreateInstance<Matrix>("Response", out obj))
-                _response = obj as Matrix;
+            IFenleLioSerializable instance;
+            if (reader.ReadAndCreateInstance<Matrix>("Response", out instance))
+                _response = instance as Matrix;
 
             // Each value is created through the type argument and then cast with as, so a type
             // mismatch leaves the field null rather than throwing.
-            if (reader.ReadAndCreateInstance<UnitAttribute>("ResponseUnitsAttribute", out obj))
-                _responseUnitsAttribute = obj as UnitAttribute;
+            if (reader.ReadAndCreateInstance<UnitAttribute>("ResponseUnitsAttribute", out instance))
+                _responseUnitsAttribute = instance as UnitAttribute;
 
-            if (reader.ReadAndCreateInstance<SeaCondition>("SeaCondition", out obj))
-                _wave = obj as SeaCondition;
+            if (reader.ReadAndCreateInstance<SeaCondition>("SeaCondition", out instance))
+                _wave = instance as SeaCondition;
         }
 
         public override void SerializeSimpleTypeMembers(IFenleLioSimpleTypeWriter writer)

@@ -478,28 +478,28 @@ namespace Norsavan.ProductModel
 		{
 			base.DeserializeCompoundTypeMembers(reader);
 
-			IFenleLioSerializable obj;
+			IFenleLioSerializable instance;
             // The tensors are replaced wholesale, and the new ones have no handlers until
             // PostDeserialize wires them.
-            if (reader.ReadAndCreateInstance("PerSegmentData", out obj))
+            if (reader.ReadAndCreateInstance("PerSegmentData", out instance))
             {
-                _perSegmentData = obj as TensorCollection<Complex>;
+                _perSegmentData = instance as TensorCollection<Complex>;
             }
 
-            if (reader.ReadAndCreateInstance("PerTransformedSectionData", out obj))
+            if (reader.ReadAndCreateInstance("PerTransformedSectionData", out instance))
             {
-                _perTransformedSectionData = obj as TensorCollection<StripTheorySegment>;
+                _perTransformedSectionData = instance as TensorCollection<StripTheorySegment>;
             }
 
-            if (reader.ReadAndCreateInstance("PerTransformedSectionProperties", out obj))
+            if (reader.ReadAndCreateInstance("PerTransformedSectionProperties", out instance))
             {
-                _perTransformedSectionProperties = obj as TensorCollection<StripTheorySectionProperties>;
+                _perTransformedSectionProperties = instance as TensorCollection<StripTheorySectionProperties>;
             }
 
 			// Hull reference
-			if (reader.ReadAndCreateInstance("Hull", out obj))
+			if (reader.ReadAndCreateInstance("Hull", out instance))
 			{
-				_hull = (obj as LateBoundObject<IHull>);
+				_hull = (instance as LateBoundObject<IHull>);
 			}
 		} // end of DeserializeCompoundTypeMembers
 
