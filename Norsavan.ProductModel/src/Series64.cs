@@ -115,11 +115,10 @@ namespace Norsavan.ProductModel
             // pounds, and dividing by 2240 gives long tons.
             double displacementLt = _displacedVolume * 1025.9 * 2.20462 / 2240;
             double lwlFt = _lwl / 0.3048;
-            double num1 = 7.248125 * br;
             // The polynomial in B/T and Cb gives a dimensionless coefficient. Multiplying it by
             // sqrt(long tons times feet) gives square feet, and 0.3048 squared turns that into
             // square metres.
-            return (38.76375 - num1 + 1.2780625 * Math.Pow(br, 2) - 91.13 * Cb + 26.425 * br
+            return (38.76375 - 7.248125 * br + 1.2780625 * Math.Pow(br, 2) - 91.13 * Cb + 26.425 * br
                 * Cb - 4.105 * Math.Pow(br, 2) * Cb + 91.1 * Math.Pow(Cb, 2) - 26.775 * br * Math.Pow(Cb, 2)
                 + 3.875 * Math.Pow(br, 2) * Math.Pow(Cb, 2)) * Math.Sqrt(displacementLt * lwlFt) * Math.Pow(0.3048, 2);
         }
