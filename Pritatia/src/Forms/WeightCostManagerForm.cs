@@ -187,10 +187,10 @@ namespace Pritatia.Forms
 				_gridWeightCostItems.RowsCount = 1;
 
 				UnitsSystem unitsSystem = OrcaManager.Instance.UnitSystem;
-				double num = unitsSystem.ConversionFactor("length", 1.0);
-				double num2 = unitsSystem.ConversionFactor("weight", OrcaManager.Instance.GravitationalAcceleration());
+				double lengthFactor = unitsSystem.ConversionFactor("length", 1.0);
+				double weightFactor = unitsSystem.ConversionFactor("weight", OrcaManager.Instance.GravitationalAcceleration());
 				// The currency factor is always 1.0, so costs are shown and summed as stored.
-				double num3 = 1.0;
+				double costFactor = 1.0;
 				double totalWeight = 0.0;
 				double totalLaborCost = 0.0;
 				double totalMatCost = 0.0;
@@ -238,15 +238,15 @@ namespace Pritatia.Forms
 						_gridWeightCostItems[rowIndex, COLUMN_INDEX_ENABLED] = new SourceGrid.Cells.Cell();
 						_gridWeightCostItems[rowIndex, COLUMN_INDEX_ENABLED].Image = item2.IsEnabled() ? Pritatia.Properties.Resources.imageEnabled : Pritatia.Properties.Resources.imageDisabled;
 						_gridWeightCostItems[rowIndex, COLUMN_INDEX_NAME] = new SourceGrid.Cells.Cell(rhObjectName, _nameEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_WEIGHT] = new SourceGrid.Cells.Cell(mass * num2, item2.IsWeightReadOnly() ? _valueReadOnlyEditor : _valueEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_WEIGHT] = new SourceGrid.Cells.Cell(mass * weightFactor, item2.IsWeightReadOnly() ? _valueReadOnlyEditor : _valueEditor);
 						// Every item shares the same editor instances. Read-only columns use the
 						// EditableMode.None editors, so a component's read-only flags decide per
 						// cell whether it can be edited.
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LCG] = new SourceGrid.Cells.Cell(massCenter.X * num, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_TCG] = new SourceGrid.Cells.Cell(massCenter.Y * num, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_VCG] = new SourceGrid.Cells.Cell(massCenter.Z * num, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_MAT_COST] = new SourceGrid.Cells.Cell(matCostRate * num3, item2.IsMaterialCostReadOnly() ? _costReadOnlyEditor : _costEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LABOR_COST] = new SourceGrid.Cells.Cell(laborCostRate * num3, item2.IsLaborCostReadOnly() ? _costReadOnlyEditor : _costEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LCG] = new SourceGrid.Cells.Cell(massCenter.X * lengthFactor, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_TCG] = new SourceGrid.Cells.Cell(massCenter.Y * lengthFactor, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_VCG] = new SourceGrid.Cells.Cell(massCenter.Z * lengthFactor, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_MAT_COST] = new SourceGrid.Cells.Cell(matCostRate * costFactor, item2.IsMaterialCostReadOnly() ? _costReadOnlyEditor : _costEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LABOR_COST] = new SourceGrid.Cells.Cell(laborCostRate * costFactor, item2.IsLaborCostReadOnly() ? _costReadOnlyEditor : _costEditor);
 
 						// New view objects are built for each row, so no row shares its view with
 						// another.
@@ -274,13 +274,13 @@ namespace Pritatia.Forms
 
 						if (item2.IsEnabled())
 						{
-							totalWeight += mass * num2;
+							totalWeight += mass * weightFactor;
 							// Each enabled item adds weight × position to the moment sum. The
 							// centre of gravity is that sum divided by total weight. For example,
 							// 2 at x=1 and 3 at x=6 give (2 + 18) / 5 = 4.
-							totalMoment = totalMoment.Add(massCenter.ToVectorFromOrigin().ScalarMultiply(mass * num2 * num));
-							totalLaborCost += laborCostRate * num3;
-							totalMatCost += matCostRate * num3;
+							totalMoment = totalMoment.Add(massCenter.ToVectorFromOrigin().ScalarMultiply(mass * weightFactor * lengthFactor));
+							totalLaborCost += laborCostRate * costFactor;
+							totalMatCost += matCostRate * costFactor;
 						}
 
 						_gridWeightCostItems.Rows[rowIndex].Tag = item2;
@@ -317,9 +317,9 @@ namespace Pritatia.Forms
 
 				UnitsSystem unitsSystem = OrcaManager.Instance.UnitSystem;
 
-				double num = unitsSystem.ConversionFactor("length", 1.0);
-				double num2 = unitsSystem.ConversionFactor("weight", OrcaManager.Instance.GravitationalAcceleration());
-				double num3 = 1.0;
+				double lengthFactor = unitsSystem.ConversionFactor("length", 1.0);
+				double weightFactor = unitsSystem.ConversionFactor("weight", OrcaManager.Instance.GravitationalAcceleration());
+				double costFactor = 1.0;
 				double totalWeight = 0.0;
 				double totalLaborCost = 0.0;
 				double totalMatCost = 0.0;
@@ -349,12 +349,12 @@ namespace Pritatia.Forms
 
 					item2.GetData(ref mass, ref massCenter, ref matCostRate, ref laborCostRate, ref reserved);
 
-					totalWeight += mass * num2;
+					totalWeight += mass * weightFactor;
 
-					totalMoment = totalMoment.Add(massCenter.ToVectorFromOrigin().ScalarMultiply(mass * num2 * num));
+					totalMoment = totalMoment.Add(massCenter.ToVectorFromOrigin().ScalarMultiply(mass * weightFactor * lengthFactor));
 
-					totalLaborCost += laborCostRate * num3;
-					totalMatCost += matCostRate * num3;
+					totalLaborCost += laborCostRate * costFactor;
+					totalMatCost += matCostRate * costFactor;
 				}
 
 				if (!Utility.IsZero(totalWeight))
@@ -386,15 +386,15 @@ namespace Pritatia.Forms
 				return;
 			}
 			SelectionBase selection = _gridWeightCostItems.Selection;
-			// Rows are walked from the bottom up so that Rows.Remove(num) only shifts rows that
+			// Rows are walked from the bottom up so that Rows.Remove(row) only shifts rows that
 			// have already been visited. Row 0 is the header and is never touched.
-			for (int num = _gridWeightCostItems.RowsCount - 1; num > 0; num--)
+			for (int row = _gridWeightCostItems.RowsCount - 1; row > 0; row--)
 			{
-				if (!selection.IsSelectedRow(num))
+				if (!selection.IsSelectedRow(row))
 				{
 					continue;
 				}
-				IOrcaWeightCostComponent orcaWeightCostComponent = _gridWeightCostItems.Rows[num].Tag as IOrcaWeightCostComponent;
+				IOrcaWeightCostComponent orcaWeightCostComponent = _gridWeightCostItems.Rows[row].Tag as IOrcaWeightCostComponent;
 				if (orcaWeightCostComponent == null)
 				{
 					continue;
@@ -412,7 +412,7 @@ namespace Pritatia.Forms
 				_study.RemoveComponent(orcaWeightCostComponent);
 				IReferenceable temp = orcaWeightCostComponent;
 				OrcaManager.Instance.Delete(ref temp);
-				_gridWeightCostItems.Rows.Remove(num);
+				_gridWeightCostItems.Rows.Remove(row);
 			}
 			// Totals are recomputed from the study rather than from the grid, because the grid
 			// rows have just been removed.
@@ -436,15 +436,14 @@ namespace Pritatia.Forms
 
 		private void _btnEdit_Click(object sender, EventArgs e)
 		{
-			// flag records that at least one selected row is a block instance. Block instances are
+			// blockInstanceSelected records that at least one selected row is a block instance. Block instances are
 			// left out of _selectedObjects because their data has to be edited through the block
 			// definition.
-			bool flag = false;
+			bool blockInstanceSelected = false;
 			int[] rowsIndex = _gridWeightCostItems.Selection.GetSelectionRegion().GetRowsIndex();
 			for (int i = 0; i < rowsIndex.Length; i++)
 			{
-				int num = rowsIndex[i];
-				IOrcaWeightCostComponent orcaWeightCostComponent = _gridWeightCostItems.Rows[num].Tag as IOrcaWeightCostComponent;
+				IOrcaWeightCostComponent orcaWeightCostComponent = _gridWeightCostItems.Rows[rowsIndex[i]].Tag as IOrcaWeightCostComponent;
 				if (orcaWeightCostComponent == null)
 				{
 					continue;
@@ -454,7 +453,7 @@ namespace Pritatia.Forms
 				{
 					if (mRhinoObject.ObjectType() == IOn.object_type.instance_reference)
 					{
-						flag = true;
+						blockInstanceSelected = true;
 						continue;
 					}
 					// _selectedObjects is not cleared here, so objects from earlier Edit clicks in
@@ -466,7 +465,7 @@ namespace Pritatia.Forms
 			// If only block instances are selected, a warning is shown and the dialog stays open.
 			if (_selectedObjects.Count > 0)
 			{
-				if (flag)
+				if (blockInstanceSelected)
 				{
 					if (MessageBox.Show("One or more block instances were selected. To edit weight/cost properties of block instances, you must edit their block definitions. Do you wish to continue editing weight/cost properties of non-block instance objects", "MisaDex Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
 					{
@@ -478,7 +477,7 @@ namespace Pritatia.Forms
 				_inAddItem = false;
 				_inEnableSelectedObjects = false;
 			}
-			else if (flag)
+			else if (blockInstanceSelected)
 			{
 				MessageBox.Show("One or more block instances were selected. To edit weight/cost properties of block instances, you must edit their block definitions.", "MisaDex Warning", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
@@ -508,62 +507,62 @@ namespace Pritatia.Forms
 			}
 
 			UnitsSystem unitsSystem = OrcaManager.Instance.UnitSystem;
-			double num2 = unitsSystem.InverseConversionFactor("length", 1.0);
+			double lengthFactor = unitsSystem.InverseConversionFactor("length", 1.0);
 			// The grid shows weight, but IMass.Mass holds mass, so this factor converts display
 			// weight to model units and then divides by gravitational acceleration. For example,
 			// with unit factors of 1 and g = 9.81, an entry of 981 stores a mass of 100.
-			double num3 = unitsSystem.InverseConversionFactor("weight", 1.0) / OrcaManager.Instance.GravitationalAcceleration();
-			double num4 = 1.0;
+			double weightToMassFactor = unitsSystem.InverseConversionFactor("weight", 1.0) / OrcaManager.Instance.GravitationalAcceleration();
+			double costFactor = 1.0;
 			// This unboxes cell.Value straight to double. That holds for the numeric columns,
 			// whose editors are TextBoxNumeric(typeof(double)), and for a name cell whose object
 			// lookup succeeded, which returns above. A name edit whose lookup fails falls through
 			// to here with a string value.
-			double num = (double)cell.Value;
+			double value = (double)cell.Value;
 			switch (index)
 			{
 				case COLUMN_INDEX_WEIGHT:
-					num = Convert.ToDouble(cell.Value, FenleLio.Framework.Globalization.CurrentCulture) * num3;
-					if (num < 0.0 && MessageBox.Show("Are you sure you want to assign a negative weight?", "Negative Weight", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+					value = Convert.ToDouble(cell.Value, FenleLio.Framework.Globalization.CurrentCulture) * weightToMassFactor;
+					if (value < 0.0 && MessageBox.Show("Are you sure you want to assign a negative weight?", "Negative Weight", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
 					{
 						// If the user declines a negative weight, the stored mass is left
 						// unchanged and the cell is reset to that mass times gravity, converted
 						// back to display units.
-						cell.Value = ((IMass)orcaWeightCostComponent).Mass / num3;
+						cell.Value = ((IMass)orcaWeightCostComponent).Mass / weightToMassFactor;
 					}
 					else
 					{
-						((OrcaWeightCostComponent)orcaWeightCostComponent).Mass = num;
+						((OrcaWeightCostComponent)orcaWeightCostComponent).Mass = value;
 					}
 					break;
 				case COLUMN_INDEX_LCG:
-					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.X = num * num2;
+					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.X = value * lengthFactor;
 					break;
 				case COLUMN_INDEX_TCG:
-					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.Y = num * num2;
+					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.Y = value * lengthFactor;
 					break;
 				case COLUMN_INDEX_VCG:
-					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.Z = num * num2;
+					((OrcaWeightCostComponent)orcaWeightCostComponent).CenterOfMass.Z = value * lengthFactor;
 					break;
 				case COLUMN_INDEX_MAT_COST:
-					num = Convert.ToDouble(cell.Value, FenleLio.Framework.Globalization.CurrentCulture) * num4;
-					if (num < 0.0 && MessageBox.Show("Are you sure you want to assign a negative material cost?", "Negative Material Cost", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+					value = Convert.ToDouble(cell.Value, FenleLio.Framework.Globalization.CurrentCulture) * costFactor;
+					if (value < 0.0 && MessageBox.Show("Are you sure you want to assign a negative material cost?", "Negative Material Cost", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
 					{
-						cell.Value = orcaWeightCostComponent.GetMaterialCost() / num4;
+						cell.Value = orcaWeightCostComponent.GetMaterialCost() / costFactor;
 					}
 					else
 					{
-						orcaWeightCostComponent.SetMaterialCost(num);
+						orcaWeightCostComponent.SetMaterialCost(value);
 					}
 					break;
 				case COLUMN_INDEX_LABOR_COST:
-					num = Convert.ToDouble(cell.Value, FenleLio.Framework.Globalization.CurrentCulture) * num4;
-					if (num < 0.0 && MessageBox.Show("Are you sure you want to assign a negative labor cost?", "Negative Labor Cost", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+					value = Convert.ToDouble(cell.Value, FenleLio.Framework.Globalization.CurrentCulture) * costFactor;
+					if (value < 0.0 && MessageBox.Show("Are you sure you want to assign a negative labor cost?", "Negative Labor Cost", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
 					{
-						cell.Value = orcaWeightCostComponent.GetLaborCost() / num4;
+						cell.Value = orcaWeightCostComponent.GetLaborCost() / costFactor;
 					}
 					else
 					{
-						orcaWeightCostComponent.SetLaborCost(num);
+						orcaWeightCostComponent.SetLaborCost(value);
 					}
 					break;
 			}
@@ -572,7 +571,7 @@ namespace Pritatia.Forms
 
 		private void _btnEnable_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool changed = false;
 			if (_study == null)
 			{
 				return;
@@ -583,11 +582,11 @@ namespace Pritatia.Forms
 				if (orcaWeightCostComponent != null && !orcaWeightCostComponent.IsEnabled())
 				{
 					orcaWeightCostComponent.SetEnabled(true);
-					flag = true;
+					changed = true;
 					_gridWeightCostItems[item, COLUMN_INDEX_ENABLED].Image = Pritatia.Properties.Resources.imageEnabled;
 				}
 			}
-			if (flag)
+			if (changed)
 			{
 				// The affected icons were set in the loop, but RedrawIcons resyncs every row from
 				// the components in case enabling is shared across rows.
@@ -615,7 +614,7 @@ namespace Pritatia.Forms
 
 		private void _btnDisable_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool changed = false;
 			if (_study == null)
 			{
 				return;
@@ -626,11 +625,11 @@ namespace Pritatia.Forms
 				if (orcaWeightCostComponent != null && orcaWeightCostComponent.IsEnabled())
 				{
 					orcaWeightCostComponent.SetEnabled(false);
-					flag = true;
+					changed = true;
 					_gridWeightCostItems[item, COLUMN_INDEX_ENABLED].Image = Pritatia.Properties.Resources.imageDisabled;
 				}
 			}
-			if (flag)
+			if (changed)
 			{
 				RedrawIcons();
 				_gridWeightCostItems.Refresh();
@@ -640,7 +639,7 @@ namespace Pritatia.Forms
 
 		private void _btnEnableAll_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool changed = false;
 			if (_study == null)
 			{
 				return;
@@ -652,11 +651,11 @@ namespace Pritatia.Forms
 				if (orcaWeightCostComponent != null && !orcaWeightCostComponent.IsEnabled())
 				{
 					orcaWeightCostComponent.SetEnabled(true);
-					flag = true;
+					changed = true;
 					_gridWeightCostItems[i, COLUMN_INDEX_ENABLED].Image = Pritatia.Properties.Resources.imageEnabled;
 				}
 			}
-			if (flag)
+			if (changed)
 			{
 				RedrawIcons();
 				_gridWeightCostItems.Refresh();
@@ -677,7 +676,7 @@ namespace Pritatia.Forms
 
 		private void _btnDisableHidden_Click(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool changed = false;
 			if (_study == null)
 			{
 				return;
@@ -694,12 +693,12 @@ namespace Pritatia.Forms
 				// whose object cannot be found are left as they are.
 				if (mRhinoObject != null && !mRhinoObject.IsVisible() && orcaWeightCostComponent.IsEnabled())
 				{
-					flag = true;
+					changed = true;
 					orcaWeightCostComponent.SetEnabled(false);
 					_gridWeightCostItems[i, COLUMN_INDEX_ENABLED].Image = Pritatia.Properties.Resources.imageDisabled;
 				}
 			}
-			if (flag)
+			if (changed)
 			{
 				RedrawIcons();
 				_gridWeightCostItems.Refresh();
