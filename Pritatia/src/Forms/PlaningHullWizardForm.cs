@@ -479,7 +479,7 @@ namespace Pritatia.Forms
         /// </summary>
         protected override bool ValidateInput(object sender)
         {
-            double num;
+            double value;
 
             bool ok = true;
 
@@ -487,142 +487,142 @@ namespace Pritatia.Forms
             // chine width may be zero.
             if (sender == null || sender == _txtLOD)
             {
-                ok &= ValidateDouble_GreaterThan(_errorProvider, _txtLOD, 0d, double.MaxValue, out num);
+                ok &= ValidateDouble_GreaterThan(_errorProvider, _txtLOD, 0d, double.MaxValue, out value);
             }
 
             if (sender == null || sender == _txtBOD)
             {
-                ok &= ValidateDouble_GreaterThan(_errorProvider, _txtBOD, 0d, double.MaxValue, out num);
+                ok &= ValidateDouble_GreaterThan(_errorProvider, _txtBOD, 0d, double.MaxValue, out value);
             }
 
             if (sender == null || sender == _txtDkBeamPos)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtDkBeamPos, double.MinValue, double.MaxValue, out num);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtDkBeamPos, double.MinValue, double.MaxValue, out value);
                 // The factor and range passed to SynchTrackbar match the designer Minimum/Maximum
                 // of that slider and the division in _trackStemRake_Scroll. For example, 0.4 × 10
                 // gives position 4. Change all three together.
-                SynchTrackbar(num, _trackDeckBeamPos, 10, 0, 10);
+                SynchTrackbar(value, _trackDeckBeamPos, 10, 0, 10);
             }
 
             if (sender == null || sender == _txtBt)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtBt, double.MinValue, (double)double.MaxValue, out num);
-                SynchTrackbar(num, _trackTransomBeam, 10, 0, 10);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtBt, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackTransomBeam, 10, 0, 10);
             }
 
             if (sender == null || sender == _txtTransomChineBeam)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtTransomChineBeam, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackTransomChineBeam, 10, 0, 10);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtTransomChineBeam, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackTransomChineBeam, 10, 0, 10);
             }
 
             if (sender == null || sender == _txtDkHghtStem)
             {
-                ok &= ValidateDouble_GreaterThan(_errorProvider, _txtDkHghtStem, 0d, double.MaxValue, out num);
+                ok &= ValidateDouble_GreaterThan(_errorProvider, _txtDkHghtStem, 0d, double.MaxValue, out value);
             }
 
             if (sender == null || sender == _txtDkHghtTransom)
             {
-                ok &= ValidateDouble_GreaterThan(_errorProvider, _txtDkHghtTransom, 0d, double.MaxValue, out num);
+                ok &= ValidateDouble_GreaterThan(_errorProvider, _txtDkHghtTransom, 0d, double.MaxValue, out value);
             }
 
             if (sender == null || sender == _txtChineHghtStem)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtChineHghtStem, 0d, double.MaxValue, out num);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtChineHghtStem, 0d, double.MaxValue, out value);
             }
 
             if (sender == null || sender == _txtHghtTransom)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtHghtTransom, double.MinValue, double.MaxValue, out num);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtHghtTransom, double.MinValue, double.MaxValue, out value);
             }
 
             if (sender == null || sender == _txtChineWidth)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtChineWidth, 0d, double.MaxValue, out num);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtChineWidth, 0d, double.MaxValue, out value);
             }
 
             if (sender == null || sender == _txtStemRake)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtStemRake, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackStemRake, 1, 0, 60);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtStemRake, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackStemRake, 1, 0, 60);
             }
 
             if (sender == null || sender == _txtTransomRake)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtTransomRake, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackTransomRake, 1, -45, 45);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtTransomRake, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackTransomRake, 1, -45, 45);
             }
 
             if (sender == null || sender == _txtSheerHght)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtSheerHght, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackSheerHeight, 10, 0, 10);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtSheerHght, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackSheerHeight, 10, 0, 10);
             }
 
             if (sender == null || sender == _txtSheerHghtPos)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtSheerHghtPos, double.MinValue, double.MaxValue, out num);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtSheerHghtPos, double.MinValue, double.MaxValue, out value);
                 // Sheer height position uses a factor of 100 over 10..90, so 0.43 gives position
                 // 43.
-                SynchTrackbar(num, _trackSheerHeightPos, 100, 10, 90);
+                SynchTrackbar(value, _trackSheerHeightPos, 100, 10, 90);
             }
 
             if (sender == null || sender == _txtRocker)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtRocker, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackRocker, 10, -50, 50);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtRocker, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackRocker, 10, -50, 50);
             }
 
             if (sender == null || sender == _txtTransomDeadrise)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtTransomDeadrise, double.MinValue, double.MaxValue, out num);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtTransomDeadrise, double.MinValue, double.MaxValue, out value);
                 // Deadrise sliders use half-degree notches: 12 degrees gives position 24. The
                 // transom slider is capped at 80 (40 degrees) and the mid slider at 120 (60
                 // degrees).
-                SynchTrackbar(num, _trackTransomDeadrise, 2, 0, 80);
+                SynchTrackbar(value, _trackTransomDeadrise, 2, 0, 80);
                 // While mid deadrise is not separately enabled, it follows the transom value in
                 // both the text and the slider.
                 if (!_chkMidDeadrise.Checked)
                 {
                     _txtMidDeadrise.Text = _txtTransomDeadrise.Text;
-                    SynchTrackbar(num, _trackMidDeadrise, 2, 0, 120);
+                    SynchTrackbar(value, _trackMidDeadrise, 2, 0, 120);
                 }
             }
 
             if (sender == null || sender == _txtMidDeadrise)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtMidDeadrise, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackMidDeadrise, 2, 0, 120);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtMidDeadrise, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackMidDeadrise, 2, 0, 120);
             }
 
             if (sender == null || sender == _txtBowRounding)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtBowRounding, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackBowRounding, 10, 0, 10);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtBowRounding, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackBowRounding, 10, 0, 10);
             }
 
             if (sender == null || sender == _txtBowFullness)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtBowFullness, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackBowFullness, 10, 0, 10);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtBowFullness, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackBowFullness, 10, 0, 10);
             }
 
             if (sender == null || sender == _txtBowTwist)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtBowTwist, double.MinValue, double.MaxValue, out num);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtBowTwist, double.MinValue, double.MaxValue, out value);
                 // The bow twist slider minimum is 2, so values below 0.2 cannot be shown on it.
-                SynchTrackbar(num, _trackBowTwist, 10, 2, 10);
+                SynchTrackbar(value, _trackBowTwist, 10, 2, 10);
             }
 
             if (sender == null || sender == _txtForefootShape)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtForefootShape, double.MinValue, double.MaxValue, out num);
-                SynchTrackbar(num, _trackForefoot, 10, 0, 10);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtForefootShape, double.MinValue, double.MaxValue, out value);
+                SynchTrackbar(value, _trackForefoot, 10, 0, 10);
             }
 
             if (sender == null || sender == _txtRefHght)
             {
-                ok &= ValidateDouble_AtLeast(_errorProvider, _txtRefHght, double.MinValue, double.MaxValue, out num);
+                ok &= ValidateDouble_AtLeast(_errorProvider, _txtRefHght, double.MinValue, double.MaxValue, out value);
             }
 
             return ok;
@@ -636,7 +636,7 @@ namespace Pritatia.Forms
         {
             // Suspends text-to-slider syncing while the slider is the source. The earlier state is
             // restored after the catch, so it is restored even when an exception is swallowed.
-            bool flag = EnableSynchTrackBar(false);
+            bool wasSynchEnabled = EnableSynchTrackBar(false);
             try
             {
                 if (sender == _trackDeckBeamPos)
@@ -764,7 +764,7 @@ namespace Pritatia.Forms
             catch
             {
             }
-            EnableSynchTrackBar(flag);
+            EnableSynchTrackBar(wasSynchEnabled);
         }
 
         /// <summary>

@@ -359,7 +359,7 @@ namespace Pritatia.Forms
       if (this._validating) return; // stop possible recursion.
       // Slider syncing is turned off while the text is written from the slider, and the earlier
       // state is restored at the end, so the text does not send the value back into the slider.
-      bool flag = this.EnableSynchTrackBar(false);
+      bool wasSynchEnabled = this.EnableSynchTrackBar(false);
 
       try
       {
@@ -429,7 +429,7 @@ namespace Pritatia.Forms
       {
       }
 
-      EnableSynchTrackBar(flag);
+      EnableSynchTrackBar(wasSynchEnabled);
     }
     #endregion
 
@@ -440,123 +440,123 @@ namespace Pritatia.Forms
     protected override bool ValidateInput(object txtBox)
     {
       this._validating = true;
-      bool flag = true;
-      double sender;
+      bool ok = true;
+      double value;
 
       // Length, beam and both deck heights must be strictly positive. Draft may be zero. The other
       // fields take any double, and their sliders only limit what can be dragged.
       if (txtBox == null || txtBox == this._txtLOD)
       {
-        flag &= ValidateDouble_GreaterThan(this.errorProvider, this._txtLOD, 0.0, double.MaxValue, out sender);
+        ok &= ValidateDouble_GreaterThan(this.errorProvider, this._txtLOD, 0.0, double.MaxValue, out value);
       }
 
       if (txtBox == null || txtBox == this._txtBOD)
       {
-        flag &= ValidateDouble_GreaterThan(this.errorProvider, this._txtBOD, 0.0, double.MaxValue, out sender);
+        ok &= ValidateDouble_GreaterThan(this.errorProvider, this._txtBOD, 0.0, double.MaxValue, out value);
       }
 
       if (txtBox == null || txtBox == this._txtBt)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtBt, double.MinValue, double.MaxValue, out sender);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtBt, double.MinValue, double.MaxValue, out value);
         // The scale and range here must match the slider's designer settings and the divisor in
         // _trackStemRake_ValueChanged. For example, 0.9 times 10 gives position 9.
-        SynchTrackbar(sender, this._trackTransomBeam, 10.0, 0, 10);
+        SynchTrackbar(value, this._trackTransomBeam, 10.0, 0, 10);
       }
 
       if (txtBox == null || txtBox == this._txtDkHghtStem)
       {
-        flag &= ValidateDouble_GreaterThan(this.errorProvider, this._txtDkHghtStem, 0.0, double.MaxValue, out sender);
+        ok &= ValidateDouble_GreaterThan(this.errorProvider, this._txtDkHghtStem, 0.0, double.MaxValue, out value);
         // no trackbar valid condition
       }
 
       if (txtBox == null || txtBox == this._txtDkHghtTransom)
       {
-        flag &= ValidateDouble_GreaterThan(this.errorProvider, this._txtDkHghtTransom, 0.0, double.MaxValue, out sender);
+        ok &= ValidateDouble_GreaterThan(this.errorProvider, this._txtDkHghtTransom, 0.0, double.MaxValue, out value);
         //no trackbar valid condition
       }
 
       if (txtBox == null || txtBox == this._txtHghtTransom)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtHghtTransom, double.MinValue, double.MaxValue, out sender);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtHghtTransom, double.MinValue, double.MaxValue, out value);
         //no trackbar valid condition
       }
 
       if (txtBox == null || txtBox == this._txtDraft)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtDraft, 0.0, double.MaxValue, out sender);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtDraft, 0.0, double.MaxValue, out value);
         //no trackbar valid condition
       }
 
       if (txtBox == null || txtBox == this._txtStemRake)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtStemRake, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackStemRake, 1, 0, 45);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtStemRake, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackStemRake, 1, 0, 45);
       }
 
       if (txtBox == null || txtBox == this._txtTransomRake)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtTransomRake, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackTransomRake, 1, -45, 45);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtTransomRake, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackTransomRake, 1, -45, 45);
       }
 
       if (txtBox == null || txtBox == this._txtSheerHght)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtSheerHght, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackSheerHeight, 10, 0, 10);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtSheerHght, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackSheerHeight, 10, 0, 10);
       }
 
       if (txtBox == null || txtBox == this._txtSheerHghtPos)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtSheerHghtPos, double.MinValue, double.MaxValue, out sender);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtSheerHghtPos, double.MinValue, double.MaxValue, out value);
         // Both this range (20..90 at scale 100) and the Draft Position range (30..60) are narrower
         // than 0..1. So fraction values such as 0.2..0.9 are the ones the slider can show.
-        SynchTrackbar(sender, this._trackSheerHeightPos, 100, 20, 90);
+        SynchTrackbar(value, this._trackSheerHeightPos, 100, 20, 90);
       }
 
       if (txtBox == null || txtBox == this._txtDkBeamPos)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtDkBeamPos, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackDeckBeamPos, 10, 0, 10);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtDkBeamPos, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackDeckBeamPos, 10, 0, 10);
       }
 
       if (txtBox == null || txtBox == this._txtDraftPos)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtDraftPos, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackDraftPos, 100, 30, 60);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtDraftPos, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackDraftPos, 100, 30, 60);
       }
 
       if (txtBox == null || txtBox == this._txtDeadrise)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtDeadrise, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackDeadrise, 10, 0, 10);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtDeadrise, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackDeadrise, 10, 0, 10);
       }
 
       if (txtBox == null || txtBox == this._txtFlare)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtFlare, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackFlare, 10, 0, 10);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtFlare, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackFlare, 10, 0, 10);
       }
 
       if (txtBox == null || txtBox == this._txtBilgeTurn)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtBilgeTurn, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackBilgeTurn, 10, 0, 10);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtBilgeTurn, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackBilgeTurn, 10, 0, 10);
       }
 
       if (txtBox == null || txtBox == this._txtForefootShape)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtForefootShape, double.MinValue, double.MaxValue, out sender);
-        SynchTrackbar(sender, this._trackForefoot, 10, 0, 10);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtForefootShape, double.MinValue, double.MaxValue, out value);
+        SynchTrackbar(value, this._trackForefoot, 10, 0, 10);
       }
 
       if (txtBox == null || txtBox == this._txtRefHght)
       {
-        flag &= ValidateDouble_AtLeast(this.errorProvider, this._txtRefHght, double.MinValue, double.MaxValue, out sender);
+        ok &= ValidateDouble_AtLeast(this.errorProvider, this._txtRefHght, double.MinValue, double.MaxValue, out value);
         //no trackbar valid condition
       }
 
       this._validating = false;
-      return flag;
+      return ok;
     }
     #endregion
 
@@ -571,70 +571,70 @@ namespace Pritatia.Forms
     /// </summary>
     private void SynchLengthSlider(object control, bool resetStep, bool resetBase)
     {
-      int num = -1;
-      int num2 = 0;
+      int index = -1;
+      int i = 0;
       try
       {
-        string text = "";
+        string controlName = "";
         // The exact type is compared, not "is", so a subclass of TextBox or TrackBar gives an
         // empty name and the call does nothing.
         if (control.GetType() == typeof(TextBox))
         {
-          text = ((TextBox)control).Name;
+          controlName = ((TextBox)control).Name;
         }
         else if (control.GetType() == typeof(TrackBar))
         {
-          text = ((TrackBar)control).Name;
+          controlName = ((TrackBar)control).Name;
         }
-        if (text != "")
+        if (controlName != "")
         {
           // One loop checks both arrays at the same index. This only works while _lengthTextBoxes
           // and _lengthTrackBars have the same length and order.
-          while (num2 < this._lengthTextBoxes.Length)
+          while (i < this._lengthTextBoxes.Length)
           {
-            if (this._lengthTrackBars[num2].Name == text)
+            if (this._lengthTrackBars[i].Name == controlName)
             {
-              num = num2;
+              index = i;
               break;
             }
-            if (this._lengthTextBoxes[num2].Name == text)
+            if (this._lengthTextBoxes[i].Name == controlName)
             {
-              num = num2;
+              index = i;
               break;
             }
-            num2++;
+            i++;
           }
         }
-        if (num == -1)
+        if (index == -1)
         {
           return;
         }
         // Sets a floor of 0.02 per slider step. Without it a zero base (Transom Height defaults to
         // 0) would give a step of 0, and the slider could never move the value away from zero.
-        if (0.02 > this._lengthSteps[num])
+        if (0.02 > this._lengthSteps[index])
         {
-          this._lengthSteps[num] = 0.02;
+          this._lengthSteps[index] = 0.02;
         }
         // Re-basing puts the slider back at centre and takes the typed value as the new base.
         // Later drags then move around the current value and not around a stale one.
         if (resetBase)
         {
-          this._lengthTrackBars[num].Value = 5;
-          this._lengthBaseValues[num] = Double.Parse(this._lengthTextBoxes[num].Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture);
+          this._lengthTrackBars[index].Value = 5;
+          this._lengthBaseValues[index] = Double.Parse(this._lengthTextBoxes[index].Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture);
         }
         else
         {
           // Rounding to 8 places removes binary noise such as 10.800000000000001 before it shows
           // in the text box.
-          this._lengthTextBoxes[num].Text = ((double)Math.Round(this._lengthBaseValues[num] + (double)(this._lengthTrackBars[num].Value - 5) * this._lengthSteps[num], 8)).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+          this._lengthTextBoxes[index].Text = Math.Round(this._lengthBaseValues[index] + (double)(this._lengthTrackBars[index].Value - 5) * this._lengthSteps[index], 8).ToString(FenleLio.Framework.Globalization.CurrentCulture);
         }
         // This must run after the re-base so the step is 1/25 of the new base. If the order were
         // swapped, the step would come from the previous value.
         if (resetStep)
         {
-          this._lengthSteps[num] = Math.Round(Math.Abs(this._lengthBaseValues[num]) / 25.0, 3);
+          this._lengthSteps[index] = Math.Round(Math.Abs(this._lengthBaseValues[index]) / 25.0, 3);
         }
-        ValidateInput(this._lengthTextBoxes[num]);
+        ValidateInput(this._lengthTextBoxes[index]);
       }
       catch (Exception exception)
       {
