@@ -144,15 +144,15 @@ namespace Pritatia.Forms
 				this._rptViewer.LocalReport.SubreportProcessing += new SubreportProcessingEventHandler(this.LocalReport_SubreportProcessing);
 				this._rptViewer.LocalReport.EnableHyperlinks = true;
 				this._rptViewer.LocalReport.EnableExternalImages = true;
-				string text = "file:///" + Path.GetDirectoryName(Pritatia.PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location) + "/OrcaLogo.jpg";
+				string logoUrl = "file:///" + Path.GetDirectoryName(Pritatia.PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location) + "/OrcaLogo.jpg";
 				if (System.IO.File.Exists(Pritatia.Utilities.OrcaManager.GetSettings().CompanyLogo))
 				{
-					text = "file:///" + Pritatia.Utilities.OrcaManager.GetSettings().CompanyLogo;
+					logoUrl = "file:///" + Pritatia.Utilities.OrcaManager.GetSettings().CompanyLogo;
 				}
-				ReportParameter[] array = new ReportParameter[16];
-				array[0] = new ReportParameter("Company", Pritatia.Utilities.OrcaManager.GetSettings().CompanyName);
-				array[1] = new ReportParameter("Project", Pritatia.Utilities.OrcaManager.GetSettings().ProjectName);
-				array[2] = new ReportParameter("Analysis", this._analysisDescription);
+				ReportParameter[] parameters = new ReportParameter[16];
+				parameters[0] = new ReportParameter("Company", Pritatia.Utilities.OrcaManager.GetSettings().CompanyName);
+				parameters[1] = new ReportParameter("Project", Pritatia.Utilities.OrcaManager.GetSettings().ProjectName);
+				parameters[2] = new ReportParameter("Analysis", this._analysisDescription);
 				// Unsaved documents have no path, so the document title is used as the model name
 				// instead.
 				string fullName = RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().GetPathName();
@@ -160,19 +160,19 @@ namespace Pritatia.Forms
 				{
 					fullName = RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().GetTitle();
 				}
-				array[3] = new ReportParameter("ModelName", fullName);
-				array[4] = new ReportParameter("OrcaLogo", text);
-				array[5] = new ReportParameter("ReportSections", this._reportSections.ToString());
-				array[6] = new ReportParameter("ReportRightingArms", this._reportRightingArms.ToString());
-				array[7] = new ReportParameter("ReportRightingArmDetails", this._reportRightingArmDetails.ToString());
-				array[8] = new ReportParameter("ReportPointsOfInterest", this._reportPointsOfInterest.ToString());
-				array[9] = new ReportParameter("Language", CultureInfo.CurrentCulture.Name);
-				array[10] = new ReportParameter("HeelThreshold", Pritatia.Utilities.OrcaManager.GetSettings().HeelingThreshold.ToString());
-				array[11] = new ReportParameter("TrimThreshold", Pritatia.Utilities.OrcaManager.GetSettings().TrimThreshold.ToString());
-				array[12] = new ReportParameter("UpDirection", Pritatia.Utilities.OrcaManager.GetSettings().StabilityUpDirection.ToString());
-				array[13] = new ReportParameter("FwdDirection", Pritatia.Utilities.OrcaManager.GetSettings().StabilityForwardDirection.ToString());
-				array[14] = new ReportParameter("ReportStabilityCriteria", this._reportStabilityCriteria.ToString());
-				array[15] = new ReportParameter("ReportCrossCurves", this._reportCrossCurves.ToString());
+				parameters[3] = new ReportParameter("ModelName", fullName);
+				parameters[4] = new ReportParameter("OrcaLogo", logoUrl);
+				parameters[5] = new ReportParameter("ReportSections", this._reportSections.ToString());
+				parameters[6] = new ReportParameter("ReportRightingArms", this._reportRightingArms.ToString());
+				parameters[7] = new ReportParameter("ReportRightingArmDetails", this._reportRightingArmDetails.ToString());
+				parameters[8] = new ReportParameter("ReportPointsOfInterest", this._reportPointsOfInterest.ToString());
+				parameters[9] = new ReportParameter("Language", CultureInfo.CurrentCulture.Name);
+				parameters[10] = new ReportParameter("HeelThreshold", Pritatia.Utilities.OrcaManager.GetSettings().HeelingThreshold.ToString());
+				parameters[11] = new ReportParameter("TrimThreshold", Pritatia.Utilities.OrcaManager.GetSettings().TrimThreshold.ToString());
+				parameters[12] = new ReportParameter("UpDirection", Pritatia.Utilities.OrcaManager.GetSettings().StabilityUpDirection.ToString());
+				parameters[13] = new ReportParameter("FwdDirection", Pritatia.Utilities.OrcaManager.GetSettings().StabilityForwardDirection.ToString());
+				parameters[14] = new ReportParameter("ReportStabilityCriteria", this._reportStabilityCriteria.ToString());
+				parameters[15] = new ReportParameter("ReportCrossCurves", this._reportCrossCurves.ToString());
 				// When criteria are not reported, the binding source gets an empty list so the
 				// criteria sub-report finds an IEnumerable of StabilityCrit with no rows instead
 				// of stale data.
@@ -180,12 +180,12 @@ namespace Pritatia.Forms
 				{
 					this._stabilityCritsBindingSource.DataSource = new List<StabilityCrit>();
 				}
-				string text2 = Pritatia.Utilities.OrcaManager.GetSettings().GetReportPath(OrcaReportType.IntactHydrostatics);
+				string reportPath = Pritatia.Utilities.OrcaManager.GetSettings().GetReportPath(OrcaReportType.IntactHydrostatics);
 				// A custom report file is used only when the settings flag it and the file exists;
 				// otherwise the embedded report definition is used.
-				if (Pritatia.Utilities.OrcaManager.GetSettings().HasCustomReport(OrcaReportType.IntactHydrostatics) && !string.IsNullOrEmpty(text2) && System.IO.File.Exists(text2))
+				if (Pritatia.Utilities.OrcaManager.GetSettings().HasCustomReport(OrcaReportType.IntactHydrostatics) && !string.IsNullOrEmpty(reportPath) && System.IO.File.Exists(reportPath))
 				{
-					this._rptViewer.LocalReport.ReportPath = text2;
+					this._rptViewer.LocalReport.ReportPath = reportPath;
 				}
 				else
 				{
@@ -193,7 +193,7 @@ namespace Pritatia.Forms
 				}
 				// Parameters are set after the report path is chosen; all sixteen must be filled,
 				// since an unset array entry would pass null to SetParameters.
-				this._rptViewer.LocalReport.SetParameters(array);
+				this._rptViewer.LocalReport.SetParameters(parameters);
 				this._rptViewer.RefreshReport();
 			}
 			catch (Exception ex)
@@ -213,14 +213,14 @@ namespace Pritatia.Forms
 		{
 			if (dataSource is System.Collections.Generic.IList<Pritatia.Stability.IStabilityResult>)
 			{
-				List<Pritatia.Stability.IHydrostatics> list = new List<Pritatia.Stability.IHydrostatics>();
+				List<Pritatia.Stability.IHydrostatics> hydrostatics = new List<Pritatia.Stability.IHydrostatics>();
 				System.Collections.Generic.IEnumerator<Pritatia.Stability.IStabilityResult> enumerator = (dataSource as System.Collections.Generic.IList<Pritatia.Stability.IStabilityResult>).GetEnumerator();
 				try
 				{
 					while (enumerator.MoveNext())
 					{
 						Pritatia.Stability.IStabilityResult stabilityResult = enumerator.Current;
-						list.AddRange(stabilityResult.Results);
+						hydrostatics.AddRange(stabilityResult.Results);
 					}
 				}
 				finally
@@ -230,22 +230,22 @@ namespace Pritatia.Forms
 						enumerator.Dispose();
 					}
 				}
-				this._hydrostaticsBindingSource.DataSource = list;
+				this._hydrostaticsBindingSource.DataSource = hydrostatics;
 				// With no hydrostatics rows the displacer binding source keeps its previous data
 				// source.
-				if (list.Count > 0)
+				if (hydrostatics.Count > 0)
 				{
-					this._displacerDataBindingSource.DataSource = list[0].DisplacerData;
+					this._displacerDataBindingSource.DataSource = hydrostatics[0].DisplacerData;
 				}
 			}
 			if (dataSource is Pritatia.Stability.IStabilityResult)
 			{
-				List<Pritatia.Stability.IHydrostatics> list2 = new List<Pritatia.Stability.IHydrostatics>();
-				list2.AddRange((dataSource as Pritatia.Stability.IStabilityResult).Results);
-				this._hydrostaticsBindingSource.DataSource = list2;
-				if (list2.Count > 0)
+				List<Pritatia.Stability.IHydrostatics> hydrostatics = new List<Pritatia.Stability.IHydrostatics>();
+				hydrostatics.AddRange((dataSource as Pritatia.Stability.IStabilityResult).Results);
+				this._hydrostaticsBindingSource.DataSource = hydrostatics;
+				if (hydrostatics.Count > 0)
 				{
-					this._displacerDataBindingSource.DataSource = list2[0].DisplacerData;
+					this._displacerDataBindingSource.DataSource = hydrostatics[0].DisplacerData;
 				}
 			}
 			// A criteria list is stored only here; this method must be called before the form
@@ -273,28 +273,28 @@ namespace Pritatia.Forms
 						// data, which the viewer reports as an error in that sub-report area.
 						return;
 					}
-					List<Pritatia.Stability.IHydrostatics> list = new List<Pritatia.Stability.IHydrostatics>();
+					List<Pritatia.Stability.IHydrostatics> reportRows = new List<Pritatia.Stability.IHydrostatics>();
 					ReportParameterInfo baseIdParameter = e.Parameters["BaseID"];
 					if (baseIdParameter == null || baseIdParameter.Values.Count != 1)
 					{
 						return;
 					}
-					string text = e.Parameters["BaseID"].Values[0];
+					string baseId = e.Parameters["BaseID"].Values[0];
 					foreach (Pritatia.Stability.IHydrostatics hydrostatics in hydrostaticsList)
 					{
-						if (string.Compare(hydrostatics.HydrostaticsID, text) == 0)
+						if (string.Compare(hydrostatics.HydrostaticsID, baseId) == 0)
 						{
 							// The row whose own ID matches BaseID is inserted at the front, and
 							// the rows derived from it are appended after, so the detail
 							// sub-report always lists the base condition first.
-							list.Insert(0, hydrostatics);
+							reportRows.Insert(0, hydrostatics);
 						}
-						else if (string.Compare(hydrostatics.HydrostaticsBaseID, text) == 0)
+						else if (string.Compare(hydrostatics.HydrostaticsBaseID, baseId) == 0)
 						{
-							list.Add(hydrostatics);
+							reportRows.Add(hydrostatics);
 						}
 					}
-					e.DataSources.Add(new ReportDataSource("Pritatia_Stability_Hydrostatics", list));
+					e.DataSources.Add(new ReportDataSource("Pritatia_Stability_Hydrostatics", reportRows));
 				}
 				else if (string.Compare(e.ReportPath, "IntactHydrostaticsRollover") == 0)
 				{
@@ -303,24 +303,24 @@ namespace Pritatia.Forms
 					{
 						return;
 					}
-					List<Pritatia.Stability.IHydrostatics> list = new List<Pritatia.Stability.IHydrostatics>();
+					List<Pritatia.Stability.IHydrostatics> reportRows = new List<Pritatia.Stability.IHydrostatics>();
 					ReportParameterInfo baseIdParameter = e.Parameters["BaseID"];
 					if (baseIdParameter == null || baseIdParameter.Values.Count != 1)
 					{
 						return;
 					}
-					string text = e.Parameters["BaseID"].Values[0];
+					string baseId = e.Parameters["BaseID"].Values[0];
 					foreach (Pritatia.Stability.IHydrostatics hydrostatics in hydrostaticsList)
 					{
 						// Rows with an empty base ID are skipped, so a BaseID parameter of empty
 						// never matches the base rows themselves; only derived rows reach the
 						// rollover sub-report.
-						if ((hydrostatics.HydrostaticsBaseID != string.Empty) && string.Compare(hydrostatics.HydrostaticsBaseID, text) == 0)
+						if ((hydrostatics.HydrostaticsBaseID != string.Empty) && string.Compare(hydrostatics.HydrostaticsBaseID, baseId) == 0)
 						{
-							list.Add(hydrostatics);
+							reportRows.Add(hydrostatics);
 						}
 					}
-					e.DataSources.Add(new ReportDataSource("Pritatia_Stability_Hydrostatics", list));
+					e.DataSources.Add(new ReportDataSource("Pritatia_Stability_Hydrostatics", reportRows));
 				}
 				else if (string.Compare(e.ReportPath, "IntactHydrostaticsSections") == 0)
 				{
@@ -335,10 +335,10 @@ namespace Pritatia.Forms
 					{
 						return;
 					}
-					string text = e.Parameters["BaseID"].Values[0];
+					string baseId = e.Parameters["BaseID"].Values[0];
 					foreach (Pritatia.Stability.IHydrostatics hydrostatics in hydrostaticsList)
 					{
-						if (string.Compare(hydrostatics.HydrostaticsID, text) == 0)
+						if (string.Compare(hydrostatics.HydrostaticsID, baseId) == 0)
 						{
 							// When no row has a matching ID, the empty list created above is
 							// passed, so the sub-report renders with no rows.
@@ -361,10 +361,10 @@ namespace Pritatia.Forms
 					{
 						return;
 					}
-					string text = e.Parameters["BaseID"].Values[0];
+					string baseId = e.Parameters["BaseID"].Values[0];
 					foreach (Pritatia.Stability.IHydrostatics hydrostatics in hydrostaticsList)
 					{
-						if (string.Compare(hydrostatics.HydrostaticsID, text) == 0)
+						if (string.Compare(hydrostatics.HydrostaticsID, baseId) == 0)
 						{
 							pointsOfInterest = hydrostatics.PointsOfInterest;
 							break;
@@ -386,17 +386,17 @@ namespace Pritatia.Forms
 					{
 						return;
 					}
-					string text = e.Parameters["BaseID"].Values[0];
+					string baseId = e.Parameters["BaseID"].Values[0];
 					// The List parameter is parsed with a culture setting, so the report must
 					// format heel angles in that same culture or the conversion throws and the
 					// error box is shown.
-					double num = Convert.ToDouble(listParameter.Values[0], FenleLio.Framework.Globalization.CurrentCulture);
+					double heelAngle = Convert.ToDouble(listParameter.Values[0], FenleLio.Framework.Globalization.CurrentCulture);
 					foreach (Pritatia.Stability.IHydrostatics hydrostatics in hydrostaticsList)
 					{
 						// The heel angle from the report arrives as text and is compared within a
 						// tolerance rather than exactly, so a value such as 30 matches a stored
 						// 29.9999999 after round-tripping through the report.
-						if (string.Compare(hydrostatics.HydrostaticsBaseID, text) == 0 && FenleLio.Math.Utility.IsZero(hydrostatics.List - num))
+						if (string.Compare(hydrostatics.HydrostaticsBaseID, baseId) == 0 && FenleLio.Math.Utility.IsZero(hydrostatics.List - heelAngle))
 						{
 							pointsOfInterest = hydrostatics.PointsOfInterest;
 							break;
@@ -414,8 +414,8 @@ namespace Pritatia.Forms
 					// RowNumber is one-based in the report, hence the minus one below; a value of
 					// 0 or beyond the criteria count throws and is caught by the handler's message
 					// box.
-					int num2 = Convert.ToInt16(e.Parameters["RowNumber"].Values[0], FenleLio.Framework.Globalization.CurrentCulture);
-					foreach (StabilityLimit limit in ((IList<StabilityCrit>)this._stabilityCritsBindingSource.DataSource)[num2 - 1].GetLimits())
+					int rowNumber = Convert.ToInt16(e.Parameters["RowNumber"].Values[0], FenleLio.Framework.Globalization.CurrentCulture);
+					foreach (StabilityLimit limit in ((IList<StabilityCrit>)this._stabilityCritsBindingSource.DataSource)[rowNumber - 1].GetLimits())
 					{
 						limits.Add(limit);
 					}
@@ -455,13 +455,12 @@ namespace Pritatia.Forms
 						// is used.
 						if (bindingSource != null && bindingSource.Count > int.Parse(reportParameterInfo.Values[0], FenleLio.Framework.Globalization.CurrentCulture) - 1)
 						{
-							object obj = bindingSource[int.Parse(reportParameterInfo.Values[0], FenleLio.Framework.Globalization.CurrentCulture) - 1];
-							Pritatia.Stability.IHydrostatics item = obj as Pritatia.Stability.IHydrostatics;
+							Pritatia.Stability.IHydrostatics item = bindingSource[int.Parse(reportParameterInfo.Values[0], FenleLio.Framework.Globalization.CurrentCulture) - 1] as Pritatia.Stability.IHydrostatics;
 							if (item != null)
 							{
-								IList<Pritatia.Stability.IHydrostatics> list = new List<Pritatia.Stability.IHydrostatics>();
-								list.Add(item);
-								localReport.DataSources.Add(new ReportDataSource("Pritatia_Stability_Hydrostatics", list));
+								IList<Pritatia.Stability.IHydrostatics> reportRows = new List<Pritatia.Stability.IHydrostatics>();
+								reportRows.Add(item);
+								localReport.DataSources.Add(new ReportDataSource("Pritatia_Stability_Hydrostatics", reportRows));
 							}
 						}
 					}
