@@ -86,16 +86,16 @@ namespace Pritatia.Forms
 			}
 			else
 			{
-				bool flag;
+				bool parseFailed;
 				try
 				{
-					flag = !double.TryParse(textBox.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out value);
+					parseFailed = !double.TryParse(textBox.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out value);
 				}
 				catch
 				{
-					flag = true;
+					parseFailed = true;
 				}
-				if (!flag && value >= 0.0)
+				if (!parseFailed && value >= 0.0)
 				{
 					result = false;
 				}
@@ -114,55 +114,55 @@ namespace Pritatia.Forms
 		/// </summary>
 		private void ValidateParameters()
 		{
-			double num = 0.0;
+			double value = 0.0;
 			this.errorProvider.Clear();
 			this.parametersValid = true;
-			if (this.VerifyTextBox(this._txtChordHeight, out num))
+			if (this.VerifyTextBox(this._txtChordHeight, out value))
 			{
 				this.parametersValid = false;
 			}
-			if (this.VerifyTextBox(this._txtMaxAngle, out num))
+			if (this.VerifyTextBox(this._txtMaxAngle, out value))
 			{
 				this.parametersValid = false;
 			}
-			if (this.VerifyTextBox(this._txtMaxAspectRatio, out num))
+			if (this.VerifyTextBox(this._txtMaxAspectRatio, out value))
 			{
 				this.parametersValid = false;
 			}
-			if (this.VerifyTextBox(this._txtMinSegmentLength, out num))
+			if (this.VerifyTextBox(this._txtMinSegmentLength, out value))
 			{
 				this.parametersValid = false;
 			}
-			if (this.VerifyTextBox(this._txtMaxSegmentLength, out num))
+			if (this.VerifyTextBox(this._txtMaxSegmentLength, out value))
 			{
 				this.parametersValid = false;
 			}
-			// At this point num still holds the maximum segment length from the check just above.
+			// At this point value still holds the maximum segment length from the check just above.
 			// So the min/max comparison runs only when that maximum is nonzero and both boxes have
 			// text.
-			if (this.parametersValid & this._txtMaxSegmentLength.Text.Length != 0 & this._txtMinSegmentLength.Text.Length != 0 & num != 0.0)
+			if (this.parametersValid & this._txtMaxSegmentLength.Text.Length != 0 & this._txtMinSegmentLength.Text.Length != 0 & value != 0.0)
 			{
 				double maxLength = double.Parse(this._txtMaxSegmentLength.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture);
-				double num3 = double.Parse(this._txtMinSegmentLength.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture);
-				if (maxLength < num3)
+				double minLength = double.Parse(this._txtMinSegmentLength.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture);
+				if (maxLength < minLength)
 				{
 					this.errorProvider.SetError(this._txtMinSegmentLength, "Must be less than Maximum length.");
 					this.errorProvider.SetError(this._txtMaxSegmentLength, "Must be greater than Minimum length.");
 					this.parametersValid = false;
 				}
 			}
-			// Tolerance is checked after the min/max pair. Any reorder must keep num holding the
+			// Tolerance is checked after the min/max pair. Any reorder must keep value holding the
 			// maximum segment length at the comparison above.
-			if (this.VerifyTextBox(this._txtTolerance, out num))
+			if (this.VerifyTextBox(this._txtTolerance, out value))
 			{
 				this.parametersValid = false;
 			}
-			if (this.VerifyTextBox(this._txtSegmentCount, out num))
+			if (this.VerifyTextBox(this._txtSegmentCount, out value))
 			{
 				this.parametersValid = false;
 			}
-			// num now holds the segment count. A count of 2.5 is rejected, while 3 passes.
-			if (num % 1.0 != 0.0)
+			// value now holds the segment count. A count of 2.5 is rejected, while 3 passes.
+			if (value % 1.0 != 0.0)
 			{
 				this.errorProvider.SetError(this._txtSegmentCount, "Must be an integer.");
 				this.parametersValid = false;
@@ -200,22 +200,22 @@ namespace Pritatia.Forms
 		/// </summary>
 		private void UpdateTessellationControls()
 		{
-			bool flag = true;
-			int num = 0;
-			int num2 = 0;
-			if (int.TryParse(this._txtSegmentCount.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out num) && int.TryParse(this._txtSubsegmentCount.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out num2) && num >= 1)
+			bool limitsEnabled = true;
+			int segmentCount = 0;
+			int subsegmentCount = 0;
+			if (int.TryParse(this._txtSegmentCount.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out segmentCount) && int.TryParse(this._txtSubsegmentCount.Text, System.Globalization.NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out subsegmentCount) && segmentCount >= 1)
 			{
-				flag = num2 > 1;
+				limitsEnabled = subsegmentCount > 1;
 			}
 			// Disabled boxes are skipped by validation. Toggling them therefore changes which
 			// fields can block OK.
-			this._txtChordHeight.Enabled = flag;
-			this._txtMaxAngle.Enabled = flag;
-			this._txtMaxAspectRatio.Enabled = flag;
-			this._txtMaxAspectRatio.Enabled = flag;
-			this._txtMaxSegmentLength.Enabled = flag;
-			this._txtMinSegmentLength.Enabled = flag;
-			this._txtTolerance.Enabled = flag;
+			this._txtChordHeight.Enabled = limitsEnabled;
+			this._txtMaxAngle.Enabled = limitsEnabled;
+			this._txtMaxAspectRatio.Enabled = limitsEnabled;
+			this._txtMaxAspectRatio.Enabled = limitsEnabled;
+			this._txtMaxSegmentLength.Enabled = limitsEnabled;
+			this._txtMinSegmentLength.Enabled = limitsEnabled;
+			this._txtTolerance.Enabled = limitsEnabled;
 			this._lblLppUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
 			this._lblBmaxUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
 			this._lblFPLocUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
