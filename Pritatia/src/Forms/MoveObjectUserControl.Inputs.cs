@@ -107,29 +107,29 @@ namespace Pritatia.Forms
          numericUpDown.Increment = (decimal)step;
          // The split is on '.', so in a culture whose decimal separator is a comma the fraction
          // part is not found and only the three spare places are kept.
-         string[] array = step.ToString(FenleLio.Framework.Globalization.CurrentCulture).Split(new char[]
+         string[] parts = step.ToString(FenleLio.Framework.Globalization.CurrentCulture).Split(new char[]
          {
             '.'
          });
-         int num = 0;
-         if (array.Length >= 2)
+         int decimalPlaces = 0;
+         if (parts.Length >= 2)
          {
-            num = array[1].Length;
+            decimalPlaces = parts[1].Length;
          }
 
          // Precision follows the step's decimals plus three spare digits; a step of 0.25 gives 2 +
          // 3 = 5 decimal places, a step of 1 gives 3.
-         numericUpDown.DecimalPlaces = num + 3;
+         numericUpDown.DecimalPlaces = decimalPlaces + 3;
       }
 
       private void InitializeNudgeValues()
       {
-         double num = RhUtil.RhinoApp().AppSettings().ModelAidSettings().m_nudge_key_step;
+         double nudgeStep = RhUtil.RhinoApp().AppSettings().ModelAidSettings().m_nudge_key_step;
          // The step is re-applied only when the document nudge step differs from the one last
          // applied through ApplyNudgeStep.
-         if (num != appliedNudgeStep)
+         if (nudgeStep != appliedNudgeStep)
          {
-            ApplyNudgeStep(num);
+            ApplyNudgeStep(nudgeStep);
          }
 
          if (_txtNudgeAngle.Text.Length > 0)
@@ -159,12 +159,12 @@ namespace Pritatia.Forms
          {
             try
             {
-               double num = double.Parse(_txtNudgeLen.Text, FenleLio.Framework.Globalization.CurrentCulture);
+               double nudgeLength = double.Parse(_txtNudgeLen.Text, FenleLio.Framework.Globalization.CurrentCulture);
                // Zero and negative lengths are ignored and the previous step stays in force;
                // unparsable text is only logged.
-               if (num > 0.0)
+               if (nudgeLength > 0.0)
                {
-                  ApplyNudgeStep(num);
+                  ApplyNudgeStep(nudgeLength);
                }
             }
             catch (Exception ex)
@@ -179,15 +179,15 @@ namespace Pritatia.Forms
          // Clearing first means an earlier "Not a number." mark disappears as soon as the text
          // parses or is emptied.
          _errorProvider1.Clear();
-         double num = nudgeAngle;
+         double angleStep = nudgeAngle;
          if (_txtNudgeAngle.Text.Length > 0)
          {
             try
             {
-               num = double.Parse(_txtNudgeAngle.Text, FenleLio.Framework.Globalization.CurrentCulture);
-               if (num > 0.0)
+               angleStep = double.Parse(_txtNudgeAngle.Text, FenleLio.Framework.Globalization.CurrentCulture);
+               if (angleStep > 0.0)
                {
-                  SetSpinnerStep(_numericUpDownHandleAngle, num);
+                  SetSpinnerStep(_numericUpDownHandleAngle, angleStep);
                }
             }
             catch (Exception ex)
@@ -305,10 +305,10 @@ namespace Pritatia.Forms
             if (objects.Count > 0 && this.handlePoint != null)
             {
                // moving by distance with CartesianCoordinate relative
-               double num = typedPoint.x - this.handlePoint.x;
-               double num2 = typedPoint.y - this.handlePoint.y;
-               double num3 = typedPoint.z - this.handlePoint.z;
-               this.TranslateObjects(objects, num, num2, num3);
+               double dx = typedPoint.x - this.handlePoint.x;
+               double dy = typedPoint.y - this.handlePoint.y;
+               double dz = typedPoint.z - this.handlePoint.z;
+               this.TranslateObjects(objects, dx, dy, dz);
             }
 
             // The new position becomes the base for the next step, so each spinner change moves by
@@ -325,9 +325,9 @@ namespace Pritatia.Forms
 
       private void OffsetGripTargets(RMA.OpenNURBS.IOn3dPoint fromPoint, RMA.OpenNURBS.IOn3dPoint toPoint)
       {
-         double num = toPoint.x - fromPoint.x;
-         double num2 = toPoint.y - fromPoint.y;
-         double num3 = toPoint.z - fromPoint.z;
+         double dx = toPoint.x - fromPoint.x;
+         double dy = toPoint.y - fromPoint.y;
+         double dz = toPoint.z - fromPoint.z;
          // The target list is rebuilt on every call and holds only the references that resolve to
          // a point, so it can be shorter than gripRefs.
          this.gripPoints.Clear();
@@ -340,9 +340,9 @@ namespace Pritatia.Forms
                {
                   // A copy is offset so that the source grip location is left unchanged.
                   On3dPoint on3dPoint = new On3dPoint(onPoint.point);
-                  on3dPoint.x += num;
-                  on3dPoint.y += num2;
-                  on3dPoint.z += num3;
+                  on3dPoint.x += dx;
+                  on3dPoint.y += dy;
+                  on3dPoint.z += dz;
                   this.gripPoints.Add(on3dPoint);
                }
             }
@@ -458,11 +458,11 @@ namespace Pritatia.Forms
             {
                if (result == IRhinoGet.result.@object)
                {
-                  int num2 = 0;
-                  while (num2 < getObject.ObjectCount())
+                  int i = 0;
+                  while (i < getObject.ObjectCount())
                   {
-                     gripRefs.Add(getObject.Object(num2));
-                     num2++;
+                     gripRefs.Add(getObject.Object(i));
+                     i++;
                   }
                }
 
