@@ -758,7 +758,7 @@ namespace Pritatia.Forms
 		{
 			// Custom mode disables every control inside the three input panels, plus the VCG and
 			// fill buttons outside them.
-			bool flag = _chkCustom.Checked;
+			bool isCustom = _chkCustom.Checked;
 
 			foreach (System.Windows.Forms.Control panelControl in this.Controls)
 			{
@@ -766,16 +766,16 @@ namespace Pritatia.Forms
 				{
 					foreach (System.Windows.Forms.Control childControl in panelControl.Controls)
 					{
-						childControl.Enabled = !flag;
+						childControl.Enabled = !isCustom;
 					}
 				}
 			}
-			_txtVCG.Enabled = !flag;
-			_btnCalcWeightCenter.Enabled = !flag;
-			_btnOrcaWeightCenter.Enabled = !flag;
-			_btnFloatPlane.Enabled = !flag;
+			_txtVCG.Enabled = !isCustom;
+			_btnCalcWeightCenter.Enabled = !isCustom;
+			_btnOrcaWeightCenter.Enabled = !isCustom;
+			_btnFloatPlane.Enabled = !isCustom;
 
-			if (flag)
+			if (isCustom)
 			{
 				this.Height = _fullHeight;
 				this.Width = _fullWidth;
@@ -821,7 +821,7 @@ namespace Pritatia.Forms
             if (_designSimulation != null)
             {
                 Pritatia.Utilities.OrcaManager orcaManager = Pritatia.Utilities.OrcaManager.b();
-                bool flag1 = true;
+                bool usePlaneInput = true;
                 try
                 {
                     this._txtDescription.Text = string.Copy(this._designSimulation.Analysis.GetDescription());
@@ -830,73 +830,73 @@ namespace Pritatia.Forms
                     // The stored initial Z is negated and given the sign from OrcaManager before
                     // conversion to length units.
                     this._txtInitialHeight.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0}", orcaManager.GetUnitsManager().cs("length", -this._designSimulation.InitialState.Z * Math.Sign(Pritatia.Utilities.OrcaManager.b().Vertical(Pritatia.Utilities.OrcaManager.b().UpVector()))));
-                    string[] strArray = new string[7] { "Mass", "LCG", "TCG", "VCG", "Z", "Theta", "Phi" };
+                    string[] propertyNames = new string[7] { "Mass", "LCG", "TCG", "VCG", "Z", "Theta", "Phi" };
                     string[] unit = new string[7] { "weight", "length", "length", "length", "length", "plane angle", "plane angle" };
-                    Control[] controlArray = new Control[7] { this._txtDisplacement, this._txtLCG, this._txtTCG, this._txtVCG, this._txtPlaneHeight, this._txtPlaneTrim, this._txtPlaneHeel };
+                    Control[] textBoxes = new Control[7] { this._txtDisplacement, this._txtLCG, this._txtTCG, this._txtVCG, this._txtPlaneHeight, this._txtPlaneTrim, this._txtPlaneHeel };
                     // The four parallel arrays are indexed together: name, unit kind, target text
                     // box and the factor each setpoint is multiplied by before unit conversion.
                     // Their order must stay aligned. Z always gets -1.
-                    double[] numArray = new double[7] { orcaManager.GetGravitationalConstant(), -Math.Sign(orcaManager.Longitudinal(orcaManager.ForwardVector())), Math.Sign(orcaManager.Transverse(orcaManager.PortVector())), Math.Sign(orcaManager.Vertical(orcaManager.UpVector())), -1.0, Math.Sign(orcaManager.Transverse(orcaManager.PortVector())), -Math.Sign(orcaManager.Longitudinal(orcaManager.ForwardVector())) };
+                    double[] factors = new double[7] { orcaManager.GetGravitationalConstant(), -Math.Sign(orcaManager.Longitudinal(orcaManager.ForwardVector())), Math.Sign(orcaManager.Transverse(orcaManager.PortVector())), Math.Sign(orcaManager.Vertical(orcaManager.UpVector())), -1.0, Math.Sign(orcaManager.Transverse(orcaManager.PortVector())), -Math.Sign(orcaManager.Longitudinal(orcaManager.ForwardVector())) };
                     foreach (FenleLio.ProductModel.IOperationalObjective objective in ((FenleLio.ProductModel.ISimulation)_designSimulation).Scenario.OperationalObjectives)
                     {
                         foreach (FenleLio.Framework.Business.ObjectQualifier objectQualifier in objective.Controllers)
                         {
-                            object qualifierValue1 = null;
-                            object qualifierValue2 = null;
+                            object setPointValue = null;
+                            object propertyValue = null;
                             if (objectQualifier.QualifiedType == typeof(FenleLio.ProductModel.MassController))
                             {
                                 if (objectQualifier.ContainsQualifier("SetPoint") && objectQualifier.ContainsQualifier("MassProperty"))
                                 {
-                                    qualifierValue1 = objectQualifier.GetQualifierValue("SetPoint");
-                                    qualifierValue2 = objectQualifier.GetQualifierValue("MassProperty");
+                                    setPointValue = objectQualifier.GetQualifierValue("SetPoint");
+                                    propertyValue = objectQualifier.GetQualifierValue("MassProperty");
                                     // Any mass controller on something other than VCG means the
                                     // condition is given by weight/CG, so the plane radios are not
                                     // selected below.
-                                    if (!string.Equals(qualifierValue2.ToString(), "VCG"))
-                                        flag1 = false;
+                                    if (!string.Equals(propertyValue.ToString(), "VCG"))
+                                        usePlaneInput = false;
                                 }
                             }
                             else if (objectQualifier.QualifiedType == typeof(FenleLio.ProductModel.StateController))
                             {
                                 if (objectQualifier.ContainsQualifier("SetPoint") && objectQualifier.ContainsQualifier("StateVariable"))
                                 {
-                                    qualifierValue1 = objectQualifier.GetQualifierValue("SetPoint");
-                                    qualifierValue2 = objectQualifier.GetQualifierValue("StateVariable");
+                                    setPointValue = objectQualifier.GetQualifierValue("SetPoint");
+                                    propertyValue = objectQualifier.GetQualifierValue("StateVariable");
                                 }
                             }
 
-                            if (qualifierValue1 == null || qualifierValue2 == null) continue;
+                            if (setPointValue == null || propertyValue == null) continue;
                             // Only setpoints stored as double with a string name are copied; any
                             // other qualifier is skipped silently.
-                            if (qualifierValue1.GetType() != typeof(double) || qualifierValue2.GetType() != typeof(string)) continue;
+                            if (setPointValue.GetType() != typeof(double) || propertyValue.GetType() != typeof(string)) continue;
 
-                            double num = (double)qualifierValue1;
-                            string str = (string)qualifierValue2;
-                            for (int index = 0; index < strArray.GetLength(0); ++index)
+                            double setPoint = (double)setPointValue;
+                            string propertyName = (string)propertyValue;
+                            for (int index = 0; index < propertyNames.GetLength(0); ++index)
                             {
                                 // Names match case-insensitively, so "lcg" and "LCG" both fill the
                                 // LCG box.
-                                if (string.Compare(strArray[index], str, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
+                                if (string.Compare(propertyNames[index], propertyName, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
                                 {
-                                    controlArray[index].Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", orcaManager.GetUnitsManager().cs(unit[index], num * numArray[index]));
+                                    textBoxes[index].Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", orcaManager.GetUnitsManager().cs(unit[index], setPoint * factors[index]));
                                 }
                             }
                         }
                     }
-                    // When flag1 is true, every row uses plane input; when it is false, every row
+                    // When usePlaneInput is true, every row uses plane input; when it is false, every row
                     // uses weight/CG. Rows are never mixed.
-                    this._radDisplacement.Checked = !flag1;
-                    this._radLCG.Checked = !flag1;
-                    this._radTCG.Checked = !flag1;
-                    this._radPlaneHeight.Checked = flag1;
-                    this._radPlaneTrim.Checked = flag1;
-                    this._radPlaneHeel.Checked = flag1;
-                    this._txtDisplacement.Enabled = !flag1;
-                    this._txtLCG.Enabled = !flag1;
-                    this._txtTCG.Enabled = !flag1;
-                    this._txtPlaneHeight.Enabled = flag1;
-                    this._txtPlaneTrim.Enabled = flag1;
-                    this._txtPlaneHeel.Enabled = flag1;
+                    this._radDisplacement.Checked = !usePlaneInput;
+                    this._radLCG.Checked = !usePlaneInput;
+                    this._radTCG.Checked = !usePlaneInput;
+                    this._radPlaneHeight.Checked = usePlaneInput;
+                    this._radPlaneTrim.Checked = usePlaneInput;
+                    this._radPlaneHeel.Checked = usePlaneInput;
+                    this._txtDisplacement.Enabled = !usePlaneInput;
+                    this._txtLCG.Enabled = !usePlaneInput;
+                    this._txtTCG.Enabled = !usePlaneInput;
+                    this._txtPlaneHeight.Enabled = usePlaneInput;
+                    this._txtPlaneTrim.Enabled = usePlaneInput;
+                    this._txtPlaneHeel.Enabled = usePlaneInput;
                     this._chkTransform_CheckedChanged(sender, e);
                 }
                 catch
