@@ -351,18 +351,18 @@ namespace Pritatia.Forms
                 {
                     // The custom system gets a two-level tree, with dimension headers under "ROOT"
                     // and their units keyed by dimension name.
-                    List<UnitBaseItem> list = new List<UnitBaseItem>();
-                    items.Add("ROOT", list);
+                    List<UnitBaseItem> dimensionItems = new List<UnitBaseItem>();
+                    items.Add("ROOT", dimensionItems);
                     foreach (string dimension in _localUnits.GetDimensions())
                     {
                         DimensionItem dimensionItem = new DimensionItem(dimension, this);
-                        list.Add(dimensionItem);
-                        List<UnitBaseItem> list2 = new List<UnitBaseItem>();
+                        dimensionItems.Add(dimensionItem);
+                        List<UnitBaseItem> units = new List<UnitBaseItem>();
                         foreach (UnitBasis unit in _localUnits.GetUnitsOfDimension(dimension, unitSystem))
                         {
                             UnitBasisItem item = new UnitBasisItem(new UnitBasis(unit), dimensionItem, this);
 
-                            list2.Add(item);
+                            units.Add(item);
                             // The first checked unit becomes the dimension's selection. Later
                             // checked units are still listed but do not replace it.
                             if (item.IsChecked && dimensionItem.SelectedUnitBasisItem == null)
@@ -370,15 +370,15 @@ namespace Pritatia.Forms
                                 dimensionItem.SelectedUnitBasisItem = item;
                             }
                         }
-                        items.Add(dimension, list2);
+                        items.Add(dimension, units);
                     }
                 }
                 else
                 {
-                    List<UnitBaseItem> list3 = new List<UnitBaseItem>();
-                    foreach (string dimension2 in _localUnits.GetDimensions())
+                    List<UnitBaseItem> units = new List<UnitBaseItem>();
+                    foreach (string dimension in _localUnits.GetDimensions())
                     {
-                        foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension2, unitSystem))
+                        foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension, unitSystem))
                         {
                             // Other systems list only their preferred units, and checkbox
                             // visibility hides the checkboxes for them.
@@ -387,10 +387,10 @@ namespace Pritatia.Forms
                                 continue;
                             }
                             UnitBasisItem item = new UnitBasisItem(new UnitBasis(unitBasisByDimension), null, this);
-                            list3.Add(item);
+                            units.Add(item);
                         }
                     }
-                    items.Add(_unitSystem, list3);
+                    items.Add(_unitSystem, units);
                 }
             }
             /// <summary>
@@ -419,22 +419,22 @@ namespace Pritatia.Forms
             /// </summary>
             public IEnumerable GetChildren(TreePath treePath)
             {
-                List<UnitBaseItem> list = null;
+                List<UnitBaseItem> children = null;
                 if (_unitSystem == StandardUnitSystem.RPINetUnitSystem.ToString())
                 {
                     if (treePath.IsEmpty())
                     {
                         if (_items.ContainsKey("ROOT"))
                         {
-                            list = _items["ROOT"];
+                            children = _items["ROOT"];
                         }
                         else
                         {
-                            list = new List<UnitBaseItem>();
-                            _items.Add("ROOT", list);
+                            children = new List<UnitBaseItem>();
+                            _items.Add("ROOT", children);
                             foreach (string dimension in _localUnits.GetDimensions())
                             {
-                                list.Add(new DimensionItem(dimension, this));
+                                children.Add(new DimensionItem(dimension, this));
                             }
                         }
                     }
@@ -445,7 +445,7 @@ namespace Pritatia.Forms
                         // equal the dimension key used in BuildItems.
                         if (unitBaseItem != null && _items.ContainsKey(unitBaseItem.ItemName))
                         {
-                            list = _items[unitBaseItem.ItemName];
+                            children = _items[unitBaseItem.ItemName];
                         }
                     }
                 }
@@ -453,27 +453,27 @@ namespace Pritatia.Forms
                 {
                     if (_items.ContainsKey(_unitSystem))
                     {
-                        list = _items[_unitSystem];
+                        children = _items[_unitSystem];
                     }
                     else
                     {
-                        list = new List<UnitBaseItem>();
-                        _items.Add(_unitSystem, list);
-                        foreach (string dimension2 in _localUnits.GetDimensions())
+                        children = new List<UnitBaseItem>();
+                        _items.Add(_unitSystem, children);
+                        foreach (string dimension in _localUnits.GetDimensions())
                         {
-                            foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension2, _unitSystem))
+                            foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension, _unitSystem))
                             {
                                 if (!unitBasisByDimension.Preference)
                                 {
                                     continue;
                                 }
                                 UnitBasisItem item = new UnitBasisItem(unitBasisByDimension, null, this);
-                                list.Add(item);
+                                children.Add(item);
                             }
                         }
                     }
                 }
-                return list;
+                return children;
             }
             /// <summary>
             /// Selects the unit in the custom tree that matches on both Symbol and UnitName. It
@@ -506,20 +506,20 @@ namespace Pritatia.Forms
             {
                 if (_unitSystem == StandardUnitSystem.RPINetUnitSystem.ToString())
                 {
-                    List<UnitBaseItem> list = null;
+                    List<UnitBaseItem> siblings = null;
                     DimensionItem dimensionItem = item.Parent as DimensionItem;
                     string itemName = dimensionItem.ItemName;
                     if (_items.ContainsKey(itemName))
                     {
-                        list = _items[itemName];
+                        siblings = _items[itemName];
                     }
                     // Clear the siblings first, then check the chosen item, so the dimension is
                     // never left with two checked units.
-                    foreach (UnitBaseItem item2 in list)
+                    foreach (UnitBaseItem sibling in siblings)
                     {
-                        if (item2 != item)
+                        if (sibling != item)
                         {
-                            item2.IsChecked = false;
+                            sibling.IsChecked = false;
                         }
                     }
                     item.IsChecked = true;
@@ -538,7 +538,7 @@ namespace Pritatia.Forms
             /// </summary>
             public IList<string> GetCurrentPreference()
             {
-                IList<string> list = new List<string>();
+                IList<string> preferences = new List<string>();
                 string itemName;
                 foreach (KeyValuePair<string, List<UnitBaseItem>> dimensionUnitsItems in _items)
                 {
@@ -551,10 +551,10 @@ namespace Pritatia.Forms
                             continue;
                         }
                         itemName = key + "." + item.Symbol;
-                        list.Add(itemName);
+                        preferences.Add(itemName);
                     }
                 }
-                return list;
+                return preferences;
             }
             public bool IsLeaf(TreePath treePath)
             {
@@ -888,12 +888,12 @@ namespace Pritatia.Forms
         /// </summary>
         private void _cmbUnits_SelectedIndexChanged(object sender, EventArgs e)
         {
-            List<string> list = new List<string>();
+            List<string> expandedNames = new List<string>();
             foreach (TreeNodeAdv allNode in _tree.AllNodes)
             {
                 if (!allNode.IsLeaf && allNode.IsExpanded)
                 {
-                    list.Add(allNode.ToString());
+                    expandedNames.Add(allNode.ToString());
                 }
             }
             _tree.Model = new UnitsTreeModel(_cmbUnits.Text, _localUnits);
@@ -903,16 +903,16 @@ namespace Pritatia.Forms
                 {
                     continue;
                 }
-                bool flag = false;
-                foreach (string expandedName in list)
+                bool wasExpanded = false;
+                foreach (string expandedName in expandedNames)
                 {
                     if (expandedName == current.ToString())
                     {
-                        flag = true;
+                        wasExpanded = true;
                         break;
                     }
                 }
-                if (flag)
+                if (wasExpanded)
                 {
                     current.Expand();
                 }
@@ -925,11 +925,11 @@ namespace Pritatia.Forms
         /// </summary>
         public void SetPreference()
         {
-            IList<string> list = new List<string>();
+            IList<string> preferences = new List<string>();
             if (_cmbUnits.Text == StandardUnitSystem.RPINetUnitSystem.ToString())
             {
-                list = (_tree.Model as UnitsTreeModel).GetCurrentPreference();
-                _localUnits.SetCustomSystemUnits(_cmbUnits.Text, list);
+                preferences = (_tree.Model as UnitsTreeModel).GetCurrentPreference();
+                _localUnits.SetCustomSystemUnits(_cmbUnits.Text, preferences);
             }
         }
 
@@ -976,7 +976,7 @@ string.Format(CultureInfo.InvariantCulture,
         }
 
         /// <summary>
-        /// Calls e on _localUnits with the source system before reading its units. Each preferred
+        /// Calls SetCurrentSystemName on _localUnits with the source system before reading its units. Each preferred
         /// unit in the source is then matched by symbol and name and selected in the custom tree. A
         /// structure refresh follows so the tree redraws the new selections.
         /// </summary>
