@@ -24,7 +24,7 @@ namespace Pritatia.Forms {
             // back on even if a step throws.
             this.plugInData.PointsOnPreviewCallbacksDisabled = true;
             mrhinoDoc.BeginUndoRecord(string.Empty);
-            bool flag = false;
+            bool rebuildSections = false;
             try {
                 if (this.moveObjects != null) {
                     IEnumerator<RMA.Rhino.MRhinoObject> enumerator = this.moveObjects.GetEnumerator();
@@ -37,7 +37,7 @@ namespace Pritatia.Forms {
                                 continue;
                             }
                             if (mrhinoObject.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.plugInData.SectionList.Cuts(mrhinoObject.ModelObjectId())) {
-                                flag = true;
+                                rebuildSections = true;
                             }
                         }
                     } finally {
@@ -53,7 +53,7 @@ namespace Pritatia.Forms {
                 if (this.movedGripOwners != null) {
                     foreach (MovedGripOwner item in this.movedGripOwners) {
                         if (item.Owner.IsKindOf(RMA.Rhino.MRhinoBrepObject.m_CRhinoBrepObject_class_id) && this.plugInData.SectionList.Cuts(item.Owner.ModelObjectId())) {
-                            flag = true;
+                            rebuildSections = true;
                         }
                         if (item.MovedCopy != null) {
                             // Crease splitting is turned off before the replace, so the edited
@@ -78,7 +78,7 @@ namespace Pritatia.Forms {
 
                 // Old section curves are deleted before the section list is rebuilt, and the
                 // rebuild follows the current section visibility.
-                if (flag) {
+                if (rebuildSections) {
                     this.plugInData.DeleteSectionCurves(mrhinoDoc, false, true);
                     this.plugInData.SectionList.a(mrhinoDoc, this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
                 }
@@ -97,16 +97,16 @@ namespace Pritatia.Forms {
             if (!this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section)) {
                 this.gripPreview.Segments = null;
             } else if (force) {
-                var list = new List<IOnMesh>();
-                RMA.OpenNURBS.OnMesh[] array = null;
-                brep.CreateMesh(OrcaManager.b().ao(), ref array);
-                for (var i = 0; i < array.Length; i++) {
-                    list.Add(array[i]);
+                var meshes = new List<IOnMesh>();
+                RMA.OpenNURBS.OnMesh[] brepMeshes = null;
+                brep.CreateMesh(OrcaManager.b().ao(), ref brepMeshes);
+                for (var i = 0; i < brepMeshes.Length; i++) {
+                    meshes.Add(brepMeshes[i]);
                 }
 
                 // The meshes from the solid are merged into one pair before slicing; the pair's
                 // second and first items are handed to the slicer in that order.
-                var pair = SlicerMeshData.JoinMeshes(list);
+                var pair = SlicerMeshData.JoinMeshes(meshes);
                 var allSectionSegment = new SliceQuadTriMesh().GetAllSectionSegment(pair.Second, pair.First, this.planeLists);
                 this.gripPreview.Segments = allSectionSegment;
             }

@@ -44,13 +44,13 @@ namespace Pritatia.Forms
 			{
 				// The marker length comes from ViewportScale.PixelsToWorld for this pipeline, so axis lines keep a size
 				// set by that call rather than a fixed model-space length.
-				double num = ViewportScale.PixelsToWorld(pipeline, MoveObjectUserControl.handleMarkerPixels);
+				double markerLength = ViewportScale.PixelsToWorld(pipeline, MoveObjectUserControl.handleMarkerPixels);
 				if (this.referencePoint != null)
 				{
 					pipeline.DrawDot(this.referencePoint, "", this.xAxisColor);
-					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x + num, this.referencePoint.y, this.referencePoint.z), this.xAxisColor, 2);
-					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x, this.referencePoint.y + num, this.referencePoint.z), this.yAxisColor, 2);
-					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x, this.referencePoint.y, this.referencePoint.z + num), this.zAxisColor, 2);
+					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x + markerLength, this.referencePoint.y, this.referencePoint.z), this.xAxisColor, 2);
+					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x, this.referencePoint.y + markerLength, this.referencePoint.z), this.yAxisColor, 2);
+					pipeline.DrawLine(this.referencePoint, new On3dPoint(this.referencePoint.x, this.referencePoint.y, this.referencePoint.z + markerLength), this.zAxisColor, 2);
 				}
 				// The target marker appears only while targetShown is set; a stored point alone is not
 				// enough.
@@ -58,16 +58,16 @@ namespace Pritatia.Forms
 				{
 					// The target marker is drawn at half the reference size with thinner lines so
 					// the two points stay distinguishable when they overlap.
-					num /= 2.0;
+					markerLength /= 2.0;
 					pipeline.DrawDot(this.targetPoint, "", this.xAxisColor);
-					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x + num, this.targetPoint.y, this.targetPoint.z), this.xAxisColor, 1);
-					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x, this.targetPoint.y + num, this.targetPoint.z), this.yAxisColor, 1);
-					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x, this.targetPoint.y, this.targetPoint.z + num), this.zAxisColor, 1);
+					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x + markerLength, this.targetPoint.y, this.targetPoint.z), this.xAxisColor, 1);
+					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x, this.targetPoint.y + markerLength, this.targetPoint.z), this.yAxisColor, 1);
+					pipeline.DrawLine(this.targetPoint, new On3dPoint(this.targetPoint.x, this.targetPoint.y, this.targetPoint.z + markerLength), this.zAxisColor, 1);
 					// CreateAxisCone yields a brep only for X, Y and Z, so these three
 					// calls always get a shape.
-					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, num, MoveObjectUserControl.Axis.X), this.xAxisColor);
-					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, num, MoveObjectUserControl.Axis.Y), this.yAxisColor);
-					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, num, MoveObjectUserControl.Axis.Z), this.zAxisColor);
+					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, markerLength, MoveObjectUserControl.Axis.X), this.xAxisColor);
+					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, markerLength, MoveObjectUserControl.Axis.Y), this.yAxisColor);
+					pipeline.DrawBrep(this.CreateAxisCone(this.targetPoint, markerLength, MoveObjectUserControl.Axis.Z), this.zAxisColor);
 				}
 				return true;
 			}

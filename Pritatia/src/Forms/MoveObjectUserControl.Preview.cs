@@ -39,57 +39,57 @@ namespace Pritatia.Forms
                 }
             }
 
-            ICollection<MRhinoObject> i = this.GetSelectedGrips();
+            ICollection<MRhinoObject> selectedGrips = this.GetSelectedGrips();
             movedGrips = null;
             movedGripOwners = null;
-            if (i != null)
+            if (selectedGrips != null)
             {
-                List<Guid> UUIDs = new List<Guid>(i.Count);
-                movedGrips = new List<MovedGrip>(i.Count);
-                movedGripOwners = new List<MovedGripOwner>(i.Count);
-                foreach (MRhinoObject obj in i)
+                List<Guid> ownerIds = new List<Guid>(selectedGrips.Count);
+                movedGrips = new List<MovedGrip>(selectedGrips.Count);
+                movedGripOwners = new List<MovedGripOwner>(selectedGrips.Count);
+                foreach (MRhinoObject gripObject in selectedGrips)
                 {
-                    MRhinoGripObject grip = MRhinoGripObject.Cast(obj);
+                    MRhinoGripObject grip = MRhinoGripObject.Cast(gripObject);
                     if ((object)grip == null)
                     {
                         continue;
                     }
                     MRhinoObject owner = grip.Owner();
-                    Guid item = ((IOn3dmObjectAttributes)owner.Attributes()).m_uuid;
+                    Guid ownerId = ((IOn3dmObjectAttributes)owner.Attributes()).m_uuid;
                     // A grip whose owner is itself in the moved set is skipped, because the whole
                     // object is already drawn under the transform. When nothing is moved, movedIds
                     // is still null here.
-                    if (movedIds.Contains(item))
+                    if (movedIds.Contains(ownerId))
                     {
                         continue;
                     }
-                    // UUIDs and movedGripOwners grow together, so this index points at the owner's entry in
+                    // ownerIds and movedGripOwners grow together, so this index points at the owner's entry in
                     // movedGripOwners; several grips of one owner share a single entry.
-                    int index = UUIDs.IndexOf(item);
+                    int index = ownerIds.IndexOf(ownerId);
                     if (index < 0)
                     {
-                        MovedGripOwner item2 = new MovedGripOwner(owner, item);
-                        UUIDs.Add(item);
-                        movedGripOwners.Add(item2);
-                        index = UUIDs.Count - 1;
+                        MovedGripOwner gripOwner = new MovedGripOwner(owner, ownerId);
+                        ownerIds.Add(ownerId);
+                        movedGripOwners.Add(gripOwner);
+                        index = ownerIds.Count - 1;
                     }
-                    MovedGrip item3 = new MovedGrip(grip, owner, index);
-                    movedGrips.Add(item3);
+                    MovedGrip movedGrip = new MovedGrip(grip, owner, index);
+                    movedGrips.Add(movedGrip);
                     // The grip is moved by the preview transform in place; the same grips are
                     // moved back by the inverse further down, so both lists must cover exactly the
                     // same grips.
                     grip.MoveGrip(transform);
                     if (updatePreview)
                     {
-                        item3.Location = new On3dPoint(grip.GripLocation());
-                        item3.BasePoint = new On3dPoint(grip.GripBasePoint());
+                        movedGrip.Location = new On3dPoint(grip.GripLocation());
+                        movedGrip.BasePoint = new On3dPoint(grip.GripBasePoint());
                     }
                 }
             }
 
             if (updatePreview && movedGrips != null)
             {
-                foreach (MovedGrip class3 in movedGrips)
+                foreach (MovedGrip movedGrip in movedGrips)
                 {
                     // Directions 0 to 5 step -1 and +1 along s, t and u in turn; a missing
                     // neighbour, as at an edge of the control net, adds no line.
@@ -119,10 +119,10 @@ namespace Pritatia.Forms
                                 u = 1;
                                 break;
                         }
-                        MRhinoGripObject neighbor = class3.Grip.NeighborGrip(s, t, u);
+                        MRhinoGripObject neighbor = movedGrip.Grip.NeighborGrip(s, t, u);
                         if ((object)neighbor != null)
                         {
-                            class3.NeighborPoints.Add(new On3dPoint(neighbor.GripLocation()));
+                            movedGrip.NeighborPoints.Add(new On3dPoint(neighbor.GripLocation()));
                         }
                     }
                 }
