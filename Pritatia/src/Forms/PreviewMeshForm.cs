@@ -51,9 +51,8 @@ namespace Pritatia.Forms
             InitializeComponent();
 
             // Set up the drop down list
-            System.Array array = Enum.GetValues(typeof(PreviewMeshConduit.DisplayVariableType));
-            foreach (object obj in array)
-                _cmbDisplayVariable.Items.Add(obj);
+            foreach (object displayVariable in Enum.GetValues(typeof(PreviewMeshConduit.DisplayVariableType)))
+                _cmbDisplayVariable.Items.Add(displayVariable);
             // Load reads this selection to pick the unit label for the cutoff, so it has to be set
             // before the form shows.
             _cmbDisplayVariable.SelectedItem = PreviewMeshConduit.DisplayVariableType.None;
