@@ -130,7 +130,7 @@ namespace Pritatia.Forms
 
             if (movedGripOwners != null)
             {
-                foreach (MovedGripOwner class2 in movedGripOwners)
+                foreach (MovedGripOwner gripOwner in movedGripOwners)
                 {
                     try
                     {
@@ -141,7 +141,7 @@ namespace Pritatia.Forms
                         // The copy is taken while the grips still sit at their moved positions, so
                         // it carries the moved shape; any exception leaves mrhinoObject_1 unset
                         // for this owner.
-                        class2.MovedCopy = class2.Owner.m_grips.NewObject();
+                        gripOwner.MovedCopy = gripOwner.Owner.m_grips.NewObject();
                     }
                     catch
                     {
@@ -249,23 +249,23 @@ namespace Pritatia.Forms
             pipeline.PushObjectColor((uint)RhUtil.RhinoApp().AppSettings().AppearanceSettings().SelectedObjectColor());
             if (movedGrips != null)
             {
-                foreach (MovedGrip class3 in movedGrips)
+                foreach (MovedGrip movedGrip in movedGrips)
                 {
-                    pipeline.DrawPoint(class3.Location);
-                    foreach (On3dPoint on3dPoint in class3.NeighborPoints)
+                    pipeline.DrawPoint(movedGrip.Location);
+                    foreach (On3dPoint on3dPoint in movedGrip.NeighborPoints)
                     {
-                        pipeline.DrawLine(class3.Location, on3dPoint);
+                        pipeline.DrawLine(movedGrip.Location, on3dPoint);
                     }
                 }
             }
             if (movedGripOwners != null)
             {
-                foreach (MovedGripOwner class2 in movedGripOwners)
+                foreach (MovedGripOwner gripOwner in movedGripOwners)
                 {
                     // A copy is drawn only while its owner still shows grips.
-                    if (class2.Owner.GripsOn() != 0)
+                    if (gripOwner.Owner.GripsOn() != 0)
                     {
-                        pipeline.DrawObject(class2.MovedCopy);
+                        pipeline.DrawObject(gripOwner.MovedCopy);
                     }
                 }
             }

@@ -79,8 +79,8 @@ namespace Pritatia.Forms
                 return;
             }
             int count = GetSelectedObjects().Count;
-            string text = count != 1 ? "s are" : " is";
-            RhUtil.RhinoApp().Print(count.ToString(Globalization.CurrentCulture) + " object" + text + " selected to move.\n");
+            string suffix = count != 1 ? "s are" : " is";
+            RhUtil.RhinoApp().Print(count.ToString(Globalization.CurrentCulture) + " object" + suffix + " selected to move.\n");
         }
 
         /// <summary>
@@ -90,8 +90,8 @@ namespace Pritatia.Forms
         public void RemoveAllMoveObjects()
         {
             int count = GetSelectedObjects().Count;
-            string text = count != 1 ? "s are" : " is";
-            RhUtil.RhinoApp().Print(count.ToString(Globalization.CurrentCulture) + " object" + text + " selected to move.\n");
+            string suffix = count != 1 ? "s are" : " is";
+            RhUtil.RhinoApp().Print(count.ToString(Globalization.CurrentCulture) + " object" + suffix + " selected to move.\n");
             ShowPointConduit(false);
         }
 
@@ -106,8 +106,8 @@ namespace Pritatia.Forms
                 return;
             }
             int count = GetSelectedObjects().Count;
-            string text = count != 1 ? "s are" : " is";
-            RhUtil.RhinoApp().Print(count.ToString(Globalization.CurrentCulture) + " object" + text + " selected to move.\n");
+            string suffix = count != 1 ? "s are" : " is";
+            RhUtil.RhinoApp().Print(count.ToString(Globalization.CurrentCulture) + " object" + suffix + " selected to move.\n");
         }
 
         /// <summary>
