@@ -206,8 +206,8 @@ namespace Pritatia.Forms
 				// Passing false here, and true in UpdateTotals, suggests an enabled-only filter.
 				// Populate still tests IsEnabled itself, so disabled items get rows but add
 				// nothing to the totals.
-				IDictionary<IOrcaWeightCostComponent, RMA.Rhino.IRhinoObject> dictionary = _study.GetWeightCostComponentsWithItemAssociations(false);
-				if (dictionary != null)
+				IDictionary<IOrcaWeightCostComponent, RMA.Rhino.IRhinoObject> componentObjects = _study.GetWeightCostComponentsWithItemAssociations(false);
+				if (componentObjects != null)
 				{
 					double mass = 0.0;
 					IPoint3d massCenter = null;
@@ -215,16 +215,16 @@ namespace Pritatia.Forms
 					double laborCostRate = 0.0;
 					double reserved = 0.0;
 
-					foreach (KeyValuePair<IOrcaWeightCostComponent, RMA.Rhino.IRhinoObject> item in dictionary)
+					foreach (KeyValuePair<IOrcaWeightCostComponent, RMA.Rhino.IRhinoObject> entry in componentObjects)
 					{
-						IOrcaWeightCostComponent item2 = item.Key;
-						RMA.Rhino.IRhinoObject rhObject = item.Value;
-						if (item2 == null || rhObject == null)
+						IOrcaWeightCostComponent component = entry.Key;
+						RMA.Rhino.IRhinoObject rhObject = entry.Value;
+						if (component == null || rhObject == null)
 						{
 							continue;
 						}
 
-						item2.GetData(ref mass, ref massCenter, ref matCostRate, ref laborCostRate, ref reserved);
+						component.GetData(ref mass, ref massCenter, ref matCostRate, ref laborCostRate, ref reserved);
 
 						// each new row is inserted at the top of the grid
 						_gridWeightCostItems.Rows.Insert(rowIndex);
@@ -236,17 +236,17 @@ namespace Pritatia.Forms
 						}
 
 						_gridWeightCostItems[rowIndex, COLUMN_INDEX_ENABLED] = new SourceGrid.Cells.Cell();
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_ENABLED].Image = item2.IsEnabled() ? Pritatia.Properties.Resources.imageEnabled : Pritatia.Properties.Resources.imageDisabled;
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_ENABLED].Image = component.IsEnabled() ? Pritatia.Properties.Resources.imageEnabled : Pritatia.Properties.Resources.imageDisabled;
 						_gridWeightCostItems[rowIndex, COLUMN_INDEX_NAME] = new SourceGrid.Cells.Cell(rhObjectName, _nameEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_WEIGHT] = new SourceGrid.Cells.Cell(mass * weightFactor, item2.IsWeightReadOnly() ? _valueReadOnlyEditor : _valueEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_WEIGHT] = new SourceGrid.Cells.Cell(mass * weightFactor, component.IsWeightReadOnly() ? _valueReadOnlyEditor : _valueEditor);
 						// Every item shares the same editor instances. Read-only columns use the
 						// EditableMode.None editors, so a component's read-only flags decide per
 						// cell whether it can be edited.
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LCG] = new SourceGrid.Cells.Cell(massCenter.X * lengthFactor, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_TCG] = new SourceGrid.Cells.Cell(massCenter.Y * lengthFactor, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_VCG] = new SourceGrid.Cells.Cell(massCenter.Z * lengthFactor, item2.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_MAT_COST] = new SourceGrid.Cells.Cell(matCostRate * costFactor, item2.IsMaterialCostReadOnly() ? _costReadOnlyEditor : _costEditor);
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LABOR_COST] = new SourceGrid.Cells.Cell(laborCostRate * costFactor, item2.IsLaborCostReadOnly() ? _costReadOnlyEditor : _costEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LCG] = new SourceGrid.Cells.Cell(massCenter.X * lengthFactor, component.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_TCG] = new SourceGrid.Cells.Cell(massCenter.Y * lengthFactor, component.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_VCG] = new SourceGrid.Cells.Cell(massCenter.Z * lengthFactor, component.IsCenterOfMassReadOnly() ? _valueReadOnlyEditor : _valueEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_MAT_COST] = new SourceGrid.Cells.Cell(matCostRate * costFactor, component.IsMaterialCostReadOnly() ? _costReadOnlyEditor : _costEditor);
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LABOR_COST] = new SourceGrid.Cells.Cell(laborCostRate * costFactor, component.IsLaborCostReadOnly() ? _costReadOnlyEditor : _costEditor);
 
 						// New view objects are built for each row, so no row shares its view with
 						// another.
@@ -265,14 +265,14 @@ namespace Pritatia.Forms
 
 						_gridWeightCostItems[rowIndex, COLUMN_INDEX_ENABLED].View = enabledView;
 						_gridWeightCostItems[rowIndex, COLUMN_INDEX_NAME].View = nameView;
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_WEIGHT].View = item2.IsWeightReadOnly() ? readOnlyView : editableView;
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LCG].View = item2.IsCenterOfMassReadOnly() ? readOnlyView : editableView;
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_TCG].View = item2.IsCenterOfMassReadOnly() ? readOnlyView : editableView;
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_VCG].View = item2.IsCenterOfMassReadOnly() ? readOnlyView : editableView;
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_MAT_COST].View = item2.IsMaterialCostReadOnly() ? readOnlyView : editableView;
-						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LABOR_COST].View = item2.IsLaborCostReadOnly() ? readOnlyView : editableView;
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_WEIGHT].View = component.IsWeightReadOnly() ? readOnlyView : editableView;
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LCG].View = component.IsCenterOfMassReadOnly() ? readOnlyView : editableView;
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_TCG].View = component.IsCenterOfMassReadOnly() ? readOnlyView : editableView;
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_VCG].View = component.IsCenterOfMassReadOnly() ? readOnlyView : editableView;
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_MAT_COST].View = component.IsMaterialCostReadOnly() ? readOnlyView : editableView;
+						_gridWeightCostItems[rowIndex, COLUMN_INDEX_LABOR_COST].View = component.IsLaborCostReadOnly() ? readOnlyView : editableView;
 
-						if (item2.IsEnabled())
+						if (component.IsEnabled())
 						{
 							totalWeight += mass * weightFactor;
 							// Each enabled item adds weight × position to the moment sum. The
@@ -283,7 +283,7 @@ namespace Pritatia.Forms
 							totalMatCost += matCostRate * costFactor;
 						}
 
-						_gridWeightCostItems.Rows[rowIndex].Tag = item2;
+						_gridWeightCostItems.Rows[rowIndex].Tag = component;
 					}
 				}
 
