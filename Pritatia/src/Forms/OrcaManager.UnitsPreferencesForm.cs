@@ -581,8 +581,8 @@ namespace Pritatia.Forms
                     do
                     {
                         h = nodesChanged;
-                        EventHandler<TreeModelEventArgs> value2 = (EventHandler<TreeModelEventArgs>)Delegate.Combine(h, value);
-                        nodesChanged = System.Threading.Interlocked.CompareExchange(ref _nodesChanged, value2, h);
+                        EventHandler<TreeModelEventArgs> newHandlers = (EventHandler<TreeModelEventArgs>)Delegate.Combine(h, value);
+                        nodesChanged = System.Threading.Interlocked.CompareExchange(ref _nodesChanged, newHandlers, h);
                     }
                     while (nodesChanged != h);
                 }
@@ -593,8 +593,8 @@ namespace Pritatia.Forms
                     do
                     {
                         h = nodesChanged;
-                        EventHandler<TreeModelEventArgs> value2 = (EventHandler<TreeModelEventArgs>)Delegate.Remove(h, value);
-                        nodesChanged = System.Threading.Interlocked.CompareExchange(ref _nodesChanged, value2, h);
+                        EventHandler<TreeModelEventArgs> newHandlers = (EventHandler<TreeModelEventArgs>)Delegate.Remove(h, value);
+                        nodesChanged = System.Threading.Interlocked.CompareExchange(ref _nodesChanged, newHandlers, h);
                     }
                     while (nodesChanged != h);
                 }
@@ -625,8 +625,8 @@ namespace Pritatia.Forms
                     do
                     {
                         h = nodesInserted;
-                        EventHandler<TreeModelEventArgs> value2 = (EventHandler<TreeModelEventArgs>)Delegate.Combine(h, value);
-                        nodesInserted = System.Threading.Interlocked.CompareExchange(ref _nodesInserted, value2, h);
+                        EventHandler<TreeModelEventArgs> newHandlers = (EventHandler<TreeModelEventArgs>)Delegate.Combine(h, value);
+                        nodesInserted = System.Threading.Interlocked.CompareExchange(ref _nodesInserted, newHandlers, h);
                     }
                     while (nodesInserted != h);
                 }
@@ -637,8 +637,8 @@ namespace Pritatia.Forms
                     do
                     {
                         h = nodesInserted;
-                        EventHandler<TreeModelEventArgs> value2 = (EventHandler<TreeModelEventArgs>)Delegate.Remove(h, value);
-                        nodesInserted = System.Threading.Interlocked.CompareExchange(ref _nodesInserted, value2, h);
+                        EventHandler<TreeModelEventArgs> newHandlers = (EventHandler<TreeModelEventArgs>)Delegate.Remove(h, value);
+                        nodesInserted = System.Threading.Interlocked.CompareExchange(ref _nodesInserted, newHandlers, h);
                     }
                     while (nodesInserted != h);
                 }
@@ -658,8 +658,8 @@ namespace Pritatia.Forms
                     do
                     {
                         h = nodesRemoved;
-                        EventHandler<TreeModelEventArgs> value2 = (EventHandler<TreeModelEventArgs>)Delegate.Combine(h, value);
-                        nodesRemoved = System.Threading.Interlocked.CompareExchange(ref _nodesRemoved, value2, h);
+                        EventHandler<TreeModelEventArgs> newHandlers = (EventHandler<TreeModelEventArgs>)Delegate.Combine(h, value);
+                        nodesRemoved = System.Threading.Interlocked.CompareExchange(ref _nodesRemoved, newHandlers, h);
                     }
                     while (nodesRemoved != h);
                 }
@@ -670,8 +670,8 @@ namespace Pritatia.Forms
                     do
                     {
                         h = nodesRemoved;
-                        EventHandler<TreeModelEventArgs> value2 = (EventHandler<TreeModelEventArgs>)Delegate.Remove(h, value);
-                        nodesRemoved = System.Threading.Interlocked.CompareExchange(ref _nodesRemoved, value2, h);
+                        EventHandler<TreeModelEventArgs> newHandlers = (EventHandler<TreeModelEventArgs>)Delegate.Remove(h, value);
+                        nodesRemoved = System.Threading.Interlocked.CompareExchange(ref _nodesRemoved, newHandlers, h);
                     }
                     while (nodesRemoved != h);
                 }
@@ -691,8 +691,8 @@ namespace Pritatia.Forms
                     do
                     {
                         h = structureChanged;
-                        EventHandler<TreePathEventArgs> value2 = (EventHandler<TreePathEventArgs>)Delegate.Combine(h, value);
-                        structureChanged = System.Threading.Interlocked.CompareExchange(ref _structureChanged, value2, h);
+                        EventHandler<TreePathEventArgs> newHandlers = (EventHandler<TreePathEventArgs>)Delegate.Combine(h, value);
+                        structureChanged = System.Threading.Interlocked.CompareExchange(ref _structureChanged, newHandlers, h);
                     }
                     while (structureChanged != h);
                 }
@@ -703,8 +703,8 @@ namespace Pritatia.Forms
                     do
                     {
                         h = structureChanged;
-                        EventHandler<TreePathEventArgs> value2 = (EventHandler<TreePathEventArgs>)Delegate.Remove(h, value);
-                        structureChanged = System.Threading.Interlocked.CompareExchange(ref _structureChanged, value2, h);
+                        EventHandler<TreePathEventArgs> newHandlers = (EventHandler<TreePathEventArgs>)Delegate.Remove(h, value);
+                        structureChanged = System.Threading.Interlocked.CompareExchange(ref _structureChanged, newHandlers, h);
                     }
                     while (structureChanged != h);
                 }
