@@ -161,7 +161,7 @@ public class NewCriterionForm : Form {
 			// Both lists must have a selection to copy from; a missing set selection is reported
 			// before a missing criterion selection.
 			if(CritsetIdx != -1 && CritIdx != -1){
-				// The chosen criterion is copied with ai() rather than shared, so edits to the new
+				// The chosen criterion is copied with Copy() rather than shared, so edits to the new
 				// criterion leave the source set untouched.
 				this.criterion = (this.criteriaSets[CritsetIdx].GetCriteria()[CritIdx].Copy());
 			}else{
@@ -201,7 +201,7 @@ public class NewCriterionForm : Form {
 	}
 
 	/// <summary>
-	/// Each read returns a fresh copy through ai(), so callers cannot change the form's own
+	/// Each read returns a fresh copy through Copy(), so callers cannot change the form's own
 	/// criterion; it throws if read before OK succeeded, since the field is still null then.
 	/// </summary>
 	public CriterionBase Criterion {

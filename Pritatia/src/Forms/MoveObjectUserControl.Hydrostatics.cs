@@ -196,7 +196,7 @@ namespace Pritatia.Forms
 			}
 			finally
 			{
-				// Every displacer in the list had af called on it, so each gets ag here. An early
+				// Every displacer in the list had ShowPreview called on it, so each gets ag here. An early
 				// return after substitution still reaches this block, so no component is left on
 				// moved geometry.
 				if (stabilityConcept != null && displacers != null)

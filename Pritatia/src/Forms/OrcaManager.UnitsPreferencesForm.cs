@@ -324,7 +324,7 @@ namespace Pritatia.Forms
         {
             private string _unitSystem = string.Empty;
 
-            private b4 _localUnits;
+            private UnitsManager _localUnits;
 
             private Dictionary<string, List<UnitBaseItem>> _items = new Dictionary<string, List<UnitBaseItem>>();
 
@@ -332,7 +332,7 @@ namespace Pritatia.Forms
             /// Calls e on localUnits with the system before building, so the items read below
             /// reflect that system.
             /// </summary>
-            public UnitsTreeModel(string unitSystem, b4 localUnits)
+            public UnitsTreeModel(string unitSystem, UnitsManager localUnits)
             {
                 _unitSystem = unitSystem;
                 _localUnits = localUnits;
@@ -724,7 +724,7 @@ namespace Pritatia.Forms
 
         private Font _dimensionFont;
 
-        private b4 _localUnits;
+        private UnitsManager _localUnits;
 
         private string _originalUnitSystem = string.Empty;
 
@@ -769,7 +769,7 @@ namespace Pritatia.Forms
         /// is created before the font is derived from _tree.Font. The copy-from list excludes the
         /// custom system, since copying from itself has no meaning.
         /// </summary>
-        public UnitsPreferencesForm(b4 source)
+        public UnitsPreferencesForm(UnitsManager source)
         {
             InitializeComponent();
 

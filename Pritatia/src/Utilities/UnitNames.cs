@@ -5,4 +5,3 @@ global using UnitSettings = Pritatia.Utilities.UnitsManager;
 global using UnitConverter = Pritatia.Utilities.UnitsManager;
 global using MassCostUnitScheme = Pritatia.Utilities.UnitsManager;
 global using ShipUnits = Pritatia.Utilities.UnitsManager;
-global using b4 = Pritatia.Utilities.UnitsManager;
