@@ -160,39 +160,39 @@ namespace Pritatia.Commands
             rhinoGetOption.AcceptNothing(true);
             // Each index returned here is matched against m_option_index in the switch below. An
             // option added without a matching case is accepted at the prompt but ignored.
-            int index5 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("LengthOnDeck"), new MRhinoGet.DoubleOption(lengthOnDeck));
-            int index6 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BeamOnDeck"), new MRhinoGet.DoubleOption(beamOnDeck));
-            int index7 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BeamAtTransom"), new MRhinoGet.DoubleOption(beamAtTransom));
-            int index8 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BowDepth"), new MRhinoGet.DoubleOption(bowDepth));
-            int index9 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("TransomDepth"), new MRhinoGet.DoubleOption(transomDepth));
-            int index10 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("Draft"), new MRhinoGet.DoubleOption(draft));
-            int index11 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("TransomHeight"), new MRhinoGet.DoubleOption(transomHeight));
-            int index12 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeckTaperAft"), new MRhinoGet.DoubleOption(deckTaperAft));
-            int index13 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeckTaperFwd"), new MRhinoGet.DoubleOption(deckTaperFwd));
-            int index14 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("KeelRisePt"), new MRhinoGet.DoubleOption(keelRisePt));
-            int index15 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("KeelRiseRateFwd"), new MRhinoGet.DoubleOption(keelRiseRateFwd));
-            int index16 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("KeelRiseRateAft"), new MRhinoGet.DoubleOption(keelRiseRateAft));
-            int index17 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("StemRake"), new MRhinoGet.DoubleOption(stemRake));
-            int index18 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("TransomRake"), new MRhinoGet.DoubleOption(transomRake));
-            int index19 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeadriseMid"), new MRhinoGet.DoubleOption(deadriseMid));
-            int index20 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeadriseAft"), new MRhinoGet.DoubleOption(deadriseAft));
-            int index21 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeadriseFwd"), new MRhinoGet.DoubleOption(deadriseFwd));
-            int index22 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SideSlopeMid"), new MRhinoGet.DoubleOption(sideSlopeMid));
-            int index23 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SideSlopeAft"), new MRhinoGet.DoubleOption(sideSlopeAft));
-            int index24 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SideSlopeFwd"), new MRhinoGet.DoubleOption(sideSlopeFwd));
-            int index25 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SectionTightnessMid"), new MRhinoGet.DoubleOption(sectionTightnessMid));
-            int index26 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SectionTightnessAft"), new MRhinoGet.DoubleOption(sectionTightnessAft));
-            int index27 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SectionTightnessFwd"), new MRhinoGet.DoubleOption(sectionTightnessFwd));
-            int index28 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("FlareMid"), new MRhinoGet.DoubleOption(flareMid));
-            int index29 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("FlareFwd"), new MRhinoGet.DoubleOption(flareFwd));
-            int index30 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("FlareAft"), new MRhinoGet.DoubleOption(flareAft));
-            int index31 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("StationMaxArea"), new MRhinoGet.DoubleOption(stationMaxArea));
-            int index32 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BowRounding"), new MRhinoGet.DoubleOption(bowRounding));
-            int index33 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("StemCurvature"), new MRhinoGet.DoubleOption(stemCurvature));
-            int index34 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("ForefootShape"), new MRhinoGet.DoubleOption(forefootShape));
-            int index35 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("Prismatic"), new MRhinoGet.DoubleOption(prismatic));
-            int index36 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SheerHeight"), new MRhinoGet.DoubleOption(sheerHeight));
-            int index37 = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SheerHeightPos"), new MRhinoGet.DoubleOption(sheerHeightPos));
+            int lengthOnDeckIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("LengthOnDeck"), new MRhinoGet.DoubleOption(lengthOnDeck));
+            int beamOnDeckIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BeamOnDeck"), new MRhinoGet.DoubleOption(beamOnDeck));
+            int beamAtTransomIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BeamAtTransom"), new MRhinoGet.DoubleOption(beamAtTransom));
+            int bowDepthIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BowDepth"), new MRhinoGet.DoubleOption(bowDepth));
+            int transomDepthIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("TransomDepth"), new MRhinoGet.DoubleOption(transomDepth));
+            int draftIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("Draft"), new MRhinoGet.DoubleOption(draft));
+            int transomHeightIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("TransomHeight"), new MRhinoGet.DoubleOption(transomHeight));
+            int deckTaperAftIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeckTaperAft"), new MRhinoGet.DoubleOption(deckTaperAft));
+            int deckTaperFwdIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeckTaperFwd"), new MRhinoGet.DoubleOption(deckTaperFwd));
+            int keelRisePtIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("KeelRisePt"), new MRhinoGet.DoubleOption(keelRisePt));
+            int keelRiseRateFwdIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("KeelRiseRateFwd"), new MRhinoGet.DoubleOption(keelRiseRateFwd));
+            int keelRiseRateAftIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("KeelRiseRateAft"), new MRhinoGet.DoubleOption(keelRiseRateAft));
+            int stemRakeIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("StemRake"), new MRhinoGet.DoubleOption(stemRake));
+            int transomRakeIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("TransomRake"), new MRhinoGet.DoubleOption(transomRake));
+            int deadriseMidIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeadriseMid"), new MRhinoGet.DoubleOption(deadriseMid));
+            int deadriseAftIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeadriseAft"), new MRhinoGet.DoubleOption(deadriseAft));
+            int deadriseFwdIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("DeadriseFwd"), new MRhinoGet.DoubleOption(deadriseFwd));
+            int sideSlopeMidIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SideSlopeMid"), new MRhinoGet.DoubleOption(sideSlopeMid));
+            int sideSlopeAftIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SideSlopeAft"), new MRhinoGet.DoubleOption(sideSlopeAft));
+            int sideSlopeFwdIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SideSlopeFwd"), new MRhinoGet.DoubleOption(sideSlopeFwd));
+            int sectionTightnessMidIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SectionTightnessMid"), new MRhinoGet.DoubleOption(sectionTightnessMid));
+            int sectionTightnessAftIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SectionTightnessAft"), new MRhinoGet.DoubleOption(sectionTightnessAft));
+            int sectionTightnessFwdIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SectionTightnessFwd"), new MRhinoGet.DoubleOption(sectionTightnessFwd));
+            int flareMidIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("FlareMid"), new MRhinoGet.DoubleOption(flareMid));
+            int flareFwdIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("FlareFwd"), new MRhinoGet.DoubleOption(flareFwd));
+            int flareAftIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("FlareAft"), new MRhinoGet.DoubleOption(flareAft));
+            int stationMaxAreaIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("StationMaxArea"), new MRhinoGet.DoubleOption(stationMaxArea));
+            int bowRoundingIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BowRounding"), new MRhinoGet.DoubleOption(bowRounding));
+            int stemCurvatureIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("StemCurvature"), new MRhinoGet.DoubleOption(stemCurvature));
+            int forefootShapeIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("ForefootShape"), new MRhinoGet.DoubleOption(forefootShape));
+            int prismaticIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("Prismatic"), new MRhinoGet.DoubleOption(prismatic));
+            int sheerHeightIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SheerHeight"), new MRhinoGet.DoubleOption(sheerHeight));
+            int sheerHeightPosIndex = rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("SheerHeightPos"), new MRhinoGet.DoubleOption(sheerHeightPos));
             // The bulb values are held in option objects that Rhino updates in place. Unlike the
             // hull fields, they are not handled in the switch and are copied back only when the
             // prompt loop ends.
@@ -224,8 +224,8 @@ namespace Pritatia.Commands
             rhinoGetOption.AddCommandOptionNumber(new MRhinoCommandOptionName("BulbBottomProfile"), bulbBottomProfileOption);
             // Integer options arrive in m_number_option_value as a double and are truncated to int
             // in the switch.
-            int index38 = rhinoGetOption.AddCommandOptionInteger(new MRhinoCommandOptionName("NumRows"), new MRhinoGet.IntegerOption(numRows));
-            int index39 = rhinoGetOption.AddCommandOptionInteger(new MRhinoCommandOptionName("NumCols"), new MRhinoGet.IntegerOption(numCols));
+            int numRowsIndex = rhinoGetOption.AddCommandOptionInteger(new MRhinoCommandOptionName("NumRows"), new MRhinoGet.IntegerOption(numRows));
+            int numColsIndex = rhinoGetOption.AddCommandOptionInteger(new MRhinoCommandOptionName("NumCols"), new MRhinoGet.IntegerOption(numCols));
             // Each pass handles one option change. The loop exits only through a return: build on
             // Enter, or fail on cancel or any other result.
             while (true)
@@ -275,10 +275,10 @@ namespace Pritatia.Commands
                         rhinoObjectAttributes.Default();
                         rhinoObjectAttributes.m_layer_index = currentLayerIndex;
                         // Keeps the default name unless the geometry carries a "Name" user string.
-                        string pValue = rhinoObjectAttributes.m_name;
-                        if (geometry.GetUserString("Name", ref pValue))
+                        string objectName = rhinoObjectAttributes.m_name;
+                        if (geometry.GetUserString("Name", ref objectName))
                         {
-                            rhinoObjectAttributes.m_name = pValue;
+                            rhinoObjectAttributes.m_name = objectName;
                         }
                         // The type tests are checked in order, so an object that matches several
                         // types is added by the first branch that fits. Geometry of any other type
@@ -305,16 +305,15 @@ namespace Pritatia.Commands
                     if (context.m_doc.Properties().Notes() != null)
                     {
                         On3dmNotes onNotes = new On3dmNotes();
-                        On3dmNotes on3dmNotes = onNotes;
                         string notes = context.m_doc.Properties().Notes().m_notes;
                         string format = "\n\nMisaDex Commercial Ship Hull Assistant Geometry Creation\nCreation Date: {0}{1}";
                         // The date is read again here because the earlier value was cut to
                         // midnight. This gives the real creation time, formatted in the current
                         // culture.
                         now = System.DateTime.Now;
-                        string toString1 = now.ToString(CurrentCulture);
-                        string toString2 = hullAssistant.ToString();
-                        on3dmNotes.m_notes = notes + string.Format(format, toString1, toString2);
+                        string creationDate = now.ToString(CurrentCulture);
+                        string assistantText = hullAssistant.ToString();
+                        onNotes.m_notes = notes + string.Format(format, creationDate, assistantText);
                         context.m_doc.Properties().SetNotes(onNotes);
                     }
                     // Zooms to extents in all viewports so the new hull is in view.
@@ -329,112 +328,112 @@ namespace Pritatia.Commands
                 {
                     // Each case stores one option from the prompt. Values are taken as entered,
                     // with no range checks, and validation is left to CalcGeometry.
-                    case int index2 when index2 == index5:
+                    case int selectedIndex when selectedIndex == lengthOnDeckIndex:
                         lengthOnDeck = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index6:
+                    case int selectedIndex when selectedIndex == beamOnDeckIndex:
                         beamOnDeck = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index7:
+                    case int selectedIndex when selectedIndex == beamAtTransomIndex:
                         beamAtTransom = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index8:
+                    case int selectedIndex when selectedIndex == bowDepthIndex:
                         bowDepth = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index9:
+                    case int selectedIndex when selectedIndex == transomDepthIndex:
                         transomDepth = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index10:
+                    case int selectedIndex when selectedIndex == draftIndex:
                         draft = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index11:
+                    case int selectedIndex when selectedIndex == transomHeightIndex:
                         transomHeight = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index12:
+                    case int selectedIndex when selectedIndex == deckTaperAftIndex:
                         deckTaperAft = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index13:
+                    case int selectedIndex when selectedIndex == deckTaperFwdIndex:
                         deckTaperFwd = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index14:
+                    case int selectedIndex when selectedIndex == keelRisePtIndex:
                         keelRisePt = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index15:
+                    case int selectedIndex when selectedIndex == keelRiseRateFwdIndex:
                         keelRiseRateFwd = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index16:
+                    case int selectedIndex when selectedIndex == keelRiseRateAftIndex:
                         keelRiseRateAft = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index17:
+                    case int selectedIndex when selectedIndex == stemRakeIndex:
                         stemRake = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index18:
+                    case int selectedIndex when selectedIndex == transomRakeIndex:
                         transomRake = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index19:
+                    case int selectedIndex when selectedIndex == deadriseMidIndex:
                         deadriseMid = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index20:
+                    case int selectedIndex when selectedIndex == deadriseAftIndex:
                         deadriseAft = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index21:
+                    case int selectedIndex when selectedIndex == deadriseFwdIndex:
                         deadriseFwd = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index22:
+                    case int selectedIndex when selectedIndex == sideSlopeMidIndex:
                         sideSlopeMid = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index23:
+                    case int selectedIndex when selectedIndex == sideSlopeAftIndex:
                         sideSlopeAft = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index24:
+                    case int selectedIndex when selectedIndex == sideSlopeFwdIndex:
                         sideSlopeFwd = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index25:
+                    case int selectedIndex when selectedIndex == sectionTightnessMidIndex:
                         sectionTightnessMid = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index26:
+                    case int selectedIndex when selectedIndex == sectionTightnessAftIndex:
                         sectionTightnessAft = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index27:
+                    case int selectedIndex when selectedIndex == sectionTightnessFwdIndex:
                         sectionTightnessFwd = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index28:
+                    case int selectedIndex when selectedIndex == flareMidIndex:
                         flareMid = rhinoObjectCommandOption.m_number_option_value;
                         break;
                     // The case order does not matter, because each guard compares against a
                     // different option index.
-                    case int index2 when index2 == index30:
+                    case int selectedIndex when selectedIndex == flareAftIndex:
                         flareAft = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index29:
+                    case int selectedIndex when selectedIndex == flareFwdIndex:
                         flareFwd = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index31:
+                    case int selectedIndex when selectedIndex == stationMaxAreaIndex:
                         stationMaxArea = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index32:
+                    case int selectedIndex when selectedIndex == bowRoundingIndex:
                         bowRounding = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index33:
+                    case int selectedIndex when selectedIndex == stemCurvatureIndex:
                         stemCurvature = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index34:
+                    case int selectedIndex when selectedIndex == forefootShapeIndex:
                         forefootShape = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index35:
+                    case int selectedIndex when selectedIndex == prismaticIndex:
                         prismatic = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index36:
+                    case int selectedIndex when selectedIndex == sheerHeightIndex:
                         sheerHeight = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index37:
+                    case int selectedIndex when selectedIndex == sheerHeightPosIndex:
                         sheerHeightPos = rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index38:
+                    case int selectedIndex when selectedIndex == numRowsIndex:
                         // The cast truncates toward zero, so 10.9 becomes 10.
                         numRows = (int)rhinoObjectCommandOption.m_number_option_value;
                         break;
-                    case int index2 when index2 == index39:
+                    case int selectedIndex when selectedIndex == numColsIndex:
                         numCols = (int)rhinoObjectCommandOption.m_number_option_value;
                         break;
                 }
@@ -515,56 +514,56 @@ namespace Pritatia.Commands
                 {
                     if (value == null)
                         return;
-                    object obj;
+                    object parameterValue;
                     // An unboxing cast needs the exact boxed type. For example, an int 5 stored
                     // under "Draft" throws here, and the fields after it are not read.
-                    if (value.TryGetValue("LengthOnDeck", out obj)) lengthOnDeck = (double)obj;
-                    if (value.TryGetValue("BeamOnDeck", out obj)) beamOnDeck = (double)obj;
-                    if (value.TryGetValue("BeamAtTransom", out obj)) beamAtTransom = (double)obj;
-                    if (value.TryGetValue("BowDepth", out obj)) bowDepth = (double)obj;
-                    if (value.TryGetValue("TransomDepth", out obj)) transomDepth = (double)obj;
-                    if (value.TryGetValue("Draft", out obj)) draft = (double)obj;
-                    if (value.TryGetValue("TransomHeight", out obj)) transomHeight = (double)obj;
-                    if (value.TryGetValue("DeckTaperAft", out obj)) deckTaperAft = (double)obj;
-                    if (value.TryGetValue("DeckTaperFwd", out obj)) deckTaperFwd = (double)obj;
-                    if (value.TryGetValue("KeelRisePt", out obj)) keelRisePt = (double)obj;
-                    if (value.TryGetValue("KeelRiseRateFwd", out obj)) keelRiseRateFwd = (double)obj;
-                    if (value.TryGetValue("KeelRiseRateAft", out obj)) keelRiseRateAft = (double)obj;
-                    if (value.TryGetValue("StemRake", out obj)) stemRake = (double)obj;
-                    if (value.TryGetValue("TransomRake", out obj)) transomRake = (double)obj;
-                    if (value.TryGetValue("DeadriseMid", out obj)) deadriseMid = (double)obj;
-                    if (value.TryGetValue("DeadriseAft", out obj)) deadriseAft = (double)obj;
-                    if (value.TryGetValue("DeadriseFwd", out obj)) deadriseFwd = (double)obj;
-                    if (value.TryGetValue("SectionTightnessMid", out obj)) sectionTightnessMid = (double)obj;
-                    if (value.TryGetValue("SectionTightnessAft", out obj)) sectionTightnessAft = (double)obj;
-                    if (value.TryGetValue("SectionTightnessFwd", out obj)) sectionTightnessFwd = (double)obj;
-                    if (value.TryGetValue("StationMaxArea", out obj)) stationMaxArea = (double)obj;
-                    if (value.TryGetValue("FlareMid", out obj)) flareMid = (double)obj;
-                    if (value.TryGetValue("FlareAft", out obj)) flareAft = (double)obj;
-                    if (value.TryGetValue("FlareFwd", out obj)) flareFwd = (double)obj;
-                    if (value.TryGetValue("SlopeMid", out obj)) sideSlopeMid = (double)obj;
-                    if (value.TryGetValue("SlopeAft", out obj)) sideSlopeAft = (double)obj;
-                    if (value.TryGetValue("SlopeFwd", out obj)) sideSlopeFwd = (double)obj;
-                    if (value.TryGetValue("BowRounding", out obj)) bowRounding = (double)obj;
-                    if (value.TryGetValue("BowCurvature", out obj)) stemCurvature = (double)obj;
-                    if (value.TryGetValue("ForefootShape", out obj)) forefootShape = (double)obj;
-                    if (value.TryGetValue("PrismaticControl", out obj)) prismatic = (double)obj;
-                    if (value.TryGetValue("SheerHeight", out obj)) sheerHeight = (double)obj;
-                    if (value.TryGetValue("SheerHeightPosition", out obj)) sheerHeightPos = (double)obj;
-                    if (value.TryGetValue("BulbEnabled", out obj)) bulbEnabled = (bool)obj;
-                    if (value.TryGetValue("BulbUseDefaultTipHeight", out obj)) bulbUseDefaultTipHeight = (bool)obj;
-                    if (value.TryGetValue("BulbLength", out obj)) bulbLength = (double)obj;
-                    if (value.TryGetValue("BulbWidth", out obj)) bulbWidth = (double)obj;
-                    if (value.TryGetValue("BulbHeight", out obj)) bulbHeight = (double)obj;
-                    if (value.TryGetValue("BulbFullnessLo", out obj)) bulbFullnessLow = (double)obj;
-                    if (value.TryGetValue("BulbFullnessHi", out obj)) bulbFullnessHigh = (double)obj;
-                    if (value.TryGetValue("BulbCutHeight", out obj)) bulbCutwaterHeight = (double)obj;
-                    if (value.TryGetValue("BulbTipHeight", out obj)) bulbTipHeightFraction = (double)obj;
-                    if (value.TryGetValue("BulbTipWidth", out obj)) bulbTipWidthFraction = (double)obj;
-                    if (value.TryGetValue("BulbFairing", out obj)) bulbFairingFactor = (double)obj;
-                    if (value.TryGetValue("BulbBottomProfile", out obj)) bulbBottomProfile = (double)obj;
-                    if (value.TryGetValue("NRows", out obj)) numRows = (int)obj;
-                    if (value.TryGetValue("NCols", out obj)) numCols = (int)obj;
+                    if (value.TryGetValue("LengthOnDeck", out parameterValue)) lengthOnDeck = (double)parameterValue;
+                    if (value.TryGetValue("BeamOnDeck", out parameterValue)) beamOnDeck = (double)parameterValue;
+                    if (value.TryGetValue("BeamAtTransom", out parameterValue)) beamAtTransom = (double)parameterValue;
+                    if (value.TryGetValue("BowDepth", out parameterValue)) bowDepth = (double)parameterValue;
+                    if (value.TryGetValue("TransomDepth", out parameterValue)) transomDepth = (double)parameterValue;
+                    if (value.TryGetValue("Draft", out parameterValue)) draft = (double)parameterValue;
+                    if (value.TryGetValue("TransomHeight", out parameterValue)) transomHeight = (double)parameterValue;
+                    if (value.TryGetValue("DeckTaperAft", out parameterValue)) deckTaperAft = (double)parameterValue;
+                    if (value.TryGetValue("DeckTaperFwd", out parameterValue)) deckTaperFwd = (double)parameterValue;
+                    if (value.TryGetValue("KeelRisePt", out parameterValue)) keelRisePt = (double)parameterValue;
+                    if (value.TryGetValue("KeelRiseRateFwd", out parameterValue)) keelRiseRateFwd = (double)parameterValue;
+                    if (value.TryGetValue("KeelRiseRateAft", out parameterValue)) keelRiseRateAft = (double)parameterValue;
+                    if (value.TryGetValue("StemRake", out parameterValue)) stemRake = (double)parameterValue;
+                    if (value.TryGetValue("TransomRake", out parameterValue)) transomRake = (double)parameterValue;
+                    if (value.TryGetValue("DeadriseMid", out parameterValue)) deadriseMid = (double)parameterValue;
+                    if (value.TryGetValue("DeadriseAft", out parameterValue)) deadriseAft = (double)parameterValue;
+                    if (value.TryGetValue("DeadriseFwd", out parameterValue)) deadriseFwd = (double)parameterValue;
+                    if (value.TryGetValue("SectionTightnessMid", out parameterValue)) sectionTightnessMid = (double)parameterValue;
+                    if (value.TryGetValue("SectionTightnessAft", out parameterValue)) sectionTightnessAft = (double)parameterValue;
+                    if (value.TryGetValue("SectionTightnessFwd", out parameterValue)) sectionTightnessFwd = (double)parameterValue;
+                    if (value.TryGetValue("StationMaxArea", out parameterValue)) stationMaxArea = (double)parameterValue;
+                    if (value.TryGetValue("FlareMid", out parameterValue)) flareMid = (double)parameterValue;
+                    if (value.TryGetValue("FlareAft", out parameterValue)) flareAft = (double)parameterValue;
+                    if (value.TryGetValue("FlareFwd", out parameterValue)) flareFwd = (double)parameterValue;
+                    if (value.TryGetValue("SlopeMid", out parameterValue)) sideSlopeMid = (double)parameterValue;
+                    if (value.TryGetValue("SlopeAft", out parameterValue)) sideSlopeAft = (double)parameterValue;
+                    if (value.TryGetValue("SlopeFwd", out parameterValue)) sideSlopeFwd = (double)parameterValue;
+                    if (value.TryGetValue("BowRounding", out parameterValue)) bowRounding = (double)parameterValue;
+                    if (value.TryGetValue("BowCurvature", out parameterValue)) stemCurvature = (double)parameterValue;
+                    if (value.TryGetValue("ForefootShape", out parameterValue)) forefootShape = (double)parameterValue;
+                    if (value.TryGetValue("PrismaticControl", out parameterValue)) prismatic = (double)parameterValue;
+                    if (value.TryGetValue("SheerHeight", out parameterValue)) sheerHeight = (double)parameterValue;
+                    if (value.TryGetValue("SheerHeightPosition", out parameterValue)) sheerHeightPos = (double)parameterValue;
+                    if (value.TryGetValue("BulbEnabled", out parameterValue)) bulbEnabled = (bool)parameterValue;
+                    if (value.TryGetValue("BulbUseDefaultTipHeight", out parameterValue)) bulbUseDefaultTipHeight = (bool)parameterValue;
+                    if (value.TryGetValue("BulbLength", out parameterValue)) bulbLength = (double)parameterValue;
+                    if (value.TryGetValue("BulbWidth", out parameterValue)) bulbWidth = (double)parameterValue;
+                    if (value.TryGetValue("BulbHeight", out parameterValue)) bulbHeight = (double)parameterValue;
+                    if (value.TryGetValue("BulbFullnessLo", out parameterValue)) bulbFullnessLow = (double)parameterValue;
+                    if (value.TryGetValue("BulbFullnessHi", out parameterValue)) bulbFullnessHigh = (double)parameterValue;
+                    if (value.TryGetValue("BulbCutHeight", out parameterValue)) bulbCutwaterHeight = (double)parameterValue;
+                    if (value.TryGetValue("BulbTipHeight", out parameterValue)) bulbTipHeightFraction = (double)parameterValue;
+                    if (value.TryGetValue("BulbTipWidth", out parameterValue)) bulbTipWidthFraction = (double)parameterValue;
+                    if (value.TryGetValue("BulbFairing", out parameterValue)) bulbFairingFactor = (double)parameterValue;
+                    if (value.TryGetValue("BulbBottomProfile", out parameterValue)) bulbBottomProfile = (double)parameterValue;
+                    if (value.TryGetValue("NRows", out parameterValue)) numRows = (int)parameterValue;
+                    if (value.TryGetValue("NCols", out parameterValue)) numCols = (int)parameterValue;
                 }
                 catch (Exception ex)
                 {
