@@ -357,82 +357,82 @@ namespace Pritatia.Commands
 				// set keep their new values and the rest keep their old ones.
 				try
 				{
-					object obj;
-					if (value.TryGetValue("LengthOnDeck", out obj))
+					object parameterValue;
+					if (value.TryGetValue("LengthOnDeck", out parameterValue))
                     {
-						this.lengthOnDeck = (double)obj;
+						this.lengthOnDeck = (double)parameterValue;
 					}
-                    if (value.TryGetValue("BeamOnDeck", out obj))
+                    if (value.TryGetValue("BeamOnDeck", out parameterValue))
                     {
-						this.beamOnDeck = (double)obj;
+						this.beamOnDeck = (double)parameterValue;
 					}
-					if (value.TryGetValue("BeamAtTransom", out obj))
+					if (value.TryGetValue("BeamAtTransom", out parameterValue))
 					{
-						this.transomBeamRatio = (double)obj;
+						this.transomBeamRatio = (double)parameterValue;
 					}
-					if (value.TryGetValue("DeckHeightAtStem", out obj))
+					if (value.TryGetValue("DeckHeightAtStem", out parameterValue))
 					{
-						this.stemDeckHeight = (double)obj;
+						this.stemDeckHeight = (double)parameterValue;
 					}
-                    if (value.TryGetValue("DeckHeightAtTransom", out obj))
+                    if (value.TryGetValue("DeckHeightAtTransom", out parameterValue))
                     {
-                        this.transomDeckHeight = (double)obj;
+                        this.transomDeckHeight = (double)parameterValue;
                     }
-                    if (value.TryGetValue("TransomHeight", out obj))
+                    if (value.TryGetValue("TransomHeight", out parameterValue))
 					{
-						this.transomHeight = (double)obj;
+						this.transomHeight = (double)parameterValue;
 					}
-					if (value.TryGetValue("Draft", out obj))
+					if (value.TryGetValue("Draft", out parameterValue))
 					{
-						this.draft = (double)obj;
+						this.draft = (double)parameterValue;
 					}
-					if (value.TryGetValue("StemRake", out obj))
+					if (value.TryGetValue("StemRake", out parameterValue))
 					{
-						this.stemRake = (double)obj;
+						this.stemRake = (double)parameterValue;
 					}
-                    if (value.TryGetValue("TransomRake", out obj))
+                    if (value.TryGetValue("TransomRake", out parameterValue))
                     {
-                        this.transomRake = (double)obj;
+                        this.transomRake = (double)parameterValue;
                     }
-                    if (value.TryGetValue("SheerHeight", out obj))
+                    if (value.TryGetValue("SheerHeight", out parameterValue))
 					{
-						this.sheerHeightRatio = (double)obj;
+						this.sheerHeightRatio = (double)parameterValue;
 					}
-					if (value.TryGetValue("SheerHeightPosition", out obj))
+					if (value.TryGetValue("SheerHeightPosition", out parameterValue))
 					{
-						this.sheerHeightPos = (double)obj;
+						this.sheerHeightPos = (double)parameterValue;
 					}
-                    if (value.TryGetValue("DeckBeamPosition", out obj))
+                    if (value.TryGetValue("DeckBeamPosition", out parameterValue))
                     {
-                        this.deckBeamPos = (double)obj;
+                        this.deckBeamPos = (double)parameterValue;
 					}
-                    if (value.TryGetValue("DraftPosition", out obj))
+                    if (value.TryGetValue("DraftPosition", out parameterValue))
                     {
-                        this.draftPos = (double)obj;
+                        this.draftPos = (double)parameterValue;
                     }
-                    if (value.TryGetValue("Deadrise", out obj))
+                    if (value.TryGetValue("Deadrise", out parameterValue))
                     {
-                        this.deadrise = (double)obj;
+                        this.deadrise = (double)parameterValue;
                     }
-                    if (value.TryGetValue("Flare", out obj))
+                    if (value.TryGetValue("Flare", out parameterValue))
                     {
-                        this.flare = (double)obj;
+                        this.flare = (double)parameterValue;
                     }
-					if (value.TryGetValue("BilgeTurn", out obj))
+					if (value.TryGetValue("BilgeTurn", out parameterValue))
 					{
-						this.sectionTightness = (double)obj;
+						this.sectionTightness = (double)parameterValue;
 					}
-					if (value.TryGetValue("ForefootShape", out obj))
+					if (value.TryGetValue("ForefootShape", out parameterValue))
 					{
-						this.forefootShape = (double)obj;
+						this.forefootShape = (double)parameterValue;
 					}
-					if (value.TryGetValue("NRows", out obj))
+					if (value.TryGetValue("NRows", out parameterValue))
 					{
-						this.numberRows = (int)obj;
+						this.numberRows = (int)parameterValue;
 					}
-					if (value.TryGetValue("NCols", out obj))
+					if (value.TryGetValue("NCols", out parameterValue))
 					{
-						this.numberCols = (int)obj;
+						this.numberCols = (int)parameterValue;
 					}
 				}
 				catch (Exception ex)
