@@ -201,7 +201,7 @@ namespace Pritatia.Utilities
             CultureInfo c = CultureInfo.InvariantCulture;
             string v;
             double d;
-            bool flag;
+            bool enabled;
             int n;
             if (!import)
             {
@@ -214,19 +214,19 @@ namespace Pritatia.Utilities
                 if (s.TryGetValue("FluidType", out v)) Enum.TryParse(v, out fluidType);
                 if (s.TryGetValue("HeelThreshold", out v) && double.TryParse(v, NumberStyles.Float, c, out d)) HeelThreshold = d;
                 if (s.TryGetValue("TrimThreshold", out v) && double.TryParse(v, NumberStyles.Float, c, out d)) TrimThreshold = d;
-                if (s.TryGetValue("RequirePreFloat", out v) && bool.TryParse(v, out flag)) RequirePreFloat = flag;
-                if (s.TryGetValue("Gridlines", out v) && bool.TryParse(v, out flag)) Gridlines = flag;
-                if (s.TryGetValue("Axes", out v) && bool.TryParse(v, out flag)) Axes = flag;
-                if (s.TryGetValue("WorldAxes", out v) && bool.TryParse(v, out flag)) WorldAxes = flag;
-                if (s.TryGetValue("ControlPolygons", out v) && bool.TryParse(v, out flag)) ControlPolygons = flag;
-                if (s.TryGetValue("BowLeft", out v) && bool.TryParse(v, out flag)) BowLeft = flag;
+                if (s.TryGetValue("RequirePreFloat", out v) && bool.TryParse(v, out enabled)) RequirePreFloat = enabled;
+                if (s.TryGetValue("Gridlines", out v) && bool.TryParse(v, out enabled)) Gridlines = enabled;
+                if (s.TryGetValue("Axes", out v) && bool.TryParse(v, out enabled)) Axes = enabled;
+                if (s.TryGetValue("WorldAxes", out v) && bool.TryParse(v, out enabled)) WorldAxes = enabled;
+                if (s.TryGetValue("ControlPolygons", out v) && bool.TryParse(v, out enabled)) ControlPolygons = enabled;
+                if (s.TryGetValue("BowLeft", out v) && bool.TryParse(v, out enabled)) BowLeft = enabled;
                 if (s.TryGetValue("AlphaFactor", out v) && double.TryParse(v, NumberStyles.Float, c, out d)) AlphaFactor = d;
                 if (s.TryGetValue("OrcaDynamicAnalysisPolylineType", out v) && int.TryParse(v, NumberStyles.Integer, c, out n)) OrcaDynamicAnalysisPolylineType = n;
-                if (s.TryGetValue("RTHydrostatics", out v) && bool.TryParse(v, out flag)) RTHydrostatics = flag;
-                if (s.TryGetValue("RTHydrostaticsModalDisplay", out v) && bool.TryParse(v, out flag)) RTHydrostaticsModalDisplay = flag;
-                if (s.TryGetValue("RTSectionAreaCurve", out v) && bool.TryParse(v, out flag)) RTSectionAreaCurve = flag;
-                if (s.TryGetValue("UseMeshSections", out v) && bool.TryParse(v, out flag)) UseMeshSections = flag;
-                if (s.TryGetValue("HullSpecial", out v) && bool.TryParse(v, out flag)) HullSpecial = flag;
+                if (s.TryGetValue("RTHydrostatics", out v) && bool.TryParse(v, out enabled)) RTHydrostatics = enabled;
+                if (s.TryGetValue("RTHydrostaticsModalDisplay", out v) && bool.TryParse(v, out enabled)) RTHydrostaticsModalDisplay = enabled;
+                if (s.TryGetValue("RTSectionAreaCurve", out v) && bool.TryParse(v, out enabled)) RTSectionAreaCurve = enabled;
+                if (s.TryGetValue("UseMeshSections", out v) && bool.TryParse(v, out enabled)) UseMeshSections = enabled;
+                if (s.TryGetValue("HullSpecial", out v) && bool.TryParse(v, out enabled)) HullSpecial = enabled;
                 if (s.TryGetValue("SectionalAreaScale", out v) && double.TryParse(v, NumberStyles.Float, c, out d)) SectionalAreaScale = d;
                 if (s.TryGetValue("Forward", out v)) Enum.TryParse(v, out forward);
                 if (s.TryGetValue("Up", out v)) Enum.TryParse(v, out up);
@@ -244,8 +244,8 @@ namespace Pritatia.Utilities
                 if (s.TryGetValue("DimensionColor", out v)) DimensionColor = ParseColor(v, DimensionColor);
                 foreach (KeyValuePair<string, string> entry in s)
                 {
-                    if (entry.Key.StartsWith("Report.Custom.", StringComparison.Ordinal) && bool.TryParse(entry.Value, out flag))
-                        customReport[entry.Key.Substring("Report.Custom.".Length)] = flag;
+                    if (entry.Key.StartsWith("Report.Custom.", StringComparison.Ordinal) && bool.TryParse(entry.Value, out enabled))
+                        customReport[entry.Key.Substring("Report.Custom.".Length)] = enabled;
                     else if (entry.Key.StartsWith("Report.Path.", StringComparison.Ordinal))
                         reportPath[entry.Key.Substring("Report.Path.".Length)] = entry.Value;
                 }
