@@ -53,10 +53,10 @@ namespace Pritatia.Controls
     protected override void OnDrawItem(DrawItemEventArgs drawItemEventArgs_0)
     {
       base.OnDrawItem(drawItemEventArgs_0);
-      SolidBrush solidBrush = null;
-      SolidBrush solidBrush2 = null;
-      SolidBrush solidBrush3 = null;
-      SolidBrush solidBrush4 = null;
+      SolidBrush backBrush = null;
+      SolidBrush swatchBrush = null;
+      SolidBrush textBrush = null;
+      SolidBrush borderBrush = null;
       // Skip draw requests for an index outside the list, such as -1 on an empty list.
       if (drawItemEventArgs_0.Index >= this.Items.Count)
       {
@@ -66,74 +66,74 @@ namespace Pritatia.Controls
       {
         return;
       }
-      object obj = this.Items[drawItemEventArgs_0.Index];
-      if (obj == null)
+      object item = this.Items[drawItemEventArgs_0.Index];
+      if (item == null)
       {
         return;
       }
-      SizeF sizeF = drawItemEventArgs_0.Graphics.MeasureString(obj.ToString(), this.Font);
-      Color color = Color.White;
+      SizeF sizeF = drawItemEventArgs_0.Graphics.MeasureString(item.ToString(), this.Font);
+      Color backColor = Color.White;
       // Text that matches no category leaves this as default(Color), which is ARGB 0. That draws a
       // transparent swatch with only its black border.
-      Color color2 = default(Color);
+      Color swatchColor = default(Color);
       if ((drawItemEventArgs_0.State & DrawItemState.Selected) == DrawItemState.Selected)
       {
-        color = Color.DarkGray;
+        backColor = Color.DarkGray;
       }
-      Color color3 = Color.Black;
+      Color textColor = Color.Black;
       // Categories are matched by exact, case-sensitive item text, so renaming an item loses its
       // swatch color.
-      if (obj.ToString() == "Stations")
+      if (item.ToString() == "Stations")
       {
-        color2 = mColorStations;
+        swatchColor = mColorStations;
       }
       else
       {
-        if (obj.ToString() == "Buttocks")
+        if (item.ToString() == "Buttocks")
         {
-          color2 = mColorButtocks;
+          swatchColor = mColorButtocks;
         }
         else
         {
-          if (obj.ToString() == "Waterlines")
+          if (item.ToString() == "Waterlines")
           {
-            color2 = mColorWaterlines;
+            swatchColor = mColorWaterlines;
           }
           else
           {
-            if (obj.ToString() == "Diagonals")
+            if (item.ToString() == "Diagonals")
             {
-              color2 = mColorDiagonals;
+              swatchColor = mColorDiagonals;
             }
             else
             {
-              if (obj.ToString() == "Inclines")
+              if (item.ToString() == "Inclines")
               {
-                color2 = mColorInclines;
+                swatchColor = mColorInclines;
               }
               else
               {
-                if (obj.ToString() == "Cants")
+                if (item.ToString() == "Cants")
                 {
-                  color2 = mColorCant;
+                  swatchColor = mColorCant;
                 }
                 else
                 {
-                  if (obj.ToString() == "Chine Curves")
+                  if (item.ToString() == "Chine Curves")
                   {
-                    color2 = mColorChineCurve;
+                    swatchColor = mColorChineCurve;
                   }
                   else
                   {
-                    if (obj.ToString() == "Perimeter Curves")
+                    if (item.ToString() == "Perimeter Curves")
                     {
-                      color2 = mColorPerimeter;
+                      swatchColor = mColorPerimeter;
                     }
                     else
                     {
-                      if (obj.ToString() == "Background Curves")
+                      if (item.ToString() == "Background Curves")
                       {
-                        color2 = mColorBackground;
+                        swatchColor = mColorBackground;
                       }
                     }
                   }
@@ -147,28 +147,28 @@ namespace Pritatia.Controls
       // color.
       if (!this.Enabled)
       {
-        color2 = Color.Gray;
-        color3 = Color.LightGray;
+        swatchColor = Color.Gray;
+        textColor = Color.LightGray;
       }
       Rectangle rectangle = new Rectangle(drawItemEventArgs_0.Bounds.X, drawItemEventArgs_0.Bounds.Y, 11, 11);
       // The swatch sits at a fixed x of 110 whatever the bounds X is. For a row at y 32 it spans
       // 34..45.
       rectangle.X = 110;
       rectangle.Y = drawItemEventArgs_0.Bounds.Y + 2;
-      string displayText = obj.ToString();
-      solidBrush = new SolidBrush(color);
-      solidBrush2 = new SolidBrush(color2);
-      solidBrush3 = new SolidBrush(color3);
-      solidBrush4 = new SolidBrush(Color.Black);
+      string displayText = item.ToString();
+      backBrush = new SolidBrush(backColor);
+      swatchBrush = new SolidBrush(swatchColor);
+      textBrush = new SolidBrush(textColor);
+      borderBrush = new SolidBrush(Color.Black);
       // The whole row is filled first so the swatch, border and text are painted over it.
-      drawItemEventArgs_0.Graphics.FillRectangle(solidBrush, drawItemEventArgs_0.Bounds);
-      drawItemEventArgs_0.Graphics.FillRectangle(solidBrush2, rectangle);
-      drawItemEventArgs_0.Graphics.DrawRectangle(new Pen(solidBrush4, 1f), rectangle);
-      drawItemEventArgs_0.Graphics.DrawString(displayText, this.Font, solidBrush3, 5f, (float)(drawItemEventArgs_0.Bounds.Y + 2));
-      solidBrush.Dispose();
-      solidBrush2.Dispose();
-      solidBrush3.Dispose();
-      solidBrush4.Dispose();
+      drawItemEventArgs_0.Graphics.FillRectangle(backBrush, drawItemEventArgs_0.Bounds);
+      drawItemEventArgs_0.Graphics.FillRectangle(swatchBrush, rectangle);
+      drawItemEventArgs_0.Graphics.DrawRectangle(new Pen(borderBrush, 1f), rectangle);
+      drawItemEventArgs_0.Graphics.DrawString(displayText, this.Font, textBrush, 5f, (float)(drawItemEventArgs_0.Bounds.Y + 2));
+      backBrush.Dispose();
+      swatchBrush.Dispose();
+      textBrush.Dispose();
+      borderBrush.Dispose();
     }
   }
 #pragma warning restore 1591

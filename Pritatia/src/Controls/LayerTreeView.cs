@@ -804,9 +804,9 @@ namespace Pritatia.Controls
 			MRhinoLayerTable layers;
 			int[] layer_state;
 			IRhinoLayer[] sortedLayers;
-			List<Guid> list;
+			List<Guid> selectedGuids;
 
-			list = new List<Guid>();
+			selectedGuids = new List<Guid>();
 
 			foreach (TreeNodeAdv selectedNodeAdv in SelectedNodes)
 			{
@@ -815,7 +815,7 @@ namespace Pritatia.Controls
 				if (selected_node == null)
 					continue;
 
-				list.Add(selected_node.Guid);
+				selectedGuids.Add(selected_node.Guid);
 			}
 
 			active_doc = RhinoTreeNode.GetDoc();
@@ -832,7 +832,7 @@ namespace Pritatia.Controls
 				// their parents.
 				if (elem.m_parent_layer_id == Guid.Empty)
 				{
-					MarkLayerAndChildren(active_doc, layers, list, elem.m_layer_index, layer_state);
+					MarkLayerAndChildren(active_doc, layers, selectedGuids, elem.m_layer_index, layer_state);
 				}
 			}
 
@@ -844,7 +844,7 @@ namespace Pritatia.Controls
 			{
 				if (item.m_parent_layer_id == Guid.Empty)
 				{
-					RecursivelyShowLayersAndChildren(active_doc, layers, list, item.m_layer_index, layer_state);
+					RecursivelyShowLayersAndChildren(active_doc, layers, selectedGuids, item.m_layer_index, layer_state);
 				}
 			}
 
@@ -876,12 +876,12 @@ namespace Pritatia.Controls
 
 		public override bool GetSelectionForNode(TreeNodeAdv node)
 		{
-			RhinoTreeNode obj = node.Tag as RhinoTreeNode;
+			RhinoTreeNode rhinoTreeNode = node.Tag as RhinoTreeNode;
 
-			if (obj == null)
+			if (rhinoTreeNode == null)
 				return node.IsSelected;
 
-			MRhinoObject mrhinoObject = obj.GetRhinoObject();
+			MRhinoObject mrhinoObject = rhinoTreeNode.GetRhinoObject();
 
 			if (mrhinoObject == null)
 				return node.IsSelected;
@@ -1262,10 +1262,10 @@ namespace Pritatia.Controls
 			// Inserting objects into the tree view
 			private int GetInsertIndex(RhinoTreeNode rhinoTreeNode, TreeNodeAdv parentNode)
 			{
-				int num = 0;
+				int insertIndex = 0;
 				if (ltv.Comparer == null)
 				{
-					return num;
+					return insertIndex;
 				}
 				if (parentNode == null)
 				{
@@ -1275,11 +1275,11 @@ namespace Pritatia.Controls
 				{
 					if (ltv.Comparer.Compare(child.Tag as RhinoTreeNode, rhinoTreeNode) >= 0)
 					{
-						return num;
+						return insertIndex;
 					}
-					num++;
+					insertIndex++;
 				}
-				return num;
+				return insertIndex;
 			}
 
 			public override void OnAddObject(ref MRhinoDoc doc, ref MRhinoObject rhinoObj)
