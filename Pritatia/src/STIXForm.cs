@@ -899,18 +899,18 @@ namespace Pritatia
 
             On3dPoint extent = (On3dPoint)(maxPoint - minPoint);
 
-            double num1 = System.Math.Round(orcaManager.Longitudinal(extent), 3);
-            this._txtLOA.Text = num1.ToString(FenleLio.Framework.Globalization.CurrentCulture);
-            double num2;
+            double lengthOverall = System.Math.Round(orcaManager.Longitudinal(extent), 3);
+            this._txtLOA.Text = lengthOverall.ToString(FenleLio.Framework.Globalization.CurrentCulture);
+            double beam;
             // With mirroring, the beam is twice the value taken from the max corner alone. For
             // example, 1.25 becomes 2.5 rather than a value taken from the full extent.
             if (_chkMirror.Checked)
-                num2 = 2 * orcaManager.Transverse(maxPoint);
+                beam = 2 * orcaManager.Transverse(maxPoint);
             else
-                num2 = orcaManager.Transverse(extent);
+                beam = orcaManager.Transverse(extent);
             
-            double num3 = System.Math.Round(num2, 3);
-            this._txtBeam.Text = num3.ToString(FenleLio.Framework.Globalization.CurrentCulture);
+            double roundedBeam = System.Math.Round(beam, 3);
+            this._txtBeam.Text = roundedBeam.ToString(FenleLio.Framework.Globalization.CurrentCulture);
 		}
 		#endregion Vessel Bounds
 		

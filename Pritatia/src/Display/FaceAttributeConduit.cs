@@ -48,10 +48,10 @@ namespace Pritatia.Display
 
 				// Create the meshes
 				IList<Mesh> meshes;
-				foreach (RhinoObject obj in objects)
+				foreach (RhinoObject rhinoObject in objects)
 				{
-					obj.CreateMeshFromRhinoObject(out meshes);
-					_meshes.Add(obj.Id, meshes);
+					rhinoObject.CreateMeshFromRhinoObject(out meshes);
+					_meshes.Add(rhinoObject.Id, meshes);
 
 					// Get the naked edges of the meshes for the edges conduit
 					foreach (Mesh m in meshes)
@@ -163,10 +163,10 @@ namespace Pritatia.Display
 		{
 			base.PreDrawObject(e);
 
-			RhinoObject obj = e.RhinoObject;
+			RhinoObject rhinoObject = e.RhinoObject;
 
 			// Exclude if this is an original geometry object
-			if (_meshes.ContainsKey(obj.Id))
+			if (_meshes.ContainsKey(rhinoObject.Id))
 			{
 				// Originals stay hidden from this conduit even if shown again by other means.
 				e.DrawObject = false;
@@ -174,7 +174,7 @@ namespace Pritatia.Display
 			}
 
 			// No need to handle other objects
-			if (!_meshGuids.ContainsKey(obj.Id))
+			if (!_meshGuids.ContainsKey(rhinoObject.Id))
 				return;
 
 			// Document mesh copies are suppressed so only the coloured meshes from PostDrawObjects

@@ -173,12 +173,12 @@ namespace Orca
                                 TreeNodeAdv sel_node = selectedNodes[i];
                                 if (sel_node.Tag is RhinoTreeNode)
                                 {
-                                    var obj = (RhinoTreeNode)sel_node.Tag;
-                                    obj.SetColor(new OnColor(ColorPicked.R, ColorPicked.G, ColorPicked.B));
+                                    var treeNode = (RhinoTreeNode)sel_node.Tag;
+                                    treeNode.SetColor(new OnColor(ColorPicked.R, ColorPicked.G, ColorPicked.B));
                                     // The source is switched to object color after setting it;
                                     // otherwise a by-layer or by-parent object would keep showing
                                     // the inherited color.
-                                    obj.SetColorSource(IOn.object_color_source.color_from_object);
+                                    treeNode.SetColorSource(IOn.object_color_source.color_from_object);
                                 }
                             }
                             Pritatia.Controls.RhinoTreeNode.GetDoc().EndUndoRecord();
@@ -197,9 +197,9 @@ namespace Orca
                                     TreeNodeAdv sel_node = selectedNodes[i];
                                     if (sel_node.Tag is RhinoTreeNode)
                                     {
-                                        var obj = (RhinoTreeNode)sel_node.Tag;
-                                        obj.SetColor(ionc);
-                                        obj.SetColorSource(IOn.object_color_source.color_from_object);
+                                        var treeNode = (RhinoTreeNode)sel_node.Tag;
+                                        treeNode.SetColor(ionc);
+                                        treeNode.SetColorSource(IOn.object_color_source.color_from_object);
                                     }
                                 }
                                 Pritatia.Controls.RhinoTreeNode.GetDoc().EndUndoRecord();
@@ -219,8 +219,8 @@ namespace Orca
                             TreeNodeAdv sel_node = selectedNodes[i];
                             if (sel_node.Tag is RhinoTreeNode)
                             {
-                                var obj = (RhinoTreeNode)sel_node.Tag;
-                                obj.SetColorSource((IOn.object_color_source)c_e.Value);
+                                var treeNode = (RhinoTreeNode)sel_node.Tag;
+                                treeNode.SetColorSource((IOn.object_color_source)c_e.Value);
                             }
                         }
                         Pritatia.Controls.RhinoTreeNode.GetDoc().EndUndoRecord();
