@@ -505,15 +505,15 @@ namespace Pritatia.Commands
 
     private List<string> WriteStlFiles(IList<RhinoObject> bodies, Transform orientation, string sDir, Transform hullTransform, bool bDefaultLengthUnit)
     {
-      var list = new List<string>();
-      var dictionary1 = new Dictionary<string, List<Mesh>>();
+      var fileKeys = new List<string>();
+      var meshesByKey = new Dictionary<string, List<Mesh>>();
       // Computed once for the whole export. An orientation-reversing hull transform turns the
       // faces inside out, so each mesh is flipped below to keep STL normals pointing outward.
-      var ttype = hullTransform.IsSimilarity(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+      var similarity = hullTransform.IsSimilarity(RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
 
-      foreach (RhinoObject current in bodies)
+      foreach (RhinoObject body in bodies)
       {
-        foreach (Mesh mesh in new List<Mesh>(CfdFaceMeshes.MeshPerFace(current, OrcaManager.b().ap())))
+        foreach (Mesh mesh in new List<Mesh>(CfdFaceMeshes.MeshPerFace(body, OrcaManager.b().ap())))
         {
           string key = string.Empty;
           // Meshes are grouped by the face attribute stored on them. A missing or empty attribute
@@ -522,8 +522,8 @@ namespace Pritatia.Commands
             key = mesh.UserDictionary["SimericsFaceAttribute"] as string;
           if (string.IsNullOrEmpty(key))
             key = "unknown";
-          if (!list.Contains(key))
-            list.Add(key);
+          if (!fileKeys.Contains(key))
+            fileKeys.Add(key);
 
           var meshCopy = mesh.DuplicateMesh();
           // Scales into the document's base length, applies the float orientation, then scales
@@ -534,7 +534,7 @@ namespace Pritatia.Commands
           if (!bDefaultLengthUnit)
             meshCopy.Scale(OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, 1));
           meshCopy.Transform(hullTransform);
-          if (ttype == TransformSimilarityType.OrientationReversing)
+          if (similarity == TransformSimilarityType.OrientationReversing)
             meshCopy.Flip(true, true, true);
           // STL holds only triangles. Quads are split first, and normals are recomputed after
           // every transform and flip so they match the final geometry.
@@ -542,22 +542,22 @@ namespace Pritatia.Commands
           meshCopy.FaceNormals.Clear();
           meshCopy.FaceNormals.ComputeFaceNormals();
 
-          if (dictionary1.ContainsKey(key))
-            dictionary1[key].Add(meshCopy);
+          if (meshesByKey.ContainsKey(key))
+            meshesByKey[key].Add(meshCopy);
           else
-            dictionary1.Add(key, new List<Mesh>()
+            meshesByKey.Add(key, new List<Mesh>()
                       {
                         meshCopy
                       });
         }
       }
 
-      foreach (KeyValuePair<string, List<Mesh>> current1 in dictionary1)
+      foreach (KeyValuePair<string, List<Mesh>> keyMeshes in meshesByKey)
       {
-        string text1 = Path.Combine(sDir, $"{current1.Key}.stl");
-        if (File.Exists(text1))
+        string stlPath = Path.Combine(sDir, $"{keyMeshes.Key}.stl");
+        if (File.Exists(stlPath))
         {
-          var dResult = MessageBox.Show($"File exists: {text1} do you want to overwrite?",
+          var dResult = MessageBox.Show($"File exists: {stlPath} do you want to overwrite?",
                 "File exists", MessageBoxButtons.YesNo);
           if (dResult == DialogResult.No)
           {
@@ -566,38 +566,38 @@ namespace Pritatia.Commands
             throw new ArgumentException("STL Files exist.");
           }
         }
-        StreamWriter streamWriter = File.CreateText(text1);
-        streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "solid {0}", current1.Key));
-        foreach (Mesh current2 in current1.Value)
+        StreamWriter streamWriter = File.CreateText(stlPath);
+        streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "solid {0}", keyMeshes.Key));
+        foreach (Mesh keyMesh in keyMeshes.Value)
         {
           int index = 0;
-          while (index < current2.Faces.Count)
+          while (index < keyMesh.Faces.Count)
           {
-            var meshFace = current2.Faces[index];
-            var vector3d = (Vector3d)current2.FaceNormals[index];
+            var meshFace = keyMesh.Faces[index];
+            var normal = (Vector3d)keyMesh.FaceNormals[index];
             // Only triangles are written. After ConvertQuadsToTriangles this should cover every
             // face, but any face that is still a quad is skipped instead of being written with a
             // wrong vertex set.
             if (meshFace.IsTriangle)
             {
-              streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\tfacet normal {0} {1} {2}", (object)vector3d.X, (object)vector3d.Y, (object)vector3d.Z));
+              streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\tfacet normal {0} {1} {2}", normal.X, normal.Y, normal.Z));
               streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\t\touter loop"));
-              var point3d1 = (Point3d)current2.Vertices[meshFace.A];
-              var point3d2 = (Point3d)current2.Vertices[meshFace.B];
-              var point3d3 = (Point3d)current2.Vertices[meshFace.C];
-              streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\t\t\tvertex {0} {1} {2}", (object)point3d1.X, (object)point3d1.Y, (object)point3d1.Z));
-              streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\t\t\tvertex {0} {1} {2}", (object)point3d2.X, (object)point3d2.Y, (object)point3d2.Z));
-              streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\t\t\tvertex {0} {1} {2}", (object)point3d3.X, (object)point3d3.Y, (object)point3d3.Z));
+              var vertexA = (Point3d)keyMesh.Vertices[meshFace.A];
+              var vertexB = (Point3d)keyMesh.Vertices[meshFace.B];
+              var vertexC = (Point3d)keyMesh.Vertices[meshFace.C];
+              streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\t\t\tvertex {0} {1} {2}", vertexA.X, vertexA.Y, vertexA.Z));
+              streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\t\t\tvertex {0} {1} {2}", vertexB.X, vertexB.Y, vertexB.Z));
+              streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\t\t\tvertex {0} {1} {2}", vertexC.X, vertexC.Y, vertexC.Z));
               streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\t\tendloop"));
               streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "\tendfacet"));
             }
             index++;
           }
         }
-        streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "endsolid {0}", (object)current1.Key));
+        streamWriter.WriteLine(string.Format(global::FenleLio.Framework.Globalization.CurrentCulture, "endsolid {0}", keyMeshes.Key));
         streamWriter.Close();
       }
-      return list;
+      return fileKeys;
     }
 
     private void FloatBodyByWeight(IList<RhinoObject> bodies, double weight, Vector3d centerOfGravity)
