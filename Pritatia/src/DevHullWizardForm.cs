@@ -1048,15 +1048,15 @@ namespace Pritatia
                 return;
             }
 
-            Rhino.DocObjects.RhinoObject obj = curveObject.Object(0).Object();
-            if (obj.ObjectType != Rhino.DocObjects.ObjectType.Curve)
+            Rhino.DocObjects.RhinoObject pickedObject = curveObject.Object(0).Object();
+            if (pickedObject.ObjectType != Rhino.DocObjects.ObjectType.Curve)
             {
                 ToggleConstructionGeometry();
                 this.Visible = true;
                 _displayFlag = false;
                 return;
             }
-            Rhino.Geometry.Curve cur = obj.Geometry as Rhino.Geometry.Curve;
+            Rhino.Geometry.Curve cur = pickedObject.Geometry as Rhino.Geometry.Curve;
             
             // The sign of the X axis in user coordinates decides which way the copied curve must
             // run.
@@ -1089,7 +1089,7 @@ namespace Pritatia
                     _shearCurve = my_nc;
                     break;
             }
-            obj.Select(false);
+            pickedObject.Select(false);
             
             //by passing parameters back into the assistant it reenables and redraws the same amount of construction geometry
             _wizard.Parameters = Parameters;

@@ -1625,7 +1625,7 @@ namespace Pritatia.Commands
 
                 #region StabilityData
                 streamWriter.WriteLine(string.Format(culture, "Stability Data"));
-                Dictionary<string, List<IHydrostatics>> dictionary = new Dictionary<string, List<IHydrostatics>>();
+                Dictionary<string, List<IHydrostatics>> heelResultsByCondition = new Dictionary<string, List<IHydrostatics>>();
 
                 foreach (IHydrostatics hydrostatics in stabilityResult.Results)
                 {
@@ -1635,15 +1635,15 @@ namespace Pritatia.Commands
                     if (!dict.ContainsKey(hydrostatics.HydrostaticsBaseID)) { continue; }
 
                     string conditionName = dict[hydrostatics.HydrostaticsBaseID];
-                    if (!dictionary.ContainsKey(conditionName))
+                    if (!heelResultsByCondition.ContainsKey(conditionName))
                     {
-                        List<IHydrostatics> list = new List<IHydrostatics>();
-                        list.Add(hydrostatics);
-                        dictionary.Add(conditionName, list);
+                        List<IHydrostatics> conditionResults = new List<IHydrostatics>();
+                        conditionResults.Add(hydrostatics);
+                        heelResultsByCondition.Add(conditionName, conditionResults);
                     }
                     else
                     {
-                        dictionary[conditionName].Add(hydrostatics);
+                        heelResultsByCondition[conditionName].Add(hydrostatics);
                     }
                 }
 
@@ -1651,41 +1651,41 @@ namespace Pritatia.Commands
                 // of Heel Angles 0.
                 foreach (string key in dict.Values)
                 {
-                    List<IHydrostatics> val = dictionary.ContainsKey(key) ? dictionary[key] : new List<IHydrostatics>();
+                    List<IHydrostatics> heelResults = heelResultsByCondition.ContainsKey(key) ? heelResultsByCondition[key] : new List<IHydrostatics>();
                     streamWriter.WriteLine(string.Format(culture, "Condition Name, {0}", key));
-                    streamWriter.WriteLine(string.Format(culture, "Number of Heel Angles, {0}", val.Count));
-                    if (val.Count == 0) { continue; }
+                    streamWriter.WriteLine(string.Format(culture, "Number of Heel Angles, {0}", heelResults.Count));
+                    if (heelResults.Count == 0) { continue; }
 
-                    string text = string.Format(culture, "HeelAngle, TrimAngle, TransverseRightingArm, TransverseRightingMom");
+                    string headerLine = string.Format(culture, "HeelAngle, TrimAngle, TransverseRightingArm, TransverseRightingMom");
                     // Unit symbols are taken from the first heel result of the condition.
                     // Point-of-interest columns follow that result's list, so later rows assume
                     // the same points are flagged.
-                    string text2 = string.Format(culture, "{0}, {0}, {1}, {2}", val[0].PlaneAngleUnitSymbol, val[0].LengthUnitSymbol, val[0].MomentUnitSymbol);
+                    string unitsLine = string.Format(culture, "{0}, {0}, {1}, {2}", heelResults[0].PlaneAngleUnitSymbol, heelResults[0].LengthUnitSymbol, heelResults[0].MomentUnitSymbol);
 
-                    foreach (IPointOfInterest poi in val[0].PointsOfInterest)
+                    foreach (IPointOfInterest poi in heelResults[0].PointsOfInterest)
                     {
                         if (poi.Calculate)
                         {
-                            text = text + String.Format(culture, ", {0} Hght Above WL", poi.Name);
-                            text2 = text2 + String.Format(culture, ", {0}", val[0].LengthUnitSymbol);
+                            headerLine = headerLine + String.Format(culture, ", {0} Hght Above WL", poi.Name);
+                            unitsLine = unitsLine + String.Format(culture, ", {0}", heelResults[0].LengthUnitSymbol);
                         }
                     }
 
                     if (boolFullOutput)
                     {
-                        text = text + String.Format(culture,
+                        headerLine = headerLine + String.Format(culture,
                             ", Sinkage, Displacement, VCG, Volume, DLRatio, LCB, TCB, VCB, LOA, BOA, Depth, LWL, BWL, Draft, WetArea, WpArea, LCF, TCF, Ax, xAx, BMl, BMt, Ml, Mt, MomToTrim, WtToImmerse, Cb, Cp, Cvp, Cwp, Cws, Cx");
                         // {1} is left unused on purpose. The column list starts at Sinkage, which
                         // has no heel-angle column.
-                        text2 = text2 + String.Format(culture, ", {0}, {2}, {0}, {3}, , {0}, {0}, {0}, {0}, {0}, {0}, {0}, {0}, {0}, {4}, {4}, {0}, {0}, {4}, {0}, {0}, {0}, {0}, {0}, {5}, {6}",
+                        unitsLine = unitsLine + String.Format(culture, ", {0}, {2}, {0}, {3}, , {0}, {0}, {0}, {0}, {0}, {0}, {0}, {0}, {0}, {4}, {4}, {0}, {0}, {4}, {0}, {0}, {0}, {0}, {0}, {5}, {6}",
                             sample.LengthUnitSymbol, sample.PlaneAngleUnitSymbol, sample.WeightUnitSymbol,
                             sample.VolumeUnitSymbol, sample.AreaUnitSymbol, sample.MomentToTrimUnitSymbol, sample.WeightToImmerseUnitSymbol);
                     }
 
-                    streamWriter.WriteLine(text);
-                    streamWriter.WriteLine(text2);
+                    streamWriter.WriteLine(headerLine);
+                    streamWriter.WriteLine(unitsLine);
 
-                    foreach (IHydrostatics hydrostatics in val)
+                    foreach (IHydrostatics hydrostatics in heelResults)
                     {
                         string line = string.Format(culture, "{0}, {1}, {2}, {3}", hydrostatics.List, hydrostatics.Trim, hydrostatics.TransverseRightingArm, hydrostatics.TransverseRightingMoment);
 

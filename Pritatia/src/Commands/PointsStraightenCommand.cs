@@ -248,10 +248,10 @@ namespace Pritatia.Commands
 
                 // Point objects are transformed in the document directly and stay selected so the
                 // result is visible.
-                foreach (var obj in objXform)
+                foreach (var objectXform in objXform)
                 {
-                    MRhinoObjRef choice = new MRhinoObjRef(obj.Key);
-                    context.m_doc.TransformObject(ref choice, obj.Value);
+                    MRhinoObjRef choice = new MRhinoObjRef(objectXform.Key);
+                    context.m_doc.TransformObject(ref choice, objectXform.Value);
                     choice.Object().Select(true);
                 }
 
