@@ -58,7 +58,7 @@ namespace Pritatia.Forms
             // other items are ignored.
             if (e.Item.Tag is Pritatia.Resistance.SimericsRefinementZone)
             {
-                (e.Item.Tag as Pritatia.Resistance.SimericsRefinementZone).a(e.Item.Checked);
+                (e.Item.Tag as Pritatia.Resistance.SimericsRefinementZone).SetIncluded(e.Item.Checked);
             }
         }
 

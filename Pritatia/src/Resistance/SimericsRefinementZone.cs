@@ -48,7 +48,7 @@ namespace Pritatia.Resistance
         public bool IsIncluded { get { return Behavior; } }
 
         /// <summary>Includes or leaves out the zone.</summary>
-        public void a(bool included) { Behavior = included; }
+        public void SetIncluded(bool included) { Behavior = included; }
 
         public RefinementZoneType Type { get; private set; }
 
