@@ -305,12 +305,12 @@ namespace Pritatia.Commands
             {
                 // For these tilted planes only a flag is set. curveLabel keeps whatever value it had
                 // before.
-                bool_4 = true;
+                isIncline = true;
             }
 
             else if (System.Math.Abs(orcaManager.Vertical(plane.Normal())) < tolerance)
             {
-                bool_2 = true;
+                isCant = true;
             }
         }
     }

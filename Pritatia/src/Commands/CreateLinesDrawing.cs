@@ -29,9 +29,9 @@ namespace Pritatia.Commands
 		private double leftMargin;
 		private bool isOppositeSideOfMidship;
 		private bool isButtock;
-		private bool bool_2;
+		private bool isCant;
 		private bool isDiagonal;
-		private bool bool_4;
+		private bool isIncline;
 		private bool isStation;
 		private bool isWaterline;
 
@@ -263,8 +263,8 @@ namespace Pritatia.Commands
 				isWaterline = false;
 				isButtock = false;
 				isDiagonal = false;
-				bool_2 = false;
-				bool_4 = false;
+				isCant = false;
+				isIncline = false;
 				// The section ids are collected again for each curve, so sections added or removed
 				// by earlier drawing steps are seen.
 				List<Guid> sectionIds = new List<Guid>();
