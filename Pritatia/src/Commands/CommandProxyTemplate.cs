@@ -15,13 +15,13 @@ namespace Pritatia.Commands
         /// here.
         /// </summary>
         private static CommandProxyTemplate<T> gsCmd;
-        private static T gparam;
+        private static T wrappedCommand;
 
         public CommandProxyTemplate()
         {
             // Every construction replaces the shared wrapped command, so all instances of one T
             // report the Id, name and help URL of the newest one.
-            gparam = new T();
+            wrappedCommand = new T();
         }
 
         public static CommandProxyTemplate<T> Instance
@@ -31,12 +31,12 @@ namespace Pritatia.Commands
 
         public override Guid Id
         {
-            get { return gparam.CommandUUID(); }
+            get { return wrappedCommand.CommandUUID(); }
         }
 
         public override string EnglishName
         {
-            get { return gparam.EnglishCommandName(); }
+            get { return wrappedCommand.EnglishCommandName(); }
         }
 
         protected override Result RunCommand(RhinoDoc rhinoDoc, RunMode mode)
@@ -44,11 +44,11 @@ namespace Pritatia.Commands
 
             // Wraps the RhinoCommon document's native pointer so the older-style command can work
             // on the same document.
-            MRhinoDoc obj = MRhinoDoc.WrapNativePointer(Rhino.Runtime.Interop.NativeRhinoDocPointer(rhinoDoc), false, true);
-            OrcaCommandContext context = new OrcaCommandContext(obj, mode == RunMode.Interactive);
+            MRhinoDoc doc = MRhinoDoc.WrapNativePointer(Rhino.Runtime.Interop.NativeRhinoDocPointer(rhinoDoc), false, true);
+            OrcaCommandContext context = new OrcaCommandContext(doc, mode == RunMode.Interactive);
 
             // Any result other than success, including cancel, is reported as Failure.
-            if (gparam.RunCommand(context) != IRhinoCommand.result.success)
+            if (wrappedCommand.RunCommand(context) != IRhinoCommand.result.success)
             {
                 return Result.Failure;
             }
@@ -62,7 +62,7 @@ namespace Pritatia.Commands
             {
                 string url = string.Empty;
                 // A false return gives an empty URL, even if the command wrote something into url.
-                if (gparam.ContextHelpURL(ref url))
+                if (wrappedCommand.ContextHelpURL(ref url))
                 {
                     return url; // return valid URL;
                 }
