@@ -361,11 +361,11 @@ namespace Pritatia.Commands
         var speedConverted2 = OrcaManager.b().UpVector();
         var pointConverter2 = new Vector3d(speedConverted2.x, speedConverted2.y, speedConverted2.z);
         var pointConverter3 = Vector3d.CrossProduct(pointConverter2, pointConverter);
-        var vector3d2 = new Vector3d(wlExtent.Max.X, wlExtent.Max.Y, wlExtent.Max.Z);
-        var vector3d3 = new Vector3d(wlExtent.Min.X, wlExtent.Min.Y, wlExtent.Min.Z);
+        var wlMax = new Vector3d(wlExtent.Max.X, wlExtent.Max.Y, wlExtent.Max.Z);
+        var wlMin = new Vector3d(wlExtent.Min.X, wlExtent.Min.Y, wlExtent.Min.Z);
         // The waterplane extent is only filled by a successful float. Without one the vectors are
         // not valid and the export stops before any file is written.
-        if (!vector3d2.IsValid || !vector3d3.IsValid)
+        if (!wlMax.IsValid || !wlMin.IsValid)
           throw new Exception("Invalid waterplane extents for specified load condition.");
 
         // Maps the model's longitudinal, transverse and vertical directions onto the exported X, Y
@@ -757,36 +757,36 @@ namespace Pritatia.Commands
       if (double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
       {
         result = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, result);
-        FenleLio.Geometry.IAxis2Placement axis2Placement1 = hydrostatics.Placement;
+        FenleLio.Geometry.IAxis2Placement floatedPlacement = hydrostatics.Placement;
         FenleLio.Geometry.IAxis2Placement orcaAxis = new FenleLio.Geometry.Axis2Placement();
-        FenleLio.Geometry.Vector3d point1 = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, axis2Placement1.Origin.X),
-            Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, axis2Placement1.Origin.Y), Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, axis2Placement1.Origin.Z));
-        orcaAxis.SetCanonical(point1, axis2Placement1.XAxis, axis2Placement1.YAxis);
+        FenleLio.Geometry.Vector3d placementOrigin = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.X),
+            Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.Y), Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.Z));
+        orcaAxis.SetCanonical(placementOrigin, floatedPlacement.XAxis, floatedPlacement.YAxis);
 
-        FenleLio.Geometry.Vector3d point2 = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, result);
+        FenleLio.Geometry.Vector3d centerOfGravity = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, result);
         FenleLio.Geometry.IVector3d zAxis = orcaAxis.Inverse.TransformVector(FenleLio.Geometry.Vector3d.Axis(FenleLio.Geometry.CardinalDirection.PositiveZAxis));
-        On3dVector on3dVector2 = Pritatia.Utilities.OrcaManager.b().WorldVector(zAxis.X, zAxis.Y, zAxis.Z);
-        FenleLio.Geometry.Vector3d vector3d = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().Longitudinal(on3dVector2), Pritatia.Utilities.OrcaManager.b().Transverse(on3dVector2), Pritatia.Utilities.OrcaManager.b().Vertical(on3dVector2));
+        On3dVector worldZAxis = Pritatia.Utilities.OrcaManager.b().WorldVector(zAxis.X, zAxis.Y, zAxis.Z);
+        FenleLio.Geometry.Vector3d modelZAxis = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().Longitudinal(worldZAxis), Pritatia.Utilities.OrcaManager.b().Transverse(worldZAxis), Pritatia.Utilities.OrcaManager.b().Vertical(worldZAxis));
         // Only a vertical that points upward and is not close to horizontal gives a usable
         // intersection. Otherwise the CG keeps the parsed VCG unchanged.
-        if (FenleLio.Math.Utility.EffZero < vector3d.Z)
+        if (FenleLio.Math.Utility.EffZero < modelZAxis.Z)
         {
-          FenleLio.Geometry.Vector3d vector3d1 = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.VCB));
+          FenleLio.Geometry.Vector3d buoyancyCenter = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.VCB));
           // Moves the CG along the floated vertical from the buoyancy centre until its Z equals
           // the parsed VCG. With a buoyancy centre Z of 1.2, a VCG of 2.0 and an axis Z component
           // of 0.5, the step is (2.0 - 1.2) / 0.5 = 1.6 axis lengths. It is skipped when the Z
           // component is not above EffZero, because the division would blow up.
-          point2.SetCanonical(vector3d1.Add(vector3d.ScalarMultiply((result - vector3d1.Z) / vector3d.Z)));
+          centerOfGravity.SetCanonical(buoyancyCenter.Add(modelZAxis.ScalarMultiply((result - buoyancyCenter.Z) / modelZAxis.Z)));
         }
-        this.m_centerOfGravity = new Point3d(point2.X, point2.Y, point2.Z);
+        this.m_centerOfGravity = new Point3d(centerOfGravity.X, centerOfGravity.Y, centerOfGravity.Z);
         // Each CG component takes a sign from the matching model axis direction, so the point is
         // expressed in the floated frame's handedness before the Z shift is read off.
-        FenleLio.Geometry.Vector3d point3 = new FenleLio.Geometry.Vector3d(point2.X * -System.Math.Sign(OrcaManager.b().Longitudinal((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().ForwardVector())), point2.Y * System.Math.Sign(OrcaManager.b().Transverse((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().PortVector())),
-            point2.Z * System.Math.Sign(OrcaManager.b().Vertical((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().UpVector())));
-        FenleLio.Geometry.IPoint3d point4_1 = orcaAxis.TransformPoint(point3);
+        FenleLio.Geometry.Vector3d signedCenterOfGravity = new FenleLio.Geometry.Vector3d(centerOfGravity.X * -System.Math.Sign(OrcaManager.b().Longitudinal((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().ForwardVector())), centerOfGravity.Y * System.Math.Sign(OrcaManager.b().Transverse((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().PortVector())),
+            centerOfGravity.Z * System.Math.Sign(OrcaManager.b().Vertical((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().UpVector())));
+        FenleLio.Geometry.IPoint3d floatedCenterOfGravity = orcaAxis.TransformPoint(signedCenterOfGravity);
         // The Z shift is the negated height of the CG in the floated frame. It is stored so the
         // form can show and pass on the vertical offset.
-        this.m_dZshift = -point4_1.Z;
+        this.m_dZshift = -floatedCenterOfGravity.Z;
         Transform transform = AxisPlacementTransform.ToTransform(orcaAxis);
         Transform axisTransform = AxisPlacementTransform.ToTransform(new FenleLio.Geometry.Axis2Placement(new FenleLio.Geometry.Vector3d(0, 0, 0), new FenleLio.Geometry.Vector3d(-OrcaManager.b().ForwardVector().x, -OrcaManager.b().ForwardVector().y, -OrcaManager.b().ForwardVector().z),
             new FenleLio.Geometry.Vector3d(OrcaManager.b().PortVector().x, OrcaManager.b().PortVector().y, OrcaManager.b().PortVector().z)));
@@ -817,12 +817,12 @@ namespace Pritatia.Commands
     {
       // Columns 0 and 1 of the matrix give the X and Y axes and column 3 gives the origin. The Z
       // axis is left to follow from X and Y.
-      FenleLio.Geometry.Axis2Placement axis2Placement1 = new FenleLio.Geometry.Axis2Placement();
-      FenleLio.Geometry.Vector3d vector3d1 = new FenleLio.Geometry.Vector3d(transform.M00, transform.M10, transform.M20);
-      FenleLio.Geometry.Vector3d vector3d2 = new FenleLio.Geometry.Vector3d(transform.M01, transform.M11, transform.M21);
-      FenleLio.Geometry.Vector3d vector3d3 = new FenleLio.Geometry.Vector3d(transform.M03, transform.M13, transform.M23);
-      axis2Placement1.SetCanonical(vector3d3, vector3d1, vector3d2);
-      return axis2Placement1;
+      FenleLio.Geometry.Axis2Placement placement = new FenleLio.Geometry.Axis2Placement();
+      FenleLio.Geometry.Vector3d xAxis = new FenleLio.Geometry.Vector3d(transform.M00, transform.M10, transform.M20);
+      FenleLio.Geometry.Vector3d yAxis = new FenleLio.Geometry.Vector3d(transform.M01, transform.M11, transform.M21);
+      FenleLio.Geometry.Vector3d origin = new FenleLio.Geometry.Vector3d(transform.M03, transform.M13, transform.M23);
+      placement.SetCanonical(origin, xAxis, yAxis);
+      return placement;
     }
 
     public Point3d RhinoPoint(FenleLio.Geometry.IPoint3d ipoint3d_0)
@@ -866,7 +866,7 @@ namespace Pritatia.Commands
             continue;
 
           var componentTaxonomy = ((FenleLio.ProductModel.IConcept)masterConcept).ComponentTaxonomy as FenleLio.ProductModel.IComponentTaxonomy;
-          var dictionary = new Dictionary<Guid, ILeafTaxon>();
+          var displacerLeaves = new Dictionary<Guid, ILeafTaxon>();
 
           // Record displacers on the concept
           foreach (IComponentTaxon taxon in ((FenleLio.ProductModel.IConcept)masterConcept).Components)
@@ -875,24 +875,24 @@ namespace Pritatia.Commands
             if (leaf == null || !(leaf.Data is IDisplacer))
               continue;
             var component = leaf.GetBoundData() as IOrcaComponent;
-            if (dictionary.ContainsKey(component.ad()) && componentTaxonomy != null)
+            if (displacerLeaves.ContainsKey(component.ad()) && componentTaxonomy != null)
               componentTaxonomy.RemoveChildTaxon(componentTaxonomy, taxon);
             else
-              dictionary.Add(component.ad(), leaf);
+              displacerLeaves.Add(component.ad(), leaf);
           }
 
           // Update components
           foreach (RhinoObject modelComponent in bodies)
           {
-            if (dictionary.ContainsKey(modelComponent.Id))
+            if (displacerLeaves.ContainsKey(modelComponent.Id))
             {
-              var displacer = dictionary[modelComponent.Id].GetBoundData() as IDisplacer;
+              var displacer = displacerLeaves[modelComponent.Id].GetBoundData() as IDisplacer;
               if (displacer != null)
                 displacer.Mirror = bMirror;
 
               // Entries left in the dictionary after this loop belong to bodies that are no longer
               // selected, and they are removed below.
-              dictionary.Remove(modelComponent.Id);
+              displacerLeaves.Remove(modelComponent.Id);
             }
             else
             {
@@ -906,7 +906,7 @@ namespace Pritatia.Commands
           }
 
           // Remove displacers no longer selected
-          foreach (ILeafTaxon leaf in dictionary.Values)
+          foreach (ILeafTaxon leaf in displacerLeaves.Values)
           {
             if (componentTaxonomy != null)
               componentTaxonomy.RemoveChildTaxon(componentTaxonomy, leaf);
