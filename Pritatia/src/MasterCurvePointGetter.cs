@@ -40,19 +40,19 @@ using Pritatia;
 				case 0:
 					// The curve is edited on a duplicate and assigned back, so the property setter
 					// runs and the stored curve is never changed in place.
-					NurbsCurve nurbs_1 = (NurbsCurve)wizardForm.Assistant.InnerMasterCurve.DuplicateCurve();
-					nurbs_1.Points.SetPoint(this.pointIndex, point);
-					wizardForm.Assistant.InnerMasterCurve = nurbs_1;
+					NurbsCurve innerMasterCurve = (NurbsCurve)wizardForm.Assistant.InnerMasterCurve.DuplicateCurve();
+					innerMasterCurve.Points.SetPoint(this.pointIndex, point);
+					wizardForm.Assistant.InnerMasterCurve = innerMasterCurve;
 					break;
 				case 1:
-					NurbsCurve nurbs_2 = (NurbsCurve)wizardForm.Assistant.OuterMasterCurve.DuplicateCurve();
-					nurbs_2.Points.SetPoint(pointIndex, point);
-					wizardForm.Assistant.OuterMasterCurve = nurbs_2;
+					NurbsCurve outerMasterCurve = (NurbsCurve)wizardForm.Assistant.OuterMasterCurve.DuplicateCurve();
+					outerMasterCurve.Points.SetPoint(pointIndex, point);
+					wizardForm.Assistant.OuterMasterCurve = outerMasterCurve;
 					break;
 				case 2:
-					NurbsCurve nurbs_3 = (NurbsCurve)wizardForm.Assistant.ShearCurve.DuplicateCurve();
-					nurbs_3.Points.SetPoint(pointIndex, point);
-					wizardForm.Assistant.ShearCurve = nurbs_3;
+					NurbsCurve shearCurve = (NurbsCurve)wizardForm.Assistant.ShearCurve.DuplicateCurve();
+					shearCurve.Points.SetPoint(pointIndex, point);
+					wizardForm.Assistant.ShearCurve = shearCurve;
 					break;
 			}
 			// Nothing in this class adds to the list, so the result is false unless another caller

@@ -136,7 +136,7 @@ namespace Pritatia.Commands
             if (pointGetter.GetPoint() != RMA.Rhino.IRhinoGet.result.point)
                 return RMA.Rhino.IRhinoCommand.result.cancel;
 
-            var point1 = pointGetter.Point();
+            var firstCorner = pointGetter.Point();
 
             // A second corner point should be entered.
             pointGetter.SetCommandPrompt("Enter second corner point of plate.");
@@ -144,7 +144,7 @@ namespace Pritatia.Commands
             if (pointGetter.GetPoint() != RMA.Rhino.IRhinoGet.result.point)
                 return RMA.Rhino.IRhinoCommand.result.cancel;
 
-            var point2 = pointGetter.Point();
+            var secondCorner = pointGetter.Point();
 
             // Let the user adjust the plate's name, degrees and control point counts.
             RMA.Rhino.MRhinoGetOption optionGetter = new RMA.Rhino.MRhinoGetOption();
@@ -213,12 +213,12 @@ namespace Pritatia.Commands
             }
 
             // Set the limits of the patch based on the corners chosen
-            double xMin = Math.Min(point1.x, point2.x);
-            double xMax = Math.Max(point1.x, point2.x);
-            double yMin = Math.Min(point1.y, point2.y);
-            double yMax = Math.Max(point1.y, point2.y);
-            double zMin = Math.Min(point1.z, point2.z);
-            double zMax = Math.Max(point1.z, point2.z);
+            double xMin = Math.Min(firstCorner.x, secondCorner.x);
+            double xMax = Math.Max(firstCorner.x, secondCorner.x);
+            double yMin = Math.Min(firstCorner.y, secondCorner.y);
+            double yMax = Math.Max(firstCorner.y, secondCorner.y);
+            double zMin = Math.Min(firstCorner.z, secondCorner.z);
+            double zMax = Math.Max(firstCorner.z, secondCorner.z);
 
             // Set up an array of control points to become the surface.
             RMA.OpenNURBS.On3dPointArray controlPoints =

@@ -12,7 +12,7 @@ namespace Pritatia.Display
 	{
 		private double m_radius;
 
-		private double m_radius_2;
+		private double m_innerRadius;
 
 		private double m_ducted = 0;
 		
@@ -35,9 +35,9 @@ namespace Pritatia.Display
                 // it stays visible.
                 e.Display.DrawArrow(new Line(m_basePoint, m_normalVec, FenleLio.Math.Utility.IsZero(m_radius) ? m_ducted + 1 : m_ducted + m_radius), Rhino.ApplicationSettings.AppearanceSettings.SelectedObjectColor);
                 Circle circle = new Circle(new Plane(m_basePoint, -m_normalVec), m_basePoint, m_radius);
-                Circle circle_2 = new Circle(new Plane(m_basePoint, -m_normalVec), m_basePoint, m_radius_2);
+                Circle innerCircle = new Circle(new Plane(m_basePoint, -m_normalVec), m_basePoint, m_innerRadius);
 
-                var nurbsCircle = NurbsCurve.CreateFromCircle(circle_2);
+                var nurbsCircle = NurbsCurve.CreateFromCircle(innerCircle);
                 var nurbsCircle2 = NurbsCurve.CreateFromCircle(circle);
 
                 // Only the point and arrow are drawn when the radius is zero.
@@ -49,13 +49,13 @@ namespace Pritatia.Display
                 if (FenleLio.Math.Utility.IsZero(m_ducted)) 
                 {
                     e.Display.DrawCircle(circle, Rhino.ApplicationSettings.AppearanceSettings.FeedbackColor);
-                    e.Display.DrawCircle(circle_2, Rhino.ApplicationSettings.AppearanceSettings.FeedbackColor);
+                    e.Display.DrawCircle(innerCircle, Rhino.ApplicationSettings.AppearanceSettings.FeedbackColor);
                     // The circles are copied again one ducted length back along the negative
                     // normal; with ducted zero this shift is zero.
                     circle.Translate(-m_normalVec * m_ducted);
-                    circle_2.Translate(-m_normalVec * m_ducted);
+                    innerCircle.Translate(-m_normalVec * m_ducted);
                     e.Display.DrawCircle(circle, Rhino.ApplicationSettings.AppearanceSettings.FeedbackColor);
-                    e.Display.DrawCircle(circle_2, Rhino.ApplicationSettings.AppearanceSettings.FeedbackColor);
+                    e.Display.DrawCircle(innerCircle, Rhino.ApplicationSettings.AppearanceSettings.FeedbackColor);
                 }
                 else
                 {
@@ -63,11 +63,11 @@ namespace Pritatia.Display
                     // subtracted to hollow the duct.
                     Brep brep = Brep.CreateFromCylinder(new Cylinder(circle, m_ducted), capBottom: true, capTop: true);
                     Brep[] brepArr = new Brep[1] { brep };
-                    if (!FenleLio.Math.Utility.IsZero(m_radius_2)) 
+                    if (!FenleLio.Math.Utility.IsZero(m_innerRadius)) 
                     {
-                        Brep brep_2 = Brep.CreateFromCylinder(new Cylinder(circle_2, m_ducted), capBottom: true, capTop: true);
+                        Brep innerCylinder = Brep.CreateFromCylinder(new Cylinder(innerCircle, m_ducted), capBottom: true, capTop: true);
                         // A failed difference returns null, so nothing is drawn for the duct.
-                        brepArr = Brep.CreateBooleanDifference(brep, brep_2, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
+                        brepArr = Brep.CreateBooleanDifference(brep, innerCylinder, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance);
                     }
 
                     if (brepArr != null) {
