@@ -16,7 +16,7 @@ namespace Pritatia.Commands
         /// One form instance lives with the command, so it is reused on each run and keeps its
         /// state between runs.
         /// </summary>
-        Forms.LongitudinalStrengthForm longitudinalStrengthForm_0 = new Forms.LongitudinalStrengthForm();
+        Forms.LongitudinalStrengthForm longitudinalStrengthForm = new Forms.LongitudinalStrengthForm();
 
         public override System.Guid CommandUUID()
 		{
@@ -107,8 +107,8 @@ namespace Pritatia.Commands
                         list.Add(pickSurfGetObj.Object(i).Object());
                     }
 
-                    longitudinalStrengthForm_0.SelectedObjects = list;
-                    longitudinalStrengthForm_0.ShowDialog();
+                    longitudinalStrengthForm.SelectedObjects = list;
+                    longitudinalStrengthForm.ShowDialog();
                     return IRhinoCommand.result.success;
                 }
 			}

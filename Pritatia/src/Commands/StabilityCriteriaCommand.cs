@@ -374,10 +374,10 @@ namespace Pritatia.Commands
                 deckEdges.Remove(key);
             }
 
-            for (int index1 = 0; index1 < mrhinoGetObject.ObjectCount(); ++index1)
+            for (int objectIndex = 0; objectIndex < mrhinoGetObject.ObjectCount(); ++objectIndex)
             {
-                Guid key = mrhinoGetObject.Object(index1).ObjectUuid();
-                OnCOMPONENT_INDEX onCOMPONENT_INDEX = mrhinoGetObject.Object(index1).Geometry().ComponentIndex();
+                Guid key = mrhinoGetObject.Object(objectIndex).ObjectUuid();
+                OnCOMPONENT_INDEX onCOMPONENT_INDEX = mrhinoGetObject.Object(objectIndex).Geometry().ComponentIndex();
                 if (deckEdges.ContainsKey(key))
                 {
                     // An entry stored as a whole object (null list) is left as is when one of its
@@ -389,7 +389,7 @@ namespace Pritatia.Commands
                         deckEdges[key].Add(onCOMPONENT_INDEX);
                     }
                 }
-                else if (mrhinoGetObject.Object(index1).IsSubGeometry())
+                else if (mrhinoGetObject.Object(objectIndex).IsSubGeometry())
                     deckEdges.Add(key, new List<OnCOMPONENT_INDEX>()
         {
           onCOMPONENT_INDEX
