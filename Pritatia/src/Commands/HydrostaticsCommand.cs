@@ -120,12 +120,12 @@ namespace Pritatia.Commands
                         _rhObjects.Add(goObjects.Object(i).Object());
                     }
 
-                    DialogResult result2 = hydrostaticsForm.ShowDialog();
+                    DialogResult formResult = hydrostaticsForm.ShowDialog();
 
                     // The dialog returns Retry when the user needs to work in the Rhino viewport.
                     // Exactly one of the In* flags names the task. The dialog is shown again after
                     // each task until it returns something other than Retry.
-                    while (result2 == DialogResult.Retry)
+                    while (formResult == DialogResult.Retry)
                     {
                         if (hydrostaticsForm.InAddObjects)
                         {
@@ -156,20 +156,20 @@ namespace Pritatia.Commands
 
                             PointsOfInterestForm poiForm = new PointsOfInterestForm(orca.PointsOfInterest);
 
-                            DialogResult result3 = poiForm.ShowDialog();
-                            while (result3 == DialogResult.Retry)
+                            DialogResult poiFormResult = poiForm.ShowDialog();
+                            while (poiFormResult == DialogResult.Retry)
                             {
                                 // A point is added only if the form asked for one and the user
                                 // actually picked it. Any other outcome just shows the form again.
                                 if (poiForm.InAddPoints && points.GetPoint() == IRhinoGet.result.point)
                                     poiForm.AddPoint(points.Point());
 
-                                result3 = poiForm.ShowDialog();
+                                poiFormResult = poiForm.ShowDialog();
                             }
 
                             // The shared PointsOfInterest list is replaced only on OK. Cancelling
                             // the form leaves the earlier list untouched.
-                            if (result3 == DialogResult.OK)
+                            if (poiFormResult == DialogResult.OK)
                             {
                                 orca.PointsOfInterest.Clear();
                                 foreach (IPointOfInterest poi in poiForm.PointsOfInterest)
@@ -307,12 +307,12 @@ namespace Pritatia.Commands
                             }
                         }
 
-                        result2 = hydrostaticsForm.ShowDialog();
+                        formResult = hydrostaticsForm.ShowDialog();
                     }
 
                     // Closing the dialog with anything but OK ends the command without running an
                     // analysis, and the command still reports success.
-                    if (result2 != DialogResult.OK)
+                    if (formResult != DialogResult.OK)
                         { return IRhinoCommand.result.success; }
 
                     if (hydrostaticsForm.RhinoObjectGuids.Count < 1)
@@ -454,7 +454,7 @@ namespace Pritatia.Commands
                     // result.
                     StreamWriter csvWriter = null;
 
-                    foreach (IStabilityResult result3 in _simulation.Results)
+                    foreach (IStabilityResult stabilityResult in _simulation.Results)
                     {
                         var sheet = new StabilityResultForm();
 
@@ -465,30 +465,30 @@ namespace Pritatia.Commands
                         sheet.ReportSections = false;
                         sheet.ReportPointsOfInterest = false;
 
-                        if (result3.Results.Count > 0)
+                        if (stabilityResult.Results.Count > 0)
                         {
-                            if (result3.Results[0].StationData != null && result3.Results[0].StationData.Count > 0)
+                            if (stabilityResult.Results[0].StationData != null && stabilityResult.Results[0].StationData.Count > 0)
                             {
                                 sheet.ReportSections = true;
                             }
-                            if (result3.Results[0].PointsOfInterest != null && result3.Results[0].PointsOfInterest.Count > 0)
+                            if (stabilityResult.Results[0].PointsOfInterest != null && stabilityResult.Results[0].PointsOfInterest.Count > 0)
                             {
                                 sheet.ReportPointsOfInterest = true;
                             }
                         }
 
-                        sheet.SetDataSource(result3);
+                        sheet.SetDataSource(stabilityResult);
                         sheet.Show(RhinoWindows.RhinoWinApp.MainWindow);
 
                         // Inserting float planes takes precedence over moving the model, so the
                         // model is never moved when both boxes are checked.
                         if (hydrostaticsForm._chkInsertPlane.Checked)
                         {
-                            InsertFloatPlanes(result3);
+                            InsertFloatPlanes(stabilityResult);
                         }
                         else if (hydrostaticsForm._chkTransform.Checked)
                         {
-                            TransformModel(_rhObjects, result3);
+                            TransformModel(_rhObjects, stabilityResult);
                         }
 
                         if (hydrostaticsForm._chkWriteToCSV.Checked && !string.IsNullOrEmpty(hydrostaticsForm._txtCSVFile.Text))
@@ -515,7 +515,7 @@ namespace Pritatia.Commands
                                 }
                             }
 
-                            if (csvWriter != null && !WriteToCSV(csvWriter, result3, hydrostaticsForm._chkFullOutput.Checked))
+                            if (csvWriter != null && !WriteToCSV(csvWriter, stabilityResult, hydrostaticsForm._chkFullOutput.Checked))
                             {
                                 MessageBox.Show("Error occurred while writing output to CSV file.",
                                     "MisaDex Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -952,7 +952,7 @@ namespace Pritatia.Commands
 
                     StreamWriter csvWriter = null;
 
-                    foreach (IStabilityResult result3 in _simulation.Results)
+                    foreach (IStabilityResult stabilityResult in _simulation.Results)
                     {
                         if (boolShowReport.Value)
                         {
@@ -967,29 +967,29 @@ namespace Pritatia.Commands
                             sheet.ReportSections = false;
                             sheet.ReportPointsOfInterest = false;
 
-                            if (result3.Results.Count > 0)
+                            if (stabilityResult.Results.Count > 0)
                             {
-                                if (result3.Results[0].StationData != null && result3.Results[0].StationData.Count > 0)
+                                if (stabilityResult.Results[0].StationData != null && stabilityResult.Results[0].StationData.Count > 0)
                                 {
                                     sheet.ReportSections = true;
                                 }
-                                if (result3.Results[0].PointsOfInterest != null && result3.Results[0].PointsOfInterest.Count > 0)
+                                if (stabilityResult.Results[0].PointsOfInterest != null && stabilityResult.Results[0].PointsOfInterest.Count > 0)
                                 {
                                     sheet.ReportPointsOfInterest = true;
                                 }
                             }
 
-                            sheet.SetDataSource(result3);
+                            sheet.SetDataSource(stabilityResult);
                             sheet.Show(RhinoWindows.RhinoWinApp.MainWindow);
                         }
 
                         if (addPlaneOption.Value)
                         {
-                            InsertFloatPlanes(result3);
+                            InsertFloatPlanes(stabilityResult);
                         }
                         else if (transformModelOption.Value)
                         {
-                            TransformModel(_rhObjects, result3);
+                            TransformModel(_rhObjects, stabilityResult);
                         }
 
                         if (boolWriteToCsv.Value && !string.IsNullOrEmpty(_strCSVPath))
@@ -1009,7 +1009,7 @@ namespace Pritatia.Commands
                                 }
                             }
 
-                            if (csvWriter != null && !WriteToCSV(csvWriter, result3, hydrostaticsForm._chkFullOutput.Checked))
+                            if (csvWriter != null && !WriteToCSV(csvWriter, stabilityResult, hydrostaticsForm._chkFullOutput.Checked))
                             {
                                 RhUtil.RhinoApp().Print("Error occurred while writing output to CSV file.");
                             }

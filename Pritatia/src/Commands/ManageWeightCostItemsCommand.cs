@@ -83,12 +83,12 @@ namespace Pritatia.Commands
                 // straight to the shared study.
                 WeightCostManagerForm weightCostManagerForm = new WeightCostManagerForm(PritatiaPlugInData.Singleton.WeightCostStudy);
 
-                DialogResult result2 = weightCostManagerForm.ShowDialog();
+                DialogResult formResult = weightCostManagerForm.ShowDialog();
 
                 // The dialog closes with Retry when it needs viewport interaction. The loop
                 // performs the flagged action and then reopens the same form, so its state carries
                 // over. Any other result ends the loop.
-                while (result2 == DialogResult.Retry)
+                while (formResult == DialogResult.Retry)
                 {
                     if (weightCostManagerForm.InAddItem)
                     {
@@ -143,7 +143,7 @@ namespace Pritatia.Commands
                         }
                     }
 
-                    result2 = weightCostManagerForm.ShowDialog();
+                    formResult = weightCostManagerForm.ShowDialog();
                 }
 
                 // The document is marked as modified on every non-cancelled exit, even when

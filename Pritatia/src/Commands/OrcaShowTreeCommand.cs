@@ -116,8 +116,8 @@ namespace Pritatia.Commands
 
                 Guid orcaTreeDockBarID = OrcaTreeDockBar.ID();
                 bool isDockBarVisible = MRhinoDockBarManager.IsDockBarVisible(orcaTreeDockBarID);
-                bool flag = isDockBarVisible;
-                IRhinoCommand.result result = GetVisibility(ref flag);
+                bool showDockBar = isDockBarVisible;
+                IRhinoCommand.result result = GetVisibility(ref showDockBar);
 
                 if (result != IRhinoCommand.result.success)
                 {
@@ -125,12 +125,12 @@ namespace Pritatia.Commands
                 }
 
                 // If the requested state matches the current one, nothing needs to change.
-                if (isDockBarVisible == flag)
+                if (isDockBarVisible == showDockBar)
                 {
                     return IRhinoCommand.result.success;
                 }
 
-                if (!flag)
+                if (!showDockBar)
                 {
                     MRhinoDockBarManager.ShowDockBar(orcaTreeDockBarID, false, false);
                 }

@@ -211,18 +211,18 @@ namespace Pritatia.Commands
 
           PointsOfInterestForm pointList = new PointsOfInterestForm(pritatiaPlugInData.PointsOfInterest);
 
-          DialogResult result2 = pointList.ShowDialog();
+          DialogResult pointListResult = pointList.ShowDialog();
 
-          while (result2 == DialogResult.Retry)
+          while (pointListResult == DialogResult.Retry)
           {
             // A failed or empty point pick just shows the list again. No point is added.
             if (pointList.InAddPoints && poiPoint.GetPoint() == IRhinoGet.result.point)
               pointList.AddPoint(poiPoint.Point());
 
-            result2 = pointList.ShowDialog();
+            pointListResult = pointList.ShowDialog();
           }
 
-          if (result2 == DialogResult.OK)
+          if (pointListResult == DialogResult.OK)
           {
             // Points of interest are replaced only when the list closes with OK. Cancel leaves the
             // stored points unchanged.
@@ -346,11 +346,11 @@ namespace Pritatia.Commands
 
       resultForm.AnalysisDescription = analysisDescription;
 
-      foreach (IStabilityResult result2 in stixSimulation.Results)
+      foreach (IStabilityResult stabilityResult in stixSimulation.Results)
       {
         // Results that are not criteria results are skipped, so the report may have fewer rows
         // than the simulation has results.
-        StabilityCriteriaResult stixResult = result2 as StabilityCriteriaResult;
+        StabilityCriteriaResult stixResult = stabilityResult as StabilityCriteriaResult;
 
         if (stixResult != null)
         {
