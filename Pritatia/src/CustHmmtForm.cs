@@ -41,7 +41,7 @@ namespace Pritatia
 
         private void CustHmmtForm_Load(object sender, System.EventArgs e)
         {
-            dataGridView1.Columns[0].HeaderText = "Angle (" + OrcaManager.b().GetUnitsManager().ct("plane angle") + ")";
+            dataGridView1.Columns[0].HeaderText = "Angle (" + OrcaManager.Instance.GetUnitsManager().Label("plane angle") + ")";
             dataGridView1.Columns[1].HeaderText = "Value (" + RMA.Rhino.RhUtil.RhinoApp().ActiveDoc().UnitSystem().ToString() + ")";
             // A caller may have replaced the public field with null.
             if (_scatter == null)

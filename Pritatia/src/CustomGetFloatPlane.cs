@@ -40,9 +40,9 @@ namespace Pritatia {
         /// </summary>
         private double pointRadius;
         private BoundingBox extents = BoundingBox.Unset;
-        private Vector3d Pp = new Vector3d(OrcaManager.b().UpVector().x, OrcaManager.b().UpVector().y, OrcaManager.b().UpVector().z);
-        private Vector3d Pq = new Vector3d(OrcaManager.b().PortVector().x, OrcaManager.b().PortVector().y, OrcaManager.b().PortVector().z);
-        private Vector3d Pr = new Vector3d(OrcaManager.b().ForwardVector().x, OrcaManager.b().ForwardVector().y, OrcaManager.b().ForwardVector().z);
+        private Vector3d Pp = new Vector3d(OrcaManager.Instance.UpVector().x, OrcaManager.Instance.UpVector().y, OrcaManager.Instance.UpVector().z);
+        private Vector3d Pq = new Vector3d(OrcaManager.Instance.PortVector().x, OrcaManager.Instance.PortVector().y, OrcaManager.Instance.PortVector().z);
+        private Vector3d Pr = new Vector3d(OrcaManager.Instance.ForwardVector().x, OrcaManager.Instance.ForwardVector().y, OrcaManager.Instance.ForwardVector().z);
         private Color feedbackColor;
         private Color dynamicColor;
         private double tolerance;
@@ -211,16 +211,16 @@ namespace Pritatia {
             if (!bbox2.IsValid) return Plane.Unset;
 
             // The foot points of the centre of the first circle on each tangent are compared
-            // through OrcaManager.b().e to choose between the two tangents.
+            // through OrcaManager.Instance.e to choose between the two tangents.
             Point3d pt1 = line1.ClosestPoint(circle1.Center, false);
             Point3d pt2 = line2.ClosestPoint(circle1.Center, false);
 
-            if (mType1 == MeasurementType.Freeboard && OrcaManager.b().Vertical(pt1) < OrcaManager.b().Vertical(pt2)) {
+            if (mType1 == MeasurementType.Freeboard && OrcaManager.Instance.Vertical(pt1) < OrcaManager.Instance.Vertical(pt2)) {
                 // The normal is perpendicular to both the tangent and the section normal, so the
                 // plane contains the tangent and the section normal.
                 return new Plane(line1.To, Vector3d.CrossProduct(line1.Direction, worldXY.Normal));
             }
-            if (mType1 == MeasurementType.Draft && OrcaManager.b().Vertical(pt1) > OrcaManager.b().Vertical(pt2)) {
+            if (mType1 == MeasurementType.Draft && OrcaManager.Instance.Vertical(pt1) > OrcaManager.Instance.Vertical(pt2)) {
                 return new Plane(line1.To, Vector3d.CrossProduct(line1.Direction, worldXY.Normal));
             }
             return new Plane(line2.To, Vector3d.CrossProduct(line2.Direction, worldXY.Normal));
@@ -327,12 +327,12 @@ namespace Pritatia {
             Point3d pt1 = line1.ClosestPoint(circle1.Center, false);
             Point3d pt2 = line2.ClosestPoint(circle1.Center, false);
 
-            if (mType1 == MeasurementType.Freeboard && OrcaManager.b().Vertical(pt1) < OrcaManager.b().Vertical(pt2)) {
+            if (mType1 == MeasurementType.Freeboard && OrcaManager.Instance.Vertical(pt1) < OrcaManager.Instance.Vertical(pt2)) {
                 // The plane is spanned by the axis and the tangent direction; with the axis
                 // direction as the X axis the normal is perpendicular to both.
                 return new Plane(axis.From, axis.Direction, line1.Direction);
             }
-            if (mType1 == MeasurementType.Draft && OrcaManager.b().Vertical(pt1) > OrcaManager.b().Vertical(pt2)) {
+            if (mType1 == MeasurementType.Draft && OrcaManager.Instance.Vertical(pt1) > OrcaManager.Instance.Vertical(pt2)) {
                 return new Plane(axis.From, axis.Direction, line1.Direction);
             }
 
@@ -350,7 +350,7 @@ namespace Pritatia {
         /// </summary>
         protected override void OnDynamicDraw(GetPointDrawEventArgs e) {
             base.OnDynamicDraw(e);
-            OrcaManager.b();
+            OrcaManager.GetInstance();
             Plane floatPlane = Plane.Unset;
 
             if (!e.RhinoDoc.Views.ActiveView.ActiveViewport.GetCameraFrame(out Plane activeFrame)) return;

@@ -102,7 +102,7 @@ namespace Pritatia
 
                 // Orient the guide curve so its start has the larger value from d(); the preview's
                 // trims and taper fractions all run from that end.
-                if (Pritatia.Utilities.OrcaManager.b().ToShipPoint(this.guideCurve.PointAtStart).X < Pritatia.Utilities.OrcaManager.b().ToShipPoint(this.guideCurve.PointAtEnd).X)
+                if (Pritatia.Utilities.OrcaManager.Instance.ToShipPoint(this.guideCurve.PointAtStart).X < Pritatia.Utilities.OrcaManager.Instance.ToShipPoint(this.guideCurve.PointAtEnd).X)
                 {
                     this.guideCurve.Reverse();
                 }
@@ -111,9 +111,9 @@ namespace Pritatia
                 // something to draw.
                 this.StrakeCurve = this.guideCurve;
 
-                RMA.OpenNURBS.On3dVector on3dVector = Pritatia.Utilities.OrcaManager.b().PortVector();
-                RMA.OpenNURBS.On3dVector on3dVector1 = Pritatia.Utilities.OrcaManager.b().ForwardVector();
-                RMA.OpenNURBS.On3dVector on3dVector2 = Pritatia.Utilities.OrcaManager.b().UpVector();
+                RMA.OpenNURBS.On3dVector on3dVector = Pritatia.Utilities.OrcaManager.Instance.PortVector();
+                RMA.OpenNURBS.On3dVector on3dVector1 = Pritatia.Utilities.OrcaManager.Instance.ForwardVector();
+                RMA.OpenNURBS.On3dVector on3dVector2 = Pritatia.Utilities.OrcaManager.Instance.UpVector();
 
                 this.verticalAxis = new Rhino.Geometry.Vector3d(on3dVector2.x, on3dVector2.y, on3dVector2.z);
                 this.transverseAxis = new Rhino.Geometry.Vector3d(on3dVector.x, on3dVector.y, on3dVector.z);
@@ -121,7 +121,7 @@ namespace Pritatia
 
                 // When f() of the strake's bounding-box centre is negative, both horizontal axes
                 // flip so the bottom direction and rotation sense mirror with the hull side.
-                if (Pritatia.Utilities.OrcaManager.b().Transverse(this.StrakeCurve.GetBoundingBox(true).Center) < 0)
+                if (Pritatia.Utilities.OrcaManager.Instance.Transverse(this.StrakeCurve.GetBoundingBox(true).Center) < 0)
                 {
                     this.transverseAxis *= -1;
                     this.longitudinalAxis *= -1;
@@ -134,8 +134,8 @@ namespace Pritatia
             this.Mode = Pritatia.CustomGetLiftingStrake.SelectMode.None;
             this.BottomAngle = 0;
             this.SideAngle = 0;
-            // Default width is 0.05 in the Length dimension, passed through aq().b() before use.
-            this.Width = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(FenleLio.Framework.BaseDimension.Length, 0.05);
+            // Default width is 0.05 in the Length dimension, passed through GetUnitsManager().ToDisplay before use.
+            this.Width = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay(FenleLio.Framework.BaseDimension.Length, 0.05);
             // Taper locations are fractions of the strake's length in the profile space, where 0
             // is the start of the strake and 1 its end.
             this.AftTaperLoc = 0.4;
@@ -310,7 +310,7 @@ namespace Pritatia
                 Rhino.Geometry.Point3d end = curves[index].PointAtEnd;
                 FenleLio.Geometry.IPoint3d startPoint = new FenleLio.Geometry.Point3d(start.X, start.Y, start.Z);
                 FenleLio.Geometry.IPoint3d endPoint = new FenleLio.Geometry.Point3d(end.X, end.Y, end.Z);
-                if (Pritatia.Utilities.OrcaManager.b().Longitudinal(startPoint) > Pritatia.Utilities.OrcaManager.b().Longitudinal(endPoint))
+                if (Pritatia.Utilities.OrcaManager.Instance.Longitudinal(startPoint) > Pritatia.Utilities.OrcaManager.Instance.Longitudinal(endPoint))
                 {
                     endPoints[index] = end;
                 }

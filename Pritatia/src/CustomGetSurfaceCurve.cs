@@ -151,13 +151,13 @@ namespace Pritatia
                 switch (SectionType)
                 {
                     case Pritatia.Geometry.SectionType.HardChine:
-                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().PortVector().x, Pritatia.Utilities.OrcaManager.b().PortVector().y, Pritatia.Utilities.OrcaManager.b().PortVector().z);
+                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.Instance.PortVector().x, Pritatia.Utilities.OrcaManager.Instance.PortVector().y, Pritatia.Utilities.OrcaManager.Instance.PortVector().z);
                         break;
                     case Pritatia.Geometry.SectionType.Round:
-                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().UpVector().x, Pritatia.Utilities.OrcaManager.b().UpVector().y, Pritatia.Utilities.OrcaManager.b().UpVector().z);
+                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.Instance.UpVector().x, Pritatia.Utilities.OrcaManager.Instance.UpVector().y, Pritatia.Utilities.OrcaManager.Instance.UpVector().z);
                         break;
                     default:
-                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().ForwardVector().x, Pritatia.Utilities.OrcaManager.b().ForwardVector().y, Pritatia.Utilities.OrcaManager.b().ForwardVector().z);
+                        normal = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.Instance.ForwardVector().x, Pritatia.Utilities.OrcaManager.Instance.ForwardVector().y, Pritatia.Utilities.OrcaManager.Instance.ForwardVector().z);
                         break;
                 }
 

@@ -92,20 +92,20 @@ namespace Pritatia
 		/// </summary>
 		private void _radPlaneHeight_CheckedChanged(object sender, EventArgs e)
 		{
-			_stcUnitsDisplacement.Text = OrcaManager.b().GetUnitsManager().ct("weight");
-			_stcUnitsLCG.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsTCG.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsVCG.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsHeight.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsHeel.Text = OrcaManager.b().GetUnitsManager().ct("plane angle");
-			_stcUnitsTrim.Text = OrcaManager.b().GetUnitsManager().ct("plane angle");
-			_stcUnitsCE.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsCLR.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsSailArea.Text = OrcaManager.b().GetUnitsManager().ct("area");
-			_stcUnitsLOA.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsLWL.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsBeam.Text = OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsBWL.Text = OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsDisplacement.Text = OrcaManager.Instance.GetUnitsManager().Label("weight");
+			_stcUnitsLCG.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsTCG.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsVCG.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsHeight.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsHeel.Text = OrcaManager.Instance.GetUnitsManager().Label("plane angle");
+			_stcUnitsTrim.Text = OrcaManager.Instance.GetUnitsManager().Label("plane angle");
+			_stcUnitsCE.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsCLR.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsSailArea.Text = OrcaManager.Instance.GetUnitsManager().Label("area");
+			_stcUnitsLOA.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsLWL.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsBeam.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsBWL.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
 
 			// In custom mode the grid holds the conditions, so these single-condition controls
 			// stay disabled by _chkCustom_CheckedChanged.
@@ -614,14 +614,14 @@ namespace Pritatia
 
 			// Prompt only when the manager requires Pre-Float and it has not been requested in
 			// this session.
-			if (OrcaManager.b().GetRequirePreFloat() && !this.preflightDone)
+			if (OrcaManager.Instance.GetRequirePreFloat() && !this.preflightDone)
 			{ // Pre-Float has not been run, prompt user
                 PrefloatCheckForm prefloatCheckForm = new PrefloatCheckForm();
 				DialogResult result = prefloatCheckForm.ShowDialog();
                 // The opt-out is applied whatever button closed the prompt.
                 if (prefloatCheckForm.DisableRequiredPreflight)
 				{
-					OrcaManager.b().SetRequirePreFloat(false);
+					OrcaManager.Instance.SetRequirePreFloat(false);
 				}
                 if (result == DialogResult.Yes)
 				{
@@ -678,12 +678,12 @@ namespace Pritatia
                 // to the study.
                 if (!origObjs.ContainsKey(keyValuePair.Key.Guid))
                 {
-                    OrcaManager.b().AddInstance(keyValuePair.Key);
+                    OrcaManager.Instance.AddInstance(keyValuePair.Key);
                     weightCostStudy.AddItem(keyValuePair.Value, keyValuePair.Key, true);
                     continue;
                 }
 
-                OrcaManager.b().Update(keyValuePair.Key);
+                OrcaManager.Instance.Update(keyValuePair.Key);
                 this.weightCostStudy.RenameComponent(keyValuePair.Key, keyValuePair.Value);
                 // Removing matched entries leaves only the components the calculator dropped.
                 origObjs.Remove(keyValuePair.Key.Guid);
@@ -694,7 +694,7 @@ namespace Pritatia
                 weightCostStudy.RemoveItem(pair.Value);
                 IReferenceable referenceable = pair.Value;
                 // The component is removed from the study before it is deleted from the manager.
-                OrcaManager.b().Delete(ref referenceable);
+                OrcaManager.Instance.Delete(ref referenceable);
             }
         }
 
@@ -726,10 +726,10 @@ namespace Pritatia
                     }
                     if (fillValues)
                     {
-                        _txtDisplacement.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().GetUnitsManager().cs("weight", objectWeight));
-                        _txtLCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().GetUnitsManager().cs("length", totalCentroid.X));
-                        _txtTCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().GetUnitsManager().cs("length", totalCentroid.Y));
-                        _txtVCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.b().GetUnitsManager().cs("length", totalCentroid.Z));
+                        _txtDisplacement.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.Instance.GetUnitsManager().ToDisplay("weight", objectWeight));
+                        _txtLCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.Instance.GetUnitsManager().ToDisplay("length", totalCentroid.X));
+                        _txtTCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.Instance.GetUnitsManager().ToDisplay("length", totalCentroid.Y));
+                        _txtVCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", OrcaManager.Instance.GetUnitsManager().ToDisplay("length", totalCentroid.Z));
                     }
                 }
                 // Refreshes enable states and revalidates the newly written text.
@@ -893,7 +893,7 @@ namespace Pritatia
 		/// </summary>
 		private void _btnBoundingBox_Click(object sender, System.EventArgs e)
 		{
-            OrcaManager orcaManager = OrcaManager.b();
+            OrcaManager orcaManager = OrcaManager.Instance;
             On3dPoint minPoint = new On3dPoint(vesselBounds.Min.X, vesselBounds.Min.Y, vesselBounds.Min.Z);
             On3dPoint maxPoint = new On3dPoint(vesselBounds.Max.X, vesselBounds.Max.Y, vesselBounds.Max.Z);
 

@@ -292,7 +292,7 @@ namespace Pritatia.Tests
 				Assert.Equal(4, form.CurvesToDraw.Count);
 				Set(command, "plugInData", data);
 				Set(command, "commandContext", new InteractiveContext());
-				Set(command, "orcaManager", OrcaManager.b());
+				Set(command, "orcaManager", OrcaManager.Instance);
 				Set(command, "linesDrawingForm", form);
 				string charac = "Lines Drawing - test";
 				Call(command, "setDrawingLayers", mdoc.m_layer_table, charac);

@@ -203,7 +203,7 @@ namespace Pritatia.Tests
 
 			Curve strake = getter.StrakeCurve, corner = getter.CornerCurve, edge = getter.OffsetCurve;
 			foreach (Curve c in new[] { strake, corner, edge })
-				if (Pritatia.Utilities.OrcaManager.b().ToShipPoint(c.PointAtStart).X < Pritatia.Utilities.OrcaManager.b().ToShipPoint(c.PointAtEnd).X) c.Reverse();
+				if (Pritatia.Utilities.OrcaManager.Instance.ToShipPoint(c.PointAtStart).X < Pritatia.Utilities.OrcaManager.Instance.ToShipPoint(c.PointAtEnd).X) c.Reverse();
 			List<Brep> breps = new List<Brep> { Brep.CreateEdgeSurface(new[] { edge, corner }), Brep.CreateEdgeSurface(new[] { corner, strake }) };
 			double su, sv, eu, ev, tol = doc.ModelAbsoluteTolerance;
 			Assert.True(face.ClosestPoint(strake.PointAtStart, out su, out sv));

@@ -213,7 +213,7 @@ namespace Pritatia.Tests
 			Set(data, "eventWatch", new PritatiaEventWatch(data));
 			Set(data, "realTimeSectionHandler", new RealTimeSectionHandler(data));
 
-			var m = Pritatia.Utilities.OrcaManager.b();
+			var m = Pritatia.Utilities.OrcaManager.Instance;
 			HostGlue.SetSectionColors(m.GetUColor(), m.GetVColor(), m.GetChineColor(), m.GetOrcaDynamicAnalysisPolylineType());
 			m.AddSettingsChangedHandler((EventHandler)Delegate.CreateDelegate(typeof(EventHandler), data, "Refresh"));
 

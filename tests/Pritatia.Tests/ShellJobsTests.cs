@@ -51,7 +51,7 @@ namespace Pritatia.Tests
 			// What OrcaProperties does interactively past its check: the settings form, then on OK
 			// the document is regenerated and marked modified.
 			Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
-			OrcaManager m = OrcaManager.b();
+			OrcaManager m = OrcaManager.Instance;
 			string title = m.ProjectTitle;
 			DisplacerFluidType fluid = m.FluidType;
 			double g = m.GravitationalConstant;
@@ -86,7 +86,7 @@ namespace Pritatia.Tests
 			// Units... on the settings form opens the units preferences; the custom system with feet
 			// for length is chosen and both forms are closed with OK.
 			PlugInFixture.NewDocument();
-			UnitsManager units = OrcaManager.b().GetUnitsManager();
+			UnitsManager units = OrcaManager.Instance.GetUnitsManager();
 			try
 			{
 				WhenShown<OrcaSettingsForm>(f =>
@@ -148,7 +148,7 @@ namespace Pritatia.Tests
 			string[] before = layout();
 			Type("Cache");
 			Assert.Equal(IRhinoCommand.result.success, Call(command, "CacheOrRestore", new InteractiveContext()));
-			Assert.Equal(before.Length, OrcaManager.b().CachedViewports().Count);
+			Assert.Equal(before.Length, OrcaManager.Instance.CachedViewports().Count);
 			doc.CloseRhinoView(views[0]);
 			views[1].MainViewport().SetName("Changed");
 			Assert.NotEqual(before, layout());

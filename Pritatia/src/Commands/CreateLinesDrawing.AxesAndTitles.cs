@@ -236,8 +236,8 @@ namespace Pritatia.Commands
             string unitLabel = orcaManager.GetUnitsManager().Label(BaseDimension.Length);
             double tolerance = RhUtil.RhinoApp().ActiveDoc().AbsoluteTolerance();
 
-            // These are section-plane tests. The plane normal must be within tolerance of the a()
-            // direction for a station, b() for a buttock, or c() for a waterline. The first match
+            // These are section-plane tests. The plane normal must be within tolerance of the Longitudinal
+            // direction for a station, Transverse for a buttock, or Vertical for a waterline. The first match
             // wins, so a station is checked before a buttock.
             if (1 - System.Math.Abs(orcaManager.Longitudinal(plane.Normal())) <= tolerance
                 && System.Math.Abs(orcaManager.Transverse(plane.Normal())) <= tolerance
@@ -292,9 +292,9 @@ namespace Pritatia.Commands
             {
                 isDiagonal = true;
                 OnBoundingBox boundingBox = rhinoObject.BoundingBox();
-                // The label starts with the top c() value of the curve's bounding box.
+                // The label starts with the top Vertical value of the curve's bounding box.
                 curveLabel = System.Convert.ToString(System.Math.Round(orcaManager.Vertical(boundingBox.Max()), linesDrawingForm.LeaderPrecision));
-                // The angle is atan of the c() rise over the b() run of the box, converted to
+                // The angle is atan of the Vertical rise over the Transverse run of the box, converted to
                 // degrees. A rise of 1 over a run of 1 gives 45. Atan keeps the result between -90
                 // and 90.
                 curveLabel = curveLabel + " " + unitLabel + " @ " + System.Convert.ToString(System.Math.Round(System.Math.Atan((orcaManager.Vertical(boundingBox.Max()) - orcaManager.Vertical(boundingBox.Min())) / (orcaManager.Transverse(boundingBox.Max()) - orcaManager.Transverse(boundingBox.Min()))) * 180.0 / System.Math.PI, linesDrawingForm.LeaderPrecision));

@@ -18,7 +18,7 @@ namespace Pritatia.Commands
             OnCurveArray splitCurves = new OnCurveArray();
             //Get bounding box of curve passed in
             OnBoundingBox curveBox = curve.BoundingBox();
-            OrcaManager orcaManager = OrcaManager.b();
+            OrcaManager orcaManager = OrcaManager.Instance;
             //Get bounds of curve along the longitudinal axis
             double minPosition = orcaManager.Longitudinal(curveBox.Min());
             double maxPosition = orcaManager.Longitudinal(curveBox.Max());
@@ -111,7 +111,7 @@ namespace Pritatia.Commands
         //Method to sort curves to either side of midship
         private void SeparateByMidship(OnCurveArray curves, ref OnCurveArray oppositeCurves, ref OnCurveArray alignedCurves)
         {
-            OrcaManager orcaManager = OrcaManager.b();
+            OrcaManager orcaManager = OrcaManager.Instance;
             // The sign of the longitudinal direction's component decides which side counts as
             // aligned. A curve whose bounding box centre sits exactly at midship gets sign 0 and
             // always goes to the opposite list.

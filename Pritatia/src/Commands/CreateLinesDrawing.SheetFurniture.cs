@@ -266,27 +266,27 @@ namespace Pritatia.Commands
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 2.45, 0.0));
             // Length values are suffixed with the unit label that OrcaManager returns for
             // "length". Cb and Cp are dimensionless, so they get no suffix.
-            AddText(drawingTextHeight * 0.75, "LOA = " + Convert.ToString(loa) + " " + OrcaManager.b().GetUnitsManager().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "LOA = " + Convert.ToString(loa) + " " + OrcaManager.Instance.GetUnitsManager().Label("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 3.650, 0.0));
-            AddText(drawingTextHeight * 0.75, "D = " + Convert.ToString(depth) + " " + OrcaManager.b().GetUnitsManager().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "D = " + Convert.ToString(depth) + " " + OrcaManager.Instance.GetUnitsManager().Label("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 4.85, 0.0));
-            AddText(drawingTextHeight * 0.75, "Lwl = " + Convert.ToString(lwl) + " " + OrcaManager.b().GetUnitsManager().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "Lwl = " + Convert.ToString(lwl) + " " + OrcaManager.Instance.GetUnitsManager().Label("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 6.05, 0.0));
             AddText(drawingTextHeight * 0.75, "Cb = " + Convert.ToString(cb), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 2.45, 0.0));
-            AddText(drawingTextHeight * 0.75, "BOA = " + Convert.ToString(boa) + " " + OrcaManager.b().GetUnitsManager().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "BOA = " + Convert.ToString(boa) + " " + OrcaManager.Instance.GetUnitsManager().Label("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 3.650, 0.0));
-            AddText(drawingTextHeight * 0.75, "T = " + Convert.ToString(draft) + " " + OrcaManager.b().GetUnitsManager().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "T = " + Convert.ToString(draft) + " " + OrcaManager.Instance.GetUnitsManager().Label("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 4.85, 0.0));
-            AddText(drawingTextHeight * 0.75, "Bwl = " + Convert.ToString(bwl) + " " + OrcaManager.b().GetUnitsManager().ct("length"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "Bwl = " + Convert.ToString(bwl) + " " + OrcaManager.Instance.GetUnitsManager().Label("length"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 6.05, 0.0));
             AddText(drawingTextHeight * 0.75, "Cp = " + Convert.ToString(cp), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 7.25, 0.0));
             // Displacement and S share the last row and use the "weight" and "area" labels
             // respectively.
-            AddText(drawingTextHeight * 0.75, "Displacement = " + Convert.ToString(displacement) + " " + OrcaManager.b().GetUnitsManager().ct("weight"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "Displacement = " + Convert.ToString(displacement) + " " + OrcaManager.Instance.GetUnitsManager().Label("weight"), plane, attributes);
             plane.SetOrigin(new RMA.OpenNURBS.On3dPoint(hydrosCorner.x + (titleBlockCorner.x - hydrosCorner.x) * 2.0 / 3.0 + drawingTextHeight * 0.5, hydrosCorner.y - drawingTextHeight * 7.25, 0.0));
-            AddText(drawingTextHeight * 0.75, "S = " + Convert.ToString(wetArea) + " " + OrcaManager.b().GetUnitsManager().ct("area"), plane, attributes);
+            AddText(drawingTextHeight * 0.75, "S = " + Convert.ToString(wetArea) + " " + OrcaManager.Instance.GetUnitsManager().Label("area"), plane, attributes);
             // This returns drawingTextHeight to its value on entry.
             drawingTextHeight *= 3.0 / 4.0;
         }

@@ -134,7 +134,7 @@ namespace Pritatia.Commands
 				return RMA.Rhino.IRhinoCommand.result.nothing;
 			}
 
-			orcaManager = Pritatia.Utilities.OrcaManager.b();
+			orcaManager = Pritatia.Utilities.OrcaManager.Instance;
 			bool defineDesignCondition = false;
 
 			// Get the Principle Characteristics simulation if one exists

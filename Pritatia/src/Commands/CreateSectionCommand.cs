@@ -155,7 +155,7 @@ namespace Pritatia.Commands
 			plugInData.AddVisibility(PritatiaPlugInData.Visible.Section);
 			// The hydrostatics result is refreshed only in the modes reported by OrcaManager,
 			// since it depends on the new sections.
-			if (OrcaManager.b().GetRTHydrostatics() || OrcaManager.b().GetRTSectionAreaCurve())
+			if (OrcaManager.Instance.GetRTHydrostatics() || OrcaManager.Instance.GetRTSectionAreaCurve())
 			{
 				plugInData.RealTimeSectionHandler.ShowDefaultHydrostaticsSimulationResult(null);
 			}

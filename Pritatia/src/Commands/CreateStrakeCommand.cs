@@ -320,15 +320,15 @@ namespace Pritatia.Commands
                 // start lies at a smaller X than its end, so every curve then runs from larger to
                 // smaller X. Edge surfaces and the end cap below all assume the three curves share
                 // this direction and start at the same end.
-                if (OrcaManager.b().ToShipPoint(strakeCurve.PointAtStart).X < OrcaManager.b().ToShipPoint(strakeCurve.PointAtEnd).X)
+                if (OrcaManager.Instance.ToShipPoint(strakeCurve.PointAtStart).X < OrcaManager.Instance.ToShipPoint(strakeCurve.PointAtEnd).X)
                     strakeCurve.Reverse();
 
                 Curve cornerCurve = cgf.CornerCurve;
-                if (OrcaManager.b().ToShipPoint(cornerCurve.PointAtStart).X < OrcaManager.b().ToShipPoint(cornerCurve.PointAtEnd).X)
+                if (OrcaManager.Instance.ToShipPoint(cornerCurve.PointAtStart).X < OrcaManager.Instance.ToShipPoint(cornerCurve.PointAtEnd).X)
                     cornerCurve.Reverse();
 
                 Curve edgeCurve = cgf.OffsetCurve;
-                if (OrcaManager.b().ToShipPoint(edgeCurve.PointAtStart).X < OrcaManager.b().ToShipPoint(edgeCurve.PointAtEnd).X)
+                if (OrcaManager.Instance.ToShipPoint(edgeCurve.PointAtStart).X < OrcaManager.Instance.ToShipPoint(edgeCurve.PointAtEnd).X)
                     edgeCurve.Reverse();
 
                 List<Brep> breps = new List<Brep>();

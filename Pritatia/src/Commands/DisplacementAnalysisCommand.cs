@@ -280,13 +280,13 @@ namespace Pritatia.Commands
                draft = hydrostatics.Draft;
                double derivedMidshipArea = 0.0;
 
-               IPoint3d waterplanePoint = OrcaManager.b().GetMiddlePoint((IExtent3d)hydrostatics.WaterplaneExtent);
-               double lengthUnitScale = OrcaManager.b().GetUnitsManager().cs("length", 1.0);
+               IPoint3d waterplanePoint = OrcaManager.Instance.GetMiddlePoint((IExtent3d)hydrostatics.WaterplaneExtent);
+               double lengthUnitScale = OrcaManager.Instance.GetUnitsManager().ToDisplay("length", 1.0);
                // This is the area factor times the square of the length factor. For example, with
                // a length factor of 0.3048 and an area factor of 1, it is 0.0929.
-               double areaUnitScale = OrcaManager.b().GetUnitsManager().cr("area", 1.0) * (lengthUnitScale * lengthUnitScale);
+               double areaUnitScale = OrcaManager.Instance.GetUnitsManager().FromDisplay("area", 1.0) * (lengthUnitScale * lengthUnitScale);
 
-               OrcaManager orcaManager = OrcaManager.b();
+               OrcaManager orcaManager = OrcaManager.Instance;
                On3dPoint wetMin = orcaManager.ToModelPoint(hydrostatics.WetExtent.Min);
                On3dPoint wetMax = orcaManager.ToModelPoint(hydrostatics.WetExtent.Max);
                // The corners are reordered component by component, so Min is not greater than Max
@@ -445,13 +445,13 @@ namespace Pritatia.Commands
 
             try
             {
-               double lengthUnitScale = OrcaManager.b().GetUnitsManager().cs("length", 1.0);
-               double areaUnitScale = OrcaManager.b().GetUnitsManager().cr("area", 1.0) * (lengthUnitScale * lengthUnitScale);
+               double lengthUnitScale = OrcaManager.Instance.GetUnitsManager().ToDisplay("length", 1.0);
+               double areaUnitScale = OrcaManager.Instance.GetUnitsManager().FromDisplay("area", 1.0) * (lengthUnitScale * lengthUnitScale);
 
                // Every area is scaled by areaUnitScale before it is passed in, while lengths and
                // speeds are passed as entered. A value changed through an option must therefore be
                // typed in model units.
-               if (!resistance.SetParameters(OrcaManager.b().GetUnitsManager().cr("weight", weight),
+               if (!resistance.SetParameters(OrcaManager.Instance.GetUnitsManager().FromDisplay("weight", weight),
                                  lwl,
                                  bwl,
                                  draft,

@@ -246,7 +246,7 @@ namespace Pritatia.Commands
                 // The weight is multiplied by the manager's factor before floating. The attitude
                 // branch divides the displacement by the same factor, so both store the value on
                 // the same basis.
-                double weight = this.m_simParams.GetMass() * OrcaManager.b().GetGravitationalConstant();
+                double weight = this.m_simParams.GetMass() * OrcaManager.Instance.GetGravitationalConstant();
                 this.FloatBodyByWeight(bodies, weight, cg);
                 // After a float by weight, the resulting sinkage, trim and heel are written back.
                 // After a float by attitude, the resulting CG and displacement are written back,
@@ -261,7 +261,7 @@ namespace Pritatia.Commands
                 this.m_simParams.c(this.m_centerOfGravity.X);
                 this.m_simParams.d(this.m_centerOfGravity.Y);
                 this.m_simParams.e(this.m_centerOfGravity.Z);
-                this.m_simParams.b(this.m_dDisplacement / Pritatia.Utilities.OrcaManager.b().GetGravitationalConstant());
+                this.m_simParams.b(this.m_dDisplacement / Pritatia.Utilities.OrcaManager.Instance.GetGravitationalConstant());
               }
               // These values are stored after either float method. They hold whatever the last
               // successful float left in the fields.
@@ -283,7 +283,7 @@ namespace Pritatia.Commands
             case NavCadAnalysisState.CreateScript:
             case NavCadAnalysisState.CreateScriptAndLaunchNavCad:
               {
-                var openNURBSPoint = Pritatia.Utilities.OrcaManager.b().WorldPoint(this.m_simParams.GetLCG(), this.m_simParams.GetTCG(), this.m_simParams.GetVCG());
+                var openNURBSPoint = Pritatia.Utilities.OrcaManager.Instance.WorldPoint(this.m_simParams.GetLCG(), this.m_simParams.GetTCG(), this.m_simParams.GetVCG());
                 var cg = new Point3d(openNURBSPoint.x, openNURBSPoint.y, openNURBSPoint.z);
                 var floaterDraftTarget = new List<double>(this.m_simParams.GetSpeeds());
                 bool bCreated = false;
@@ -356,9 +356,9 @@ namespace Pritatia.Commands
           }
         }
 
-        var speedConverted = OrcaManager.b().ForwardVector();
+        var speedConverted = OrcaManager.Instance.ForwardVector();
         var pointConverter = new Vector3d(speedConverted.x, speedConverted.y, speedConverted.z);
-        var speedConverted2 = OrcaManager.b().UpVector();
+        var speedConverted2 = OrcaManager.Instance.UpVector();
         var pointConverter2 = new Vector3d(speedConverted2.x, speedConverted2.y, speedConverted2.z);
         var pointConverter3 = Vector3d.CrossProduct(pointConverter2, pointConverter);
         var wlMax = new Vector3d(wlExtent.Max.X, wlExtent.Max.Y, wlExtent.Max.Z);
@@ -406,7 +406,7 @@ namespace Pritatia.Commands
         scriptFile.AppendLine("' Establish project water properties");
         scriptFile.AppendLine();
 
-        var waterConditionIndex = OrcaManager.b().GetFluidType();
+        var waterConditionIndex = OrcaManager.Instance.GetFluidType();
         switch (waterConditionIndex)
         {
           case Utilities.DisplacerFluidType.Salt:
@@ -419,7 +419,7 @@ namespace Pritatia.Commands
             scriptFile.AppendLine("WaterProperties.WaterDefinitionIndex Custom");
             // A custom fluid writes its density explicitly. The value is converted only when a
             // density unit name exists.
-            scriptFile.AppendLine(string.Format(CultureInfo.InvariantCulture, "WaterProperties.Density {0} {1}", string.IsNullOrEmpty(densityUnit) ? OrcaManager.b().s() : OrcaManager.b().GetUnitsManager().ToDisplay(DerivedDimension.Density, OrcaManager.b().s()), string.IsNullOrEmpty(densityUnit) ? "kg/m3" : densityUnit));
+            scriptFile.AppendLine(string.Format(CultureInfo.InvariantCulture, "WaterProperties.Density {0} {1}", string.IsNullOrEmpty(densityUnit) ? OrcaManager.Instance.s() : OrcaManager.Instance.GetUnitsManager().ToDisplay(DerivedDimension.Density, OrcaManager.Instance.s()), string.IsNullOrEmpty(densityUnit) ? "kg/m3" : densityUnit));
             scriptFile.AppendLine("WaterProperties.Viscosity 0 m2/s");
             break;
         }
@@ -438,8 +438,8 @@ namespace Pritatia.Commands
         double longitudinalCgFromTransom = 0;
         double transverseCgFromCenterline = 0;
         double verticalCgFromKeel = 0;
-        OrcaManager.b().GetUp();
-        OrcaManager.b().GetForward();
+        OrcaManager.Instance.GetUp();
+        OrcaManager.Instance.GetForward();
         scriptFile.AppendLine($"HullImport.Orient {longitudinalCgFromTransom} {transverseCgFromCenterline} {verticalCgFromKeel}");
         var scope = "ITTC78CT";
         scriptFile.AppendLine("HullImport.Scope " + scope);
@@ -460,12 +460,12 @@ namespace Pritatia.Commands
         {
           // Speeds are written in the display unit when one is named, otherwise as raw values. The
           // unit label is appended once at the end of the line.
-          scriptFile.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", string.IsNullOrEmpty(speedUnit) ? speeds[i] : OrcaManager.b().GetUnitsManager().ToDisplay(DerivedDimension.Speed, speeds[i])));
+          scriptFile.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", string.IsNullOrEmpty(speedUnit) ? speeds[i] : OrcaManager.Instance.GetUnitsManager().ToDisplay(DerivedDimension.Speed, speeds[i])));
           if (simParams.GetDesignSpeed() == speeds[i])
             designSpeedIndex = i;
         }
 
-        scriptFile.AppendLine(OrcaManager.b().GetUnitsManager().Label(DerivedDimension.Speed));
+        scriptFile.AppendLine(OrcaManager.Instance.GetUnitsManager().Label(DerivedDimension.Speed));
         scriptFile.AppendLine(" SpeedPerformance.DesignSpeedIndex " + designSpeedIndex);
         scriptFile.AppendLine(" Resistance.HullDragEnabled " + "Calc");
         scriptFile.AppendLine(" Resistance.HullDragTechnique " + "Prediction");
@@ -513,7 +513,7 @@ namespace Pritatia.Commands
 
       foreach (RhinoObject body in bodies)
       {
-        foreach (Mesh mesh in new List<Mesh>(CfdFaceMeshes.MeshPerFace(body, OrcaManager.b().ap())))
+        foreach (Mesh mesh in new List<Mesh>(CfdFaceMeshes.MeshPerFace(body, OrcaManager.Instance.ap())))
         {
           string key = string.Empty;
           // Meshes are grouped by the face attribute stored on them. A missing or empty attribute
@@ -529,10 +529,10 @@ namespace Pritatia.Commands
           // Scales into the document's base length, applies the float orientation, then scales
           // back into the display unit only when a display unit name exists. The orientation must
           // sit between the two scalings so its translation is in base units.
-          meshCopy.Scale(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, 1));
+          meshCopy.Scale(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, 1));
           meshCopy.Transform(orientation);
           if (!bDefaultLengthUnit)
-            meshCopy.Scale(OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, 1));
+            meshCopy.Scale(OrcaManager.Instance.GetUnitsManager().ToDisplay(BaseDimension.Length, 1));
           meshCopy.Transform(hullTransform);
           if (similarity == TransformSimilarityType.OrientationReversing)
             meshCopy.Flip(true, true, true);
@@ -608,7 +608,7 @@ namespace Pritatia.Commands
       if (concept == null)
         throw new Exception("Failed to update stability concept");
 
-      var units = OrcaManager.b().GetUnitsManager();
+      var units = OrcaManager.Instance.GetUnitsManager();
       // Weight and CG are converted out of display units before being passed in, since the
       // scenario takes internal values.
       var scenario = this.plugInData.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Weight,
@@ -631,7 +631,7 @@ namespace Pritatia.Commands
         throw new Exception("Could not compute the bounding box for the selected geometry.");
 
       var simulation = this.plugInData.CreateStabilitySimulation(false, false, false, concept, scenario,
-          OrcaManager.b().Vertical(new On3dPoint(empty.Center.X, empty.Center.Y, empty.Center.Z)), false, text, false, new double[] { }, null, false, AnalysisOrderType.NormalSlip);
+          OrcaManager.Instance.Vertical(new On3dPoint(empty.Center.X, empty.Center.Y, empty.Center.Z)), false, text, false, new double[] { }, null, false, AnalysisOrderType.NormalSlip);
       if (simulation == null)
         throw new Exception("Failed to create stability simulation.");
 
@@ -673,21 +673,21 @@ namespace Pritatia.Commands
       var scenario = this.plugInData.CreateStabilityScenario(false, PritatiaPlugInData.SinkageType.Sinkage,
               new double[]
               {
-                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, sinkage)
+                      Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay(BaseDimension.Length, sinkage)
               }
               , PritatiaPlugInData.TrimType.Trim,
               new double[]
               {
-                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(DerivedDimension.Angle, trim)
+                      Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay(DerivedDimension.Angle, trim)
               }
               , PritatiaPlugInData.HeelType.Heel,
               new double[]
               {
-                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(DerivedDimension.Angle, heel)
+                      Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay(DerivedDimension.Angle, heel)
               }
               , new double[]
               {
-                      Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, vcg)
+                      Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay(BaseDimension.Length, vcg)
               }, false);
       if (scenario == null)
         throw new Exception("Failed to create stability scenario.");
@@ -732,23 +732,23 @@ namespace Pritatia.Commands
       // All hydrostatic values are converted into display units, because the form and the stored
       // parameters work in those units.
       this.wlExtent = hydrostatics.WaterplaneExtent;
-      this.m_dDisplacement = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Force, hydrostatics.Displacement);
-      this.m_dLOA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Loa);
-      this.m_dBOA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Boa);
-      this.m_dDepth = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Depth);
-      this.m_dLCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.LCB);
-      this.m_dTCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.TCB);
+      this.m_dDisplacement = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Force, hydrostatics.Displacement);
+      this.m_dLOA = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Loa);
+      this.m_dBOA = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Boa);
+      this.m_dDepth = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Depth);
+      this.m_dLCB = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.LCB);
+      this.m_dTCB = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.TCB);
       // VCB is taken as the Z of the centre of buoyancy after it is mapped through the floated
       // placement. The absolute value keeps it positive whichever way the placement's Z axis
       // points.
-      this.m_dVCB = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, System.Math.Abs(hydrostatics.Placement.TransformPoint(hydrostatics.CenterOfBuoyancy).Z));
-      this.m_dLWL = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Lwl);
-      this.m_dBWL = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Bwl);
-      this.m_dDraft = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Draft);
-      this.m_dSinkage = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Sinkage);
-      this.m_dTrim = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, hydrostatics.Trim);
-      this.m_dHeel = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, hydrostatics.List);
-      this.m_dWSA = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Area, hydrostatics.WetArea);
+      this.m_dVCB = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, System.Math.Abs(hydrostatics.Placement.TransformPoint(hydrostatics.CenterOfBuoyancy).Z));
+      this.m_dLWL = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Lwl);
+      this.m_dBWL = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Bwl);
+      this.m_dDraft = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Draft);
+      this.m_dSinkage = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.Sinkage);
+      this.m_dTrim = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Angle, hydrostatics.Trim);
+      this.m_dHeel = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Angle, hydrostatics.List);
+      this.m_dWSA = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Area, hydrostatics.WetArea);
 
       double result = 0;
       string s = hydrostatics.VCG;
@@ -756,22 +756,22 @@ namespace Pritatia.Commands
       // the text's, parsing fails and the exception below ends the float step.
       if (double.TryParse(s, NumberStyles.Float, CultureInfo.CurrentCulture, out result))
       {
-        result = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, result);
+        result = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, result);
         FenleLio.Geometry.IAxis2Placement floatedPlacement = hydrostatics.Placement;
         FenleLio.Geometry.IAxis2Placement orcaAxis = new FenleLio.Geometry.Axis2Placement();
-        FenleLio.Geometry.Vector3d placementOrigin = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.X),
-            Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.Y), Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.Z));
+        FenleLio.Geometry.Vector3d placementOrigin = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.X),
+            Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.Y), Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, floatedPlacement.Origin.Z));
         orcaAxis.SetCanonical(placementOrigin, floatedPlacement.XAxis, floatedPlacement.YAxis);
 
         FenleLio.Geometry.Vector3d centerOfGravity = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, result);
         FenleLio.Geometry.IVector3d zAxis = orcaAxis.Inverse.TransformVector(FenleLio.Geometry.Vector3d.Axis(FenleLio.Geometry.CardinalDirection.PositiveZAxis));
-        On3dVector worldZAxis = Pritatia.Utilities.OrcaManager.b().WorldVector(zAxis.X, zAxis.Y, zAxis.Z);
-        FenleLio.Geometry.Vector3d modelZAxis = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().Longitudinal(worldZAxis), Pritatia.Utilities.OrcaManager.b().Transverse(worldZAxis), Pritatia.Utilities.OrcaManager.b().Vertical(worldZAxis));
+        On3dVector worldZAxis = Pritatia.Utilities.OrcaManager.Instance.WorldVector(zAxis.X, zAxis.Y, zAxis.Z);
+        FenleLio.Geometry.Vector3d modelZAxis = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.Instance.Longitudinal(worldZAxis), Pritatia.Utilities.OrcaManager.Instance.Transverse(worldZAxis), Pritatia.Utilities.OrcaManager.Instance.Vertical(worldZAxis));
         // Only a vertical that points upward and is not close to horizontal gives a usable
         // intersection. Otherwise the CG keeps the parsed VCG unchanged.
         if (FenleLio.Math.Utility.EffZero < modelZAxis.Z)
         {
-          FenleLio.Geometry.Vector3d buoyancyCenter = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.VCB));
+          FenleLio.Geometry.Vector3d buoyancyCenter = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, hydrostatics.VCB));
           // Moves the CG along the floated vertical from the buoyancy centre until its Z equals
           // the parsed VCG. With a buoyancy centre Z of 1.2, a VCG of 2.0 and an axis Z component
           // of 0.5, the step is (2.0 - 1.2) / 0.5 = 1.6 axis lengths. It is skipped when the Z
@@ -781,17 +781,17 @@ namespace Pritatia.Commands
         this.m_centerOfGravity = new Point3d(centerOfGravity.X, centerOfGravity.Y, centerOfGravity.Z);
         // Each CG component takes a sign from the matching model axis direction, so the point is
         // expressed in the floated frame's handedness before the Z shift is read off.
-        FenleLio.Geometry.Vector3d signedCenterOfGravity = new FenleLio.Geometry.Vector3d(centerOfGravity.X * -System.Math.Sign(OrcaManager.b().Longitudinal((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().ForwardVector())), centerOfGravity.Y * System.Math.Sign(OrcaManager.b().Transverse((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().PortVector())),
-            centerOfGravity.Z * System.Math.Sign(OrcaManager.b().Vertical((RMA.OpenNURBS.IOn3dVector)OrcaManager.b().UpVector())));
+        FenleLio.Geometry.Vector3d signedCenterOfGravity = new FenleLio.Geometry.Vector3d(centerOfGravity.X * -System.Math.Sign(OrcaManager.Instance.Longitudinal((RMA.OpenNURBS.IOn3dVector)OrcaManager.Instance.ForwardVector())), centerOfGravity.Y * System.Math.Sign(OrcaManager.Instance.Transverse((RMA.OpenNURBS.IOn3dVector)OrcaManager.Instance.PortVector())),
+            centerOfGravity.Z * System.Math.Sign(OrcaManager.Instance.Vertical((RMA.OpenNURBS.IOn3dVector)OrcaManager.Instance.UpVector())));
         FenleLio.Geometry.IPoint3d floatedCenterOfGravity = orcaAxis.TransformPoint(signedCenterOfGravity);
         // The Z shift is the negated height of the CG in the floated frame. It is stored so the
         // form can show and pass on the vertical offset.
         this.m_dZshift = -floatedCenterOfGravity.Z;
         Transform transform = AxisPlacementTransform.ToTransform(orcaAxis);
-        Transform axisTransform = AxisPlacementTransform.ToTransform(new FenleLio.Geometry.Axis2Placement(new FenleLio.Geometry.Vector3d(0, 0, 0), new FenleLio.Geometry.Vector3d(-OrcaManager.b().ForwardVector().x, -OrcaManager.b().ForwardVector().y, -OrcaManager.b().ForwardVector().z),
-            new FenleLio.Geometry.Vector3d(OrcaManager.b().PortVector().x, OrcaManager.b().PortVector().y, OrcaManager.b().PortVector().z)));
+        Transform axisTransform = AxisPlacementTransform.ToTransform(new FenleLio.Geometry.Axis2Placement(new FenleLio.Geometry.Vector3d(0, 0, 0), new FenleLio.Geometry.Vector3d(-OrcaManager.Instance.ForwardVector().x, -OrcaManager.Instance.ForwardVector().y, -OrcaManager.Instance.ForwardVector().z),
+            new FenleLio.Geometry.Vector3d(OrcaManager.Instance.PortVector().x, OrcaManager.Instance.PortVector().y, OrcaManager.Instance.PortVector().z)));
         // The third axis is the model's up, as in the CG step above (an axis placement makes it x cross y, down).
-        axisTransform.M02 = OrcaManager.b().UpVector().x; axisTransform.M12 = OrcaManager.b().UpVector().y; axisTransform.M22 = OrcaManager.b().UpVector().z;
+        axisTransform.M02 = OrcaManager.Instance.UpVector().x; axisTransform.M12 = OrcaManager.Instance.UpVector().y; axisTransform.M22 = OrcaManager.Instance.UpVector().z;
         Transform inverseMatrix;
         if (!axisTransform.TryGetInverse(out inverseMatrix))
         {
@@ -827,7 +827,7 @@ namespace Pritatia.Commands
 
     public Point3d RhinoPoint(FenleLio.Geometry.IPoint3d ipoint3d_0)
     {
-      var openNURBSPoint = Pritatia.Utilities.OrcaManager.b().ToModelPoint(ipoint3d_0);
+      var openNURBSPoint = Pritatia.Utilities.OrcaManager.Instance.ToModelPoint(ipoint3d_0);
       return new Point3d(openNURBSPoint.x, openNURBSPoint.y, openNURBSPoint.z);
     }
 
@@ -858,7 +858,7 @@ namespace Pritatia.Commands
           masterConcept.GetPointsOfInterest().Clear();
           foreach (var point in plugInData.PointsOfInterest)
           {
-            var poi = new PointOfInterest(point.Name, Pritatia.Utilities.OrcaManager.b().ToShipPoint(point.BodyLocation), point.Calculate, point.IsDownflood);
+            var poi = new PointOfInterest(point.Name, Pritatia.Utilities.OrcaManager.Instance.ToShipPoint(point.BodyLocation), point.Calculate, point.IsDownflood);
             masterConcept.GetPointsOfInterest().Add(poi);
           }
 

@@ -83,7 +83,7 @@ public class OrcaCacheViewportsCommand : MRhinoScriptCommand
 			}
 			if (((MRhinoGet)getOption).GetResult() == IRhinoGet.result.option && getOption.Option().m_option_index == restoreOption)
 			{
-				if (OrcaManager.b().CachedViewports().Count > 0)
+				if (OrcaManager.Instance.CachedViewports().Count > 0)
 				{
 					break;
 				}
@@ -93,7 +93,7 @@ public class OrcaCacheViewportsCommand : MRhinoScriptCommand
 				MRhinoView[] views = null;
 				int viewCount = context.m_doc.GetViewList(ref views, true, true);
 				// Each Cache replaces the previous cache rather than adding to it.
-				OrcaManager.b().CachedViewports().Clear();
+				OrcaManager.Instance.CachedViewports().Clear();
 				for (int i = 0; i < viewCount; i++)
 				{
 					// Page (layout) views are skipped, so only model views are cached and later
@@ -104,7 +104,7 @@ public class OrcaCacheViewportsCommand : MRhinoScriptCommand
 						// Copies the viewport, so later changes to the live view don't alter the
 						// cached state.
 						viewport.CopyFrom(views[i].MainViewport());
-						OrcaManager.b().CachedViewports().Add(viewport);
+						OrcaManager.Instance.CachedViewports().Add(viewport);
 					}
 				}
 				cullControlPolygon = RhUtil.RhinoCullControlPolygon();
@@ -123,7 +123,7 @@ public class OrcaCacheViewportsCommand : MRhinoScriptCommand
 			}
 		}
 		List<On3dmView> modelViews = new List<On3dmView>();
-		foreach (MRhinoViewport cachedViewport in OrcaManager.b().CachedViewports())
+		foreach (MRhinoViewport cachedViewport in OrcaManager.Instance.CachedViewports())
 		{
 			modelViews.Add(cachedViewport.m_v);
 		}

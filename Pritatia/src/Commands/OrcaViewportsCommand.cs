@@ -63,7 +63,7 @@ namespace Pritatia.Commands
                 // The active viewport's construction plane is copied before any views are closed,
                 // so its settings can seed each new view's plane.
                 IOn3dmConstructionPlane onConstructionPlane = new On3dmConstructionPlane(RhUtil.RhinoApp().ActiveView().ActiveViewport().ConstructionPlane());
-                OrcaManager orcaManager = OrcaManager.b();
+                OrcaManager orcaManager = OrcaManager.Instance;
                 // These arrays are indexed in parallel by view role: 0 perspective, 1 profile, 2
                 // plan, 3 body plan. Each role has its name, its construction plane axes, its
                 // projection, its camera direction, its up vector and its camera location.
@@ -175,9 +175,9 @@ namespace Pritatia.Commands
                         view2.ActiveViewport().m_v.m_vp.SetCameraUp(On3dVectors[i]);
 
                         // Set window display options
-                        view2.ActiveViewport().SetShowConstructionGrid(OrcaManager.b().GetGridlines());
-                        view2.ActiveViewport().SetShowConstructionAxes(OrcaManager.b().GetAxes());
-                        view2.ActiveViewport().SetShowWorldAxes(OrcaManager.b().GetWorldAxes());
+                        view2.ActiveViewport().SetShowConstructionGrid(OrcaManager.Instance.GetGridlines());
+                        view2.ActiveViewport().SetShowConstructionAxes(OrcaManager.Instance.GetAxes());
+                        view2.ActiveViewport().SetShowWorldAxes(OrcaManager.Instance.GetWorldAxes());
 
                         RhUtil.RhinoApp().ActiveDoc().ViewModified(view2);
                         // Each view is zoomed to the model extents once it is set up, so every

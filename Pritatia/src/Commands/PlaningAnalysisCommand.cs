@@ -209,8 +209,8 @@ namespace Pritatia.Commands
                             if (propPoint.GetPoint() != IRhinoGet.result.point)
                                 return IRhinoCommand.result.cancel;
 
-                            frmPlaningAnalysis.LCE = OrcaManager.b().Longitudinal(propPoint.Point());
-                            frmPlaningAnalysis.VCE = OrcaManager.b().Vertical(propPoint.Point());
+                            frmPlaningAnalysis.LCE = OrcaManager.Instance.Longitudinal(propPoint.Point());
+                            frmPlaningAnalysis.VCE = OrcaManager.Instance.Vertical(propPoint.Point());
                         }
                         else if (frmPlaningAnalysis.InSelectShaftAngle)
                         {
@@ -224,9 +224,9 @@ namespace Pritatia.Commands
                             // The model's up and forward axes are both reversed before use. The
                             // angle is then measured against the reversed axes, so changing one
                             // reversal without the other flips the angle's sign or quadrant.
-                            On3dVector upVector = OrcaManager.b().UpVector();
+                            On3dVector upVector = OrcaManager.Instance.UpVector();
                             upVector.Reverse();
-                            On3dVector fwdVector = OrcaManager.b().ForwardVector();
+                            On3dVector fwdVector = OrcaManager.Instance.ForwardVector();
                             fwdVector.Reverse();
                             On3dVector shaftVector = shaftDirection.Direction();
 

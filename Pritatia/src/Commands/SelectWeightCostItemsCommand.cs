@@ -71,8 +71,8 @@ namespace Pritatia.Commands
             {
                 PritatiaPlugInData pritatiaPlugInData = PritatiaPlugInData.Singleton;
 
-                // OrcaManager.b() is called here before any work; its result is not used.
-                OrcaManager.b();
+                // OrcaManager.GetInstance is called here before any work; its result is not used.
+                OrcaManager.GetInstance();
 
                 // Get what to select
                 MRhinoGetOption selWhatOption = new MRhinoGetOption();

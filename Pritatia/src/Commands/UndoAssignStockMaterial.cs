@@ -68,13 +68,13 @@ namespace Pritatia.Commands
                     if (rhinoObject.Attributes().m_name != string.Empty)
                         actionDescription += " for " + rhinoObject.Attributes().m_name;
                     pritatiaPlugInData.WeightCostStudy.AddItem(actionDescription, keyValuePair.Value[0], true);
-                    OrcaManager.b().AddInstance((IReferenceable)keyValuePair.Value[0]);
+                    OrcaManager.Instance.AddInstance((IReferenceable)keyValuePair.Value[0]);
                 }
                 else if (keyValuePair.Value[0] == null && keyValuePair.Value[1] != null)
                 {
                     pritatiaPlugInData.WeightCostStudy.RemoveItem(keyValuePair.Value[1]);
                     IReferenceable referenceable = (IReferenceable)keyValuePair.Value[1];
-                    OrcaManager.b().Delete(ref referenceable);
+                    OrcaManager.Instance.Delete(ref referenceable);
                 }
                 else if (keyValuePair.Value[0] != null && keyValuePair.Value[1] != null)
                 {
@@ -104,7 +104,7 @@ namespace Pritatia.Commands
 
                     // Update is called after all fields are restored, so the manager sees one
                     // combined change.
-                    OrcaManager.b().Update((IReferenceable)newObject);
+                    OrcaManager.Instance.Update((IReferenceable)newObject);
                 }
                 else
                     return;

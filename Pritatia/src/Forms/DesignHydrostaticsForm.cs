@@ -401,13 +401,13 @@ namespace Pritatia.Forms
                 }
 
                 _txtDisplacement.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture,
-                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("weight", weight));
+                  "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay("weight", weight));
                 _txtLCG.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture,
-                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", cg.X));
+                  "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay("length", cg.X));
                 _txtTCG.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture,
-                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", cg.Y));
+                  "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay("length", cg.Y));
                 _txtVCG.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture,
-                  "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", cg.Z));
+                  "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay("length", cg.Z));
 
                 // Setting these raises CheckedChanged, which enters this handler again with
                 // _updating false. The nested run sees the link still checked and leaves the
@@ -425,7 +425,7 @@ namespace Pritatia.Forms
         private void DesignHydrostaticsForm_Load(object sender, System.EventArgs e)
         {
 
-            var orca = Pritatia.Utilities.OrcaManager.b();
+            var orca = Pritatia.Utilities.OrcaManager.Instance;
 
             try
             {
@@ -472,7 +472,7 @@ namespace Pritatia.Forms
                         // value from orca, then converted to display length units. It is formatted
                         // with "{0}", not "{0:F3}", so full precision is kept.
                         _txtInitialHeight.Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0}",
-                            orca.GetUnitsManager().cs("length", -ss.InitialState.Z * Math.Sign(orca.Vertical(orca.UpVector()))));
+                            orca.GetUnitsManager().ToDisplay("length", -ss.InitialState.Z * Math.Sign(orca.Vertical(orca.UpVector()))));
                         this._targetSac = ss.TargetSac;
 
                         string[] names = { "Mass", "LCG", "TCG", "VCG", "Z", "Theta", "Phi" };
@@ -539,7 +539,7 @@ namespace Pritatia.Forms
                                     if (String.Compare(names[i], stateStr, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
                                     {
                                         ctls[i].Text = String.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}",
-                                            orca.GetUnitsManager().cs(units[i], setPointValue * mults[i]));
+                                            orca.GetUnitsManager().ToDisplay(units[i], setPointValue * mults[i]));
                                     }
                                 }
                             }
@@ -563,14 +563,14 @@ namespace Pritatia.Forms
                         _txtInitialHeight.Text = GetMaxHeight().ToString(FenleLio.Framework.Globalization.CurrentCulture);
                 }
 
-                _stcUnitsDisplacement.Text = orca.GetUnitsManager().ct("weight");
-                _stcUnitsLCG.Text = orca.GetUnitsManager().ct("length");
-                _stcUnitsTCG.Text = orca.GetUnitsManager().ct("length");
-                _stcUnitsVCG.Text = orca.GetUnitsManager().ct("length");
-                _stcUnitsHeight.Text = orca.GetUnitsManager().ct("length");
-                _stcUnitsHeel.Text = orca.GetUnitsManager().ct("plane angle");
-                _stcUnitsTrim.Text = orca.GetUnitsManager().ct("plane angle");
-                _stcUnitsInitialHeight.Text = orca.GetUnitsManager().ct("length");
+                _stcUnitsDisplacement.Text = orca.GetUnitsManager().Label("weight");
+                _stcUnitsLCG.Text = orca.GetUnitsManager().Label("length");
+                _stcUnitsTCG.Text = orca.GetUnitsManager().Label("length");
+                _stcUnitsVCG.Text = orca.GetUnitsManager().Label("length");
+                _stcUnitsHeight.Text = orca.GetUnitsManager().Label("length");
+                _stcUnitsHeel.Text = orca.GetUnitsManager().Label("plane angle");
+                _stcUnitsTrim.Text = orca.GetUnitsManager().Label("plane angle");
+                _stcUnitsInitialHeight.Text = orca.GetUnitsManager().Label("length");
             }
             finally
             {
@@ -602,7 +602,7 @@ namespace Pritatia.Forms
 
             if (!bbox.IsValid()) return 0;
 
-            return Pritatia.Utilities.OrcaManager.b().Vertical(bbox.Center());
+            return Pritatia.Utilities.OrcaManager.Instance.Vertical(bbox.Center());
         }
 
         /// <summary>

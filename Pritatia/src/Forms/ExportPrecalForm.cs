@@ -216,9 +216,9 @@ namespace Pritatia.Forms
 			this._txtMaxSegmentLength.Enabled = limitsEnabled;
 			this._txtMinSegmentLength.Enabled = limitsEnabled;
 			this._txtTolerance.Enabled = limitsEnabled;
-			this._lblLppUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
-			this._lblBmaxUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
-			this._lblFPLocUnits.Text = OrcaManager.b().GetUnitsManager().Label(BaseDimension.Length);
+			this._lblLppUnits.Text = OrcaManager.Instance.GetUnitsManager().Label(BaseDimension.Length);
+			this._lblBmaxUnits.Text = OrcaManager.Instance.GetUnitsManager().Label(BaseDimension.Length);
+			this._lblFPLocUnits.Text = OrcaManager.Instance.GetUnitsManager().Label(BaseDimension.Length);
 		}
 		private void _txtSegmentCount_TextChanged(object sender, EventArgs e)
 		{
@@ -241,7 +241,7 @@ namespace Pritatia.Forms
 			// If the pick is cancelled or fails, the FP location text is left unchanged.
 			if (MRhinoGetPoint.GetPoint() == IRhinoGet.result.point)
 			{
-				this._txtFPLoc.Text = OrcaManager.b().Longitudinal(MRhinoGetPoint.Point()).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+				this._txtFPLoc.Text = OrcaManager.Instance.Longitudinal(MRhinoGetPoint.Point()).ToString(FenleLio.Framework.Globalization.CurrentCulture);
 				return;
 			}
 		}

@@ -237,7 +237,7 @@ namespace Pritatia.Forms
 		public void SetFloatPlane(Rhino.Geometry.Plane plane)
 		{
 			if (!plane.IsValid) return;
-			Rhino.Geometry.Vector3d from = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.b().UpVector().x, Pritatia.Utilities.OrcaManager.b().UpVector().y, Pritatia.Utilities.OrcaManager.b().UpVector().z);
+			Rhino.Geometry.Vector3d from = new Rhino.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.Instance.UpVector().x, Pritatia.Utilities.OrcaManager.Instance.UpVector().y, Pritatia.Utilities.OrcaManager.Instance.UpVector().z);
 			// Keeps the plane normal in the same half-space as the reference vector, so the
 			// derived heel and trim stay within ±90° rather than reading as an upside-down plane.
 			if (Math.Abs(Rhino.Geometry.Vector3d.VectorAngle(from, plane.Normal)) > Math.PI / 2) plane.Flip();
@@ -248,13 +248,13 @@ namespace Pritatia.Forms
 			// If the rotation cannot be split into yaw, pitch and roll, the text fields are left
 			// as they were.
 			if (!transform.GetYawPitchRoll(out yaw, out pitch, out roll)) return;
-			Rhino.Geometry.Vector3d vector3d = Pritatia.Utilities.OrcaManager.b().ShipComponents(new Rhino.Geometry.Vector3d(roll, pitch, yaw));
+			Rhino.Geometry.Vector3d vector3d = Pritatia.Utilities.OrcaManager.Instance.ShipComponents(new Rhino.Geometry.Vector3d(roll, pitch, yaw));
 			// Height is the negated signed distance of the origin from the plane. For example, a
 			// plane through (0,0,2) with normal +Z puts the origin at -2, so the field shows
 			// "2.000".
 			_txtPlaneHeight.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", -plane.DistanceTo(new Rhino.Geometry.Point3d(0, 0, 0)));
-			_txtPlaneHeel.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(FenleLio.Framework.DerivedDimension.PlaneAngle, -vector3d.X));
-			_txtPlaneTrim.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ToDisplay(FenleLio.Framework.DerivedDimension.PlaneAngle, -vector3d.Y));
+			_txtPlaneHeel.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay(FenleLio.Framework.DerivedDimension.PlaneAngle, -vector3d.X));
+			_txtPlaneTrim.Text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay(FenleLio.Framework.DerivedDimension.PlaneAngle, -vector3d.Y));
 			_radPlaneHeight.Checked = true;
 			// Each radio pair lives in its own panel, so checking these three switches every row
 			// to plane input without touching the other rows.
@@ -282,17 +282,17 @@ namespace Pritatia.Forms
 					}
 				}
 				// With no objects found, the default bounding box is used as is.
-				_txtInitialHeight.Text = Pritatia.Utilities.OrcaManager.b().Vertical(boundedbox.Center()).ToString(FenleLio.Framework.Globalization.CurrentCulture);
+				_txtInitialHeight.Text = Pritatia.Utilities.OrcaManager.Instance.Vertical(boundedbox.Center()).ToString(FenleLio.Framework.Globalization.CurrentCulture);
 			}
 
-			_stcUnitsDisplacement.Text = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("weight");
-			_stcUnitsLCG.Text = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsTCG.Text = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsVCG.Text = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsHeight.Text = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("length");
-			_stcUnitsHeel.Text = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("plane angle");
-			_stcUnitsTrim.Text = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("plane angle");
-			_stcUnitsInitialHeight.Text = Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("length");
+			_stcUnitsDisplacement.Text = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("weight");
+			_stcUnitsLCG.Text = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsTCG.Text = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsVCG.Text = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsHeight.Text = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("length");
+			_stcUnitsHeel.Text = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("plane angle");
+			_stcUnitsTrim.Text = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("plane angle");
+			_stcUnitsInitialHeight.Text = Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("length");
 
 			if (!_chkCustom.Checked)
 			{
@@ -630,13 +630,13 @@ namespace Pritatia.Forms
             // When preflight is required and not yet done, the user is asked. Yes closes with
             // Retry as if Pre-Float had been pressed. Any other answer keeps the dialog open. The
             // dialog may also switch off the requirement.
-            if (Pritatia.Utilities.OrcaManager.b().GetRequirePreFloat() && !this._preflightDone)
+            if (Pritatia.Utilities.OrcaManager.Instance.GetRequirePreFloat() && !this._preflightDone)
             {
                 PrefloatCheckForm prefloatCheckForm = new PrefloatCheckForm();
                 DialogResult dialogResult = prefloatCheckForm.ShowDialog();
                 if (prefloatCheckForm.DisableRequiredPreflight)
                 {
-                    Pritatia.Utilities.OrcaManager.b().SetRequirePreFloat(false);
+                    Pritatia.Utilities.OrcaManager.Instance.SetRequirePreFloat(false);
                 }
                 if (dialogResult != DialogResult.Yes)
                 {
@@ -674,13 +674,13 @@ namespace Pritatia.Forms
             {
                 if (componentsByGuid.ContainsKey(keyValue.Key.Guid))
                 {
-                    Pritatia.Utilities.OrcaManager.b().Update(keyValue.Key);
+                    Pritatia.Utilities.OrcaManager.Instance.Update(keyValue.Key);
                     _weightCostStudy.RenameComponent(keyValue.Key, keyValue.Value);
                     componentsByGuid.Remove(keyValue.Key.Guid);
                 }
                 else
                 {
-                    Pritatia.Utilities.OrcaManager.b().AddInstance(keyValue.Key);
+                    Pritatia.Utilities.OrcaManager.Instance.AddInstance(keyValue.Key);
                     _weightCostStudy.AddItem(keyValue.Value, keyValue.Key, true);
                 }
             }
@@ -688,7 +688,7 @@ namespace Pritatia.Forms
             {
                 _weightCostStudy.RemoveItem(keyPair.Value);
                 FenleLio.Framework.IReferenceable referenceable = keyPair.Value;
-                Pritatia.Utilities.OrcaManager.b().Delete(ref referenceable);
+                Pritatia.Utilities.OrcaManager.Instance.Delete(ref referenceable);
             }
         }
 
@@ -717,10 +717,10 @@ namespace Pritatia.Forms
                     }
                     if (useValues)
                     {
-                        _txtDisplacement.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("weight", weight));
-                        _txtLCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", center.X));
-                        _txtTCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", center.Y));
-                        _txtVCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.b().GetUnitsManager().cs("length", center.Z));
+                        _txtDisplacement.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay("weight", weight));
+                        _txtLCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay("length", center.X));
+                        _txtTCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay("length", center.Y));
+                        _txtVCG.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().ToDisplay("length", center.Z));
                     }
                 }
                 // Refreshes the controls and validation before the cursor is restored.
@@ -820,7 +820,7 @@ namespace Pritatia.Forms
 		{
             if (_designSimulation != null)
             {
-                Pritatia.Utilities.OrcaManager orcaManager = Pritatia.Utilities.OrcaManager.b();
+                Pritatia.Utilities.OrcaManager orcaManager = Pritatia.Utilities.OrcaManager.Instance;
                 bool usePlaneInput = true;
                 try
                 {
@@ -829,7 +829,7 @@ namespace Pritatia.Forms
                     this._chkOverrideHeight.Checked = this._designSimulation.OverrideInitialHeight;
                     // The stored initial Z is negated and given the sign from OrcaManager before
                     // conversion to length units.
-                    this._txtInitialHeight.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0}", orcaManager.GetUnitsManager().cs("length", -this._designSimulation.InitialState.Z * Math.Sign(Pritatia.Utilities.OrcaManager.b().Vertical(Pritatia.Utilities.OrcaManager.b().UpVector()))));
+                    this._txtInitialHeight.Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0}", orcaManager.GetUnitsManager().ToDisplay("length", -this._designSimulation.InitialState.Z * Math.Sign(Pritatia.Utilities.OrcaManager.Instance.Vertical(Pritatia.Utilities.OrcaManager.Instance.UpVector()))));
                     string[] propertyNames = new string[7] { "Mass", "LCG", "TCG", "VCG", "Z", "Theta", "Phi" };
                     string[] unit = new string[7] { "weight", "length", "length", "length", "length", "plane angle", "plane angle" };
                     Control[] textBoxes = new Control[7] { this._txtDisplacement, this._txtLCG, this._txtTCG, this._txtVCG, this._txtPlaneHeight, this._txtPlaneTrim, this._txtPlaneHeel };
@@ -878,7 +878,7 @@ namespace Pritatia.Forms
                                 // LCG box.
                                 if (string.Compare(propertyNames[index], propertyName, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
                                 {
-                                    textBoxes[index].Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", orcaManager.GetUnitsManager().cs(unit[index], setPoint * factors[index]));
+                                    textBoxes[index].Text = string.Format(FenleLio.Framework.Globalization.CurrentCulture, "{0:F3}", orcaManager.GetUnitsManager().ToDisplay(unit[index], setPoint * factors[index]));
                                 }
                             }
                         }

@@ -28,15 +28,15 @@ namespace Pritatia.Forms
 			IStabilityConcept stabilityConcept = null;
 			// Hides a bar whose display option is switched off, even when both options are off and
 			// the method returns straight after.
-			if (!OrcaManager.b().GetRTHydrostatics() && plugInData.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
+			if (!OrcaManager.Instance.GetRTHydrostatics() && plugInData.RtHydroBar != null && MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 			{
 				MRhinoDockBarManager.ShowDockBar(RealTimeHydrostaticsBar.BarId(), false, false);
 			}
-			if (!OrcaManager.b().GetRTSectionAreaCurve() && plugInData.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(RealTimeSectionAreaCurveBar.BarId()))
+			if (!OrcaManager.Instance.GetRTSectionAreaCurve() && plugInData.RtSacBar != null && MRhinoDockBarManager.IsDockBarVisible(RealTimeSectionAreaCurveBar.BarId()))
 			{
 				MRhinoDockBarManager.ShowDockBar(RealTimeSectionAreaCurveBar.BarId(), false, false);
 			}
-			if (!OrcaManager.b().GetRTSectionAreaCurve() && !OrcaManager.b().GetRTHydrostatics())
+			if (!OrcaManager.Instance.GetRTSectionAreaCurve() && !OrcaManager.Instance.GetRTHydrostatics())
 			{
 				return;
 			}
@@ -70,7 +70,7 @@ namespace Pritatia.Forms
 					if (designSimulation.Succeeded && designSimulation.Results.Count > 0 && designSimulation.Results[0].Results.Count > 0)
 					{
 						IHydrostatics initialHydrostatics = designSimulation.Results[0].Results[0];
-						if (OrcaManager.b().GetRTHydrostatics())
+						if (OrcaManager.Instance.GetRTHydrostatics())
 						{
 							if (plugInData.RtHydroBar == null)
 							{
@@ -145,7 +145,7 @@ namespace Pritatia.Forms
 					return;
 				}
 				IHydrostatics hydrostatics = designSimulation.Results[0].Results[0];
-				if (OrcaManager.b().GetRTHydrostatics())
+				if (OrcaManager.Instance.GetRTHydrostatics())
 				{
 					if (plugInData.RtHydroBar == null)
 					{
@@ -168,7 +168,7 @@ namespace Pritatia.Forms
 						MRhinoDockBarManager.ShowDockBar(RealTimeHydrostaticsBar.BarId(), true, false);
 					}
 				}
-				if (OrcaManager.b().GetRTSectionAreaCurve())
+				if (OrcaManager.Instance.GetRTSectionAreaCurve())
 				{
 					if (plugInData.RtSacBar == null)
 					{

@@ -19,14 +19,14 @@ namespace Pritatia.Forms
         {
             if (this.simericsParameters == null)
                 return;
-            UnitsManager units = OrcaManager.b().GetUnitsManager();
+            UnitsManager units = OrcaManager.Instance.GetUnitsManager();
             System.Globalization.CultureInfo culture = FenleLio.Framework.Globalization.CurrentCulture;
             bool plane = this.simericsParameters.GetFloatMethod() == SimericsParameters.FloatType.const_1;
 
             this._radWeightCG.Checked = !plane;
             this._radPlane.Checked = plane;
 
-            this._txtWeight.Text = string.Format(culture, "{0:F3}", units.ToDisplay(DerivedDimension.const_15, this.simericsParameters.GetMass() * OrcaManager.b().GetGravitationalConstant()));
+            this._txtWeight.Text = string.Format(culture, "{0:F3}", units.ToDisplay(DerivedDimension.const_15, this.simericsParameters.GetMass() * OrcaManager.Instance.GetGravitationalConstant()));
             this._txtLCG.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.GetLCG()));
             this._txtTCG.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.GetTCG()));
             this._txtVCG.Text = string.Format(culture, "{0:F3}", units.ToDisplay(BaseDimension.const_0, this.simericsParameters.GetVCG()));

@@ -115,7 +115,7 @@ namespace Pritatia.Forms
                 return;
             }
 
-            OrcaManager orcaManager = OrcaManager.b();
+            OrcaManager orcaManager = OrcaManager.Instance;
 
             try
             {
@@ -262,21 +262,21 @@ namespace Pritatia.Forms
             if (this.simericsParameters.GetFloatMethod() == SimericsParameters.FloatType.const_1)
             {
                 if (double.TryParse(this._txtPlaneHeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.SetSinkage(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
+                    this.simericsParameters.SetSinkage(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError(this._txtPlaneHeight, "Sinkage must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.SetTrim(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_9, result));
+                    this.simericsParameters.SetTrim(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.const_9, result));
                 else
                 {
                     this.errorProvider.SetError(this._txtPlaneTrim, "Trim must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.SetHeel(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_9, result));
+                    this.simericsParameters.SetHeel(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.const_9, result));
                 else
                 {
                     this.errorProvider.SetError(this._txtPlaneHeel, "Heel must be a number.");
@@ -286,21 +286,21 @@ namespace Pritatia.Forms
             else
             {
                 if (double.TryParse(this._txtWeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.b(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_15, result) / OrcaManager.b().GetGravitationalConstant());
+                    this.simericsParameters.b(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.const_15, result) / OrcaManager.Instance.GetGravitationalConstant());
                 else
                 {
                     this.errorProvider.SetError(this._txtWeight, "Displacement must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.c(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
+                    this.simericsParameters.c(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError(this._txtLCG, "LCG must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.d(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
+                    this.simericsParameters.d(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError(this._txtTCG, "TCG must be a number.");
@@ -315,7 +315,7 @@ namespace Pritatia.Forms
                 this.inputsValid = false;
                 return;
             }
-            this.simericsParameters.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
+            this.simericsParameters.e(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
         }
 
         /// <summary>
@@ -441,7 +441,7 @@ namespace Pritatia.Forms
                     // Speeds are converted in place before being stored, so the stored list and
                     // the design-speed check share one dimension.
                     for (int i = 0; i < nominalShipSpeeds.Count; i++)
-                        nominalShipSpeeds[i] = OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_12, nominalShipSpeeds[i]);
+                        nominalShipSpeeds[i] = OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.const_12, nominalShipSpeeds[i]);
                     this.simericsParameters.SetSpeeds(nominalShipSpeeds);
                 }
             }
@@ -474,7 +474,7 @@ namespace Pritatia.Forms
                 // Converted with the same dimension as each entry in the speed list so that the
                 // Contains check below compares like with like.
                 if (!designSpeedFailed)
-                    designSpeed = OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.const_12, designSpeed);
+                    designSpeed = OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.const_12, designSpeed);
             }
             catch
             {

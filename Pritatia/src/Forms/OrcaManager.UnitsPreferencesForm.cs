@@ -775,7 +775,7 @@ namespace Pritatia.Forms
 
             _originalUnitSystem = source.GetCurrentSystemName();
             _localUnits = source;
-            foreach (string unitSystem in OrcaManager.b().GetUnitsManager().GetSystemNames())
+            foreach (string unitSystem in OrcaManager.Instance.GetUnitsManager().GetSystemNames())
             {
                 _cmbUnits.Items.Add(unitSystem);
                 if (unitSystem != StandardUnitSystem.RPINetUnitSystem.ToString())

@@ -39,7 +39,7 @@ namespace Pritatia.Forms
 
         private void LoadSettings()
         {
-            OrcaManager manager = OrcaManager.b();
+            OrcaManager manager = OrcaManager.Instance;
             CultureInfo culture = FenleLio.Framework.Globalization.CurrentCulture;
             _txtProjectTitle.Text = manager.ProjectTitle;
             _txtCompanyName.Text = manager.CompanyName;
@@ -76,7 +76,7 @@ namespace Pritatia.Forms
             if (!ok || !directionsOk)
                 return;
 
-            OrcaManager manager = OrcaManager.b();
+            OrcaManager manager = OrcaManager.Instance;
             manager.ProjectTitle = _txtProjectTitle.Text;
             manager.CompanyName = _txtCompanyName.Text;
             manager.LogoFileName = _txtLogoFile.Text;
@@ -107,7 +107,7 @@ namespace Pritatia.Forms
                 return;
             DisplacerFluidType fluid = (DisplacerFluidType)_cmbFluid.SelectedItem;
             _txtDensity.ReadOnly = fluid != DisplacerFluidType.Other;
-            OrcaManager manager = OrcaManager.b();
+            OrcaManager manager = OrcaManager.Instance;
             if (fluid == DisplacerFluidType.Salt)
                 _txtDensity.Text = manager.DensitySaltWater.ToString(FenleLio.Framework.Globalization.CurrentCulture);
             else if (fluid == DisplacerFluidType.Fresh)
@@ -116,7 +116,7 @@ namespace Pritatia.Forms
 
         private void _btnUnits_Click(object sender, EventArgs e)
         {
-            UnitsManager units = OrcaManager.b().GetUnitsManager();
+            UnitsManager units = OrcaManager.Instance.GetUnitsManager();
             using (UnitsPreferencesForm form = new UnitsPreferencesForm(units))
             {
                 if (form.ShowDialog(this) == DialogResult.OK && !string.IsNullOrEmpty(form.GetUnitsPreference()))

@@ -429,15 +429,15 @@ namespace Pritatia.Forms
             // enabled state into line with its checkbox.
             base.UpdateUnitLabels();
 
-            _stcUnits1.Text = OrcaManager.b().GetUnitsManager().ct("length");
-            _stcUnits2.Text = OrcaManager.b().GetUnitsManager().ct("length");
-            _stcUnits3.Text = OrcaManager.b().GetUnitsManager().ct("length");
-            _stcUnits4.Text = OrcaManager.b().GetUnitsManager().ct("length");
-            _stcUnits5.Text = OrcaManager.b().GetUnitsManager().ct("length");
-            _stcUnits6.Text = OrcaManager.b().GetUnitsManager().ct("length");
-            _stcUnits7.Text = OrcaManager.b().GetUnitsManager().ct("length");
+            _stcUnits1.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+            _stcUnits2.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+            _stcUnits3.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+            _stcUnits4.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+            _stcUnits5.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+            _stcUnits6.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+            _stcUnits7.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
             _btnSections.Enabled = _chkCustomSections.Checked;
-            _stcUnits8.Text = OrcaManager.b().GetUnitsManager().ct("length");
+            _stcUnits8.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
         }
 
         /// <summary>

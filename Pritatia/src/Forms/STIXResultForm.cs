@@ -48,15 +48,15 @@ namespace Pritatia.Forms
             String logo_path = "file:///" + System.IO.Path.GetDirectoryName(PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location) + "/OrcaLogo.jpg";
 
             // If the configured logo file exists, it replaces the default.
-            if (System.IO.File.Exists(OrcaManager.b().GetLogoFileName()))
+            if (System.IO.File.Exists(OrcaManager.Instance.GetLogoFileName()))
             {
-                logo_path = "file:///" + OrcaManager.b().GetLogoFileName();
+                logo_path = "file:///" + OrcaManager.Instance.GetLogoFileName();
             }
             // These ten names must match parameters declared in whichever report definition is
             // loaded, the embedded one or the user file.
             ReportParameter[] reportParameter = new ReportParameter[10];
-            reportParameter[0] = new ReportParameter("Company", OrcaManager.b().GetCompanyName());
-            reportParameter[1] = new ReportParameter("Project", OrcaManager.b().GetProjectTitle());
+            reportParameter[0] = new ReportParameter("Company", OrcaManager.Instance.GetCompanyName());
+            reportParameter[1] = new ReportParameter("Project", OrcaManager.Instance.GetProjectTitle());
             reportParameter[2] = new ReportParameter("Analysis", _AnalysisDescription);
             string _docPath = RhUtil.RhinoApp().ActiveDoc().GetPathName();
             // An unsaved document has no path, so its title is shown instead.
@@ -65,14 +65,14 @@ namespace Pritatia.Forms
             reportParameter[3] = new ReportParameter("ModelName", _docPath);
             reportParameter[4] = new ReportParameter("OrcaLogo", logo_path);
             reportParameter[5] = new ReportParameter("Language", System.Globalization.CultureInfo.CurrentCulture.Name);
-            reportParameter[6] = new ReportParameter("HeelThreshold", OrcaManager.b().GetHeelThreshold().ToString());
-            reportParameter[7] = new ReportParameter("TrimThreshold", OrcaManager.b().GetTrimThreshold().ToString());
-            reportParameter[8] = new ReportParameter("UpDirection", OrcaManager.b().GetUp().ToString());
-            reportParameter[9] = new ReportParameter("FwdDirection", OrcaManager.b().GetForward().ToString());
+            reportParameter[6] = new ReportParameter("HeelThreshold", OrcaManager.Instance.GetHeelThreshold().ToString());
+            reportParameter[7] = new ReportParameter("TrimThreshold", OrcaManager.Instance.GetTrimThreshold().ToString());
+            reportParameter[8] = new ReportParameter("UpDirection", OrcaManager.Instance.GetUp().ToString());
+            reportParameter[9] = new ReportParameter("FwdDirection", OrcaManager.Instance.GetForward().ToString());
 
-            String sReportFile = OrcaManager.b().UserReportFile(MihStabilityEnum.STIX);
+            String sReportFile = OrcaManager.Instance.UserReportFile(MihStabilityEnum.STIX);
             // if the user defined report exists use it, otherwise use the standard report
-            if (OrcaManager.b().HasUserReportFile(MihStabilityEnum.STIX) && !string.IsNullOrEmpty(sReportFile) && System.IO.File.Exists(sReportFile))
+            if (OrcaManager.Instance.HasUserReportFile(MihStabilityEnum.STIX) && !string.IsNullOrEmpty(sReportFile) && System.IO.File.Exists(sReportFile))
                 this._rptViewer.LocalReport.ReportPath = sReportFile;
             else
                 this._rptViewer.LocalReport.ReportEmbeddedResource = "Pritatia.STIXReport.rdlc";

@@ -308,13 +308,13 @@ namespace Pritatia.Forms
     {
       base.UpdateUnitLabels();
 
-      this._stcUnits1.Text = OrcaManager.b().GetUnitsManager().ct("length");
-      this._stcUnits2.Text = OrcaManager.b().GetUnitsManager().ct("length");
-      this._stcUnits3.Text = OrcaManager.b().GetUnitsManager().ct("length");
-      this._stcUnits4.Text = OrcaManager.b().GetUnitsManager().ct("length");
-      this._stcUnits5.Text = OrcaManager.b().GetUnitsManager().ct("length");
-      this._stcUnits6.Text = OrcaManager.b().GetUnitsManager().ct("length");
-      this._stcUnits7.Text = OrcaManager.b().GetUnitsManager().ct("length");
+      this._stcUnits1.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+      this._stcUnits2.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+      this._stcUnits3.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+      this._stcUnits4.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+      this._stcUnits5.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+      this._stcUnits6.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
+      this._stcUnits7.Text = OrcaManager.Instance.GetUnitsManager().Label("length");
 
       // The sections button follows the checkbox, so it is enabled only while custom sections are
       // on.

@@ -91,7 +91,7 @@ namespace Pritatia.Forms
                 // Z, converted by the length dimension; e.g. diagonal 10 and Max.Z 2 give 22
                 // before conversion. Without a valid box the value falls back to 0.
                 _simParams.SetSinkage(_boundingBox.IsValid
-                    ? Pritatia.Utilities.OrcaManager.b().GetUnitsManager().FromDisplay(FenleLio.Framework.BaseDimension.LENGTH, 2.0 * _boundingBox.Diagonal.Length + _boundingBox.Max.Z)
+                    ? Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().FromDisplay(FenleLio.Framework.BaseDimension.LENGTH, 2.0 * _boundingBox.Diagonal.Length + _boundingBox.Max.Z)
                     : 0.0);
                 _simParams.SetHeel(0.0);
                 _simParams.SetTrim(0.0);

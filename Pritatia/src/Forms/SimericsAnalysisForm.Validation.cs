@@ -50,7 +50,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.SetSinkage(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.SetSinkage(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtPlaneTrim.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -58,7 +58,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.SetTrim(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
+          _simParams.SetTrim(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtPlaneHeel.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -66,7 +66,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.SetHeel(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
+          _simParams.SetHeel(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Angle, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -74,7 +74,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.e(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
       // A sailboat always needs displacement and the centres, whatever the mode. In plane mode VCG
@@ -87,7 +87,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.b(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Weight, dTmp) / OrcaManager.b().GetGravitationalConstant());
+          _simParams.b(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Weight, dTmp) / OrcaManager.Instance.GetGravitationalConstant());
 
         if (!Double.TryParse(_txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -95,7 +95,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.c(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.c(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -103,7 +103,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.d(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.d(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -111,7 +111,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.e(OrcaManager.b().GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.e(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
       // The checkbox states are stored first because the branches below read IsRollLocked(), IsPitchLocked() and IsYawLocked() to
@@ -138,7 +138,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.SetIxx(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.SetIxx(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       if (_simParams.IsPitchLocked())
@@ -159,7 +159,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.SetIyy(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.SetIyy(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       if (_simParams.IsYawLocked())
@@ -180,7 +180,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.SetIzz(OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
+          _simParams.SetIzz(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.MomentOfInertia, dTmp));
       }
 
       // IsNullOrEmpty lets a name of only spaces pass.
@@ -263,7 +263,7 @@ namespace Pritatia.Forms
           // Speeds are converted in place before being stored, so the list passed on holds
           // converted values.
           for (iSpeedCounter = 0; iSpeedCounter < lstSpeeds.Count; iSpeedCounter++)
-            lstSpeeds[iSpeedCounter] = OrcaManager.b().GetUnitsManager().FromDisplay(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
+            lstSpeeds[iSpeedCounter] = OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Speed, lstSpeeds[iSpeedCounter]);
 
           _simParams.SetSpeeds((IEnumerable<double>)lstSpeeds);
         }

@@ -88,12 +88,12 @@ namespace Pritatia.Forms
                 this._rptViewer.LocalReport.EnableHyperlinks = true;
                 this._rptViewer.LocalReport.EnableExternalImages = true;
                 string logoPath = "file:///" + Path.GetDirectoryName(Pritatia.PlugIn.PritatiaPlugInData.Singleton.OrcaPlugIn.Assembly.Location) + "/OrcaLogo.jpg";
-                if(File.Exists(OrcaManager.b().GetLogoFileName()))
-                    logoPath = "file:///" + OrcaManager.b().GetLogoFileName();
+                if(File.Exists(OrcaManager.Instance.GetLogoFileName()))
+                    logoPath = "file:///" + OrcaManager.Instance.GetLogoFileName();
 
                 ReportParameter[] parameters = new ReportParameter[7];
-                parameters[0] = new ReportParameter("Company", OrcaManager.b().GetCompanyName());
-                parameters[1] = new ReportParameter("Project", OrcaManager.b().GetProjectTitle());
+                parameters[0] = new ReportParameter("Company", OrcaManager.Instance.GetCompanyName());
+                parameters[1] = new ReportParameter("Project", OrcaManager.Instance.GetProjectTitle());
                 parameters[2] = new ReportParameter("Analysis", "MisaDex Weight and Cost Report");
                 // An unsaved document has no path name, so the document title is used instead and
                 // ModelName is never left empty.
@@ -110,11 +110,11 @@ namespace Pritatia.Forms
                 // rather than a Boolean.
                 parameters[6] = new ReportParameter("Group", _groupItems ? "True" : "False");
 
-                string reportPath = OrcaManager.b().UserReportFile(b1.b);
+                string reportPath = OrcaManager.Instance.UserReportFile(b1.b);
                 // A custom layout is used only when the flag is on, the path is non-empty and the
                 // file exists; otherwise the embedded
                 // Pritatia.WeightAndCostReport.rdlc is used.
-                if(OrcaManager.b().HasUserReportFile(b1.b) && !string.IsNullOrEmpty(reportPath) && File.Exists(reportPath))
+                if(OrcaManager.Instance.HasUserReportFile(b1.b) && !string.IsNullOrEmpty(reportPath) && File.Exists(reportPath))
                     this._rptViewer.LocalReport.ReportPath = reportPath;
                 else
                     this._rptViewer.LocalReport.ReportEmbeddedResource = "Pritatia.WeightAndCostReport.rdlc";

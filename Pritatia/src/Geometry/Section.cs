@@ -111,7 +111,7 @@ namespace Pritatia.Geometry
         /// </summary>
         private static Vector3d NormalOf(SectionType sectionType, double angle)
         {
-            OrcaManager manager = OrcaManager.b();
+            OrcaManager manager = OrcaManager.Instance;
             On3dVector axis;
             switch (sectionType)
             {

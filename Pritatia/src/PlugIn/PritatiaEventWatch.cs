@@ -391,7 +391,7 @@ namespace Pritatia.PlugIn
                                     // The order matters here. The instance is registered and
                                     // named, and the referenceable cache is refreshed, before its
                                     // moniker is written to the object's attributes.
-                                    OrcaManager.b().AddInstance(instance);
+                                    OrcaManager.Instance.AddInstance(instance);
                                     if (this.plugInData != null && this.plugInData.WeightCostStudy != null)
                                     {
                                         string componentName = "Orca Component";
@@ -550,7 +550,7 @@ namespace Pritatia.PlugIn
             }
             // Hydrostatics are refreshed from the same changed set. This must happen before
             // ClearChangedObjects empties it.
-            if (OrcaManager.b().GetRTHydrostatics() || OrcaManager.b().GetRTSectionAreaCurve())
+            if (OrcaManager.Instance.GetRTHydrostatics() || OrcaManager.Instance.GetRTSectionAreaCurve())
             {
                 plugInData.RealTimeSectionHandler.ShowDefaultHydrostaticsSimulationResult(this.GetChangedObjects());
             }
@@ -619,7 +619,7 @@ namespace Pritatia.PlugIn
                 this.plugInData.SectionList.b();
                 this.plugInData.PointsOfInterest.Clear();
                 this.ClearChangedObjects();
-                Pritatia.Utilities.OrcaManager.b().ResetWithNewDocument();
+                Pritatia.Utilities.OrcaManager.Instance.ResetWithNewDocument();
                 CriteriaDocumentData.Instance().Reset();
                 this.plugInData.InitializeOrcaProductModel();
                 var dockBarGuids = new Guid[]

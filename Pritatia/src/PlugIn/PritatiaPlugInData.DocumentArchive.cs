@@ -121,7 +121,7 @@ namespace Pritatia.PlugIn
                     // RefreshFromManager runs just before OrcaManager writes, so its work is done before any
                     // section data goes into the archive.
                     RefreshFromManager();
-                    bSuccess = OrcaManager.b().Write(rhinoDoc, archive, options);
+                    bSuccess = OrcaManager.Instance.Write(rhinoDoc, archive, options);
                 }
                 if (bSuccess == true)
                 {
@@ -196,7 +196,7 @@ namespace Pritatia.PlugIn
                     if (bSuccess == true)
                     {
                         RefreshFromManager();
-                        bSuccess = OrcaManager.b().Write(rhinoDoc, archive, options);
+                        bSuccess = OrcaManager.Instance.Write(rhinoDoc, archive, options);
                     }
                     if (bSuccess == true)
                     {
@@ -333,9 +333,9 @@ namespace Pritatia.PlugIn
                                                     // A component already registered with OrcaManager is
                                                     // skipped, so a component reachable from more than
                                                     // one concept or database is added once.
-                                                    if (OrcaManager.b().IsStored((IReferenceable)component) == false)
+                                                    if (OrcaManager.Instance.IsStored((IReferenceable)component) == false)
                                                     {
-                                                        OrcaManager.b().AddInstance((IReferenceable)component);
+                                                        OrcaManager.Instance.AddInstance((IReferenceable)component);
 
                                                         // If the study rejects the component after it was
                                                         // added as an instance, the instance is deleted
@@ -343,7 +343,7 @@ namespace Pritatia.PlugIn
                                                         if (WeightCostStudy.AddItem(((ITaxon)leafTaxon).Name, component, true) == false)
                                                         {
                                                             rco = (IReferenceable)component;
-                                                            OrcaManager.b().Delete(ref rco);
+                                                            OrcaManager.Instance.Delete(ref rco);
                                                         }
                                                     }
                                                 }
@@ -352,7 +352,7 @@ namespace Pritatia.PlugIn
                                     }
                                     // The concept is updated once, after all its components are
                                     // handled, and also when none were added.
-                                    OrcaManager.b().Update((IReferenceable)concept);
+                                    OrcaManager.Instance.Update((IReferenceable)concept);
                                 }
                             }
                         }

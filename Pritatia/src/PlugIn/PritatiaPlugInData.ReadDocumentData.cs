@@ -88,7 +88,7 @@ namespace Pritatia.PlugIn
                 // into what is already loaded.
                 if (readMode == DocumentReadMode.Open)
                 {
-                    OrcaManager.b().ResetWithNewDocument();
+                    OrcaManager.Instance.ResetWithNewDocument();
                     InitializeOrcaProductModel();
                 }
 
@@ -127,11 +127,11 @@ namespace Pritatia.PlugIn
                 {
                     // If the manager fails to load on open, the product model is rebuilt so later
                     // steps see defaults instead of half-read state.
-                    ok = OrcaManager.b().Read(doc, archive, options, readMode);
+                    ok = OrcaManager.Instance.Read(doc, archive, options, readMode);
                     if (ok)
                     {
                         if (readMode == DocumentReadMode.Import)
-                            RegisterReferencedWeightCostComponents(OrcaManager.b().Databases);
+                            RegisterReferencedWeightCostComponents(OrcaManager.Instance.Databases);
                         RefreshFromManager();
                     }
                     else if (readMode == DocumentReadMode.Open)
@@ -142,7 +142,7 @@ namespace Pritatia.PlugIn
                     // Colours are applied only on open, and even after a failed read, so the
                     // display matches the manager's current values.
                     if (readMode == DocumentReadMode.Open)
-                        HostGlue.SetSectionColors((OnColor)OrcaManager.b().GetUColor(), (OnColor)OrcaManager.b().GetVColor(), (OnColor)OrcaManager.b().GetChineColor(), OrcaManager.b().GetOrcaDynamicAnalysisPolylineType());
+                        HostGlue.SetSectionColors((OnColor)OrcaManager.Instance.GetUColor(), (OnColor)OrcaManager.Instance.GetVColor(), (OnColor)OrcaManager.Instance.GetChineColor(), OrcaManager.Instance.GetOrcaDynamicAnalysisPolylineType());
                 }
 
                 if (ok)

@@ -229,9 +229,9 @@ namespace Pritatia.PlugIn
                 realTimeSectionHandler = new RealTimeSectionHandler(this);
 
             // Callbacks from OrcaManager are handed to HostGlue before the refresh handler is attached.
-            HostGlue.SetSectionColors(Pritatia.Utilities.OrcaManager.b().GetUColor(), Pritatia.Utilities.OrcaManager.b().GetVColor(),
-                Pritatia.Utilities.OrcaManager.b().GetChineColor(), Pritatia.Utilities.OrcaManager.b().GetOrcaDynamicAnalysisPolylineType());
-            Pritatia.Utilities.OrcaManager.b().AddSettingsChangedHandler(new System.EventHandler(Refresh));
+            HostGlue.SetSectionColors(Pritatia.Utilities.OrcaManager.Instance.GetUColor(), Pritatia.Utilities.OrcaManager.Instance.GetVColor(),
+                Pritatia.Utilities.OrcaManager.Instance.GetChineColor(), Pritatia.Utilities.OrcaManager.Instance.GetOrcaDynamicAnalysisPolylineType());
+            Pritatia.Utilities.OrcaManager.Instance.AddSettingsChangedHandler(new System.EventHandler(Refresh));
             // Returning 1 reports a successful load to the caller.
             return 1;
         }

@@ -79,11 +79,11 @@ public static class NavCadScript
     /// <summary>Symbol of the current display unit of a dimension, as written into the script.</summary>
     public static string UnitSymbol(BaseDimension dimension)
     {
-        return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().Label(dimension);
+        return Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label(dimension);
     }
 
     public static string UnitSymbol(DerivedDimension dimension)
     {
-        return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().Label(dimension);
+        return Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label(dimension);
     }
 }

@@ -61,8 +61,6 @@ namespace Pritatia.Utilities
 
         #region The one instance under its callers' names
 
-        public static OrcaManager b() { return instance; }
-
         public static OrcaManager GetInstance() { return instance; }
 
         public static OrcaManager getInstance() { return instance; }

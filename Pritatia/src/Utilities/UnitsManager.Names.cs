@@ -13,8 +13,6 @@ namespace Pritatia.Utilities
     {
         #region Labels
 
-        public string ct(string quantity) { return Label(quantity); }
-
         public string Units(string quantity) { return Label(quantity); }
 
         public string UnitLabel(string quantity) { return Label(quantity); }
@@ -61,8 +59,6 @@ namespace Pritatia.Utilities
         #region SI to the current unit
 
         public double Convert(string quantity, double value) { return ToDisplay(quantity, value); }
-
-        public double cs(string quantity, double value) { return ToDisplay(quantity, value); }
 
         public double ConvertFromBaseUnit(string quantity, double value) { return ToDisplay(quantity, value); }
 
@@ -123,8 +119,6 @@ namespace Pritatia.Utilities
         #region The current unit to SI
 
         public double ConvertBack(string quantity, double value) { return FromDisplay(quantity, value); }
-
-        public double cr(string quantity, double value) { return FromDisplay(quantity, value); }
 
         public double ConvertToBaseUnit(string quantity, double value) { return FromDisplay(quantity, value); }
 

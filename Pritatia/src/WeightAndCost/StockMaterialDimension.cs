@@ -27,9 +27,9 @@ namespace Pritatia.WeightAndCost
         {
             switch (Rank)
             {
-                case 1: return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("length");
-                case 2: return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("area");
-                case 3: return Pritatia.Utilities.OrcaManager.b().GetUnitsManager().ct("volume");
+                case 1: return Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("length");
+                case 2: return Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("area");
+                case 3: return Pritatia.Utilities.OrcaManager.Instance.GetUnitsManager().Label("volume");
                 default: return "ea";
             }
         }

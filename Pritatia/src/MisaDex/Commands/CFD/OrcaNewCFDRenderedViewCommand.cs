@@ -54,7 +54,7 @@ namespace MisaDex.Commands.CFD
         {
             try
             {
-                m_UnitScale = OrcaManager.b().GetUnitsManager().ToDisplay(BaseDimension.Length, 1.0);
+                m_UnitScale = OrcaManager.Instance.GetUnitsManager().ToDisplay(BaseDimension.Length, 1.0);
                 if (m_FilterAmplitude == 0.0)
                 {
                     // This default is set only while the amplitude is zero, so a value chosen in
@@ -265,7 +265,7 @@ namespace MisaDex.Commands.CFD
             // Only the sign of this value is used, to pick the rotation direction of the trim: the
             // trim turns the hull about the lateral axis as the floating position and the simulated
             // pitch do (a negative trim lifts the bow).
-            int sign = Math.Sign(OrcaManager.b().Transverse(OrcaManager.b().PortVector()));
+            int sign = Math.Sign(OrcaManager.Instance.Transverse(OrcaManager.Instance.PortVector()));
             Transform translation = Transform.Translation(-(m_Sinkage * m_UnitScale) * m_SimulationInfo.UpDirection);
             Transform rotation = Transform.Rotation(sign * m_Trim, m_RotationAxis, Point3d.Origin);
             // The trim rotation about the origin applies first and the sinkage shift second, so
@@ -409,7 +409,7 @@ namespace MisaDex.Commands.CFD
             }
 
             ReadSimulationInfo(projectFile);
-            int sign = Math.Sign(OrcaManager.b().Transverse(OrcaManager.b().PortVector()));
+            int sign = Math.Sign(OrcaManager.Instance.Transverse(OrcaManager.Instance.PortVector()));
             Transform translation = Transform.Translation(-(m_Sinkage * m_UnitScale) * m_SimulationInfo.UpDirection);
             Transform rotation = Transform.Rotation(sign * m_Trim, m_RotationAxis, Point3d.Origin);
 
