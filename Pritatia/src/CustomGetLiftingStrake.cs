@@ -100,7 +100,7 @@ namespace Pritatia
                 this.hullFace = face;
                 this.guideCurve = curve;
 
-                // Orient the guide curve so its start has the larger value from d(); the preview's
+                // Orient the guide curve so its start has the larger value from ToShipPoint(); the preview's
                 // trims and taper fractions all run from that end.
                 if (Pritatia.Utilities.OrcaManager.Instance.ToShipPoint(this.guideCurve.PointAtStart).X < Pritatia.Utilities.OrcaManager.Instance.ToShipPoint(this.guideCurve.PointAtEnd).X)
                 {
@@ -119,7 +119,7 @@ namespace Pritatia
                 this.transverseAxis = new Rhino.Geometry.Vector3d(on3dVector.x, on3dVector.y, on3dVector.z);
                 this.longitudinalAxis = new Rhino.Geometry.Vector3d(on3dVector1.x, on3dVector1.y, on3dVector1.z);
 
-                // When f() of the strake's bounding-box centre is negative, both horizontal axes
+                // When Transverse() of the strake's bounding-box centre is negative, both horizontal axes
                 // flip so the bottom direction and rotation sense mirror with the hull side.
                 if (Pritatia.Utilities.OrcaManager.Instance.Transverse(this.StrakeCurve.GetBoundingBox(true).Center) < 0)
                 {
@@ -302,7 +302,7 @@ namespace Pritatia
             // Close the aft end of the strake.
             Rhino.Geometry.Curve[] curves = new Rhino.Geometry.Curve[] { this.StrakeCurve, this.CornerCurve, this.OffsetCurve };
             // Start from each curve's start point; for any curve whose start ranks higher than its
-            // end by g(), use its end instead, so the same end of all three is joined.
+            // end by Longitudinal(), use its end instead, so the same end of all three is joined.
             Rhino.Geometry.Point3d[] endPoints = new Rhino.Geometry.Point3d[] { this.StrakeCurve.PointAtStart, this.CornerCurve.PointAtStart, this.OffsetCurve.PointAtStart };
             for (int index = 0; index < curves.Length; index++)
             {

@@ -86,7 +86,7 @@ namespace Pritatia.Commands
             string qPlus = "";
             string qMinus = "";
 
-            // Equals compares against exact unit vectors. If o(), p() or q() is tilted, even
+            // Equals compares against exact unit vectors. If ForwardVector(), UpVector() or PortVector() is tilted, even
             // slightly, none of its branches match and its letters stay empty, so no label appears
             // on that arm.
             if (orcaManager.ForwardVector().Equals(new On3dVector(1, 0, 0)))
@@ -186,7 +186,7 @@ namespace Pritatia.Commands
             switch (viewIndex)
             {
                 case 0:
-                    // When y() is false, the letters for o() swap to the opposite horizontal arm.
+                    // When BowPointsPositive() is false, the letters for ForwardVector() swap to the opposite horizontal arm.
                     xPositive = orcaManager.BowPointsPositive() ? oPlus : oMinus;
                     xNegative = orcaManager.BowPointsPositive() ? oMinus : oPlus;
                     yPositive = qPlus;
@@ -247,7 +247,7 @@ namespace Pritatia.Commands
                 double location = orcaManager.Longitudinal(rhinoObject.BoundingBox().Center());
                 int direction = System.Math.Sign(orcaManager.Longitudinal(orcaManager.ForwardVector()));
                 // isOppositeSideOfMidship is set when the curve lies on the opposite side of
-                // MidshipLocation from the direction of a(o()). When the curve sits exactly at
+                // MidshipLocation from the direction of Longitudinal(ForwardVector()). When the curve sits exactly at
                 // midship, Sign gives 0 and the flag is set.
                 this.isOppositeSideOfMidship = System.Math.Sign(location - linesDrawingForm.MidshipLocation) != direction;
                 // The station number is the distance from Station0Location divided by

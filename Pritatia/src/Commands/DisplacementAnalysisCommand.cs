@@ -293,7 +293,7 @@ namespace Pritatia.Commands
                // on any axis after conversion.
                Extent3d wetExtent = new Extent3d(new Point3d(Math.Min(wetMin.x, wetMax.x), Math.Min(wetMin.y, wetMax.y), Math.Min(wetMin.z, wetMax.z)),
                                                  new Point3d(Math.Max(wetMin.x, wetMax.x), Math.Max(wetMin.y, wetMax.y), Math.Max(wetMin.z, wetMax.z)));
-               // The axis is the negated o() direction, with q() as the reference direction. The
+               // The axis is the negated ForwardVector() direction, with PortVector() as the reference direction. The
                // placement is then mapped back through the inverse of the hydrostatics placement
                // into the hull frame.
                IVector3d axisDirection = new Vector3d(orcaManager.ForwardVector().x, orcaManager.ForwardVector().y, orcaManager.ForwardVector().z).ScalarMultiply(-1.0);
@@ -302,7 +302,7 @@ namespace Pritatia.Commands
                IAxis2Placement placement = hydrostatics.Placement.Inverse.TransformAxis2Placement((IAxis2Placement)hullPlacement);
 
                // The condition tests resistance for null, but the error message below still calls
-               // resistance.a(). The derived outputs are reset, so a failed derivation leaves no
+               // resistance.LastError(). The derived outputs are reset, so a failed derivation leaves no
                // partial values behind when the command is run again.
                if (resistance == null
                    || !resistance.DeriveGeometry(lwl, bwl, draft, placement, waterplanePoint, wetExtent, true, derivedData,

@@ -840,7 +840,7 @@ namespace Pritatia.Commands
         if (conceptTaxonomy == null)
           return null;
 
-        // Only concepts whose bl() flag matches bDesign are changed. If several match, the last
+        // Only concepts whose IsDesignConcept() flag matches bDesign are changed. If several match, the last
         // one processed is returned.
         foreach (ILeafTaxon leafTaxon in conceptTaxonomy.GetLeafDescendents())
         {

@@ -145,7 +145,7 @@ namespace Pritatia.Commands
                         while (true)
                         {
                             selTypeOption.ClearCommandOptions();
-                            // The index must stay in step with what di() returns for a material
+                            // The index must stay in step with what GetRank() returns for a material
                             // type. Index 4 ("None") is handled specially below.
                             selTypeOption.AddCommandOptionList("SelectType", new string[] { "Point", "Curve", "Surface", "Solid", "None" }, this._selectType);
                             selTypeResult = selTypeOption.GetOption();
@@ -209,7 +209,7 @@ namespace Pritatia.Commands
                                 continue;
                             if (orcaWeightCostComponent.GetStockMaterial() == null)
                                 continue;
-                            // Ordinal, case-sensitive match against the material name a(), as the
+                            // Ordinal, case-sensitive match against the material name GetName(), as the
                             // prompt says.
                             if (string.Compare(this._materialName, orcaWeightCostComponent.GetStockMaterial().GetName()) != 0)
                                 continue;

@@ -219,7 +219,7 @@ namespace Pritatia.Forms
         try
         {
           bBadAnalysisType = !Enum.TryParse<SimericsParameters.AnalysisType>(_cbAnalysisType.SelectedItem.ToString(), out analysisType);
-          // a() is called even when TryParse fails, with analysisType left at its default. The
+          // SetAnalysisType is called even when TryParse fails, with analysisType left at its default. The
           // error flag set below is what blocks the caller.
           _simParams.SetAnalysisType(analysisType);
         }
