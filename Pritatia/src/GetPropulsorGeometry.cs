@@ -39,13 +39,13 @@ namespace Pritatia
 
             // Diameters are stored as radii in model units, so a 2.0 m propulsor gives m_diameter
             // = 1.0 converted from metres; every getter and option label doubles them back.
-            m_diameter = Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthTo(BaseDimension.M, .5 * _propulsor.Diameter);
-            m_hubdiameter = Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthTo(BaseDimension.M, .5 * _propulsor.HubDiameter);
+            m_diameter = Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthTo(BaseDimension.M, .5 * _propulsor.Diameter);
+            m_hubdiameter = Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthTo(BaseDimension.M, .5 * _propulsor.HubDiameter);
             m_origin = new Point3d(
-                Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthTo(BaseDimension.M, _propulsor.Placement.Origin.X),
-                Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthTo(BaseDimension.M, _propulsor.Placement.Origin.Y),
-                Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthTo(BaseDimension.M, _propulsor.Placement.Origin.Z));
-            m_thickness = Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthTo(BaseDimension.M, _propulsor.Thickness);
+                Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthTo(BaseDimension.M, _propulsor.Placement.Origin.X),
+                Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthTo(BaseDimension.M, _propulsor.Placement.Origin.Y),
+                Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthTo(BaseDimension.M, _propulsor.Placement.Origin.Z));
+            m_thickness = Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthTo(BaseDimension.M, _propulsor.Thickness);
             // The disk axis is the placement's X axis; it is not unitized here, only when read
             // through PropulsorAxis or after user input.
             m_direction = new Vector3d(_propulsor.Placement.XAxis.X, _propulsor.Placement.XAxis.Y, _propulsor.Placement.XAxis.Z);
@@ -67,17 +67,17 @@ namespace Pritatia
         {
             // Converts the internal model-unit radius back to a metre diameter, the inverse of the
             // constructor's conversion.
-            get { return Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthFrom(BaseDimension.M, 2 * m_diameter); }
+            get { return Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthFrom(BaseDimension.M, 2 * m_diameter); }
         }
 
         public double PropulsorHubDiameter
         {
-            get { return Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthFrom(BaseDimension.M, 2 * m_hubdiameter); }
+            get { return Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthFrom(BaseDimension.M, 2 * m_hubdiameter); }
         }
 
         public double PropulsorThickness
         {
-            get { return Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthFrom(BaseDimension.M, m_thickness); }
+            get { return Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthFrom(BaseDimension.M, m_thickness); }
         }
 
         public FenleLio.Geometry.Vector3d PropulsorOrigin
@@ -85,9 +85,9 @@ namespace Pritatia
             get
             {
                 return new FenleLio.Geometry.Vector3d(
-                    Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthFrom(BaseDimension.M, m_origin.X),
-                    Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthFrom(BaseDimension.M, m_origin.Y),
-                    Utilities.OrcaManager.MainForm.DimensionSetting.ConvertLengthFrom(BaseDimension.M, m_origin.Z));
+                    Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthFrom(BaseDimension.M, m_origin.X),
+                    Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthFrom(BaseDimension.M, m_origin.Y),
+                    Utilities.OrcaManager.Instance.DimensionSetting.ConvertLengthFrom(BaseDimension.M, m_origin.Z));
             }
         }
 

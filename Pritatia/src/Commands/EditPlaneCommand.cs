@@ -52,7 +52,7 @@ namespace Pritatia.Commands
 		    int BUTTOCK = 1, WATERLINE = 2;
 			
 		    On3dmConstructionPlane plane = new On3dmConstructionPlane();
-		    OrcaManager orcaMgr = OrcaManager.g_OrcaManager;
+		    OrcaManager orcaMgr = OrcaManager.Instance;
 			
 		    // Predefined construction plane data
 		    On3dVector[,] vTable = new On3dVector[PLANE_COUNT, 2] {

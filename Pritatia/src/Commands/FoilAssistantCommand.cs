@@ -175,7 +175,7 @@ namespace Pritatia.Commands
                                         comp.AutoCalculateCost = true;
                                         comp.AutoCalculateDensity = true;
                                         comp.AutoCalculateWeight = true;
-                                        OrcaManager.g_OrcaManager.AddInstance(comp);
+                                        OrcaManager.Instance.AddInstance(comp);
                                         String strName = "Orca Component for Foil";
                                         plugInData.WeightCostStudy.AddModelItem(strName, comp, true);
                                         // The moniker stored on the object links it back to its
@@ -198,7 +198,7 @@ namespace Pritatia.Commands
                                                 comp.AutoCalculateCost = true;
                                                 comp.AutoCalculateDensity = true;
                                                 comp.AutoCalculateWeight = true;
-                                                OrcaManager.g_OrcaManager.AddInstance(comp);
+                                                OrcaManager.Instance.AddInstance(comp);
                                                 String strName = "Orca Component for Bulb";
                                                 plugInData.WeightCostStudy.AddModelItem(strName, comp, true);
                                                 bulbobject.SetUserString("OrcaComponent", comp.GetMoniker().MonikerAsString()); 

@@ -20,7 +20,7 @@ namespace Pritatia.PlugIn
 			get
 			{
 				IList<IStudy> result = new List<IStudy>();
-				IRootTaxon root = OrcaManager.GetDocument().GetEntryPoint("ProductModel") as IRootTaxon;
+				IRootTaxon root = OrcaManager.Instance.GetEntryPoint("ProductModel") as IRootTaxon;
 
 				//	The root was established by InitializeCommand.
 				ITaxonomy t0 = root.Find("Studies") as ITaxonomy;
@@ -93,7 +93,7 @@ namespace Pritatia.PlugIn
 					foreach (IPointOfInterest bodyPlaneData in this.PointsOfInterest)
 					{
 						BodyPlane newBodyPlane = new BodyPlane(bodyPlaneData.Name,
-							OrcaManager.GetDocument().GetPoint(bodyPlaneData.BodyLocation),
+							OrcaManager.Instance.GetPoint(bodyPlaneData.BodyLocation),
 							bodyPlaneData.Calculate, bodyPlaneData.IsDownflood);
 						concept.BodyPlanes.Add(newBodyPlane);
 					}

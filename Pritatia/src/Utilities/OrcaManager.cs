@@ -77,8 +77,6 @@ namespace Pritatia.Utilities
 
         public static OrcaManager TheOrcaManager() { return instance; }
 
-        public static OrcaManager GetDocument() { return instance; }
-
         public static OrcaManager Instance { get { return instance; } }
 
         public static OrcaManager Singleton { get { return instance; } }
@@ -86,10 +84,6 @@ namespace Pritatia.Utilities
         public static OrcaManager Current { get { return instance; } }
 
         public static OrcaManager Orca { get { return instance; } }
-
-        public static OrcaManager MainForm { get { return instance; } }
-
-        public static OrcaManager g_OrcaManager { get { return instance; } }
 
         /// <summary>
         /// Starts over with default settings (a new document is being read).
