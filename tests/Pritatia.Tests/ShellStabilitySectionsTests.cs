@@ -104,7 +104,7 @@ namespace Pritatia.Tests
 					if (!types.ContainsKey(type)) types.Add(type, new Pritatia.Commands.SectionHelper(type));
 				PlugInFixture.Type("ClearAll Stations Add 5 Enter Buttocks Add 1 Enter Waterlines Add 1 Enter Enter");
 				Assert.True((bool)PlugInFixture.Call(command, "GetSectionsFromCommandLine", data, 0.001, 1.0));
-				data.SectionList.a(RhUtil.RhinoApp().ActiveDoc(), true);
+				data.SectionList.AddToDocument(RhUtil.RhinoApp().ActiveDoc(), true);
 				var curves = doc.Objects.Where(o => o.Id != box).Select(o => (Rhino.Geometry.Curve)o.Geometry).ToArray();
 				Assert.Equal(3, curves.Length);
 				// Each a closed rectangle: the 4 x 3 cross-section, the 10 x 3 profile, the 10 x 4 plan.

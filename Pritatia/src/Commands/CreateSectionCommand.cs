@@ -151,7 +151,7 @@ namespace Pritatia.Commands
 			// Old section objects, and empty layers if chosen, are removed before the list is
 			// regenerated, so repeated runs do not pile up duplicates.
 			plugInData.DeleteNamedObjsAndEmptyLayers(RhUtil.RhinoApp().ActiveDoc(), "section", deleteEmptyLayers, false);
-			plugInData.SectionList.a(RhUtil.RhinoApp().ActiveDoc(), plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
+			plugInData.SectionList.AddToDocument(RhUtil.RhinoApp().ActiveDoc(), plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
 			plugInData.AddVisibility(PritatiaPlugInData.Visible.Section);
 			// The hydrostatics result is refreshed only in the modes reported by OrcaManager,
 			// since it depends on the new sections.
@@ -187,7 +187,7 @@ namespace Pritatia.Commands
 					{
 						// Clears the stored sections and empties every type's location text, so
 						// later defaults start blank.
-						plugInData.SectionList.b();
+						plugInData.SectionList.Clear();
 						foreach (SectionHelper helper in sectionSettings.Values)
 						{
 							helper.SectionList = string.Empty;

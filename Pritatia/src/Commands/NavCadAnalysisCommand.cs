@@ -875,10 +875,10 @@ namespace Pritatia.Commands
             if (leaf == null || !(leaf.Data is IDisplacer))
               continue;
             var component = leaf.GetBoundData() as IOrcaComponent;
-            if (displacerLeaves.ContainsKey(component.ad()) && componentTaxonomy != null)
+            if (displacerLeaves.ContainsKey(component.RhinoObjectId()) && componentTaxonomy != null)
               componentTaxonomy.RemoveChildTaxon(componentTaxonomy, taxon);
             else
-              displacerLeaves.Add(component.ad(), leaf);
+              displacerLeaves.Add(component.RhinoObjectId(), leaf);
           }
 
           // Update components

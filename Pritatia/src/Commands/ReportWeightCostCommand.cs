@@ -342,7 +342,7 @@ namespace Pritatia.Commands
                                         // found by the child's id. An empty object name falls back
                                         // to the short type description, just as for top-level
                                         // rows.
-                                        MRhinoObject childObject = rhinoObject.Document().LookupObject(child.ad());
+                                        MRhinoObject childObject = rhinoObject.Document().LookupObject(child.RhinoObjectId());
                                         string childName = childObject.Attributes().m_name;
                                         if (childName == string.Empty)
                                         {

@@ -80,7 +80,7 @@ namespace Pritatia.Forms {
                 // rebuild follows the current section visibility.
                 if (rebuildSections) {
                     this.plugInData.DeleteSectionCurves(mrhinoDoc, false, true);
-                    this.plugInData.SectionList.a(mrhinoDoc, this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
+                    this.plugInData.SectionList.AddToDocument(mrhinoDoc, this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
                 }
             } catch {
             } finally {

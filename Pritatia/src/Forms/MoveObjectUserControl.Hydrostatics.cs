@@ -94,7 +94,7 @@ namespace Pritatia.Forms
 						}
 						foreach (MoveObjectUserControl.MovedGripOwner movedObject in movedGripOwners)
 						{
-							if (movedObject.Owner == null || movedObject.OwnerId != orcaComponent.ad() || movedObject.MovedCopy == null)
+							if (movedObject.Owner == null || movedObject.OwnerId != orcaComponent.RhinoObjectId() || movedObject.MovedCopy == null)
 							{
 								continue;
 							}

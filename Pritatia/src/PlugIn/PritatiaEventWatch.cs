@@ -339,7 +339,7 @@ namespace Pritatia.PlugIn
                     // A component is attached only if one is found and it is unbound or bound to a
                     // different object. This covers copies of objects that already carry a
                     // component.
-                    if (component != null && (component.ae() == null || component.ad() != rhinoObj.ModelObjectId()))
+                    if (component != null && (component.RhinoObject == null || component.RhinoObjectId() != rhinoObj.ModelObjectId()))
                     {
                         bool isValid = true;
                         if (component.GetStockMaterial() != null && component.GetStockMaterial().GetDimension() != null)
@@ -616,7 +616,7 @@ namespace Pritatia.PlugIn
             try
             {
                 this.replacedObjectId = (this.replacementObjectId = Guid.Empty);
-                this.plugInData.SectionList.b();
+                this.plugInData.SectionList.Clear();
                 this.plugInData.PointsOfInterest.Clear();
                 this.ClearChangedObjects();
                 Pritatia.Utilities.OrcaManager.Instance.ResetWithNewDocument();
@@ -668,7 +668,7 @@ namespace Pritatia.PlugIn
                         // The old section curves are deleted before regeneration, so duplicates
                         // are not left in the document.
                         this.plugInData.DeleteSectionCurves(doc, false, true);
-                        this.plugInData.SectionList.a(doc, this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
+                        this.plugInData.SectionList.AddToDocument(doc, this.plugInData.IsVisible(PritatiaPlugInData.Visible.Section));
                     }
                 }
             }

@@ -325,10 +325,10 @@ namespace Pritatia.PlugIn
                                             }
                                             if (component != null)
                                             {
-                                                // Only components for which ac() is false, or which
-                                                // have an ae() value, are registered; others are
+                                                // Only components for which HasModelObject() is false, or which
+                                                // have a RhinoObject, are registered; others are
                                                 // left out of the instance list.
-                                                if (((IOrcaComponent)component).ac() == false || ((IOrcaComponent)component).ae() != null)
+                                                if (((IOrcaComponent)component).HasModelObject() == false || ((IOrcaComponent)component).RhinoObject != null)
                                                 {
                                                     // A component already registered with OrcaManager is
                                                     // skipped, so a component reachable from more than

@@ -94,7 +94,7 @@ namespace Pritatia.PlugIn
 
                 // Clear the targets first so that an early return or a failed read leaves them
                 // empty rather than holding old entries.
-                documentData.b();
+                documentData.Clear();
                 documentData.GetObjectIds().Clear();
                 items.Clear();
 

@@ -150,23 +150,13 @@ namespace Pritatia.Stability
             return rhinoObjectId;
         }
 
-        public Guid ad()
-        {
-            return rhinoObjectId;
-        }
-
         public MRhinoObject RhinoObject
         {
             get { return LookupObject(); }
         }
 
-        public MRhinoObject ae()
-        {
-            return LookupObject();
-        }
-
         /// <summary>True while the object is in the document.</summary>
-        public bool ac()
+        public bool HasModelObject()
         {
             return LookupObject() != null;
         }

@@ -8,7 +8,7 @@ namespace Pritatia.Utilities
     /// <summary>
     /// A product-model component of the plug-in that stands for an object of the CAD model (a
     /// displacer, a weight item); the object is found through its id. The callers name the id
-    /// several ways (Id, OnGuid, RhinoObjectGuid, RhinoObjectId(), GetObjectId(), mrhinoid(), ad()).
+    /// several ways (Id, OnGuid, RhinoObjectGuid, RhinoObjectId(), GetObjectId(), mrhinoid()).
     /// </summary>
     public interface IOrcaComponent : IReferenceable
     {
@@ -31,16 +31,11 @@ namespace Pritatia.Utilities
 
         Guid mrhinoid();
 
-        Guid ad();
-
         /// <summary>The model object, or null when it is not in the document.</summary>
         MRhinoObject RhinoObject { get; }
 
-        /// <summary>Same as <see cref="RhinoObject"/>.</summary>
-        MRhinoObject ae();
-
         /// <summary>True when the component is tied to a model object.</summary>
-        bool ac();
+        bool HasModelObject();
 
         /// <summary>Looks the model object up in the active document.</summary>
         MRhinoObject LookupObject();

@@ -16,12 +16,12 @@ namespace Pritatia.Utilities
                 return true;
             if (x == null || y == null)
                 return false;
-            return x.ad() == y.ad();
+            return x.RhinoObjectId() == y.RhinoObjectId();
         }
 
         public int GetHashCode(IOrcaWeightCostComponent component)
         {
-            return component == null ? 0 : component.ad().GetHashCode();
+            return component == null ? 0 : component.RhinoObjectId().GetHashCode();
         }
     }
 }

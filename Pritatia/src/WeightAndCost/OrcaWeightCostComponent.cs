@@ -183,13 +183,9 @@ namespace Pritatia.WeightAndCost
 
         public Guid mrhinoid() { return objectId; }
 
-        public Guid ad() { return objectId; }
-
         public MRhinoObject RhinoObject { get { return LookupObject(); } }
 
-        public MRhinoObject ae() { return LookupObject(); }
-
-        public bool ac() { return objectId != Guid.Empty; }
+        public bool HasModelObject() { return objectId != Guid.Empty; }
 
         public MRhinoObject LookupObject()
         {

@@ -151,7 +151,7 @@ namespace Pritatia.WeightAndCost
             if (study == null || objectId == Guid.Empty)
                 return null;
             foreach (OrcaWeightCostComponent component in study.components.Keys)
-                if (component.ad() == objectId)
+                if (component.RhinoObjectId() == objectId)
                     return component;
             return null;
         }

@@ -149,12 +149,6 @@ namespace Pritatia.HullAssistant.Wizard.Commands
             designs.Clear();
         }
 
-        /// <summary>Same as <see cref="Clear"/>.</summary>
-        public void b()
-        {
-            Clear();
-        }
-
         /// <summary>Points stored with the sections.</summary>
         public IList<PointOfInterest> Designs()
         {
@@ -289,12 +283,6 @@ namespace Pritatia.HullAssistant.Wizard.Commands
 
         /// <summary>Same as <see cref="AddToDocument(MRhinoDoc, bool)"/>.</summary>
         public void Draw(MRhinoDoc doc, bool visible)
-        {
-            AddToDocument(doc, visible);
-        }
-
-        /// <summary>Same as <see cref="AddToDocument(MRhinoDoc, bool)"/>.</summary>
-        public void a(MRhinoDoc doc, bool visible)
         {
             AddToDocument(doc, visible);
         }
