@@ -258,10 +258,10 @@ namespace Pritatia.Commands
               else if (this.m_simParams.GetFloatMethod() == SimericsParameters.FloatMethod.Attitude)
               {
                 this.FloatBodyByAttitude(bodies, this.m_simParams.GetSinkage(), this.m_simParams.GetTrim(), this.m_simParams.GetHeel(), this.m_simParams.GetVCG());
-                this.m_simParams.c(this.m_centerOfGravity.X);
-                this.m_simParams.d(this.m_centerOfGravity.Y);
-                this.m_simParams.e(this.m_centerOfGravity.Z);
-                this.m_simParams.b(this.m_dDisplacement / Pritatia.Utilities.OrcaManager.Instance.GetGravitationalConstant());
+                this.m_simParams.SetLCG(this.m_centerOfGravity.X);
+                this.m_simParams.SetTCG(this.m_centerOfGravity.Y);
+                this.m_simParams.SetVCG(this.m_centerOfGravity.Z);
+                this.m_simParams.SetMass(this.m_dDisplacement / Pritatia.Utilities.OrcaManager.Instance.GetGravitationalConstant());
               }
               // These values are stored after either float method. They hold whatever the last
               // successful float left in the fields.
@@ -290,7 +290,7 @@ namespace Pritatia.Commands
 
                 // A resistance analysis needs at least one speed. Other analysis types go ahead
                 // even with an empty list.
-                if (this.m_simParams.ar() != SimericsParameters.AnalysisType.Resistance || floaterDraftTarget.Count != 0)
+                if (this.m_simParams.GetAnalysisType() != SimericsParameters.AnalysisType.Resistance || floaterDraftTarget.Count != 0)
                 {
                   var sDir = Path.GetDirectoryName(m_NavCadAnalysisForm.ScriptFile);
                   var sFile = Path.GetFileName(m_NavCadAnalysisForm.ScriptFile);
@@ -419,7 +419,7 @@ namespace Pritatia.Commands
             scriptFile.AppendLine("WaterProperties.WaterDefinitionIndex Custom");
             // A custom fluid writes its density explicitly. The value is converted only when a
             // density unit name exists.
-            scriptFile.AppendLine(string.Format(CultureInfo.InvariantCulture, "WaterProperties.Density {0} {1}", string.IsNullOrEmpty(densityUnit) ? OrcaManager.Instance.s() : OrcaManager.Instance.GetUnitsManager().ToDisplay(DerivedDimension.Density, OrcaManager.Instance.s()), string.IsNullOrEmpty(densityUnit) ? "kg/m3" : densityUnit));
+            scriptFile.AppendLine(string.Format(CultureInfo.InvariantCulture, "WaterProperties.Density {0} {1}", string.IsNullOrEmpty(densityUnit) ? OrcaManager.Instance.FluidDensity : OrcaManager.Instance.GetUnitsManager().ToDisplay(DerivedDimension.Density, OrcaManager.Instance.FluidDensity), string.IsNullOrEmpty(densityUnit) ? "kg/m3" : densityUnit));
             scriptFile.AppendLine("WaterProperties.Viscosity 0 m2/s");
             break;
         }
@@ -513,7 +513,7 @@ namespace Pritatia.Commands
 
       foreach (RhinoObject body in bodies)
       {
-        foreach (Mesh mesh in new List<Mesh>(CfdFaceMeshes.MeshPerFace(body, OrcaManager.Instance.ap())))
+        foreach (Mesh mesh in new List<Mesh>(CfdFaceMeshes.MeshPerFace(body, OrcaManager.Instance.GetMeshParameters())))
         {
           string key = string.Empty;
           // Meshes are grouped by the face attribute stored on them. A missing or empty attribute

@@ -268,7 +268,7 @@ namespace Pritatia.Commands
                 parameters.SetHeel(h.List * Math.PI / 180.0);
             }
             else
-                parameters.b(units.FromDisplay("weight", h.Displacement) / g);
+                parameters.SetMass(units.FromDisplay("weight", h.Displacement) / g);
             parameters.SetLoa(h.Loa);
             parameters.SetBoa(h.Boa);
             parameters.SetDepth(h.Depth);
@@ -322,7 +322,7 @@ namespace Pritatia.Commands
             {
                 writer.WriteStartElement("CfdProject");
                 writer.WriteAttributeString("name", parameters.GetAnalysisName());
-                writer.WriteAttributeString("analysis", parameters.ar().ToString());
+                writer.WriteAttributeString("analysis", parameters.GetAnalysisType().ToString());
                 WriteVector(writer, "UpDirection", manager.UpVector().x, manager.UpVector().y, manager.UpVector().z);
                 WriteVector(writer, "ForwardDirection", manager.ForwardVector().x, manager.ForwardVector().y, manager.ForwardVector().z);
                 RMA.OpenNURBS.On3dPoint cg = manager.WorldPoint(parameters.GetLCG(), parameters.GetTCG(), parameters.GetVCG());

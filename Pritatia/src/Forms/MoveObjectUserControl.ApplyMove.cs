@@ -99,7 +99,7 @@ namespace Pritatia.Forms {
             } else if (force) {
                 var meshes = new List<IOnMesh>();
                 RMA.OpenNURBS.OnMesh[] brepMeshes = null;
-                brep.CreateMesh(OrcaManager.Instance.ao(), ref brepMeshes);
+                brep.CreateMesh(OrcaManager.Instance.GetMeshParameters(), ref brepMeshes);
                 for (var i = 0; i < brepMeshes.Length; i++) {
                     meshes.Add(brepMeshes[i]);
                 }

@@ -202,7 +202,7 @@ namespace Pritatia.Forms
                     continue;
                 }
                 OnMesh[] brepMeshes = null;
-                brep.CreateMesh(OrcaManager.Instance.ao(), ref brepMeshes);
+                brep.CreateMesh(OrcaManager.Instance.GetMeshParameters(), ref brepMeshes);
                 foreach (OnMesh mesh in brepMeshes)
                 {
                     meshes.Add(mesh);

@@ -58,7 +58,7 @@ namespace Pritatia.Forms
             this._cbAnalysisType.Items.Add("Resistance");
             // The selection works only if the stored analysis type's name matches the single entry
             // added above.
-            this._cbAnalysisType.SelectedItem = this.simericsParameters.ar().ToString();
+            this._cbAnalysisType.SelectedItem = this.simericsParameters.GetAnalysisType().ToString();
 
             this._btnCreateFiles.Text = this._chkCreateFilesOnly.Checked ? "Create Files" : "Run NavCad";
 
@@ -162,22 +162,22 @@ namespace Pritatia.Forms
                         switch (quantity)
                         {
                             case "Mass":
-                                this.simericsParameters.b(value);
+                                this.simericsParameters.SetMass(value);
                                 propertyCheck[0] = true;
                                 break;
                             case "LCG":
                                 // The sign comes from the manager's axis vector, so values are
                                 // flipped whenever the model axis points the other way; LCG and
                                 // Phi use the negated sign.
-                                this.simericsParameters.c(value * -Math.Sign(orcaManager.Longitudinal((IOn3dVector)orcaManager.ForwardVector())));
+                                this.simericsParameters.SetLCG(value * -Math.Sign(orcaManager.Longitudinal((IOn3dVector)orcaManager.ForwardVector())));
                                 propertyCheck[1] = true;
                                 break;
                             case "TCG":
-                                this.simericsParameters.d(value * Math.Sign(orcaManager.Transverse((IOn3dVector)orcaManager.PortVector())));
+                                this.simericsParameters.SetTCG(value * Math.Sign(orcaManager.Transverse((IOn3dVector)orcaManager.PortVector())));
                                 propertyCheck[2] = true;
                                 break;
                             case "VCG":
-                                this.simericsParameters.e(value * Math.Sign(orcaManager.Vertical((IOn3dVector)orcaManager.UpVector())));
+                                this.simericsParameters.SetVCG(value * Math.Sign(orcaManager.Vertical((IOn3dVector)orcaManager.UpVector())));
                                 propertyCheck[3] = true;
                                 break;
                             case "Z":
@@ -286,21 +286,21 @@ namespace Pritatia.Forms
             else
             {
                 if (double.TryParse(this._txtWeight.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.b(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.const_15, result) / OrcaManager.Instance.GetGravitationalConstant());
+                    this.simericsParameters.SetMass(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.const_15, result) / OrcaManager.Instance.GetGravitationalConstant());
                 else
                 {
                     this.errorProvider.SetError(this._txtWeight, "Displacement must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.c(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
+                    this.simericsParameters.SetLCG(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError(this._txtLCG, "LCG must be a number.");
                     this.inputsValid = false;
                 }
                 if (double.TryParse(this._txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out result))
-                    this.simericsParameters.d(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
+                    this.simericsParameters.SetTCG(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
                 else
                 {
                     this.errorProvider.SetError(this._txtTCG, "TCG must be a number.");
@@ -315,7 +315,7 @@ namespace Pritatia.Forms
                 this.inputsValid = false;
                 return;
             }
-            this.simericsParameters.e(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
+            this.simericsParameters.SetVCG(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.const_0, result));
         }
 
         /// <summary>
@@ -449,7 +449,7 @@ namespace Pritatia.Forms
             {
                 // The message depends on the analysis type already stored, not on the combo box,
                 // which is only applied further down this method.
-                string message = this.simericsParameters.ar() != SimericsParameters.AnalysisType.const_0
+                string message = this.simericsParameters.GetAnalysisType() != SimericsParameters.AnalysisType.const_0
                     ? "No nominal ship speeds defined. Must have one nominal ship speed for each propulsor RPM."
                     : "No ship speeds defined. At least one ship speed is required for NavCad export";
                 this.errorProvider.SetError(this._txtSpeedsList, message);

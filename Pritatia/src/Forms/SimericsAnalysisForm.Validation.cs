@@ -74,7 +74,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.e(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.SetVCG(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
       // A sailboat always needs displacement and the centres, whatever the mode. In plane mode VCG
@@ -87,7 +87,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.b(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Weight, dTmp) / OrcaManager.Instance.GetGravitationalConstant());
+          _simParams.SetMass(OrcaManager.Instance.GetUnitsManager().FromDisplay(DerivedDimension.Weight, dTmp) / OrcaManager.Instance.GetGravitationalConstant());
 
         if (!Double.TryParse(_txtLCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -95,7 +95,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.c(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.SetLCG(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtTCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -103,7 +103,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.d(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.SetTCG(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
 
         if (!Double.TryParse(_txtVCG.Text, NumberStyles.Float, FenleLio.Framework.Globalization.CurrentCulture, out dTmp))
         {
@@ -111,7 +111,7 @@ namespace Pritatia.Forms
           _isInputValid = false;
         }
         else
-          _simParams.e(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
+          _simParams.SetVCG(OrcaManager.Instance.GetUnitsManager().FromDisplay(BaseDimension.Length, dTmp));
       }
 
       // The checkbox states are stored first because the branches below read IsRollLocked(), IsPitchLocked() and IsYawLocked() to
@@ -270,8 +270,8 @@ namespace Pritatia.Forms
       }
       else if (callFromCreateFilesOnly)
       {
-        // ar() gives the type stored above, so the wording follows the current selection.
-        _errorProvider.SetError(_txtSpeedsList, (_simParams.ar() == SimericsParameters.AnalysisType.Resistance) ? "No ship speeds defined. At least one ship speed is required for a resistance analysis" : "No nominal ship speeds defined. Must have one nominal ship speed for each propulsor RPM.");
+        // GetAnalysisType() gives the type stored above, so the wording follows the current selection.
+        _errorProvider.SetError(_txtSpeedsList, (_simParams.GetAnalysisType() == SimericsParameters.AnalysisType.Resistance) ? "No ship speeds defined. At least one ship speed is required for a resistance analysis" : "No nominal ship speeds defined. Must have one nominal ship speed for each propulsor RPM.");
         _isInputValid = false;
       }
 

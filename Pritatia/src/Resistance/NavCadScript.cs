@@ -52,7 +52,7 @@ public static class NavCadScript
             errors.AppendLine("No analysis parameters are defined.");
             return false;
         }
-        if ((speeds == null || speeds.Count == 0) && parameters.ar() == Pritatia.Resistance.SimericsParameters.AnalysisType.Resistance)
+        if ((speeds == null || speeds.Count == 0) && parameters.GetAnalysisType() == Pritatia.Resistance.SimericsParameters.AnalysisType.Resistance)
             errors.AppendLine("No ship speeds are defined. At least one ship speed is required for a resistance analysis.");
         if (string.IsNullOrEmpty(parameters.GetAnalysisName()))
             errors.AppendLine("No project name is defined.");

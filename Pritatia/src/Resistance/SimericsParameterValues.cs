@@ -115,8 +115,6 @@ namespace Pritatia.Resistance
         /// <summary>Hull configuration for NavCad.</summary>
         public SimericsParameters.NumHullType GetHullType() { return hullType; }
 
-        public SimericsParameters.AnalysisType ar() { return analysisType; }
-
         #endregion
 
         #region Setters
@@ -152,15 +150,6 @@ namespace Pritatia.Resistance
 
         /// <summary>True to launch the solver after writing the files; false to write them only.</summary>
         public void SetLaunch(bool value) { launch = value; }
-
-        /// <summary>Mass (kg).</summary>
-        public void b(double value) { mass = value; }
-
-        public void c(double value) { lcg = value; }
-
-        public void d(double value) { tcg = value; }
-
-        public void e(double value) { vcg = value; }
 
         public void SetSinkage(double value) { sinkage = value; }
 

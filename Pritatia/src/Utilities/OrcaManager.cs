@@ -178,9 +178,6 @@ namespace Pritatia.Utilities
         /// <summary>Density of fresh water, kg/m^3.</summary>
         public double DensityFreshWater { get { return FreshWater; } }
 
-        /// <summary>Density of the fluid in use, kg/m^3 (shown as "s" in the resistance scripts).</summary>
-        public double s() { return FluidDensity; }
-
         public double DensityOfWater() { return FluidDensity; }
 
         public double GetDensity() { return FluidDensity; }
@@ -347,10 +344,6 @@ namespace Pritatia.Utilities
         public OnMeshParameters GetMeshParameters() { return meshParameters; }
 
         public OnMeshParameters MeshingParameters() { return meshParameters; }
-
-        public OnMeshParameters ao() { return meshParameters; }
-
-        public OnMeshParameters ap() { return meshParameters; }
 
         public void SetMeshParameters(IOnMeshParameters parameters)
         {

@@ -15,7 +15,7 @@ namespace Pritatia
         /// </summary>
         public static bool CreateMeshFromRhinoObject(this RhinoObject rhinoObject, out IList<Mesh> meshes)
         {
-            meshes = CfdFaceMeshes.MeshPerFace(rhinoObject, OrcaManager.Instance.ap());
+            meshes = CfdFaceMeshes.MeshPerFace(rhinoObject, OrcaManager.Instance.GetMeshParameters());
             return meshes.Count > 0;
         }
     }
