@@ -196,7 +196,7 @@ namespace Pritatia.Forms
 			}
 			finally
 			{
-				// Every displacer in the list had ShowPreview called on it, so each gets ag here. An early
+				// Every displacer in the list had ShowPreview called on it, so each gets EndPreview here. An early
 				// return after substitution still reaches this block, so no component is left on
 				// moved geometry.
 				if (stabilityConcept != null && displacers != null)
@@ -208,7 +208,7 @@ namespace Pritatia.Forms
 							IOrcaComponent orcaComponent = enumerator.Current as IOrcaComponent;
 							if (orcaComponent != null)
 							{
-								orcaComponent.ag();
+								orcaComponent.EndPreview();
 							}
 						}
 					}

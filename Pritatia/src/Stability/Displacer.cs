@@ -181,7 +181,7 @@ namespace Pritatia.Stability
         }
 
         /// <summary>Follows a change of the object's geometry.</summary>
-        public void ag()
+        public void EndPreview()
         {
             analysisMeshes = null;
         }

@@ -46,7 +46,7 @@ namespace Pritatia.Utilities
         /// <summary>Puts the object's own geometry back after a preview.</summary>
         void RestoreGeometry();
 
-        /// <summary>Same as <see cref="RestoreGeometry"/>.</summary>
-        void ag();
+        /// <summary>Called when a move preview of the object ends.</summary>
+        void EndPreview();
     }
 }

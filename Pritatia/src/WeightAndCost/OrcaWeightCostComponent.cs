@@ -197,7 +197,7 @@ namespace Pritatia.WeightAndCost
 
         public void RestoreGeometry() { previewGeometry = null; }
 
-        public void ag() { RestoreGeometry(); }
+        public void EndPreview() { RestoreGeometry(); }
 
         #endregion
 
