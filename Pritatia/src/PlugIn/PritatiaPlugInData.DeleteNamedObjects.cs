@@ -64,7 +64,7 @@ namespace Pritatia.PlugIn
       {
         // Each section's flag is cleared first, then set if any of its curves is in
         // curvature-graph analysis mode; a curve no longer in the document is skipped.
-        foreach (Section section in this.DocumentSections.AllSections())
+        foreach (Section section in this.sections.AllSections())
         {
           section.SetCurvatureGraph(false);
           foreach (Guid curveId in section.GetGeometryReferences())

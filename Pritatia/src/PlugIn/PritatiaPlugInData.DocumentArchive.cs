@@ -69,12 +69,12 @@ namespace Pritatia.PlugIn
         /// <summary>
         /// Gets the currently displayed orca tree.  Not thread safe.
         /// </summary>
-        public OrcaTreeTabPages TreeTabPagesControl => ShownTreeTabPages;
+        public OrcaTreeTabPages TreeTabPagesControl => treeTabPages;
 
         /// <summary>
         /// Gets the currently displayed orca tree.  Not thread safe.
         /// </summary>
-        public OrcaTreeDockBar TreeDockbar => ShownTreeDockBar;
+        public OrcaTreeDockBar TreeDockbar => treeDockBar;
 
         #endregion
 
@@ -85,12 +85,12 @@ namespace Pritatia.PlugIn
         public bool ReadDocument(Rhino.RhinoDoc rhinoDoc, Rhino.FileIO.BinaryArchiveReader archive, Rhino.FileIO.FileReadOptions options)
         {
             // Import, reference import and insert read into a fresh f and an empty list, so the
-            // open document's data in DocumentSections and pointsOfInterest is left untouched.
+            // open document's data in sections and pointsOfInterest is left untouched.
             if (options.ImportMode || options.ImportReferenceMode || options.InsertMode)
             {
                 return ReadDocumentChunk(rhinoDoc, archive, options, FileReadModes.Import, new SectionList(), new List<PointOfInterest>());
             }
-            return ReadDocumentChunk(rhinoDoc, archive, options, FileReadModes.Open, DocumentSections, pointsOfInterest);
+            return ReadDocumentChunk(rhinoDoc, archive, options, FileReadModes.Open, sections, pointsOfInterest);
         }
 
         #region WRITE_DOCUMENT
@@ -111,7 +111,7 @@ namespace Pritatia.PlugIn
                 }
                 bool bSuccess = true;
                 // The chunk version is written before the anonymous chunk starts. The sections
-                // inside must keep this order, OrcaManager data, then DocumentSections, then the pointsOfInterest count
+                // inside must keep this order, OrcaManager data, then sections, then the pointsOfInterest count
                 // and items, then the licence, because the reader takes them back in the same
                 // sequence.
                 archive.Write3dmChunkVersion(CurrentChunkMajorVersion, CurrentChunkMinorVersion);
@@ -125,7 +125,7 @@ namespace Pritatia.PlugIn
                 }
                 if (bSuccess == true)
                 {
-                    bSuccess = DocumentSections.Write(rhinoDoc, archive, options);
+                    bSuccess = sections.Write(rhinoDoc, archive, options);
                 }
                 if (bSuccess == true)
                 {
@@ -200,7 +200,7 @@ namespace Pritatia.PlugIn
                     }
                     if (bSuccess == true)
                     {
-                        bSuccess = DocumentSections.Write(rhinoDoc, archive, options);
+                        bSuccess = sections.Write(rhinoDoc, archive, options);
                     }
                     if (bSuccess == true)
                     {

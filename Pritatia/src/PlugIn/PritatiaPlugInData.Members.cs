@@ -23,35 +23,6 @@ namespace Pritatia.PlugIn
 
         private readonly IList<IPointOfInterest> pointsOfInterest = new List<IPointOfInterest>();
 
-        /// <summary>The section list written with the document.</summary>
-        private SectionList DocumentSections
-        {
-            get { return sections; }
-        }
-
-        /// <summary>The simulation running now, stopped when the progress form is cancelled.</summary>
-        private Pritatia.Stability.IStabilitySimulation RunningSimulation
-        {
-            get { return stabilitySimulation; }
-            set { stabilitySimulation = value; }
-        }
-
-        private FenleLio.ProductModel.Client.Winforms.ProgressForm SimulationProgressForm
-        {
-            get { return progressForm; }
-            set { progressForm = value; }
-        }
-
-        private OrcaTreeDockBar ShownTreeDockBar
-        {
-            get { return treeDockBar; }
-        }
-
-        private OrcaTreeTabPages ShownTreeTabPages
-        {
-            get { return treeTabPages; }
-        }
-
         /// <summary>
         /// Reads the document chunk with the host's current SDK, adding the points read to items.
         /// </summary>

@@ -174,7 +174,7 @@ namespace Pritatia.PlugIn
                 // Only for the primary data holder, and only when it reports a positive count.
                 // Each live curve referenced by a section is swapped for a fresh object carrying a
                 // copy of its geometry, keeping the same id.
-                if (documentData == DocumentSections && DocumentSections.Count() > 0)
+                if (documentData == sections && sections.Count() > 0)
                 {
                     ObjectEnumeratorSettings curveSettings = new ObjectEnumeratorSettings();
                     curveSettings.ActiveObjects = true;
@@ -185,7 +185,7 @@ namespace Pritatia.PlugIn
                         if (curveObject == null)
                             continue;
 
-                        foreach (Section section in DocumentSections.AllSections())
+                        foreach (Section section in sections.AllSections())
                         {
                             if (section.GetGeometryReferences().Contains(curveObject.Attributes.ObjectId))
                             {

@@ -154,9 +154,9 @@ namespace Pritatia.PlugIn
                     }
                 }
 
-                // Only when doc is DocumentSections and has sections: each undeleted active curve referenced by
+                // Only when doc is sections and has sections: each undeleted active curve referenced by
                 // a section is replaced with a fresh curve object holding a copy of its geometry.
-                if (ReferenceEquals(doc, DocumentSections) && DocumentSections.SectionCount() > 0)
+                if (ReferenceEquals(doc, sections) && sections.SectionCount() > 0)
                 {
                     MRhinoObjectIterator objectIterator = new MRhinoObjectIterator(
                         IRhinoObjectIterator.object_state.undeleted_objects,
@@ -174,7 +174,7 @@ namespace Pritatia.PlugIn
 
                             if (curveObject != null)
                             {
-                                foreach (Section section in DocumentSections.Sections())
+                                foreach (Section section in sections.Sections())
                                 {
                                     if (section.GeometryReferences().Contains(curveObject.Attributes().m_uuid))
                                     {

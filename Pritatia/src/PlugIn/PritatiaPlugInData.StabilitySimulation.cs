@@ -213,7 +213,7 @@ namespace Pritatia.PlugIn
         )
         {
             // Kept so the progress form's cancel handler can stop the simulation that is running.
-            RunningSimulation = stabilitySimulation;
+            this.stabilitySimulation = stabilitySimulation;
 
             if (stabilitySimulation != null && stabilitySimulation.Analysis != null)
             {
@@ -261,12 +261,12 @@ namespace Pritatia.PlugIn
                     {
                         System.Windows.Forms.Application.UseWaitCursor = true;
 
-                        SimulationProgressForm = new FenleLio.ProductModel.Client.Winforms.ProgressForm();
-                        SimulationProgressForm.Text = "Progress";
+                        progressForm = new FenleLio.ProductModel.Client.Winforms.ProgressForm();
+                        progressForm.Text = "Progress";
 
-                        SimulationProgressForm.CancelClicked += new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);
-                        SimulationProgressForm.Show(RMA.Rhino.RhUtil.RhinoApp().MainWnd());
-                        SimulationProgressForm.Update();
+                        progressForm.CancelClicked += new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);
+                        progressForm.Show(RMA.Rhino.RhUtil.RhinoApp().MainWnd());
+                        progressForm.Update();
                     }
 
                     // Blocks until the simulation ends or Stop is called through the cancel
@@ -291,14 +291,14 @@ namespace Pritatia.PlugIn
                     stabilitySimulation.ProgressChanged -=
                         new System.ComponentModel.ProgressChangedEventHandler(simulation_ProgressChanged);
 
-                    // The form is closed only if still visible; SimulationProgressForm is not cleared, so
+                    // The form is closed only if still visible; progressForm is not cleared, so
                     // a later non-interactive run still sees the old instance here.
-                    if (SimulationProgressForm != null)
+                    if (progressForm != null)
                     {
-                        if (SimulationProgressForm.Visible)
+                        if (progressForm.Visible)
                         {
-                            SimulationProgressForm.CancelClicked -= new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);
-                            SimulationProgressForm.Close();
+                            progressForm.CancelClicked -= new System.EventHandler<System.EventArgs>(progressForm_CancelClicked);
+                            progressForm.Close();
                         }
                     }
                 }
@@ -309,8 +309,8 @@ namespace Pritatia.PlugIn
 
         private void progressForm_CancelClicked(object sender, System.EventArgs e)
         {
-            if (RunningSimulation != null)
-                RunningSimulation.Stop();
+            if (this.stabilitySimulation != null)
+                this.stabilitySimulation.Stop();
         }
 
         /// <summary>
@@ -319,10 +319,10 @@ namespace Pritatia.PlugIn
         /// </summary>
         private void simulation_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
         {
-            if (SimulationProgressForm != null)
-                if (SimulationProgressForm.Visible)
+            if (progressForm != null)
+                if (progressForm.Visible)
                 {
-                    SimulationProgressForm.ProgressPercentage = e.ProgressPercentage;
+                    progressForm.ProgressPercentage = e.ProgressPercentage;
                 }
         }
 
