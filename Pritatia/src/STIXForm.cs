@@ -679,7 +679,7 @@ namespace Pritatia
                 if (!origObjs.ContainsKey(keyValuePair.Key.Guid))
                 {
                     OrcaManager.Instance.AddInstance(keyValuePair.Key);
-                    weightCostStudy.AddItem(keyValuePair.Value, keyValuePair.Key, true);
+                    weightCostStudy.AddComponent(keyValuePair.Value, keyValuePair.Key, true);
                     continue;
                 }
 
@@ -691,7 +691,7 @@ namespace Pritatia
 
             foreach (KeyValuePair<Guid, IOrcaWeightCostComponent> pair in origObjs) // everything left in the orig list needs to be deleted
             {
-                weightCostStudy.RemoveItem(pair.Value);
+                weightCostStudy.RemoveComponent(pair.Value);
                 IReferenceable referenceable = pair.Value;
                 // The component is removed from the study before it is deleted from the manager.
                 OrcaManager.Instance.Delete(ref referenceable);

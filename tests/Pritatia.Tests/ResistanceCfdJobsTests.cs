@@ -46,11 +46,11 @@ namespace Pritatia.Tests
 			UnitsManager units = OrcaManager.Singleton.Units;
 			double kg = b / 4 * Math.Tan(beta * Math.PI / 180), speed = units.ToDisplay("speed", V);
 			var library = new PlaningPrediction();
-			Assert.True(library.SetHull(surface), library.LastError());
+			Assert.True(library.SetPlaningHull(surface), library.GetLastError());
 			bool outOfRange = false;
-			Assert.True(library.SetMassAndSpeeds(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.LastError());
+			Assert.True(library.SetMassAndSpeeds(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.GetLastError());
 			PlaningResult results = null;
-			Assert.True(library.Calculate(ref results), library.LastError());
+			Assert.True(library.Calculate(ref results), library.GetLastError());
 			PlaningDragRow row = results.Rows.Single();
 			Assert.Null(row.Error);
 
@@ -97,11 +97,11 @@ namespace Pritatia.Tests
 			UnitsManager units = OrcaManager.Singleton.Units;
 			double kg = b / 4 * Math.Tan(beta * Math.PI / 180) + a, speed = units.ToDisplay("speed", V);
 			var library = new PlaningPrediction();
-			Assert.True(library.SetHull(surface), library.LastError());
+			Assert.True(library.SetPlaningHull(surface), library.GetLastError());
 			bool outOfRange = false;
-			Assert.True(library.SetMassAndSpeeds(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.LastError());
+			Assert.True(library.SetMassAndSpeeds(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.GetLastError());
 			PlaningResult results = null;
-			Assert.True(library.Calculate(ref results), library.LastError());
+			Assert.True(library.Calculate(ref results), library.GetLastError());
 			PlaningDragRow row = results.Rows.Single();
 			Assert.Null(row.Error);
 

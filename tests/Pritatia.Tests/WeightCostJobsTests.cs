@@ -96,7 +96,7 @@ namespace Pritatia.Tests
 
 			// OrcaSelWeightCost past its check, SelectObjects=ByMaterialName "Flat bar": only the bar.
 			doc.UnselectAll();
-			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.GetItemObjects(false))
+			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.GetWeightCostComponentsWithItemAssociations(false))
 				if (pair.Key != null && pair.Value != null && !pair.Value.IsLocked() && pair.Key.GetStockMaterial() != null && string.Compare("Flat bar", pair.Key.GetStockMaterial().GetName()) == 0)
 					pair.Value.Select(true, true, true, true, false, false);
 			Assert.Equal(new[] { 1, 0, 0 }, new[] { bar.IsSelected(), plain.IsSelected(), point.IsSelected() });
@@ -106,7 +106,7 @@ namespace Pritatia.Tests
 			var objects = new MRhinoObjectIterator(IRhinoObjectIterator.object_state.normal_objects, IRhinoObjectIterator.object_category.active_objects);
 			objects.SetSpaceFilter(true, IOn.active_space.model_space, true);
 			foreach (MRhinoObject o in objects)
-				if (WeightCostStudy.ComponentOf(o) == null)
+				if (WeightCostStudy.FindComponent(o) == null)
 					o.Select(true, true, true, true, false, false);
 			Assert.Equal(new[] { 0, 1, 0 }, new[] { bar.IsSelected(), plain.IsSelected(), point.IsSelected() });
 		}
@@ -121,7 +121,7 @@ namespace Pritatia.Tests
 			// OrcaReportWeightAndCost past its check (Report=EnabledItems, Group=None): one row per item
 			// as its collection makes them, shown in the report form.
 			var rows = new List<WeightCostItemRow>();
-			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.GetItemObjects(false))
+			foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> pair in PritatiaPlugInData.Singleton.WeightCostStudy.GetWeightCostComponentsWithItemAssociations(false))
 			{
 				IOrcaWeightCostComponent c = pair.Key;
 				if (!c.GetEnabled()) continue;

@@ -186,15 +186,15 @@ namespace Pritatia.Commands
             switch (viewIndex)
             {
                 case 0:
-                    // When BowPointsPositive() is false, the letters for ForwardVector() swap to the opposite horizontal arm.
-                    xPositive = orcaManager.BowPointsPositive() ? oPlus : oMinus;
-                    xNegative = orcaManager.BowPointsPositive() ? oMinus : oPlus;
+                    // When IsPositiveForward() is false, the letters for ForwardVector() swap to the opposite horizontal arm.
+                    xPositive = orcaManager.IsPositiveForward() ? oPlus : oMinus;
+                    xNegative = orcaManager.IsPositiveForward() ? oMinus : oPlus;
                     yPositive = qPlus;
                     yNegative = qMinus;
                     break;
                 case 1:
-                    xPositive = orcaManager.BowPointsPositive() ? oPlus : oMinus;
-                    xNegative = orcaManager.BowPointsPositive() ? oMinus : oPlus;
+                    xPositive = orcaManager.IsPositiveForward() ? oPlus : oMinus;
+                    xNegative = orcaManager.IsPositiveForward() ? oMinus : oPlus;
                     yPositive = pPlus;
                     yNegative = pMinus;
                     break;

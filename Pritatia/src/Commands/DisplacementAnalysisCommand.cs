@@ -242,7 +242,7 @@ namespace Pritatia.Commands
             listRhinoObjects.Clear();
             // The list is replaced by the new selection, so the old object list is not kept.
             listRhinoObjects = selectedObjects;
-            resistance.SetHull((IList<IRhinoObject>)listRhinoObjects);
+            resistance.Initialize((IList<IRhinoObject>)listRhinoObjects);
 
             IStabilitySimulation designSimulation = null;
             foreach (IStabilitySimulation simulation in ((FenleLio.ProductModel.IStudy)plugInData.StabilityStudy).Simulations)
@@ -302,7 +302,7 @@ namespace Pritatia.Commands
                IAxis2Placement placement = hydrostatics.Placement.Inverse.TransformAxis2Placement((IAxis2Placement)hullPlacement);
 
                // The condition tests resistance for null, but the error message below still calls
-               // resistance.LastError(). The derived outputs are reset, so a failed derivation leaves no
+               // resistance.GetErrorMessage(). The derived outputs are reset, so a failed derivation leaves no
                // partial values behind when the command is run again.
                if (resistance == null
                    || !resistance.DeriveGeometry(lwl, bwl, draft, placement, waterplanePoint, wetExtent, true, derivedData,
@@ -314,7 +314,7 @@ namespace Pritatia.Commands
                   bulbArea = 0.0;
                   bulbHeight = 0.0;
                   derivedData.Clear();
-                  throw new Exception("Failed to compute derived geometry data.\n\n" + resistance.LastError() + "\n\nDerived data must be set manually.");
+                  throw new Exception("Failed to compute derived geometry data.\n\n" + resistance.GetErrorMessage() + "\n\nDerived data must be set manually.");
                }
                // The geometry call returns areas in the scale that areaUnitScale converts to.
                // Dividing brings them back to the same units as the hydrostatic areas, so the
@@ -470,13 +470,13 @@ namespace Pritatia.Commands
                                  speedIncrement,
                                  null))
                {
-                  throw new InvalidOperationException("Failed while setting up drag library.\n" + resistance.LastError());
+                  throw new InvalidOperationException("Failed while setting up drag library.\n" + resistance.GetErrorMessage());
                }
 
                HoltropResult results = default(HoltropResult);
                if (!resistance.Calculate(ref results))
                {
-                  throw new InvalidOperationException(resistance.LastError());
+                  throw new InvalidOperationException(resistance.GetErrorMessage());
                }
 
                // A CSV file is written only when the option is on and the name is not empty. In
@@ -490,7 +490,7 @@ namespace Pritatia.Commands
                      // the process's current directory.
                      using (StreamWriter writer = File.CreateText(csvFileName))
                      {
-                        if (!resistance.WriteCsv(writer, results, propulsiveEfficiency))
+                        if (!resistance.WriteDataToCSV(writer, results, propulsiveEfficiency))
                         {
                            MessageBox.Show("Error occurred while writing output to CSV file.", "MisaDex Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }

@@ -283,7 +283,7 @@ namespace Pritatia.Commands
             case NavCadAnalysisState.CreateScript:
             case NavCadAnalysisState.CreateScriptAndLaunchNavCad:
               {
-                var openNURBSPoint = Pritatia.Utilities.OrcaManager.Instance.WorldPoint(this.m_simParams.GetLCG(), this.m_simParams.GetTCG(), this.m_simParams.GetVCG());
+                var openNURBSPoint = Pritatia.Utilities.OrcaManager.Instance.ToModelPoint(this.m_simParams.GetLCG(), this.m_simParams.GetTCG(), this.m_simParams.GetVCG());
                 var cg = new Point3d(openNURBSPoint.x, openNURBSPoint.y, openNURBSPoint.z);
                 var floaterDraftTarget = new List<double>(this.m_simParams.GetSpeeds());
                 bool bCreated = false;
@@ -765,7 +765,7 @@ namespace Pritatia.Commands
 
         FenleLio.Geometry.Vector3d centerOfGravity = new FenleLio.Geometry.Vector3d(this.m_dLCB, this.m_dTCB, result);
         FenleLio.Geometry.IVector3d zAxis = orcaAxis.Inverse.TransformVector(FenleLio.Geometry.Vector3d.Axis(FenleLio.Geometry.CardinalDirection.PositiveZAxis));
-        On3dVector worldZAxis = Pritatia.Utilities.OrcaManager.Instance.WorldVector(zAxis.X, zAxis.Y, zAxis.Z);
+        On3dVector worldZAxis = Pritatia.Utilities.OrcaManager.Instance.ModelVector(zAxis.X, zAxis.Y, zAxis.Z);
         FenleLio.Geometry.Vector3d modelZAxis = new FenleLio.Geometry.Vector3d(Pritatia.Utilities.OrcaManager.Instance.Longitudinal(worldZAxis), Pritatia.Utilities.OrcaManager.Instance.Transverse(worldZAxis), Pritatia.Utilities.OrcaManager.Instance.Vertical(worldZAxis));
         // Only a vertical that points upward and is not close to horizontal gives a usable
         // intersection. Otherwise the CG keeps the parsed VCG unchanged.

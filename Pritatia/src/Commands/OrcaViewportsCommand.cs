@@ -82,12 +82,12 @@ namespace Pritatia.Commands
                 On3dVector[] vectors = { orcaManager.UpVector(), -orcaManager.PortVector(), orcaManager.UpVector(), orcaManager.ForwardVector() };
                 On3dVector[] On3dVectors = { orcaManager.UpVector(), orcaManager.UpVector(), orcaManager.PortVector(), orcaManager.UpVector() };
                 // The sign of each camera location for profile, plan and body plan flips with
-                // orcaManager.BowPointsPositive(), so the camera looks from the matching side of the hull.
+                // orcaManager.IsPositiveForward(), so the camera looks from the matching side of the hull.
                 On3dPoint[] On3dPoints = {
                                               new On3dPoint(orcaManager.ForwardVector()) + new On3dPoint(orcaManager.PortVector()),
-                                              new On3dPoint(orcaManager.PortVector() * (orcaManager.BowPointsPositive() ? 1 : -1)),
-                                              new On3dPoint(orcaManager.UpVector() * (orcaManager.BowPointsPositive() ? -1 : 1)),
-                                              new On3dPoint(orcaManager.ForwardVector() * (orcaManager.BowPointsPositive() ? -1 : 1))
+                                              new On3dPoint(orcaManager.PortVector() * (orcaManager.IsPositiveForward() ? 1 : -1)),
+                                              new On3dPoint(orcaManager.UpVector() * (orcaManager.IsPositiveForward() ? -1 : 1)),
+                                              new On3dPoint(orcaManager.ForwardVector() * (orcaManager.IsPositiveForward() ? -1 : 1))
                                         };
 
                 // Remove extra viewports before creating main viewports

@@ -505,8 +505,8 @@ namespace Pritatia.Commands
                 {
                     // The surface must be given to the library before the loading inputs. Each
                     // failing step throws with the library's own message, which is caught below.
-                    if (!dragLibrary.SetHull(ro))
-                        throw new InvalidOperationException(dragLibrary.LastError());
+                    if (!dragLibrary.SetPlaningHull(ro))
+                        throw new InvalidOperationException(dragLibrary.GetLastError());
 
                     bool resultFlag = false;
                     if (!dragLibrary.SetMassAndSpeeds(frmPlaningAnalysis.Displacement, frmPlaningAnalysis.LCG, frmPlaningAnalysis.VCG,
@@ -514,11 +514,11 @@ namespace Pritatia.Commands
                         frmPlaningAnalysis.DesignMargin, frmPlaningAnalysis.MinSpeed,
                         frmPlaningAnalysis.MaxSpeed, frmPlaningAnalysis.SpeedIncr,
                         ref resultFlag))
-                        throw new InvalidOperationException("Failed while setting up drag library.\n" + dragLibrary.LastError());
+                        throw new InvalidOperationException("Failed while setting up drag library.\n" + dragLibrary.GetLastError());
 
                     PlaningResult results = default(PlaningResult);
                     if (!dragLibrary.Calculate(ref results))
-                        throw new InvalidOperationException(dragLibrary.LastError());
+                        throw new InvalidOperationException(dragLibrary.GetLastError());
 
                     // This note is added to the results before the output branch, so it appears
                     // both in the CSV and in the report.
@@ -535,7 +535,7 @@ namespace Pritatia.Commands
                             {
                                 // A write failure is reported but does not fail the command, and
                                 // the file is still closed by the using block.
-                                if (!dragLibrary.WriteCsv(csvOut, results, frmPlaningAnalysis.OPC))
+                                if (!dragLibrary.WriteToCSV(csvOut, results, frmPlaningAnalysis.OPC))
                                     MessageBox.Show("Error occurred while writing output to CSV file.", "MisaDex Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 
                                 csvOut.Close();

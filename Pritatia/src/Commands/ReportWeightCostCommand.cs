@@ -237,7 +237,7 @@ namespace Pritatia.Commands
                     progressForm.CancelClicked += new EventHandler<EventArgs>(this.OnProgressCancelClicked);
                     progressForm.Show(RhUtil.RhinoApp().MainWnd());
                 }
-                IDictionary<IOrcaWeightCostComponent, IRhinoObject> components = PritatiaPlugInData.Singleton.WeightCostStudy.GetItemObjects(false);
+                IDictionary<IOrcaWeightCostComponent, IRhinoObject> components = PritatiaPlugInData.Singleton.WeightCostStudy.GetWeightCostComponentsWithItemAssociations(false);
                 int count = components.Count;
                 if (count < 1) count = 1;
                 int progressIndex = 1;

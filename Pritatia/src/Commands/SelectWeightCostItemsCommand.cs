@@ -115,14 +115,14 @@ namespace Pritatia.Commands
                         foreach (MRhinoObject rhinoObject in rhinoObjectIterator)
                         {
                             // A null component means the object has no weight/cost property.
-                            if (WeightCostStudy.ComponentOf(rhinoObject) == null)
+                            if (WeightCostStudy.FindComponent(rhinoObject) == null)
                                 rhinoObject.Select(true, true, true, true, false, false);
                         }
                         break;
                     case 1:  // ItemsWithProperty
                         // dz(false) pairs components with their Rhino objects. Pairs with either
                         // side null are skipped, and locked objects are left unselected.
-                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetItemObjects(false))
+                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetWeightCostComponentsWithItemAssociations(false))
                         {
                             IOrcaWeightCostComponent orcaWeightCostComponent = kvPair.Key;
                             IRhinoObject rhinoObject = kvPair.Value;
@@ -158,7 +158,7 @@ namespace Pritatia.Commands
                             this._selectType = selTypeOption.Option().m_list_option_current;
                         }
 
-                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetItemObjects(false))
+                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetWeightCostComponentsWithItemAssociations(false))
                         {
                             IOrcaWeightCostComponent  orcaWeightCostComponent = kvPair.Key;
                             IRhinoObject rhinoObject = kvPair.Value;
@@ -197,7 +197,7 @@ namespace Pritatia.Commands
                         // even if nothing matches.
                         this._materialName = materialNameOption.String();
 
-                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetItemObjects(false))
+                        foreach (KeyValuePair<IOrcaWeightCostComponent, IRhinoObject> kvPair in pritatiaPlugInData.WeightCostStudy.GetWeightCostComponentsWithItemAssociations(false))
                         {
                             IOrcaWeightCostComponent  orcaWeightCostComponent = kvPair.Key;
                             IRhinoObject rhinoObject = kvPair.Value;

@@ -325,7 +325,7 @@ namespace Pritatia.Commands
                 writer.WriteAttributeString("analysis", parameters.GetAnalysisType().ToString());
                 WriteVector(writer, "UpDirection", manager.UpVector().x, manager.UpVector().y, manager.UpVector().z);
                 WriteVector(writer, "ForwardDirection", manager.ForwardVector().x, manager.ForwardVector().y, manager.ForwardVector().z);
-                RMA.OpenNURBS.On3dPoint cg = manager.WorldPoint(parameters.GetLCG(), parameters.GetTCG(), parameters.GetVCG());
+                RMA.OpenNURBS.On3dPoint cg = manager.ToModelPoint(parameters.GetLCG(), parameters.GetTCG(), parameters.GetVCG());
                 WriteVector(writer, "BodyCG", cg.x, cg.y, cg.z);
                 writer.WriteElementString("Symmetric", parameters.SolveSymmetric ? "true" : "false");
                 WriteExpression(writer, "mass", parameters.GetMass());

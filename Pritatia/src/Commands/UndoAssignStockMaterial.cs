@@ -67,12 +67,12 @@ namespace Pritatia.Commands
                     // one.
                     if (rhinoObject.Attributes().m_name != string.Empty)
                         actionDescription += " for " + rhinoObject.Attributes().m_name;
-                    pritatiaPlugInData.WeightCostStudy.AddItem(actionDescription, keyValuePair.Value[0], true);
+                    pritatiaPlugInData.WeightCostStudy.AddComponent(actionDescription, keyValuePair.Value[0], true);
                     OrcaManager.Instance.AddInstance((IReferenceable)keyValuePair.Value[0]);
                 }
                 else if (keyValuePair.Value[0] == null && keyValuePair.Value[1] != null)
                 {
-                    pritatiaPlugInData.WeightCostStudy.RemoveItem(keyValuePair.Value[1]);
+                    pritatiaPlugInData.WeightCostStudy.RemoveComponent(keyValuePair.Value[1]);
                     IReferenceable referenceable = (IReferenceable)keyValuePair.Value[1];
                     OrcaManager.Instance.Delete(ref referenceable);
                 }
@@ -82,21 +82,21 @@ namespace Pritatia.Commands
                     IOrcaWeightCostComponent newObject = keyValuePair.Value[1];
 
                     if (originalObject.GetStockMaterial() != null)
-                        newObject.AssignStockMaterial(originalObject.GetStockMaterial());
+                        newObject.SetStockMaterial(originalObject.GetStockMaterial());
                     else
-                        newObject.RemoveStockMaterial();
+                        newObject.ClearStockMaterial();
 
-                    newObject.UseComputedMass(originalObject.IsMassComputed());
-                    newObject.UseComputedMaterialCost(originalObject.IsMaterialCostComputed());
-                    newObject.UseComputedLaborCost(originalObject.IsLaborCostComputed());
-                    newObject.UseComputedCenterOfMass(originalObject.IsCenterOfMassComputed());
+                    newObject.SetMassComputed(originalObject.IsMassComputed());
+                    newObject.SetMaterialCostComputed(originalObject.IsMaterialCostComputed());
+                    newObject.SetLaborCostComputed(originalObject.IsLaborCostComputed());
+                    newObject.SetCenterOfMassComputed(originalObject.IsCenterOfMassComputed());
 
                     // A value is copied back only when the original's matching flag is false,
                     // which appears to mean the value was stored rather than computed.
                     if (!originalObject.IsMaterialCostComputed())
-                        newObject.EnterMaterialCost(originalObject.CurrentMaterialCost());
+                        newObject.SetMaterialCost(originalObject.GetMaterialCost());
                     if (!originalObject.IsLaborCostComputed())
-                        newObject.EnterLaborCost(originalObject.CurrentLaborCost());
+                        newObject.SetLaborCost(originalObject.GetLaborCost());
                     if (!originalObject.IsMassComputed())
                         ((OrcaWeightCostComponent)newObject).Mass = ((FenleLio.ProductModel.IMass)originalObject).Mass;
                     if (!originalObject.IsCenterOfMassComputed())

@@ -681,12 +681,12 @@ namespace Pritatia.Forms
                 else
                 {
                     Pritatia.Utilities.OrcaManager.Instance.AddInstance(keyValue.Key);
-                    _weightCostStudy.AddItem(keyValue.Value, keyValue.Key, true);
+                    _weightCostStudy.AddComponent(keyValue.Value, keyValue.Key, true);
                 }
             }
             foreach (System.Collections.Generic.KeyValuePair<System.Guid, Pritatia.WeightAndCost.IOrcaWeightCostComponent> keyPair in componentsByGuid)
             {
-                _weightCostStudy.RemoveItem(keyPair.Value);
+                _weightCostStudy.RemoveComponent(keyPair.Value);
                 FenleLio.Framework.IReferenceable referenceable = keyPair.Value;
                 Pritatia.Utilities.OrcaManager.Instance.Delete(ref referenceable);
             }

@@ -353,12 +353,12 @@ namespace Pritatia.Forms
                     // and their units keyed by dimension name.
                     List<UnitBaseItem> dimensionItems = new List<UnitBaseItem>();
                     items.Add("ROOT", dimensionItems);
-                    foreach (string dimension in _localUnits.GetDimensions())
+                    foreach (string dimension in _localUnits.Dimensions())
                     {
                         DimensionItem dimensionItem = new DimensionItem(dimension, this);
                         dimensionItems.Add(dimensionItem);
                         List<UnitBaseItem> units = new List<UnitBaseItem>();
-                        foreach (UnitBasis unit in _localUnits.GetUnitsOfDimension(dimension, unitSystem))
+                        foreach (UnitBasis unit in _localUnits.UnitsOfDimension(dimension, unitSystem))
                         {
                             UnitBasisItem item = new UnitBasisItem(new UnitBasis(unit), dimensionItem, this);
 
@@ -376,9 +376,9 @@ namespace Pritatia.Forms
                 else
                 {
                     List<UnitBaseItem> units = new List<UnitBaseItem>();
-                    foreach (string dimension in _localUnits.GetDimensions())
+                    foreach (string dimension in _localUnits.Dimensions())
                     {
-                        foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension, unitSystem))
+                        foreach (UnitBasis unitBasisByDimension in _localUnits.UnitsOfDimension(dimension, unitSystem))
                         {
                             // Other systems list only their preferred units, and checkbox
                             // visibility hides the checkboxes for them.
@@ -432,7 +432,7 @@ namespace Pritatia.Forms
                         {
                             children = new List<UnitBaseItem>();
                             _items.Add("ROOT", children);
-                            foreach (string dimension in _localUnits.GetDimensions())
+                            foreach (string dimension in _localUnits.Dimensions())
                             {
                                 children.Add(new DimensionItem(dimension, this));
                             }
@@ -459,9 +459,9 @@ namespace Pritatia.Forms
                     {
                         children = new List<UnitBaseItem>();
                         _items.Add(_unitSystem, children);
-                        foreach (string dimension in _localUnits.GetDimensions())
+                        foreach (string dimension in _localUnits.Dimensions())
                         {
-                            foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension, _unitSystem))
+                            foreach (UnitBasis unitBasisByDimension in _localUnits.UnitsOfDimension(dimension, _unitSystem))
                             {
                                 if (!unitBasisByDimension.Preference)
                                 {
@@ -775,7 +775,7 @@ namespace Pritatia.Forms
 
             _originalUnitSystem = source.GetCurrentSystemName();
             _localUnits = source;
-            foreach (string unitSystem in OrcaManager.Instance.GetUnitsManager().GetSystemNames())
+            foreach (string unitSystem in OrcaManager.Instance.GetUnitsManager().SystemNames())
             {
                 _cmbUnits.Items.Add(unitSystem);
                 if (unitSystem != StandardUnitSystem.RPINetUnitSystem.ToString())
@@ -986,9 +986,9 @@ string.Format(CultureInfo.InvariantCulture,
             {
                 UnitsTreeModel unitsTreeModel = _tree.Model as UnitsTreeModel;
                 _localUnits.SetCurrentSystemName(_cmbCopyFrom.Text);
-                foreach (string dimension in _localUnits.GetDimensions())
+                foreach (string dimension in _localUnits.Dimensions())
                 {
-                    foreach (UnitBasis unitBasisByDimension in _localUnits.GetUnitsOfDimension(dimension, _cmbCopyFrom.Text))
+                    foreach (UnitBasis unitBasisByDimension in _localUnits.UnitsOfDimension(dimension, _cmbCopyFrom.Text))
                     {
                         if (unitBasisByDimension.Preference)
                         {

@@ -335,7 +335,7 @@ namespace Pritatia.PlugIn
                     // A plain add ends any pending replace, so a stale id cannot match a later
                     // unrelated object.
                     this.replacementObjectId = (this.replacedObjectId = Guid.Empty);
-                    IOrcaWeightCostComponent component = WeightCostStudy.ComponentOf(rhinoObj);
+                    IOrcaWeightCostComponent component = WeightCostStudy.FindComponent(rhinoObj);
                     // A component is attached only if one is found and it is unbound or bound to a
                     // different object. This covers copies of objects that already carry a
                     // component.
@@ -401,7 +401,7 @@ namespace Pritatia.PlugIn
                                         {
                                             componentName = componentName + " for " + rhinoObj.Attributes().m_name;
                                         }
-                                        this.plugInData.WeightCostStudy.AddItem(componentName, instance, true);
+                                        this.plugInData.WeightCostStudy.AddComponent(componentName, instance, true);
                                     }
                                     ObjectCacheManager.Singleton.UpdateReferenceableObjects();
                                     attributes.SetUserString("OrcaComponent", instance.GetMoniker().MonikerAsString());

@@ -340,7 +340,7 @@ namespace Pritatia.PlugIn
                                                         // If the study rejects the component after it was
                                                         // added as an instance, the instance is deleted
                                                         // again so OrcaManager keeps no orphan.
-                                                        if (WeightCostStudy.AddItem(((ITaxon)leafTaxon).Name, component, true) == false)
+                                                        if (WeightCostStudy.AddComponent(((ITaxon)leafTaxon).Name, component, true) == false)
                                                         {
                                                             rco = (IReferenceable)component;
                                                             OrcaManager.Instance.Delete(ref rco);

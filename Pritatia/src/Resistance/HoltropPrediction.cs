@@ -13,10 +13,6 @@ namespace Pritatia
     /// </summary>
     public class HoltropPrediction : DragLibraryHelper
     {
-        public bool SetHull(IList<IRhinoObject> objects) { return Initialize(objects); }
-
-        public string LastError() { return GetErrorMessage(); }
-
         public bool DeriveGeometry(double lwl, double bwl, double draft, IAxis2Placement placement, IPoint3d waterplanePoint, Extent3d wetExtent,
             bool useSurfaces, IList<DerivedDataSurface> derivedData, ref double halfEntrance, ref double transomArea, ref double sternCoefficient,
             ref double sectionArea, ref double bulbArea, ref double bulbHeight)
@@ -49,7 +45,6 @@ namespace Pritatia
             return CalculateDragAndPower(ref data);
         }
 
-        public bool WriteCsv(StreamWriter writer, HoltropResult results, double propulsiveEfficiency) { return WriteDataToCSV(writer, results, propulsiveEfficiency); }
     }
 
     /// <summary>A Holtrop-Mennen prediction result (see <see cref="HoltropReportData"/>).</summary>

@@ -10,10 +10,6 @@ namespace Pritatia
     /// </summary>
     public class PlaningPrediction : PlaningAnalysisDragLibraryHelper
     {
-        public bool SetHull(IRhinoObject planingSurface) { return SetPlaningHull(planingSurface); }
-
-        public string LastError() { return GetLastError(); }
-
         public bool SetMassAndSpeeds(double displacement, double lcg, double vcg, double lce, double vce, double shaftAngle, double margin,
             double minSpeed, double maxSpeed, double speedIncrement, ref bool plungingOutOfRange)
         {
@@ -28,7 +24,6 @@ namespace Pritatia
             return CalculatePlaningResistance(ref result);
         }
 
-        public bool WriteCsv(StreamWriter writer, PlaningResult results, double propulsiveEfficiency) { return WriteToCSV(writer, results, propulsiveEfficiency); }
     }
 
     /// <summary>A planing prediction result (see <see cref="DragLibraryResult"/>).</summary>

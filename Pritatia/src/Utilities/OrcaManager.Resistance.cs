@@ -14,10 +14,5 @@ namespace Pritatia.Utilities
 
         public double VectorComponentK(IVector3d vector) { return Vertical(new On3dVector(vector.X, vector.Y, vector.Z)); }
 
-        /// <summary>World point of ship coordinates (longitudinal, transverse, vertical).</summary>
-        public On3dPoint WorldPoint(double longitudinal, double transverse, double vertical) { return ToModelPoint(longitudinal, transverse, vertical); }
-
-        /// <summary>World vector of ship components (longitudinal, transverse, vertical).</summary>
-        public On3dVector WorldVector(double longitudinal, double transverse, double vertical) { return ModelVector(longitudinal, transverse, vertical); }
     }
 }

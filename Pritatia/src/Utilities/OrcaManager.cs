@@ -470,9 +470,6 @@ namespace Pritatia.Utilities
             return new On3dVector(u.y * f.z - u.z * f.y, u.z * f.x - u.x * f.z, u.x * f.y - u.y * f.x);
         }
 
-        /// <summary>True when the bow points along a positive world axis.</summary>
-        public bool BowPointsPositive() { return IsPositiveForward(); }
-
         public bool IsPositiveForward()
         {
             On3dVector f = ForwardVector();

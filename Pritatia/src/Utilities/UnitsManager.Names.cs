@@ -166,9 +166,6 @@ namespace Pritatia.Utilities
 
         #region Systems and units lists
 
-        /// <summary>Names of the unit systems.</summary>
-        public IList<string> GetSystemNames() { return SystemNames(); }
-
         public string[] GetUnitsNames() { return SystemNames().ToArray(); }
 
         /// <summary>Name of the current unit system.</summary>
@@ -181,13 +178,7 @@ namespace Pritatia.Utilities
 
         public void SetCurrentUnitsByName(string system) { CurrentSystemName = system; }
 
-        /// <summary>The dimensions of the catalogue.</summary>
-        public IList<string> GetDimensions() { return Dimensions(); }
-
         public string[] GetUnitsDimensions() { return new List<string>(Dimensions()).ToArray(); }
-
-        /// <summary>The units of a dimension in the named system, its own unit marked preferred.</summary>
-        public IList<UnitBasis> GetUnitsOfDimension(string dimension, string system) { return UnitsOfDimension(dimension, system); }
 
         /// <summary>
         /// Sets the custom system's units from "dimension.symbol" entries; other systems cannot change.

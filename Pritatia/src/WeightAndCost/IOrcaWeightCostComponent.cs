@@ -45,65 +45,35 @@ namespace Pritatia.WeightAndCost
 
         void SetStockMaterial(IOrcaStockMaterial material);
 
-        /// <summary>Same as <see cref="SetStockMaterial"/>.</summary>
-        void AssignStockMaterial(IOrcaStockMaterial material);
-
         void ClearStockMaterial();
-
-        /// <summary>Same as <see cref="ClearStockMaterial"/>.</summary>
-        void RemoveStockMaterial();
 
         /// <summary>True when the mass is computed from the stock material.</summary>
         bool IsMassComputed();
 
         void SetMassComputed(bool computed);
 
-        /// <summary>Same as <see cref="SetMassComputed"/>.</summary>
-        void UseComputedMass(bool computed);
-
         /// <summary>True when the centre of mass is computed from the object.</summary>
         bool IsCenterOfMassComputed();
 
         void SetCenterOfMassComputed(bool computed);
-
-        /// <summary>Same as <see cref="SetCenterOfMassComputed"/>.</summary>
-        void UseComputedCenterOfMass(bool computed);
 
         /// <summary>True when the material cost is computed from the stock material.</summary>
         bool IsMaterialCostComputed();
 
         void SetMaterialCostComputed(bool computed);
 
-        /// <summary>Same as <see cref="SetMaterialCostComputed"/>.</summary>
-        void UseComputedMaterialCost(bool computed);
-
         /// <summary>True when the labour cost is computed from the stock material.</summary>
         bool IsLaborCostComputed();
 
         void SetLaborCostComputed(bool computed);
 
-        /// <summary>Same as <see cref="SetLaborCostComputed"/>.</summary>
-        void UseComputedLaborCost(bool computed);
-
         double GetMaterialCost();
 
         void SetMaterialCost(double cost);
 
-        /// <summary>Same as <see cref="GetMaterialCost"/>.</summary>
-        double CurrentMaterialCost();
-
-        /// <summary>Same as <see cref="SetMaterialCost"/>.</summary>
-        void EnterMaterialCost(double cost);
-
         double GetLaborCost();
 
         void SetLaborCost(double cost);
-
-        /// <summary>Same as <see cref="GetLaborCost"/>.</summary>
-        double CurrentLaborCost();
-
-        /// <summary>Same as <see cref="SetLaborCost"/>.</summary>
-        void EnterLaborCost(double cost);
 
         bool IsWeightReadOnly();
 

@@ -18,19 +18,10 @@ namespace Pritatia.WeightAndCost
         /// <summary>Adds an item made by a hull assistant.</summary>
         bool AddModelItem(string name, IOrcaWeightCostComponent component, bool update);
 
-        /// <summary>Same as <see cref="AddComponent"/>.</summary>
-        bool AddItem(string name, IOrcaWeightCostComponent component, bool update);
-
         void RemoveComponent(IOrcaWeightCostComponent component);
-
-        /// <summary>Same as <see cref="RemoveComponent"/>.</summary>
-        void RemoveItem(IOrcaWeightCostComponent component);
 
         /// <summary>The items with the model objects they belong to (only the enabled ones when enabledOnly).</summary>
         IDictionary<IOrcaWeightCostComponent, IRhinoObject> GetWeightCostComponentsWithItemAssociations(bool enabledOnly);
-
-        /// <summary>Same as <see cref="GetWeightCostComponentsWithItemAssociations"/>.</summary>
-        IDictionary<IOrcaWeightCostComponent, IRhinoObject> GetItemObjects(bool enabledOnly);
 
         /// <summary>The items with their names.</summary>
         IDictionary<IOrcaWeightCostComponent, string> GetComponentNames();

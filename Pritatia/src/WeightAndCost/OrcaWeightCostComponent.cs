@@ -257,35 +257,23 @@ namespace Pritatia.WeightAndCost
             RaiseNotifyPersistablePropertyChanged("StockMaterial");
         }
 
-        public void AssignStockMaterial(IOrcaStockMaterial stockMaterial) { SetStockMaterial(stockMaterial); }
-
         public void ClearStockMaterial() { SetStockMaterial(null); }
-
-        public void RemoveStockMaterial() { ClearStockMaterial(); }
 
         public bool IsMassComputed() { return massComputed; }
 
         public void SetMassComputed(bool computed) { massComputed = computed; }
 
-        public void UseComputedMass(bool computed) { SetMassComputed(computed); }
-
         public bool IsCenterOfMassComputed() { return centerComputed; }
 
         public void SetCenterOfMassComputed(bool computed) { centerComputed = computed; }
-
-        public void UseComputedCenterOfMass(bool computed) { SetCenterOfMassComputed(computed); }
 
         public bool IsMaterialCostComputed() { return materialCostComputed; }
 
         public void SetMaterialCostComputed(bool computed) { materialCostComputed = computed; }
 
-        public void UseComputedMaterialCost(bool computed) { SetMaterialCostComputed(computed); }
-
         public bool IsLaborCostComputed() { return laborCostComputed; }
 
         public void SetLaborCostComputed(bool computed) { laborCostComputed = computed; }
-
-        public void UseComputedLaborCost(bool computed) { SetLaborCostComputed(computed); }
 
         /// <summary>Material cost: computed when so set and a material is assigned, else the entered cost.</summary>
         public double GetMaterialCost()
@@ -302,10 +290,6 @@ namespace Pritatia.WeightAndCost
             RaiseNotifyPersistablePropertyChanged(nameof(MaterialCost));
         }
 
-        public double CurrentMaterialCost() { return GetMaterialCost(); }
-
-        public void EnterMaterialCost(double cost) { SetMaterialCost(cost); }
-
         /// <summary>Labour cost: computed when so set and a material is assigned, else the entered cost.</summary>
         public double GetLaborCost()
         {
@@ -320,10 +304,6 @@ namespace Pritatia.WeightAndCost
             laborCost = cost;
             RaiseNotifyPersistablePropertyChanged(nameof(LaborCost));
         }
-
-        public double CurrentLaborCost() { return GetLaborCost(); }
-
-        public void EnterLaborCost(double cost) { SetLaborCost(cost); }
 
         public bool IsWeightReadOnly() { return readOnly || (massComputed && GetStockMaterial() != null); }
 

@@ -49,16 +49,12 @@ namespace Pritatia.WeightAndCost
 
         public bool AddModelItem(string name, IOrcaWeightCostComponent component, bool update) { return AddComponent(name, component, update); }
 
-        public bool AddItem(string name, IOrcaWeightCostComponent component, bool update) { return AddComponent(name, component, update); }
-
         public void RemoveComponent(IOrcaWeightCostComponent component)
         {
             OrcaWeightCostComponent item = component as OrcaWeightCostComponent;
             if (item != null && components.Remove(item))
                 RaiseNotifyPersistablePropertyChanged("Components");
         }
-
-        public void RemoveItem(IOrcaWeightCostComponent component) { RemoveComponent(component); }
 
         public IDictionary<IOrcaWeightCostComponent, string> GetComponentNames()
         {
@@ -95,8 +91,6 @@ namespace Pritatia.WeightAndCost
             }
             return items;
         }
-
-        public IDictionary<IOrcaWeightCostComponent, IRhinoObject> GetItemObjects(bool enabledOnly) { return GetWeightCostComponentsWithItemAssociations(enabledOnly); }
 
         /// <summary>
         /// Total weight (N) and centre of gravity (m) of the items in the document, with their
@@ -163,8 +157,6 @@ namespace Pritatia.WeightAndCost
         }
 
         public static IOrcaWeightCostComponent GetWeightCostComponent(IRhinoObject rhinoObject) { return FindComponent(rhinoObject); }
-
-        public static IOrcaWeightCostComponent ComponentOf(IRhinoObject rhinoObject) { return FindComponent(rhinoObject); }
 
         /// <summary>
         /// The item named by a model object's "OrcaComponent" link (its moniker), which may belong to
