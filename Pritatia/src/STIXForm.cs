@@ -718,7 +718,7 @@ namespace Pritatia
                     double unknown0 = 0.0, unknown1 = 0.0;
                     // A null result means the totals failed. If the user chooses to continue, the
                     // fields get whatever the ref values still hold, such as the weight of 0.0.
-                    if (weightCostStudy.GetTotals(true, ref objectWeight, ref totalCentroid, ref unknown0, ref unknown1) == null)
+                    if (weightCostStudy.GetWeightTotalCenterG(true, ref objectWeight, ref totalCentroid, ref unknown0, ref unknown1) == null)
                     {
                         showInformation = false;
                         if (MessageBox.Show("Failed to compute MisaDex weight totals.\\nShould default values be used?", "MisaDex Error", MessageBoxButtons.YesNo, MessageBoxIcon.Hand) == DialogResult.No)

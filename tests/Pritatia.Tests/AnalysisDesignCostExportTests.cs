@@ -245,7 +245,7 @@ namespace Pritatia.Tests
 			const double L = 100, B = 16, T = 6;
 			double g = OrcaManager.Singleton.GravitationalConstant, rho = OrcaManager.Singleton.GetDensity(), ax = 0.98 * B * T;
 			var resistance = new Pritatia.HoltropPrediction();
-			Assert.True(resistance.SetParameters(6000 * rho * g, L, B, T, 0, ax, 0.8 * L * B, -1.0, 0, 0, 0, 0, 0, 10, 10, 16, 2, null), resistance.GetErrorMessage());
+			Assert.True(resistance.SetupLibraryWithParameters(6000 * rho * g, L, B, T, 0, ax, 0.8 * L * B, -1.0, 0, 0, 0, 0, 0, 10, 10, 16, 2, null), resistance.GetErrorMessage());
 			Pritatia.HoltropResult results = null;
 			Assert.True(resistance.Calculate(ref results), resistance.GetErrorMessage());
 

@@ -43,7 +43,7 @@ namespace Pritatia.Tests
 			var list = new Pritatia.HullAssistant.Wizard.Commands.SectionList();
 			list.GetObjectIds().Add(box);
 			foreach (double x in xs)
-				Assert.True(list.TryAdd(new Section(SectionType.Station, 0, x, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Red)), 0.001, 1));
+				Assert.True(list.Add(new Section(SectionType.Station, 0, x, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Red)), 0.001, 1));
 			return list;
 		}
 
@@ -280,7 +280,7 @@ namespace Pritatia.Tests
 			OnDrawnStations((doc, box, data, mdoc) =>
 			{
 				// Beside the stations, a buttock 1 m off the centreline.
-				Assert.True(data.SectionList.TryAdd(new Section(SectionType.Buttock, 0, 1, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Blue)), 0.001, 1));
+				Assert.True(data.SectionList.Add(new Section(SectionType.Buttock, 0, 1, Guid.NewGuid(), true, new OnColor(System.Drawing.Color.Blue)), 0.001, 1));
 				data.DeleteNamedObjsAndEmptyLayers(mdoc, "section", true, false);
 				data.SectionList.Draw(mdoc, true);
 				// OrcaCreateLinesDrawing past its check, with no design condition: the form (OK on the

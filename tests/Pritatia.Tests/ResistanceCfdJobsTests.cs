@@ -48,7 +48,7 @@ namespace Pritatia.Tests
 			var library = new PlaningPrediction();
 			Assert.True(library.SetPlaningHull(surface), library.GetLastError());
 			bool outOfRange = false;
-			Assert.True(library.SetMassAndSpeeds(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.GetLastError());
+			Assert.True(library.SetMassAndGeometry(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.GetLastError());
 			PlaningResult results = null;
 			Assert.True(library.Calculate(ref results), library.GetLastError());
 			PlaningDragRow row = results.Rows.Single();
@@ -99,7 +99,7 @@ namespace Pritatia.Tests
 			var library = new PlaningPrediction();
 			Assert.True(library.SetPlaningHull(surface), library.GetLastError());
 			bool outOfRange = false;
-			Assert.True(library.SetMassAndSpeeds(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.GetLastError());
+			Assert.True(library.SetMassAndGeometry(units.ToDisplay("weight", mass * g), lcg, kg, lcg, kg, 0, 0, speed, speed, 1, ref outOfRange), library.GetLastError());
 			PlaningResult results = null;
 			Assert.True(library.Calculate(ref results), library.GetLastError());
 			PlaningDragRow row = results.Rows.Single();

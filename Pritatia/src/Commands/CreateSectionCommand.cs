@@ -285,7 +285,7 @@ namespace Pritatia.Commands
 					{
 						// Each location becomes a new section with a fresh id and the type's
 						// current angle, colour and enabled state.
-						plugInData.SectionList.TryAdd(new Section(helper.SectionType, helper.Angle, location, Guid.NewGuid(), helper.Calculate, helper.Color), absoluteTolerance, angleTolerance);
+						plugInData.SectionList.Add(new Section(helper.SectionType, helper.Angle, location, Guid.NewGuid(), helper.Calculate, helper.Color), absoluteTolerance, angleTolerance);
 					}
 				}
 			}

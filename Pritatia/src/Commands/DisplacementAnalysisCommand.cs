@@ -451,7 +451,7 @@ namespace Pritatia.Commands
                // Every area is scaled by areaUnitScale before it is passed in, while lengths and
                // speeds are passed as entered. A value changed through an option must therefore be
                // typed in model units.
-               if (!resistance.SetParameters(OrcaManager.Instance.GetUnitsManager().FromDisplay("weight", weight),
+               if (!resistance.SetupLibraryWithParameters(OrcaManager.Instance.GetUnitsManager().FromDisplay("weight", weight),
                                  lwl,
                                  bwl,
                                  draft,

@@ -851,7 +851,7 @@ namespace Pritatia.Commands
             continue;
 
           masterConcept = concept;
-          masterConcept.SetHistory(this.plugInData.SectionList.SectionsOf(Pritatia.Geometry.SectionType.Station).ToList<Pritatia.Geometry.Section>());
+          masterConcept.SetHistory(this.plugInData.SectionList.Sections(Pritatia.Geometry.SectionType.Station).ToList<Pritatia.Geometry.Section>());
           masterConcept.SetMirror(bMirror);
           // Points of interest are rebuilt from the plug-in data each time, so earlier entries
           // never pile up.

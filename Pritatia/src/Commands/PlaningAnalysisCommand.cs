@@ -509,7 +509,7 @@ namespace Pritatia.Commands
                         throw new InvalidOperationException(dragLibrary.GetLastError());
 
                     bool resultFlag = false;
-                    if (!dragLibrary.SetMassAndSpeeds(frmPlaningAnalysis.Displacement, frmPlaningAnalysis.LCG, frmPlaningAnalysis.VCG,
+                    if (!dragLibrary.SetMassAndGeometry(frmPlaningAnalysis.Displacement, frmPlaningAnalysis.LCG, frmPlaningAnalysis.VCG,
                         frmPlaningAnalysis.LCE, frmPlaningAnalysis.VCE, frmPlaningAnalysis.ShaftAngle,
                         frmPlaningAnalysis.DesignMargin, frmPlaningAnalysis.MinSpeed,
                         frmPlaningAnalysis.MaxSpeed, frmPlaningAnalysis.SpeedIncr,

@@ -394,7 +394,7 @@ namespace Pritatia.Forms
                 double weight = 0;
                 double m0 = 0, m1 = 0;
 
-                if (_weightCostStudy.GetTotals(true, ref weight, ref cg, ref m0, ref m1) == null)
+                if (_weightCostStudy.GetWeightTotalCenterG(true, ref weight, ref cg, ref m0, ref m1) == null)
                 {
                     System.Windows.Forms.MessageBox.Show("Failed to compute MisaDex weight totals.\nDefault values will be entered.", "MisaDex Error",
                       System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);

@@ -709,7 +709,7 @@ namespace Pritatia.Forms
                     double extra2 = 0;
                     // A null return means the totals failed. Answering Yes still writes whatever
                     // weight and center hold.
-                    if (this._weightCostStudy.GetTotals(true, ref weight, ref center, ref extra1, ref extra2) == null)
+                    if (this._weightCostStudy.GetWeightTotalCenterG(true, ref weight, ref center, ref extra1, ref extra2) == null)
                     {
                         showInformation = false;
                         if (DialogResult.No == MessageBox.Show("Failed to compute MisaDex weight totals.\nShould default values be used?", "MisaDex Error", MessageBoxButtons.YesNo, MessageBoxIcon.Hand))

@@ -62,7 +62,7 @@ namespace Pritatia.Forms
 					return;
 				}
 				// While the hydrostatics bar is hidden, the unmoved geometry is run once first so
-				// the bar can be initialised with SetFirstResult before it is shown. hydroBarUpdated
+				// the bar can be initialised with SetResult before it is shown. hydroBarUpdated
 				// records that this happened.
 				if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 				{
@@ -77,7 +77,7 @@ namespace Pritatia.Forms
 								plugInData.RtHydroBar = new RealTimeHydrostaticsBar(RealTimeHydrostaticsBar.BarId(), "Real-time Hydrostatics");
 								MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
 							}
-							plugInData.RtHydroBar.SetFirstResult(initialHydrostatics);
+							plugInData.RtHydroBar.SetResult(initialHydrostatics);
 							hydroBarUpdated = true;
 						}
 					}
@@ -151,19 +151,19 @@ namespace Pritatia.Forms
 					{
 						plugInData.RtHydroBar = new RealTimeHydrostaticsBar(RealTimeHydrostaticsBar.BarId(), "Real-time Hydrostatics");
 						MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtHydroBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
-						plugInData.RtHydroBar.SetFirstResult(hydrostatics);
+						plugInData.RtHydroBar.SetResult(hydrostatics);
 					}
 					else
 					{
-						plugInData.RtHydroBar.UpdateResult(hydrostatics);
+						plugInData.RtHydroBar.SetResult(hydrostatics);
 					}
 					if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeHydrostaticsBar.BarId()))
 					{
-						// SetFirstResult runs here only if the first pass did not already initialise the
+						// SetResult runs here only if the first pass did not already initialise the
 						// bar.
 						if (!hydroBarUpdated)
 						{
-							plugInData.RtHydroBar.SetFirstResult(hydrostatics);
+							plugInData.RtHydroBar.SetResult(hydrostatics);
 						}
 						MRhinoDockBarManager.ShowDockBar(RealTimeHydrostaticsBar.BarId(), true, false);
 					}
@@ -176,11 +176,11 @@ namespace Pritatia.Forms
 						MRhinoDockBarManager.CreateRhinoDockBar(plugInData.OrcaPlugIn, plugInData.RtSacBar, true, MRhinoUiDockBar.DockLocation.right, MRhinoUiDockBar.DockStyle.left | MRhinoUiDockBar.DockStyle.right, new Point(0, 0));
 						// The final true argument is passed only when the bar has just been
 						// created. An existing bar receives false.
-						plugInData.RtSacBar.ShowSectionAreas(hydrostatics, designSimulation.TargetSac, true);
+						plugInData.RtSacBar.ShowResults(hydrostatics, designSimulation.TargetSac, true);
 					}
 					else
 					{
-						plugInData.RtSacBar.ShowSectionAreas(hydrostatics, designSimulation.TargetSac, false);
+						plugInData.RtSacBar.ShowResults(hydrostatics, designSimulation.TargetSac, false);
 					}
 					if (!MRhinoDockBarManager.IsDockBarVisible(RealTimeSectionAreaCurveBar.BarId()))
 					{

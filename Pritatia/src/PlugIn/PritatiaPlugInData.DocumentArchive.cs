@@ -118,9 +118,9 @@ namespace Pritatia.PlugIn
                 bSuccess = archive.BeginWrite3dmChunk(RMA.OpenNURBS.TypeCodes.TC_ANONYMOUS_CHUNK, 0L);
                 if (bSuccess == true)
                 {
-                    // RefreshFromManager runs just before OrcaManager writes, so its work is done before any
+                    // UpdateFromManager runs just before OrcaManager writes, so its work is done before any
                     // section data goes into the archive.
-                    RefreshFromManager();
+                    UpdateFromManager();
                     bSuccess = OrcaManager.Instance.Write(rhinoDoc, archive, options);
                 }
                 if (bSuccess == true)
@@ -195,7 +195,7 @@ namespace Pritatia.PlugIn
                     bSuccess = archive.BeginWrite3dmChunk(RMA.OpenNURBS.TypeCodes.TC_ANONYMOUS_CHUNK, 0);
                     if (bSuccess == true)
                     {
-                        RefreshFromManager();
+                        UpdateFromManager();
                         bSuccess = OrcaManager.Instance.Write(rhinoDoc, archive, options);
                     }
                     if (bSuccess == true)

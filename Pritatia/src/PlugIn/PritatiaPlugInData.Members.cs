@@ -37,23 +37,6 @@ namespace Pritatia.PlugIn
         }
 
         /// <summary>
-        /// Reads the document chunk with the host's older SDK.
-        /// </summary>
-        private bool ReadOnDocumentChunk(MRhinoDoc doc, OnBinaryArchive archive, IRhinoFileReadOptions options, DocumentReadMode readMode, SectionList documentData, IList<PointOfInterest> items)
-        {
-            return ReadOnDocument(doc, archive, options, readMode, documentData, items);
-        }
-
-        /// <summary>
-        /// Brings the plug-in's state in line with the manager just read: the product model root,
-        /// the real-time bars and the section visibility.
-        /// </summary>
-        private void RefreshFromManager()
-        {
-            UpdateFromManager();
-        }
-
-        /// <summary>
         /// Shows the section curves of the open document as the plug-in's visibility says, now
         /// that the manager and the sections have been read.
         /// </summary>

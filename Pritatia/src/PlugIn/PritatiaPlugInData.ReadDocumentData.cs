@@ -132,7 +132,7 @@ namespace Pritatia.PlugIn
                     {
                         if (readMode == DocumentReadMode.Import)
                             RegisterReferencedWeightCostComponents(OrcaManager.Instance.Databases);
-                        RefreshFromManager();
+                        UpdateFromManager();
                     }
                     else if (readMode == DocumentReadMode.Open)
                     {

@@ -425,7 +425,7 @@ namespace Pritatia.PlugIn
                 // properties pushed back to it.
                 if (rtHydroBar == null)
                     return;
-                SetRealtimeHydroProperties(rtHydroBar.GetListedProperties());
+                SetRealtimeHydroProperties(rtHydroBar.GetProperties());
             }
         }
 
@@ -456,13 +456,13 @@ namespace Pritatia.PlugIn
                 selectedProps[3] = properties.Find("LCF_Lwl", true);
             }
 
-            rtHydroBar.SetListedProperties(selectedProps);
+            rtHydroBar.SetProperties(selectedProps);
         }
 
         public System.ComponentModel.PropertyDescriptor[] GetRealtimeHydroProperties()
         {
             if (rtHydroBar != null)
-                return rtHydroBar.GetListedProperties();
+                return rtHydroBar.GetProperties();
             // Null means that no hydro bar is present, not an empty selection.
             return null;
         }
@@ -496,7 +496,7 @@ namespace Pritatia.PlugIn
         {
             // The active document is used, with default read options, and the point-of-interest output list is
             // discarded.
-            return ReadOnDocumentChunk(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), DocumentReadMode.No, sectionList, new System.Collections.Generic.List<PointOfInterest>());
+            return ReadOnDocument(RMA.Rhino.RhUtil.RhinoApp().ActiveDoc(), archive, new MRhinoFileReadOptions(), DocumentReadMode.No, sectionList, new System.Collections.Generic.List<PointOfInterest>());
         }
 
         /// <summary>

@@ -43,28 +43,5 @@ namespace Pritatia.PlugIn
             SetResult(results);
         }
 
-        /// <summary>Puts the first results into the bar before it is shown.</summary>
-        public void SetFirstResult(object result)
-        {
-            SetResult(result);
-        }
-
-        /// <summary>Updates the results shown.</summary>
-        public void UpdateResult(object result)
-        {
-            SetResult(result);
-        }
-
-        /// <summary>The properties the bar lists.</summary>
-        public PropertyDescriptor[] GetListedProperties()
-        {
-            return GetProperties();
-        }
-
-        /// <summary>Sets the properties the bar lists.</summary>
-        public void SetListedProperties(PropertyDescriptor[] properties)
-        {
-            SetProperties(properties);
-        }
     }
 }

@@ -21,12 +21,6 @@ namespace Pritatia.PlugIn
             return RealTimeSacDockBar.DockBarId();
         }
 
-        /// <summary>Shows the sectional areas of the result against the target curve.</summary>
-        public void ShowSectionAreas(IHydrostatics hydrostatics, IDictionary<double, double> targetSac, bool show)
-        {
-            ShowResults(hydrostatics, targetSac, show);
-        }
-
         public void ShowResults(IHydrostatics hydrostatics, IDictionary<double, double> targetSac, bool show)
         {
             SetObject(hydrostatics, targetSac, false);

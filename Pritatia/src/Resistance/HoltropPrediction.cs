@@ -29,14 +29,6 @@ namespace Pritatia
             return ok;
         }
 
-        public bool SetParameters(double weight, double lwl, double bwl, double draft, double wettedSurface, double ax, double awp, double lcb,
-            double bulbArea, double bulbHeight, double halfEntrance, double transomArea, double sternCoefficient, double margin,
-            double minSpeed, double maxSpeed, double speedIncrement, double? ca)
-        {
-            return SetupLibraryWithParameters(weight, lwl, bwl, draft, wettedSurface, ax, awp, lcb, bulbArea, bulbHeight, halfEntrance,
-                transomArea, sternCoefficient, margin, minSpeed, maxSpeed, speedIncrement, ca);
-        }
-
         public bool Calculate(ref HoltropResult results)
         {
             if (results == null)

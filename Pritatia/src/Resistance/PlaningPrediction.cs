@@ -10,12 +10,6 @@ namespace Pritatia
     /// </summary>
     public class PlaningPrediction : PlaningAnalysisDragLibraryHelper
     {
-        public bool SetMassAndSpeeds(double displacement, double lcg, double vcg, double lce, double vce, double shaftAngle, double margin,
-            double minSpeed, double maxSpeed, double speedIncrement, ref bool plungingOutOfRange)
-        {
-            return SetMassAndGeometry(displacement, lcg, vcg, lce, vce, shaftAngle, margin, minSpeed, maxSpeed, speedIncrement, ref plungingOutOfRange);
-        }
-
         public bool Calculate(ref PlaningResult results)
         {
             if (results == null)

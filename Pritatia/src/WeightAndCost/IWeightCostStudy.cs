@@ -34,8 +34,5 @@ namespace Pritatia.WeightAndCost
         /// labour costs; null when the totals could not be computed, else the centre of gravity.
         /// </summary>
         IPoint3d GetWeightTotalCenterG(bool enabledOnly, ref double totalWeight, ref IPoint3d centerOfGravity, ref double materialCost, ref double laborCost);
-
-        /// <summary>Same as <see cref="GetWeightTotalCenterG"/>.</summary>
-        IPoint3d GetTotals(bool enabledOnly, ref double totalWeight, ref IPoint3d centerOfGravity, ref double materialCost, ref double laborCost);
     }
 }

@@ -129,11 +129,6 @@ namespace Pritatia.WeightAndCost
             return centerOfGravity;
         }
 
-        public IPoint3d GetTotals(bool enabledOnly, ref double totalWeight, ref IPoint3d centerOfGravity, ref double materialCost, ref double laborCost)
-        {
-            return GetWeightTotalCenterG(enabledOnly, ref totalWeight, ref centerOfGravity, ref materialCost, ref laborCost);
-        }
-
         #endregion
 
         #region Lookup from model objects

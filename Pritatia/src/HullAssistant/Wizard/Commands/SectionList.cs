@@ -60,12 +60,6 @@ namespace Pritatia.HullAssistant.Wizard.Commands
             return Sections(type);
         }
 
-        /// <summary>Same as <see cref="Sections(SectionType)"/>.</summary>
-        public IEnumerable<Section> SectionsOf(SectionType type)
-        {
-            return Sections(type);
-        }
-
         /// <summary>The sections of a type, for a concept's metacentric data.</summary>
         public IList<Section> Transform(SectionType type)
         {
@@ -103,12 +97,6 @@ namespace Pritatia.HullAssistant.Wizard.Commands
             }
             sections.Add(section);
             return true;
-        }
-
-        /// <summary>Same as <see cref="Add"/>.</summary>
-        public bool TryAdd(Section section, double tolerance, double angleToleranceDegrees)
-        {
-            return Add(section, tolerance, angleToleranceDegrees);
         }
 
         /// <summary>Removes the sections of a type.</summary>
