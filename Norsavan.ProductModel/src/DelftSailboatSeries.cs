@@ -233,10 +233,10 @@ namespace Norsavan.ProductModel
         /// <returns>The vessel's wetted surface.</returns>
         public double EvaluateWettedSurfaceArea()
         {
-            // Example: beam / draft = 4, volume 8 m^3 and Lwl 10 m give (1.97 + 0.684) * sqrt(0.8)
-            // = 2.374.
+            // Example: beam / draft = 4, volume 8 m^3 and Lwl 10 m give (1.97 + 0.684) * sqrt(80)
+            // = 23.74.
             return (1.9700 + 0.1710 * _beam / _draft) * Math.Pow(0.65 / _midshipCoefficent, 0.0) *
-                Math.Pow(_displacedVolume / _lwl, 0.50);
+                Math.Pow(_displacedVolume * _lwl, 0.50);
         }
 
         /// <summary>

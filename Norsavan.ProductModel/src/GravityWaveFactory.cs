@@ -55,7 +55,7 @@ namespace Norsavan.ProductModel
             IList<IWaveComponent> waveComps = new List<IWaveComponent>();
             double totalArea;
             IList<double> masses, frequencies;
-            seaSpectrum.ComputeEqualAreaFrequencyList(freqCount, minFreq, maxFreq, out totalArea, out masses, out frequencies);
+            seaSpectrum.ComputeEqualAreaFrequencyList(freqCount, minFreq, maxFreq, out totalArea, out frequencies, out masses);
 
             XorShift128Generator rand = new XorShift128Generator((int)randomSeed);
             if (!spreadingFunction.IsHeadingDependent)
