@@ -292,9 +292,7 @@ namespace Norsavan.ProductModel
             string s = GetString(section, option, ignoreCase);
             try
             {
-                // Parsing uses the current culture, so a file written under one culture may not
-                // parse under another.
-                return Int32.Parse(s, CultureInfo.CurrentCulture);
+                return Int32.Parse(s, CultureInfo.InvariantCulture);
             }
             catch
             {

@@ -488,10 +488,9 @@ namespace Norsavan.ProductModel
 			for (int i = 0; i < _mesh.FaceListCount; i++)
 			{
 				Complex comp = _data[i][channelIndex] as Complex;
-				// A panel is written only when both its real and imaginary parts are non-NaN and
-				// non-zero. A purely real pressure such as (3, 0) is therefore left out of the
-				// file.
-				if (!Double.IsNaN(comp.Real) && !Double.IsNaN(comp.Imaginary) && !MathUtil.IsZero(comp.Real) && !MathUtil.IsZero(comp.Imaginary))
+				// A panel is written when both its real and imaginary parts are non-NaN and at least
+				// one is non-zero, so a purely real pressure such as (3, 0) is kept.
+				if (!Double.IsNaN(comp.Real) && !Double.IsNaN(comp.Imaginary) && !(MathUtil.IsZero(comp.Real) && MathUtil.IsZero(comp.Imaginary)))
 				{
 					output.WriteLine(string.Format("elmpressure    {0}      {1}     {2}", i, comp.Real, comp.Imaginary));
 				}

@@ -218,11 +218,10 @@ public class ShipResponses<RAOResultType> : ICollection<RAOResultType>, IEnumera
 
     IEnumerator<RAOResultType> IEnumerable<RAOResultType>.GetEnumerator()
     {
-        // One instance is reused for every item, so items kept from an earlier step change when
-        // enumeration goes on.
-        var temp = new RAOResultType();
+        // Each item is a fresh copy, so items kept from an earlier step stay as they were.
         for (int i = 0; i < Count; i++)
         {
+            var temp = new RAOResultType();
             temp.Copy(this[i]);
             yield return temp;
         }
