@@ -192,8 +192,8 @@ namespace FenleLio.Geometry
         /// intersect, <c>false</c> otherwise.</returns>
         public bool FindIntersection( ILine line, out IList<Point3DVal> intersections )
         {
-            // Stays true when the line meets the plane at a point not on the circle, and the list
-            // is then empty.
+            // Stays true when the line meets the plane at a point not on the circle; the empty
+            // list then makes the result false.
             bool intersectionOccurred = true;
             intersections = null;
 
@@ -214,8 +214,7 @@ namespace FenleLio.Geometry
                 }
                 else // parallel, check plane of the circle
                 {
-                    // A parallel line off the plane has no intersection; it still returns true,
-                    // with an empty list.
+                    // A parallel line off the plane has no intersection and leaves the list empty.
                     if (MathUtil.IsZero( plane.DistanceTo( line.Start ) ))
                     {
                         // lines in the plane, think parallel lines....
@@ -261,7 +260,7 @@ namespace FenleLio.Geometry
                         }
                     }
                 }
-                return intersectionOccurred;
+                return intersectionOccurred && intersections.Count > 0;
             }
             catch
             {

@@ -225,10 +225,9 @@ namespace FenleLio.Geometry
                 {
                     int idx = _controlVolume.ComputePackedIndex(new int[] { index, j, k });
 
-                    // The added offset has weight 0, so the homogeneous weight is unchanged; on
-                    // weighted points, though, the Cartesian shift is deltaX divided by the
-                    // weight.
-                    _metapoles[idx] = _metapoles[idx] + HPointConverter.FromVector3DVal(v);
+                    // The added offset has weight 0, so the homogeneous weight is unchanged; it is
+                    // scaled by the weight so weighted points also shift by deltaX.
+                    _metapoles[idx] = _metapoles[idx] + HPointConverter.FromVector3DVal(v) * _metapoles[idx].Flavor;
                 }
             }
             // This is the only slice edit here that raises a geometry change notice; the rotate
@@ -258,9 +257,9 @@ namespace FenleLio.Geometry
 
                     pt *= rotXform.Value;
 
-                    // Converting back with weight 1 discards rational weights, so on a rational
-                    // volume the sqrt(2)/2 corner weights become 1.
-                    _metapoles[idx] = HPointConverter.FromPoint3DVal(pt);
+                    // The point's own weight is kept, so on a rational volume the sqrt(2)/2
+                    // corner weights stay.
+                    _metapoles[idx] = _metapoles[idx].SetRangeValues(pt.GetRangeValues(), _metapoles[idx].Flavor);
                 }
             }
         }
@@ -285,11 +284,11 @@ namespace FenleLio.Geometry
                     // zeroed.
                     var xAxis = new Point3DVal(_frame.Origin.X, pt.Y, pt.Z) - _frame.Origin;
 
-                    // Adds scale times the radial offset, so the new radius is (1+scale) times the
-                    // old one; a scale of 1 doubles it. Weights are reset to 1 as in the rotation.
-                    pt = pt + xAxis * scale;
+                    // Adds scale minus one times the radial offset, so the new radius is scale
+                    // times the old one; a scale of 1 leaves it. Weights are kept as in the rotation.
+                    pt = pt + xAxis * (scale - 1.0);
 
-                    _metapoles[idx] = HPointConverter.FromPoint3DVal(pt);
+                    _metapoles[idx] = _metapoles[idx].SetRangeValues(pt.GetRangeValues(), _metapoles[idx].Flavor);
                 }
             }
         }

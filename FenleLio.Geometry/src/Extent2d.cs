@@ -220,10 +220,9 @@ namespace FenleLio.Geometry
                 throw new ArgumentNullException("other");
             }
 
-            // The copy constructor leaves this extent unchanged.
+            // The copy constructor leaves this extent unchanged; an empty other adds nothing.
             var result = new Extent2d(this);
-            result.IncludePoint(other.Min);
-            result.IncludePoint(other.Max);
+            result.IncludeExtent(other);
 
             return result;
         }

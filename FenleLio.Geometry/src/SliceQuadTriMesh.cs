@@ -1034,7 +1034,7 @@ namespace FenleLio.Geometry
                             dis = disCon;
                             // A candidate is taken only when its nearer end lines up with the
                             // current chain end. Nearer to the head takes it only when its last
-                            // point is closest and appends it reversed; nearer to the tail takes
+                            // point is closest and puts it before the chain; nearer to the tail takes
                             // it only when its first point is closest. Otherwise dis still shrinks
                             // and usedLine may stay null, which stops the joining.
                             if (disCon1 < disCon2)
@@ -1062,7 +1062,7 @@ namespace FenleLio.Geometry
 
                         int iUL = usedLine.Count;
 
-                        // Pieces are always appended at the tail, even when they matched the head.
+                        // A piece matched at the head goes before the chain in its own order.
                         if (!head)
                         {
                             foreach (var p in usedLine)
@@ -1074,7 +1074,7 @@ namespace FenleLio.Geometry
                         {
                             for (int i = iUL - 1; i >= 0; i--)
                             {
-                                pts.Add(usedLine[i]);
+                                pts.Insert(0, usedLine[i]);
                             }
                         }
                     }

@@ -155,5 +155,59 @@ namespace FenleLio.Geometry.Tests
 			Assert.InRange(crest.X, 0.1, 0.2);
 			Assert.Equal(0.0184, crest.Y, 3);
 		}
+
+		[Fact]
+		public void ALineMissingACircleFindsNoIntersection()
+		{
+			var circle = new Circle(1, new Point3DVal(0, 0, 0), new Vector3DVal(0, 0, 1));
+			// crossing the circle's plane off the circle, then parallel to it above
+			Assert.False(circle.FindIntersection(new Line(new Point3DVal(2, 0, -1), new Point3DVal(2, 0, 1)), out IList<Point3DVal> crossing));
+			Assert.Empty(crossing);
+			Assert.False(circle.FindIntersection(new Line(new Point3DVal(0, 0, 1), new Point3DVal(1, 0, 1)), out IList<Point3DVal> parallel));
+			Assert.Empty(parallel);
+			Assert.True(circle.FindIntersection(new Line(new Point3DVal(1, 0, -1), new Point3DVal(1, 0, 1)), out IList<Point3DVal> touching));
+			Assert.Single(touching);
+		}
+
+		[Fact]
+		public void AUnionWithAnEmptyExtentIsTheOtherExtent()
+		{
+			var union = new Extent2d(new Point2DVal(0, 0), new Point2DVal(1, 2)).Union(new Extent2d());
+			Assert.Equal(new[] { 0.0, 0, 1, 2 }, new[] { union.Min.X, union.Min.Y, union.Max.X, union.Max.Y });
+		}
+
+		[Fact]
+		public void ASixSeriesSectionGeneratesFromItsDefaultName()
+		{
+			var section = new FenleLio.Geometry.Generators.Naca6Series();
+			Assert.True(section.Generate(21, 0));
+			Assert.Equal(41, section.Points.Count);
+			Assert.Equal(0.05, section.Points.Max(p => p.Y), 2);
+		}
+
+		[Fact]
+		public void ALinkEndingAtTheChainsStartIsPutBeforeIt()
+		{
+			var links = new List<IList<IPoint3d>> {
+				new List<IPoint3d> { new Point3d(1, 0, 0), new Point3d(2, 0, 0) },
+				new List<IPoint3d> { new Point3d(-1, 0, 0), new Point3d(0, 0, 0) } };
+
+			var outline = new SliceQuadTriMesh().ConnectLinks(links);
+			Assert.Equal(new[] { -1.0, 0, 1, 2 }, outline.Select(p => p.X));
+		}
+
+		[Fact]
+		public void EditingASliceOfARationalCylinderKeepsItsCircle()
+		{
+			var volume = new CylindricalMetapoleVolume(2, new Extent3d(new Point3DVal(0, -1, -1), new Point3DVal(10, 1, 1)), true);
+			volume.MoveConstantUSliceInX(1, 2);
+			// the corner of the square round the circle keeps its weight and moves with the slice
+			Assert.Equal(7, volume.GetControlPoint(new[] { 1, 1, 1 }).X, 12);
+			volume.RotateConstantUSliceAroundXAxis(1, System.Math.PI / 4);
+			Assert.Equal(System.Math.Sqrt(0.5), volume.GetControlPoint(new[] { 1, 1, 1 }).Flavor, 12);
+			volume.ScaleConstantUSliceAroundXAxis(2, 0.5);
+			Assert.Equal(0.5, volume.GetControlPoint(new[] { 2, 0, 1 }).Z, 12);
+			Assert.Equal(System.Math.Sqrt(0.5), volume.GetControlPoint(new[] { 2, 1, 1 }).Flavor, 12);
+		}
 	}
 }

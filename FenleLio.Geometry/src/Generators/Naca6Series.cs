@@ -30,7 +30,7 @@ namespace FenleLio.Geometry.Generators
             _points = new List<Point3DVal>();
             _scale = 1;
 
-            _naca6SeriesSection = "63A000";
+            _naca6SeriesSection = "63A010";
 
             _foilDb = new Dictionary<string, List<Point2DVal>>(5);
 
