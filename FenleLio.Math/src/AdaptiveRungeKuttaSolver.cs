@@ -166,7 +166,7 @@ namespace FenleLio.Math
                 h = step / _nDiv;
                 _ode.Update(initialConditions.StateVector);
                 RaiseStepSizeChanged(h);
-                err = InternalStep(h, false, false);
+                err = InternalStep(h, true, false);
             }
 
             // Starts at 1 because the first substep has already been taken, either by the trial or

@@ -29,6 +29,11 @@ namespace FenleLio.Math
             
 			int n = _decomposed.Columns;
 			for (int c = 0; c < n; ++c) {
+				for (int r = 0; r < c; ++r) {
+					for (int rr = r + 1; rr < n; ++rr) {
+						_decomposed [rr, c] -= _decomposed [rr, r] * _decomposed [r, c];
+					}
+				}
 				if (c < n) {
 					int pivot = c;
 					// Chooses the row at or below c whose entry in column c has the largest
@@ -49,11 +54,6 @@ namespace FenleLio.Math
 						return false;
 					}
 				} 
-				for (int r = 0; r < c; ++r) {
-					for (int rr = r + 1; rr < n; ++rr) {
-						_decomposed [rr, c] -= _decomposed [rr, r] * _decomposed [r, c];
-					}
-				}
 
 				for (int r = c + 1; r < n; ++r) {
 					// Multipliers of L are stored below the diagonal.

@@ -213,31 +213,6 @@ namespace FenleLio.Math
 			double[] luRow;
 			for (int j = 0; j < _lu.Length; ++j)
 			{
-				// Partial pivoting: look for the largest magnitude in column j on or below the
-				// diagonal; ties keep the upper row.
-				int k = j;
-				for (int i = j; i < _n; ++i)
-				{
-					if (Math.Abs(_lu[i][j]) > Math.Abs(_lu[k][j]))
-					{
-						k = i;
-					}
-				}
-
-				int temp = 0;
-				if (k > j)
-				{
-					// swap
-					temp = _pivotIndex[j];
-					_pivotIndex[j] = _pivotIndex[k];
-					_pivotIndex[k] = temp;
-					// Whole row references are swapped, so the L multipliers already stored in
-					// earlier columns move with their rows.
-					luRow = _lu[j];
-					_lu[j] = _lu[k];
-					_lu[k] = luRow;
-				}
-
 				// load a column of _lu into _kCol
 				for (int i = 0; i < _n; ++i)
 				{
@@ -261,6 +236,31 @@ namespace FenleLio.Math
 
 					_kCol[i] -= temp2;
 					luRow[j] = _kCol[i];
+				}
+
+				// Partial pivoting: look for the largest magnitude in column j on or below the
+				// diagonal; ties keep the upper row.
+				int k = j;
+				for (int i = j; i < _n; ++i)
+				{
+					if (Math.Abs(_lu[i][j]) > Math.Abs(_lu[k][j]))
+					{
+						k = i;
+					}
+				}
+
+				int temp = 0;
+				if (k > j)
+				{
+					// swap
+					temp = _pivotIndex[j];
+					_pivotIndex[j] = _pivotIndex[k];
+					_pivotIndex[k] = temp;
+					// Whole row references are swapped, so the L multipliers already stored in
+					// earlier columns move with their rows.
+					luRow = _lu[j];
+					_lu[j] = _lu[k];
+					_lu[k] = luRow;
 				}
 
 				// IsZero may use a tolerance; a pivot below it stops the factorization, leaving

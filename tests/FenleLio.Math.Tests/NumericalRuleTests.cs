@@ -211,6 +211,47 @@ namespace FenleLio.Math.Tests
 			double h = 0.1;
 			Assert.Equal(1 - h + h * h / 2 - h * h * h / 6 + h * h * h * h / 24, OneStep(DifferentialEquationSolverType.RungeKutta, h), 12);
 			Assert.Equal(0.9, OneStep(DifferentialEquationSolverType.StandardEuler, h), 12);
+			Assert.Equal(System.Math.Exp(-1), OneStep(DifferentialEquationSolverType.AdaptiveRungeKutta, 1), 5);
+		}
+
+		[Fact]
+		public void AnLuFactorizationPivotsOnTheUpdatedColumn()
+		{
+			// invertible, but the second pivot is zero unless rows 2 and 3 are swapped
+			var rows = new[] { new double[] { 1, 1, 0 }, new double[] { 1, 1, 1 }, new double[] { 0, 1, 1 } };
+			var x = new LuDecomposition2(rows.Select(r => (double[])r.Clone()).ToArray()).Solve(new double[] { 3, 6, 5 });
+			Assert.Equal(new[] { 1.0, 2.0, 3.0 }, x.Select(v => System.Math.Round(v, 9)));
+
+			var c = new CMatrix(3, 3);
+			for (int i = 0; i < 3; i++)
+				for (int j = 0; j < 3; j++)
+					c[i, j] = new ComplexVal(rows[i][j]);
+			var lu = new CLuDecomposition();
+			Assert.True(lu.Decompose(c));
+			var cx = lu.Solve(new CMatrix(new[] { new ComplexVal(3), new ComplexVal(6), new ComplexVal(5) }));
+			Assert.Equal(new[] { 1.0, 2.0, 3.0 }, Enumerable.Range(0, 3).Select(i => System.Math.Round(cx[i, 0].Real, 9)));
+		}
+
+		[Fact]
+		public void ASubArrayTakesTheEntriesOneStepAlongItsDirection()
+		{
+			var tri = new TriArray<double>(1, 2, new List<double> { 1, 2, 3 });
+			var task = System.Threading.Tasks.Task.Run(() => tri.SubArray(new MultiIndex(1, 1), 1));
+			Assert.True(task.Wait(5000));
+			Assert.Equal(new[] { 2.0, 3.0 }, task.Result);
+		}
+
+		[Fact]
+		public void AKnotNetOfSerializableKnotsReadsBackItsKnots()
+		{
+			var net = new KnotNet<DoubleControlPoint>(2);
+			net.SetKnot(0, 1, new DoubleControlPoint(7));
+			var serializer = new FenleLio.Framework.FenleLioXmlSerializer(typeof(KnotNet<DoubleControlPoint>));
+			var xml = new System.IO.StringWriter();
+			serializer.Serialize(xml, net);
+
+			var back = (KnotNet<DoubleControlPoint>)serializer.Deserialize(new System.IO.StringReader(xml.ToString()));
+			Assert.Equal(new[] { 1.0, 7.0 }, back.BasisTensor(new MultiIndex(1, 2, new[] { 2, 0 })).Select(k => k.Value));
 		}
 	}
 }

@@ -363,15 +363,18 @@ namespace FenleLio.Math.Blossoming
             base.DeserializeCompoundTypeMembers(reader);
             // Element types that cannot round-trip take this compound path instead of the simple
             // path. The writer and reader must choose the same branch.
-            if (!RoundTrip.CanRoundTrip(_knotNetArray[0, 0].GetType()))
+            if (!RoundTrip.CanRoundTrip(_prototype.GetType()))
             {
-                List<T> list = new List<T>((_dimension + 1) * _degree);
-                int index = 0;
-                for (int iDimension = 0; iDimension <= _dimension; ++iDimension)
+                List<IFenleLioSerializable> list = new List<IFenleLioSerializable>((_dimension + 1) * _degree);
+                if (SerializationHelper.ReadGenericCollection(reader, "knotNetArray", list))
                 {
-                    for (int iDegree = 0; iDegree < _degree; ++iDegree)
+                    int index = 0;
+                    for (int iDimension = 0; iDimension <= _dimension; ++iDimension)
                     {
-                        _knotNetArray[iDimension, iDegree] = list[index++];
+                        for (int iDegree = 0; iDegree < _degree; ++iDegree)
+                        {
+                            _knotNetArray[iDimension, iDegree] = (T)list[index++];
+                        }
                     }
                 }
             }
@@ -382,14 +385,15 @@ namespace FenleLio.Math.Blossoming
             base.SerializeCompoundTypeMembers(writer);
             if (!RoundTrip.CanRoundTrip(_knotNetArray[0, 0].GetType()))
             {
-                List<T> list = new List<T>((_dimension + 1) * _degree);
+                List<IFenleLioSerializable> list = new List<IFenleLioSerializable>((_dimension + 1) * _degree);
                 for (int iDimension = 0; iDimension <= _dimension; ++iDimension)
                 {
                     for (int iDegree = 0; iDegree < _degree; ++iDegree)
                     {
-                        list.Add(_knotNetArray[iDimension, iDegree]);
+                        list.Add((IFenleLioSerializable)_knotNetArray[iDimension, iDegree]);
                     }
                 }
+                SerializationHelper.WriteGenericCollection(writer, "knotNetArray", list);
             }
         }
 

@@ -203,9 +203,11 @@ namespace FenleLio.Math.Blossoming
 
             TriArray<T> subArray = new TriArray<T>(index.Dimension, index.Degree);
             index.FirstIndex();
+            subArray[index] = this[index.PlusE(k)];
             while (!index.IsLastIndex)
             {
-                subArray[index.PlusE(k)] = this[index.PlusE(k)];
+                index.NextIndex();
+                subArray[index] = this[index.PlusE(k)];
             }
             return subArray;
         }
