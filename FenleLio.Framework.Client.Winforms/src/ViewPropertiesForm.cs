@@ -3,6 +3,7 @@ namespace FenleLio.Framework.Client.Winforms
     using System;
     using System.ComponentModel;
     using System.Drawing;
+    using System.Globalization;
     using System.Windows.Forms;
     using FenleLio.Graphics3d;
     
@@ -41,6 +42,16 @@ namespace FenleLio.Framework.Client.Winforms
         /// </summary>
         private void bOk_Click(object sender, System.EventArgs e)
         {
+            // Weight text that does not parse is reported and keeps the dialog open, before any
+            // flag or weight is written.
+            float lineWeight, vertexWeight;
+            if (!float.TryParse(this.txLineWeight.Text, NumberStyles.Float | NumberStyles.AllowThousands, FenleLio.Framework.Globalization.CurrentCulture, out lineWeight)
+                || !float.TryParse(this.txVertexWeight.Text, NumberStyles.Float | NumberStyles.AllowThousands, FenleLio.Framework.Globalization.CurrentCulture, out vertexWeight))
+            {
+                MessageBox.Show(this, "The line and vertex weights must be numbers.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                this.DialogResult = DialogResult.None;
+                return;
+            }
             if (cbSolid.Checked)
             {
                 // Sets only the Face bit; for example Edge | Vertex becomes Face | Edge | Vertex.
@@ -67,10 +78,8 @@ namespace FenleLio.Framework.Client.Winforms
             {
                 _viewProperties.RenderOptions &= ~FenleLio.Graphics3d.RenderingType.Vertex;
             }
-            // Render flags are already written when a parse throws, so invalid weight text leaves
-            // the object partly updated.
-            _viewProperties.LineWeight = float.Parse(this.txLineWeight.Text, FenleLio.Framework.Globalization.CurrentCulture);
-            _viewProperties.VertexWeight = float.Parse(this.txVertexWeight.Text, FenleLio.Framework.Globalization.CurrentCulture);
+            _viewProperties.LineWeight = lineWeight;
+            _viewProperties.VertexWeight = vertexWeight;
         }
          
         private void ViewProperties_Load(object sender, System.EventArgs e)

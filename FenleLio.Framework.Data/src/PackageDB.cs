@@ -184,9 +184,9 @@ namespace FenleLio.Framework.Data
         /// <returns></returns>
         protected override XmlReader CreateReader(IFenleLioMoniker mon, XmlReaderSettings rs)
         {
-            // Passing true means a missing instance gets an empty part instead of a null result,
-            // so the exception below cannot be reached when the part is missing.
-            PackagePart part=SafeGetPart(CreateUri(mon.InstanceGuid), true);
+            // Passing false leaves the package unchanged on a read: a missing instance gives a null
+            // part and the exception below.
+            PackagePart part=SafeGetPart(CreateUri(mon.InstanceGuid), false);
             if (null == part)
             {
                 throw new InvalidOperationException("This database does not contain the data for the specified object");

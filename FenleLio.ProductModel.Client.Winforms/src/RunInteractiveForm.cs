@@ -19,6 +19,7 @@ namespace FenleLio.ProductModel.Client.Winforms
     public class RunInteractiveForm : UserControl
     {
         List<Thread> _threads = new List<Thread>();
+        private readonly object _runLock = new object();
         private List<ILeafTaxon> _simulationTaxons;
         private IContext _ctxt;
         private bool _saveDB;
@@ -65,11 +66,20 @@ namespace FenleLio.ProductModel.Client.Winforms
 
         private void _btnStart_Click(object sender, System.EventArgs e)
         {
+            // A click while an earlier start's threads still run starts nothing, so no simulation
+            // is recorded twice at once.
+            lock (_threads)
+            {
+                if (_threads.Exists(t => t.IsAlive))
+                    return;
+            }
             WriteLine(string.Format("\nStarting {0} Simulations", _simulationTaxons.Count));
             int numThreads;
             // A missing or non-numeric "ParallelSims" preference falls back to one thread.
             if (!_ctxt.Preferences.ContainsKey("ParallelSims") || !int.TryParse((string)_ctxt.Preferences["ParallelSims"], out numThreads))
                 numThreads = 1;
+            // No more threads than simulations, so every thread has at least one to run.
+            numThreads = System.Math.Min(numThreads, _simulationTaxons.Count);
 
             lock (_threads)
             {
@@ -77,9 +87,11 @@ namespace FenleLio.ProductModel.Client.Winforms
                 // one never stops adding threads.
                 for (int i = 0; numThreads != i; ++i)
                 {
-                    // Each thread runs RunSimulation over the whole selection, so with numThreads
-                    // of 2 every simulation is handed to Record twice.
-                    Thread t = new Thread(RunSimulation);
+                    // Thread i runs the simulations at i, i + numThreads, ..., so each simulation
+                    // is handed to Record by one thread only; the threads take turns, as a process
+                    // records one simulation at a time.
+                    int first = i;
+                    Thread t = new Thread(() => { lock (_runLock) RunSimulation(first, numThreads); });
                     _threads.Add(t);
                     t.Start();
                 }
@@ -104,13 +116,13 @@ namespace FenleLio.ProductModel.Client.Winforms
         private void RunInteractiveForm_Resize(object sender, EventArgs e)
         {
         }
-        private void RunSimulation()
+        private void RunSimulation(int first, int step)
         {
             List<IDynamicSimulation> simulations = new List<IDynamicSimulation>();
-            foreach ( ILeafTaxon taxon in _simulationTaxons)
+            for (int k = first; k < _simulationTaxons.Count; k += step)
             {
                 // The as cast adds null for any taxon whose Data is not an IDynamicSimulation.
-                simulations.Add(taxon.Data as IDynamicSimulation);
+                simulations.Add(_simulationTaxons[k].Data as IDynamicSimulation);
             }
 
             // Runs on a worker thread, so this exception is not caught by the Start click handler.

@@ -64,6 +64,31 @@ namespace FenleLio.Framework.Business.Tests
 		}
 
 		[Fact]
+		public void ReadingAnInstanceThePackageLacksFailsAndAddsNothingToIt()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			Directory.CreateDirectory(folder);
+			DatabaseManager.DefaultDatabaseDirectory = folder;
+			var root = new RootTaxon<CompositeTaxon, LeafTaxon>();
+			var doc = new Document(Path.Combine(folder, "model"), typeof(PackageDB));
+			doc.AddInstance(root);
+			doc.AddEntryPoint("ProductModel", root);
+			doc.Save();
+			doc.Dispose();
+
+			var loaded = (Document)Document.Load(doc.FileName);
+			IDatabase db = loaded.DatabaseManager.Databases.Single();
+			var missing = new FenleLioMoniker(Guid.NewGuid(), db.Guid, typeof(TextNote));
+			var error = Assert.Throws<InvalidOperationException>(() => db.RetrieveInstanceData(missing));
+			Assert.Equal("This database does not contain the data for the specified object", error.Message);
+			loaded.Dispose();
+
+			var again = (Document)Document.Load(doc.FileName);
+			Assert.False(again.DatabaseManager.Databases.Single().Contains(missing));
+			again.Dispose();
+		}
+
+		[Fact]
 		public void ADocumentNamedByARelativePathIsSavedInThatFolder()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

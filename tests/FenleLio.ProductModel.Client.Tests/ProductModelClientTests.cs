@@ -364,6 +364,44 @@ namespace FenleLio.ProductModel.Client.Tests
 			b.Run("CreateTaxonByIDView Simulations");
 			var ids = Bench.Field<DataGridView>(b.Pages.Single(p => p.Title == "Simulation Taxons").Control, "_taxons");
 			Assert.Equal("Run1", Assert.Single(ids.Rows.Cast<DataGridViewRow>()).Cells["_fullName"].Value);
+
+			// two parallel threads and a second click while running record each of two simulations once
+			var sim2 = new DynamicSimulation(new EulerDynamicState { U = 1 }.StateVector, b.Boat, true) { BeginTime = 0, EndTime = 1, TimeStep = 0.1 };
+			b.Main.Document.AddInstance(sim2);
+			run.SimulationTaxons.Add((ILeafTaxon)((ITaxonomy)b.Study.Find("Simulations")).AppendChildTaxon("Run2", sim2));
+			b.Main.Preferences["ParallelSims"] = "2";
+			b.Pages.Single(p => p.Control == run).Selected = true;
+			Bench.Field<Button>(run, "_btnStart").PerformClick();
+			Bench.Field<Button>(run, "_btnStart").PerformClick();
+			var threads = Bench.Field<List<System.Threading.Thread>>(run, "_threads");
+			for (var until = DateTime.Now.AddSeconds(30); DateTime.Now < until && threads.Any(t => t.IsAlive);)
+				Application.DoEvents();
+			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(log.Text, "Starting Simulation").Count);
+			Assert.Equal(3, sim.Bodies[0].Histories.Count);
+			Assert.Equal(10, Assert.Single(sim2.Bodies[0].Histories).Count);
+		}
+
+		[Fact]
+		public void TheViewPropertiesDialogStaysOpenAndChangesNothingForAWeightThatIsNotANumber()
+		{
+			var properties = new ViewProperties();
+			RenderingType flags = properties.RenderOptions;
+			using var form = new FenleLio.Framework.Client.Winforms.ViewPropertiesForm { ViewProperties = properties };
+			form.Show();
+			Bench.Field<CheckBox>(form, "cbSolid").Checked ^= true;
+			var boxes = new List<string>();
+			using var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) => { var box = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal); if (box != null) { boxes.Add(box.Text); box.DialogResult = DialogResult.OK; } };
+			timer.Start();
+			foreach (string text in new[] { "", "thick" })
+			{
+				Bench.Field<TextBox>(form, "txLineWeight").Text = text;
+				Bench.Field<Button>(form, "bOk").PerformClick();
+				Assert.Equal(DialogResult.None, form.DialogResult);
+			}
+			Assert.Equal(new[] { "View Properties", "View Properties" }, boxes);
+			Assert.Equal(flags, properties.RenderOptions);
+			Assert.Equal(3f, properties.LineWeight);
 		}
 
 		[Fact]
