@@ -238,9 +238,9 @@ namespace Norsavan.ProductModel
 								entityType = MaestroEntityType.Node;
 							}
 							int feId = int.Parse(entityInfo[1]);
-							double x = Double.Parse(items[1]);
-							double y = Double.Parse(items[2]);
-							double z = Double.Parse(items[3]);
+							double x = Double.Parse(items[1], CultureInfo.InvariantCulture);
+							double y = Double.Parse(items[2], CultureInfo.InvariantCulture);
+							double z = Double.Parse(items[3], CultureInfo.InvariantCulture);
 							_nodes.Add(new MaestroEntityInfo(feId, items[4], entityType));
 							_mesh.AddVertex(new Point3DVal(x, y, z));
 						}
@@ -301,7 +301,7 @@ namespace Norsavan.ProductModel
 
 								// Every element line carries the same CG columns, so _cg keeps
 								// only the values from the last element read.
-								_cg = new Point3DVal(Double.Parse(items[5]), Double.Parse(items[6]), Double.Parse(items[7]));
+								_cg = new Point3DVal(Double.Parse(items[5], CultureInfo.InvariantCulture), Double.Parse(items[6], CultureInfo.InvariantCulture), Double.Parse(items[7], CultureInfo.InvariantCulture));
 
 								// Remove degenerate vertices (node 0) and duplicates
 								List<int> vertexSlots = new List<int>() {node1Id, node2Id, node3Id, node4Id};
