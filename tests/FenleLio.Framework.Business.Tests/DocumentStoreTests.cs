@@ -38,27 +38,33 @@ namespace FenleLio.Framework.Business.Tests
 			loaded.Dispose();
 		}
 
-		[Fact]
-		public void AnInstanceDeletedByItsMonikerAfterALoadIsGoneOnceSaved()
+		/// <summary>Saves a document holding only an empty taxonomy as its entry point, in a new folder.</summary>
+		static string SaveAnEmptyModel(Type store)
 		{
 			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 			Directory.CreateDirectory(folder);
 			DatabaseManager.DefaultDatabaseDirectory = folder;
 			var root = new RootTaxon<CompositeTaxon, LeafTaxon>();
-			var doc = new Document(Path.Combine(folder, "model"), typeof(XmlDatabase));
+			var doc = new Document(Path.Combine(folder, "model"), store);
 			doc.AddInstance(root);
 			doc.AddEntryPoint("ProductModel", root);
 			doc.Save();
 			doc.Dispose();
+			return doc.FileName;
+		}
 
-			var loaded = (Document)Document.Load(doc.FileName);
+		[Fact]
+		public void AnInstanceDeletedByItsMonikerAfterALoadIsGoneOnceSaved()
+		{
+			string file = SaveAnEmptyModel(typeof(XmlDatabase));
+			var loaded = (Document)Document.Load(file);
 			IDatabase db = loaded.DatabaseManager.Databases.Single();
 			IFenleLioMoniker moniker = db.GetEntryPointMoniker("ProductModel");
 			db.DeleteInstanceData(moniker);
 			loaded.Save();
 			loaded.Dispose();
 
-			var again = (Document)Document.Load(doc.FileName);
+			var again = (Document)Document.Load(file);
 			Assert.False(again.DatabaseManager.Databases.Single().Contains(moniker));
 			again.Dispose();
 		}
@@ -66,24 +72,15 @@ namespace FenleLio.Framework.Business.Tests
 		[Fact]
 		public void ReadingAnInstanceThePackageLacksFailsAndAddsNothingToIt()
 		{
-			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-			Directory.CreateDirectory(folder);
-			DatabaseManager.DefaultDatabaseDirectory = folder;
-			var root = new RootTaxon<CompositeTaxon, LeafTaxon>();
-			var doc = new Document(Path.Combine(folder, "model"), typeof(PackageDB));
-			doc.AddInstance(root);
-			doc.AddEntryPoint("ProductModel", root);
-			doc.Save();
-			doc.Dispose();
-
-			var loaded = (Document)Document.Load(doc.FileName);
+			string file = SaveAnEmptyModel(typeof(PackageDB));
+			var loaded = (Document)Document.Load(file);
 			IDatabase db = loaded.DatabaseManager.Databases.Single();
 			var missing = new FenleLioMoniker(Guid.NewGuid(), db.Guid, typeof(TextNote));
 			var error = Assert.Throws<InvalidOperationException>(() => db.RetrieveInstanceData(missing));
 			Assert.Equal("This database does not contain the data for the specified object", error.Message);
 			loaded.Dispose();
 
-			var again = (Document)Document.Load(doc.FileName);
+			var again = (Document)Document.Load(file);
 			Assert.False(again.DatabaseManager.Databases.Single().Contains(missing));
 			again.Dispose();
 		}
