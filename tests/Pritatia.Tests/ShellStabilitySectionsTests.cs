@@ -128,6 +128,28 @@ namespace Pritatia.Tests
 		}
 
 		[Fact]
+		public void RenamingTheStationLayerAndThenCancellingKeepsTheStoredStationName()
+		{
+			// OrcaSections' typed path edits a copy of the stored station settings; a cancel must leave
+			// the stored name as it was.
+			PritatiaPlugInData data = PritatiaPlugInData.Singleton;
+			var command = new Pritatia.Commands.CreateSectionCommand();
+			var types = (System.Collections.Generic.Dictionary<SectionType, Pritatia.Commands.SectionHelper>)command.GetType().GetField("sectionSettings", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+			types.TryGetValue(SectionType.Station, out Pritatia.Commands.SectionHelper saved);
+			try
+			{
+				types[SectionType.Station] = new Pritatia.Commands.SectionHelper(SectionType.Station);
+				PlugInFixture.Type("Stations LayerName Renamed Cancel");
+				Assert.False((bool)PlugInFixture.Call(command, "GetSectionsFromCommandLine", data, 0.001, 1.0));
+				Assert.Equal("Station", types[SectionType.Station].Name);
+			}
+			finally
+			{
+				if (saved != null) types[SectionType.Station] = saved; else types.Remove(SectionType.Station);
+			}
+		}
+
+		[Fact]
 		public void EditPlaneSetsTheStationAndWaterplaneConstructionPlanes()
 		{
 			PlugInFixture.NewDocument();

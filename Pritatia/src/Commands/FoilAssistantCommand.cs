@@ -111,7 +111,7 @@ namespace Pritatia.Commands
                     RMA.Rhino.IRhinoAppGeneralSettings generalSettings = new RMA.Rhino.MRhinoAppGeneralSettings(RhUtil.RhinoApp().AppSettings().GeneralSettings());
 
                     // Split-creased-surfaces is switched off while adding, presumably so the breps
-                    // enter the document unsplit; the saved settings are restored just below.
+                    // enter the document unsplit; the saved settings are restored once they are added.
                     if (generalSettings.m_bSplitCreasedSurfaces) {
                         RMA.Rhino.MRhinoAppGeneralSettings settings1 = new RMA.Rhino.MRhinoAppGeneralSettings(generalSettings);
                         settings1.m_bSplitCreasedSurfaces = false;
@@ -119,9 +119,6 @@ namespace Pritatia.Commands
                     }
 
                     #region Add Geometry to Rhino Model
-                    if (RhUtil.RhinoApp().AppSettings().GeneralSettings().m_bSplitCreasedSurfaces != generalSettings.m_bSplitCreasedSurfaces)
-                        RhUtil.RhinoApp().AppSettings().SetGeneralSettings(generalSettings);
-
                     // Creation details are appended to existing document notes only; a document
                     // with no notes object gets none.
                     if (context.m_doc.Properties().Notes() != null) {
@@ -156,6 +153,8 @@ namespace Pritatia.Commands
                         }
                         iCounter++;
                     }
+                    if (RhUtil.RhinoApp().AppSettings().GeneralSettings().m_bSplitCreasedSurfaces != generalSettings.m_bSplitCreasedSurfaces)
+                        RhUtil.RhinoApp().AppSettings().SetGeneralSettings(generalSettings);
                     #endregion
                     #region Add To Cost Weight Items
                     // Failures while adding weight and cost items are reported but do not undo the

@@ -315,7 +315,7 @@ namespace Pritatia.Commands
                         // Density is kept in SI units and shown in the current ship units. Because
                         // this uses the local shipUnits, a units change made earlier in the same
                         // run already applies here.
-                        gn2.SetDefaultNumber(shipUnits.ConvertValueFromSiComponent(DerivedDimension.VolumePerMass, fluidDensity));
+                        gn2.SetDefaultNumber(shipUnits.ConvertValueFromSiComponent(DerivedDimension.Density, fluidDensity));
                         gn2.AcceptNothing(true);
 
                         // Zero and negative densities are refused and the prompt repeats. Pressing
@@ -324,7 +324,7 @@ namespace Pritatia.Commands
                         {
                             if (gn2.Number() > 0.0)
                             {
-                                fluidDensity = shipUnits.ConvertValueToSiComponent(DerivedDimension.VolumePerMass, gn2.Number());
+                                fluidDensity = shipUnits.ConvertValueToSiComponent(DerivedDimension.Density, gn2.Number());
                                 break;
                             }
                         }

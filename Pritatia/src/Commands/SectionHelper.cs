@@ -28,14 +28,13 @@ namespace Pritatia.Commands
 		private bool calculate;
 
 		/// <summary>
-		/// The names array is shared with other, not copied, so renaming one section also renames
-		/// the copy.
+		/// The names array is copied, so renaming the copy leaves other as it was.
 		/// </summary>
 		public SectionHelper(SectionHelper other)
 		{
 			this.type = other.SectionType;
 			this.ltype = other.LayerType;
-			this.SetName(other.GetNames());
+			this.SetName((string[])other.GetNames().Clone());
 			this.locationText = other.SectionList;
 			this.angle = other.Angle;
 			this.color = other.Color;
