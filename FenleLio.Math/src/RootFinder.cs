@@ -63,13 +63,13 @@ namespace FenleLio.Math
                 )
             {
                 nIterations++;
+                if (yMid < 0) { lower = mid; } else { upper = mid; }
+                mid = lower + (upper - lower) * 0.5;
                 yMid = f(mid);
                 if (double.IsNaN(yMid) || double.IsInfinity(yMid))
                 {
                     throw new System.ArgumentException("Failed to evaluate function");
                 }
-                if (yMid < 0) { lower = mid; } else { upper = mid; }
-                mid = lower + (upper - lower) * 0.5;
                 // When the iteration limit is reached, the current midpoint is returned without an
                 // error.
                 if (nIterations >= maxIterations) break;

@@ -139,9 +139,8 @@ namespace FenleLio.Math
 			}
 			else if (coefficients.Length == 5)
 			{
-				// Note: quartic solution formulation and general notation follows
-				// the convention defined here:
-				// http://planetmath.org/?op=getobj&from=objects&id=9140
+				// Ferrari's method: x = y - A1/4 gives the depressed quartic y^4 + p y^2 + q y + r,
+				// which splits into the two quadratics y^2 -/+ s y + (p/2 + m +/- h) with s^2 = 2m.
 
 				double A0 = coefficients[0];
 				// Division by the leading coefficient makes the polynomial monic, and A0 must be
@@ -149,39 +148,30 @@ namespace FenleLio.Math
 				double A1 = coefficients[1] / A0;
 				double A2 = coefficients[2] / A0;
 				double A3 = coefficients[3] / A0;
+				double A4 = coefficients[4] / A0;
 
-				double Q = 2 * System.Math.Pow(A1, 3) - 9 * A1 * A2 + 27 * A3;
-				double P = System.Math.Pow(A1, 2) - 3 * A2;
-				double delta = System.Math.Pow(Q, 2) - 4 * System.Math.Pow(P, 3);
-				double root3 = 1 / 3.0;
-				Complex i_1 = new Complex(-1 / 2d, 1 / 2d * System.Math.Sqrt(3));
-				Complex i_2 = new Complex(-1 / 2d, -1 / 2d * System.Math.Sqrt(3));
+				double p = A2 - 3 * A1 * A1 / 8;
+				double q = A3 - A1 * A2 / 2 + A1 * A1 * A1 / 8;
+				double r = A4 - A1 * A3 / 4 + A1 * A1 * A2 / 16 - 3 * A1 * A1 * A1 * A1 / 256;
+				// m is the largest real root of the resolvent cubic 8m^3 + 8pm^2 + (2p^2 - 8r)m - q^2;
+				// it is never below 0, so rounding below 0 is cut off.
+				double m = System.Math.Max(0, FindPolynomialRoots(new double[] { 8, 8 * p, 2 * p * p - 8 * r, -q * q }).Where(z => z.Imaginary == 0).Max(z => z.Real));
+				double s = System.Math.Sqrt(2 * m);
+				// 2sh = q, and h^2 = D/4 as well: h or s is taken from whichever of m and D loses less
+				// to rounding in m, so a resolvent root at or near 0 (q = 0) neither divides by zero
+				// nor leaves a stray s.
+				double D = System.Math.Pow(p + 2 * m, 2) - 4 * r;
+				double h = ((q < 0) ? -1 : 1) * System.Math.Sqrt(System.Math.Max(0, D)) / 2;
+				if (4 * m * System.Math.Abs(p + 2 * m) > System.Math.Max(0, D)) h = q / (2 * s);
+				else if (h != 0) s = q / (2 * h);
 
-				double R = System.Math.Sqrt(delta);
-				Complex part1 = new Complex(A1, 0);
-				Complex part2 = new Complex(System.Math.Pow(1 / 2d * (Q + R), root3), 0);
-				Complex part3;
-				// The cube root of a negative real is taken as an imaginary number here, because
-				// Pow would give NaN.
-				if (Q - R >= 0)
-				{
-					part3 = new Complex(System.Math.Pow(1 / 2d * (Q - R), root3), 0);
-				}
-				else
-				{
-					part3 = new Complex(0, System.Math.Pow(1 / 2d * (R - Q), root3));
-				}
-				// Only three roots are produced, and coefficients[4] is never read.
-				Complex[] roots = new Complex[3]
-				{
-					-1 * root3 * (part1 + part2 + part3),
-					-1 * root3 * (part1 + i_2 * part2 + i_1 * part3),
-					-1 * root3 * (part1 + i_1 * part2 + i_2 * part3)
-				};
+				Complex[] y1 = FindPolynomialRoots(new double[] { 1, -s, p / 2 + m + h });
+				Complex[] y2 = FindPolynomialRoots(new double[] { 1, s, p / 2 + m - h });
+				Complex[] roots = new Complex[4] { y1[0] - A1 / 4, y1[1] - A1 / 4, y2[0] - A1 / 4, y2[1] - A1 / 4 };
 				return roots;
 			}
 
-			// Five or more coefficients, or an empty array, end up here.
+			// Six or more coefficients, or an empty array, end up here.
 			throw new ArgumentOutOfRangeException("Cannot find the roots of that polynomial.");
 		}
 

@@ -37,6 +37,13 @@ namespace FenleLio.Math
         /// </summary>
         public IList<string> ItemNames { get { return _names; } set { _names.Clear();_names.AddRange(value);RaiseNotifyPersistableStateChanged(); } }
 
+        ///<inheritdoc/>
+        public override IVariableDescriptor Clone(bool newGuid)
+        {
+            // Set through the property, an unset display name stays unset in the clone, as in the base.
+            return new VariableListDescriptor((newGuid) ? Guid.NewGuid() : Guid, Name) { DisplayName = DisplayName, ItemNames = _names };
+        }
+
         #region IFenleLioSerializable Members
 
         public override void SerializeCompoundTypeMembers(IFenleLioCompoundTypeWriter writer)

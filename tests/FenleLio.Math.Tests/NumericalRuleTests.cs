@@ -37,6 +37,33 @@ namespace FenleLio.Math.Tests
 		}
 
 		[Fact]
+		public void BisectionReturnsTheMidpointWhoseValueMetTheTolerance()
+		{
+			// midpoints 1, 0.5, 0.75: f(0.75) = 0 ends the search there
+			Assert.Equal(0.75, RootFinder.Bisection(x => x - 0.75, 0, 2, 1e-9));
+		}
+
+		[Fact]
+		public void TheFourRootsOfAQuarticAreFound()
+		{
+			(double, double)[] Roots(params double[] c) => Utility.FindPolynomialRoots(c).Select(z => (System.Math.Round(z.Real, 9), System.Math.Round(z.Imaginary, 9))).OrderBy(t => t).ToArray();
+
+			// (x - 1)(x - 2)(x - 3)(x - 4), and x^4 - 1
+			Assert.Equal(new[] { (1.0, 0.0), (2.0, 0.0), (3.0, 0.0), (4.0, 0.0) }, Roots(1, -10, 35, -50, 24));
+			Assert.Equal(new[] { (-1.0, 0.0), (0.0, -1.0), (0.0, 1.0), (1.0, 0.0) }, Roots(1, 0, 0, 0, -1));
+		}
+
+		[Fact]
+		public void ACloneOfAListDescriptorKeepsItsItemNames()
+		{
+			var clone = new VariableListDescriptor("Acceleration", new[] { "X", "Y", "Z" }).Clone(true) as IVariableListDescriptor;
+
+			Assert.NotNull(clone);
+			Assert.Equal("Acceleration", clone.Name);
+			Assert.Equal(new[] { "X", "Y", "Z" }, clone.ItemNames);
+		}
+
+		[Fact]
 		public void ALinearSystemIsSolvedAndItsDeterminantTaken()
 		{
 			var a = new Matrix(new double[,] { { 2, 1, -1 }, { -3, -1, 2 }, { -2, 1, 2 } });
