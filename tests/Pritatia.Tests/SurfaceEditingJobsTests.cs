@@ -250,5 +250,28 @@ namespace Pritatia.Tests
 				for (int j = 0; j < 4; j++)
 					Assert.True(after.CV(i, j).DistanceTo(before.CV(i, j) + new On3dVector(3, -1, 2)) < 1e-9, i + ", " + j);
 		}
+
+		[Fact]
+		public void EnterAtTheMoveBarsHandleOrAnchorPromptKeepsTheHandleAndAnchorAlreadySet()
+		{
+			// On the Move bar in relative float mode: Set picks the handle at (1, 2, 3), which also
+			// becomes the anchor, and Set again is answered with Enter; then in freeze mode the
+			// anchor's Set is answered with Enter.
+			AddSurface(4, 4, (i, j) => new On3dPoint(i, j, 0));
+			MRhinoDockBarManager.ShowDockBar((Guid)typeof(PritatiaPlugInData).Assembly.GetType("Pritatia.PlugIn.MoveObjectBar").GetMethod("BarId").Invoke(null, null), true, false);
+			MoveObjectUserControl move = PritatiaPlugInData.Singleton.MoveObjectControl;
+			((RadioButton)Find(move, "_radioButtonRelative")).Checked = true;
+			((RadioButton)Find(move, "_radioButtonFloat")).Checked = true;
+			Rhino.RhinoApp.SendKeystrokes("1,2,3", false);
+			Click(move, "_buttonHandleSelect");
+			Rhino.RhinoApp.SendKeystrokes("Enter", false);
+			Click(move, "_buttonHandleSelect");
+			((RadioButton)Find(move, "_radioButtonFreeze")).Checked = true;
+			Rhino.RhinoApp.SendKeystrokes("Enter", false);
+			Click(move, "_buttonAnchor");
+
+			Assert.Equal(0, new On3dPoint(Field<IOn3dPoint>(move, "handlePoint")).DistanceTo(new On3dPoint(1, 2, 3)));
+			Assert.Equal(0, Field<On3dPoint>(move, "anchorPoint").DistanceTo(new On3dPoint(1, 2, 3)));
+		}
 	}
 }

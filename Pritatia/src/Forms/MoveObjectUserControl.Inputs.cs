@@ -384,10 +384,13 @@ namespace Pritatia.Forms
          getPoint.SetCommandPrompt("Select Anchor Point");
          getPoint.AcceptPoint();
          getPoint.AcceptNothing();
-         getPoint.GetPoint();
+         // A cancel or Enter leaves the anchor as it was.
+         if (getPoint.GetPoint() != IRhinoGet.result.point)
+         {
+            getPoint.Dispose();
+            return;
+         }
          getPoint.ClearCommandOptions();
-         // The point is read even when the user picks nothing, so the anchor then takes whatever
-         // Point() returns.
          anchorPoint = new On3dPoint(getPoint.Point());
          getPoint.Dispose();
          RefreshAxisControls(Axis.All);
@@ -403,7 +406,12 @@ namespace Pritatia.Forms
          getPoint.SetCommandPrompt("Select a local origin point(handle)");
          getPoint.AcceptPoint();
          getPoint.AcceptNothing();
-         getPoint.GetPoint();
+         // A cancel or Enter leaves the handle (and the anchor) as they were.
+         if (getPoint.GetPoint() != IRhinoGet.result.point)
+         {
+            getPoint.Dispose();
+            return;
+         }
          getPoint.ClearCommandOptions();
          On3dPoint newHandlePoint = new On3dPoint(getPoint.Point());
 
@@ -472,9 +480,10 @@ namespace Pritatia.Forms
                getPoint.SetCommandPrompt("Select a handle point");
                getPoint.AcceptPoint();
                getPoint.AcceptNothing();
-               getPoint.GetPoint();
+               // A cancel or Enter leaves no handle point, as when no grip is picked below.
+               if (getPoint.GetPoint() == IRhinoGet.result.point)
+                  on3dPoint = new On3dPoint(getPoint.Point());
                getPoint.ClearCommandOptions();
-               on3dPoint = new On3dPoint(getPoint.Point());
                getPoint.Dispose();
             }
             else
