@@ -107,7 +107,7 @@ namespace Norsavan.ProductModel
         public override bool IsAcceptable(Hydrostatics hydrostatics)
         {
             double loa = hydrostatics.Lwl;
-            double del = hydrostatics.Displacement;
+            double del = hydrostatics.Volume;
             double beam = hydrostatics.Bwl;
             double draft = hydrostatics.Draft;
             double cb = hydrostatics.Cb;

@@ -118,7 +118,7 @@ namespace Norsavan.ProductModel
             double vol = hydrostatics.Lwl;
             double lcf = hydrostatics.LCF;
             double lcb = hydrostatics.LCB;
-            double del = hydrostatics.Displacement;
+            double del = hydrostatics.Volume;
             double beam = hydrostatics.Bwl;
             double draft = hydrostatics.Draft;
             double cb = hydrostatics.Cb;
@@ -126,7 +126,7 @@ namespace Norsavan.ProductModel
             // Slenderness L/Del^(1/3). For example, 20 / 10^(1/3) = 20 / 2.154 = 9.28, which is
             // inside 6.3 to 9.6.
             double lDel = vol / Math.Pow(del, 1 / 3D);
-            double lbCb = lcf / lcb;
+            double lbCb = lcb / lcf;
             double lBT = beam / draft;
 
             // Each ratio must lie inside the closed range the regression was fitted over. Hitting

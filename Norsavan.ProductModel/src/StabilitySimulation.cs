@@ -165,7 +165,7 @@ namespace Norsavan.ProductModel
 				// Verify the parameter
 				if (isBackgroundWorker)
 				{
-					if ((e == null) || (!(e.Argument is ManualResetEvent)))
+					if ((e == null) || (!(e.Argument is AutoResetEvent)))
 					{
 						throw new InvalidOperationException("Null reset event in DoWork handler.");
 					}
@@ -228,17 +228,17 @@ namespace Norsavan.ProductModel
 					{
 						this.Succeeded = false;
 					}
-				}
 
-				// Add stability result
-				if (stabilityResult != null)
-				{
-					List<IHydrostatics> holder = new List<IHydrostatics>(stabilityResult.Results);
-					Comparison<IHydrostatics> comp = Compare;
-					holder.Sort(comp);
-					if (stabilityResult.Results.Count > 0)
+					// Add stability result
+					if (stabilityResult != null)
 					{
-						_results.Add(stabilityResult);
+						List<IHydrostatics> holder = new List<IHydrostatics>(stabilityResult.Results);
+						Comparison<IHydrostatics> comp = Compare;
+						holder.Sort(comp);
+						if (stabilityResult.Results.Count > 0)
+						{
+							_results.Add(stabilityResult);
+						}
 					}
 				}
 				ReportProgressChanged(100, "Stability simulation completed. Elapsed time: " +

@@ -395,6 +395,7 @@ namespace Norsavan.ProductModel
 
                 // Create a record descriptor with the additional unit information.
                 UnitScaleManager mgr = UnitScaleManager.Current;
+                List<UnitDefinition> fileUnits = new();
                 for (int i = 0; i < channelNames.Count; i++)
                 {
                     // A unit string other than "None" must hold at least two words, which are
@@ -404,11 +405,13 @@ namespace Norsavan.ProductModel
                     if ("None" == tmp[0])
                     {
                         recDesc.Add(new StateVariableDescriptor(channelNames[i], Extent1d.Open));
+                        fileUnits.Add(new UnitDefinition());
                     }
                     else
                     {
                         UnitDefinition ud = mgr.GetUnitDefinition(tmp[0], tmp[1]);
                         recDesc.Add(new StateVariableDescriptor(channelNames[i], Extent1d.Open, new UnitAttribute(ud)));
+                        fileUnits.Add(ud);
                     }
                 }
 
@@ -432,10 +435,9 @@ namespace Norsavan.ProductModel
                     for (int i = 0; i < numberHolder.Length; i++)
                     {
                         IStateVariableDescriptor svd = (IStateVariableDescriptor)hist.RecordDescriptor[i];
-                        // The value in the file is taken to be in the currently displayed unit for
-                        // that quantity and converted to SI.
-                        string dispUnit = mgr.GetDisplayedUnitAbbreviation(svd.UnitsAttribute);
-                        items.Add(mgr.GetSIEquivalent(svd.UnitsAttribute, dispUnit, double.Parse(numberHolder[i], CultureInfo.InvariantCulture)));
+                        // The value in the file is in the unit its column declares on the third
+                        // line and is converted from that unit to SI.
+                        items.Add(fileUnits[i].ConvertToSI(double.Parse(numberHolder[i], CultureInfo.InvariantCulture)));
                     }
                     if (dimension != items.Count)
                     {
