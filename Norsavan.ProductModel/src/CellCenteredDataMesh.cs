@@ -241,8 +241,6 @@ namespace Norsavan.ProductModel
             MeshFace meshFace = _mesh.GetMeshFace(index);
             foreach (int vertexIndex in meshFace.VertexList)
             {
-                // Vertices are copied into a fresh list because the panel appends a closing vertex
-                // to whatever list it is given.
                 vertices.Add(_mesh[vertexIndex]);
             }
 

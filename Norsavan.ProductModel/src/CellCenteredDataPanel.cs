@@ -143,12 +143,11 @@ namespace Norsavan.ProductModel
                     "The number of vertices in a panel must be greater than 3");
             }
 
-            // Close the polyline
-            vertices.Add(vertices[0]);
+            // Close the polyline on a copy, so the caller's list is left as it is
+            List<Point3DVal> closed = new List<Point3DVal>(vertices);
+            closed.Add(vertices[0]);
 
-            // The closing vertex is appended to the caller's list, so the caller's list grows by
-            // one.
-            return new Polyline(vertices);
+            return new Polyline(closed);
         }
     }
 }

@@ -36,15 +36,16 @@ namespace Norsavan.ProductModel
         }
 
         /// <summary>
-        /// Density and viscosity stay NaN here; only the Temperature setter fills them from the
-        /// tables.
+        /// The Temperature setter fills density and viscosity of a built-in fluid from the tables;
+        /// for a user-defined fluid they stay NaN.
         /// </summary>
         public FluidProperties(FluidType fluidType, double temperature)
         {
             _fluidType = fluidType;
-            _temperature = temperature;
+            _temperature = double.NaN;
             _massDensityFluid = double.NaN;
             _kinematicViscosityFluid = double.NaN;
+            Temperature = temperature;
         }
 
         /// <summary>
@@ -180,9 +181,9 @@ namespace Norsavan.ProductModel
                 // field is assigned.
                 if((value != _temperature) && (_fluidType != FluidType.UserDefined))
                 {
-                    // Compute builds a new FluidProperties, and its setters run with NaN already
-                    // present, so no recursion occurs; a NaN compares unequal, so each assignment
-                    // takes effect.
+                    // Compute builds a new FluidProperties that is user-defined while its
+                    // temperature is set, so no recursion occurs; its density and viscosity start
+                    // as NaN, which compares unequal, so each assignment takes effect.
                     var properties = TemperatureCorrectedProperties.Compute(_fluidType, value);
                     _temperature = value;
                     _massDensityFluid = properties.MassDensity;

@@ -96,32 +96,30 @@ namespace Norsavan.ProductModel
 
             if (fft.Compute(TM.FFTTransformType.ForwardTransform))
             {
-                // move FFT results to an array
-                Double[] fftReal = new Double[N];
-                for (int i = 0; i < N; i++)
-                    fftReal[i] = fft.Data[i].Real;
+                // move the complex FFT results, zero padded to M points, to a list
+                IList<Complex> spectrum = fft.Data;
+                int M = spectrum.Count;
 
                 // Apply this filter
-                fftReal[0] = 0.0;     // Getting rid of any DC value.
-                // Each positive-frequency bin and its mirror bin, N - i, get the same gain. The
-                // argument i/N/0.5 is twice the sample index fraction, not a frequency in hertz.
-                for (int i = 1; i < (N + 1) / 2 - 1; i++)
+                spectrum[0] = new Complex(0.0);     // Getting rid of any DC value.
+                // Each positive-frequency bin and its mirror bin, M - i, get the same gain. Bin i
+                // is at i/(M dt) hertz.
+                for (int i = 1; i < (M + 1) / 2; i++)
                 {
-                    double fltr = Filter(((double)i / N) / 0.5);
-                    fftReal[i] = fftReal[i] * fltr;
-                    fftReal[N - i] = fftReal[N - i] * fltr;
+                    double fltr = Filter(i / (M * dt));
+                    spectrum[i] = spectrum[i] * fltr;
+                    spectrum[M - i] = spectrum[M - i] * fltr;
                 }
-                // may need to correct for value at (N + 1)/2 - 1 when N is even
-                if (N % 2 == 0)
+                if (M % 2 == 0)
                 {
-                    // For an even N the Nyquist bin has no mirror, so it is filtered once here.
-                    int i = N / 2;
-                    double fltr = Filter(((double)i / N) / 0.5);
-                    fftReal[i] = fftReal[i] * fltr;
+                    // For an even M the Nyquist bin has no mirror, so it is filtered once here.
+                    int i = M / 2;
+                    double fltr = Filter(i / (M * dt));
+                    spectrum[i] = spectrum[i] * fltr;
                 }
 
                 // Compute inverse fft
-                TM.CooleyTukeyFFT ifft = new TM.CooleyTukeyFFT(fftReal, true);
+                TM.CooleyTukeyFFT ifft = new TM.CooleyTukeyFFT(spectrum, true);
                 if (ifft.Compute(TM.FFTTransformType.InverseTransform))
                 {
                     rmsAw = 0.0;
@@ -129,21 +127,16 @@ namespace Norsavan.ProductModel
                     for (int j = 0; j < N; j++)
                         d[j] = ifft.Data[j].Real;
 
-                    // Each inverse sample is divided by N, so this transform is taken to be
-                    // unscaled.
-                    d[0] = d[0] / N;
-                    // The first sample gets half weight, as in a trapezoid rule. The integral
-                    // skips sample N - 2, and the last sample gets full weight.
+                    // The inverse transform already divides by its length. The first and last
+                    // samples get half weight, as in a trapezoid rule.
                     double ssd = Math.Pow(d[0], 2) * dt / 2;
 
-                    for (int i = 1; i < N - 2; i++)
+                    for (int i = 1; i < N - 1; i++)
                     {
-                        d[i] = d[i] / N;
                         ssd += Math.Pow(d[i], 2) * dt;
                     }
 
-                    d[N - 1] = d[N - 1] / N;
-                    ssd += Math.Pow(d[N - 1], 2) * dt;
+                    ssd += Math.Pow(d[N - 1], 2) * dt / 2;
 
                     // Example: N = 1001 at dt = 0.1 gives a span of 100 s, and rmsAw = sqrt(ssd /
                     // 100).

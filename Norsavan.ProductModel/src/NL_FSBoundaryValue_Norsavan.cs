@@ -77,7 +77,7 @@ namespace Norsavan.ProductModel {
         /// <summary>
         /// The grid of panels.
         /// </summary>
-        private IBVPControlPoint[] _controlGrid;
+        protected IBVPControlPoint[] _controlGrid;
         /// <summary>
         /// Control points that are actually in the wetted area.
         /// </summary>
@@ -710,9 +710,10 @@ namespace Norsavan.ProductModel {
         public UpstreamFreeSurfacePhiX0(IExtent3d extents, int nx, int ny) : base(extents, nx, ny) {
             // Change panel orientation to face X and rebuild the sources.
             for (int i = 0; i < _n; i++) {
-                // The panels are rebuilt with a +X normal, and the sources are rebuilt so that
-                // they point at the new controls.
-                _controls[i] = new SimpleControlPanel(_controls[i].Point, new Vector3DVal(1, 0, 0), _controls[i].Area);
+                // The panels are rebuilt with a +X normal and put in the grid too, which holds
+                // every panel in the same order as there are no meshes; the sources are rebuilt
+                // so that they point at the new controls.
+                _controlGrid[i] = _controls[i] = new SimpleControlPanel(_controls[i].Point, new Vector3DVal(1, 0, 0), _controls[i].Area);
                 _sources[i] = new DesingularizedSource(_controls[i], 1);
             }
 

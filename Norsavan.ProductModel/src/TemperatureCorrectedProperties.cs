@@ -19,9 +19,10 @@ namespace Norsavan.ProductModel
                 throw new ArgumentOutOfRangeException("temperature","Temperature must be in the range of 273.15-303.15 degrees Kelvin");
             }
 
-            // Setting MassDensity and KinematicViscosity below does not affect Temperature. A
-            // UserDefined type matches no case, so it returns with both values NaN.
-            FluidProperties newValues = new FluidProperties(fluidType,temperature);            
+            // The fluid is still user-defined while Temperature is set, so the setter does not
+            // call back here. Setting MassDensity and KinematicViscosity below does not affect
+            // Temperature. A UserDefined type matches no case, so it returns with both values NaN.
+            FluidProperties newValues = new FluidProperties(double.NaN, double.NaN) { Temperature = temperature, FluidType = fluidType };
 
             switch(fluidType)
             {
