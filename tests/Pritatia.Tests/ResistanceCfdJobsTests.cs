@@ -593,6 +593,40 @@ namespace Pritatia.Tests
 			}
 		}
 
+		[Fact]
+		public void CfdRenderedViewOfASimulationOnACommaDecimalMachineRaisesTheHullByTheHeaveOfTheIntegralsFile()
+		{
+			string water = InstallWaterMaterial(), folder = Path.Combine(Path.GetTempPath(), "p3-" + Guid.NewGuid().ToString("N"));
+			string project = Path.Combine(folder, "Box.spro"), surface = Path.Combine(folder, "Box.stl");
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(project, "<CfdProject><UpDirection x=\"0\" y=\"0\" z=\"1\" /><ForwardDirection x=\"1\" y=\"0\" z=\"0\" />" +
+				"<Expression name=\"sinkage\" value=\"0\" /><Expression name=\"trim\" value=\"0\" /></CfdProject>");
+			File.WriteAllText(Path.Combine(folder, "Box_integrals.txt"), "time\tresHeave\tresPitch\n0\t0\t0\n10\t0.25\t0\n");
+			File.WriteAllText(surface, "solid surface\nendsolid surface\n");
+			CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				// OrcaCreateCFDRender, simulation case, on a 10 x 4 x 3 box, in a culture with a comma
+				// decimal: the solver's last row lifts the hull's copy 0.25 m.
+				System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				Rhino.RhinoDoc doc = PlugInFixture.NewDocument();
+				Guid box = PlugInFixture.AddBox(doc, 10, 4, 3);
+				Assert.True(PlugInFixture.Run("OrcaCreateCFDRender 1 " + box + " Enter \"" + project + "\" \"" + surface + "\""));
+				int hull = doc.Layers.FindName("Hull").Index;
+				Assert.Equal(0.25, doc.Objects.Single(o => o.Attributes.LayerIndex == hull).Geometry.GetBoundingBox(true).Min.Z, 9);
+			}
+			finally
+			{
+				// The host stand-in has no Import command and leaves the answers of the free surface's
+				// import line waiting; they are taken here so that no later prompt reads them.
+				string left;
+				while (Rhino.UI.Dialogs.ShowEditBox("", "", "", false, out left)) { }
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+				Directory.Delete(folder, true);
+				if (water != null) File.Delete(water);
+			}
+		}
+
 		/// <summary>
 		/// Puts the water material shipped with 019 where the installer puts it; returns the file to
 		/// remove afterwards, or null when it was there already.

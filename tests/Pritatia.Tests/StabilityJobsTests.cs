@@ -177,6 +177,10 @@ namespace Pritatia.Tests
 			{
 				var viewer = sheet.Controls.OfType<ReportViewer>().Single();
 				Assert.Contains(viewer.LocalReport.DataSources, s => s.Value is BindingSource b && b.Cast<object>().Contains(crits[0]));
+				// The criteria-result data set carries stability results, with their fields, not the criteria.
+				var criteriaResult = (System.ComponentModel.ITypedList)viewer.LocalReport.DataSources["Pritatia_Stability_StabilityCriteriaResult"].Value;
+				Assert.NotNull(criteriaResult.GetItemProperties(null).Find("Results", false));
+				Assert.DoesNotContain(crits[0], ((System.Collections.IList)criteriaResult).Cast<object>());
 			}
 			finally { sheet.Close(); }
 		}
@@ -328,6 +332,32 @@ namespace Pritatia.Tests
 				Assert.Same(heeled, ((System.Collections.IList)table("Pritatia_Stability_Hydrostatics #2").DataSource)[0]);
 			}
 			finally { sheet.Close(); }
+		}
+
+		[Fact]
+		public void OpeningTheSecondHydrostaticsRowOfAStixConditionShowsThatRow()
+		{
+			PlugInFixture.NewDocument();
+			var upright = new Hydrostatics();
+			var heeled = new Hydrostatics { HydrostaticsBaseID = upright.HydrostaticsID, ResultType = StabilityResultType.RightingArm };
+			var stix = new STIXResult("STIX Analysis", new List<IHydrostatics> { upright, heeled }, null, 20, 1, 0.5, false);
+			var report = new STIXResultForm();
+			report.SetDataSource(new List<STIXResult> { stix });
+			report.Show();
+			try
+			{
+				// The report renders the condition's STIX detail, then the user double-clicks the
+				// second row of its hydrostatics table.
+				var detail = new LocalReport();
+				detail.SetParameters(new[] { new ReportParameter("BaseID", stix.GetBaseId()) });
+				Call(report, "SubReportProcessingEventHandler", null, new SubreportProcessingEventArgs("STIXDetail", detail.GetParameters()));
+				TabControl pages = report.Controls.OfType<ReportViewer>().Single().Controls.OfType<TabControl>().Single();
+				Func<string, DataGridView> table = title => pages.TabPages.Cast<TabPage>().Single(p => p.Text == title).Controls.OfType<DataGridView>().Single();
+				pages.SelectedTab = (TabPage)table("Pritatia_Stability_Hydrostatics").Parent;
+				Call(table("Pritatia_Stability_Hydrostatics"), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 1));
+				Assert.Same(heeled, ((System.Collections.IList)table("Pritatia_Stability_Hydrostatics #2").DataSource)[0]);
+			}
+			finally { report.Close(); }
 		}
 
 		[Fact]

@@ -193,7 +193,7 @@ namespace Pritatia.Forms
         {
             LocalReport report = e.Report as LocalReport;
 
-            if (this._rptViewer.LocalReport.DataSources.Count != 1) return;
+            if (this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"] == null) return;
 
             if (report == null) return;
 
@@ -202,7 +202,7 @@ namespace Pritatia.Forms
             if (rowNrInfo == null) return;
             if (rowNrInfo.Values.Count != 1) return;
 
-            BindingSource bs = this._rptViewer.LocalReport.DataSources[0].Value as BindingSource;
+            BindingSource bs = this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"].Value as BindingSource;
 
             // RowNumber is 1-based in the report; for example "3" selects bs[2].
             int rowNr = int.Parse(rowNrInfo.Values[0], FenleLio.Framework.Globalization.CurrentCulture) - 1;

@@ -508,7 +508,7 @@ namespace Pritatia.Forms
 			this._heelingArmsBindingSource.DataSource = typeof(IStabilityHeelingArms);
 			this._rptViewer.Dock = System.Windows.Forms.DockStyle.Fill;
 			dataSource.Name = "Pritatia_Stability_StabilityCriteriaResult";
-			dataSource.Value = this._stabilityCritsBindingSource;
+			dataSource.Value = this._stabilityResultBindingSource;
 			dataSource2.Name = "Pritatia_Stability_Hydrostatics";
 			dataSource2.Value = this._hydrostaticsBindingSource;
 			dataSource3.Name = "Pritatia_Stability_DisplacerData";
@@ -538,7 +538,7 @@ namespace Pritatia.Forms
 			base.Name = "StabilityResultForm";
 			this.Text = "Hydrostatics & Stability Results";
 			base.Load += new System.EventHandler(this.StabilityResultForm_Load);
-			((System.ComponentModel.ISupportInitialize)(this._stabilityCritsBindingSource)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this._stabilityResultBindingSource)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this._hydrostaticsBindingSource)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this._displacerDataBindingSource)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this._stabilityCritsBindingSource)).EndInit();

@@ -449,8 +449,8 @@ namespace MisaDex.Commands.CFD
             }
 
             string[] values = lastLine.Split(new char[] { '\t' });
-            double heave = double.Parse(values[heaveColumn].Trim());
-            double pitch = double.Parse(values[pitchColumn].Trim());
+            double heave = double.Parse(values[heaveColumn].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+            double pitch = double.Parse(values[pitchColumn].Trim(), System.Globalization.CultureInfo.InvariantCulture);
             double heaveDistance = heave * m_UnitScale;
             // The CG is scaled like the heave so the pitch pivot is in document units.
             Point3d bodyCG = m_SimulationInfo.BodyCG * m_UnitScale;
