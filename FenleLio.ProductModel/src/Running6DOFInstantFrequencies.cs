@@ -13,7 +13,7 @@ namespace FenleLio.ProductModel
     {
         /// <summary>
         /// Each of the twelve channels has its own sliding transform, and channel i reads element i
-        /// + 1 of the state or rate vector.
+        /// + 1 of the state vector.
         /// </summary>
         private SlidingDFT[] _instantSpectrum;
         private double[] _initialFrequencies;
@@ -176,19 +176,8 @@ namespace FenleLio.ProductModel
             {
                 if (!_channelsUpdated[i] || _instantSpectrum[i] == null) continue;
 
-                // Channels 6, 7 and 11 are taken from the rate vector and all the others from the
-                // state vector. Both use the index offset by one.
-                switch(i)
-                {
-                    case 6:
-                    case 7:
-                    case 11:
-                        _instantSpectrum[i].Update(currentState.RateVector[i + 1]);
-                        break;
-                    default:
-                        _instantSpectrum[i].Update(((State)currentState).StateVector[i + 1]);
-                        break;
-                }
+                // Every channel is taken from the state vector, with the index offset by one.
+                _instantSpectrum[i].Update(((State)currentState).StateVector[i + 1]);
             }
             if (DelayUpdatedFFTOutput && !_isDelayComplete)
             {

@@ -428,10 +428,7 @@ namespace FenleLio.ProductModel
 
         public virtual void Step(bool synchronous)
         {
-            // Counted before the switch, so a Step in a state that does nothing still increments;
-            // InitializeSimulationRun then resets it to zero on a new synchronous run.
-            ++_stepCount;
-
+            // Not counted here: StepSafely counts each step that actually runs.
             switch (CurrentStatus)
             {
                 case SimulationStatus.Stopped:

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using FenleLio.Framework;
 
 namespace FenleLio.ProductModel
@@ -12,9 +13,9 @@ namespace FenleLio.ProductModel
         {
             get 
             { 
-                // The as cast returns null when the backing collection is not a collection of
-                // mementos of TBody.
-                return _items as ICollection<ISimulationViewMemento<TBody>>;
+                // A read-only copy, since the backing collection holds the non-generic mementos;
+                // items that are not mementos of TBody are left out.
+                return _items.OfType<ISimulationViewMemento<TBody>>().ToList().AsReadOnly();
             }
         }
     }

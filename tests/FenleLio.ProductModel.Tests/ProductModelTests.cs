@@ -213,5 +213,46 @@ namespace FenleLio.ProductModel.Tests
 			Assert.Equal(2 * System.Math.Cos(0.6), motion.W, 12);
 			Assert.Equal(-4 * System.Math.Sin(0.6), motion.Wdot, 12);
 		}
+
+		[Fact]
+		public void EachSynchronousStepOfASimulationCountsAsOneStep()
+		{
+			var sim = (SimulationBase)Simulate(4, 0, 0, 0, 1).OwningSimulation;
+			try
+			{
+				sim.Step(true); sim.Step(true); sim.Step(true);
+				Assert.Equal(3, sim.StepCount);
+			}
+			finally
+			{
+				sim.Stop();
+			}
+		}
+
+		[Fact]
+		public void TheRunningFrequenciesOfUVAndRFollowTheVelocitiesAsWPAndQDo()
+		{
+			var tracker = new Running6DOFInstantFrequencies(8, 1.0);
+			tracker.InitializeInstantFrequencies();
+
+			// constant velocities of 2 with no accelerations fill the window with a steady 2
+			for (int k = 1; k <= 8; k++)
+				tracker.Update(new EulerDynamicState { Time = k, U = 2, V = 2, W = 2, P = 2, Q = 2, R = 2 });
+			Assert.Equal(new[] { 2.0, 2.0, 2.0, 2.0, 2.0, 2.0 }, Enumerable.Range(6, 6).Select(i => System.Math.Round(tracker.GetDominantAmplitude(i), 9)));
+		}
+
+		[Fact]
+		public void ATypedSimulationViewGivesItsMementosWithTheirBodyType()
+		{
+			var doc = NewDocument();
+			var concept = new Concept();
+			var fmc = new ForceModelConfiguration();
+			doc.AddInstance(concept); doc.AddInstance(fmc);
+			concept.IsBody = true;
+			var memento = new SimulationViewMemento<Concept>(concept, fmc);
+			var view = new SimulationView<Concept, Concept>(concept, new[] { memento });
+
+			Assert.Same(memento, Assert.Single(view.Items));
+		}
 	}
 }
