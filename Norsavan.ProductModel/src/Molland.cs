@@ -109,7 +109,7 @@ namespace Norsavan.ProductModel
         public override bool IsAcceptable(Hydrostatics hydrostatics)
         {
             double vol = hydrostatics.Lwl;
-            double del = hydrostatics.Displacement;
+            double del = hydrostatics.Volume;
             double beam = hydrostatics.Bwl;
             double draft = hydrostatics.Draft;
 

@@ -70,7 +70,7 @@ namespace Norsavan.ProductModel
         public override bool IsAcceptable(Hydrostatics hydrostatics)
         {
             // Length-displacement ratio L/∇^(1/3); the accepted band is narrow, 4.3 to 4.47.
-            double nLS = hydrostatics.Lwl / (Math.Pow(hydrostatics.Displacement, (1.0 / 3)));
+            double nLS = hydrostatics.Lwl / (Math.Pow(hydrostatics.Volume, (1.0 / 3)));
             double nDLBeam = hydrostatics.Lwl / hydrostatics.Bwl;
             double nBeamDraft = hydrostatics.Bwl / hydrostatics.Draft;
             double nCbLWL = hydrostatics.Cb;
