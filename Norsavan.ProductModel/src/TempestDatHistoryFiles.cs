@@ -430,11 +430,10 @@ namespace Norsavan.ProductModel
                     string[] numberHolder = line.Split(new[] { '\t' }, StringSplitOptions.RemoveEmptyEntries);
 
                     IList<double> items = new List<double>();
-                    // Values are indexed by descriptor position; a row longer than the descriptor
-                    // count fails on the descriptor index before the count check runs.
+                    // Values are indexed by column position; a row longer than the column count
+                    // fails on the column's unit before the count check runs.
                     for (int i = 0; i < numberHolder.Length; i++)
                     {
-                        IStateVariableDescriptor svd = (IStateVariableDescriptor)hist.RecordDescriptor[i];
                         // The value in the file is in the unit its column declares on the third
                         // line and is converted from that unit to SI.
                         items.Add(fileUnits[i].ConvertToSI(double.Parse(numberHolder[i], CultureInfo.InvariantCulture)));
