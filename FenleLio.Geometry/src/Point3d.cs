@@ -713,9 +713,9 @@ namespace FenleLio.Geometry
         /// </returns>
         public override int GetHashCode()
         {
-            // The hash mixes the raw coordinate bits, so coordinate permutations such as (1,2,3)
-            // and (3,2,1) hash alike.
-            return X.GetHashCode() ^ Y.GetHashCode() ^ Z.GetHashCode();
+            // Equals allows a small distance, so points it calls equal can differ in every
+            // coordinate bit; only a hash shared by all points agrees with it.
+            return 0;
         }
 
         #endregion Override methods

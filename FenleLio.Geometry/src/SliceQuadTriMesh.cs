@@ -1013,6 +1013,7 @@ namespace FenleLio.Geometry
                     double dis = 1.0E+10;
                     IList<IPoint3d> usedLine = null;
                     bool head = false;
+                    bool flip = false;
 
                     foreach (IList<IPoint3d> l in links)
                     {
@@ -1032,26 +1033,21 @@ namespace FenleLio.Geometry
                         if (disCon < dis)
                         {
                             dis = disCon;
-                            // A candidate is taken only when its nearer end lines up with the
-                            // current chain end. Nearer to the head takes it only when its last
-                            // point is closest and puts it before the chain; nearer to the tail takes
-                            // it only when its first point is closest. Otherwise dis still shrinks
-                            // and usedLine may stay null, which stops the joining.
+                            // The nearest candidate is taken whichever way it faces. Nearer to the
+                            // head it goes before the chain, its last point next to the head; nearer
+                            // to the tail it goes after it, its first point next to the tail. A
+                            // candidate whose other end is the closer one is turned round first.
                             if (disCon1 < disCon2)
                             {
-                                if (dis01 >= dis02)
-                                {
-                                    usedLine = l;
-                                    head = true;
-                                }
+                                usedLine = l;
+                                head = true;
+                                flip = dis01 < dis02;
                             }
                             else
                             {
-                                if (dis03 < dis04)
-                                {
-                                    usedLine = l;
-                                    head = false;
-                                }
+                                usedLine = l;
+                                head = false;
+                                flip = dis03 >= dis04;
                             }
                         }
                     }
@@ -1059,6 +1055,10 @@ namespace FenleLio.Geometry
                     if (usedLine != null)
                     {
                         links.Remove(usedLine);
+                        if (flip)
+                        {
+                            usedLine = new List<IPoint3d>(usedLine.Reverse());
+                        }
 
                         int iUL = usedLine.Count;
 

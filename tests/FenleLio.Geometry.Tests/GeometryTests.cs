@@ -177,6 +177,35 @@ namespace FenleLio.Geometry.Tests
 		}
 
 		[Fact]
+		public void APointEqualButForRoundingIsFoundInAHashSet()
+		{
+			var points = new HashSet<IPoint3d> { new Point3d(0.1 + 0.2, 0, 0) };
+			Assert.True(points.Contains(new Point3d(0.3, 0, 0)));
+		}
+
+		[Fact]
+		public void ALinkFacingAwayFromTheChainIsTurnedRoundToJoinIt()
+		{
+			var links = new List<IList<IPoint3d>> {
+				new List<IPoint3d> { new Point3d(0, 0, 0), new Point3d(1, 0, 0) },
+				new List<IPoint3d> { new Point3d(3, 0, 0), new Point3d(2, 0, 0) },
+				new List<IPoint3d> { new Point3d(-1, 0, 0), new Point3d(-2, 0, 0) } };
+
+			var outline = new SliceQuadTriMesh().ConnectLinks(links);
+			Assert.Equal(new[] { -2.0, -1, 0, 1, 2, 3 }, outline.Select(p => p.X));
+		}
+
+		[Fact]
+		public void TheContourAndHeatMapViewDrawsTheContoursOverTheHeatMap()
+		{
+			var plot = new SurfacePlot(new PlotVariableRange(0.0, 4.0, 5, PlotVariable.X), new PlotVariableRange(0.0, 2.0, 3, PlotVariable.Y));
+			plot.SetData(new double[,] { { 0, 1, 2 }, { 1, 2, 3 }, { 2, 3, 4 }, { 3, 4, 5 }, { 4, 5, 6 } }, new PlotVariable("z"));
+
+			var model = OxyPlotFigure.PlotSurface(plot, new PlotSettings { Plot2DView = PlotSettings.Plot2DViewType.ContourHeatMap });
+			Assert.IsType<OxyPlot.Series.ContourSeries>(model.Series.Last());
+		}
+
+		[Fact]
 		public void ASixSeriesSectionGeneratesFromItsDefaultName()
 		{
 			var section = new FenleLio.Geometry.Generators.Naca6Series();

@@ -214,7 +214,7 @@ namespace FenleLio.Geometry.Plot {
 
         public static PlotModel PlotSurface(SurfacePlot splot, PlotSettings ps, ILimitCriterion crit=null, string reqMatch=null) {
             // The order the series are added matters: in ContourHeatMap the heat map is added
-            // last, so it is drawn over the contours.
+            // first, so the contours are drawn over it.
             PlotModel pm = PM2D(splot.X, splot.Y, ps.ContourIsPolar);
             pm.Title = splot.Title;
             pm.Subtitle = splot.Z.Name + " [" + splot.Z.Units + "]";
@@ -227,8 +227,8 @@ namespace FenleLio.Geometry.Plot {
                     pm.Series.Add(CreateHeatMap(splot, ps.ContourIsPolar));
                     break;
                 case PlotSettings.Plot2DViewType.ContourHeatMap:
-                    pm.Series.Add(CreateContours(splot, ps));
                     pm.Series.Add(CreateHeatMap(splot, ps.ContourIsPolar));
+                    pm.Series.Add(CreateContours(splot, ps));
                     break;
                 default:
                     pm.Series.Add(CreateContours(splot, ps));
