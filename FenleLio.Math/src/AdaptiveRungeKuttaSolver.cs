@@ -185,6 +185,10 @@ namespace FenleLio.Math
                 _nDiv = System.Math.Max(1, idealNDiv);
                 RaiseStepSizeChanged(step / _nDiv);
             }
+
+            // The events above announce the substep length; the stored step stays the one asked
+            // for, so a later Solve() advances by the same time.
+            _stepSize = step;
         }
 
         /// <summary>

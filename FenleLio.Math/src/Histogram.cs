@@ -75,14 +75,14 @@ public class Histogram
     /// </summary>
     public Histogram()
     {
-        // The default constructor leaves the bins with no edges and a zero count, so reading
-        // values before adding data, or any setter that rebuilds from these bins, fails.
+        // The default constructor starts from 10 bins over [0, 1], so a limit or count can be set
+        // before any data; reading values before adding data still fails.
         _isComputed = false;
         _binCalcType = HistBinCalculationType.Scott;
         _useScottCorrectionFactor = false;
 
         _data = new SampleDataStatistics();
-        _bins = new HistogramBins();
+        _bins = new HistogramBins(0, 1, 10);
         _histValues = new HistogramValues();
     }
 

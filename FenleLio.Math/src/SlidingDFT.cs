@@ -467,6 +467,7 @@ namespace FenleLio.Math
     /// 
     /// Desearilize simple typed persisted members:
     ///   Sampling frequency 
+    ///   Time domain buffer
     ///   
     /// Reader implmenting simple type processing methods
     public override void DeserializeSimpleTypeMembers(IFenleLioSimpleTypeReader reader)
@@ -478,11 +479,19 @@ namespace FenleLio.Math
       // The sampling frequency is stored under the key "DeltaFrequency"; serialization must use
       // the same key.
       if (reader.ReadValue("DeltaFrequency", out temp)) { _samplingF = temp; }
+
+      // The window is read back oldest first, so _buffer[0] is again the sample due to leave.
+      if (SerializationHelper.ReadValueArray(reader, "Buffer", out double[] samples))
+      {
+        _buffer = new CircularBuffer<double>(samples.Length);
+        foreach (var s in samples) { _buffer.Update(s); }
+      }
     }
 
     /// 
     /// Serialize simple typed persisted members:
     ///   Sampling frequency
+    ///   Time domain buffer
     ///   
     /// Writer implmenting simple type processing methods
     public override void SerializeSimpleTypeMembers(IFenleLioSimpleTypeWriter writer)
@@ -490,6 +499,7 @@ namespace FenleLio.Math
       base.SerializeSimpleTypeMembers(writer);
 
       writer.WriteValue("DeltaFrequency", _samplingF);
+      if (_buffer != null) { writer.WriteValueCollection("Buffer", new List<double>(_buffer)); }
     }
     
     /// 
@@ -503,8 +513,6 @@ namespace FenleLio.Math
 
       if (_spectrum != null)
       {
-        // Only the spectrum is persisted; the buffer is not, so after deserialization updates
-        // subtract samples from an uninitialized buffer.
         SerializationHelper.WriteGenericCollection<Complex>( writer, "ComplexSpectrum",
           new List<Complex>(_spectrum));
       }      

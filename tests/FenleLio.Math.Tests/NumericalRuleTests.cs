@@ -280,5 +280,49 @@ namespace FenleLio.Math.Tests
 			var back = (KnotNet<DoubleControlPoint>)serializer.Deserialize(new System.IO.StringReader(xml.ToString()));
 			Assert.Equal(new[] { 1.0, 7.0 }, back.BasisTensor(new MultiIndex(1, 2, new[] { 2, 0 })).Select(k => k.Value));
 		}
+
+		[Fact]
+		public void AnAdaptiveSolveWithoutAStepAdvancesByTheStepLastAsked()
+		{
+			var decay = new Decay { SolverType = DifferentialEquationSolverType.AdaptiveRungeKutta };
+			decay.Initialize(new List<double> { 0, 1 });
+			// the first step of 1 is split into substeps, the second reuses the step of 1
+			decay.Solver.Solve(1.0);
+			decay.Solver.Solve();
+
+			Assert.Equal(2, decay.StateVector[0], 9);
+			Assert.Equal(System.Math.Exp(-2), decay.StateVector[1], 5);
+		}
+
+		[Fact]
+		public void ManualBinsCanBeSetOnAnEmptyHistogram()
+		{
+			var hist = new Histogram();
+			hist.UpperBinLimit = 10;
+			hist.BinCount = 5;
+			hist.AddDataRange(new double[] { 1, 3, 3, 9 });
+
+			Assert.Equal(new[] { 0.0, 2, 4, 6, 8, 10 }, hist.BinEdges);
+			Assert.Equal(2, hist[1]);
+		}
+
+		[Fact]
+		public void ARestoredSlidingSpectrumKeepsSlidingAsTheOriginal()
+		{
+			var ts = new Sequence<double, double>(0.1);
+			for (int n = 0; n < 16; n++)
+				ts.Add(System.Math.Cos(2 * System.Math.PI * 3 * n / 16) + 0.1 * n);
+			var dft = new SlidingDFT();
+			dft.InitializeSpectrum(ts);
+			var serializer = new FenleLio.Framework.FenleLioXmlSerializer(typeof(SlidingDFT));
+			var xml = new System.IO.StringWriter();
+			serializer.Serialize(xml, dft);
+			var back = (SlidingDFT)serializer.Deserialize(new System.IO.StringReader(xml.ToString()));
+
+			dft.Update(2.5);
+			back.Update(2.5);
+			Assert.Equal(dft.Spectrum.Select(c => c.Real), back.Spectrum.Select(c => c.Real));
+			Assert.Equal(dft.Spectrum.Select(c => c.Imaginary), back.Spectrum.Select(c => c.Imaginary));
+		}
 	}
 }
