@@ -76,7 +76,7 @@ public class Histogram
     public Histogram()
     {
         // The default constructor starts from 10 bins over [0, 1], so a limit or count can be set
-        // before any data; reading values before adding data still fails.
+        // before any data; reading values of the automatic types before adding data still fails.
         _isComputed = false;
         _binCalcType = HistBinCalculationType.Scott;
         _useScottCorrectionFactor = false;
