@@ -618,8 +618,12 @@ namespace Norsavan.ProductModel
                 _matrixSolver = matrixSolver;
             if (reader.ReadValue<SourceType>("sourceDistribution", out SourceType sourceDistribution))
                 _sourceDistribution = sourceDistribution;
+            if (reader.ReadValue("isLinear", out bool isLinear))
+                _isLinear = isLinear;
             if (reader.ReadValue("moveFSnodesDownstream", out bool moveNodes))
                 _moveFSnodesDownstream = moveNodes;
+            if (reader.ReadValue("useFSdifferenceSchemes", out bool useSchemes))
+                _useFSdifferenceSchemes = useSchemes;
             double extent;
             if (reader.ReadValue("fsXmin", out extent))
                 _fsXmin = extent;
@@ -629,13 +633,15 @@ namespace Norsavan.ProductModel
                 _fsYmin = extent;
             if (reader.ReadValue("fsYmax", out extent))
                 _fsYmax = extent;
-            // IsLinear, UseFSDifferenceSchemes and the output settings are neither read nor
-            // written here, so they return to their defaults after a reload.
             int count;
             if (reader.ReadValue("nx", out count))
                 _nx = count;
             if (reader.ReadValue("ny", out count))
                 _ny = count;
+            if (reader.ReadValue<ExportDataFormat>("outputFormat", out ExportDataFormat outputFormat))
+                _outputFormat = outputFormat;
+            if (reader.ReadValue("outputDirectory", out string outputDirectory))
+                _outputDirectory = outputDirectory;
         }
 
         /// <summary>
@@ -656,13 +662,17 @@ namespace Norsavan.ProductModel
             base.SerializeSimpleTypeMembers(writer);
             writer.WriteValue<MatrixSolverType>("matrixSolver", _matrixSolver);
             writer.WriteValue<SourceType>("sourceDistribution", _sourceDistribution);
+            writer.WriteValue("isLinear", _isLinear);
             writer.WriteValue("moveFSnodesDownstream", _moveFSnodesDownstream);
+            writer.WriteValue("useFSdifferenceSchemes", _useFSdifferenceSchemes);
             writer.WriteValue("fsXmin", _fsXmin);
             writer.WriteValue("fsXmax", _fsXmax);
             writer.WriteValue("fsYmin", _fsYmin);
             writer.WriteValue("fsYmax", _fsYmax);
             writer.WriteValue("nx", _nx);
             writer.WriteValue("ny", _ny);
+            writer.WriteValue<ExportDataFormat>("outputFormat", _outputFormat);
+            writer.WriteValue("outputDirectory", _outputDirectory);
         }
 
         /// <summary>

@@ -57,8 +57,9 @@ namespace Norsavan.ProductModel
 				_displacements.Add(new KeyValuePair<MotionType,Complex>(motion, Complex.Zero));
 				_accelerations.Add(new KeyValuePair<MotionType, Complex>(motion, Complex.Zero));
 			}
-			// LoadDistributions is set only by this constructor. The other constructors leave it
-			// null unless it is assigned later, and the writer checks for null.
+			// LoadDistributions is set by this constructor and taken over by the copy constructor.
+			// The data constructor leaves it null unless it is assigned later, and the writer
+			// checks for null.
 			LoadDistributions = new Dictionary<string, IDictionary<double, Complex>>();
 		}
 
@@ -114,9 +115,10 @@ namespace Norsavan.ProductModel
 			_heading = other._heading;
 			_frequency = other._frequency;
 			// The motion dictionaries are copied so that design-wave and phase operations on the
-			// copy leave the source's motions unchanged. LoadDistributions is not copied here.
+			// copy leave the source's motions unchanged. LoadDistributions is taken over as it is.
 			_displacements = new Dictionary<MotionType, Complex>(other._displacements);
 			_accelerations = new Dictionary<MotionType, Complex>(other._accelerations);
+			LoadDistributions = other.LoadDistributions;
 		}
 
 		public override IGeometry GetPlacedGeometry(IAxis2Placement axis2Placement)
