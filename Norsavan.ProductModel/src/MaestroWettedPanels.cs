@@ -603,6 +603,18 @@ namespace Norsavan.ProductModel
 				result.Accelerations[motion] = new Complex(Complex.Abs(c) * a * System.Math.Cos(Complex.Arg(c) - phase),
 					Complex.Abs(c) * a * System.Math.Sin(Complex.Arg(c) - phase));
 			}
+			// The distributed loads are for a unit wave too and take the same transform, into new
+			// dictionaries so that the source's loads stay unchanged.
+			if (result.LoadDistributions != null)
+			{
+				var loads = new Dictionary<string, IDictionary<double, Complex>>();
+				foreach (var distro in result.LoadDistributions)
+				{
+					loads[distro.Key] = distro.Value?.ToDictionary(l => l.Key, l => new Complex(Complex.Abs(l.Value) * a * System.Math.Cos(Complex.Arg(l.Value) - phase),
+						Complex.Abs(l.Value) * a * System.Math.Sin(Complex.Arg(l.Value) - phase)));
+				}
+				result.LoadDistributions = loads;
+			}
 			return result;
 		}
 

@@ -49,8 +49,8 @@ namespace Norsavan.ProductModel
         /// </summary>
         public PressureControlPoint(PressureControlPoint other)
         {
-            // The pressure value is added as the same instance the other point holds, not a copy,
-            // so changing one point's pressure changes both.
+            // Record.Add stores a clone of the other point's pressure, so the two points do not
+            // share it.
             _point = other.Point;
             _pressure = new Record<Complex>();
             _pressure.Add(other.Pressure);
