@@ -343,7 +343,10 @@ namespace FenleLio.Geometry
             double w = r / _radius;
 
             var seedData = new double[3] { u, v, w };
-            var errorFunction = new ErrorFunction(_controlVolume, projectedPoint, uvw: seedData);
+            // The spline is in world coordinates, so the solve targets the pole's world position,
+            // not its frame-local one.
+            var target = HPointConverter.FromPoint3DVal(_frame.TransformPoint(HPointConverter.ToPoint3DVal(projectedPoint)));
+            var errorFunction = new ErrorFunction(_controlVolume, target, uvw: seedData);
 
             // The state is returned whether or not the solve converged; IsSolved is not checked
             // here.
@@ -450,13 +453,13 @@ namespace FenleLio.Geometry
 
                 // Construct the state.
                 var uStateVariable = new StateVariable( new StateVariableDescriptor("u1", Extent1d.Open),
-                                                        uvw[0]);
+                                                        uvw[0], true);
                 // v is circular on 0 to 1, so iterates wrap around the seam instead of leaving the
                 // range.
                 var vStateVariable = new StateVariable( new StateVariableDescriptor("u2", new CircularExtent1d(0.0, 1.0)),
-                                                        uvw[1]);
+                                                        uvw[1], true);
                 var wStateVariable = new StateVariable( new StateVariableDescriptor("u3", Extent1d.Open),
-                                                        uvw[2]);
+                                                        uvw[2], true);
 
                 _state = new State();
                 _state.AddStateVariable(uStateVariable);
@@ -483,7 +486,9 @@ namespace FenleLio.Geometry
 
                 var z = stateVector.ToArray();
 
-                HPoint diff = _splineFunction.ComputeJacobian(z, out IMatrix jacobian) - _target;
+                // The evaluated point is brought to weight 1 first, so on a rational volume the
+                // residual is the distance to the target, as the Jacobian's derivatives are.
+                HPoint diff = HPointConverter.FromPoint3DVal(HPointConverter.ToPoint3DVal(_splineFunction.ComputeJacobian(z, out IMatrix jacobian))) - _target;
 
                 int counter = 0;
                 foreach (var v in diff.GetRangeValues())

@@ -135,18 +135,24 @@ namespace FenleLio.Geometry
         }
 
         /// <summary>
-        /// Swaps control points pairwise from both ends; with an odd count the middle point stays
-        /// put. Only point values move, not the knots or the weights, and no change event is
-        /// raised.
+        /// Swaps control points and their weights pairwise from both ends; with an odd count the
+        /// middle point stays put. The knots are mirrored, so only the direction changes, and no
+        /// change event is raised.
         /// </summary>
         public void ReverseOrder()
         {
+            var knotVector = new KnotVector(GetKnotVector(0));
+            knotVector.ReverseOrder();
+            SetKnotVector(0, knotVector);
             int i = GetControlPointCount(0)-1;
             for (int j = 0; j < GetControlPointCount(0) / 2; j++, i--)
             {
                 Point3DVal temp = this[j].Value;
                 this[j].Value = this[i].Value;
                 this[i].Value = temp;
+                double weight = _weights[j];
+                _weights[j] = _weights[i];
+                _weights[i] = weight;
             }
         }
 

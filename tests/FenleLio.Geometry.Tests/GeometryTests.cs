@@ -209,5 +209,33 @@ namespace FenleLio.Geometry.Tests
 			Assert.Equal(0.5, volume.GetControlPoint(new[] { 2, 0, 1 }).Z, 12);
 			Assert.Equal(System.Math.Sqrt(0.5), volume.GetControlPoint(new[] { 2, 1, 1 }).Flavor, 12);
 		}
+
+		[Fact]
+		public void APoleInACylinderAwayFromTheOriginIsFoundWhereItIs()
+		{
+			foreach (bool isRational in new[] { false, true })
+			{
+				var volume = new CylindricalMetapoleVolume(2, new Extent3d(new Point3DVal(0, 1, 2), new Point3DVal(10, 3, 4)), isRational);
+				var points = new ManagedBSplineNp<FenleLio.Math.Blossoming.HPoint>(1, new[] { 1 }, new[] { 2 });
+				points[0] = FenleLio.Math.Blossoming.HPoint.New3D(5, 2.3, 3.4);
+				var at = volume.GetManagedPolePosition(volume.AddManagedPole(points, 0));
+				Assert.Equal(new[] { 5, 2.3, 3.4 }, new[] { at.X, at.Y, at.Z }.Select(v => System.Math.Round(v, 6)));
+			}
+		}
+
+		[Fact]
+		public void AReversedCurveRunsThroughTheSamePointsTheOtherWay()
+		{
+			var knots = new KnotVector(2, new List<Knot> { new Knot(0, 3), new Knot(0.25, 1), new Knot(1, 3) });
+			var points = new List<Point3DVal> { new Point3DVal(0, 0, 0), new Point3DVal(1, 1, 0), new Point3DVal(2, 0, 0), new Point3DVal(3, 1, 0) };
+			var curve = new NurbsCurve(knots, points, new List<double> { 1, 2, 1, 1 });
+			var reversed = new NurbsCurve(knots, points, new List<double> { 1, 2, 1, 1 });
+			reversed.ReverseOrder();
+
+			curve.Evaluate(0.2, out Point3DVal forwards);
+			reversed.Evaluate(0.8, out Point3DVal backwards);
+			Assert.Equal(forwards.X, backwards.X, 12);
+			Assert.Equal(forwards.Y, backwards.Y, 12);
+		}
 	}
 }
