@@ -131,7 +131,7 @@ namespace Pritatia.Forms
             this._gridMaterials.RowsCount = 1;
             this._gridMaterials.FixedRows = 1;
             this._gridMaterials.FixedColumns = 0;
-            this._gridMaterials.SelectionMode = GridSelectionMode.Column;
+            this._gridMaterials.SelectionMode = GridSelectionMode.Row;
             this._gridMaterials.AutoStretchColumnsToFitWidth = true;
             this._gridMaterials.Columns[0].AutoSizeMode = SourceGrid.AutoSizeMode.EnableAutoSize | SourceGrid.AutoSizeMode.EnableStretch;
             this._nameEditor = Factory.Create(typeof(string));
