@@ -310,13 +310,14 @@ namespace FenleLio.ProductModel
                     if (!duplicateIndices.Contains(i))
                     {
                         // Auxiliary data is numbered from 1 over the kept variables only, so the
-                        // numbers follow the de-duplicated VARIABLES list.
-                        tecSbVariables.AppendFormat("VARAUXDATA {0}", count++);
+                        // numbers follow the de-duplicated VARIABLES list; an entry is written only
+                        // for a state variable, the one kind that has units.
                         IStateVariableDescriptor sVar = var as IStateVariableDescriptor;
                         if (sVar != null)
                         {
-                            tecSbVariables.AppendFormat(" Units=\"{0}\"", man.GetDisplayedUnitAbbreviation(sVar.UnitsAttribute, 0.0));
+                            tecSbVariables.AppendFormat("VARAUXDATA {0} Units=\"{1}\" ", count, man.GetDisplayedUnitAbbreviation(sVar.UnitsAttribute, 0.0));
                         }
+                        count++;
                     }
                     i++;
                 }

@@ -190,6 +190,19 @@ namespace FenleLio.ProductModel.Tests
 		}
 
 		[Fact]
+		public void ATecplotExportGivesUnitsOnlyToTheStateVariablesUnderTheirColumnNumbers()
+		{
+			var state = Simulate(4, 0, 0, 0, 1).Histories.Single().RecordDescriptor;
+			var h = new History(new RecordDescriptor { state[0], new VariableDescriptor("n"), state[1] });
+			h.Add(new FenleLio.Math.Record(new[] { 0.1, 2, 0.11 }));
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
+
+			ExportHistory.Export(h, ExportType.ToTecplot, file, null);
+			Assert.Equal("VARAUXDATA 1 Units=\"s\" VARAUXDATA 3 Units=\"m\"", File.ReadAllLines(file)[1].Trim());
+			File.Delete(file);
+		}
+
+		[Fact]
 		public void AWbsWithoutRollUpTakesItsMassFromTheEstimatingExpression()
 		{
 			var concept = new Concept { Mass = 1200 };
