@@ -160,8 +160,9 @@ namespace MisaDex.Commands.CFD
                 foreach (Layer layer in doc.Layers)
                 {
                     // The other layers are hidden only in the new view, and the other views keep
-                    // them.
-                    if (layer != m_LayerPath && layer != m_LayerWetted && layer != m_LayerFreeSurface)
+                    // them. The host's layer table may hand out a new wrapper on each access, so
+                    // layers are told apart by index.
+                    if (layer.Index != m_LayerPath.Index && layer.Index != m_LayerWetted.Index && layer.Index != m_LayerFreeSurface?.Index)
                     {
                         layer.SetPerViewportVisible(m_RhinoView.ActiveViewport.Id, false);
                     }
