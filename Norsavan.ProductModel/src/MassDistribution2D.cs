@@ -250,10 +250,18 @@ namespace Norsavan.ProductModel
                 PersistableTuple<double, double> ints = this._massMomentDistribution[i];
                 Point3DVal pt = this._pointDistribution[i];  // This point has x,y,z components, so in deployed coordinates the axis is x; this 
                 // function needs to take a deployed pivot axis as x and produce a mass distribution
-                areaint.Step(pt.X, ints.Item1);
-                xint.Step(pt.X, ints.Item1 * pt.X);
-                yint.Step(pt.X, ints.Item1 * pt.Y);
-                zint.Step(pt.X, ints.Item1 * pt.Z);
+                // Only the part of the step from the previous point that lies inside the segment
+                // counts: its ends are clamped to the segment, with each integrand interpolated there.
+                Point3DVal p0 = this._pointDistribution[i - 1];
+                double m0 = this._massMomentDistribution[i - 1].Item1;
+                double a = segment.ClampValue(p0.X), b = segment.ClampValue(pt.X);
+                if (a == b) continue;
+                void Step(TrapezoidalIntegrator integrator, double y0, double y1) => integrator.IntegrateInterval(a, b,
+                    Interpolators.Linear(p0.X, pt.X, a, y0, y1), Interpolators.Linear(p0.X, pt.X, b, y0, y1));
+                Step(areaint, m0, ints.Item1);
+                Step(xint, m0 * p0.X, ints.Item1 * pt.X);
+                Step(yint, m0 * p0.Y, ints.Item1 * pt.Y);
+                Step(zint, m0 * p0.Z, ints.Item1 * pt.Z);
             }
 
             // Example: densities 2 and 2 at x=0 and x=1 give area 2 and centre x=0.5.

@@ -103,8 +103,8 @@ namespace Norsavan.ProductModel
             return null;
         }
         /// <summary>
-        /// The segment is not used; the total is over all points. Example: masses 1 and 3 at x=0
-        /// and x=4 give total 4 and centre x=3.
+        /// The total is over the points whose x lies in the segment. Example: masses 1 and 3 at x=0
+        /// and x=4 give total 4 and centre x=3 for a segment holding both.
         /// </summary>
         public double Evaluate(IExtent1d segment, out Vector3DVal centers)
         {
@@ -125,6 +125,7 @@ namespace Norsavan.ProductModel
 
             for (int i = 0; i < weight.Count; i++)
             {
+                if (!segment.ContainsValue(pts[i].X)) continue;
                 weightSum += weight[i];
                 xsum += weight[i] * pts[i].X;
                 ysum += weight[i] * pts[i].Y;

@@ -83,11 +83,13 @@ namespace Norsavan.ProductModel
             double bwl = hydrostatics.Bwl;
             double draft = hydrostatics.Draft;
             double cb = hydrostatics.Cb;
-            double lcbFwd = hydrostatics.LCB_Lwl;
+            // LCB_Lwl is a fraction of Lwl from the forward end, so this is the fraction forward
+            // of midships that the -0.13 to -0.02 band applies to.
+            double lcbFwd = 0.5 - hydrostatics.LCB_Lwl;
 
-            // This ratio uses displacement over the cube root of Lwl exactly as written; the
-            // 105–150 band applies to this value.
-            double cl = delta / Math.Pow(lwl, 1.0 / 3.0);
+            // The 105–150 band applies to the displacement-length ratio, long tons over
+            // (Lwl in feet / 100)³, the same ratio Evaluate uses.
+            double cl = hydrostatics.DLRatio;
             double lbRatio = lwl / bwl;
             double btRatio = bwl / draft;
 
