@@ -77,7 +77,7 @@ namespace Norsavan.ProductModel
         public override bool IsAcceptable(Hydrostatics hydrostatics)
         {
             var L = hydrostatics.Lwl;
-            var V = hydrostatics.Displacement;
+            var V = hydrostatics.Volume;
             var B = hydrostatics.Bwl;
             var T = hydrostatics.Draft;
             var CB = hydrostatics.Cb;

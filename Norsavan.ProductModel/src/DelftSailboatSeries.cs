@@ -147,7 +147,7 @@ namespace Norsavan.ProductModel
         {
             // This is the test we use
             var l = hydrostatics.Lwl;
-            var disp = hydrostatics.Displacement;
+            var disp = hydrostatics.Volume;
             var b = hydrostatics.Bwl;
             var d = hydrostatics.Draft;
             var cb = hydrostatics.Cb;
@@ -157,9 +157,9 @@ namespace Norsavan.ProductModel
             var cp = hydrostatics.Cp;
             var cx = hydrostatics.Cx;
 
-            // Each ratio below is made dimensionless with powers of the same displacement, so
+            // Each ratio below is made dimensionless with powers of the same displaced volume, so
             // hulls of any size compare against one set of bounds. Example: Lwl 10 and
-            // displacement 8 give 10 / 2 = 5.0, inside 4.30 to 8.50.
+            // displaced volume 8 give 10 / 2 = 5.0, inside 4.30 to 8.50.
             var xprime = l / Math.Pow(disp, 1.0 / 3.0);
             var lOverB = l / b;
             var bOverT = b / d;
