@@ -240,7 +240,19 @@ namespace FenleLio.Framework.Business
 					}
 				}
 			}
-			return( _childParts.Values.GetEnumerator() ) ;
+			// Listed in the source's order: the cache's own order is its slot order, which a
+			// removal followed by an add, an insert or a sort no longer matches.
+			List<IDecomposedPart> ordered = new List<IDecomposedPart>() ;
+			if( _part is IEnumerable )
+			{
+				IDecomposedPart idp ;
+				foreach( object child in ( _part as IEnumerable ) )
+				{
+					if( _childParts.TryGetValue( child, out idp ) && ! ordered.Contains( idp ) )
+						ordered.Add( idp ) ;
+				}
+			}
+			return( ordered.GetEnumerator() ) ;
 		}
 
 		/// <summary>

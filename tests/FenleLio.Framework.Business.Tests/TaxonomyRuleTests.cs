@@ -69,6 +69,19 @@ namespace FenleLio.Framework.Business.Tests
 		}
 
 		[Fact]
+		public void ADecomposedListShowsItsItemsInTheOrderOfTheListAfterItChanges()
+		{
+			var items = new ObservableList<string> { "Bow", "Mid", "Stern" };
+			var parts = new DecomposedList(null, items, "Parts");
+			Assert.Equal(new[] { "Bow", "Mid", "Stern" }, parts.Select(p => p.DisplayName));
+
+			items.Remove("Bow");
+			items.Add("Transom");
+			items.Insert(1, "Keel");
+			Assert.Equal(new[] { "Mid", "Keel", "Stern", "Transom" }, parts.Select(p => p.DisplayName));
+		}
+
+		[Fact]
 		public void AQualifierTakesOnlyPropertiesOfItsTypeWithValuesOfTheirType()
 		{
 			var qualifier = new ObjectQualifier(typeof(TextNote));
