@@ -250,7 +250,9 @@ namespace FenleLio.Framework
             }
             if (ua.DimensionName == DerivedDimension.Force.ToString())
             {
-                return new UnitAttribute(DerivedDimension.Power);
+                // No dimension here is a force per time (a power is a force times a velocity), so
+                // a force's rate gets no units, as an unlisted dimension's does.
+                return null;
             }
             if (ua.DimensionName == DerivedDimension.Area.ToString())
             {

@@ -147,5 +147,11 @@ namespace FenleLio.Framework.Tests
 			Assert.Null(holder.Data);
 			Assert.Same(moniker, holder.DataMoniker);
 		}
+
+		[Fact]
+		public void TheTimeDerivativeOfAForceIsNotGivenAsAPower()
+		{
+			Assert.Null(UnitDefinition.TimeDerivativeOfUnit(new UnitAttribute(DerivedDimension.Force)));
+		}
 	}
 }
