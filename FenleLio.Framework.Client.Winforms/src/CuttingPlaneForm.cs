@@ -3,6 +3,7 @@ namespace FenleLio.Framework.Client.Winforms
     using System;
     using System.ComponentModel;
     using System.Drawing;
+    using System.Globalization;
     using System.Windows.Forms;
     using FenleLio.Framework;
     using FenleLio.Geometry;
@@ -86,8 +87,17 @@ public class CuttingPlaneForm : System.Windows.Forms.Form, IArgumentProvider
 
     private void _btnOK_Click(object sender, System.EventArgs e)
     {
-        // With no plane checked the normal keeps its loaded components, and a negative side still
-        // flips them.
+        // Distance text that does not parse, in the framework culture as Load wrote it, is
+        // reported and keeps the dialog open, before the normal or the distance is written.
+        double distance;
+        if (!double.TryParse(_txDistance.Text, NumberStyles.Float | NumberStyles.AllowThousands, FenleLio.Framework.Globalization.CurrentCulture, out distance))
+        {
+            MessageBox.Show(this, "The distance must be a number.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            this.DialogResult = DialogResult.None;
+            return;
+        }
+        // With no plane checked the normal keeps its loaded components, and is flipped only when
+        // the side picked is not the one Load found for it.
         if (_rbStation.Checked)
         {
             _normal.SetCanonical(1d, 0d, 0d);
@@ -100,15 +110,13 @@ public class CuttingPlaneForm : System.Windows.Forms.Form, IArgumentProvider
         {
             _normal.SetCanonical(0d, 0d, 1d);
         }
-        if (rbNegative.Checked)
+        if (rbNegative.Checked == (_normal.X + _normal.Y + _normal.Z >= 0.0))
         {
             // Replaces the vector instead of changing it in place, so later writes through Normal
             // go to the new object.
             _normal = _normal.ScalarMultiply(-1d);
         }
-        // Parses in the framework culture to match how Load wrote the text; text that does not
-        // parse throws here.
-        _distance = double.Parse(_txDistance.Text, FenleLio.Framework.Globalization.CurrentCulture);
+        _distance = distance;
     }
 
     public FenleLio.Framework.ArgumentValidationResultCollection AcquireArguments(out bool cancelCommand)

@@ -405,6 +405,36 @@ namespace FenleLio.ProductModel.Client.Tests
 		}
 
 		[Fact]
+		public void TheCuttingPlaneDialogStaysOpenAndChangesNothingForADistanceThatIsNotANumber()
+		{
+			using var form = new FenleLio.Framework.Client.Winforms.CuttingPlaneForm { Normal = new Vector3d(0, 0, -1), Distance = 2 };
+			form.Show();
+			Bench.Field<RadioButton>(form, "_rbStation").Checked = true;
+			var boxes = new List<string>();
+			using var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) => { var box = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal); if (box != null) { boxes.Add(box.Text); box.DialogResult = DialogResult.OK; } };
+			timer.Start();
+			foreach (string text in new[] { "", "deep" })
+			{
+				Bench.Field<TextBox>(form, "_txDistance").Text = text;
+				Bench.Field<Button>(form, "_btnOK").PerformClick();
+				Assert.Equal(DialogResult.None, form.DialogResult);
+			}
+			Assert.Equal(new[] { "Cutting Plane Definition", "Cutting Plane Definition" }, boxes);
+			Assert.Equal(new[] { 0d, 0d, -1d }, new[] { form.Normal.X, form.Normal.Y, form.Normal.Z });
+			Assert.Equal(2, form.Distance);
+		}
+
+		[Fact]
+		public void TheCuttingPlaneDialogKeepsAnOffAxisNormalAcceptedOnItsOwnSide()
+		{
+			using var form = new FenleLio.Framework.Client.Winforms.CuttingPlaneForm { Normal = new Vector3d(0, -0.6, -0.8), Distance = 1 };
+			form.Show();
+			Bench.Field<Button>(form, "_btnOK").PerformClick();
+			Assert.Equal(new[] { 0d, -0.6, -0.8 }, new[] { form.Normal.X, form.Normal.Y, form.Normal.Z });
+		}
+
+		[Fact]
 		public void AGraphicsWindowShowsTheConceptProjectsCutsCapturesAndTheComponentMeshExports()
 		{
 			using var b = new Bench();
