@@ -136,7 +136,10 @@ namespace FenleLio.Geometry
                 throw new ArgumentOutOfRangeException("Direction for ReverseOrder must be 0 or 1");
             }
 
-            GetKnotVector(direction).ReverseOrder();
+            // Reversed on a copy and set back, so the basis function takes the new knots.
+            var knotVector = new KnotVector(GetKnotVector(direction));
+            knotVector.ReverseOrder();
+            SetKnotVector(direction, knotVector);
             int controlPointsUCount = GetControlPointCount(0);
             int controlPointsVCount = GetControlPointCount(1);
             // Points and weights are copied out in full first because the mirror write below

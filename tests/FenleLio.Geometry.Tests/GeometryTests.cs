@@ -265,6 +265,16 @@ namespace FenleLio.Geometry.Tests
 			reversed.Evaluate(0.8, out Point3DVal backwards);
 			Assert.Equal(forwards.X, backwards.X, 12);
 			Assert.Equal(forwards.Y, backwards.Y, 12);
+
+			var points2 = new Point3DVal[4, 2];
+			for (int i = 0; i < 4; i++) { points2[i, 0] = points[i]; points2[i, 1] = new Point3DVal(points[i].X, points[i].Y, 1); }
+			var vKnots = new KnotVector(1, new List<Knot> { new Knot(0, 2), new Knot(1, 2) });
+			var surface = new NurbsSurface(knots, vKnots, points2);
+			var reversedSurface = new NurbsSurface(knots, vKnots, points2);
+			reversedSurface.ReverseOrder(0);
+			surface.Evaluate(0.2, 0.5, out forwards);
+			reversedSurface.Evaluate(0.8, 0.5, out backwards);
+			Assert.Equal(forwards.X, backwards.X, 12);
 		}
 	}
 }
