@@ -127,7 +127,7 @@ namespace SourceGrid.Selection
 			if (row < 0 || row >= Grid.RowsCount)
 				return false;
 			RowInfo info = Grid.Rows[row];
-			return _rows.Contains(info) || _cells.Any(c => c.Key == info);
+			return _rows.Contains(info) || _columns.Count > 0 || _cells.Any(c => c.Key == info);
 		}
 
 		/// <summary>Clears the selection; without mantainFocus the focus is removed as well.</summary>

@@ -200,6 +200,40 @@ namespace Pritatia.Tests
 			}
 		}
 
+		[Fact]
+		public void DeletingAfterAClickOnOneStockMaterialCellRemovesThatMaterialAlone()
+		{
+			OrcaStockMaterialManager user = OrcaStockMaterialManager.Singleton;
+			try
+			{
+				var library = new OrcaStockMaterialManager(null);
+				OrcaStockMaterialManager.Singleton = library;
+				foreach (string name in new[] { "Anchor", "Winch" })
+				{
+					OrcaStockMaterial material = OrcaStockMaterial.Create(0);
+					material.ApplyState(new OrcaStockMaterialState(0, name, 100, 10, 1));
+					library.Add(material);
+				}
+
+				// Both are point materials, so both are shown; the first row's name cell is clicked.
+				var form = new StockMaterialManagerForm();
+				IOrcaStockMaterialState clicked = null;
+				Assert.Equal(DialogResult.OK, Drive(form, f =>
+				{
+					var grid = (Grid)Find(f, "_gridMaterials");
+					grid.Selection.Focus(new Position(1, 0), true);
+					clicked = (IOrcaStockMaterialState)grid.Rows[1].Tag;
+					Click(f, "_btnDelete");
+					Click(f, "_btnOK");
+				}));
+				Assert.Equal(new[] { "Anchor", "Winch" }.Where(n => n != clicked.Name), form.Materials.Values.Select(m => m.Name));
+			}
+			finally
+			{
+				OrcaStockMaterialManager.Singleton = user;
+			}
+		}
+
 		// What OrcaManageStockMaterials does with the form's result, past its check.
 		private static void ManageStockMaterials(StockMaterialManagerForm form)
 		{
