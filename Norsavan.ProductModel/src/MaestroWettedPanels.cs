@@ -589,19 +589,17 @@ namespace Norsavan.ProductModel
 			// Keys would invalidate the enumerator.
 			var motions = new List<MotionType>(result.Displacements.Keys);
 
+			// This is the same polar transform as for pressures: modulus × a, at angle arg −
+			// phase. For example, displacement 1+0i with a=2 and phase π/2 gives about 0−2i.
+			Complex OnWave(Complex c) => new Complex(Complex.Abs(c) * a * System.Math.Cos(Complex.Arg(c) - phase),
+				Complex.Abs(c) * a * System.Math.Sin(Complex.Arg(c) - phase));
 			foreach (MotionType motion in motions)
 			{
-				Complex c = result.Displacements[motion];
-				// This is the same polar transform as for pressures: modulus × a, at angle arg −
-				// phase. For example, displacement 1+0i with a=2 and phase π/2 gives about 0−2i.
-				result.Displacements[motion] = new Complex(Complex.Abs(c) * a * System.Math.Cos(Complex.Arg(c) - phase),
-					Complex.Abs(c) * a * System.Math.Sin(Complex.Arg(c) - phase));
+				result.Displacements[motion] = OnWave(result.Displacements[motion]);
 			}
 			foreach (MotionType motion in motions)
 			{
-				Complex c = result.Accelerations[motion];
-				result.Accelerations[motion] = new Complex(Complex.Abs(c) * a * System.Math.Cos(Complex.Arg(c) - phase),
-					Complex.Abs(c) * a * System.Math.Sin(Complex.Arg(c) - phase));
+				result.Accelerations[motion] = OnWave(result.Accelerations[motion]);
 			}
 			// The distributed loads are for a unit wave too and take the same transform, into new
 			// dictionaries so that the source's loads stay unchanged.
@@ -610,8 +608,7 @@ namespace Norsavan.ProductModel
 				var loads = new Dictionary<string, IDictionary<double, Complex>>();
 				foreach (var distro in result.LoadDistributions)
 				{
-					loads[distro.Key] = distro.Value?.ToDictionary(l => l.Key, l => new Complex(Complex.Abs(l.Value) * a * System.Math.Cos(Complex.Arg(l.Value) - phase),
-						Complex.Abs(l.Value) * a * System.Math.Sin(Complex.Arg(l.Value) - phase)));
+					loads[distro.Key] = distro.Value?.ToDictionary(l => l.Key, l => OnWave(l.Value));
 				}
 				result.LoadDistributions = loads;
 			}

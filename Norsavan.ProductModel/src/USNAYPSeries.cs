@@ -79,7 +79,6 @@ namespace Norsavan.ProductModel
         {
             //These checks seem out of place in this ProductModel
             double lwl = hydrostatics.Lwl;
-            double delta = hydrostatics.Displacement;
             double bwl = hydrostatics.Bwl;
             double draft = hydrostatics.Draft;
             double cb = hydrostatics.Cb;

@@ -381,6 +381,23 @@ namespace FenleLio.ProductModel.Client.Tests
 			Assert.Equal(10, Assert.Single(sim2.Bodies[0].Histories).Count);
 		}
 
+		/// <summary>Presses the dialog's OK with each text in its box, checking that the dialog stays open each time,
+		/// and gives the titles of the message boxes it showed, each answered with OK.</summary>
+		static List<string> OkWithEachText(Form form, string textBox, string okButton, params string[] texts)
+		{
+			var boxes = new List<string>();
+			using var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) => { var box = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal); if (box != null) { boxes.Add(box.Text); box.DialogResult = DialogResult.OK; } };
+			timer.Start();
+			foreach (string text in texts)
+			{
+				Bench.Field<TextBox>(form, textBox).Text = text;
+				Bench.Field<Button>(form, okButton).PerformClick();
+				Assert.Equal(DialogResult.None, form.DialogResult);
+			}
+			return boxes;
+		}
+
 		[Fact]
 		public void TheViewPropertiesDialogStaysOpenAndChangesNothingForAWeightThatIsNotANumber()
 		{
@@ -389,17 +406,7 @@ namespace FenleLio.ProductModel.Client.Tests
 			using var form = new FenleLio.Framework.Client.Winforms.ViewPropertiesForm { ViewProperties = properties };
 			form.Show();
 			Bench.Field<CheckBox>(form, "cbSolid").Checked ^= true;
-			var boxes = new List<string>();
-			using var timer = new Timer { Interval = 100 };
-			timer.Tick += (s, e) => { var box = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal); if (box != null) { boxes.Add(box.Text); box.DialogResult = DialogResult.OK; } };
-			timer.Start();
-			foreach (string text in new[] { "", "thick" })
-			{
-				Bench.Field<TextBox>(form, "txLineWeight").Text = text;
-				Bench.Field<Button>(form, "bOk").PerformClick();
-				Assert.Equal(DialogResult.None, form.DialogResult);
-			}
-			Assert.Equal(new[] { "View Properties", "View Properties" }, boxes);
+			Assert.Equal(new[] { "View Properties", "View Properties" }, OkWithEachText(form, "txLineWeight", "bOk", "", "thick"));
 			Assert.Equal(flags, properties.RenderOptions);
 			Assert.Equal(3f, properties.LineWeight);
 		}
@@ -410,17 +417,7 @@ namespace FenleLio.ProductModel.Client.Tests
 			using var form = new FenleLio.Framework.Client.Winforms.CuttingPlaneForm { Normal = new Vector3d(0, 0, -1), Distance = 2 };
 			form.Show();
 			Bench.Field<RadioButton>(form, "_rbStation").Checked = true;
-			var boxes = new List<string>();
-			using var timer = new Timer { Interval = 100 };
-			timer.Tick += (s, e) => { var box = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal); if (box != null) { boxes.Add(box.Text); box.DialogResult = DialogResult.OK; } };
-			timer.Start();
-			foreach (string text in new[] { "", "deep" })
-			{
-				Bench.Field<TextBox>(form, "_txDistance").Text = text;
-				Bench.Field<Button>(form, "_btnOK").PerformClick();
-				Assert.Equal(DialogResult.None, form.DialogResult);
-			}
-			Assert.Equal(new[] { "Cutting Plane Definition", "Cutting Plane Definition" }, boxes);
+			Assert.Equal(new[] { "Cutting Plane Definition", "Cutting Plane Definition" }, OkWithEachText(form, "_txDistance", "_btnOK", "", "deep"));
 			Assert.Equal(new[] { 0d, 0d, -1d }, new[] { form.Normal.X, form.Normal.Y, form.Normal.Z });
 			Assert.Equal(2, form.Distance);
 		}

@@ -193,7 +193,8 @@ namespace Pritatia.Forms
         {
             LocalReport report = e.Report as LocalReport;
 
-            if (this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"] == null) return;
+            ReportDataSource hydrostaticsSource = this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"];
+            if (hydrostaticsSource == null) return;
 
             if (report == null) return;
 
@@ -202,7 +203,7 @@ namespace Pritatia.Forms
             if (rowNrInfo == null) return;
             if (rowNrInfo.Values.Count != 1) return;
 
-            BindingSource bs = this._rptViewer.LocalReport.DataSources["Pritatia_Stability_Hydrostatics"].Value as BindingSource;
+            BindingSource bs = hydrostaticsSource.Value as BindingSource;
 
             // RowNumber is 1-based in the report; for example "3" selects bs[2].
             int rowNr = int.Parse(rowNrInfo.Values[0], FenleLio.Framework.Globalization.CurrentCulture) - 1;
