@@ -230,8 +230,6 @@ namespace FenleLio.Geometry
                     _metapoles[idx] = _metapoles[idx] + HPointConverter.FromVector3DVal(v) * _metapoles[idx].Flavor;
                 }
             }
-            // This is the only slice edit here that raises a geometry change notice; the rotate
-            // and scale methods do not.
             RaiseNotifyGeometryChanged();
         }
 
@@ -262,6 +260,7 @@ namespace FenleLio.Geometry
                     _metapoles[idx] = _metapoles[idx].SetRangeValues(pt.GetRangeValues(), _metapoles[idx].Flavor);
                 }
             }
+            RaiseNotifyGeometryChanged();
         }
 
         public void ScaleConstantUSliceAroundXAxis(int index, double scale)
@@ -291,6 +290,7 @@ namespace FenleLio.Geometry
                     _metapoles[idx] = _metapoles[idx].SetRangeValues(pt.GetRangeValues(), _metapoles[idx].Flavor);
                 }
             }
+            RaiseNotifyGeometryChanged();
         }
         #endregion // Operators and Properties
 

@@ -253,6 +253,17 @@ namespace FenleLio.Geometry.Tests
 		}
 
 		[Fact]
+		public void RotatingOrScalingASliceOfACylinderTellsItsListenersThatTheGeometryChanged()
+		{
+			var volume = new CylindricalMetapoleVolume(2, new Extent3d(new Point3DVal(0, -1, -1), new Point3DVal(10, 1, 1)));
+			int changes = 0;
+			volume.GeometryChanged += (sender, e) => changes++;
+			volume.RotateConstantUSliceAroundXAxis(1, 0.5);
+			volume.ScaleConstantUSliceAroundXAxis(1, 2);
+			Assert.Equal(2, changes);
+		}
+
+		[Fact]
 		public void AReversedCurveRunsThroughTheSamePointsTheOtherWay()
 		{
 			var knots = new KnotVector(2, new List<Knot> { new Knot(0, 3), new Knot(0.25, 1), new Knot(1, 3) });
