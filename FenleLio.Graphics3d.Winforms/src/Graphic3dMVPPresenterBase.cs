@@ -990,7 +990,7 @@ namespace FenleLio.Graphics3d.Winforms
 				_container = container;
 			}
 
-			private void DeleteBuffers(bool fboAlso)
+			public void DeleteBuffers(bool fboAlso)
 			{
 				if (0 != _colorRB)
 				{
@@ -2203,7 +2203,7 @@ namespace FenleLio.Graphics3d.Winforms
 		#endregion Standard GL Controls
 		/// <summary>
 		/// Draws one frame off-screen at the current window size and returns it flipped upright.
-		/// The FBO created here is never deleted.
+		/// The FBO created here is deleted once the frame is read.
 		/// </summary>
 		public Bitmap CaptureCurrent()
 		{
@@ -2217,6 +2217,7 @@ namespace FenleLio.Graphics3d.Winforms
 			// OpenGL returns images upside-down relative to GDI+
 			bmp.RotateFlip(RotateFlipType.RotateNoneFlipY);
 			FrameBufferObject.Unbind();
+			frameBuffer.DeleteBuffers(true);
 
 			return bmp;
 		}
@@ -2272,6 +2273,7 @@ namespace FenleLio.Graphics3d.Winforms
 					Application.DoEvents();
 				}
 				FrameBufferObject.Unbind();
+				frameBuffer.DeleteBuffers(true);
 			}
 
 			PostCaptureFrames(o);

@@ -7,6 +7,7 @@ using FenleLio.Graphics3d.RenderNodes.Geometry;
 using FenleLio.Graphics3d.Winforms;
 using FenleLio.Math;
 using OpenTK;
+using OpenTK.Graphics.OpenGL;
 using Xunit;
 
 namespace FenleLio.Graphics3d.Tests
@@ -106,6 +107,29 @@ namespace FenleLio.Graphics3d.Tests
 				presenter.MouseButtonDown(new MouseEventArgs(MouseButtons.Left, 1, 160, 120, 0));
 				presenter.MouseButtonDown(new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
 				Assert.Equal(new IRenderBase[] { cube }, presenter.Selected);
+				form.Close();
+			}
+		}
+
+		[Fact]
+		public void CapturingTheViewTwiceLeavesNoFramebufferOrRenderbufferBehind()
+		{
+			using (var form = new PickForm { ClientSize = new Size(320, 240) })
+			{
+				form.Show();
+				Application.DoEvents();
+				((GLControl)form.Controls.Find("_glControl", true)[0]).MakeCurrent();
+				System.Func<int> live = () =>
+				{
+					int fbo = GL.GenFramebuffer(), rb = GL.GenRenderbuffer();
+					GL.DeleteFramebuffer(fbo);
+					GL.DeleteRenderbuffer(rb);
+					return Enumerable.Range(1, fbo).Count(GL.IsFramebuffer) + Enumerable.Range(1, rb).Count(GL.IsRenderbuffer);
+				};
+				int before = live();
+				((PickPresenter)form.View.Presenter).CaptureCurrent().Dispose();
+				((PickPresenter)form.View.Presenter).CaptureCurrent().Dispose();
+				Assert.Equal(before, live());
 				form.Close();
 			}
 		}
