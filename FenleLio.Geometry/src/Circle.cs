@@ -531,12 +531,13 @@ namespace FenleLio.Geometry
         }
 
         /// <summary><see cref="IGeometry.Transform"/></summary>
-        /// <remarks>Centre and in-plane axes are transformed; the radius is kept, as in
-        /// <see cref="GetTransformedGeometry"/>.</remarks>
+        /// <remarks>Centre and in-plane axes are transformed; the radius becomes the transformed
+        /// length of a radius vector, as in <see cref="GetTransformedGeometry"/>.</remarks>
         public override void Transform( ITransformation transformation )
         {
             if (transformation == null)
                 throw new ArgumentNullException( "Null transformation" );
+            _radius = transformation.TransformVector( _placement.XAxis * _radius ).Length;
             _placement = new AffineMatrix3DVal( transformation.TransformVector( _placement.XAxis ),
                 transformation.TransformVector( _placement.YAxis ), transformation.TransformPoint( _placement.Offset ) );
             OnGeometryChanged();
@@ -569,9 +570,8 @@ namespace FenleLio.Geometry
         {
             if (transformation == null)
                 throw new ArgumentNullException( "Null transformation" );
-            // The radius is kept unchanged, so any scaling in the transformation does not change
-            // its size.
-            return new Circle( _radius, transformation.TransformPoint( _placement.Offset ), transformation.TransformVector( _placement.ZAxis ) );
+            // The radius is the transformed length of a radius vector, so a scaling changes its size.
+            return new Circle( transformation.TransformVector( _placement.XAxis * _radius ).Length, transformation.TransformPoint( _placement.Offset ), transformation.TransformVector( _placement.ZAxis ) );
         }
         #endregion 
         #region IPersistable Members

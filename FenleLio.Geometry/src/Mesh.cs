@@ -776,7 +776,7 @@ namespace FenleLio.Geometry
                 for (int vertexIndex = 0; vertexIndex < pgn2D[faceIndex].Count; vertexIndex++)
                 {
                     long x = (long)(pgn2D[faceIndex][vertexIndex].X * scale);
-                    // Y is negated on the way into Clipper.
+                    // Y is negated on the way into Clipper and restored on the way out.
                     long y = (long)(-pgn2D[faceIndex][vertexIndex].Y * scale);
 
                     Point64 p = new Point64(x, y);
@@ -801,7 +801,7 @@ namespace FenleLio.Geometry
                 {
                     Point2DVal newPoint = new Point2DVal(
                        ((double)(point.X)) / (double)scale,
-                       ((double)(point.Y)) / (double)scale);
+                       -((double)(point.Y)) / (double)scale);
                     p.AddVertex(newPoint, Polygon2D.VertexClassification.None);
                 }
                 silhouettePolygons.Add(p);

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -214,7 +215,7 @@ namespace FenleLio.Geometry
           int i = str.LastIndexOf(" ");
           // The count is taken from the text after the last space, e.g. "element vertex 8" gives
           // 8.
-          numberOfVertices = int.Parse(str.Substring(i), CurrentCulture);
+          numberOfVertices = int.Parse(str.Substring(i), CultureInfo.InvariantCulture);
 
           // skipping x, y, z properties
           input.ReadLine();
@@ -224,7 +225,7 @@ namespace FenleLio.Geometry
           // read number of faces
           str = input.ReadLine();
           i = str.LastIndexOf(" ");
-          numberOfFaces = int.Parse(str.Substring(i), CurrentCulture);
+          numberOfFaces = int.Parse(str.Substring(i), CultureInfo.InvariantCulture);
 
           // skipping face property & checking end_header
           input.ReadLine();
@@ -261,9 +262,9 @@ namespace FenleLio.Geometry
           return null;
         }
 
-        double x = double.Parse(vertex[0], CurrentCulture);
-        double y = double.Parse(vertex[1], CurrentCulture);
-        double z = double.Parse(vertex[2], CurrentCulture);
+        double x = double.Parse(vertex[0], CultureInfo.InvariantCulture);
+        double y = double.Parse(vertex[1], CultureInfo.InvariantCulture);
+        double z = double.Parse(vertex[2], CultureInfo.InvariantCulture);
         Point3DVal p3d = new Point3DVal(x, y, z);
         mesh.AddVertex(p3d);
       }
@@ -278,7 +279,7 @@ namespace FenleLio.Geometry
           return null;
         }
 
-        int numFaceVertices = int.Parse(face[0], CurrentCulture);
+        int numFaceVertices = int.Parse(face[0], CultureInfo.InvariantCulture);
         // A face line is "n i1 ... in", so it must hold exactly n + 1 fields.
         if (face.Length != numFaceVertices + 1)
         {
@@ -288,7 +289,7 @@ namespace FenleLio.Geometry
         List<int> indexes = new List<int>();
         for (int j = 1; j < numFaceVertices + 1; ++j)
         {
-          indexes.Add(int.Parse(face[j], CurrentCulture));
+          indexes.Add(int.Parse(face[j], CultureInfo.InvariantCulture));
         }
 
         mesh.AddFaceList(indexes);
@@ -315,29 +316,28 @@ namespace FenleLio.Geometry
       output.WriteLine("ply");
       output.WriteLine("format ascii 1.0");
       output.WriteLine("comment File exported by FenleLio Framework");
-      output.WriteLine(string.Format(CurrentCulture, "element vertex {0}", mesh.VertexCount));
+      output.WriteLine(string.Format(CultureInfo.InvariantCulture, "element vertex {0}", mesh.VertexCount));
       output.WriteLine("property float x");
       output.WriteLine("property float y");
       output.WriteLine("property float z");
-      output.WriteLine(string.Format(CurrentCulture, "element face {0}", mesh.FaceListCount));
+      output.WriteLine(string.Format(CultureInfo.InvariantCulture, "element face {0}", mesh.FaceListCount));
       output.WriteLine("property list uchar uint vertex_index");
       output.WriteLine("end_header");
 
       // Write vertices
       foreach (Point3DVal p3d in mesh.Vertices)
       {
-        // Values use the current culture, matching the reader; a culture with a comma decimal
-        // separator writes numbers that other tools may not parse.
-        output.WriteLine(string.Format(CurrentCulture, "{0} {1} {2}", p3d.X, p3d.Y, p3d.Z));
+        // Values use the invariant culture, matching the reader and the PLY format's dot decimals.
+        output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", p3d.X, p3d.Y, p3d.Z));
       }
 
       // Write faces - defined as array of vertex indexes
       foreach (IList<int> faceList in mesh.FaceLists)
       {
-        string lineString = string.Format(CurrentCulture, "{0}", faceList.Count);
+        string lineString = string.Format(CultureInfo.InvariantCulture, "{0}", faceList.Count);
         foreach (int index in faceList)
         {
-          lineString += string.Format(CurrentCulture, " {0}", index);
+          lineString += string.Format(CultureInfo.InvariantCulture, " {0}", index);
         }
 
         output.WriteLine(lineString);

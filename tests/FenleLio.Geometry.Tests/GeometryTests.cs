@@ -170,6 +170,47 @@ namespace FenleLio.Geometry.Tests
 		}
 
 		[Fact]
+		public void ACircleTransformedByAScalingOfTwoHasTwiceItsRadius()
+		{
+			var circle = new Circle(1, new Point3DVal(1, 0, 0), new Vector3DVal(0, 0, 1));
+			var scaling = new Transformation();
+			scaling.Scale(2, 2, 2);
+			Assert.Equal(2, ((ICircle)circle.GetTransformedGeometry(scaling)).Radius, 9);
+			circle.Transform(scaling);
+			Assert.Equal(2, circle.Radius, 9);
+		}
+
+		[Fact]
+		public void TheSilhouetteOfABoxAboveTheAxisIsNotMirroredBelowIt()
+		{
+			var box = MeshFactory.RectangularSolid(new Point3DVal(0, 1, 0), new Point3DVal(2, 3, 1));
+			var outline = box.ClipCreateSilhouettePolygons(new Plane(new Point3DVal(0, 0, 0), new Vector3DVal(0, 0, 1)));
+			var ys = outline.SelectMany(p => Enumerable.Range(0, p.Count).Select(i => p[i].Y)).ToList();
+			Assert.Equal(1, ys.Min(), 6);
+			Assert.Equal(3, ys.Max(), 6);
+		}
+
+		[Fact]
+		public void APlyFileIsWrittenAndReadWithDecimalPointsUnderAGermanCulture()
+		{
+			string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".ply");
+			var culture = FenleLio.Framework.Globalization.CurrentCulture;
+			try
+			{
+				FenleLio.Framework.Globalization.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				var triangle = new Mesh(new[] { new Point3DVal(0, 0, 0), new Point3DVal(0.5, 0, 0), new Point3DVal(0, 1, 0) }, new[] { new[] { 0, 1, 2 } });
+				MeshUtility.WriteRhinoPolygonFile(file, triangle);
+				Assert.Contains("0.5 0 0", System.IO.File.ReadAllLines(file));
+				Assert.Equal(0.5, MeshUtility.ReadRhinoPolygonFile(file)[1].X);
+			}
+			finally
+			{
+				FenleLio.Framework.Globalization.CurrentCulture = culture;
+				System.IO.File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void AUnionWithAnEmptyExtentIsTheOtherExtent()
 		{
 			var union = new Extent2d(new Point2DVal(0, 0), new Point2DVal(1, 2)).Union(new Extent2d());
