@@ -136,16 +136,15 @@ namespace Norsavan.ProductModel
 
             return zcp.Value;
         }
-        public void ImportData(string file)
+        public bool ImportData(string file)
         {
             XmlDocument doc = new XmlDocument();
 
             // Throws whatever XmlDocument.Load throws for a missing or malformed file; a
-            // well-formed file with the wrong structure makes FromXmlDocument return false
-            // instead.
+            // well-formed file with the wrong structure returns false instead.
             doc.Load(file);
 
-            FromXmlDocument(doc);
+            return FromXmlDocument(doc);
         }
         /// <summary>
         /// LOADS a CrossFlowSection from Xml document.

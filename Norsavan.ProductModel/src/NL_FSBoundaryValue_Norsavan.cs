@@ -222,7 +222,7 @@ namespace Norsavan.ProductModel {
         /// This walks the full grid in row-major order, j * _nX + i, so it needs every grid panel,
         /// wetted or not, to be present in _controlGrid.
         /// </summary>
-        private void Upwind() {
+        protected void Upwind() {
             var U = new UpwindDifference(_deltaX, 2);
 
             for (int j = 0; j < _nY; j++) {
@@ -640,10 +640,12 @@ namespace Norsavan.ProductModel {
 
         #region Methods
         /// <summary>
-        /// Unlike the base step, this does not call Upwind, so EtaX and PhiX are only what other
-        /// code has stored.
+        /// Like the base step, the upwind slopes are recomputed for a positive X speed before the
+        /// damped advance.
         /// </summary>
         protected override void TimeStep(Vector3DVal u, double dt) {
+            if (u.X > 0) Upwind();
+
             for (int i = 0; i < _n; i++) {
                 IBVPControlPoint c = _controls[i];
                 {

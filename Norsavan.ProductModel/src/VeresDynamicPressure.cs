@@ -407,8 +407,7 @@ namespace Norsavan.ProductModel
                                         Complex radiation2 = new Complex(double.Parse(words[12]), double.Parse(words[13])) * linearForceScale;
                                         row.Add(radiation2);
 
-                                        // radiation3 is not scaled.
-                                        Complex radiation3 = new Complex(double.Parse(words[14]), double.Parse(words[15]));
+                                        Complex radiation3 = new Complex(double.Parse(words[14]), double.Parse(words[15])) * linearForceScale;
                                         row.Add(radiation3);
 
                                         Complex radiation4 = new Complex(double.Parse(words[16]), double.Parse(words[17])) * linearForceScale;
@@ -769,8 +768,7 @@ namespace Norsavan.ProductModel
                                             Complex radiation2 = new Complex(double.Parse(words[12]), double.Parse(words[13])) * linearForceScale;
                                             row.Add(radiation2);
 
-                                            // radiation3 is not scaled.
-                                            Complex radiation3 = new Complex(double.Parse(words[14]), double.Parse(words[15]));
+                                            Complex radiation3 = new Complex(double.Parse(words[14]), double.Parse(words[15])) * linearForceScale;
                                             row.Add(radiation3);
 
                                             Complex radiation4 = new Complex(double.Parse(words[16]), double.Parse(words[17])) * linearForceScale;
