@@ -763,9 +763,9 @@ namespace Norsavan.ProductModel {
 
             // Each degree of freedom picks which value is shown. If it is free, the mass or the
             // centre-of-mass coordinate is used. If it is fixed, the initial state entry (sinkage
-            // or angle) is used instead.
-            var degreesOfFreedom = _loadCase.GetDegreesOfFreedom();
-            external._loadCase = new LoadCase(unitScale.GetDisplayedDouble(noUnits, _loadCase.InitialCenterOfMass.Z),
+            // or angle) is used instead. A result without a load case gives one without.
+            var degreesOfFreedom = _loadCase?.GetDegreesOfFreedom();
+            external._loadCase = _loadCase is null ? null : new LoadCase(unitScale.GetDisplayedDouble(noUnits, _loadCase.InitialCenterOfMass.Z),
                                               degreesOfFreedom[2] ? unitScale.GetDisplayedDouble(weightUnits, _loadCase.InitialMass * Gravity.StandardG) :
                                                           unitScale.GetDisplayedDouble(noUnits, _loadCase.GetInitialStateVector()[2]),
                                               degreesOfFreedom[2], degreesOfFreedom[4] ? unitScale.GetDisplayedDouble(noUnits, _loadCase.InitialCenterOfMass.X) :

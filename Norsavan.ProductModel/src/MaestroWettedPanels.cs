@@ -384,14 +384,14 @@ namespace Norsavan.ProductModel
 			output.WriteLine("units n-m");
 			output.WriteLine("loadcase " + loadCaseNumber.ToString(CultureInfo.InvariantCulture));
 			output.WriteLine("%             dx(surge)     dy(heave)   dz   rx(roll,degree)  ry(yaw, degree)    rz (pitch, degree)   ");
-			string outLine = string.Format("displacement  {0}     {1}     {2}     {3}     {4}     {5}",
+			string outLine = string.Format(CultureInfo.InvariantCulture, "displacement  {0}     {1}     {2}     {3}     {4}     {5}",
 				_displacements[MotionType.Surge].Real, _displacements[MotionType.Heave].Real,
 				_displacements[MotionType.Sway].Real, _displacements[MotionType.Roll].Real,
 				_displacements[MotionType.Yaw].Real, _displacements[MotionType.Pitch].Real);
 			output.WriteLine(outLine);
 
 			output.WriteLine("%                ax         ay           az         arx(rad/s^2)     ary(rad/s^2)      arz(rad/s^2)  coordinate-system(W==>world, S or none ==>Ship)");
-			string outLine1 = string.Format("acceleration  {0}     {1}     {2}     {3}     {4}     {5} {6}",
+			string outLine1 = string.Format(CultureInfo.InvariantCulture, "acceleration  {0}     {1}     {2}     {3}     {4}     {5} {6}",
 				_accelerations[MotionType.Surge].Real, _accelerations[MotionType.Heave].Real,
 				_accelerations[MotionType.Sway].Real, _accelerations[MotionType.Roll].Real,
 				_accelerations[MotionType.Yaw].Real, _accelerations[MotionType.Pitch].Real, "W");
@@ -407,7 +407,7 @@ namespace Norsavan.ProductModel
                 // written. Panels with NaN or zero real pressure are left out.
                 if (!Double.IsNaN(comp.Real) && !MathUtil.IsZero(comp.Real))
 				{
-					output.WriteLine(string.Format("elmpressure    {0}      {1}", i, comp.Real));
+					output.WriteLine(string.Format(CultureInfo.InvariantCulture, "elmpressure    {0}      {1}", i, comp.Real));
 				}
 			}
 			output.Flush();
@@ -435,31 +435,31 @@ namespace Norsavan.ProductModel
 			}
 			output.WriteLine("loadcase " + loadCaseNumber.ToString(CultureInfo.InvariantCulture));
 
-			output.WriteLine("speed {0}", _speed);
-			output.WriteLine("heading {0}", _heading);
-			output.WriteLine("frequency {0}", _frequency);
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "speed {0}", _speed));
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "heading {0}", _heading));
+			output.WriteLine(string.Format(CultureInfo.InvariantCulture, "frequency {0}", _frequency));
 			// The column order written here is surge, heave, sway, roll, yaw, pitch. That differs
 			// from the order of the dictionary keys, so keep the argument order in step with this
 			// header line.
 			output.WriteLine("%             dx(surge)     dy(heave)   dz   rx(roll,degree)  ry(yaw, degree)    rz (pitch, degree)   ");
-			string outLine = string.Format("displacement  {0}     {1}     {2}     {3}     {4}     {5}",
+			string outLine = string.Format(CultureInfo.InvariantCulture, "displacement  {0}     {1}     {2}     {3}     {4}     {5}",
 				_displacements[MotionType.Surge].Real, _displacements[MotionType.Heave].Real,
 				_displacements[MotionType.Sway].Real, _displacements[MotionType.Roll].Real,
 				_displacements[MotionType.Yaw].Real, _displacements[MotionType.Pitch].Real);
 			output.WriteLine(outLine);
-			outLine = string.Format("displacementimag  {0}     {1}     {2}     {3}     {4}     {5}",
+			outLine = string.Format(CultureInfo.InvariantCulture, "displacementimag  {0}     {1}     {2}     {3}     {4}     {5}",
 				_displacements[MotionType.Surge].Imaginary, _displacements[MotionType.Heave].Imaginary,
 				_displacements[MotionType.Sway].Imaginary, _displacements[MotionType.Roll].Imaginary,
 				_displacements[MotionType.Yaw].Imaginary, _displacements[MotionType.Pitch].Imaginary);
 			output.WriteLine(outLine);
 
 			output.WriteLine("%                ax         ay           az         arx(rad/s^2)     ary(rad/s^2)      arz(rad/s^2)  coordinate-system(W==>world, S or none ==>Ship)");
-			string outLine1 = string.Format("acceleration  {0}     {1}     {2}     {3}     {4}     {5} {6}",
+			string outLine1 = string.Format(CultureInfo.InvariantCulture, "acceleration  {0}     {1}     {2}     {3}     {4}     {5} {6}",
 				_accelerations[MotionType.Surge].Real, _accelerations[MotionType.Heave].Real,
 				_accelerations[MotionType.Sway].Real, _accelerations[MotionType.Roll].Real,
 				_accelerations[MotionType.Yaw].Real, _accelerations[MotionType.Pitch].Real, "W");
 			output.WriteLine(outLine1);
-			outLine1 = string.Format("accelerationimag  {0}     {1}     {2}     {3}     {4}     {5} {6}",
+			outLine1 = string.Format(CultureInfo.InvariantCulture, "accelerationimag  {0}     {1}     {2}     {3}     {4}     {5} {6}",
 				_accelerations[MotionType.Surge].Imaginary, _accelerations[MotionType.Heave].Imaginary,
 				_accelerations[MotionType.Sway].Imaginary, _accelerations[MotionType.Roll].Imaginary,
 				_accelerations[MotionType.Yaw].Imaginary, _accelerations[MotionType.Pitch].Imaginary, "W");
@@ -479,7 +479,7 @@ namespace Norsavan.ProductModel
 							// enumeration order of its dictionary. Null distributions are skipped.
 							var distroValue = LoadDistributions[distroName][statLoc];
 							output.WriteLine(
-								distroName + "     " + statLoc + "     " + distroValue.Real + "      " + distroValue.Imaginary);
+								distroName + "     " + statLoc.ToString(CultureInfo.InvariantCulture) + "     " + distroValue.Real.ToString(CultureInfo.InvariantCulture) + "      " + distroValue.Imaginary.ToString(CultureInfo.InvariantCulture));
 						}
 					}
 				}
@@ -494,7 +494,7 @@ namespace Norsavan.ProductModel
 				// one is non-zero, so a purely real pressure such as (3, 0) is kept.
 				if (!Double.IsNaN(comp.Real) && !Double.IsNaN(comp.Imaginary) && !(MathUtil.IsZero(comp.Real) && MathUtil.IsZero(comp.Imaginary)))
 				{
-					output.WriteLine(string.Format("elmpressure    {0}      {1}     {2}", i, comp.Real, comp.Imaginary));
+					output.WriteLine(string.Format(CultureInfo.InvariantCulture, "elmpressure    {0}      {1}     {2}", i, comp.Real, comp.Imaginary));
 				}
 			}
 			output.Flush();

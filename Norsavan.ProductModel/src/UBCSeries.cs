@@ -106,15 +106,15 @@ namespace Norsavan.ProductModel
             // LightShip between calls changes the result.
             double [] a = EvaluateCoefficients(this._lightShip);
 
-            // The prefactor equals 1/(Cb * ExLB). The polynomial is then scaled by displaced
-            // volume over dynamic pressure times wetted surface, which turns the regression value
-            // into a dimensionless coefficient.
+            // The prefactor equals 1/(Cb * ExLB), giving resistance per unit displaced weight. It is
+            // then scaled by the displaced weight over dynamic pressure times wetted surface, which
+            // turns the regression value into a dimensionless coefficient.
             return (1 / (dissCoeff * Math.Pow(this._lwl, 2) / (this._beam * this._draft))
                 * (a[0] + a[1] * speedLength + a[2] * speedLength * this._beam/ this._draft + a[3] * Math.Pow(ExLB, 2)
                 + a[4] * speedLength * this._beam / this._draft * Math.Pow(ExLB, 2) + a[5] * Math.Pow(speedLength, 5)
                 + a[6] * Math.Pow(speedLength, 5) * ExLB + a[7] * Math.Pow(speedLength, 5) * Math.Pow(ExLB, 2)
                 + a[8] * Math.Pow(speedLength, 8) * ExLB + a[9] * Math.Pow(speedLength, 10) + a[10] * Math.Pow(speedLength, 10) * Math.Pow(ExLB, 2))
-                * this._displacedVolume / (0.5 * fp.MassDensity * Math.Pow(speed, 2) * this.EvaluateWettedSurfaceArea()));
+                * fp.MassDensity * Gravity.StandardG * this._displacedVolume / (0.5 * fp.MassDensity * Math.Pow(speed, 2) * this.EvaluateWettedSurfaceArea()));
         }
 
         public double EvaluateWettedSurfaceArea()
