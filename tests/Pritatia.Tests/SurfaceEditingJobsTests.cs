@@ -273,5 +273,15 @@ namespace Pritatia.Tests
 			Assert.Equal(0, new On3dPoint(Field<IOn3dPoint>(move, "handlePoint")).DistanceTo(new On3dPoint(1, 2, 3)));
 			Assert.Equal(0, Field<On3dPoint>(move, "anchorPoint").DistanceTo(new On3dPoint(1, 2, 3)));
 		}
+
+		[Fact]
+		public void NudgeValuesSetAgainWithTextThatIsNotANumberInTheMoveBarsNudgeAngleBoxKeepTheAngleSpinnerStep()
+		{
+			PlugInFixture.Start();
+			var move = new MoveObjectUserControl(PritatiaPlugInData.Singleton);
+			Find(move, "_txtNudgeAngle").Text = "abc";
+			Call(move, "InitializeNudgeValues");
+			Assert.Equal(0.2m, ((NumericUpDown)Find(move, "_numericUpDownHandleAngle")).Increment);
+		}
 	}
 }

@@ -573,10 +573,9 @@ namespace Pritatia.Controls
       if (form.ShowDialog() == System.Windows.Forms.DialogResult.OK)
       {
         pdsToDisplay = form.SelectedProperties;
+        // A cancelled or closed dialog keeps the current selection.
+        this.SetProperties(pdsToDisplay);
       }
-      // This runs whether the dialog is accepted or not; pdsToDisplay is left null when the dialog
-      // does not return OK.
-      this.SetProperties(pdsToDisplay);
       // This always relays out with meters, whatever docking the panel had before.
       this.LayoutControl(DockStyle.None);
       this.Invalidate(true);

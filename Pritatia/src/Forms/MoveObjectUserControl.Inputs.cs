@@ -134,9 +134,16 @@ namespace Pritatia.Forms
 
          if (_txtNudgeAngle.Text.Length > 0)
          {
-            // This parse is not guarded, so text that is not a number throws out of this method.
-            double angleStep = double.Parse(_txtNudgeAngle.Text, FenleLio.Framework.Globalization.CurrentCulture);
-            SetSpinnerStep(_numericUpDownHandleAngle, angleStep);
+            // Text that is not a number keeps the current step; the box itself marks it.
+            try
+            {
+               double angleStep = double.Parse(_txtNudgeAngle.Text, FenleLio.Framework.Globalization.CurrentCulture);
+               SetSpinnerStep(_numericUpDownHandleAngle, angleStep);
+            }
+            catch (Exception ex)
+            {
+               Console.WriteLine("Invalid: {0}", ex.ToString());
+            }
          }
       }
 
