@@ -69,7 +69,7 @@ namespace Norsavan.ProductModel
         /// <summary>
         /// Appendage lists line up by index with _fnApp, 0.20 to 0.60.
         /// </summary>
-        double[] _a0App = { -0.00104, -0.0550, -0.01110, -0.00713, -0.03581, -0.00470, 0.00553, 0.04822, 0.01021 };
+        double[] _a0App = { -0.00104, -0.00550, -0.01110, -0.00713, -0.03581, -0.00470, 0.00553, 0.04822, 0.01021 };
         double[] _a1App = { 0.00172, 0.00597, 0.01421, 0.02632, 0.08649, 0.11592, 0.07371, 0.00660, 0.14173 };
         double[] _a2App = { 0.00117, 0.00390, 0.00069, -0.00232, 0.00999, -0.00064, 0.05991, 0.07048, 0.06409 };
         double[] _a3App = { -0.00008, -0.00009, 0.00021, 0.00039, 0.00017, 0.00035, -0.00114, -0.00035, -0.00192 };
@@ -284,15 +284,14 @@ namespace Norsavan.ProductModel
             var ii = EvaluateAppendageCoefficients(frNo);
 
             // Equation 6.13 X6
-            var prop = (ii[0] + ii[1] * (_draftHullKeel / _beam) + ii[2] * Math.Pow(_draftHullKeel + _vcbKeel, 3.0) / _displacedVolumeApp) *
-                _displacedVolumeApp * fp.MassDensity * Gravity.StandardG;
+            var prop = (ii[0] + ii[1] * (_draftHullKeel / _beam) + ii[2] * Math.Pow(_draftHullKeel + _vcbKeel, 3.0) / _displacedVolumeApp +
+                ii[3] * _displacedVolume / _displacedVolumeApp) * _displacedVolumeApp * fp.MassDensity * Gravity.StandardG;
 
             // The same surface rule as the upright evaluation, so both coefficients share one
             // source for S.
             var s = _wettedSurface > 0.0 ? _wettedSurface : EvaluateWettedSurfaceArea();
-            // The denominator below is the difference between the appendage surface and the hull
-            // surface. Its sign and size follow directly from the two inputs.
-            s = _wettedSurfaceApp - s;
+            // The denominator below is that surface less the appendages' part of it.
+            s = s - _wettedSurfaceApp;
 
             return prop / ((0.5) * fp.MassDensity * Math.Pow(speed, 2.0) * s);
 
@@ -320,7 +319,7 @@ namespace Norsavan.ProductModel
                 _displacedVolumeApp * fp.MassDensity * Gravity.StandardG;
 
             var s = _wettedSurface > 0.0 ? _wettedSurface : EvaluateWettedSurfaceArea();
-            s = _wettedSurfaceApp - s;
+            s = s - _wettedSurfaceApp;
 
             return prop / ((0.5) * fp.MassDensity * Math.Pow(speed, 2.0) * s);
 
@@ -507,7 +506,7 @@ namespace Norsavan.ProductModel
             // Ch combines draft and beam ratios of the canoe body and keel. A zero hull-keel draft
             // or zero draft divides by zero.
             var ch = a1 * _draft / _draftHullKeel + a2 * _beam / _draft + a3 *
-                _beam / _draftHullKeel + a4 * _lwl / Math.Pow(_displacedVolume, 0.0);
+                _beam / _draftHullKeel + a4 * _lwl / Math.Pow(_displacedVolume, 1.0 / 3.0);
 
             return ch;
 
