@@ -151,6 +151,10 @@ namespace Pritatia.Tests
 				Assert.Equal(0.5, shown(2), 3);
 				Assert.Equal(1, shown(3), 3);
 				Assert.Equal(0.5, shown(4), 3);
+				// Values... opens the property list; closing it without OK keeps the values shown.
+				WhenShown<Pritatia.Forms.PropertyListForm>(f => f.Close());
+				Call(hydro, "_btnRealTimeValues_Click", null, EventArgs.Empty);
+				Assert.Equal(new[] { "Displacement", "LCB_Lwl", "Cwp", "LCF_Lwl" }, hydro.GetProperties().Select(p => p.Name));
 				var sac = (RealTimeSacControl)MRhinoDockBarManager.FindDockBar(sacId).BarControl;
 				var pane = Field<ZedGraph.ZedGraphControl>(sac, "zedGraphControl1").GraphPane;
 				var areas = pane.CurveList.First(c => (int)c.Tag == 1).Points;
