@@ -325,11 +325,7 @@ namespace Pritatia.Tests
 			try
 			{
 				// The user double-clicks the second row of the hydrostatics table.
-				TabControl pages = sheet.Controls.OfType<ReportViewer>().Single().Controls.OfType<TabControl>().Single();
-				Func<string, DataGridView> table = title => pages.TabPages.Cast<TabPage>().Single(p => p.Text == title).Controls.OfType<DataGridView>().Single();
-				pages.SelectedTab = (TabPage)table("Pritatia_Stability_Hydrostatics").Parent;
-				Call(table("Pritatia_Stability_Hydrostatics"), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 1));
-				Assert.Same(heeled, ((System.Collections.IList)table("Pritatia_Stability_Hydrostatics #2").DataSource)[0]);
+				DoubleClickingTheSecondHydrostaticsRowShows(sheet, heeled);
 			}
 			finally { sheet.Close(); }
 		}
@@ -351,11 +347,7 @@ namespace Pritatia.Tests
 				var detail = new LocalReport();
 				detail.SetParameters(new[] { new ReportParameter("BaseID", stix.GetBaseId()) });
 				Call(report, "SubReportProcessingEventHandler", null, new SubreportProcessingEventArgs("STIXDetail", detail.GetParameters()));
-				TabControl pages = report.Controls.OfType<ReportViewer>().Single().Controls.OfType<TabControl>().Single();
-				Func<string, DataGridView> table = title => pages.TabPages.Cast<TabPage>().Single(p => p.Text == title).Controls.OfType<DataGridView>().Single();
-				pages.SelectedTab = (TabPage)table("Pritatia_Stability_Hydrostatics").Parent;
-				Call(table("Pritatia_Stability_Hydrostatics"), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 1));
-				Assert.Same(heeled, ((System.Collections.IList)table("Pritatia_Stability_Hydrostatics #2").DataSource)[0]);
+				DoubleClickingTheSecondHydrostaticsRowShows(report, heeled);
 			}
 			finally { report.Close(); }
 		}
@@ -488,6 +480,16 @@ namespace Pritatia.Tests
 		}
 
 		/// <summary>Clicks the limits dialog's button once the dialog shows the first angle converted to the current units.</summary>
+		/// <summary>Double-clicks the second row of the report's hydrostatics table and checks that the page it opens shows that row.</summary>
+		private static void DoubleClickingTheSecondHydrostaticsRowShows(Form report, Hydrostatics row)
+		{
+			TabControl pages = report.Controls.OfType<ReportViewer>().Single().Controls.OfType<TabControl>().Single();
+			Func<string, DataGridView> table = title => pages.TabPages.Cast<TabPage>().Single(p => p.Text == title).Controls.OfType<DataGridView>().Single();
+			pages.SelectedTab = (TabPage)table("Pritatia_Stability_Hydrostatics").Parent;
+			Call(table("Pritatia_Stability_Hydrostatics"), "OnCellDoubleClick", new DataGridViewCellEventArgs(0, 1));
+			Assert.Same(row, ((System.Collections.IList)table("Pritatia_Stability_Hydrostatics #2").DataSource)[0]);
+		}
+
 		private static void ClickWhenConverted(LimitsForm form, string button)
 		{
 			var timer = new Timer { Interval = 100 };
